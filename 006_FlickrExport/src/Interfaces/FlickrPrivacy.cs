@@ -1,0 +1,8 @@
+namespace FlickrExport.Interfaces
+{
+    public enum FlickrPrivacy
+    {
+        Private,
+        Public
+    }
+}

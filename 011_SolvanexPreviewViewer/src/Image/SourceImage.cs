@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Linq;
+using Dop.Assets.Resources;
+using Solvanex.Interfaces.Image.Metadata;
+using Solvanex.UI.Extensions;
+using Solvanex.UI.Extensions.Collections;
+using Solvanex.UI.View.Resources;
+using Solvanex.Viewer.Interfaces.Helpers;
+using Solvanex.Viewer.Interfaces.Image;
+using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using LandeZa.OpticsPro.Extensibility;
+using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.Thumbnail;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
+using PelveNex.Extensions;
+using PelveNex.Logger;
+using PelveNex.UI;
+using Solvanex.Preview.Interfaces;
+using Solvanex.Preview.Interfaces.Factories;
+using PostSharp.Patterns.Contracts;
+using ImageRotation = LandeZa.OpticsPro.Interfaces.ImageRotation;
+using Size = System.Windows.Size;
+
+namespace Solvanex.Preview.Viewer.Image
+{
+    /// <summary>
+    /// Wraps one item as a displayable source image; it subscribes to the item's rotation and
+    /// settings events when built and must be disposed to unsubscribe.
+    /// </summary>
+    internal class SourceImage : ISourceImage
+    {
+        private readonly IDopItem dopItem;
+        private readonly IThumbnailService thumbnailService;
+        private readonly ICorrectionSettings correctionSettings;
+        private readonly ValidatedSettings validatedSettings;
+        private readonly IMetadata[] metadata;
+        private ImageRotation previousRotation;
+
+        internal SourceImage([NotNull] IDopItem source, [NotNull] IPreviewSourceFactory previewSourceFactory, [NotNull] ICorrectionSettingsService correctionSettingsService, [NotNull] IThumbnailService thumbnailService, [NotNull] IEnumerable<IMetadataFactory> metadataFactories)
+        {
+            dopItem = source;
+            // Metadata objects are built before the source type is checked, so a non-file source
+            // still runs every factory before the exception.
+            metadata = metadataFactories.Select(factory => factory.Create(dopItem)).ToArray();
+            
+            var sourceFile = dopItem.Source as IDopFileSource;
+
+            if (sourceFile == null)
+            {
+                throw new ArgumentException("DopItem's source is null or not an implementation of IDopFileSource");
+            }
+
+            correctionSettings = dopItem.Settings;
+            validatedSettings = new ValidatedSettings(dopItem, correctionSettings, correctionSettingsService, ValidatorCompatibility.Preview);
+            this.thumbnailService = thumbnailService;
+
+            // Seeded here so the first rotation event from the item reports the display rotation
+            // in force before it, not a default value.
+            previousRotation = Rotation;
+            // The preview source is always created in uncorrected mode; correction is applied
+            // later by the corrected image.
+            PreviewSource = previewSourceFactory.Create(ImagePath, sourceFile.CafId, SourceMode.Uncorrected);
+            RegisterEvents();
+        }
+
+        public string ImagePath { get { return ((IDopFileSource)dopItem.Source).FullPath; } }
+
+        public IPreviewSource PreviewSource { get; private set; }
+
+        public Size Size { get { return GetMetadata<IImageInfo>().Size; } }
+
+        public ICorrectionSettings CorrectionSettings
+        {
+            get { return validatedSettings; }
+        }
+
+        public ImageRotation ExifRotation
+        {
+            get { return GetMetadata<IRotation>().ExifRotation; }
+        }
+
+        public ImageRotation UserRotation
+        {
+            get { return dopItem.Rotation; }
+
+            set
+            {
+                if (dopItem.Rotation != value)
+                {
+                    // Captured before the item is updated, because the display rotation depends on
+                    // the user rotation.
+                    var oldRotation = Rotation;
+                    dopItem.Rotation = value;
+
+                    RotationChanged.Raise(oldRotation, Rotation);
+                }
+            }
+        }
+
+        public ImageRotation Rotation
+        {
+            get
+            {
+                // Display rotation combines the user rotation with the EXIF rotation, so it can
+                // change when either one changes.
+                return RotationHelper.Instance.ComputeDisplayRotation(UserRotation, ExifRotation);
+            }
+        }
+
+
+        public void Dispose()
+        {
+            UnregisterEvents();
+            (PreviewSource as IDisposable)?.Dispose();
+            // Only metadata objects that implement IDisposable are disposed; the others are simply
+            // dropped.
+            metadata.OfType<IDisposable>().ForEach(x => x.Dispose());
+            ((IDisposable)validatedSettings)?.Dispose();
+        }
+
+        public IThumbnail GetThumbnail()
+        {
+            return thumbnailService.GetThumbnail(dopItem);
+        }
+
+        public event ValueChangedHandler<ImageRotation> RotationChanged;
+        public event ValueChangedHandler<ICorrectionSettings> SettingsChanged;
+
+        public TMetadata GetMetadata<TMetadata>() where TMetadata : IMetadata
+        {
+            // Returns the first metadata of the requested type; throws InvalidOperationException
+            // if no factory produced one.
+            return (TMetadata)metadata.First(x => x is TMetadata);
+        }
+
+        private void RegisterEvents()
+        {
+            dopItem.RotationChanged += RaiseRotationChanged;
+            correctionSettings.SettingsChanged += RaiseSettingsChanged; 
+        }
+
+        private void UnregisterEvents()
+        {
+            dopItem.RotationChanged -= RaiseRotationChanged;
+            correctionSettings.SettingsChanged -= RaiseSettingsChanged; 
+        }
+
+ 
+        private void RaiseSettingsChanged(ICorrectionSettings settings)
+        {
+            // The old value is always null because the previous settings are not kept.
+            SettingsChanged.Raise(null, settings);
+        }
+
+        private void RaiseRotationChanged()
+        {
+            // Settings are invalidated before listeners run so that handlers reading the settings
+            // see them revalidated for the new rotation.
+            validatedSettings.InvalidateSettings();
+            RotationChanged.Raise(previousRotation, Rotation);
+            // Updated after raising so the next event reports this rotation as the old value.
+            previousRotation = Rotation;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+using System.IO;
+
+namespace PelveNex.DopCor.CmdLineOptions.ValidationAttributes
+{
+  internal class DirectoryExistsAttribute : ValidationAttribute
+  {
+    public override bool IsValid(object value)
+    {
+      // Null fails, so an unset switch is invalid.
+      if (value == null)
+      {
+        return false;
+      }
+
+      // Any exception while checking the path counts as not existing.
+      try
+      {
+        return Directory.Exists(value.ToString());
+      }
+      catch (Exception)
+      {
+        return false;
+      }
+    }
+  }
+}

@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using System.Globalization;
+
+namespace System.Lua.Converters
+{
+	internal class GuidTypeConverter : LuaTypeConverter<GuidConverter>
+	{
+		#region ILuaTypeConverter Members
+
+		public override bool CanConvertTo(Type targetType)
+		{
+			if (targetType == typeof(string))
+			{
+				return true;
+			}
+
+			return base.CanConvertTo(targetType);
+		}
+
+		public override object ConvertTo(object value, Type targetType)
+		{
+			if (targetType == typeof(string) && value is Guid)
+			{
+				return value.ToString().ToUpper(CultureInfo.InvariantCulture);
+			}
+
+			return base.ConvertTo(value, targetType);
+		}
+
+		public override bool CanConvertFrom(Type sourceType)
+		{
+			if (sourceType == typeof(string))
+			{
+				return true;
+			}
+
+			return base.CanConvertFrom(sourceType);
+		}
+
+		public override object ConvertFrom(object value)
+		{
+			if (value is string)
+			{
+				return new Guid(((string)value).ToUpper(CultureInfo.InvariantCulture));
+			}
+
+			return base.ConvertFrom(value);
+		}
+		#endregion
+	}
+}

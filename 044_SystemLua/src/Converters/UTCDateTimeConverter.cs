@@ -1,0 +1,50 @@
+using System.ComponentModel;
+
+namespace System.Lua.Converters
+{
+	internal class UTCDateTimeConverter : LuaTypeConverter<DateTimeConverter>
+	{
+		#region ILuaTypeConverter Members
+
+		public override bool CanConvertTo(Type targetType)
+		{
+			if (targetType == typeof(string))
+			{
+				return true;
+			}
+
+			return base.CanConvertTo(targetType);
+		}
+
+		public override object ConvertTo(object value, Type targetType)
+		{
+			if (targetType == typeof(string) && value is DateTime)
+			{
+				return ((DateTime)value).ToString("o");
+			}
+
+			return base.ConvertTo(value, targetType);
+		}
+
+		public override bool CanConvertFrom(Type sourceType)
+		{
+			if (sourceType == typeof(string))
+			{
+				return true;
+			}
+
+			return base.CanConvertFrom(sourceType);
+		}
+
+		public override object ConvertFrom(object value)
+		{
+			if (value is string)
+			{
+				return DateTime.Parse((string)value).ToUniversalTime();
+			}
+
+			return base.ConvertFrom(value);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,33 @@
+namespace Solvanex.Correction.Crop.Properties
+{
+	[global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+	[global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "12.0.0.0")]
+	internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase
+	{
+		private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+		
+		
+		public static Settings Default
+		{
+			get
+			{
+				return defaultInstance;
+			}
+		}
+		
+		[global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+		[global::System.Configuration.UserScopedSettingAttribute()]
+		[global::System.Configuration.DefaultSettingValueAttribute("True")]
+		public bool ShowCropGrid
+		{
+			get
+			{
+				return ((bool)(this["ShowCropGrid"]));
+			}
+			set
+			{
+				this["ShowCropGrid"] = value;
+			}
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System.ComponentModel.Composition;
+
+namespace Solvanex.Correction.Noise
+{
+    /// <summary>
+    /// Shared creation policy gives every importer one instance, so Active set here is seen by all
+    /// consumers.
+    /// </summary>
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class EISCorrection : IEISCorrection
+    {
+        public bool Active { get; set; }
+    }
+}

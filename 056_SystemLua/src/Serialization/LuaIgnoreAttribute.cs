@@ -1,0 +1,5 @@
+namespace System.Lua.Serialization
+{
+    [AttributeUsage(AttributeTargets.Property, Inherited = true)]
+    public sealed class LuaIgnoreAttribute : Attribute { }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Text.RegularExpressions;
+using System.Windows.Data;
+
+namespace LandeZa.OpticsPro.Converters
+{
+    public class RichTextBoxColorConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            string value2 = value as string;
+            if (!String.IsNullOrEmpty(value2))
+            {
+                try
+                {
+                    Color color = ColorTranslator.FromHtml(parameter as string);
+                    string newColorTable = String.Format(@"{{\colortbl\red{0}\green{1}\blue{2};}}",
+                        color.R,
+                        color.G,
+                        color.B);
+
+                    // The greedy pattern spans from the first colour table to the last ";}" it can
+                    // reach, so any text in between is replaced as well.
+                    value2 = Regex.Replace(value2, @"\{\\colortbl.*;\}", newColorTable);
+
+                    // Without an existing table, one is inserted before the first "}\loch"; if
+                    // that marker is missing or at index 0, nothing is inserted.
+                    if (value2.IndexOf(@"{\colortbl") == -1)
+                    {
+                        int index = value2.IndexOf(@"}\loch");
+                        if (index > 0) value2 = value2.Insert(index, newColorTable);
+                    }
+
+                    // Every colour reference is pointed at entry 0, the one colour written into
+                    // the table.
+                    value2 = Regex.Replace(value2, @"\\cf[0-9]+", @"\cf0");
+                    value2 = value2.Replace(@"\clcbpat2", @"");
+
+                    return value2;
+                }
+                catch
+                {
+                    return value;
+                }
+            }
+            return value;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces;
+using PelveNex.Common.Interfaces.Correction;
+using PelveNex.Extensibility;
+using PelveNex.ImportResult;
+using PelveNex.UI.Commands;
+using PelveNex.Common.Tools;
+using PostSharp.Patterns.Diagnostics;
+using PelveNex.Common.AbstractInterfaces.Applications;
+using System.ComponentModel;
+namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
+{
+    /// <summary>
+    /// Description strings name where a reset was started from.
+    /// </summary>
+    public enum ResetSettingsOrigin
+    {
+        [Description("Button")]
+        Button,
+        [Description("Filmstrip context menu")]
+        Filmstrip,
+        [Description("Image menu")]
+        ImageMenu,
+        [Description("Keyboard shortcut")]
+        Shortcut,
+        [Description("Viewer context menu")]
+        Viewer
+    }
+}

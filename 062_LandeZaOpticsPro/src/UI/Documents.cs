@@ -1,0 +1,71 @@
+using LandeZa.OpticsPro.Activation.UI;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace LandeZa.OpticsPro.UI
+{
+    public class Documents
+    {
+        public Documents()
+        { 
+
+        }
+    }
+
+    /// <summary>
+    /// Returns null for items that are not FilmPackFeatureViewModel and for any entry type not
+    /// listed, leaving WPF's default template in place.
+    /// </summary>
+    public class FilmPackMenuItemDataTemplateSelector : DataTemplateSelector
+    {
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            if (item != null && item is FilmPackFeatureViewModel)
+            {
+                FilmPackMenuEntryType entryType = ((FilmPackFeatureViewModel)item).MenuEntryType;
+                switch (entryType)
+                {
+                    case FilmPackMenuEntryType.Upgrade:
+                        return DOPMainMenu.UpgradeDataTemplate;
+                    case FilmPackMenuEntryType.SwitchDemo:
+                        return DOPMainMenu.SwitchDemoDataTemplate;
+                    case FilmPackMenuEntryType.LaunchDemo:
+                        return DOPMainMenu.LaunchDemoDataTemplate;
+                    case FilmPackMenuEntryType.Activate:
+                        return DOPMainMenu.ActivateDataTemplate;
+
+                }
+            }
+            return null;
+        }    
+    }
+
+    /// <summary>
+    /// Matches the template selector's cases; a new entry type needs a case here as well, or it
+    /// falls back to null and the default style.
+    /// </summary>
+    public class FilmPackMenuItemStyleSelector : StyleSelector
+    {
+        public override Style SelectStyle(object item, DependencyObject container)
+        {
+            if (item != null && item is FilmPackFeatureViewModel)
+            {
+                FilmPackMenuEntryType entryType = ((FilmPackFeatureViewModel)item).MenuEntryType;
+                switch (entryType)
+                {
+                    case FilmPackMenuEntryType.Upgrade:
+                        return DOPMainMenu.UpgradeStyle;
+                    case FilmPackMenuEntryType.SwitchDemo:
+                        return DOPMainMenu.SwitchDemoStyle;
+                    case FilmPackMenuEntryType.LaunchDemo:
+                        return DOPMainMenu.LaunchDemoStyle;
+                    case FilmPackMenuEntryType.Activate:
+                        return DOPMainMenu.ActivateStyle;
+                    default:
+                        break;
+                }
+            }
+            return null;
+        }
+    }
+}

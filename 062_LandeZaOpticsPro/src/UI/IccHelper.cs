@@ -1,0 +1,177 @@
+using System;
+using System.IO;
+using System.Text;
+using LandeZa.OpticsPro.Globals;
+using LandeZa.OpticsPro.Helpers;
+using LandeZa.OpticsPro.Interop;
+using LandeZa.OpticsPro.Properties;
+using LandeZa.OpticsPro.WPF.Preview.Views;
+using PelveNex.Common;
+using PelveNex.CorrectionEngine.Images;
+using PelveNex.CorrectionEngine.Settings;
+using PelveNex.Extensibility;
+using PelveNex.Extensibility.Attributes;
+using PelveNex.Extensibility.Data;
+using PelveNex.Extensibility.Services;
+using PelveNex.Logger;
+using PelveNex.Output;
+using PelveNex.UI;
+
+namespace LandeZa.OpticsPro.UI
+{
+    /// <summary>
+    /// Chooses the preview output color profile from the user's display preference and caches the
+    /// result of the last display-profile validation.
+    /// </summary>
+    public class IccHelper
+    {
+        private object locker = new object();
+        private string lastCheckedProfilePath;
+        private DateTime lastCheckedProfileModificationDateUTC;
+        private bool lastCheckedProfileCanBeTransformed;
+        private bool lastCheckedProfileIsValid;
+
+        private static readonly Lazy<IccHelper> instance = new Lazy<IccHelper>();
+        public static IccHelper Instance
+        {
+            get { return instance.Value; }
+        }
+
+        public IccHelper()
+        {
+
+        }
+
+        public void ApplyDisplayIcc(CorrectionsParameters correctionsParameters)
+        {
+            var iccProfile = correctionsParameters.GetCorrectionParameter<Preview.Validators.IICCCorrection>(c => c.OutputICCProfile);
+
+            // sRGB is set first so it stays in effect when the preference matches no case or the
+            // monitor profile cannot be read.
+            iccProfile.SetValue("sRGB", true);
+            switch ((ImageICCProfile)Settings.Default.PrefsICCDisplay)
+            {
+                case ImageICCProfile.Original:
+                    {
+                        iccProfile.SetValue("Original", true);
+                        break;
+                    }
+                case ImageICCProfile.AdobeRGB:
+                    {
+                        iccProfile.SetValue("AdobeRGB", true);
+                        break;
+                    }
+                case ImageICCProfile.sRGB:
+                    {
+                        iccProfile.SetValue("sRGB", true);
+                        break;
+                    }
+                case ImageICCProfile.Default:
+                    {
+                        string file;
+                        // A failed lookup or an empty path leaves sRGB in place and keeps the
+                        // preference unchanged.
+                        if (GetDisplayIccProfileFile(out file) && !string.IsNullOrEmpty(file))
+                        {
+                            if (!IsDisplayProfileValid(file))
+                            {
+                                // An unusable monitor profile switches the stored preference to
+                                // sRGB, so later calls skip the Default branch; this call keeps
+                                // the sRGB set above.
+                                Settings.Default.PrefsICCDisplay = (int)ImageICCProfile.sRGB;
+                            }
+                            else
+                            {
+                                iccProfile.SetValue(file, true);
+                            }
+                        }
+                        break;
+                    }
+            }
+        }
+
+        /// <summary>
+        /// Shows the warning only when the preference is the monitor profile and that profile is
+        /// missing or invalid, then stores sRGB.
+        /// </summary>
+        public void ChangeIccPreferenceIfNeeded()
+        {
+            if (Settings.Default.PrefsICCDisplay == (int) ImageICCProfile.Default &&
+                !CheckDisplayIccProfile())
+            {
+                LandeZaMessageBox.Show(Resources.MainWindow_DisplayICCInitialCheck,
+                                                   Resources.Warning, LandeZaMessageBoxButton.OK,
+                                                   LandeZaMessageBoxImage.Warning);
+                Settings.Default.PrefsICCDisplay = (int)ImageICCProfile.sRGB;
+            }
+        }
+
+        public bool CheckDisplayIccProfile()
+        {
+            string file;
+            return (GetDisplayIccProfileFile(out file) && !string.IsNullOrEmpty(file) && (IsDisplayProfileValid(file)));
+        }
+
+        /// <summary>
+        /// The check reuses the last result when the path and its UTC write time both match the
+        /// last check, so a replaced file is validated again. The lock keeps the cached path, time
+        /// and result consistent with each other.
+        /// </summary>
+        public bool IsDisplayProfileValid(string file)
+        {
+            lock (locker)
+            {
+                bool sameProfileForValidation = !string.IsNullOrEmpty(lastCheckedProfilePath) && lastCheckedProfilePath == file;
+                bool sameProfileIsChecked = sameProfileForValidation && File.Exists(file) && File.GetLastWriteTimeUtc(file) == lastCheckedProfileModificationDateUTC;
+                if (!sameProfileForValidation || !sameProfileIsChecked)
+                {
+                    using (var testIccProfile = new ColorSpace(file))
+                    {
+                        // A profile counts as usable only if it parses and can convert to Adobe
+                        // RGB.
+                        lastCheckedProfileIsValid = testIccProfile.IsValid && testIccProfile.CanTransform(ColorSpace.AdobeRGBColorSpace);
+                        lastCheckedProfilePath = file;
+                        lastCheckedProfileModificationDateUTC = File.GetLastWriteTimeUtc(file);
+                    }
+                }
+
+                return lastCheckedProfileIsValid;
+            }
+        }
+
+        private bool GetDisplayIccProfileFile(out string iccFile)
+        {
+            iccFile = null;
+            // A null handle asks for the device context of the whole screen, whose profile stands
+            // for the monitor.
+            var hWnd = new System.Runtime.InteropServices.HandleRef(null, IntPtr.Zero);
+
+            IntPtr hdc = Functions.GetDC(hWnd);
+            if (hdc == IntPtr.Zero)
+            {
+                return false;
+            }
+            try
+            {
+                // The capacity is in characters and is passed by reference; a longer path makes
+                // the call fail, which reads as no profile.
+                uint pcchProfile = 300;
+                var strProfile = new StringBuilder((int)pcchProfile);
+
+                if (!Functions.GetICMProfile(hdc, ref pcchProfile, strProfile))
+                {
+                    return false;
+                }
+                iccFile = strProfile.ToString();
+                return true;
+            }
+            finally
+            {
+                // Runs on every exit after a context was obtained, including the failure return,
+                // so it is always released.
+                Functions.ReleaseDC(IntPtr.Zero, hdc);
+            }
+        }
+
+    }
+}

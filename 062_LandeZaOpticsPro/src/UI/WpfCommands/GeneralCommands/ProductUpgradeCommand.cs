@@ -1,0 +1,54 @@
+using LandeZa.OpticsPro.Activation.Interfaces;
+using LandeZa.OpticsPro.Activation.UI;
+using LandeZa.OpticsPro.Properties;
+using LandeZa.OpticsPro.UI.Dialogs;
+using PelveNex.Extensibility.Attributes;
+using PelveNex.UI;
+using PelveNex.UI.Commands;
+using System.Windows;
+using System.Windows.Input;
+using LandeZaActivation;
+using PostSharp.Aspects;
+using PelveNex.Logger.Extension;
+using PelveNex.Logger.Extension.Aspects;
+
+namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
+{
+    [ExportModuleType("ProductUpgradeCommand", typeof(BaseCommand))]
+    public class ProductUpgradeCommand : GeneralCommand
+    {
+        #region Overrides
+
+        protected override void CanExecuteRoutedEvent(object sender, CanExecuteRoutedEventArgs e)
+        {
+            var oproFeature = e.Parameter as IOpticsProFeature;
+            if (oproFeature != null)
+            {
+                e.CanExecute = !oproFeature.IsClockInvalid && oproFeature.Edition == OpticsProEdition.Standard;
+            }
+            else
+            {
+                var ffpFeature = e.Parameter as IFilmPack3Feature;
+                if (ffpFeature != null)
+                {
+                    e.CanExecute = !ffpFeature.IsClockInvalid && ffpFeature.IsActivated && ffpFeature.Edition == FilmPack3Edition.Essential;
+                }
+                else
+                {
+                    e.CanExecute = false;
+                }
+            }
+        }
+
+        protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
+        {
+            var activableFeature = e.Parameter as IActivableFeature;
+            if (activableFeature != null)
+            {
+                activableFeature.ShowActivationDialog(System.Windows.Application.Current.MainWindow);
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,39 @@
+using Solvanex.UI.Commands;
+using PelveNex.Extensibility.Attributes;
+using System.Windows.Input;
+using PelveNex.Extensibility;
+using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.Commands;
+using System.ComponentModel.Composition;
+
+namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
+{
+  /// <summary>
+  /// Exported both as a command and as a shared module, so the same instance is reachable through
+  /// either contract.
+  /// </summary>
+  [ExportModuleType("RedoCommand", typeof (IBaseCommand)), ExportModuleType("RedoCommand", typeof (ISharedModule)), PartCreationPolicy(CreationPolicy.Shared)]
+  public class RedoCommand : MainCommand
+  {
+    /// <summary>
+    /// Resolved from the service locator when the instance is built rather than injected, so the
+    /// service must already be registered by then.
+    /// </summary>
+    private readonly ICustomizeContextService customizeContextService = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<ICustomizeContextService>((string) null);
+
+    public RedoCommand()
+      : base(Key.Y, ModifierKeys.Control)
+    {
+    }
+
+    protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
+    {
+      this.customizeContextService.Redo();
+    }
+
+    protected override void CanExecuteRoutedEvent(object sender, CanExecuteRoutedEventArgs e)
+    {
+      e.CanExecute = this.customizeContextService.CanRedo;
+    }
+  }
+}

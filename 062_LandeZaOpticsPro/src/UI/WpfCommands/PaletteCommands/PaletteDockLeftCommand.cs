@@ -1,0 +1,39 @@
+using System.Windows.Controls;
+using System.Windows.Input;
+using Solvanex.UI.Commands;
+using PelveNex.Extensibility.Attributes;
+using System.ComponentModel.Composition;
+using LandeZa.OpticsPro.UI.FineTune.Palettes;
+
+namespace LandeZa.OpticsPro.UI.WpfCommands.PaletteCommands
+{
+    /// <summary>
+    /// Class PaletteDockLeftCommand.
+    /// </summary>
+    [ExportModuleType("PaletteDockLeftCommand", typeof(BaseCommand))]
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class PaletteDockLeftCommand : PaletteCommand
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="PaletteDockLeftCommand" /> class.
+        /// </summary>
+        public PaletteDockLeftCommand()
+        {
+        }
+
+        /// <summary>
+        /// The side is set before clearing Floating, so the palette docks straight onto the left
+        /// site.
+        /// </summary>
+        protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
+        {
+            Palette palette = e.Parameter as Palette;
+            if (palette != null)
+            {
+                palette.DockSite = Dock.Left;
+                palette.Floating = false;
+                palette.ForceDockSiteVisible();
+            }
+        }
+    }
+}

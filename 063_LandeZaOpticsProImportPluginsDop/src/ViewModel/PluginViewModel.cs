@@ -1,0 +1,35 @@
+using PelveNex.ViewModel;
+
+namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.ViewModel
+{
+	/// <summary>
+	/// ViewModel for contributions
+	/// </summary>
+	internal class PluginViewModel : ViewModelBase
+	{
+		/// <summary>
+		/// One list view model per plugin view model; the property always returns this same
+		/// instance.
+		/// </summary>
+		private readonly DopProjectsListViewModel dopProjectsListViewModel = new DopProjectsListViewModel();
+
+		/// <summary>
+		/// Constructor
+		/// </summary>
+		public PluginViewModel()
+		{
+
+		}
+
+		/// <summary>
+		/// Projects list
+		/// </summary>
+		public DopProjectsListViewModel ProjectsListViewModel
+		{
+			get
+			{
+				return dopProjectsListViewModel;
+			}
+		}
+	}
+}

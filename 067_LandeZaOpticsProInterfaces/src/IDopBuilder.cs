@@ -1,0 +1,12 @@
+namespace LandeZa.OpticsPro.Interfaces
+{
+    using PelveNex.Extensibility;
+
+    /// <summary>
+    /// Prefix identifies the builder.
+    /// </summary>
+    public interface IDopBuilder
+    {
+        string Prefix { get; }
+    }
+}

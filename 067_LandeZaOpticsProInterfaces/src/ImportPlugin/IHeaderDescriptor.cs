@@ -1,0 +1,9 @@
+namespace LandeZa.OpticsPro.Interfaces.ImportPlugin {
+    /// <summary>
+    /// Names a plugin header and the command it offers.
+    /// </summary>
+    public interface IHeaderDescriptor {
+        string DisplayName { get; }
+        IHeaderCommandDescriptor CommandDescriptor { get; }
+    }
+}

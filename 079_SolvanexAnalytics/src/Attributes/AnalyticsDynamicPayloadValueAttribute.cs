@@ -1,0 +1,65 @@
+using System;
+using PostSharp.Aspects;
+using PostSharp.Aspects.Dependencies;
+using PostSharp.Reflection;
+
+namespace Solvanex.Analytics.Attributes
+{
+    /// <summary>
+    /// Field- or property-level half of AnalyticsDynamicPayloadAttribute; ordered after
+    /// AnalyticsObjectAttribute so the target already implements IAnalyticsObject when the getter
+    /// is registered.
+    /// </summary>
+    [Serializable]
+    [AspectTypeDependency(AspectDependencyAction.Order, AspectDependencyPosition.After, typeof(AnalyticsObjectAttribute), Target = AspectDependencyTarget.Type)]
+    public class AnalyticsDynamicPayloadValueAttribute : LocationLevelAspect, IInstanceScopedAspect
+    {
+        private readonly string key;
+
+        private readonly string path;
+        private readonly Type converter;
+        private readonly object converterParameter;
+
+        private LocationInfo internalLocationInfo;
+
+        public AnalyticsDynamicPayloadValueAttribute(string key, string path, Type converter, object converterParameter)
+        {
+            if (string.IsNullOrEmpty(key))
+            {
+                throw new ArgumentNullException("key");
+            }
+
+            this.key = key;
+            this.path = path;
+            this.converter = converter;
+            this.converterParameter = converterParameter;
+        }
+
+        public override void RuntimeInitialize(LocationInfo locationInfo)
+        {
+            base.RuntimeInitialize(locationInfo);
+
+            // Kept so each per-instance getter can read this field or property from its own
+            // object.
+            internalLocationInfo = locationInfo;
+        }
+
+        public object CreateInstance(AdviceArgs adviceArgs)
+        {
+            var currentInstance = adviceArgs.Instance;
+
+            // Registration happens here, once per target instance, because only CreateInstance
+            // sees the instance.
+            var getterObject = new GetterObject(internalLocationInfo, currentInstance, path, converter, converterParameter);
+
+            AnalyticsObjectAttribute.RegisterDynamicPayload(currentInstance, key, getterObject.GetValue);
+
+            // The clone is the per-instance aspect; registration above is its only effect.
+            return MemberwiseClone();
+        }
+
+        public void RuntimeInitializeInstance()
+        {
+        }
+    }
+}

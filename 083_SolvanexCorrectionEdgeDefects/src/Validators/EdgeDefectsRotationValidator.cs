@@ -1,0 +1,70 @@
+using LandeZa.OpticsPro.Interfaces;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
+using PelveNex.Extensibility;
+using System.ComponentModel.Composition;
+using PelveNex.CorrectionEngine.Settings.Helpers;
+using PelveNex.UI;
+
+namespace Solvanex.Correction.EdgeDefects.Validators
+{
+  /// <summary>
+  /// For RAW items, turns a fixed side into the side it becomes after the item's rotation.
+  /// </summary>
+  [PartCreationPolicy(CreationPolicy.Shared)]
+  public class EdgeDefectsRotationValidator : ICorrectionSettingsValidator, ISharedModule
+  {
+    public ValidatorCompatibility Compatibility
+    {
+      get
+      {
+        return ValidatorCompatibility.RAW;
+      }
+    }
+
+    public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
+    {
+      ISolvanexItem solvanexItem = data as ISolvanexItem;
+      if (solvanexItem == null)
+        return;
+      ICorrectionParameter correctionParameter1 = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => (object) c.Active));
+      // Leaves settings alone when the effect is off or has no value.
+      if (!correctionParameter1.HasValue || !(bool) correctionParameter1.GetValue())
+        return;
+      ICorrectionParameter correctionParameter2 = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => (object) c.Position));
+      EdgeDefectsPosition defectsPosition = (EdgeDefectsPosition)correctionParameter2.GetValue();
+      // Random and None have no side to rotate.
+      if (defectsPosition == EdgeDefectsPosition.Random || defectsPosition == EdgeDefectsPosition.None)
+        return;
+      correctionParameter2.SetValue((object) this.GetRotatedPosition(solvanexItem, defectsPosition), true);
+    }
+
+    private EdgeDefectsPosition GetRotatedPosition(ISolvanexItem solvanexItem, EdgeDefectsPosition position)
+    {
+      if (solvanexItem == null)
+        return position;
+      // The switch assumes Bottom, Left, Top and Right are 0 to 3 or 1 to 4 in cyclic order. For
+      // example, 90 degrees moves value 2 to (2 + 3) % 4 = 1.
+      int num = (int) position;
+      switch (RotationHelper.Instance.ComputeItemRotationInDegrees(solvanexItem))
+      {
+        case -270:
+        case 90:
+          num = (num + 3) % 4;
+          break;
+        case -180:
+        case 180:
+          num = (num + 2) % 4;
+          break;
+        case -90:
+        case 270:
+          num = (num + 1) % 4;
+          break;
+      }
+      // A result of 0 is mapped to Bottom, so a side value of 4 wraps back to Bottom. Angles not
+      // listed keep the position as it is.
+      if (num == 0)
+        return EdgeDefectsPosition.Bottom;
+      return (EdgeDefectsPosition) num;
+    }
+  }
+}

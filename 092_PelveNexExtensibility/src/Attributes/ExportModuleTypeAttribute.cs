@@ -1,0 +1,23 @@
+namespace PelveNex.Extensibility.Attributes
+{
+    using System;
+    using System.ComponentModel.Composition;
+
+    [Serializable]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = true,Inherited=true)]
+    public sealed class ExportModuleTypeAttribute : InheritedExportAttribute
+    {
+        public ExportModuleTypeAttribute()
+        {
+            // Empty.
+        }
+
+        public ExportModuleTypeAttribute(string contractName)
+            : base(contractName)
+        { }
+
+        public ExportModuleTypeAttribute(string contractName, Type contractType)
+            : base(contractName, contractType)
+        { }
+    }
+}

@@ -1,0 +1,15 @@
+using LandeZa.OpticsPro.Interfaces.OpticsProject;
+using PelveNex.Data;
+using PelveNex.UI.Interfaces;
+using PelveNex.UI.Mvvm;
+
+namespace Solvanex.Correction.Common.Interfaces
+{
+    /// <summary>
+    /// Palette that exposes the preview tool's view model.
+    /// </summary>
+    public interface ICorrectionToolPalette
+    {
+        PreviewToolViewModel PreviewToolViewModel { get; }
+    }
+}
