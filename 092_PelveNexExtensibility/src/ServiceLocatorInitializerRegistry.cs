@@ -82,7 +82,7 @@ namespace PelveNex.Extensibility
         {
             try
             {
-                var catalog = new AssemblyCatalog(assembly);
+                var catalog = new DelayedExportCatalog(new AssemblyCatalog(assembly), DelayedExportCatalog.GetLoadableTypes(assembly));
 
                 this.RegisterCatalog(catalog);
             }
@@ -105,7 +105,7 @@ namespace PelveNex.Extensibility
         {
             try
             {
-                var catalog = new TypeCatalog(type);
+                var catalog = new DelayedExportCatalog(new TypeCatalog(type), new[] { type });
 
                 this.RegisterCatalog(catalog);
             }

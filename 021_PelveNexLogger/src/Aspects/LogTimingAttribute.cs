@@ -29,6 +29,15 @@ namespace PelveNex.Logger.Aspects
             this.loggerName = loggerName;
             this.level = level;
         }
+
+        /// <summary>
+        /// constructor for the "Timing" logger
+        /// </summary>
+        /// <param name="level">log level</param>
+        public LogTimingAttribute(LogLevel level = LogLevel.Debug)
+            : this("Timing", level)
+        {
+        }
         #endregion
 
 

@@ -12,6 +12,17 @@ namespace PelveNex.Extensibility.Attributes
             // Empty.
         }
 
+        public ExportModuleTypeAttribute(ModuleAccessType accessType)
+        {
+            this.AccessType = accessType;
+        }
+
+        public ExportModuleTypeAttribute(Type contractType)
+            : base(contractType)
+        { }
+
+        public ModuleAccessType AccessType { get; private set; }
+
         public ExportModuleTypeAttribute(string contractName)
             : base(contractName)
         { }

@@ -27,6 +27,8 @@ namespace PelveNex.Extensibility.Catalog
             {
                 this.catalog = new AssemblyCatalog(assembly);
             }
+
+            this.catalog = new DelayedExportCatalog(this.catalog, DelayedExportCatalog.GetLoadableTypes(assembly));
         }
 
         public CachedCatalog(string assemblyPath)

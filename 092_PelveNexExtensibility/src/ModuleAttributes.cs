@@ -1,0 +1,28 @@
+namespace PelveNex.Extensibility
+{
+    using System;
+
+    /// <summary>
+    /// Marks a module interface whose implementations are shared by every caller.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = false, Inherited = true)]
+    public sealed class SharedAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Marks a class whose attributes are inherited by the classes that derive from it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = false, Inherited = true)]
+    public sealed class HasInheritedAttributeAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// Marks a module that the program runs as a service.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = false, Inherited = true)]
+    public sealed class ServiceAttribute : Attribute
+    {
+    }
+}
