@@ -8,7 +8,7 @@ namespace Solvanex.Preview.Interfaces
     /// </summary>
     public interface IPreviewSource
     {
-        ISolvanexUri Uri { get; }
+        IDopUri Uri { get; }
 
         IProfile Profile { get; }
     }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows.Media;
+using PelveNex.Uri;
 
 namespace LandeZa.OpticsPro.Interfaces
 {

@@ -20,8 +20,8 @@ namespace Solvanex.Preview.Interfaces.Caches
 
         int Count { get; }
 
-        ICachedImage GetImage(ISolvanexUri uri);
+        ICachedImage GetImage(IDopUri uri);
 
-        void ReleaseImage(ISolvanexUri uri);
+        void ReleaseImage(IDopUri uri);
     }
 }

@@ -13,6 +13,6 @@ namespace Solvanex.Preview.Interfaces.Factories
         /// <summary>
         /// Builds an engine agent for one image uri and calibration profile.
         /// </summary>
-        IAgent Create(ISolvanexUri imageUri, IProfile profile);
+        IAgent Create(IDopUri imageUri, IProfile profile);
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using LandeZa.OpticsPro.DopCommon;
+using PelveNex.Uri;
 using LandeZa.OpticsPro.ImportPlugins.DopProjects.UI;
 using LandeZa.OpticsPro.ImportPlugins.DopProjects.ViewModel;
 using LandeZa.OpticsPro.Interfaces;

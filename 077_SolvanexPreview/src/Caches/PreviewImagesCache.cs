@@ -22,7 +22,7 @@ namespace Solvanex.Preview.Caches
     {
         #region Private fields
 
-        private readonly Dictionary<ISolvanexUri, CachedImage> imagesCache = new Dictionary<ISolvanexUri, CachedImage>();
+        private readonly Dictionary<IDopUri, CachedImage> imagesCache = new Dictionary<IDopUri, CachedImage>();
 
         #endregion
 
@@ -32,7 +32,7 @@ namespace Solvanex.Preview.Caches
         {
             #region Private fields
 
-            private readonly ISolvanexUri imageUri;
+            private readonly IDopUri imageUri;
 
             private int refCount = 0;
 
@@ -52,7 +52,7 @@ namespace Solvanex.Preview.Caches
 
             #region Constructor / destructor
 
-            public CachedImage(ISolvanexUri imageUri)
+            public CachedImage(IDopUri imageUri)
             {
                 Log.Helper.Caching().Trace("CachedImage '{0}' CREATE", imageUri.ToWindowsPath());
 
@@ -230,7 +230,7 @@ namespace Solvanex.Preview.Caches
             }
         }
 
-        public ICachedImage GetImage(ISolvanexUri imageUri)
+        public ICachedImage GetImage(IDopUri imageUri)
         {
             if (imageUri == null)
             {
@@ -269,7 +269,7 @@ namespace Solvanex.Preview.Caches
             return cachedImage;
         }
 
-        public void ReleaseImage(ISolvanexUri imageUri)
+        public void ReleaseImage(IDopUri imageUri)
         {
             if (imageUri == null)
             {

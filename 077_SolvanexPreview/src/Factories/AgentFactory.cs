@@ -56,7 +56,7 @@ namespace Solvanex.Preview.Factories
         /// <param name="profile">The associated profile.</param>
         /// <returns>The newly created IAgent.</returns>
         /// <exception cref="ArgumentNullException">imageUri</exception>
-        public IAgent Create(ISolvanexUri imageUri, IProfile profile)
+        public IAgent Create(IDopUri imageUri, IProfile profile)
         {
             if (imageUri == null)
             {

@@ -48,7 +48,7 @@ namespace Solvanex.Preview.Factories
         {
             // The source mode is put into the URI query, so the same file opened in different
             // modes gives different URIs. Source equality is still by reference, though.
-            ISolvanexUri solvanexUri = new SolvanexUri("doppreviewimagecache", filePath, new SolvanexUriQuery("mode", mode.ToString()));
+            IDopUri solvanexUri = new DopUri("doppreviewimagecache", filePath, new DopUriQuery("mode", mode.ToString()));
             // cafId is passed through unchecked and may be null.
             return new PreviewSource(this.profilesCache, solvanexUri, cafId);
         }

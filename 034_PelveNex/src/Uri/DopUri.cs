@@ -1,4 +1,4 @@
-namespace LandeZa.OpticsPro.DopCommon
+namespace PelveNex.Uri
 {
     using System;
     using System.Collections.Generic;
@@ -8,12 +8,11 @@ namespace LandeZa.OpticsPro.DopCommon
     using System.Web;
 
     using PelveNex.Interop;
-    using LandeZa.OpticsPro.Interfaces;
 
     /// <summary>
     /// Utility class to build LANDEZA Uri
     /// </summary>
-    public class DopUri : IDopUri
+    public partial class DopUri : IDopUri
     {
         /// <summary>
         /// symbol for localhost

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace LandeZa.OpticsPro.Interfaces
+namespace PelveNex.Uri
 {
 	public interface IDopUri
 	{

@@ -1,9 +1,8 @@
-namespace LandeZa.OpticsPro.DopCommon
+namespace PelveNex.Uri
 {
     using System;
     using System.Web;
 
-    using LandeZa.OpticsPro.Interfaces;
 
     /// <summary>
     /// Represent a uri query value
