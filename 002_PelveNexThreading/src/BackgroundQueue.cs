@@ -18,6 +18,17 @@ namespace PelveNex.Threading
             blockingCollection = new BlockingCollection<IWorkItem<TItem>>();
         }
 
+        /// <summary>
+        /// One worker on the thread pool, so items run one at a time in the order they were added.
+        /// </summary>
+        public BackgroundQueue(Action<IWorkItem<TItem>> action) : this(action, new ThreadPoolThreadProvider())
+        {
+        }
+
+        public BackgroundQueue(Action<IWorkItem<TItem>> action, IThreadProvider threadProvider) : this(action, threadProvider, 1)
+        {
+        }
+
         protected override void ProcessQueue()
         {
             try

@@ -3,37 +3,39 @@ using System.Threading;
 
 namespace PelveNex.Threading
 {
-	public abstract class BackgroundQueueBase
+	public abstract partial class BackgroundQueueBase<TItem>
 	{
 		#region Fields
-		private static int globalQueueId;
+		// globalQueueId, threadProvider, threadController, the counters and the constructor are built
+		// once, in BackgroundQueueBase.cs (its thread controller keeps the counts and the maximum).
+		//private static int globalQueueId;
 		protected readonly int QueueId;
-		private readonly IThreadProvider threadProvider;
-		private readonly ThreadController threadController;
-		private readonly uint maxConcurrentThreads;
-		/// <summary>
-		/// Derived queues update these counters; readers get the raw field with no lock, so writers
-		/// should use Interlocked to keep them exact.
-		/// </summary>
-		protected int InProcessJobCount;
-		protected int InProcessOrAwaitingJobCount;
+		//private readonly IThreadProvider threadProvider;
+		//private readonly ThreadController threadController;
+		//private readonly uint maxConcurrentThreads;
+		///// <summary>
+		///// Derived queues update these counters; readers get the raw field with no lock, so writers
+		///// should use Interlocked to keep them exact.
+		///// </summary>
+		//protected int InProcessJobCount;
+		//protected int InProcessOrAwaitingJobCount;
 		#endregion
 
 		#region Ctor
-		protected BackgroundQueueBase(IThreadProvider threadProvider, uint maxConcurrentThreads)
-		{
-			if (threadProvider == null)
-			{
-				throw new ArgumentNullException("threadProvider");
-			}
+		//protected BackgroundQueueBase(IThreadProvider threadProvider, uint maxConcurrentThreads)
+		//{
+		//	if (threadProvider == null)
+		//	{
+		//		throw new ArgumentNullException("threadProvider");
+		//	}
 
-			this.QueueId = GetQueueId();
-			this.threadProvider = threadProvider;
-			// The controller is handed this.ProcessQueue while the constructor still runs, so
-			// ProcessQueue must not rely on fields a derived constructor has yet to set.
-			this.threadController = new ThreadController(this, this.ProcessQueue);
-			this.maxConcurrentThreads = maxConcurrentThreads;
-		}
+		//	this.QueueId = GetQueueId();
+		//	this.threadProvider = threadProvider;
+		//	// The controller is handed this.ProcessQueue while the constructor still runs, so
+		//	// ProcessQueue must not rely on fields a derived constructor has yet to set.
+		//	this.threadController = new ThreadController(this, this.ProcessQueue);
+		//	this.maxConcurrentThreads = maxConcurrentThreads;
+		//}
 		#endregion
 
 		#region Properties
@@ -42,7 +44,7 @@ namespace PelveNex.Threading
 		{
 			get
 			{
-				return this.InProcessJobCount;
+				return this.threadController.JobsInProcess;
 			}
 		}
 
@@ -50,23 +52,23 @@ namespace PelveNex.Threading
 		{
 			get
 			{
-				return this.InProcessOrAwaitingJobCount;
+				return this.threadController.JobsInProcessOrAwaiting;
 			}
 		}
 
-		public uint MaxConcurrentThreads
-		{
-			get
-			{
-				return this.maxConcurrentThreads;
-			}
-		}
+		//public uint MaxConcurrentThreads
+		//{
+		//	get
+		//	{
+		//		return this.maxConcurrentThreads;
+		//	}
+		//}
 
 		internal ThreadController ThreadController
 		{
 			get
 			{
-				return this.threadController;
+				return (ThreadController)this.threadController;
 			}
 		}
 
@@ -89,6 +91,6 @@ namespace PelveNex.Threading
 		}
 		#endregion
 
-		protected abstract void ProcessQueue();
+		//protected abstract void ProcessQueue();
 	}
 }

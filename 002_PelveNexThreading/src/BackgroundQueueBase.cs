@@ -12,7 +12,7 @@ namespace PelveNex.Threading
     /// Keeps one work item per distinct TItem key in items and tracks counts through the thread
     /// controller, so repeated adds of the same item coalesce into request counts.
     /// </summary>
-    public abstract class BackgroundQueueBase<TItem> : IBackgroundQueue<TItem>
+    public abstract partial class BackgroundQueueBase<TItem> : IBackgroundQueue<TItem>
     {
         #region IBackgroundQueue
 
@@ -205,6 +205,7 @@ namespace PelveNex.Threading
 
             lockHelper = new ReaderWriterLockSlimHelper();
 
+            QueueId = GetQueueId();
             queueName = GetDefaultQueueName();
         }
 
@@ -367,10 +368,10 @@ namespace PelveNex.Threading
 
         #region Private Members
 
-        private static string GetDefaultQueueName()
+        private string GetDefaultQueueName()
         {
             // Produces "1", "2", ... across all queues in the process, whatever their TItem.
-            return Interlocked.Increment(ref globalQueueId).ToString();
+            return QueueId.ToString();
         }
 
         #endregion

@@ -20,6 +20,14 @@ namespace PelveNex.Threading
             semaphore = new SemaphoreSlim(0);
         }
 
+        /// <summary>
+        /// One worker, so items run one at a time in priority order.
+        /// </summary>
+        public PrioritizedBackgroundQueue(Action<IWorkItem<TItem>> processingAction, IThreadProvider threadProvider)
+            : this(processingAction, threadProvider, 1)
+        {
+        }
+
         #endregion
 
         #region Private Members
