@@ -49,7 +49,12 @@ namespace System.Lua.Serialization
             Literal,
             Class,
             Array,
-            Dictionnary
+            Dictionnary,
+
+            // Named by 074's CorrectionSettings as Instance | Table: a class instance written
+            // as a Lua table of its properties, i.e. the same handling as Class.
+            Instance = Class,
+            Table = Class
         }
     }
 }
