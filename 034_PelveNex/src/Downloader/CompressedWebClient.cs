@@ -3,6 +3,8 @@ using System.Net;
 
 namespace PelveNex.Downloader
 {
+    using Uri = System.Uri; // PelveNex.Uri (a namespace) would hide System.Uri here
+
     public class CompressedWebClient : WebClient
     {
         protected override WebRequest GetWebRequest(Uri address)

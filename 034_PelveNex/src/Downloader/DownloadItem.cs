@@ -9,6 +9,8 @@ using System.Net;
 
 namespace PelveNex.Downloader
 {
+    using Uri = System.Uri; // PelveNex.Uri (a namespace) would hide System.Uri here
+
     internal class DownloadItem : IDownloadItem
     {
         /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using PelveNex.DataBinding;
+using PelveNex.DataBinding.Extensions;
 
 namespace PelveNex.Downloader
 {

@@ -8,6 +8,8 @@ using System.Net;
 
 namespace PelveNex.Downloader
 {
+    using Uri = System.Uri; // PelveNex.Uri (a namespace) would hide System.Uri here
+
     public class FileDownloader : SingletonProviderBase<FileDownloader>, IFileDownloader
     {
         Uri[] downloadUris;

@@ -13,6 +13,8 @@ using System.Threading;
 
 namespace PelveNex.Downloader
 {
+    using Uri = System.Uri; // PelveNex.Uri (a namespace) would hide System.Uri here
+
     /// <summary>
     /// One-shot downloader: Download may be called once, and Cancel only after that and only once.
     /// Files pass through a background queue one at a time on a single shared WebClient.

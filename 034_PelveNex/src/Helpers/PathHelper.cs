@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 
 namespace PelveNex.Helpers
 {
+    using Uri = System.Uri; // PelveNex.Uri (a namespace) would hide System.Uri here
+
     public static class PathHelper
     {
         public static readonly char[] PathSeparators = {Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar};

@@ -1,4 +1,4 @@
-using LandeZaFramework.ViewModel;
+// using LandeZaFramework.ViewModel; (no part defines it and nothing here uses it)
 using System;
 using System.Text;
 using System.Text.RegularExpressions;

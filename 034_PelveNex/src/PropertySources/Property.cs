@@ -135,7 +135,7 @@ namespace PelveNex.PropertySources
 				// like a single bool.
 				ty = ((Array)data).GetValue(0).GetType();
 			}
-			switch (Type.GetTypeCode(ty))
+			switch (System.Type.GetTypeCode(ty))
 			{
 				case TypeCode.Byte:
 					return PropertyType.UnsignedChar;

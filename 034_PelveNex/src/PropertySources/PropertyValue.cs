@@ -1,5 +1,5 @@
 using System;
-using LandeZa.Common.ExtensionToolbox;
+// using LandeZa.Common.ExtensionToolbox; (no part defines it and nothing here uses it)
 using System.Text;
 
 namespace PelveNex.PropertySources
