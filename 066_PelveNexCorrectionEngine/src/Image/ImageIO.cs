@@ -1,8 +1,8 @@
 using System;
 using PelveNex.Extensibility;
-using PelveNex.CorrectionEngine.Runtime;
+using PelveNex.CorrectionEngine.Interfaces.Image;
 
-namespace PelveNex.CorrectionEngine.Images
+namespace PelveNex.CorrectionEngine.Image
 {
 	public partial class ImageIO : SingletonProviderBase<ImageIO>
 	{

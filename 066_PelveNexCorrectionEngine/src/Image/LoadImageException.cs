@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace PelveNex.CorrectionEngine.Images
+namespace PelveNex.CorrectionEngine.Image
 {
     /// <summary>
     /// The protected constructor lets the exception be deserialized, as Serializable requires.

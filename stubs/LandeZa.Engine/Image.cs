@@ -1,0 +1,74 @@
+// Stand-in for the native LandeZa image engine (LandeZa::Image): it holds the pixels of a decoded
+// file as 8-bit interleaved RGB, as read by System.Drawing. No correction is applied.
+namespace LandeZa
+{
+    using System;
+    using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.Runtime.InteropServices;
+
+    public sealed class Image : IDisposable
+    {
+        public Image(uint width, uint height, byte[] rgb, Exif exif)
+        {
+            Width = width;
+            Height = height;
+            Pixels = rgb;
+            Exif = exif;
+        }
+
+        public uint Width { get; private set; }
+
+        public uint Height { get; private set; }
+
+        /// <summary>Interleaved RGB, 3 bytes per pixel, rows top to bottom.</summary>
+        public byte[] Pixels { get; private set; }
+
+        public Exif Exif { get; set; }
+
+        /// <summary>Decodes a file with System.Drawing and reads its EXIF.</summary>
+        public static Image Load(string path, bool loadExif)
+        {
+            using (var bitmap = new Bitmap(path))
+            {
+                int w = bitmap.Width, h = bitmap.Height;
+                var rgb = new byte[w * h * 3];
+                var data = bitmap.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+                try
+                {
+                    var row = new byte[Math.Abs(data.Stride)];
+                    for (int y = 0; y < h; y++)
+                    {
+                        Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, row.Length);
+                        for (int x = 0; x < w; x++)
+                        {
+                            // GDI+ rows are BGR.
+                            rgb[(y * w + x) * 3] = row[x * 3 + 2];
+                            rgb[(y * w + x) * 3 + 1] = row[x * 3 + 1];
+                            rgb[(y * w + x) * 3 + 2] = row[x * 3];
+                        }
+                    }
+                }
+                finally
+                {
+                    bitmap.UnlockBits(data);
+                }
+
+                return new Image((uint)w, (uint)h, rgb, loadExif ? Exif.FromBitmap(bitmap) : new Exif());
+            }
+        }
+
+        public void GetPixel(uint x, uint y, out byte r, out byte g, out byte b)
+        {
+            long i = ((long)y * Width + x) * 3;
+            r = Pixels[i];
+            g = Pixels[i + 1];
+            b = Pixels[i + 2];
+        }
+
+        public void Dispose()
+        {
+            Pixels = null;
+        }
+    }
+}
