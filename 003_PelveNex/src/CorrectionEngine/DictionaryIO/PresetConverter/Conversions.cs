@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using PelveNex.Logger;
-using PelveNex.Logger.BuildStrategies;
 using PelveNex.Logger.Extension;
 using PelveNex.OpticsLab;
-using PelveNex.OpticsLab.UI.Extension;
+using PelveNex.CorrectionEngine.Metadata;
 using PelveNex.PropertySources;
 
 namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
@@ -1286,7 +1285,7 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
             // Only the two ICC raw renderings set the ICC custom mode. Every other type removes
             // the property.
             if (colorTypeString == "ICCRawLin" || colorTypeString == "ICCRawFid")
-                myTempPropertySource["Color.CustomMode"].Value = (int)ColorCustomModeType.ICCColor;
+                myTempPropertySource["Color.CustomMode"].Value = (int)ColorCustomModeType.ModeCustomICC;
             else if (Enumerable.Contains(myTempPropertySource.Names, "Color.CustomMode"))
             {
                 myTempPropertySource.Remove("Color.CustomMode");
