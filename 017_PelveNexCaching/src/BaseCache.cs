@@ -13,7 +13,7 @@ namespace PelveNex.Caching
     /// Common cache front end: it takes the locks, validates items on read, raises change events
     /// and runs collection. Subclasses supply only the raw storage operations.
     /// </summary>
-    public abstract class BaseCache<TK, TV, TOptions> : ICache<TK, TV>
+    public abstract class BaseCache<TK, TV, TOptions> : ICache<TK, TV>, IEnumerable<ICacheItem<TK, TV>>
         where TOptions : class, ICacheOptions<TK, TV>
     {
         private readonly ILockHelper lockHelper = new ReaderWriterLockSlimHelper();
