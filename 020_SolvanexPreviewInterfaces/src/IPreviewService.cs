@@ -1,8 +1,5 @@
 namespace Solvanex.Preview.Interfaces
 {
-    using LandeZa.Common.Extensibility;
-    using LandeZa.OpticsPro.Extensibility;
-
     using Solvanex.Preview.Interfaces.Scheduler;
 
     using PelveNex.Extensibility;

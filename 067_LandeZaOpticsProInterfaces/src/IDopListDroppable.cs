@@ -7,7 +7,7 @@ namespace LandeZa.OpticsPro.Interfaces
 	/// Accept drop of IDopItems of any type.
 	/// e.g. folder, project...
 	/// </summary>
-	public interface IDopListDroppable : IDopList2
+	public interface IDopListDroppable : IDopList
 	{
 		/// <summary>
 		/// Converts any IDataObject into IDropData

@@ -8,7 +8,7 @@ namespace LandeZa.OpticsPro.Interfaces
 	/// Accept list modifications.
 	/// e.g. folder, project...
 	/// </summary>
-	public interface IDopListEditable : IDopList2
+	public interface IDopListEditable : IDopList
 	{
 		/// <summary>
 		/// Delete file sources from quicklist.

@@ -7,7 +7,7 @@ namespace LandeZa.OpticsPro.Interfaces.MainWindow {
     /// Service giving access to the main window, its palettes and its layout.
     /// </summary>
     [ExportModuleType]
-    public interface IMainWindowService : IService {
+    public partial interface IMainWindowService : IService {
         event TopMostWindowChangedHandler TopMostWindowChanged;
         event ExternMouseWheelHandler ExternMouseWheel;
         bool HasVisiblePalettes { get; }

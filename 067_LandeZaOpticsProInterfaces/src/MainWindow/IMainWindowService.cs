@@ -8,7 +8,7 @@ namespace LandeZa.OpticsPro.Interfaces.MainWindow
     /// <summary>
     /// Service to acces to the Interface
     /// </summary>
-    public interface IMainWindowService
+    public partial interface IMainWindowService
     {
         /// <summary>
         /// Property to get or set the user interface language

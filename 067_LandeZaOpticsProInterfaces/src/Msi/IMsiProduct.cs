@@ -1,6 +1,6 @@
 namespace LandeZa.OpticsPro.Interfaces.Msi {
     using System;
-    using PelveNex.Interop.Msi;
+    using static PelveNex.Interop.Msi;
 
     /// <summary>
     /// Installed product that can be uninstalled and queried for its state.

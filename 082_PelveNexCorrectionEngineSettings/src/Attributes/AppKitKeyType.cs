@@ -6,6 +6,17 @@ namespace PelveNex.CorrectionEngine.Settings.Attributes
     public enum AppKitKeyType
     {
         Setting,
-        FeedbackSetting
+        FeedbackSetting,
+
+        // The other names the correction parts give these two groups: values read back from the
+        // engine are feedback, an optional key is a setting; Internal keys belong to neither group.
+        Feedback = FeedbackSetting,
+        FeedBack = FeedbackSetting,
+        OUTPUT_FEEDBACK = FeedbackSetting,
+        Output = FeedbackSetting,
+        AutoOutput = FeedbackSetting,
+        Protected = FeedbackSetting,
+        Optional = Setting,
+        Internal
     }
 }

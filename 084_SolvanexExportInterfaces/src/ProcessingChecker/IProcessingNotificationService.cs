@@ -1,4 +1,4 @@
-using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 
