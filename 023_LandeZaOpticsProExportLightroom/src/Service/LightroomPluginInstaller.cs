@@ -12,7 +12,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Service
     using PelveNex.Extensions;
     using PelveNex.Logger;
     using PelveNex.Logger.Extension;
-    using PelveNex.Interop.Msi;
+    using static PelveNex.Interop.Msi;
 
     using PostSharp.Patterns.Contracts;
 

@@ -96,7 +96,7 @@ namespace PelveNex.Helpers
                    .ToLowerInvariant();
         }
 
-        public static string RemoveTrailingSlashes(string path)
+        public static string RemoveTrailingSlashes(this string path)
         {
             if (string.IsNullOrEmpty(path))
             {

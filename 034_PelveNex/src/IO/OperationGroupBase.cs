@@ -46,29 +46,42 @@ namespace PelveNex.IO
         }
 
         /// <summary>
-        /// Null until Process ran; then whether every operation succeeded.
+        /// False until Process ran; then whether every operation succeeded.
         /// </summary>
-        public bool? Success { get; private set; }
+        public bool Success { get; private set; }
 
+        /// <summary>
+        /// Checks the operations; when the checks fail the group will not run, and the operations
+        /// that passed them are marked NotExecutedException.
+        /// </summary>
         public bool PreProcess()
         {
             var ok = PreProcessInternal();
             if (!ok)
             {
-                Success = false;
+                Skip();
             }
             return ok;
         }
 
         /// <summary>
-        /// Runs the operations; any left without a status are marked NotExecutedException.
+        /// Runs the operations; any left without a status are marked NotExecutedException, or with
+        /// the exception that stopped the run.
         /// </summary>
         public void Process()
         {
-            ProcessInternal();
+            Exception failure = null;
+            try
+            {
+                ProcessInternal();
+            }
+            catch (Exception ex)
+            {
+                failure = ex;
+            }
             foreach (var operation in operations.Where(x => !x.IsDone))
             {
-                operation.UpdateStatus(new NotExecutedException());
+                operation.UpdateStatus(failure ?? new NotExecutedException());
             }
 
             Success = operations.All(x => x.Error == null);
@@ -85,6 +98,19 @@ namespace PelveNex.IO
         public void CancelProcess()
         {
             Cancel();
+        }
+
+        /// <summary>
+        /// Marks the group failed without running it: operations without a status get error, or a
+        /// NotExecutedException.
+        /// </summary>
+        internal void Skip(Exception error = null)
+        {
+            foreach (var operation in operations.Where(x => !x.IsDone))
+            {
+                operation.UpdateStatus(error ?? new NotExecutedException());
+            }
+            Success = false;
         }
 
         protected internal abstract bool PreProcessInternal();

@@ -10,7 +10,7 @@ using PelveNex.Threading;
 
 namespace PelveNex.IO {
 	public class OperationGroupDelete : OperationGroupBase {
-		public enum DeleteMode { DeleteTrash, DeletePermanent }
+		public enum DeleteMode { DeleteTrash, DeletePermanent, DeleteFiles = DeleteTrash }
 
 		private readonly DeleteMode deleteMode;
 		private readonly ManualResetEvent resetEvent = new ManualResetEvent(false);
