@@ -21,5 +21,14 @@ namespace Solvanex.Analytics.Properties {
                 return ((bool)(this["UseMixPanelSandbox"]));
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://api.mixpanel.com/track")]
+        public string MixpanelTrackUrl {
+            get {
+                return ((string)(this["MixpanelTrackUrl"]));
+            }
+        }
     }
 }

@@ -67,6 +67,7 @@ namespace Solvanex.Analytics.Backends.Mixpanel
             // The client is fetched on every Start and cleared by Stop. TrackValues relies on
             // Start having run, and AnalyticsService starts backends only with consent.
             this.client = MixpanelClient.GetCurrentClient();
+            this.client.TrackUrl = Properties.Settings.Default.MixpanelTrackUrl;
 
             Log.Helper.Analytics().Info("Starting MIXPANEL analytics backend");
         }

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests reach the internal service, backends and settings.
+[assembly: InternalsVisibleTo("Dop.Analytics.Tests")]
