@@ -31,12 +31,12 @@ namespace PelveNex.Helpers
         /// <summary>
         /// True when the two values are at most epsilon apart.
         /// </summary>
-        public static bool IsEqualTo(double value1, double value2, double epsilon = DefaultEpsilon)
+        public static bool IsEqualTo(this double value1, double value2, double epsilon = DefaultEpsilon)
         {
             return Math.Abs(value1 - value2) <= epsilon;
         }
 
-        public static bool IsDifferentThan(double value1, double value2, double epsilon = DefaultEpsilon)
+        public static bool IsDifferentThan(this double value1, double value2, double epsilon = DefaultEpsilon)
         {
             return !IsEqualTo(value1, value2, epsilon);
         }

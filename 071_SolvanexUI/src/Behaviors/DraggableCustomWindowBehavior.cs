@@ -6,7 +6,6 @@ using System.Windows.Input;
 using PelveNex.Interop;
 using Solvanex.UI.TaskBar;
 using System.Windows.Forms;
-using Microsoft.Windows.Shell;
 using Point = System.Windows.Point;
 using MouseEventArgs = System.Windows.Input.MouseEventArgs;
 
@@ -222,7 +221,7 @@ namespace Solvanex.UI.Behaviors
 
                     bool show = false;
 
-                    var windowMargin = SystemParameters2.Current.WindowNonClientFrameThickness;
+                    var windowMargin = SystemParameters.WindowNonClientFrameThickness;
 
                     // The taskbar is revealed only when the pointer is on the same monitor as the
                     // taskbar.

@@ -128,7 +128,7 @@ namespace Solvanex.UI.Behaviors
                 // drag.
                 if (this.isMousePressed && this.mousePosition.IsDifferentThan(e.GetPosition(((IInputElement)sender)), 0.0001))
                 {
-                    PreviewQualityController.Mode = QualityMode.LowRender;
+                    PreviewQualityController.Mode = QualityMode.LowQuality;
                     // Unsubscribes after the first real move, so the quality mode is set once per
                     // drag.
                     this.track.PreviewMouseMove -= OnPreviewMouseMove;

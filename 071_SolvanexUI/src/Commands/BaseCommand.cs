@@ -5,20 +5,17 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using LandeZa.Common.IOC.Attributes;
 using LandeZa.OpticsPro.Interfaces.Commands;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.Extensibility.Services;
 using PelveNex.Logger.Extension;
-using PelveNex.Extensibility.Context;
 using PelveNex.Logger;
 // ReSharper disable AssignNullToNotNullAttribute
 
 namespace Solvanex.UI.Commands
 {
    [ExportModuleType]
-   [Inherited]
+   [HasInheritedAttribute]
    public abstract class BaseCommand : RoutedCommand, IBaseCommand
    {
       /// <summary>

@@ -18,7 +18,7 @@ namespace Solvanex.UI.Converters
                     return true;
                 case ShouldProcess.No:
                     return false;
-                case ShouldProcess.Partial:
+                case ShouldProcess.Maybe:
                     return null;
             }
 
@@ -29,7 +29,7 @@ namespace Solvanex.UI.Converters
         {
             var nullableBoolean = (bool?)value;
             // Null maps back to Partial.
-            return nullableBoolean.HasValue ? nullableBoolean.Value ? ShouldProcess.Yes : ShouldProcess.No : ShouldProcess.Partial;
+            return nullableBoolean.HasValue ? nullableBoolean.Value ? ShouldProcess.Yes : ShouldProcess.No : ShouldProcess.Maybe;
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Windows;
 using Solvanex.UI.Controls;
 using Solvanex.UI.Helpers;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using GalaSoft.MvvmLight.Messaging;
 using System.Collections.Generic;
 using System.Windows.Threading;
@@ -52,7 +53,7 @@ namespace Solvanex.UI.DialogBox
             var container = ButtonsItems.ItemContainerGenerator.ContainerFromItem(button);
             if (container != null)
             {
-                var actualButton = UIHelper.FindChild<System.Windows.Controls.Button>(container);
+                var actualButton = UIHelper.FindChild<System.Windows.Controls.Button>(container, null);
                 actualButton?.Focus();
             }
         }

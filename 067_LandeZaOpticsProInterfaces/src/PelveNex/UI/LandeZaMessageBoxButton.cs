@@ -19,6 +19,9 @@ namespace PelveNex.UI
         YesNoCancel,
         YesNoYesToAll,
         YesYesToAllNoCancel,
-        YesYesToAllNoNoToAllCancel
+        YesYesToAllNoNoToAllCancel,
+        AbortRetryIgnore,
+        RetryCancel,
+        YesCancel
     }
 }

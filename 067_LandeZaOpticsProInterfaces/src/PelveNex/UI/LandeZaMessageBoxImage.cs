@@ -15,6 +15,7 @@ namespace PelveNex.UI
         Exclamation,
         Question,
         Information,
-        Nok
+        Nok,
+        Warning
     }
 }

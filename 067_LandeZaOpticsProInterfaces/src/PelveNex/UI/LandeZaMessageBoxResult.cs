@@ -16,6 +16,9 @@ namespace PelveNex.UI
         Ok,
         Yes,
         YesToAll,
-        NoToAll
+        NoToAll,
+        Abort,
+        Retry,
+        Ignore
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using PelveNex.ViewModel;
+using PelveNex.UI;
 using Solvanex.Mvvm.Commands;
 using GalaSoft.MvvmLight.Messaging;
 

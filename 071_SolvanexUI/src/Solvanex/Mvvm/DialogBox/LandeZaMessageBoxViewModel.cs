@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using PelveNex.ViewModel;
+using PelveNex.UI;
 
 namespace Solvanex.Mvvm.DialogBox
 {
