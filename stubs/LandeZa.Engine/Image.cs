@@ -58,6 +58,61 @@ namespace LandeZa
             }
         }
 
+        /// <summary>
+        /// Reads only the size of a file's image (System.Drawing reads the header without
+        /// decoding the pixels).
+        /// </summary>
+        public static void ReadSize(string path, out uint width, out uint height)
+        {
+            using (var stream = System.IO.File.OpenRead(path))
+            using (var image = System.Drawing.Image.FromStream(stream, false, false))
+            {
+                width = (uint)image.Width;
+                height = (uint)image.Height;
+            }
+        }
+
+        /// <summary>
+        /// A copy reduced by 2^scale on each side (the engine's scales), each pixel taken from the
+        /// top-left pixel of its block; scale 0 is a plain copy. The EXIF is shared.
+        /// </summary>
+        public Image Subsample(uint scale)
+        {
+            return Resize(Math.Max(1u, Width >> (int)scale), Math.Max(1u, Height >> (int)scale));
+        }
+
+        /// <summary>
+        /// A copy whose longer side is at most maxSide, same aspect ratio; an image already that
+        /// small is copied unchanged.
+        /// </summary>
+        public Image Fit(uint maxSide)
+        {
+            uint longSide = Math.Max(Width, Height);
+            if (longSide <= maxSide)
+            {
+                return Resize(Width, Height);
+            }
+
+            return Resize(Math.Max(1u, (uint)((ulong)Width * maxSide / longSide)), Math.Max(1u, (uint)((ulong)Height * maxSide / longSide)));
+        }
+
+        /// <summary>Nearest-pixel resampling to width by height.</summary>
+        public Image Resize(uint width, uint height)
+        {
+            var rgb = new byte[(long)width * height * 3];
+            for (uint y = 0; y < height; y++)
+            {
+                uint sy = (uint)((ulong)y * Height / height);
+                for (uint x = 0; x < width; x++)
+                {
+                    uint sx = (uint)((ulong)x * Width / width);
+                    Buffer.BlockCopy(Pixels, (int)(((long)sy * Width + sx) * 3), rgb, (int)(((long)y * width + x) * 3), 3);
+                }
+            }
+
+            return new Image(width, height, rgb, Exif);
+        }
+
         public void GetPixel(uint x, uint y, out byte r, out byte g, out byte b)
         {
             long i = ((long)y * Width + x) * 3;

@@ -346,7 +346,15 @@ namespace PelveNex.CorrectionEngine.Interfaces.Agent
         AsShot,
         Batch,
         Preview,
-        QuickPreview
+        QuickPreview,
+        /// <summary>
+        /// A file output of the batch processing (one per output setting).
+        /// </summary>
+        TargetOutput,
+        /// <summary>
+        /// The output of the last module of the pipeline only, as for the as-shot screen-nail.
+        /// </summary>
+        OutputLastModule
     }
 
     /// <summary>

@@ -38,7 +38,7 @@ namespace PelveNex.CorrectionEngine.Image
             get { return 96; }
         }
 
-        public override PixelFormat Format
+        public override System.Windows.Media.PixelFormat Format
         {
             get { return PixelFormats.Rgb24; }
         }

@@ -122,9 +122,9 @@ namespace PelveNex.CorrectionEngine.Image
             }
 
             LandeZa.Image image = NativeImageObject;
-            using (var bitmap = new System.Drawing.Bitmap((int)image.Width, (int)image.Height, PixelFormat.Format24bppRgb))
+            using (var bitmap = new System.Drawing.Bitmap((int)image.Width, (int)image.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
             {
-                var data = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.WriteOnly, PixelFormat.Format24bppRgb);
+                var data = bitmap.LockBits(new System.Drawing.Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.WriteOnly, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
                 try
                 {
                     var row = new byte[data.Stride];

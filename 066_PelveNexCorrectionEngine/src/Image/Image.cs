@@ -80,12 +80,12 @@ namespace PelveNex.CorrectionEngine.Image
             RemoveFromCache();
         }
 
-        public virtual BitmapSource ToBitmapSource(System.Windows.Rect subRegion, PixelFormat pixelFormat)
+        public virtual BitmapSource ToBitmapSource(System.Windows.Rect subRegion, System.Windows.Media.PixelFormat pixelFormat)
         {
             return ImageConversionUtilities.ToBitmapSource(this, subRegion, pixelFormat);
         }
 
-        public virtual BitmapSource ToBitmapSource(PixelFormat pixelFormat)
+        public virtual BitmapSource ToBitmapSource(System.Windows.Media.PixelFormat pixelFormat)
         {
             // The region covers the whole image, from (0,0) to (Width,Height). For example, a
             // 640x480 image gives Rect(0,0,640,480).

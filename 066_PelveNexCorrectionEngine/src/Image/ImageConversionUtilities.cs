@@ -19,7 +19,7 @@ namespace PelveNex.CorrectionEngine.Image
         /// The region is clipped to the image; the copy is converted when another pixel format is
         /// asked for.
         /// </summary>
-        internal static BitmapSource ToBitmapSource(Image image, Rect subRegion, PixelFormat pixelFormat)
+        internal static BitmapSource ToBitmapSource(Image image, Rect subRegion, System.Windows.Media.PixelFormat pixelFormat)
         {
             LandeZa.Image native = image.NativeImageForConversion;
             Rect full = new Rect(0, 0, native.Width, native.Height);

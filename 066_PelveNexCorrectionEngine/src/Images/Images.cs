@@ -1,9 +1,10 @@
-namespace PelveNex.CorrectionEngine.Images
+namespace PelveNex.CorrectionEngine.Image
 {
     using System;
     using System.Runtime.InteropServices;
     using System.Runtime.Serialization;
     using PelveNex.Interfaces;
+    using PelveNex.CorrectionEngine.Interfaces.Image;
 
     /// <summary>
     /// Chooses which metadata blocks are read on load; the parameterless form reads EXIF and maker
@@ -111,14 +112,24 @@ namespace PelveNex.CorrectionEngine.Images
     /// Output options for saving; defaults are uncompressed TIFF without forcing 8 bits, and JPEG
     /// quality 100.
     /// </summary>
-    public class SaveImageOptions
+    public class SaveImageOptions : ISaveImageOptions
     {
         public SaveImageOptions()
         {
             m_TIFFForce8bits = false;
             m_TIFFCompression = false;
             m_JPEGQuality = 100u;
+            SaveExif = true;
+            SaveColorSpace = true;
         }
+
+        /// <summary>
+        /// Whether the image's EXIF and its colour profile are written with it; both are on by
+        /// default.
+        /// </summary>
+        public bool SaveExif { get; set; }
+
+        public bool SaveColorSpace { get; set; }
 
         /// <summary>
         /// Shared singleton like the load defaults; changing it affects every save that uses
@@ -208,73 +219,73 @@ namespace PelveNex.CorrectionEngine.Images
         /// <summary>
         /// These fields are public and not readonly, so any caller can replace them.
         /// </summary>
-        public static PixelFormat PixelFormatPlanarY8 = new PixelFormat(PixelType.Y, PixelSize.Y8U, true);
-        public static PixelFormat PixelFormatPlanarY16L = new PixelFormat(PixelType.Y, PixelSize.Y16LU, true);
-        public static PixelFormat PixelFormatPlanarY16B = new PixelFormat(PixelType.Y, PixelSize.Y16BU, true);
-        public static PixelFormat PixelFormatPlanarYA8 = new PixelFormat(PixelType.YA, PixelSize.YA8U, true);
-        public static PixelFormat PixelFormatPlanarYA16L = new PixelFormat(PixelType.YA, PixelSize.YA16LU, true);
-        public static PixelFormat PixelFormatPlanarYA16B = new PixelFormat(PixelType.YA, PixelSize.YA16BU, true);
-        public static PixelFormat PixelFormatPlanarRGB8u = new PixelFormat(PixelType.RGB, PixelSize.RGB8u, true);
+        public static PixelFormat PixelFormatPlanarY8 = new PixelFormat(PixelType.PixelTypeY, PixelSize.PixelSize8u, true);
+        public static PixelFormat PixelFormatPlanarY16L = new PixelFormat(PixelType.PixelTypeY, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarY16B = new PixelFormat(PixelType.PixelTypeY, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarYA8 = new PixelFormat(PixelType.PixelTypeYA, PixelSize.PixelSize8u, true);
+        public static PixelFormat PixelFormatPlanarYA16L = new PixelFormat(PixelType.PixelTypeYA, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarYA16B = new PixelFormat(PixelType.PixelTypeYA, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarRGB8u = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSize8u, true);
         /// <summary>
         /// BGR reuses the RGB size value; only the type field tells the two orders apart.
         /// </summary>
-        public static PixelFormat PixelFormatPlanarBGR8u = new PixelFormat(PixelType.BGR, PixelSize.RGB8u, true);
+        public static PixelFormat PixelFormatPlanarBGR8u = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSize8u, true);
         /// <summary>
         /// The 16-bit signed RGB formats use a Y size value, and the RGBA ones use a YA value,
         /// rather than a size named for RGB.
         /// </summary>
-        public static PixelFormat PixelFormatPlanarRGB16sL = new PixelFormat(PixelType.RGB, PixelSize.Y16Ls, true);
-        public static PixelFormat PixelFormatPlanarBGR16sL = new PixelFormat(PixelType.BGR, PixelSize.Y16Ls, true);
-        public static PixelFormat PixelFormatPlanarRGB16sB = new PixelFormat(PixelType.RGB, PixelSize.Y16Bs, true);
-        public static PixelFormat PixelFormatPlanarBGR16sB = new PixelFormat(PixelType.BGR, PixelSize.Y16Bs, true);
-        public static PixelFormat PixelFormatPlanarRGB16x = new PixelFormat(PixelType.RGB, PixelSize.RGB16x, true);
-        public static PixelFormat PixelFormatPlanarBGR16x = new PixelFormat(PixelType.BGR, PixelSize.RGB16x, true);
-        public static PixelFormat PixelFormatPlanarRGBA8u = new PixelFormat(PixelType.RGBA, PixelSize.RGBA8u, true);
-        public static PixelFormat PixelFormatPlanarBGRA8u = new PixelFormat(PixelType.BGRA, PixelSize.RGBA8u, true);
-        public static PixelFormat PixelFormatPlanarARGB8u = new PixelFormat(PixelType.ARGB, PixelSize.RGBA8u, true);
-        public static PixelFormat PixelFormatPlanarABGR8u = new PixelFormat(PixelType.ABGR, PixelSize.RGBA8u, true);
-        public static PixelFormat PixelFormatPlanarRGBA16sL = new PixelFormat(PixelType.RGBA, PixelSize.YA16Ls, true);
-        public static PixelFormat PixelFormatPlanarBGRA16sL = new PixelFormat(PixelType.BGRA, PixelSize.YA16Ls, true);
-        public static PixelFormat PixelFormatPlanarARGB16sL = new PixelFormat(PixelType.ARGB, PixelSize.YA16Ls, true);
-        public static PixelFormat PixelFormatPlanarABGR16sL = new PixelFormat(PixelType.ABGR, PixelSize.YA16Ls, true);
-        public static PixelFormat PixelFormatPlanarRGBA16sB = new PixelFormat(PixelType.RGBA, PixelSize.YA16Bs, true);
-        public static PixelFormat PixelFormatPlanarBGRA16sB = new PixelFormat(PixelType.BGRA, PixelSize.YA16Bs, true);
-        public static PixelFormat PixelFormatPlanarARGB16sB = new PixelFormat(PixelType.ARGB, PixelSize.YA16Bs, true);
-        public static PixelFormat PixelFormatPlanarABGR16sB = new PixelFormat(PixelType.ABGR, PixelSize.YA16Bs, true);
-        public static PixelFormat PixelFormatPlanarRGBA16x = new PixelFormat(PixelType.RGBA, PixelSize.RGBA16x, true);
-        public static PixelFormat PixelFormatPlanarBGRA16x = new PixelFormat(PixelType.BGRA, PixelSize.RGBA16x, true);
-        public static PixelFormat PixelFormatPlanarARGB16x = new PixelFormat(PixelType.ARGB, PixelSize.RGBA16x, true);
-        public static PixelFormat PixelFormatPlanarABGR16x = new PixelFormat(PixelType.ABGR, PixelSize.RGBA16x, true);
-        public static PixelFormat PixelFormatNoPlanarY8 = new PixelFormat(PixelType.Y, PixelSize.Y8U, false);
-        public static PixelFormat PixelFormatNoPlanarY16L = new PixelFormat(PixelType.Y, PixelSize.Y16LU, false);
-        public static PixelFormat PixelFormatNoPlanarY16B = new PixelFormat(PixelType.Y, PixelSize.Y16BU, false);
-        public static PixelFormat PixelFormatNoPlanarYA8 = new PixelFormat(PixelType.YA, PixelSize.YA8U, false);
-        public static PixelFormat PixelFormatNoPlanarYA16L = new PixelFormat(PixelType.YA, PixelSize.YA16LU, false);
-        public static PixelFormat PixelFormatNoPlanarYA16B = new PixelFormat(PixelType.YA, PixelSize.YA16BU, false);
-        public static PixelFormat PixelFormatNoPlanarRGB8u = new PixelFormat(PixelType.RGB, PixelSize.RGB8u, false);
-        public static PixelFormat PixelFormatNoPlanarBGR8u = new PixelFormat(PixelType.BGR, PixelSize.RGB8u, false);
-        public static PixelFormat PixelFormatNoPlanarRGB16sL = new PixelFormat(PixelType.RGB, PixelSize.Y16Ls, false);
-        public static PixelFormat PixelFormatNoPlanarBGR16sL = new PixelFormat(PixelType.BGR, PixelSize.Y16Ls, false);
-        public static PixelFormat PixelFormatNoPlanarRGB16sB = new PixelFormat(PixelType.RGB, PixelSize.Y16Bs, false);
-        public static PixelFormat PixelFormatNoPlanarBGR16sB = new PixelFormat(PixelType.BGR, PixelSize.Y16Bs, false);
-        public static PixelFormat PixelFormatNoPlanarRGB16x = new PixelFormat(PixelType.RGB, PixelSize.RGB16x, false);
-        public static PixelFormat PixelFormatNoPlanarBGR16x = new PixelFormat(PixelType.BGR, PixelSize.RGB16x, false);
-        public static PixelFormat PixelFormatNoPlanarRGBA8u = new PixelFormat(PixelType.RGBA, PixelSize.RGBA8u, false);
-        public static PixelFormat PixelFormatNoPlanarBGRA8u = new PixelFormat(PixelType.BGRA, PixelSize.RGBA8u, false);
-        public static PixelFormat PixelFormatNoPlanarARGB8u = new PixelFormat(PixelType.ARGB, PixelSize.RGBA8u, false);
-        public static PixelFormat PixelFormatNoPlanarABGR8u = new PixelFormat(PixelType.ABGR, PixelSize.RGBA8u, false);
-        public static PixelFormat PixelFormatNoPlanarRGBA16sL = new PixelFormat(PixelType.RGBA, PixelSize.YA16Ls, false);
-        public static PixelFormat PixelFormatNoPlanarBGRA16sL = new PixelFormat(PixelType.BGRA, PixelSize.YA16Ls, false);
-        public static PixelFormat PixelFormatNoPlanarARGB16sL = new PixelFormat(PixelType.ARGB, PixelSize.YA16Ls, false);
-        public static PixelFormat PixelFormatNoPlanarABGR16sL = new PixelFormat(PixelType.ABGR, PixelSize.YA16Ls, false);
-        public static PixelFormat PixelFormatNoPlanarRGBA16sB = new PixelFormat(PixelType.RGBA, PixelSize.YA16Bs, false);
-        public static PixelFormat PixelFormatNoPlanarBGRA16sB = new PixelFormat(PixelType.BGRA, PixelSize.YA16Bs, false);
-        public static PixelFormat PixelFormatNoPlanarARGB16sB = new PixelFormat(PixelType.ARGB, PixelSize.YA16Bs, false);
-        public static PixelFormat PixelFormatNoPlanarABGR16sB = new PixelFormat(PixelType.ABGR, PixelSize.YA16Bs, false);
-        public static PixelFormat PixelFormatNoPlanarRGBA16x = new PixelFormat(PixelType.RGBA, PixelSize.RGBA16x, false);
-        public static PixelFormat PixelFormatNoPlanarBGRA16x = new PixelFormat(PixelType.BGRA, PixelSize.RGBA16x, false);
-        public static PixelFormat PixelFormatNoPlanarARGB16x = new PixelFormat(PixelType.ARGB, PixelSize.RGBA16x, false);
-        public static PixelFormat PixelFormatNoPlanarABGR16x = new PixelFormat(PixelType.ABGR, PixelSize.RGBA16x, false);
+        public static PixelFormat PixelFormatPlanarRGB16sL = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarBGR16sL = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarRGB16sB = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarBGR16sB = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarRGB16x = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSizeL16x, true);
+        public static PixelFormat PixelFormatPlanarBGR16x = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSizeL16x, true);
+        public static PixelFormat PixelFormatPlanarRGBA8u = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSize8u, true);
+        public static PixelFormat PixelFormatPlanarBGRA8u = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSize8u, true);
+        public static PixelFormat PixelFormatPlanarARGB8u = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSize8u, true);
+        public static PixelFormat PixelFormatPlanarABGR8u = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSize8u, true);
+        public static PixelFormat PixelFormatPlanarRGBA16sL = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarBGRA16sL = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarARGB16sL = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarABGR16sL = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSizeL16s, true);
+        public static PixelFormat PixelFormatPlanarRGBA16sB = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarBGRA16sB = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarARGB16sB = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarABGR16sB = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSizeB16s, true);
+        public static PixelFormat PixelFormatPlanarRGBA16x = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSizeL16x, true);
+        public static PixelFormat PixelFormatPlanarBGRA16x = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSizeL16x, true);
+        public static PixelFormat PixelFormatPlanarARGB16x = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSizeL16x, true);
+        public static PixelFormat PixelFormatPlanarABGR16x = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSizeL16x, true);
+        public static PixelFormat PixelFormatNoPlanarY8 = new PixelFormat(PixelType.PixelTypeY, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarY16L = new PixelFormat(PixelType.PixelTypeY, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarY16B = new PixelFormat(PixelType.PixelTypeY, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarYA8 = new PixelFormat(PixelType.PixelTypeYA, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarYA16L = new PixelFormat(PixelType.PixelTypeYA, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarYA16B = new PixelFormat(PixelType.PixelTypeYA, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarRGB8u = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarBGR8u = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarRGB16sL = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarBGR16sL = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarRGB16sB = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarBGR16sB = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarRGB16x = new PixelFormat(PixelType.PixelTypeRGB, PixelSize.PixelSizeL16x, false);
+        public static PixelFormat PixelFormatNoPlanarBGR16x = new PixelFormat(PixelType.PixelTypeBGR, PixelSize.PixelSizeL16x, false);
+        public static PixelFormat PixelFormatNoPlanarRGBA8u = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarBGRA8u = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarARGB8u = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarABGR8u = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSize8u, false);
+        public static PixelFormat PixelFormatNoPlanarRGBA16sL = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarBGRA16sL = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarARGB16sL = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarABGR16sL = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSizeL16s, false);
+        public static PixelFormat PixelFormatNoPlanarRGBA16sB = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarBGRA16sB = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarARGB16sB = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarABGR16sB = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSizeB16s, false);
+        public static PixelFormat PixelFormatNoPlanarRGBA16x = new PixelFormat(PixelType.PixelTypeRGBA, PixelSize.PixelSizeL16x, false);
+        public static PixelFormat PixelFormatNoPlanarBGRA16x = new PixelFormat(PixelType.PixelTypeBGRA, PixelSize.PixelSizeL16x, false);
+        public static PixelFormat PixelFormatNoPlanarARGB16x = new PixelFormat(PixelType.PixelTypeARGB, PixelSize.PixelSizeL16x, false);
+        public static PixelFormat PixelFormatNoPlanarABGR16x = new PixelFormat(PixelType.PixelTypeABGR, PixelSize.PixelSizeL16x, false);
 
         public PixelFormat(PixelType type, PixelSize size, [MarshalAs(UnmanagedType.U1)] bool planar)
         {
