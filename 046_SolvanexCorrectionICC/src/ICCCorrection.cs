@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using PelveNex.CorrectionEngine.Settings;
@@ -51,7 +52,7 @@ namespace Solvanex.Correction.ICC {
 	[ExportInModule(typeof(IICCCorrection), typeof(ISharedModule))]
 	[SuppressMessage("Microsoft.Performance", "CA1812:AvoidUninstantiatedInternalClasses", Target = "Dop.Correction.ICC.ICCCorrection")]
 	[PartCreationPolicy(CreationPolicy.Shared)]
-	internal class ICCCorrection : IICCCorrection {
+	internal class ICCCorrection : IICCCorrection, ICorrectionDescriptor<IICCCorrection> {
 		#region IICCCorrection Membres
 
 		[SynchronizationLockMethod]

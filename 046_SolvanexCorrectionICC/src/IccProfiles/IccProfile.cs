@@ -10,7 +10,7 @@ namespace Solvanex.Correction.ICC.IccProfiles {
 	[DataContract]
 	public class IccProfile<T> : IccProfile where T : IccProfile, new() {
 		public static T Empty {
-			get { return SingletonProvider<T>.Instance; }
+			get { return SingletonProviderBase<T>.Instance; }
 		}
 
 		public override string ToString() {

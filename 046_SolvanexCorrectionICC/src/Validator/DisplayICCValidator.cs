@@ -18,7 +18,7 @@ namespace Solvanex.Correction.ICC.Validator {
 		}
 
 		public ValidatorCompatibility Compatibility {
-			get { return ValidatorCompatibility.CorrectionSettingsOnly; }
+			get { return ValidatorCompatibility.WhenPreviewProcessingItem; }
 		}
 
 		public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data) {

@@ -8,6 +8,7 @@ using Solvanex.Correction.ICC.IccProfiles;
 using Solvanex.Correction.ICC.Properties;
 using Solvanex.Mvvm.DialogBox;
 using PelveNex.Helpers;
+using PelveNex.UI;
 using PelveNex.ViewModel;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
