@@ -15,6 +15,7 @@ namespace PelveNex.CorrectionEngine.Settings.Interfaces
         WhenPreviewProcessingItem       = 0x04,
         WhenBatchProcessingItem         = 0x08,
         WhenApplyingInitialPreset       = 0x10,
+        All                             = 0x1F,
     }
 
 }
