@@ -15,6 +15,8 @@ using Wintellect.PowerCollections;
 
 namespace PelveNex.Profiles
 {
+    using Uri = System.Uri;
+
     /// <summary>
     /// Shared service. Construction throws FileNotFoundException when the module database file is
     /// absent. InitService builds the catalog.

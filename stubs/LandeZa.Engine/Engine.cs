@@ -18,6 +18,17 @@ namespace LandeZa
 
     public static class Engine
     {
+        /// <summary>The stand-in computes on the CPU only: no GPU or OpenCL device.</summary>
+        public static bool GpuAvailable
+        {
+            get { return false; }
+        }
+
+        public static bool OpenClAvailable
+        {
+            get { return false; }
+        }
+
         public static FileFormat GetFileFormat(string path)
         {
             if (!File.Exists(path))

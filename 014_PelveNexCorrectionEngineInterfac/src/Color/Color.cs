@@ -9,7 +9,8 @@ namespace PelveNex.CorrectionEngine.Interfaces.Color
     {
         Display,
         Input,
-        Output
+        Output,
+        DeviceLinkProfile
     }
 
     /// <summary>

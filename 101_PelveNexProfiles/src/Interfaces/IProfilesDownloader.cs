@@ -6,6 +6,8 @@ using System.Collections.Generic;
 
 namespace PelveNex.Profiles.Interfaces
 {
+    using Uri = System.Uri;
+
     [ExportModuleType]
     public interface IProfilesDownloader : IService, ISharedModule
     {
