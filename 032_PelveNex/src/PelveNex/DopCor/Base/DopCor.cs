@@ -3,7 +3,6 @@ using System.ServiceModel;
 using System.Threading;
 using LandeZa.OpticsPro.DopCommon;
 using LandeZa.OpticsPro.DopCommon.WCF;
-using LandeZa.OpticsPro.Processing.OutputSettings;
 using PelveNex.CorrectionEngine.Engine;
 using PelveNex.CorrectionEngine.Image;
 using PelveNex.CorrectionEngine.Initialization;
@@ -17,12 +16,7 @@ using System.IO;
 using System.Collections.Generic;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
 using PelveNex.CorrectionEngine.Interfaces.Calibration;
-using LandeZa.OpticsPro.DopCommon.Calibration;
 using LandeZa.OpticsPro.Activation.Restrictions;
-using PelveNex.CorrectionEngine.Resources;
-using PelveNex.CorrectionEngine.Resources.Texture;
-using PelveNex.CorrectionEngine.Resources.Vignetting;
-using PelveNex.CorrectionEngine.Resources.Defect;
 using System.Linq;
 using System.Runtime.ExceptionServices;
 using PelveNex.DopCor.OutputSettings;
@@ -224,7 +218,7 @@ namespace PelveNex.DopCor.Base
                                     foreach (FileOutputSettings fileSettings in fileOutputSettingsCollection)
                                     {
                                         ImageSaver saver = null;
-                                        if (fileSettings.FormatType == LandeZa.OpticsPro.Interfaces.OutputSettings.OutputFormatType.DNG)
+                                        if (fileSettings.FormatType == LandeZa.OpticsPro.Interfaces.OutputSettings.OutputFormatType.Dng)
                                         {
                                             saver = new ImageSaverDNG(settings.SourceImagePath, settings.ProcessingParameters, fileSettings);
                                         }

@@ -9,7 +9,6 @@ using PelveNex.CorrectionEngine.Interfaces.Agent;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.DopCor.Interfaces;
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
-using DopCommon.Extensions;
 
 namespace PelveNex.DopCor.Base
 {

@@ -1,7 +1,6 @@
 using System;
 
 using PelveNex.Logger;
-using PelveNex.DopCor.Settings;
 using System.Runtime.Serialization;
 
 namespace PelveNex.DopCor.Exceptions
@@ -13,6 +12,8 @@ namespace PelveNex.DopCor.Exceptions
     public class DopCorException : Exception
     {
         public DopCorException(string message, Exception innerException) : base(message, innerException) { }
+
+        public DopCorException(string message) : base(message, null) { }
 
         public DopCorException(SerializationInfo info, StreamingContext context) : base(info, context) { }
     }

@@ -1,13 +1,11 @@
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using PelveNex.CorrectionEngine.Color;
-using PelveNex.CorrectionEngine.Common;
 using PelveNex.CorrectionEngine.Engine;
 using PelveNex.CorrectionEngine.Image;
 using PelveNex.CorrectionEngine.Interfaces.Agent;
 using PelveNex.CorrectionEngine.Interfaces.Engine;
 using PelveNex.CorrectionEngine.Interfaces.Image;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
-using PelveNex.CorrectionEngine.Interfaces.Settings;
 using PelveNex.CorrectionEngine.Metadata;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.DopCor.Base;
@@ -101,8 +99,8 @@ namespace PelveNex.DopCor.OutputSettings
 
             switch (OutputSettings.ResolutionUnit)
             {
-                case ImageResolutionUnit.DPI: CorrectionSettings["OutputResolutionUnit"] = "dpi"; break;
-                case ImageResolutionUnit.PPC: CorrectionSettings["OutputResolutionUnit"] = "ppc"; break;
+                case ImageResolutionUnit.dpi: CorrectionSettings["OutputResolutionUnit"] = "dpi"; break;
+                case ImageResolutionUnit.ppc: CorrectionSettings["OutputResolutionUnit"] = "ppc"; break;
                 default: throw new Exception("Invalid ImageResolutionUnit");
             }
 
@@ -115,9 +113,9 @@ namespace PelveNex.DopCor.OutputSettings
 
                 switch (OutputSettings.OutputSizeUnit)
                 {
-                    case ImageSizeUnit.CM: CorrectionSettings["OutputSizeUnit"] = "cm"; break;
-                    case ImageSizeUnit.Inch: CorrectionSettings["OutputSizeUnit"] = "in"; break;
-                    case ImageSizeUnit.Pixel: CorrectionSettings["OutputSizeUnit"] = "px"; break;
+                    case ImageSizeUnit.Centimeters: CorrectionSettings["OutputSizeUnit"] = "cm"; break;
+                    case ImageSizeUnit.Inches: CorrectionSettings["OutputSizeUnit"] = "in"; break;
+                    case ImageSizeUnit.Pixels: CorrectionSettings["OutputSizeUnit"] = "px"; break;
                     default: throw new Exception("Invalid ImageSizeUnit");
                 }
 
@@ -129,7 +127,7 @@ namespace PelveNex.DopCor.OutputSettings
                     case ImageInterpolation.Average: CorrectionSettings["OutputInterpolation"] = "Average"; break;
                     case ImageInterpolation.Bilinear: CorrectionSettings["OutputInterpolation"] = "Bilinear"; break;
                     case ImageInterpolation.Bicubic: CorrectionSettings["OutputInterpolation"] = "Bicubic"; break;
-                    case ImageInterpolation.BicubicSharpen:
+                    case ImageInterpolation.BicubicSharper:
                         CorrectionSettings["OutputInterpolation"] = "Bicubic";
                         CorrectionSettings["OutputSharpenIntensity"] = OutputSettings.Sharpness;
                         break;
@@ -139,14 +137,14 @@ namespace PelveNex.DopCor.OutputSettings
             ICorrectionParameter corrParameter = parameters.GetCorrectionParameter<IICCCorrection>(c => c.OutputICCProfile);
             switch (OutputSettings.IccProfile)
             {
-                case ImageIccProfile.None: corrParameter.SetValue("Original", true); break;
-                case ImageIccProfile.SRGB: corrParameter.SetValue("sRGB", true); break;
+                case ImageIccProfile.Original: corrParameter.SetValue("Original", true); break;
+                case ImageIccProfile.sRGB: corrParameter.SetValue("sRGB", true); break;
                 case ImageIccProfile.AdobeRGB: corrParameter.SetValue("AdobeRGB", true); break;
                 case ImageIccProfile.Custom:
                     // A missing custom profile is reported as its own status code before any
                     // processing is done.
                     if (!IOFile.Exists(OutputSettings.CustomIccProfile))
-                        throw new SaveImageException(SaveImageStatusCode.IccProfileNotFoundError, OutputSettings.CustomIccProfile);
+                        throw new SaveImageException(SaveImageStatusCode.CouldNotFindCustomICC, OutputSettings.CustomIccProfile);
                     corrParameter.SetValue(OutputSettings.CustomIccProfile, true);
                     break;
                 default:
@@ -162,7 +160,7 @@ namespace PelveNex.DopCor.OutputSettings
                 // A CMYK profile for JPEG needs inverted channel values. The flag is reset to
                 // false first, so a non-CMYK or unreadable profile leaves it off. A profile that
                 // fails to load is only logged, and saving goes on.
-                if (OutputSettings.FormatType == OutputFormatType.JPEG && OutputSettings.IccProfile == ImageIccProfile.Custom)
+                if (OutputSettings.FormatType == OutputFormatType.Jpeg && OutputSettings.IccProfile == ImageIccProfile.Custom)
                 {
                     try
                     {
@@ -179,8 +177,8 @@ namespace PelveNex.DopCor.OutputSettings
 
             // JPEG can only hold 8 bits per channel, and TIFF is forced to 8 bits only on request.
             // Otherwise the engine's depth stays as it is.
-            if (OutputSettings.FormatType == OutputFormatType.JPEG ||
-              (OutputSettings.FormatType == OutputFormatType.TIFF && OutputSettings.Tiff8Bits))
+            if (OutputSettings.FormatType == OutputFormatType.Jpeg ||
+              (OutputSettings.FormatType == OutputFormatType.Tiff && OutputSettings.Tiff8Bits))
             {
                 CorrectionSettings["OutputDepth"] = 8;
             }
@@ -228,7 +226,7 @@ namespace PelveNex.DopCor.OutputSettings
                 throw new DirectoryNotFoundException(String.Format("Folder {0} not found", outputFolderPath));
 
             if(!CheckAvailableDiskSpace(outputPath))
-                throw new SaveImageException(SaveImageStatusCode.InsufficientDiskSpace, outputPath);
+                throw new SaveImageException(SaveImageStatusCode.NotEnoughDiskSpace, outputPath);
 
         }
 
@@ -342,7 +340,7 @@ namespace PelveNex.DopCor.OutputSettings
             // In the DNG case the landeza output file contains the bits rotated correctly
             // so we need to give it the opposite EXIF rotation.
 
-            if (OutputSettings.FormatType == OutputFormatType.DNG)
+            if (OutputSettings.FormatType == OutputFormatType.Dng)
             {
                 // DNG pixels are stored already rotated, so the opposite turn is tagged: 1 becomes
                 // 3, and 0 stays 0.
@@ -389,8 +387,8 @@ namespace PelveNex.DopCor.OutputSettings
             switch (OutputSettings.ResolutionUnit)
             {
                 // These are the EXIF ResolutionUnit codes: 2 means inches and 3 means centimetres.
-                case ImageResolutionUnit.DPI: image.Exif[ExifKey.ResolutionUnit] = 2; break;
-                case ImageResolutionUnit.PPC: image.Exif[ExifKey.ResolutionUnit] = 3; break;
+                case ImageResolutionUnit.dpi: image.Exif[ExifKey.ResolutionUnit] = 2; break;
+                case ImageResolutionUnit.ppc: image.Exif[ExifKey.ResolutionUnit] = 3; break;
                 default: throw new Exception("Invalid ImageResolutionUnit");
             }
         }
@@ -414,17 +412,17 @@ namespace PelveNex.DopCor.OutputSettings
 
             switch (this.OutputSettings.FormatType)
             {
-                case OutputFormatType.TIFF:
-                    outputFormat = FileFormat.TIFF;
+                case OutputFormatType.Tiff:
+                    outputFormat = FileFormat.FileFormatTIFF;
                     break;
-                case OutputFormatType.JPEG:
-                    outputFormat = FileFormat.JPEG;
+                case OutputFormatType.Jpeg:
+                    outputFormat = FileFormat.FileFormatJPEG;
                     break;
-                case OutputFormatType.DNG:
-                    outputFormat = FileFormat.DNG;
+                case OutputFormatType.Dng:
+                    outputFormat = FileFormat.FileFormatDNG;
                     break;
                 default:
-                    throw new SaveImageException(SaveImageStatusCode.OutputFormatNotSupported);
+                    throw new SaveImageException(SaveImageStatusCode.InvalidFormat);
             }
 
             try
@@ -448,8 +446,8 @@ namespace PelveNex.DopCor.OutputSettings
 
                 // Saving only the ICC profile turns EXIF off. The profile is embedded only when
                 // its flag is set.
-                options.SaveExif = this.OutputSettings.SavedExifFields != ExifFields.IccProfile;
-                options.SaveColorSpace = this.OutputSettings.SavedExifFields.HasFlag(ExifFields.IccProfile);
+                options.SaveExif = this.OutputSettings.SavedExifFields != ExifFields.ColorSpace;
+                options.SaveColorSpace = this.OutputSettings.SavedExifFields.HasFlag(ExifFields.ColorSpace);
 
                 SaveImageInternal(image, outputPath, outputFormat, options, data);
 
@@ -466,7 +464,7 @@ namespace PelveNex.DopCor.OutputSettings
             }
             catch (Exception e)
             {
-                throw new SaveImageException(SaveImageStatusCode.UnknownError, e.Message, e);
+                throw new SaveImageException(SaveImageStatusCode.Unknown, e.Message, e);
             }
         }
 
@@ -495,7 +493,7 @@ namespace PelveNex.DopCor.OutputSettings
             {
                 if (image == null)
                 {
-                    processInfo.AppendError(new SaveImageException(SaveImageStatusCode.SaveError));
+                    processInfo.AppendError(new SaveImageException(SaveImageStatusCode.CouldNotRetrieveTarget));
                     return;
                 }
 
@@ -570,9 +568,9 @@ namespace PelveNex.DopCor.OutputSettings
         {
             switch (outputSettings.FormatType)
             {
-                case OutputFormatType.DNG: return ".dng";
-                case OutputFormatType.JPEG: return ".jpg";
-                case OutputFormatType.TIFF: return ".tif";
+                case OutputFormatType.Dng: return ".dng";
+                case OutputFormatType.Jpeg: return ".jpg";
+                case OutputFormatType.Tiff: return ".tif";
                 default: throw new Exception("Unknown format");
             };
         }

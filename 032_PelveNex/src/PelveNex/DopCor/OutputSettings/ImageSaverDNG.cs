@@ -73,19 +73,19 @@ namespace PelveNex.DopCor.OutputSettings
             if (image == null)
             {
                 DopCorLogExtension.DopCor(Log.Helper).Error("Image for target '{0}' is null", target.Name);
-                processInfo.AppendError(new SaveImageException(SaveImageStatusCode.SaveError, target.Name));
+                processInfo.AppendError(new SaveImageException(SaveImageStatusCode.CouldNotRetrieveTarget, target.Name));
                 return;
             }
             if (imagepreview == null)
             {
                 DopCorLogExtension.DopCor(Log.Helper).Error("Image for target '{0}' is null", preview.Name);
-                processInfo.AppendError(new SaveImageException(SaveImageStatusCode.SaveError, preview.Name));
+                processInfo.AppendError(new SaveImageException(SaveImageStatusCode.CouldNotRetrieveTarget, preview.Name));
                 return;
             }
             if (imagethumbnail == null)
             {
                 DopCorLogExtension.DopCor(Log.Helper).Error("Image for target '{0}' is null", thumbnail.Name);
-                processInfo.AppendError(new SaveImageException(SaveImageStatusCode.SaveError, thumbnail.Name));
+                processInfo.AppendError(new SaveImageException(SaveImageStatusCode.CouldNotRetrieveTarget, thumbnail.Name));
                 return;
             }
             image.Exif = exif;

@@ -8,6 +8,8 @@ using System.Runtime.Serialization;
 
 namespace PelveNex.DopCor.Remote
 {
+    using Helpers = LandeZa.OpticsPro.DopCommon.WCF.Helpers;
+
     /// <summary>
     /// One instance for each client session; reentrant so that client callbacks made during Process
     /// do not deadlock.

@@ -10,6 +10,8 @@ using PelveNex.DopCor.Remote.Exceptions;
 
 namespace PelveNex.DopCor.Remote
 {
+    using Helpers = LandeZa.OpticsPro.DopCommon.WCF.Helpers;
+
     public class DopCorClient : IDopCor, IDopCorCallbacks, IDisposable
     {
         public delegate void CommunicationFailedEventHandler(DopCorClient sender);

@@ -10,6 +10,8 @@ using LandeZa.OpticsPro.Interfaces.OutputSettings;
 
 namespace PelveNex.DopCor.Remote
 {
+    using Helpers = LandeZa.OpticsPro.DopCommon.WCF.Helpers;
+
     /// <summary>
     /// Object used to follow processings
     /// </summary>

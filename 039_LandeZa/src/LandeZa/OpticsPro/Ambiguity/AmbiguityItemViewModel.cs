@@ -18,7 +18,7 @@ namespace LandeZa.OpticsPro.Ambiguity
             IsSelected = false;
         }
 
-        public AmbiguityItemViewModel( CafInfos moduleInfos )
+        public AmbiguityItemViewModel( ICafInfos moduleInfos )
         {
             // moduleInfos must not be null; dereferencing LensName here would throw.
             ModuleName = moduleInfos.LensName;
@@ -69,7 +69,7 @@ namespace LandeZa.OpticsPro.Ambiguity
 
         public string ModuleName { get; private set; }
 
-        private CafInfos ModuleInfos { get; set; }
+        private ICafInfos ModuleInfos { get; set; }
         #endregion
     }
 }

@@ -10,7 +10,6 @@ namespace LandeZa.OpticsPro.DopCommon
 
     using PelveNex.CorrectionEngine.Interfaces.Initialization;
     using PelveNex.Extensibility;
-    using PelveNex.Extensibility.Extension;
 
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal partial class CorrectionEngineConfiguration : ICorrectionEngineConfiguration

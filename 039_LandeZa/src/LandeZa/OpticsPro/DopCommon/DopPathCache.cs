@@ -19,7 +19,7 @@ namespace LandeZa.OpticsPro.DopCommon
         /// Resolved once per closed generic type when it is initialized, so the service must
         /// already be registered by then.
         /// </summary>
-        private readonly static IDopVolumeService VolumeService = Services.Helper.ServiceLocator().GetService<IDopVolumeService>();
+        private readonly static IDopVolumeService VolumeService = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetService<IDopVolumeService>();
 
         public DopPathCache()
         {            

@@ -20,19 +20,19 @@ namespace LandeZa.OpticsPro.DopCommon
             {
                 // 1: Rotation0
                 case 1:
-                    return ImageRotation.Rotation0;                 
+                    return ImageRotation.Clockwise0;                 
                 case 3:
                     // 180
-                    return ImageRotation.Rotation180;
+                    return ImageRotation.Clockwise180;
                 case 6:
                     // 90
-                    return ImageRotation.RotationP90;
+                    return ImageRotation.Clockwise90;
                 case 8:
                     // 270
-                    return ImageRotation.RotationM90;
+                    return ImageRotation.Clockwise270;
 
                 default:
-                    return ImageRotation.Rotation0;
+                    return ImageRotation.Clockwise0;
             }
         }
     }

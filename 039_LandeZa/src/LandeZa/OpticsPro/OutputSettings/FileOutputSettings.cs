@@ -338,7 +338,7 @@ namespace LandeZa.OpticsPro.OutputSettings
             set
             {
                 this.outputSizeUnit = value;
-                this.RaisePropertyChanged(FileOutputSettingsPropertyName.TypeImageSize);
+                this.RaisePropertyChanged(FileOutputSettingsPropertyName.OutputSizeUnit);
                 this.RaisePropertyChanged(FileOutputSettingsPropertyName.MaximumWidth);
                 this.RaisePropertyChanged(FileOutputSettingsPropertyName.MinimumWidth);
             }
@@ -362,7 +362,7 @@ namespace LandeZa.OpticsPro.OutputSettings
                 this.outputWidth = value;
                 this.outputHeight = value;
 
-                this.RaisePropertyChanged(FileOutputSettingsPropertyName.Width);
+                this.RaisePropertyChanged(FileOutputSettingsPropertyName.OutputWidth);
             }
         }
 
@@ -379,7 +379,7 @@ namespace LandeZa.OpticsPro.OutputSettings
                 this.outputHeight = value;
                 this.outputWidth = value;
 
-                this.RaisePropertyChanged(FileOutputSettingsPropertyName.Height);
+                this.RaisePropertyChanged(FileOutputSettingsPropertyName.OutputHeight);
             }
         }
 
@@ -393,11 +393,11 @@ namespace LandeZa.OpticsPro.OutputSettings
             {
                 switch (this.OutputSizeUnit)
                 {
-                    case ImageSizeUnit.Pixel:
+                    case ImageSizeUnit.Pixels:
                         return 10000;
-                    case ImageSizeUnit.Centimeter:
+                    case ImageSizeUnit.Centimeters:
                         return 100;
-                    case ImageSizeUnit.Inch:
+                    case ImageSizeUnit.Inches:
                         return 40;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -415,11 +415,11 @@ namespace LandeZa.OpticsPro.OutputSettings
             {
                 switch (this.OutputSizeUnit)
                 {
-                    case ImageSizeUnit.Pixel:
+                    case ImageSizeUnit.Pixels:
                         return 100;
-                    case ImageSizeUnit.Centimeter:
+                    case ImageSizeUnit.Centimeters:
                         return 4;
-                    case ImageSizeUnit.Inch:
+                    case ImageSizeUnit.Inches:
                         return 2;
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -446,7 +446,7 @@ namespace LandeZa.OpticsPro.OutputSettings
             set
             {
                 this.customIccProfile = value;
-                this.RaisePropertyChanged(FileOutputSettingsPropertyName.ICCPath);
+                this.RaisePropertyChanged(FileOutputSettingsPropertyName.CustomIccProfile);
             }
         }
 
@@ -463,7 +463,7 @@ namespace LandeZa.OpticsPro.OutputSettings
             {
                 // The value is clamped to 0 to 100, so 150 is stored as 100 and -5 as 0.
                 this.jpegQuality = MathHelper.Clamp(value, 0.0, 100.0);
-                this.RaisePropertyChanged(FileOutputSettingsPropertyName.JPEGQuality);
+                this.RaisePropertyChanged(FileOutputSettingsPropertyName.JpegQuality);
             }
         }
 
@@ -477,10 +477,10 @@ namespace LandeZa.OpticsPro.OutputSettings
             {
                 if (this.Tiff8Bits)
                 {
-                    return this.TiffCompression ? TiffQualityMode.Compressed8BitsTiff : TiffQualityMode.Uncompressed8BitsTiff;
+                    return this.TiffCompression ? TiffQualityMode.Tiff8bitCompressed : TiffQualityMode.Tiff8bit;
                 }
 
-                return TiffQualityMode.Uncompressed16BitsTiff;
+                return TiffQualityMode.Tiff16bit;
             }
 
             set
@@ -489,23 +489,23 @@ namespace LandeZa.OpticsPro.OutputSettings
                 // raised.
                 switch (value)
                 {
-                    case TiffQualityMode.Uncompressed8BitsTiff:
+                    case TiffQualityMode.Tiff8bit:
                         this.Tiff8Bits = true;
                         this.TiffCompression = false;
                         break;
 
-                    case TiffQualityMode.Compressed8BitsTiff:
+                    case TiffQualityMode.Tiff8bitCompressed:
                         this.Tiff8Bits = true;
                         this.TiffCompression = true;
                         break;
 
-                    case TiffQualityMode.Uncompressed16BitsTiff:
+                    case TiffQualityMode.Tiff16bit:
                         this.Tiff8Bits = false;
                         this.TiffCompression = false;
                         break;
                 }
 
-                this.RaisePropertyChanged(FileOutputSettingsPropertyName.CompressionTIFF);
+                this.RaisePropertyChanged(FileOutputSettingsPropertyName.TiffQuality);
             }
         }
 
@@ -598,19 +598,19 @@ namespace LandeZa.OpticsPro.OutputSettings
             // 1024.
             this.OutputHeight = 1024;
             this.OutputWidth = 1024;
-            this.OutputSizeUnit = ImageSizeUnit.Pixel;
-            this.InterpolationType = ImageInterpolation.Lanczos;
+            this.OutputSizeUnit = ImageSizeUnit.Pixels;
+            this.InterpolationType = ImageInterpolation.Auto;
 
-            this.ResolutionUnit = ImageResolutionUnit.Default;
-            this.IccProfile = ImageIccProfile.Auto;
+            this.ResolutionUnit = ImageResolutionUnit.dpi;
+            this.IccProfile = ImageIccProfile.Original;
 
             this.JpegQuality = 90;
             // The two flags set right after this overwrite the mode, so the default ends up as
             // compressed 8-bit TIFF.
-            this.TiffQuality = TiffQualityMode.Uncompressed8BitsTiff;
+            this.TiffQuality = TiffQualityMode.Tiff8bit;
             this.TiffCompression = true;
             this.Tiff8Bits = true;
-            this.SavedExifFields = ExifFields.Default;
+            this.SavedExifFields = ExifFields.All;
             this.OverwriteOutputFile = false;
             this.UseUniqueNaming = false;
             this.CustomResolution = 72;

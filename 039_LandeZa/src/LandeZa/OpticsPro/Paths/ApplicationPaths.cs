@@ -10,8 +10,6 @@ namespace LandeZa.OpticsPro.Paths
     using LandeZa.OpticsPro.Interfaces;
 
     using PelveNex.Extensibility;
-    using PelveNex.Extensibility.Enums;
-    using PelveNex.Extensibility.Extension;
 
     /// <summary>
     /// Shared MEF part. All paths are computed once, in the constructor.

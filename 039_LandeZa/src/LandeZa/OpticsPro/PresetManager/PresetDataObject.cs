@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using LandeZa.OpticsPro.Common;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using PelveNex.Extensibility;

@@ -1,4 +1,3 @@
-using LandeZa.Common;
 using PelveNex.Logger;
 
 namespace PelveNex.Logger.Extension

@@ -8,5 +8,7 @@ namespace PelveNex.DopCor.Remote.Exceptions
     public class ConnexionOpenException : RemoteException
     {
         public ConnexionOpenException(string message, Exception innerException) : base(message, innerException) { }
+
+        public ConnexionOpenException(string message) : base(message, null) { }
     }
 }

@@ -4,9 +4,12 @@ using LandeZa.OpticsPro.Interfaces.Helpers;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using PelveNex;
 using PelveNex.Extensibility;
+using LandeZa.OpticsPro.Ambiguity;
 
 namespace LandeZa.OpticsPro.DopCommon.Ambiguity
 {
+    using Services = PelveNex.Extensibility.Services;
+
     public class AmbiguityHelper : SingletonProviderBase<AmbiguityHelper>, IAmbiguityHelper
     {
 
@@ -42,7 +45,7 @@ namespace LandeZa.OpticsPro.DopCommon.Ambiguity
             // Opens modally over the main window and blocks until the user closes the ambiguity
             // dialog.
             Window wnd = new AmbiguityWindow(referenceItem as IDopItem, dopSelectionManager.CurrentList);
-            wnd.Owner = Application.Current.MainWindow;
+            wnd.Owner = System.Windows.Application.Current.MainWindow;
             wnd.ShowDialog();
         }
 
@@ -54,10 +57,10 @@ namespace LandeZa.OpticsPro.DopCommon.Ambiguity
         /// </summary>
         public ModuleStatus GetModuleStatus(IDopItem dopItem)
         {
-            ModuleStatus moduleStatus = ModuleStatus.None;
+            ModuleStatus moduleStatus = ModuleStatus.NoCaf;
             // Unlike HasAmbiguities, this dereferences dopItem without a null check, so callers
             // must pass a non-null item.
-            if (dopItem.ProcessingStatus != BatchStatus.None)
+            if (dopItem.ProcessingStatus != BatchStatus.CannotProcess)
             {
                 {
                     if (dopItem.Source is IDopSingleSource)
@@ -69,24 +72,24 @@ namespace LandeZa.OpticsPro.DopCommon.Ambiguity
                             {
                                 if (data.HasCafAmbiguity)
                                 {
-                                    moduleStatus = ModuleStatus.UnresolvedAmbiguity;
+                                    moduleStatus = ModuleStatus.CafAmbiguity;
                                 }
                                 else
                                 {
-                                    moduleStatus = ModuleStatus.Softwarecorrection;
+                                    moduleStatus = ModuleStatus.CafLoadStatusOk;
                                 }
                             }
                             else
                             {
                                 if (data.HasCafAmbiguity)
                                 {
-                                    moduleStatus = ModuleStatus.AmbiguityAvalaible;
+                                    moduleStatus = ModuleStatus.CafAmbiguity;
                                 }
                                 else
                                 {
                                     if (data.HasMatchingCafs)
                                     {
-                                        moduleStatus = ModuleStatus.Fromcameramemory;
+                                        moduleStatus = ModuleStatus.NoCafButAvailable;
                                     }
                                 }
                             }

@@ -14,6 +14,8 @@ using Size = System.Windows.Size;
 
 namespace LandeZa.OpticsPro.DopCommon.Extensions
 {
+    using Image = System.Drawing.Image;
+
     public static class BitmapExtensions
     {
         public static BitmapSource ToBitmapSource(this Image source)

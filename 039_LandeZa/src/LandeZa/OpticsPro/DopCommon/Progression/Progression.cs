@@ -64,7 +64,7 @@ namespace LandeZa.OpticsPro.DopCommon.Progression {
                 if (value != status) {
                     // Done is final: once reached, later status changes, Error included, are
                     // ignored.
-                    if (Status == ProgressionStatus.Done) {
+                    if (Status == ProgressionStatus.Finished) {
                         return;
                     }
                     if (value == ProgressionStatus.Error) {

@@ -158,7 +158,7 @@ namespace LandeZa.OpticsPro.DopCommon.Progression {
         /// can see the failure.
         /// </summary>
         private static bool DefaultCloseCallback(IProgression sender) {
-            return sender.Status == ProgressionStatus.Done || sender.Status == ProgressionStatus.Cancelled;
+            return sender.Status == ProgressionStatus.Finished || sender.Status == ProgressionStatus.Cancelled;
         }
 
 

@@ -10,6 +10,8 @@ using PelveNex.Extensibility.Attributes;
 
 namespace LandeZa.OpticsPro.DopCommon.Services
 {
+    using FileHelper = PelveNex.Helpers.FileHelper;
+
     [ServiceInitOrder(9)]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class CopySampleImagesService : PelveNex.Extensibility.IService, PelveNex.Extensibility.ISharedModule, PelveNex.Extensibility.IModuleBase, PelveNex.Extensibility.IExtension
