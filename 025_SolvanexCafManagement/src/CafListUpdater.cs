@@ -104,12 +104,12 @@ namespace Solvanex.CafManagement
                 return false;
             }
 
-            if (findResult == CheckForUpdateResult.NoNewVersion)
+            if (findResult == CheckForUpdateResult.NoUpdateFound)
             {
                 return false;
             }
 
-            if (findResult != CheckForUpdateResult.OK)
+            if (findResult != CheckForUpdateResult.NoError)
             {
                 Log.Helper.Profiles().Error("The CAF list update web-service returned the error '{0}'.", findResult);
                 return false;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using PelveNex.Helpers;
+using PelveNex.Interfaces;
 using PelveNex.Profiles;
 using PelveNex.Profiles.Interfaces;
 using PostSharp.Patterns.Contracts;
