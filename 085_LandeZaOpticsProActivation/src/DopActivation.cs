@@ -8,16 +8,14 @@ using LandeZa.OpticsPro.Activation.UI;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZaActivation;
 using PelveNex.CorrectionEngine;
-using PelveNex.CorrectionEngine.CorrectionDataProvider;
-using PelveNex.DopCommon;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.LocalizationHelpers;
 using PostSharp.Patterns.Model;
+using PropertyChanged;
 using System.Windows;
 using System.Windows.Interop;
 using System.IO;
-using LandeZa.OpticsPro.Activation.UI.Popups;
 using System.Threading;
 
 namespace LandeZa.OpticsPro.Activation
@@ -29,6 +27,7 @@ namespace LandeZa.OpticsPro.Activation
         /// </summary>
         [ExportModuleType("FeatureBase", typeof (IFeature))]
         [NotifyPropertyChanged]
+        [AddINotifyPropertyChangedInterface]
         public abstract class FeatureBase<TUI> : IFeature where TUI : class, IFeatureUI, new()
         {
             #region Fields
@@ -304,7 +303,7 @@ namespace LandeZa.OpticsPro.Activation
                         // Any failure while writing the temp file, including in the fallback, is
                         // wrapped with a localized message and the original exception kept as
                         // inner.
-                        throw new Exception(TrialMessages.TempFileCreationError.GetEnumDescription(), e);
+                        throw new Exception(LocalizedEnumConverter.GetEnumDescription(TrialMessages.TempFileCreationError), e);
                     }
                     try
                     {
@@ -313,7 +312,7 @@ namespace LandeZa.OpticsPro.Activation
                     }
                     catch (Exception e)
                     {
-                        throw new Exception(TrialMessages.ResponseFileCreationError.GetEnumDescription(), e);
+                        throw new Exception(LocalizedEnumConverter.GetEnumDescription(TrialMessages.ResponseFileCreationError), e);
                     }
                 }
                 finally
@@ -561,6 +560,12 @@ namespace LandeZa.OpticsPro.Activation
                 get { return this.GetActivationData(a => ((IFilmPack3Activation) a).IsExpert ? Edition.Elite : Edition.Essential, Edition.None); }
             }
 
+            public FilmPack3Edition DemoEdition
+            {
+                get { return this.GetActivationData(a => ((IFilmPack3Activation) a).DemoType); }
+                set { this.GetActivationData(a => ((IFilmPack3Activation) a).DemoType = value, value); }
+            }
+
             public bool CanUpgrade
             {
                 // Upgrade is offered only from a valid-clock, activated Essential license.
@@ -785,6 +790,7 @@ namespace LandeZa.OpticsPro.Activation
         [ExportModuleType]
         [ExportModuleType("FilmPackAllFeature", typeof(IActivableFeature))]
         [NotifyPropertyChanged]
+        [AddINotifyPropertyChangedInterface]
         [PartCreationPolicy(CreationPolicy.Shared)]
         public class FilmPackAllFeature : AllFeatureBase<IFilmPackFeature, IFilmPack5Feature>, IUpgradableFeature
         {

@@ -25,7 +25,7 @@ namespace LandeZa.OpticsPro.Activation
                 throw new System.ArgumentNullException("feature");
             }
             // If the system clock is invalid, nothing can be activated.
-            if (feature.IsClockInvalid)
+            if (!feature.IsClockValid)
             {
                 return false;
             }
@@ -48,7 +48,7 @@ namespace LandeZa.OpticsPro.Activation
                 {
                     // With the Essential edition active, only the second pack can still be
                     // activated; Expert allows no older pack.
-                    canActivate = (filmPack3.Edition == LandeZaActivation.FilmPack3Edition.Essential)
+                    canActivate = (filmPack3.Edition == Edition.Essential)
                         && (feature is Feature.FilmPack2Feature)
                         && !feature.IsActivated;
                 }
@@ -67,14 +67,14 @@ namespace LandeZa.OpticsPro.Activation
             {
                 throw new System.ArgumentNullException("feature");
             }
-            if (feature.IsClockInvalid)
+            if (!feature.IsClockValid)
             {
                 return false;
             }
 
             // Only an activated Essential edition can be upgraded; Expert and unlicensed copies
             // cannot.
-            return (feature.IsActivated ) && (feature.Edition == LandeZaActivation.FilmPack3Edition.Essential);
+            return (feature.IsActivated ) && (feature.Edition == Edition.Essential);
 
         }
     }

@@ -60,10 +60,10 @@ namespace Solvanex.CrashHandler.Report
                 // both report "N/A".
                 if (activationService.IsInitialized)
                 {
-                    if (opticsProFeature.Edition == Edition.Standard)
+                    if (opticsProFeature.Edition == Edition.Essential)
                         return "OpticsProEssential";
 
-                    if (opticsProFeature.Edition == Edition.Premium)
+                    if (opticsProFeature.Edition == Edition.Elite)
                         return "OpticsProElite";
                 }
 

@@ -80,7 +80,7 @@ namespace Solvanex.Correction.CreativeVignetting.Feature
 			{
 				// Film Pack 3 unlocks the correction only in the ProDesktopWindows edition, while
 				// a Film Pack 4 or 5 activation counts in any edition.
-				var fp3Activated = filmPack3Feature.IsActivated && filmPack3Feature.Edition == Edition.ProDesktopWindows;
+				var fp3Activated = filmPack3Feature.IsActivated && filmPack3Feature.Edition == Edition.Elite;
 				var fp4Activated = filmPack4Feature.IsActivated;
 				var fp5Activated = filmPack5Feature.IsActivated;
 				// A Film Pack 5 trial counts only while it has not expired. No Film Pack 3 or 4
@@ -108,9 +108,9 @@ namespace Solvanex.Correction.CreativeVignetting.Feature
 				// The on-image tool is stricter than the correction itself. It needs the
 				// ProDesktopWindows edition, and Film Pack 3 never enables it. For example, Film
 				// Pack 3 Pro alone gives IsActivated true but IsToolActivable false.
-				var fp4Activated = filmPack4Feature.IsActivated && filmPack4Feature.Edition == Edition.ProDesktopWindows;
-				var fp5Activated = filmPack5Feature.IsActivated && filmPack5Feature.Edition == Edition.ProDesktopWindows;
-				var fp5Demo = filmPack5Feature.IsDemo && !filmPack5Feature.IsExpired && filmPack5Feature.Edition == Edition.ProDesktopWindows;
+				var fp4Activated = filmPack4Feature.IsActivated && filmPack4Feature.Edition == Edition.Elite;
+				var fp5Activated = filmPack5Feature.IsActivated && filmPack5Feature.Edition == Edition.Elite;
+				var fp5Demo = filmPack5Feature.IsDemo && !filmPack5Feature.IsExpired && filmPack5Feature.Edition == Edition.Elite;
 
 				return fp4Activated || fp5Activated || fp5Demo;
 			}

@@ -31,7 +31,7 @@ namespace Solvanex.Correction.Contrast.Feature
             {
                 // Both conditions must hold: a valid activation at any edition other than Pro
                 // still reports false.
-                return filmPack5Feature.IsValid && filmPack5Feature.Edition == Edition.Pro;
+                return filmPack5Feature.IsValid && filmPack5Feature.Edition == Edition.Elite;
             }
         }
 

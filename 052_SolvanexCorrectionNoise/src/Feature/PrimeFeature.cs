@@ -36,7 +36,7 @@ namespace Solvanex.Correction.Noise.Feature
         public bool IsActivated
         {
             // Demo mode unlocks Prime just as the Pro edition does.
-            get { return opticsProFeature.IsDemo || opticsProFeature.Edition == Edition.Pro; }
+            get { return opticsProFeature.IsDemo || opticsProFeature.Edition == Edition.Elite; }
         }
 
         private void OnOpticsProFeatureReloaded(IFeature feature)

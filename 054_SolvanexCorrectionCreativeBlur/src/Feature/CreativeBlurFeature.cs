@@ -47,10 +47,10 @@ namespace Solvanex.Correction.CreativeBlur.Feature
             {
                 // Either film pack licence in the Expert edition enables the feature. A FilmPack 5
                 // Expert demo also counts until it expires, while a FilmPack 4 demo does not.
-                return (this.filmPack4Feature.IsActivated && this.filmPack4Feature.Edition == Edition.Expert) ||
-                       (this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.Expert) ||
+                return (this.filmPack4Feature.IsActivated && this.filmPack4Feature.Edition == Edition.Elite) ||
+                       (this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.Elite) ||
                        (this.filmPack5Feature.IsDemo && this.filmPack5Feature.IsExpired == false &&
-                        this.filmPack5Feature.Edition == Edition.Expert);
+                        this.filmPack5Feature.Edition == Edition.Elite);
             }
         }
         #endregion

@@ -40,7 +40,7 @@ namespace Solvanex.Correction.CreativeBlur.Feature
         {
             get
             {
-                return (this.filmPack5Feature.IsValid && this.filmPack5Feature.Edition == Edition.Expert);
+                return (this.filmPack5Feature.IsValid && this.filmPack5Feature.Edition == Edition.Elite);
             }
         }
         #endregion

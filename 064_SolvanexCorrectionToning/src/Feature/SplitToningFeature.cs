@@ -59,7 +59,7 @@ namespace Solvanex.Correction.Toning.Feature
             {
                 // Split toning needs a valid FilmPack 5 licence of the PremiumPlus edition; a
                 // valid licence of any other edition leaves it off.
-                return this.filmPack5Feature.IsValid && this.filmPack5Feature.Edition == Edition.PremiumPlus;
+                return this.filmPack5Feature.IsValid && this.filmPack5Feature.Edition == Edition.Elite;
             }
         }
 

@@ -35,7 +35,7 @@ namespace Solvanex.Correction.Moire.Feature
         public bool IsActivated
         {
             // Activated in demo mode or in the Pro edition.
-            get { return opticsProFeature.IsDemo || opticsProFeature.Edition == Edition.Pro; }
+            get { return opticsProFeature.IsDemo || opticsProFeature.Edition == Edition.Elite; }
         }
 
         private void OnReloaded(IFeature obj)

@@ -31,10 +31,10 @@ namespace Solvanex.Correction.EdgeDefects.Feature
     {
       get
       {
-        bool flag1 = this.filmPack4Feature.IsActivated && this.filmPack4Feature.Edition == Edition.Ultimate;
-        bool flag2 = this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.Ultimate;
+        bool flag1 = this.filmPack4Feature.IsActivated && this.filmPack4Feature.Edition == Edition.Elite;
+        bool flag2 = this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.Elite;
         // An unexpired pack 5 Ultimate demo also unlocks it. Pack 4 demos do not.
-        bool flag3 = this.filmPack5Feature.IsDemo && !this.filmPack5Feature.IsExpired && this.filmPack5Feature.Edition == Edition.Ultimate;
+        bool flag3 = this.filmPack5Feature.IsDemo && !this.filmPack5Feature.IsExpired && this.filmPack5Feature.Edition == Edition.Elite;
         if (!flag1 && !flag2)
           return flag3;
         return true;

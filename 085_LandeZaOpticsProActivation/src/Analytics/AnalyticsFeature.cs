@@ -51,7 +51,7 @@ namespace LandeZa.OpticsPro.Activation.Analytics
         // A running demo counts as Demo when the clock is valid and Trial when it is not; it takes
         // precedence over activation.
         if (testableFeature != null && testableFeature.IsDemo)
-          result |= (testableFeature.IsClockValid ? AnalyticsFeatureEdition.Demo : AnalyticsFeatureEdition.Trial);
+          result |= (testableFeature.IsClockValid ? AnalyticsFeatureEdition.Demo : AnalyticsFeatureEdition.DemoTampered);
         else if (activableFeature != null && activableFeature.IsActivated)
           result |= AnalyticsFeatureEdition.Activated;
         else

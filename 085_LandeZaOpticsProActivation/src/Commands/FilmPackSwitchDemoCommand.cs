@@ -7,6 +7,7 @@ using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Activation.Properties;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
 using PelveNex.Extensibility.Attributes;
+using PelveNex.UI;
 using Solvanex.Mvvm.DialogBox;
 using Solvanex.UI.Commands;
 using Solvanex.UI.DialogBox;

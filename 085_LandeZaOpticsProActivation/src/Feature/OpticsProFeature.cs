@@ -10,7 +10,7 @@ using LandeZa.OpticsPro.Activation.UI;
 
 namespace LandeZa.OpticsPro.Activation.Feature
 {
-    internal abstract class OpticsProFeatureBase : FeatureBase<ActivationUI>, ITestableFeature
+    internal abstract class OpticsProFeatureBase : FeatureBase<ActivationUI>, ITestableFeature, IActivableFeature
     {
         /// <summary>
         /// Null when the lookup in the static constructor threw.

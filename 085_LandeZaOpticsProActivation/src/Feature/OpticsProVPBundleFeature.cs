@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel.Composition;
 using LandeZaActivation;
 using LandeZa.OpticsPro.Activation.Interfaces;
+using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Activation.UI;
 using PelveNex.Extensibility.Attributes;
 

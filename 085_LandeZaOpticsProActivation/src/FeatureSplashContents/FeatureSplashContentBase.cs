@@ -33,6 +33,14 @@ namespace LandeZa.OpticsPro.Activation.FeatureSplashContents
             RegisterEvents();
         }
 
+        /// <summary>
+        /// Reads the feature exported under <paramref name="featureName"/>.
+        /// </summary>
+        protected FeatureSplashContentBase(string featureName)
+            : this(Services.Helper.ServiceLocator().GetModule<T>(featureName))
+        {
+        }
+
         public event Action Changed;
 
         public abstract int Order { get; }

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.Extensions.String;
 using LandeZa.OpticsPro.Activation.Feature;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Activation.Properties;

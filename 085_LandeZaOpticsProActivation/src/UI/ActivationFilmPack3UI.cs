@@ -5,10 +5,11 @@ using System.Windows.Media.Imaging;
 using LandeZa.OpticsPro.Activation.ActivationWS;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Activation.Properties;
-using LandeZa.OpticsPro.OpticsRemindersWindow;
 using PelveNex;
 using PelveNex.Extensibility;
 using GalaSoft.MvvmLight.Messaging;
+using PelveNex.UI;
+using Solvanex.Mvvm.DialogBox;
 using PelveNex.LocalizationHelpers;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
@@ -49,7 +50,7 @@ namespace LandeZa.OpticsPro.Activation.UI
             return activationUI.ShowActivationDialog(activableFeature, owner);
         }
 
-        public bool ShowStartDemoDialog(ITestableFeature testableFeature, Window owner)
+        public bool ShowStartDemoDialog(ITestableFeature testableFeature, IntPtr ownerHandle)
         {
             // Any other testable feature is refused and the method returns false without showing a
             // dialog.
@@ -71,7 +72,7 @@ namespace LandeZa.OpticsPro.Activation.UI
             vm.EssentialDemo += OnEssentialDemo;
             vm.ExpertDemo += OnExpertDemo;
             vm.CancelDemo += OnCancelDemo;
-            demoWnd.Owner = owner;
+            new System.Windows.Interop.WindowInteropHelper(demoWnd).Owner = ownerHandle;
             // Blocks until the dialog closes; the demo request runs asynchronously while it stays
             // open.
             demoWnd.ShowDialog();
@@ -174,7 +175,7 @@ namespace LandeZa.OpticsPro.Activation.UI
             // Cleared before the message appears so the window can close once OK is pressed.
             vm.SetProcessing(false);
 
-            var nd = new DialogMessage(msg, r =>
+            var nd = new LandeZaDialogMessage(msg, callback: r =>
             {
                 if (!hasError)
                 {
@@ -184,8 +185,7 @@ namespace LandeZa.OpticsPro.Activation.UI
                 }
             })
             {
-                Button = MessageBoxButton.OK,
-                Icon = hasError ? MessageBoxImage.Error : MessageBoxImage.Information
+                Icon = hasError ? LandeZaMessageBoxImage.Error : LandeZaMessageBoxImage.Information
             };
             vm.ShowMessage(nd);
         }

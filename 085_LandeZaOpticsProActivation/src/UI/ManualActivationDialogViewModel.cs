@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Solvanex.Mvvm;
 using Solvanex.Mvvm.DialogBox;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Models;
 using PelveNex.Extensibility;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;

@@ -60,7 +60,7 @@ namespace LandeZa.OpticsPro.Activation.UI
                         DependencyObject uiElement = ButtonsItems.ItemContainerGenerator.ContainerFromItem(buttonVm);
                         if (uiElement != null)
                         {
-                            Button button = uiElement.FindChild<Button>();
+                            Button button = UIHelper.FindChild<Button>(uiElement, null);
                             if (button != null)
                             {
                                 button.Focus();

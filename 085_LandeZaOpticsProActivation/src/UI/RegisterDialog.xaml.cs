@@ -10,6 +10,7 @@ namespace LandeZa.OpticsPro.Activation.UI
 
         public RegisterDialog()
         {
+            DataContext = new RegisterDialogViewModel();
             InitializeComponent();
         }
 

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Input;
 using Solvanex.Mvvm.DialogBox;
 using PelveNex.LocalizationHelpers;
+using PelveNex.UI;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 
@@ -113,7 +114,7 @@ namespace LandeZa.OpticsPro.Activation.UI
         {
             if (string.IsNullOrEmpty(Email))
             {
-                DialogMessage msg = new DialogMessage(TrialMessages.MailEmpty.GetEnumDescription(), null) { Icon = MessageBoxImage.Hand };
+                LandeZaDialogMessage msg = new LandeZaDialogMessage(LocalizedEnumConverter.GetEnumDescription(TrialMessages.MailEmpty), icon: LandeZaMessageBoxImage.Error);
                 Messenger.Default.Send(msg, this);
                 return;
             }

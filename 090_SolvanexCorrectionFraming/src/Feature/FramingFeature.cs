@@ -52,10 +52,10 @@ namespace Solvanex.Correction.Framing.Feature
             {
                 // Activated by a licensed PRO edition of film pack 4, a licensed PRO edition of
                 // film pack 5, or an unexpired PRO demo of film pack 5.
-                var PRO = this.filmPack4Feature.IsActivated && this.filmPack4Feature.Edition == Edition.PRO;
-                var PRO2 = this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.PRO;
+                var PRO = this.filmPack4Feature.IsActivated && this.filmPack4Feature.Edition == Edition.Elite;
+                var PRO2 = this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.Elite;
                 // Only film pack 5 grants access in demo mode, and only until the demo expires.
-                var DEMO_PRO2 = this.filmPack5Feature.IsDemo && !this.filmPack5Feature.IsExpired && this.filmPack5Feature.Edition == Edition.PRO;
+                var DEMO_PRO2 = this.filmPack5Feature.IsDemo && !this.filmPack5Feature.IsExpired && this.filmPack5Feature.Edition == Edition.Elite;
                 return PRO || PRO2 || DEMO_PRO2;
             }
         }

@@ -41,9 +41,9 @@ namespace Solvanex.Correction.Texture.Feature
         {
             get
             {
-                bool isActivated = filmPack4Feature.IsActivated && filmPack4Feature.Edition == Edition.Pro;
-                bool isActivated2 = this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.Pro;
-                bool isDemo =  this.filmPack5Feature.IsDemo && !this.filmPack5Feature.IsExpired && this.filmPack5Feature.Edition == Edition.Pro;
+                bool isActivated = filmPack4Feature.IsActivated && filmPack4Feature.Edition == Edition.Elite;
+                bool isActivated2 = this.filmPack5Feature.IsActivated && this.filmPack5Feature.Edition == Edition.Elite;
+                bool isDemo =  this.filmPack5Feature.IsDemo && !this.filmPack5Feature.IsExpired && this.filmPack5Feature.Edition == Edition.Elite;
 
                 return isActivated || isActivated2 || isDemo;
             }

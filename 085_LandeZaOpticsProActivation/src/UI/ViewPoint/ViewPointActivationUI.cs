@@ -7,7 +7,7 @@ using LandeZa.OpticsPro.Activation.ActivationWS;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
-using PelveNex.Extensibility.User.UI;
+using PelveNex.UI;
 using PelveNex.LocalizationHelpers;
 
 using GalaSoft.MvvmLight.Messaging;

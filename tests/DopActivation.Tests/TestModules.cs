@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using LandeZa.OpticsPro.Activation;
+using LandeZa.OpticsPro.Activation.Feature;
+using LandeZa.OpticsPro.Activation.FeatureSplashContents;
+using LandeZa.OpticsPro.Activation.Restrictions;
+using LandeZa.OpticsPro.Interfaces;
+using Microsoft.Win32;
+using PelveNex.Extensibility;
+
+namespace DopActivation.Tests
+{
+    /// <summary>The program's paths (039 in the program), all under a temporary folder.</summary>
+    public class TestPaths : IApplicationPaths
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "DopActivationTests-" + Guid.NewGuid().ToString("N"));
+
+        public string CommonApplicationDataPathLandeZa { get { return Root; } }
+        public string CommonApplicationDataPathDop { get { return Root; } }
+        public string LocalApplicationDataPathLandeZa { get { return Root; } }
+        public string LocalApplicationDataPathDop { get { return Root; } }
+        public string RoamingApplicationDataPathLandeZa { get { return Root; } }
+        public string RoamingApplicationDataPathDop { get { return Root; } }
+        public string UpdatePath { get { return Root; } }
+        public string ExecutablePath { get { return Root; } }
+        public string CrashReportPath { get { return Root; } }
+        public string LogPath { get { return Root; } }
+        public string CafListPath { get { return Root; } }
+        public string PreferencesPath { get { return Root; } }
+        public string SamplesPath { get { return Root; } }
+        public string PresetsPath { get { return Root; } }
+        public string ExternalEditorsPath { get { return Root; } }
+        public RegistryKey GetRegistryUserPathLandeZa() { throw new NotSupportedException(); }
+        public RegistryKey GetRegistryUserPathDopCurrentVersion() { throw new NotSupportedException(); }
+        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() { throw new NotSupportedException(); }
+        public RegistryKey GetRegistryMachinePathDop() { throw new NotSupportedException(); }
+        public RegistryKey GetRegistryMachinePathDopCurrentVersion() { throw new NotSupportedException(); }
+    }
+
+    /// <summary>The program's product description (062 in the program): version 9.</summary>
+    public class TestProductDescription : IDopProductDescription
+    {
+        public string CompanyName { get { return "LandeZa"; } }
+        public string CompanyNameLegacy { get { return "LandeZa"; } }
+        public string CompanyNameRegistry { get { return "LandeZa"; } }
+        public Version ProductVersion { get { return new Version(9, 1, 0, 42); } }
+        public string ProductName { get { return "OpticsPro"; } }
+        public string ProductMajorVersion { get { return "9"; } }
+        public string ProductNameAndMajorVersion { get { return "OpticsPro 9"; } }
+        public string ProductNameAndDisplayVersion { get { return "OpticsPro 9.1"; } }
+        public string ProductFullVersion { get { return "9.1.0.42"; } }
+        public string ProductDisplayVersion { get { return "9.1"; } }
+        public string ProductNameAndInternalVersion { get { return "OpticsPro 9.1.0 (42)"; } }
+    }
+
+    /// <summary>
+    /// Starts the service locator once, with the activation part's modules as the program
+    /// registers them (by type: the assembly holds WPF views, which Mono can't load).
+    /// </summary>
+    public static class Program
+    {
+        private static readonly Lazy<IServiceLocator> locator = new Lazy<IServiceLocator>(() =>
+        {
+            foreach (var type in new[]
+            {
+                typeof(TestPaths), typeof(TestProductDescription), typeof(ActivationService),
+                typeof(FilmPack1Feature), typeof(FilmPack2Feature), typeof(FilmPack3Feature), typeof(FilmPack4Feature),
+                typeof(FilmPack5Feature), typeof(FilmPackAllFeature), typeof(OpticsProFeature), typeof(OpticsProVPBundleFeature),
+                typeof(OpticsProAllFeature), typeof(ViewPoint1Feature), typeof(ViewPoint2Feature), typeof(ViewPointAllFeature),
+                typeof(LandeZa.OpticsPro.Activation.Restricions.OpticsProEliteFeature), typeof(PresetRestriction),
+                typeof(OpticsProFeatureSplashContent), typeof(FilmPackFeaturesSplashContent), typeof(FilmPackDemoFeaturesSplashContent),
+                typeof(FilmPack1FeatureSplashContent), typeof(FilmPack2FeatureSplashContent), typeof(FilmPack3FeatureSplashContent),
+                typeof(ViewPointFeaturesSplashContent), typeof(ViewPointDemoFeaturesSplashContent)
+            })
+            {
+                if (!ServiceLocatorInitializer.Registry.RegisterType(type))
+                {
+                    throw new InvalidOperationException("Can't register " + type);
+                }
+            }
+
+            ServiceLocatorInitializer.Initialize();
+            return Services.Helper.ServiceLocator();
+        });
+
+        public static IServiceLocator Locator { get { return locator.Value; } }
+    }
+}
