@@ -46,11 +46,12 @@ namespace LuaInterface
 		}
 
 		/// <summary>
-		/// Gets the value at the path (a global name, or name1.name2... for fields of tables).
+		/// Gets or sets the value at the path (a global name, or name1.name2... for fields of tables).
 		/// </summary>
 		public object this[string fullPath]
 		{
 			get { return FromNLua(this.lua[fullPath]); }
+			set { this.lua[fullPath] = value; }
 		}
 
 		public void Dispose()
