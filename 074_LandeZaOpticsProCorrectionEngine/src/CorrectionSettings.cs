@@ -27,7 +27,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
     /// </summary>
     [CollectionDataContract]
     [LuaSerializationType(LuaSerializationTypeAttribute.LuaSerializationTypes.Instance | LuaSerializationTypeAttribute.LuaSerializationTypes.Table)]
-    public class CorrectionSettings : SyncLockBase, ICorrectionSettings
+    public class CorrectionSettings : SyncLockBase, ICorrectionSettings, IOverridableCorrectionSettings, ICorrectionSettingsNotifier, IUpgradableCorrectionSettings
     {
         #region Static Fields
 
@@ -228,7 +228,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         /// Settings upgraders
         /// </param>
         public CorrectionSettings(PelveNex.CorrectionEngine.Collection.Dictionary baseSettings, PelveNex.CorrectionEngine.Collection.Dictionary overridenSettings, [NotNull] ICorrectionSettingsService correctionSettingsService, [NotNull] IEnumerable<ICorrectionSettingsUpgrader> upgraders)
-            : base(PelveNex.DataBinding.Helpers.Lock.LockType.ReaderWriter)
+            : base(PelveNex.DataBinding.Helpers.Lock.LockType.ReaderWriterLockSlim)
         {
             this.correctionSettingsService = correctionSettingsService;
             this.upgraders = upgraders;
@@ -618,7 +618,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         /// Gets the enumerator for the collection.
         /// </summary>
         /// <returns>IEnumerator</returns>
-        [LuaIgnore]
+        // [LuaIgnore] left off: System.Lua's LuaIgnoreAttribute is for properties only, and the serializer reads no methods.
         public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
         {
             using(SyncLock.ReadLock())

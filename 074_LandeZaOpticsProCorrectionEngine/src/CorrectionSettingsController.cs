@@ -4,7 +4,6 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
     using System.Collections.Generic;
     using System.Linq;
 
-    using LandeZa.CorrectionEngine.Settings;
     using LandeZa.OpticsPro.CorrectionEngine.Settings.Interfaces;
     using LandeZa.OpticsPro.CorrectionEngine.Settings.Transaction;
     using LandeZa.OpticsPro.Interfaces;
@@ -456,7 +455,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
                             // parameters as well.
                             this.correctionSettingsService.ValidateSettings(
                                 this.parameters,
-                                this.Source.AssociatedItem);
+                                this.Source.AssociatedItem, ValidatorCompatibility.WhenApplyingPreset);
                         }
 
                         // Activate the correction the changed parameter belongs to
@@ -722,11 +721,11 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
                 // The flag is cleared in the finally block, so observers see it set only while the
                 // settings are applied and validated.
                 this.IsApplyingSettings = true;
-                this.correctionSettingsService.ApplyCorrectionSettings(settings, this.parameters);
+                this.correctionSettingsService.ApplyCorrectionSettings(settings, this.parameters, false);
 
                 this.correctionSettingsService.ValidateSettings(
                                 this.parameters,
-                                this.Source.AssociatedItem);
+                                this.Source.AssociatedItem, ValidatorCompatibility.WhenApplyingPreset);
 
                 // only one propagation depth
                 foreach (ICustomizeContext context in toPropagate)
@@ -874,10 +873,10 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         private void UpdateSourceItemState()
         {
             // clear metadata flags and ProcessingFlags
-            this.SourceItemState &= ~SourceItemState.ImageHasMissingCafInformation;
+            this.SourceItemState &= ~SourceItemState.HasCaf;
             // Both missing-information flags are cleared first so that recomputing them cannot
             // leave a stale flag set; all other flags are kept.
-            this.SourceItemState &= ~SourceItemState.ImageHasMissingCalibrationInformation;
+            this.SourceItemState &= ~SourceItemState.IsCalibrated;
             IDopItem picture = this.Source.AssociatedItem;
             if (picture == null)
             {
@@ -892,13 +891,13 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
                 // both are true.
                 if (image.HasInstalledCaf & bodyProfileEnabled)
                 {
-                    this.SourceItemState |= SourceItemState.ImageHasMissingCafInformation;
+                    this.SourceItemState |= SourceItemState.HasCaf;
                 }
 
                 if (image.Metadata != null && image.Metadata.IsBodyCalibrated)
                 {
                     this.SourceItemState
-                        |= SourceItemState.ImageHasMissingCalibrationInformation;
+                        |= SourceItemState.IsCalibrated;
                 }
             }
         }
@@ -913,35 +912,35 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
             {
                 // A source with no associated item is treated as a preset and gets no image flags
                 // or event subscriptions.
-                this.SourceItemState = SourceItemState.IsPreset;
+                this.SourceItemState = SourceItemState.NoSourceItem;
                 return;
             }
 
-            this.SourceItemState = SourceItemState.IsImage;
+            this.SourceItemState = SourceItemState.HasSourceItem;
             if (picture.HasMetadata)
             {
                 this.SourceItemState |= SourceItemState.HasMetadata;
-                var metadata = picture.Source.Metadata;
+                var metadata = ((IDopMetadataHolder)picture.Source).Metadata;
                 // Exactly one of IsRaw or IsNotRaw is set whenever metadata exists.
-                this.SourceItemState |= metadata.IsRaw ? SourceItemState.IsRaw : SourceItemState.IsNotRaw;
+                this.SourceItemState |= metadata.IsRaw ? SourceItemState.SourceItemRaw : SourceItemState.SourceItemRgb;
                 if (picture.Source.CannotProcessReason == null)
                 {
-                    this.SourceItemState |= SourceItemState.Processable;
+                    this.SourceItemState |= SourceItemState.IsSupportedSourceItem;
                 }
 
                 if (metadata.IsCreatedByLandeZa)
                 {
-                    this.SourceItemState |= SourceItemState.CreatedByLandeZa;
+                    this.SourceItemState |= SourceItemState.IsCreatedByLandeZa;
                 }
 
                 if (metadata.IsBodyAllowed)
                 {
-                    this.SourceItemState |= SourceItemState.BodyAllowed;
+                    this.SourceItemState |= SourceItemState.IsSupportedBody;
                 }
 
                 if (metadata.IsMultiFrame)
                 {
-                    this.SourceItemState |= SourceItemState.IsMultiframe;
+                    this.SourceItemState |= SourceItemState.IsMultiFrame;
                 }
 
                 var image = picture.Source as IDopSingleSource;
@@ -957,7 +956,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
             }
             else
             {
-                this.SourceItemState |= SourceItemState.DoesNotHaveMetadata;
+                this.SourceItemState |= SourceItemState.NoMetadata;
             }
         }
 
@@ -1131,7 +1130,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         {
             return !(this.Source is IPresetEdition)
                 && this.Source.AssociatedItem != null
-                && this.Source.AssociatedItem.ProcessingStatus != default(ProcessingStatus);
+                && this.Source.AssociatedItem.ProcessingStatus != default(BatchStatus);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
             [NotNull] ICorrectionSettings correctionSettings,
             [NotNull] ICorrectionSettingsService correctionSettingsService,
             ValidatorCompatibility compatibility)
-            : base(PelveNex.DataBinding.Helpers.Lock.LockType.ReaderWriter)
+            : base(PelveNex.DataBinding.Helpers.Lock.LockType.ReaderWriterLockSlim)
         {
             // Starts invalid so the first read builds the validated clone.
             needsToValidate = true;

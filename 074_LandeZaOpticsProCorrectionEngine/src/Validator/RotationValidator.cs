@@ -1,6 +1,6 @@
 using System.ComponentModel.Composition;
 
-using LandeZa.OpticsPro.DopCommon.Helpers;
+using LandeZa.OpticsPro.DopCommon;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
@@ -17,7 +17,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings.Validator
         /// <inheritdocs />
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Display; }
+            get { return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem; }
         }
 
         /// <inheritdocs />

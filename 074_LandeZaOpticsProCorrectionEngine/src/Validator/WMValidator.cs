@@ -27,7 +27,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings.Validator
         /// <inheritdocs />
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Display; }
+            get { return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem; }
         }
 
         /// <inheritdocs />

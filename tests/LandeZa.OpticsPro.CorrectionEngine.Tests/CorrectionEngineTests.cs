@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using LandeZa.OpticsPro.Interfaces;
+using PelveNex.CorrectionEngine.Settings.Attributes;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
+using PelveNex.Extensibility;
+using Xunit;
+
+namespace LandeZa.OpticsPro.CorrectionEngine.Tests
+{
+    public interface ITestCorrection : IBaseCorrection
+    {
+        [AppKitKey("TestActive")]
+        [AppKitDefaultValue(true)]
+        [AppKitNoCorrectionValue(false)]
+        [AppKitCorrectionActivation]
+        bool Active { get; set; }
+
+        [AppKitKey("TestAmount")]
+        [AppKitDefaultValue(50f)]
+        float Amount { get; set; }
+    }
+
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestCorrection : ITestCorrection, ICorrectionDescriptor<ITestCorrection>
+    {
+        public bool Active { get; set; }
+        public float Amount { get; set; }
+    }
+
+    /// <summary>A display-time validator: marks the settings it sees.</summary>
+    public class PreviewMarkValidator : ICorrectionSettingsValidator
+    {
+        public static int Runs;
+
+        public ValidatorCompatibility Compatibility => ValidatorCompatibility.WhenPreviewProcessingItem;
+
+        public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
+        {
+            Runs++;
+            correctionsParameters.CorrectionSettings["PreviewMark"] = true;
+        }
+    }
+
+    public class Upgrader100To110 : ICorrectionSettingsUpgrader
+    {
+        public Version FromVersion => new Version(10, 0);
+        public Version ToVersion => new Version(11, 0);
+
+        public void Upgrade(IOverridableCorrectionSettings settings, SettingsType type, ImageType imageType)
+        {
+            settings["TestAmount"] = Convert.ToSingle(settings["OldAmount"]);
+            settings.Base.Remove("OldAmount");
+        }
+    }
+
+    // The controller's shared Empty instance asks the locator for these two services.
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestActivationService : IActivationService
+    {
+        public string LicensesFolderPath => null;
+        public string LicenseExtension => null;
+        public bool IsInitialized => true;
+        public event Action Initialized { add { } remove { } }
+        public event Action Reloaded { add { } remove { } }
+        public void Reload() { }
+        public void InitService() { }
+        public bool CanCloseService() => true;
+        public void CloseService() { }
+    }
+
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestCustomizeContextService : ICustomizeContextService
+    {
+        public event CustomizeContextChangedHandler CustomizeContextChanged { add { } remove { } }
+        public bool CanUndo => false;
+        public bool CanRedo => false;
+        public ICustomizeContext Context => null;
+        public bool IsContextChangedEventEnabled { get; set; }
+        public ICustomizeContext GetContext(ICustomizeContextSource source) => throw new NotSupportedException();
+        public ICustomizeContextSource GetDopItemSource(IDopItem item) => throw new NotSupportedException();
+        public IEnumerable<ICustomizeContext> GetSelectedItemsContexts() => new ICustomizeContext[0];
+        public void ApplySettingsToContext(IPreset preset) { }
+        public void ApplySettingsToContext(ICustomizeContext appliedContext, IPreset preset) { }
+        public void UpdateContext(ICustomizeContextSource newSource) { }
+        public void SetEmptyContext() { }
+        public void ReloadContext() { }
+        public void Undo() { }
+        public void Redo() { }
+        public void InitService() { }
+        public bool CanCloseService() => true;
+        public void CloseService() { }
+    }
+
+    public class SettingsSource : ICustomizeContextSource
+    {
+        public SettingsSource(ICorrectionSettings settings) { SourceSettings = settings; }
+        public event Action RotationChanged { add { } remove { } }
+        public IDopItem AssociatedItem => null;
+        public ICorrectionSettings SourceSettings { get; }
+    }
+
+    public class CorrectionEngineTests
+    {
+        private static readonly IServiceLocator Locator = InitLocator();
+
+        private static IServiceLocator InitLocator()
+        {
+            // As the program starts: the settings service (082) and this part's exports, found by MEF.
+            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
+            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(CorrectionSettings).Assembly);
+            foreach (var type in new[] { typeof(TestCorrection), typeof(PreviewMarkValidator), typeof(Upgrader100To110), typeof(TestActivationService), typeof(TestCustomizeContextService) })
+            {
+                ServiceLocatorInitializer.Registry.RegisterType(type);
+            }
+            ServiceLocatorInitializer.Initialize();
+            return Services.Helper.ServiceLocator();
+        }
+
+        private static ICorrectionSettingsService Service => Locator.GetService<ICorrectionSettingsService>();
+
+        [Fact]
+        public void SettingsHashFollowsTheMergedValues()
+        {
+            var a = new CorrectionSettings(new Dictionary<string, object> { { "TestAmount", 3 }, { "Name", "x" } }, new Dictionary<string, object>());
+            var b = new CorrectionSettings(new Dictionary<string, object> { { "Name", "x" } }, new Dictionary<string, object> { { "TestAmount", 3.0 } });
+
+            // Base or override, int or double: the same merged values give the same hash.
+            Assert.Equal(a.ComputeHash(), b.ComputeHash());
+            b["TestAmount"] = 4.0;
+            Assert.NotEqual(a.ComputeHash(), b.ComputeHash());
+            Assert.Equal(a.ComputeHash(new[] { "Name" }), b.ComputeHash(new[] { "Name" }));
+
+            // Setting a value equal to the base drops the override.
+            a["TestAmount"] = 3.0;
+            Assert.False(a.HasOverrides);
+
+            Assert.Throws<NotSupportedException>(() => CorrectionSettingsHash.GetUniqueId(new List<int>()));
+        }
+
+        [Fact]
+        public void ValidatedSettingsValidateACopyWhenReadAfterAChange()
+        {
+            var settings = new CorrectionSettings();
+            settings["TestAmount"] = 20f;
+            var validated = new ValidatedSettings(null, settings, Service, ValidatorCompatibility.WhenPreviewProcessingItem);
+            var runs = PreviewMarkValidator.Runs;
+            // This part's validators are found by MEF at start (they skip a settings set with no item).
+            Assert.Contains(Locator.GetModules<ICorrectionSettingsValidator>(), v => v is LandeZa.OpticsPro.CorrectionEngine.Settings.Validator.RotationValidator);
+
+            Assert.Equal(true, validated["PreviewMark"]);
+            Assert.Equal(20f, validated["TestAmount"]);
+            Assert.Equal(runs + 1, PreviewMarkValidator.Runs);
+            Assert.False(settings.ContainsKey("PreviewMark"));
+
+            settings["TestAmount"] = 30f;
+            Assert.Equal(30f, validated["TestAmount"]);
+            Assert.Equal(runs + 2, PreviewMarkValidator.Runs);
+        }
+
+        [Fact]
+        public void ControllerUndoesAndRedoesOneTransactionAtATime()
+        {
+            var settings = new CorrectionSettings();
+            var hashes = new List<long>();
+            settings.EndSettingsChanged += (sender, oldHash, newHash) => hashes.Add(newHash);
+            var controller = new CorrectionSettingsController(new SettingsSource(settings), Locator.GetService<ICustomizeContextService>(), Service, Locator.GetService<IActivationService>());
+
+            // Setting a value also switches its correction on, in the same undo step.
+            controller.SetValue<ITestCorrection>(c => c.Amount, 80f);
+            Assert.Equal(true, settings["TestActive"]);
+            using (controller.OpenTransaction())
+            {
+                controller.SetValue<ITestCorrection>(c => c.Amount, 10f);
+                controller.SetValue<ITestCorrection>(c => c.Amount, 20f);
+            }
+
+            Assert.True(controller.Undo());
+            Assert.Equal(80f, settings["TestAmount"]);
+            Assert.True(controller.Undo());
+            Assert.False(settings.ContainsKey("TestAmount"));
+            Assert.False(settings.ContainsKey("TestActive"));
+            Assert.False(controller.CanUndo());
+            Assert.False(controller.Undo());
+
+            Assert.True(controller.Redo());
+            Assert.Equal(80f, settings["TestAmount"]);
+            Assert.Equal(settings.ComputeHash(), hashes[hashes.Count - 1]);
+
+            // A new edit drops what is left to redo.
+            controller.SetValue<ITestCorrection>(c => c.Amount, 5f);
+            Assert.False(controller.CanRedo());
+        }
+
+        [Fact]
+        public void SettingsRoundTripThroughLuaAndOldVersionsAreUpgraded()
+        {
+            var settings = new CorrectionSettings(new Dictionary<string, object> { { "TestAmount", 12.5 }, { "Name", "x" } }, new Dictionary<string, object> { { "TestActive", true } });
+
+            var lua = CorrectionSettings.Serialize(settings);
+            var read = CorrectionSettings.Deserialize(lua, ImageType.Raw);
+            Assert.Equal(settings.ComputeHash(), read.ComputeHash());
+            Assert.True(read.HasOverrides);
+
+            var old = new CorrectionSettings(new Dictionary<string, object> { { "OldAmount", 7f } }, new Dictionary<string, object>()) { Version = "10.0" };
+            var upgraded = (CorrectionSettings)CorrectionSettings.Deserialize(CorrectionSettings.Serialize(old), ImageType.Raw);
+            Assert.Equal("11.0", upgraded.Version);
+            Assert.Equal(7.0, Convert.ToDouble(upgraded["TestAmount"]));
+            Assert.False(upgraded.ContainsKey("OldAmount"));
+
+            Assert.Null(CorrectionSettings.Deserialize("Settings = {", ImageType.Raw));
+        }
+    }
+}
