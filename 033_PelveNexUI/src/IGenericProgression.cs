@@ -1,4 +1,3 @@
-using PelveNex.Common;
 using System;
 
 namespace PelveNex.UI

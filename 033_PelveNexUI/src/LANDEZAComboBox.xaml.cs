@@ -1,7 +1,6 @@
 #region 
 
 using System.Windows;
-using TVItemTrackLandeZa;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Collections;

@@ -8,6 +8,7 @@ using System.Windows.Media;
 
 namespace PelveNex.UI
 {
+    using Color = System.Windows.Media.Color;
     /// <summary>
     /// 按钮
     /// </summary><remarks>

@@ -4,6 +4,7 @@ using System.Windows.Media;
 
 namespace PelveNex.UI
 {
+    using Color = System.Windows.Media.Color;
     #region CheckButton class, to be subclassed in concrete applications
     /// <summary>
     /// Custom CheckBox supporting current design rules

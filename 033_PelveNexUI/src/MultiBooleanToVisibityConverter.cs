@@ -23,6 +23,6 @@ namespace PelveNex.UI
         /// <summary>
         /// A single instance is shared by every converter of this type.
         /// </summary>
-        private static readonly MultiBooleanToBooleanConverter s_boolConv = new MultiBooleanToBooleanConverter();
+        private static readonly Solvanex.UI.Converters.BooleanMultiplicationConverter s_boolConv = new Solvanex.UI.Converters.BooleanMultiplicationConverter();
     }
 }

@@ -16,7 +16,7 @@ namespace PelveNex.UI
         public RollupUniqueId(UserLevel i_level, int i_index)
         {
             idAlgo = null;
-            idPalette = LandeZa.OpticsPro.Interfaces.CorrectionType.ePal_Ctrl_Default;
+            idPalette = default(LandeZa.OpticsPro.Interfaces.CorrectionType);
             partPalette = i_level;
             index = i_index;
         }

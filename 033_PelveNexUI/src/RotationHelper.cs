@@ -49,7 +49,7 @@ namespace PelveNex.UI
     {
       if (item == null || item.Source == null)
       {
-        return ImageRotation.ROTATION_0;
+        return ImageRotation.Clockwise0;
       }
 
       // User rotation minus the rotation the metadata already holds, wrapped to four steps.
@@ -66,7 +66,7 @@ namespace PelveNex.UI
     {
       if (metadataHolder == null || metadataHolder.Metadata == null)
       {
-        return ImageRotation.ROTATION_0;
+        return ImageRotation.Clockwise0;
       }
 
       // A missing orientation is treated as code 1. Any code not listed below also gives
@@ -74,15 +74,15 @@ namespace PelveNex.UI
       switch (metadataHolder.Metadata.Rotation ?? Exif0)
       {
         case Exif0:
-          return ImageRotation.ROTATION_0;
+          return ImageRotation.Clockwise0;
         case Exif90CW:
-          return ImageRotation.ROTATION_90;
+          return ImageRotation.Clockwise90;
         case Exif180:
-          return ImageRotation.ROTATION_180;
+          return ImageRotation.Clockwise180;
         case Exif90CCW:
-          return ImageRotation.ROTATION_270;
+          return ImageRotation.Clockwise270;
         default:
-          return ImageRotation.ROTATION_0;
+          return ImageRotation.Clockwise0;
       }
     }
 
@@ -168,7 +168,7 @@ namespace PelveNex.UI
     {
       // Three clockwise quarter turns, taken modulo four, equal one counter-clockwise quarter
       // turn.
-      return rotation.Add(ImageRotation.ROTATION_270);
+      return rotation.Add(ImageRotation.Clockwise270);
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ namespace PelveNex.UI
     /// <returns>A clock wise rotation.</returns>
     public ImageRotation RotateClockwise(ImageRotation rotation)
     {
-      return rotation.Add(ImageRotation.ROTATION_90);
+      return rotation.Add(ImageRotation.Clockwise90);
     }
 
     #endregion

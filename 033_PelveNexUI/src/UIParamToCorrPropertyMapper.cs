@@ -227,7 +227,7 @@ namespace PelveNex.UI
         /// Current view's profile
         /// </summary>
         /// <returns>the current profile</returns>
-        public abstract PelveNex.Profiles.IProfile Profile { get;}
+        public abstract PelveNex.CorrectionEngine.Interfaces.Calibration.IProfile Profile { get;}
 
         /// <summary>
         /// Are all the values returned as shot?

@@ -5,6 +5,7 @@ using System.Windows.Data;
 using System.ComponentModel;
 
 using PelveNex.PropertySources;
+using XMPSidecars = PelveNex.UI;
 
 namespace PelveNex.UI
 {

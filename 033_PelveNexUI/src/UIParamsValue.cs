@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using PelveNex.PropertySources;
-using PelveNex.Common;
 
 namespace PelveNex.UI
 {

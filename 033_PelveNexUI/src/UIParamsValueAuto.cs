@@ -4,7 +4,7 @@ using System.Text;
 using System.ComponentModel;
 
 using PelveNex.PropertySources;
-using PelveNex.Drawings;
+using XMPSidecars = PelveNex.UI;
 
 namespace PelveNex.UI
 {

@@ -4,7 +4,6 @@ namespace PelveNex.UI.Controls
     using System.Windows.Controls.Primitives;
     using System.Windows.Media;
 
-    using PelveNex.Extensibility.Parameter;
     using PelveNex.UI.Viewing.Tools;
     using PelveNex.UI.UI.Viewing.Tools;
     using PelveNex.Extensibility;
@@ -51,7 +50,7 @@ namespace PelveNex.UI.Controls
             }
 
             // Clicking sends the tool as a routed command parameter to the current target.
-            Toggle.Command = PreviewTool.ChangePreviewToolRoutedCommand;
+            Toggle.Command = PreviewTool.ChangeToolCommand;
             Toggle.CommandParameter = m_tool;
             Toggle.CommandTarget = m_target;
 
@@ -113,7 +112,7 @@ namespace PelveNex.UI.Controls
         /// </summary>
         private void SelectionManagerPrimarySelectedItemChanged(object sender, PrimarySelectedItemChangedEventArgs args)
         {
-            PelveNex.Helpers.DispatcherHelper.DispatchAsync(new System.Action(() => IsEnabled = args.NewPrimarySelectedItem != null), DispatcherPriority.Normal);
+            PelveNex.Helpers.DispatcherHelper.Instance.DispatchAsync(new System.Action(() => IsEnabled = args.NewPrimarySelectedItem != null), DispatcherPriority.Normal);
         }
     }
 }

@@ -13,6 +13,7 @@ using PelveNex.UI.Viewing.Modes;
 
 namespace PelveNex.UI.Interfaces
 {
+    using Color = System.Windows.Media.Color;
     /// <summary>
     /// A tool acting on the preview
     /// </summary>

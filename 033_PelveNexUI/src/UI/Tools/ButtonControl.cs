@@ -13,6 +13,7 @@ using System.Windows.Media.Imaging;
 
 namespace PelveNex.UI.UI.Tools
 {
+    using GPU = PelveNex.GPU;
     #region ButtonControl
 
     /// <summary>

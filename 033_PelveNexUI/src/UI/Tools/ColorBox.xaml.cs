@@ -9,7 +9,6 @@ namespace PelveNex.UI.UI.Tools
     using PelveNex.UI.UI.Tools;
 
     using Solvanex.Mvvm.DialogBox;
-    using Solvanex.Mvvm.Helpers;
     using Solvanex.UI.Helpers;
 
     using GalaSoft.MvvmLight.Messaging;
@@ -92,7 +91,7 @@ namespace PelveNex.UI.UI.Tools
 
             // The enclosing WPF window owns the Windows Forms dialog, so the dialog is modal to
             // that window.
-            var owner = new Win32Window(this.FindParent<Window>());
+            var owner = new Win32Window(UIHelper.FindParent<Window>(this));
             if (message.Dialog.ShowDialog(owner) == DialogResult.OK)
             {
                 // The callback runs only on OK. A cancelled dialog leaves everything unchanged.

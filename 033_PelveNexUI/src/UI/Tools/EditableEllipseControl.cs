@@ -23,6 +23,7 @@ using GalaSoft.MvvmLight.Command;
 
 namespace PelveNex.UI.UI.Tools
 {
+    using Uri = System.Uri;
     #region IToolControl
 
     /// <summary>

@@ -16,6 +16,8 @@ using System.Windows.Shapes;
 
 namespace PelveNex.UI.UI.Tools
 {
+    using Color = System.Windows.Media.Color;
+    using Uri = System.Uri;
     /// <summary>
     /// Defines an area control based on a quadrangle as per the controllers in the correction.
     /// </summary>
@@ -123,7 +125,7 @@ namespace PelveNex.UI.UI.Tools
             var handlePositionsPriority = HandlePositionsPriority.FirstOrDefault(x => GetHandle(x).IsMouseOver);
             switch (handlePositionsPriority)
             {
-                case Position.None:
+                case Position.Undefined:
                     // The delete button is only checked when no corner or edge is hovered.
                     if (deleteButton.IsMouseOver)
                     {
@@ -204,7 +206,7 @@ namespace PelveNex.UI.UI.Tools
                         // the offset is (-24, 6).
                         point.Offset(-12 * screenHelper.ScaleFactor, 3 * screenHelper.ScaleFactor);
                         deleteButton.SetPosition(point);
-                        deleteButton.Status = deleteButton.IsMouseOver ? ButtonControl.ButtonStatus.Hovered : ButtonControl.ButtonStatus.Inactive;
+                        deleteButton.Status = deleteButton.IsMouseOver ? ButtonControl.ButtonStatus.Active : ButtonControl.ButtonStatus.Inactive;
                         deleteButton.Draw(gpuConnection, displayArea, context);
                     }
                 }

@@ -8,6 +8,7 @@ namespace PelveNex.UI.UI.Tools
     using LandeZa.OpticsPro.DopCommon.Extensions;
     using PelveNex.Extensions;
     using PelveNex.GPU;
+    using PelveNex.Logger.Extension;
     using PelveNex.UI.UI.Viewing.Display;
 
     /// <summary>

@@ -5,6 +5,8 @@ namespace PelveNex.UI.UI.Tools
     using System.Windows.Media;
     using System.Windows.Shapes;
     using PelveNex.GPU;
+    using PelveNex.Logger.Extension;
+    using GPU = PelveNex.GPU;
     using PelveNex.UI.UI.Viewing.Display;
 
     /// <summary>

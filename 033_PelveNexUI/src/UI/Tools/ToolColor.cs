@@ -3,6 +3,7 @@ using System.Windows.Media;
 
 namespace PelveNex.UI.UI.Tools
 {
+    using Color = System.Windows.Media.Color;
     /// <summary>
     /// Base for a tool colour with a default and a change notification.
     /// </summary>

@@ -11,8 +11,6 @@ using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using PelveNex.CorrectionEngine.Engine;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
-using PelveNex.Extensibility.Extension;
-using PelveNex.Extensibility.Services;
 using PelveNex.Helpers;
 using PelveNex.Interfaces;
 using PelveNex.Logger.Extension;
@@ -306,7 +304,7 @@ namespace PelveNex.UI.UI.Viewing
                     intermediateLowScaleCorrectionFilter = intermediatePreviewFilter.Clone() as ICorrectionFilter;
                     intermediateFilteredCorrectionGroup = CorrectedItem.Preview.AddCorrectionGroup(CorrectedItem.CorrectionSettings,
                                                                                                    intermediatePreviewFilter,
-                                                                                                   QualityMode.Hybrid);
+                                                                                                   QualityMode.Default);
 
                     var output = CorrectedItem.Preview.GetCorrectionGroup(CorrectedItem.CorrectionSettings, DefaultFilter)[OutputMode.Color];
                     // Scales later added to or removed from the normal corrected output are
@@ -534,7 +532,7 @@ namespace PelveNex.UI.UI.Viewing
             if (item.Item == null || item.Preview == null)
                 return;
 
-            var correctionGroup = item.Preview.AddCorrectionGroup(item.CorrectionSettings, filter, QualityMode.Fast);
+            var correctionGroup = item.Preview.AddCorrectionGroup(item.CorrectionSettings, filter, QualityMode.LowQuality);
 
             var size = correctionGroup[mode].OutputSize;
             // Picks a scale whose output stays at or above LowScaleMinSize (300) and is limited to
@@ -598,11 +596,11 @@ namespace PelveNex.UI.UI.Viewing
             {
                 // The preview is taken at PeriodicTopPriority and is returned in
                 // ReleasePreviewItem.
-                item.Preview = PreviewService.GetPreview(item.Item, PreviewPriority.PeriodicTopPriority);
+                item.Preview = PreviewService.GetPreview(item.Item, PreviewPriority.Normal);
 
                 if (item.Preview == null)
                     return;
-                var correctionGroup = item.Preview.AddCorrectionGroup(item.CorrectionSettings, filter, QualityMode.Hybrid);
+                var correctionGroup = item.Preview.AddCorrectionGroup(item.CorrectionSettings, filter, QualityMode.Default);
 
                 item.Output = correctionGroup[mode];
 
@@ -637,7 +635,7 @@ namespace PelveNex.UI.UI.Viewing
         private void QuickPreviewUpdated(IQuickPreview quickpreview)
         {
             // force update thumbnail
-            CorrectedItem.RaisePreviewAvailable();
+            CorrectedItem.RaisePreviewAvailable(CorrectedItem.Output, 0);
         }
 
         private void ReleasePreviewItem(ViewerItem item, OutputMode mode, ICorrectionFilter filter)

@@ -3,6 +3,7 @@ namespace PelveNex.UI.UI.Viewing
     using System;
     using System.Collections.Generic;
     using System.Drawing;
+    using Color = PelveNex.Color;
     using LandeZa.OpticsPro.Interfaces;
     using LandeZa.OpticsPro.Interfaces.Preview;
     using LandeZa.OpticsPro.Interfaces.Projection;
@@ -304,7 +305,7 @@ namespace PelveNex.UI.UI.Viewing
             {
                 // Only feedback from the output engine carries the coordinate converters; feedback
                 // from any other source is ignored.
-                if (updateSource == UpdateSource.OutputEngine)
+                if (updateSource == UpdateSource.Process)
                 {
                     var pointCoordinatesConverter = this.correctionSettingsService
                         .GetReadOnlyFeedbackParameter<ICoordinatesCorrection>(feedbackValues, x => x.PointConverter);

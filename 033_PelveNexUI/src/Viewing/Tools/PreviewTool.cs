@@ -102,7 +102,7 @@ namespace PelveNex.UI.Viewing.Tools
 		public void FireCommand(IInputElement target)
 		{
             if(target != null)
-			PreviewTool.ChangePreviewToolRoutedCommand.Execute(tool, target);
+			PreviewTool.ChangeToolCommand.Execute(tool, target);
 		}
 
 		/// <summary>

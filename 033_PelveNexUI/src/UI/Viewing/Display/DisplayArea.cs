@@ -8,8 +8,6 @@ using PelveNex.Helpers;
 using PelveNex.UI.UI.Viewing.Modes;
 using PelveNex.CorrectionEngine.Interfaces.Color;
 using PelveNex.Extensibility;
-using PelveNex.Viewing;
-using LandeZa.OpticsPro.Helpers;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
 
@@ -266,7 +264,7 @@ namespace PelveNex.UI.UI.Viewing.Display
 
             return item?.Source != null
                 ? RotationHelper.Instance.ComputeItemRotation(item)
-                : ImageRotation.Rotate0;
+                : ImageRotation.Clockwise0;
         }
 
         /// <summary>
@@ -320,7 +318,7 @@ namespace PelveNex.UI.UI.Viewing.Display
             Size itemIdealSize = imageSize;
             var rotation = GetRotation();
 
-            if(rotation == ImageRotation.Rotate90 || rotation == ImageRotation.Rotate270)
+            if(rotation == ImageRotation.Clockwise90 || rotation == ImageRotation.Clockwise270)
             {
                 itemIdealSize.Width = imageSize.Height;
                 itemIdealSize.Height = imageSize.Width;

@@ -1,5 +1,3 @@
-using PelveNex.Addin;
-using PelveNex.Common.Graphics;
 using PelveNex.Logger;
 using PelveNex.PropertySources;
 using PelveNex.UI.UI.ZoomManager;
@@ -8,7 +6,6 @@ using PelveNex.UI.Viewing.Tools;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using PelveNex.Common;
 
 namespace PelveNex.UI.UI.Viewing.Display
 {

@@ -38,6 +38,17 @@ namespace PelveNex.UI.UI.Viewing.Tools
             "RollupDoublonOpen", RoutingStrategy.Tunnel, typeof(RoutedEventHandler), typeof(PreviewTool));
 
         /// <summary>
+        /// Raised before RollupDoublonOpenRoutedEvent, which follows only when no handler marks this one handled.
+        /// </summary>
+        public static readonly RoutedEvent PreviewRollupDoublonOpenRoutedEvent = EventManager.RegisterRoutedEvent(
+            "PreviewRollupDoublonOpen", RoutingStrategy.Tunnel, typeof(RoutedEventHandler), typeof(PreviewTool));
+
+        /// <summary>
+        /// Resets a tool (the command parameter) on the target.
+        /// </summary>
+        public static readonly RoutedCommand ResetPreviewToolRoutedCommand = new RoutedCommand("ResetPreviewTool", typeof(PreviewTool));
+
+        /// <summary>
         /// Fixed at construction and exposed as RequiredMode.
         /// </summary>
         private readonly PreviewMode modeRequired;
