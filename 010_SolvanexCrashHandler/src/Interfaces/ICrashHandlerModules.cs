@@ -9,7 +9,7 @@ namespace Solvanex.CrashHandler.Interfaces
     /// <summary>
     /// Represents a CrashReport (content in ZIP)
     /// </summary>
-    public interface ICrashReport
+    public interface ICrashReport : IDisposable
     {
         /// <summary>
         /// Gets or sets the email.

@@ -6,6 +6,7 @@ using Solvanex.CrashHandler.Interfaces;
 using Solvanex.CrashHandler.Properties;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Interfaces;
+using PelveNex.Extensibility;
 using Environment = System.Environment;
 
 namespace Solvanex.CrashHandler.Report
@@ -38,6 +39,15 @@ namespace Solvanex.CrashHandler.Report
             this.activationService = activationService;
             this.userIdModule = userIdModule;
             exceptionDescription = string.Empty;
+        }
+
+        /// <summary>
+        /// For CrashDescriptionModule (the ICrashReportSource path): the product, activation and
+        /// user id modules come from the service locator.
+        /// </summary>
+        public CrashDescription(ICrashInfo crash)
+            : this(crash, Services.Helper.ServiceLocator().GetModule<IOpticsProFeature>(), Services.Helper.ServiceLocator().GetModule<IActivationService>(), Services.Helper.ServiceLocator().GetModule<IUserIdModule>())
+        {
         }
 
         #region ICrashDescription Members

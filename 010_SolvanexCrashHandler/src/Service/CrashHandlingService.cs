@@ -350,7 +350,7 @@ namespace Solvanex.CrashHandler.Service
         {
             // A process id equal to the current process means the host app crashed; any other id
             // is classed as the other process.
-            AbnormalTerminationProcess value = (process.Id == Process.GetCurrentProcess().Id) ? AbnormalTerminationProcess.OpticsPro : AbnormalTerminationProcess.DopCor;
+            AbnormalTerminationProcess value = (process.Id == Process.GetCurrentProcess().Id) ? AbnormalTerminationProcess.OpticsProCrash : AbnormalTerminationProcess.DopCorCrash;
             SendCrashTermination(value, exceptionPattern, exceptionStack);
         }
     }

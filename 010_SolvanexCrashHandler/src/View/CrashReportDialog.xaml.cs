@@ -6,7 +6,7 @@ namespace Solvanex.CrashHandler.View
 
     using PelveNex.Extensibility;
 
-    using LandeZa.OpticsPro.DopCommon.Helpers;
+    using LandeZa.OpticsPro.DopCommon;
 
     using Solvanex.UI.Controls;
 
@@ -28,7 +28,7 @@ namespace Solvanex.CrashHandler.View
 
             if (viewmodel != null && viewmodel.Save())
             {
-                ProcessHelper.Instance.TryStart(viewmodel.ZipFileLocation);
+                ProcessHelper.TryStart(viewmodel.ZipFileLocation);
             }
         }
 
@@ -40,7 +40,7 @@ namespace Solvanex.CrashHandler.View
 
         private void LandeZaSupportLinkClick(object sender, RoutedEventArgs e)
         {
-            ProcessHelper.Instance.TryStart(Solvanex.CrashHandler.Properties.Resources.SupportContactLink);
+            ProcessHelper.TryStart(Solvanex.CrashHandler.Properties.Resources.SupportContactLink);
         }
 
         private void OnSend(object sender, RoutedEventArgs e)

@@ -5,11 +5,12 @@ namespace Solvanex.CrashHandler.Viewmodel
     using Solvanex.CrashHandler.Interfaces;
     using Solvanex.CrashHandler.Properties;
 
+    using PelveNex.Extensibility;
     using PelveNex.ViewModel;
 
     using LandeZa.OpticsPro.Interfaces;
 
-    public class CrashReportViewModel : ViewModelBase
+    public class CrashReportViewModel : ViewModelBase, IExtension
     {
         private readonly ICrashReport crashReport;
 

@@ -29,12 +29,17 @@ namespace PelveNex.Helpers
         }
 
         /// <summary>
-        /// True when the folder exists afterwards, including when it already did.
+        /// True when the folder was created; false when it already existed or can't be created.
         /// </summary>
         public bool TryCreateDirectory(string path)
         {
             try
             {
+                if (Directory.Exists(path))
+                {
+                    return false;
+                }
+
                 Directory.CreateDirectory(path);
                 return true;
             }
