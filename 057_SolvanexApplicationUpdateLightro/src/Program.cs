@@ -2,7 +2,7 @@ using System.Reflection;
 using System.IO;
 using LandeZa.OpticsPro;
 using LandeZa.OpticsPro.Paths;
-using LandeZa.OpticsPro.SolvanexCommon.ProcessRunner;
+using LandeZa.OpticsPro.DopCommon.ProcessRunner;
 using Solvanex.ApplicationUpdate.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Logger.Extension;
@@ -24,7 +24,7 @@ namespace Solvanex.ApplicationUpdate.LightroomPlugin
    // executable's folder.
    Registry.RegisterAssembly("Plug-ins/Export/LightroomExport.dll");
    Registry.RegisterType(typeof(ApplicationPaths));
-   Registry.RegisterType(typeof(SolvanexProductDescription));
+   Registry.RegisterType(typeof(DopProductDescription));
    Registry.RegisterType(typeof(SynchronousProcessRunner));
 
    // Must follow all registrations, since the locator is built from what was registered before

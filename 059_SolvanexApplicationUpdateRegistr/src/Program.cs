@@ -12,6 +12,7 @@ using LandeZa.OpticsPro.Statistic;
 using PelveNex.Extensibility;
 using PelveNex.Logger.Extension;
 using Solvanex.ApplicationUpdate.Interfaces;
+using ProcessHelper = LandeZa.OpticsPro.DopCommon.Helpers.ProcessHelper;
 
 namespace Solvanex.ApplicationUpdate.RegistryUpdate
 {

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using System.IO;
-using LandeZa.OpticsPro.DopCommon.Paths;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
 using PelveNex.UI.Serialization;

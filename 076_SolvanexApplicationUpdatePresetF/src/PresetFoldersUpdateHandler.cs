@@ -1,5 +1,4 @@
 using Solvanex.ApplicationUpdate.Interfaces;
-using PelveNex.Extensibility.Composition;
 using PostSharp.Patterns.Contracts;
 using PostSharp.Patterns.Model;
 using System;
@@ -16,6 +15,8 @@ using PelveNex.Extensions;
 using PelveNex.Helpers;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
+using FileHelper = PelveNex.Helpers.FileHelper;
+using ProcessHelper = LandeZa.OpticsPro.DopCommon.Helpers.ProcessHelper;
 
 namespace Solvanex.ApplicationUpdate.PresetFoldersUpdate
 {
@@ -71,7 +72,7 @@ namespace Solvanex.ApplicationUpdate.PresetFoldersUpdate
             }
             catch (Exception e)
             {
-                Log.ApplicationUpdate().Error(e);
+                Log.Helper.ApplicationUpdate().Error(e);
             }
         }
 
@@ -85,8 +86,8 @@ namespace Solvanex.ApplicationUpdate.PresetFoldersUpdate
             string[] packageFolders = GetLanguageFolderMapping(packageLanguage);
             string[] installedFolders = GetLanguageFolderMapping(installedLanguage);
 
-            packageFolders.ForEach(x => Log.ApplicationUpdate().Debug("[{0}]: {1}", packageLanguage, x));
-            installedFolders.ForEach(x => Log.ApplicationUpdate().Debug("[{0}]: {1}", installedLanguage, x));
+            packageFolders.ForEach(x => Log.Helper.ApplicationUpdate().Debug("[{0}]: {1}", packageLanguage, x));
+            installedFolders.ForEach(x => Log.Helper.ApplicationUpdate().Debug("[{0}]: {1}", installedLanguage, x));
 
             for (int i = 0; i < packageFolders.Length; i++)
             {
@@ -98,12 +99,12 @@ namespace Solvanex.ApplicationUpdate.PresetFoldersUpdate
                 {
                     try
                     {
-                        Log.ApplicationUpdate().Debug("Move folder {0}\t{1}", packageFolderPath, installedFolderPath);
+                        Log.Helper.ApplicationUpdate().Debug("Move folder {0}\t{1}", packageFolderPath, installedFolderPath);
                         Directory.Move(packageFolderPath, installedFolderPath);
                     }
                     catch (Exception e)
                     {
-                        Log.ApplicationUpdate().Error(e);
+                        Log.Helper.ApplicationUpdate().Error(e);
                     }
                 }
 
@@ -122,7 +123,7 @@ namespace Solvanex.ApplicationUpdate.PresetFoldersUpdate
                 if (
                     hdoHive != null &&  hdoHive.TryGetValueOrDefault("LangID", ref langid))
                 {
-                    Log.ApplicationUpdate().Debug("Found installed language code: {0}", langid);
+                    Log.Helper.ApplicationUpdate().Debug("Found installed language code: {0}", langid);
                     return new CultureInfo(Convert.ToInt32(langid)).TwoLetterISOLanguageName;
                 }
                 return null;

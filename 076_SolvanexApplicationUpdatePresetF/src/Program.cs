@@ -4,7 +4,6 @@ using System.IO;
 using Solvanex.ApplicationUpdate.Interfaces;
 using LandeZa.OpticsPro.DopCommon.Helpers;
 using PelveNex.Extensibility;
-using PelveNex.Extensibility.Services;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
 using LandeZa.OpticsPro;
@@ -24,7 +23,7 @@ namespace Solvanex.ApplicationUpdate.PresetFoldersUpdate
             // the two assembly paths below resolve next to this executable rather than wherever
             // the updater was started from.
             var path = Environment.GetCommandLineArgs()[0];
-            Log.ApplicationUpdate().Debug("Launch {0}", path);
+            Log.Helper.ApplicationUpdate().Debug("Launch {0}", path);
             Directory.SetCurrentDirectory(Path.GetDirectoryName(path));
 
             // Every assembly and type has to be registered before Initialize runs, because
@@ -50,11 +49,11 @@ namespace Solvanex.ApplicationUpdate.PresetFoldersUpdate
             try
             {
                 ServiceLocatorInitializer.Initialize();
-                Services.ServiceLocator().GetModule<IAppSetupEventHub>().HandleEvents();
+                Services.Helper.ServiceLocator().GetModule<IAppSetupEventHub>().HandleEvents();
             }
             catch (Exception e)
             {
-                Log.ApplicationUpdate().Debug(e);
+                Log.Helper.ApplicationUpdate().Debug(e);
             }
         }
     }
