@@ -36,7 +36,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
         /// Readers take the read lock and get a snapshot array, so enumeration never sees
         /// LoadPresets clearing and refilling the list.
         /// </summary>
-        private readonly SafeList<IPreset> presets = new SafeList<IPreset>(true, true);
+        private readonly SafeList<IPreset> presets = new SafeList<IPreset>(true);
 
         private readonly IApplicationPaths applicationPaths;
 
@@ -455,7 +455,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
 
             if (correctionSettings != null)
             {
-                correctionSettings.UpgradeSettingsIfNeeded(SettingsType.EditorSettings, ImageType.Standard);
+                correctionSettings.UpgradeSettingsIfNeeded(SettingsType.Preset, ImageType.Undefined);
             }
         }
 

@@ -16,6 +16,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
   using DopCorrectionEngine.Settings.IO.Sidecars;
   using DopCorrectionEngine.Settings.IO.Sidecars.Upgradable;
   using Solvanex.Mvvm.DialogBox;
+  using PelveNex.UI;
   using Solvanex.UI.DialogBox;
   using PelveNex.Extensibility;
   using PelveNex.Logger.Extension;
@@ -170,10 +171,10 @@ namespace DopCorrectionEngine.Settings.IO.Services
         {
           try
           {
-            ImageType imageType = ImageType.None;
+            ImageType imageType = ImageType.Undefined;
 
             if (fileSource.Metadata != null)
-              imageType = fileSource.Metadata.IsRaw ? ImageType.Raw : ImageType.Image;
+              imageType = fileSource.Metadata.IsRaw ? ImageType.Raw : ImageType.Rgb;
 
             // The sidecar is upgraded before the version check so that settings carried by an
             // older format are tested after conversion.
@@ -213,7 +214,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
       // it as a success.
       if ((Enabled == false))
       {
-        return SidecarSaveStatus.Created;
+        return SidecarSaveStatus.Success;
       }
 
       try
@@ -252,9 +253,9 @@ namespace DopCorrectionEngine.Settings.IO.Services
           System.Windows.Application.Current.MainWindow,
           message,
           Services.Helper.MainWindow().Title,
-          LandeZaMessageBoxButton.OK,
+          LandeZaMessageBoxButton.Ok,
           LandeZaMessageBoxImage.Information,
-          LandeZaMessageBoxResult.OK,
+          LandeZaMessageBoxResult.Ok,
           LandeZaMessageBoxResult.Cancel);
       }
       else
@@ -263,9 +264,9 @@ namespace DopCorrectionEngine.Settings.IO.Services
           System.Windows.Application.Current.MainWindow,
           Resources.ZeroSidecarFilesCreated,
           Services.Helper.MainWindow().Title,
-          LandeZaMessageBoxButton.OK,
+          LandeZaMessageBoxButton.Ok,
           LandeZaMessageBoxImage.Warning,
-          LandeZaMessageBoxResult.OK,
+          LandeZaMessageBoxResult.Ok,
           LandeZaMessageBoxResult.Cancel);
       }
     }
@@ -325,9 +326,9 @@ namespace DopCorrectionEngine.Settings.IO.Services
         System.Windows.Application.Current.MainWindow, 
         messageToShow, 
         Services.Helper.MainWindow().Title, 
-        LandeZaMessageBoxButton.OK, 
+        LandeZaMessageBoxButton.Ok, 
         LandeZaMessageBoxImage.Information, 
-        LandeZaMessageBoxResult.OK, 
+        LandeZaMessageBoxResult.Ok, 
         LandeZaMessageBoxResult.Cancel);
     }
 
@@ -395,7 +396,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
         var correctionSettings = inputItem.CorrectionSettings as CorrectionSettings;
         if (correctionSettings != null)
         {
-          correctionSettings.UpgradeSettingsIfNeeded(SettingsType.Optics, imageType);
+          correctionSettings.UpgradeSettingsIfNeeded(SettingsType.Standard, imageType);
         }
         else
         {
@@ -453,7 +454,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
         // Only the status of the last saved source decides the result, since each iteration
         // overwrites the flag.
         exportUserCanceled = status == SidecarSaveStatus.Failed;
-        if (status == SidecarSaveStatus.Created)
+        if (status == SidecarSaveStatus.Success)
         {
           numberOfSidecarExported++;
         }

@@ -6,6 +6,7 @@ using System.Lua;
 using System.Lua.Serialization;
 using System.Runtime.Remoting.Messaging;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.DialogBox;
 using DopCorrectionEngine.Settings.IO.Log;
 using DopCorrectionEngine.Settings.IO.Presets.Readers;
@@ -199,10 +200,10 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars
             // user choice from an error.
             if (!canOverwrite)
             {
-                return SidecarSaveStatus.Skipped;
+                return SidecarSaveStatus.Cancelled;
             }
 
-            return SidecarSaveStatus.Saved;
+            return SidecarSaveStatus.Success;
         }
     }
 
@@ -288,11 +289,11 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars
                    // Assumes any item with metadata has a source implementing IDopMetadataHolder;
                    // otherwise metadataHolder is null and this throws.
                    IDopMetadataHolder metadataHolder = intputItem.Source as IDopMetadataHolder;
-                    return metadataHolder.Metadata.IsRaw ? ImageType.Raw : ImageType.Image;
+                    return metadataHolder.Metadata.IsRaw ? ImageType.Raw : ImageType.Rgb;
                 }
                 else
                 {
-                    return ImageType.Unknown;
+                    return ImageType.Undefined;
                 }
             }
         }

@@ -46,7 +46,9 @@ namespace DopCorrectionEngine.Settings.IO.Presets.Readers
         // Any parse failure is logged as a warning and yields null, so one bad file does not stop
         // a batch load.
         var dictionary = Dictionary.FromLuaFile(filePath);
-        if (dictionary != null)
+        // A Lua preset ("Preset = { ... }") or a restricted one also reads as Lua data: they are
+        // left to their own readers (which check the licence), whatever order the readers come in.
+        if (dictionary != null && !dictionary.ContainsKey("Preset") && !dictionary.ContainsKey("RestrictedPreset"))
         {
           // The resulting preset gets no storage path and no name from the file, unlike the
           // LuaPresetReader result.
@@ -77,7 +79,7 @@ namespace DopCorrectionEngine.Settings.IO.Presets.Readers
         // Reads from the underlying stream and skips the StreamReader's buffer, so the stream is
         // expected to be at the start with nothing already buffered.
         var dictionary = Dictionary.FromLuaStream(stream.BaseStream);
-        if (dictionary != null)
+        if (dictionary != null && !dictionary.ContainsKey("Preset") && !dictionary.ContainsKey("RestrictedPreset"))
         {
           return new DopPreset(new CorrectionSettings(dictionary, null), null);
         }

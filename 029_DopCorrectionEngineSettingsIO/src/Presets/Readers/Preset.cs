@@ -1,15 +1,9 @@
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
-using LandeZa.OpticsPro.Engines;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Models;
-using LandeZa.OpticsPro.Storage;
-using LandeZa.Shared.Common.Logging;
 using System;
 using System.Collections.Generic;
-using Interfaces = LandeZa.OpticsPro.Interfaces.Storage;
 using System.Lua.Serialization;
 using System.Threading;
-using LandeZa.OpticsPro.Logging.Providers;
 
 namespace DopCorrectionEngine.Settings.IO.Presets.Readers
 {
@@ -142,5 +136,16 @@ namespace DopCorrectionEngine.Settings.IO.Presets.Readers
         {
             get { return CorrectionSettings; }
         }
+
+        [LuaIgnore]
+        public string Category
+        {
+            get { return DopPreset.GenerateCategory(this); }
+        }
+
+        /// <summary>
+        /// A preset has no rotation, so this is never raised.
+        /// </summary>
+        public event Action RotationChanged { add { } remove { } }
     }
 }
