@@ -98,14 +98,14 @@ namespace PelveNex.CorrectionEngine.Engine
         }
 
         /// <summary>
-        /// The settings the result at that scale was made with (the stand-in engine computes no
-        /// other values); empty before the scale is prepared.
+        /// The settings the result at that scale was made with and the coordinates converter (the
+        /// stand-in engine computes no other values); empty before the scale is prepared.
         /// </summary>
         public IDictionary<string, object> GetFeedbackValues(uint scale, bool prepareOnly)
         {
             lock (sync)
             {
-                return outputs.ContainsKey(scale) ? new Collection.Dictionary(settings) : new Collection.Dictionary();
+                return outputs.ContainsKey(scale) ? WithCoordinateConverter(new Collection.Dictionary(settings)) : new Collection.Dictionary();
             }
         }
 
@@ -175,7 +175,7 @@ namespace PelveNex.CorrectionEngine.Engine
         {
             lock (sync)
             {
-                feedback = new Collection.Dictionary(settings);
+                feedback = WithCoordinateConverter(new Collection.Dictionary(settings));
                 errors.TryGetValue(scale, out error);
                 LandeZa.Image output;
                 if (!outputs.TryGetValue(scale, out output))
@@ -197,6 +197,17 @@ namespace PelveNex.CorrectionEngine.Engine
 
                 return Wrap(output);
             }
+        }
+
+        /// <summary>
+        /// The engine reports its coordinates converter under "CoordinateConverter" (read as 067's
+        /// ICoordinatesCorrection and by the viewer's corrected image).
+        /// </summary>
+        private Collection.Dictionary WithCoordinateConverter(Collection.Dictionary feedback)
+        {
+            Size size = agent.ComputeOutputSize(0);
+            feedback["CoordinateConverter"] = new PelveNex.CorrectionEngine.Coordinates.ImageCoordinatesConverter(new System.Windows.Size(size.Width, size.Height));
+            return feedback;
         }
 
         private void ClearResults()

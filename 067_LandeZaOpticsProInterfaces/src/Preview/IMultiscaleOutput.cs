@@ -76,7 +76,10 @@ namespace LandeZa.OpticsPro.Interfaces.Preview
         /// With output mode <c>PreviewOneShot</c>, the output can be a multiscale image.
         /// To be displayed in the viewer without correction while the settings have changed.
         /// </summary>
-        PreviewOneShot
+        PreviewOneShot,
+
+        // The viewer (033's ViewerContext) names the preview output Color.
+        Color = Preview
     }
 
     /// <summary>

@@ -9,7 +9,8 @@ namespace PelveNex.CorrectionEngine.Settings.Attributes
         FeedbackSetting,
 
         // The other names the correction parts give these two groups: values read back from the
-        // engine are feedback, an optional key is a setting; Internal keys belong to neither group.
+        // engine (Internal ones too, such as the coordinate converters) are feedback, an optional
+        // key is a setting.
         Feedback = FeedbackSetting,
         FeedBack = FeedbackSetting,
         OUTPUT_FEEDBACK = FeedbackSetting,
@@ -17,6 +18,6 @@ namespace PelveNex.CorrectionEngine.Settings.Attributes
         AutoOutput = FeedbackSetting,
         Protected = FeedbackSetting,
         Optional = Setting,
-        Internal
+        Internal = FeedbackSetting
     }
 }
