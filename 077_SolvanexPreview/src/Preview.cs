@@ -9,6 +9,8 @@ using PelveNex.Extensibility;
 using PelveNex.Logger.Extension;
 using PelveNex.Uri;
 using PostSharp.Patterns.Contracts;
+using IPreview = Solvanex.Preview.Interfaces.IPreview;
+using ITarget = Solvanex.Preview.Interfaces.ITarget;
 
 namespace Solvanex.Preview
 {

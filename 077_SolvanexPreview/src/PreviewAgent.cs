@@ -11,6 +11,7 @@ using PelveNex.DataBinding.Base;
 using PelveNex.Logger.Extension;
 using PelveNex.Threading;
 using PostSharp.Patterns.Contracts;
+using ITarget = PelveNex.CorrectionEngine.Interfaces.Agent.ITarget;
 
 namespace Solvanex.Preview
 {
@@ -73,12 +74,12 @@ namespace Solvanex.Preview
 
     #region Methods
 
-    public void RequestFeedbackValues(ITarget target, CancellationToken cancellationToken)
+    public void RequestFeedbackValues(Interfaces.ITarget target, CancellationToken cancellationToken)
     {
       Execute(target as IInternalTarget, cancellationToken, false);
     }
 
-    public void RequestProcess(ITarget target, CancellationToken cancellationToken)
+    public void RequestProcess(Interfaces.ITarget target, CancellationToken cancellationToken)
     {
       Execute(target as IInternalTarget, cancellationToken, true);
     }

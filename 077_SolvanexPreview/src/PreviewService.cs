@@ -6,6 +6,7 @@ using Solvanex.Preview.Interfaces.Scheduler;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Logger.Extension;
+using PelveNex.Uri;
 using PostSharp.Patterns.Contracts;
 
 namespace Solvanex.Preview

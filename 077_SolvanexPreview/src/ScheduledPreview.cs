@@ -12,6 +12,9 @@ using PelveNex.CorrectionEngine.Interfaces.Exceptions;
 using PelveNex.CorrectionEngine.Interfaces.Image;
 using PelveNex.Logger.Extension;
 using PostSharp.Patterns.Contracts;
+using IPreview = Solvanex.Preview.Interfaces.IPreview;
+using ITarget = Solvanex.Preview.Interfaces.ITarget;
+using TargetProcessedHandler = Solvanex.Preview.Interfaces.TargetProcessedHandler;
 
 namespace Solvanex.Preview
 {
@@ -115,7 +118,7 @@ namespace Solvanex.Preview
 
     public void EnqueuePrepare()
     {
-      var token = processingScheduler.EnqueuePrepare(target, ProcessingPriority.Optimized);
+      var token = processingScheduler.EnqueuePrepare(target, ProcessingPriority.Normal);
       AddToken(token);
     }
 

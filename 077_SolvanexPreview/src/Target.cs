@@ -12,6 +12,7 @@ using PelveNex.CorrectionEngine.Interfaces.Image;
 using PelveNex.Extensibility;
 using PelveNex.Logger.Extension;
 using PostSharp.Patterns.Contracts;
+using TargetProcessedHandler = Solvanex.Preview.Interfaces.TargetProcessedHandler;
 
 namespace Solvanex.Preview
 {
@@ -33,7 +34,7 @@ namespace Solvanex.Preview
         {
             // None and any value outside the enum are both rejected, so Mode always holds a real
             // target mode.
-            if (mode == TargetMode.None || !Enum.IsDefined(typeof(TargetMode), mode))
+            if (mode == TargetMode.Undefined || !Enum.IsDefined(typeof(TargetMode), mode))
             {
                 throw new ArgumentException("mode");
             }
@@ -137,7 +138,7 @@ namespace Solvanex.Preview
                     feedbackValues.Add("ImageHeight", image.Height);
                 }
 
-                RaiseFeedbackValuesChanged(feedbackValues, UpdateSource.Thumbnail);
+                RaiseFeedbackValuesChanged(feedbackValues, UpdateSource.Prepare);
             }
             else
             {
@@ -151,7 +152,7 @@ namespace Solvanex.Preview
 
             if (LastException == null)
             {
-                RaiseFeedbackValuesChanged(feedbackValues, UpdateSource.Preview);
+                RaiseFeedbackValuesChanged(feedbackValues, UpdateSource.Process);
             }
             else
             {

@@ -50,7 +50,7 @@ namespace DopCor.Tests
             Assert.Equal(0, serverExit);
             Assert.Contains("--port=PORT", server.ToString());
             Assert.Contains("(default: 9876)", server.ToString());
-            Assert.Contains("(default: 60 seconds)", server.ToString());
+            Assert.Contains("default: 60 seconds)", server.ToString());
         }
 
         [Theory]

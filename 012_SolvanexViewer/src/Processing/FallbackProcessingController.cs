@@ -6,6 +6,7 @@ using PostSharp.Patterns.Contracts;
 using System.Windows;
 using Solvanex.Preview.Interfaces;
 using Solvanex.Preview.Interfaces.Scheduler;
+using ImageChangedHandler = Solvanex.Preview.Interfaces.Scheduler.ImageChangedHandler;
 
 namespace Solvanex.Viewer.Processing
 {

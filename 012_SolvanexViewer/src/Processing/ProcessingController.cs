@@ -9,6 +9,8 @@ using PelveNex.CorrectionEngine.Interfaces.Exceptions;
 using PostSharp.Patterns.Contracts;
 using System;
 using System.Windows;
+using ImageChangedHandler = Solvanex.Preview.Interfaces.Scheduler.ImageChangedHandler;
+using ProcessingPriority = Solvanex.Preview.Interfaces.Scheduler.ProcessingPriority;
 
 namespace Solvanex.Viewer.Processing
 {
@@ -185,7 +187,7 @@ namespace Solvanex.Viewer.Processing
 		/// </summary>
 		private void RaiseImageChanged(ImageChangedEventArgs e, EngineException exception)
 		{
-			if (!e.IsEmpty && e.ImageKind == ImageKind.NotDefined)
+			if (!e.IsEmpty && e.ImageKind == ImageKind.Undefined)
 			{
 				e.ImageKind = ImageKind;
 			}

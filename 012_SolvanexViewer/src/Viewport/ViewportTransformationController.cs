@@ -76,7 +76,7 @@ namespace Solvanex.Viewer.Viewport
 			set { viewportController.Zoom = value; }
 		}
 
-		public ImageRotation Rotation => correctedImage?.Rotation ?? ImageRotation.Rotation0;
+		public ImageRotation Rotation => correctedImage?.Rotation ?? ImageRotation.Clockwise0;
 
 		public Size ViewportSize
 		{
@@ -89,7 +89,7 @@ namespace Solvanex.Viewer.Viewport
 			{
 				// Rebuilding only on a real change avoids raising TransformChanged for layout
 				// passes that keep the same size.
-				if (viewportSize.IsDifferentThan(value))
+				if (((Point)viewportSize).IsDifferentThan((Point)value))
 				{
 					viewportSize = value;
 					UpdateDisplayTransform();
@@ -523,7 +523,7 @@ namespace Solvanex.Viewer.Viewport
 				.Scale(1.0 / scale)
 				.Scale(screenHelper.ScaleFactor);
 
-			if (rotation == ImageRotation.Rotation90 || rotation == ImageRotation.Rotation270)
+			if (rotation == ImageRotation.Clockwise90 || rotation == ImageRotation.Clockwise270)
 			{
 				viewportSize = viewportSize.Swap();
 			}

@@ -220,7 +220,7 @@ namespace Solvanex.Viewer.Viewport
             Size imageSize = correctedImage.OutputSize;
             // Quarter-turn rotations swap width and height so fitting uses the displayed
             // orientation.
-            if (correctedImage.Rotation == LandeZa.OpticsPro.Interfaces.ImageRotation.Ori90 || correctedImage.Rotation == LandeZa.OpticsPro.Interfaces.ImageRotation.Ori270)
+            if (correctedImage.Rotation == LandeZa.OpticsPro.Interfaces.ImageRotation.Clockwise90 || correctedImage.Rotation == LandeZa.OpticsPro.Interfaces.ImageRotation.Clockwise270)
             {
                 imageSize = imageSize.Swap();
             }

@@ -107,6 +107,6 @@ namespace Solvanex.Viewer.Interfaces.Image
         /// <param name="targetRequest">The target request.</param>
         /// <param name="priority">The update priority.</param>
         /// <param name="imageChangedHandler">The handler called when the image changed.</param>
-        void RequestUpdate(ITargetRequest targetRequest, ProcessingPriority priority, ImageChangedHandler imageChangedHandler);
+        void RequestUpdate(ITargetRequest targetRequest, ProcessingPriority priority, Solvanex.Preview.Interfaces.Scheduler.ImageChangedHandler imageChangedHandler);
     }
 }

@@ -91,7 +91,9 @@ namespace PelveNex.CorrectionEngine.Engine
                     continue;
                 }
 
-                progress.SetStep(unit.Region == null ? "Prepare" : "Process");
+                // Named as the engine names its steps, "node[index].step" (DopCor's ProcessInfo
+                // reads the node and the step from it).
+                progress.SetStep(string.Format("Unit[{0}].{1}", unit.Order, unit.Region == null ? "Prepare" : "Process"));
                 if (unit.Region == null)
                 {
                     unit.Target.Prepare(unit.Scale);

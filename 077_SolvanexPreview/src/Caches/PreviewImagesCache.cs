@@ -167,7 +167,7 @@ namespace Solvanex.Preview.Caches
                     SourceMode mode;
                     // A THM file is always treated as a screennail request, whatever the mode
                     // query value says.
-                    bool isThm = ImageIO.Instance.GetFileFormat(filePath) == FileFormat.Thm;
+                    bool isThm = string.Equals(System.IO.Path.GetExtension(filePath), ".thm", StringComparison.OrdinalIgnoreCase);
 
                     // If we are targeting a screennail, try to load it and fallback on the full photo on failure.
                     if ((Enum.TryParse(modeString, true, out mode) && mode == SourceMode.Screennail) || isThm)
@@ -178,7 +178,7 @@ namespace Solvanex.Preview.Caches
                         {
                             // For THM files, don't fallback on full image if screennail not found (meaning no embedded preview)
                             // force to use LoadImageOptions.Default (because we could be dealing with a corrupted image that need recovery)
-                            var img = ImageIO.Instance.LoadPreviewImage(filePath, FileFormat.Generic /*Image file format ignored */, LoadImageOptions.Default);
+                            var img = ImageIO.Instance.LoadPreviewImage(filePath, FileFormat.FileFormatUnknown /*Image file format ignored */, LoadImageOptions.Default);
                             // For THM files a null preview is returned as is, with no full-image
                             // fallback. For other files a null or failed preview falls through to
                             // the full load.
@@ -199,7 +199,7 @@ namespace Solvanex.Preview.Caches
                     {
                         Log.Helper.Caching().Debug("Loading full image from '{0}'", filePath);
 
-                        return ImageIO.Instance.LoadFullImage(filePath, FileFormat.Generic /*Image file format ignored */, LoadImageOptions.Default, loadProgression);
+                        return ImageIO.Instance.LoadFullImage(filePath, FileFormat.FileFormatUnknown /*Image file format ignored */, LoadImageOptions.Default, loadProgression);
                     }
                 }
                 catch (Exception e)

@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Threading;
 
-using LandeZa.OpticsPro.SolvanexCommon;
+using LandeZa.OpticsPro.DopCommon;
 
 using PelveNex.Extensibility;
 
 using PelveNex.Logger.Extension;
+using PelveNex.Uri;
 
 using PelveNex.CorrectionEngine.Interfaces.Agent;
 
@@ -19,6 +20,7 @@ using Solvanex.Preview.Interfaces.Scheduler;
 using PostSharp.Patterns.Contracts;
 
 using IAgent = PelveNex.CorrectionEngine.Interfaces.Agent.IAgent;
+using ITarget = Solvanex.Preview.Interfaces.ITarget;
 
 namespace Solvanex.Preview.Factories
 {

@@ -59,7 +59,7 @@ namespace Solvanex.Preview.Factories
 			// Enum.IsDefined rejects values cast from integers that are not declared members.
 			// TargetMode.Null is rejected separately because, although it is defined, it means
 			// uninitialised.
-			if (mode == TargetMode.Null || !Enum.IsDefined(typeof(TargetMode), mode))
+			if (mode == TargetMode.Undefined || !Enum.IsDefined(typeof(TargetMode), mode))
 			{
 				throw new ArgumentException("mode");
 			}

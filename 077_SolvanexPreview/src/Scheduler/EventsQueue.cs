@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using Solvanex.Preview.Interfaces.Scheduler;
-using PelveNex.Diagnostics;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
 using PelveNex.Threading;

@@ -48,7 +48,7 @@ namespace Solvanex.Preview.Scheduler
             }
             catch (Exception exception)
             {
-                this.Debug(exception, "Preparetoken of processingScheduler ignored throwed exception");
+                Log.Helper.Preview().Debug(exception, "Preparetoken of processingScheduler ignored throwed exception");
                 // Ignore
             }
         }

@@ -1,6 +1,7 @@
 using System.Drawing;
 using System.Threading;
 using Solvanex.Preview.Interfaces;
+using FeedbackValuesUpdatedHandler = LandeZa.OpticsPro.Interfaces.Preview.FeedbackValuesUpdatedHandler;
 using Solvanex.Preview.Interfaces.Scheduler;
 using PostSharp.Patterns.Contracts;
 

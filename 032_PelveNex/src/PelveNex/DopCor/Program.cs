@@ -2,9 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
+using LandeZa.OpticsPro;
+using LandeZa.OpticsPro.Activation;
+using LandeZa.OpticsPro.DopCommon;
+using LandeZa.OpticsPro.Paths;
 using Mono.Options;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.DopCor.CmdLineOptions;
+using PelveNex.Extensibility;
 using PelveNex.Logger;
+using PelveNex.Profiles;
+using Solvanex.Correction.ICC;
 
 [assembly: InternalsVisibleTo("DopCor.Tests")]
 
@@ -24,7 +32,26 @@ namespace PelveNex.DopCor
             if (options == null)
                 return exitCode;
 
+            RegisterModules();
+            ServiceLocatorInitializer.Initialize();
             return Remote.DopCor.Start(options) ? 0 : 1;
+        }
+
+        /// <summary>
+        /// The modules the service reaches through the locator: the settings service and the
+        /// output ICC correction (ImageSaver), the profiles (LoadProfile) and the activation that
+        /// CameraBodyRestriction asks.
+        /// </summary>
+        internal static void RegisterModules()
+        {
+            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
+            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(IICCCorrection).Assembly);
+            ServiceLocatorInitializer.Registry.RegisterType(typeof(ProfilesManager));
+            ServiceLocatorInitializer.Registry.RegisterType(typeof(CafListHelper));
+            ServiceLocatorInitializer.Registry.RegisterType(typeof(ProfilesConfig));
+            ServiceLocatorInitializer.Registry.RegisterType(typeof(DopProductDescription));
+            ServiceLocatorInitializer.Registry.RegisterType(typeof(ApplicationPaths));
+            ServiceLocatorInitializer.Registry.RegisterType(typeof(ActivationService));
         }
 
         /// <summary>
@@ -90,6 +117,9 @@ namespace PelveNex.DopCor
         /// </summary>
         static void SetLogLevel(LogLevel level)
         {
+            // Without an NLog.config beside the program there is no rule to lower.
+            if (NLog.LogManager.Configuration == null)
+                return;
             foreach (var rule in NLog.LogManager.Configuration.LoggingRules)
                 rule.EnableLoggingForLevels(NLog.LogLevel.FromString(level.ToString()), NLog.LogLevel.Fatal);
             NLog.LogManager.ReconfigExistingLoggers();

@@ -1,0 +1,8 @@
+// Test-only facade of WPF's PixelFormat (see PresentationCore.csproj): a type name for Mono.
+
+namespace System.Windows.Media
+{
+    public struct PixelFormat
+    {
+    }
+}

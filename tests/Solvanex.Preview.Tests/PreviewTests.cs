@@ -1,0 +1,159 @@
+namespace Solvanex.Preview.Tests
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel.Composition.Hosting;
+    using System.Drawing;
+    using System.Threading;
+    using LandeZa.OpticsPro.Interfaces.Preview;
+    using PelveNex.CorrectionEngine.Interfaces.Agent;
+    using PelveNex.Uri;
+    using Solvanex.Preview.Interfaces;
+    using Solvanex.Preview.Interfaces.Caches;
+    using Solvanex.Preview.Interfaces.Scheduler;
+    using Solvanex.Preview.Scheduler;
+    using Solvanex.Preview.TargetRequests;
+    using Xunit;
+    using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
+    using ITarget = Solvanex.Preview.Interfaces.ITarget;
+    using TargetProcessedHandler = Solvanex.Preview.Interfaces.TargetProcessedHandler;
+
+    // Engine images (IImage names WPF's BitmapSource) can't load under Mono, so the scheduler is
+    // driven with targets that record the calls it makes; the engine-side agent is not reached.
+    public class PreviewTests
+    {
+        [Fact]
+        public void The_scheduler_runs_the_most_urgent_request_first_and_drops_a_superseded_process()
+        {
+            var calls = new List<string>();
+            using (var gate = new ManualResetEventSlim(false))
+            using (var done = new ManualResetEventSlim(false))
+            {
+                var scheduler = new ProcessingScheduler();
+                // Holds the single worker, so the next requests queue up behind it.
+                var busy = new RecordingTarget("busy", calls, gate);
+                scheduler.EnqueuePrepare(busy, ProcessingPriority.Highest);
+                Assert.True(busy.Started.Wait(5000));
+
+                var scheduled = new ScheduledTarget(new RecordingTarget("view", calls), scheduler);
+                scheduled.EnqueuePrepare();
+                scheduled.EnqueueProcess((args, exception) => { }, ProcessingPriority.High);
+                scheduled.EnqueueProcess((args, exception) => { }, ProcessingPriority.High);
+                scheduler.EnqueuePrepare(new RecordingTarget("last", calls, done: done), ProcessingPriority.Normal);
+
+                gate.Set();
+                Assert.True(done.Wait(5000));
+
+                // The second process superseded the first; High (100) runs before Normal (200).
+                Assert.Equal(new[] { "busy:prepare", "view:process", "view:prepare", "last:prepare" }, calls.ToArray());
+                scheduler.Dispose();
+            }
+        }
+
+        [Fact]
+        public void The_preview_parts_found_by_MEF_share_one_image_cache_that_counts_its_users()
+        {
+            using (var container = new CompositionContainer(new AssemblyCatalog(typeof(ProcessingScheduler).Assembly)))
+            {
+                var service = container.GetExportedValue<IPreviewService>();
+                var cache = container.GetExportedValue<IPreviewImagesCache>();
+                var uri = new DopUri(cache.Scheme, "/photos/a.jpg", new DopUriQuery("mode", "Original"));
+
+                var scheduler = new ProcessingScheduler();
+                using (IScheduledPreview preview = service.GetPreview(new Source(uri), scheduler))
+                {
+                    // An undefined mode is refused before any target reaches the engine.
+                    Assert.Throws<ArgumentException>(() => preview.CreateTarget(null, TargetMode.Undefined, 0, null, null));
+                }
+
+                scheduler.Dispose();
+
+                cache.GetImage(uri);
+                cache.GetImage(uri);
+                cache.ReleaseImage(uri);
+                Assert.Equal(1, cache.Count);
+                cache.ReleaseImage(uri);
+                Assert.Equal(0, cache.Count);
+
+                Assert.Throws<KeyNotFoundException>(() => cache.ReleaseImage(uri));
+                Assert.Throws<ArgumentException>(() => cache.GetImage(new DopUri("file", "/photos/a.jpg")));
+            }
+        }
+
+        [Fact]
+        public void A_thumbnail_asks_the_scale_that_keeps_its_shorter_side_and_never_more_than_its_limit()
+        {
+            var request = new ThumbnailTargetRequest(new Size(400, 300), 5);
+
+            // 6000 px halved 4 times is 375 px, the last level at or above 300.
+            request.UpdateRequest(new Size(6000, 4000));
+            Assert.Equal(4u, request.RequestedScale);
+
+            var limited = new ThumbnailTargetRequest(new Size(160, 120), 2);
+            limited.UpdateRequest(new Size(6000, 4000));
+            Assert.Equal(2u, limited.RequestedScale);
+        }
+
+        private class Source : IPreviewSource
+        {
+            public Source(IDopUri uri)
+            {
+                Uri = uri;
+            }
+
+            public IDopUri Uri { get; }
+
+            public PelveNex.CorrectionEngine.Interfaces.Calibration.IProfile Profile => null;
+        }
+
+        private class RecordingTarget : ITarget
+        {
+            private readonly string name;
+            private readonly List<string> calls;
+            private readonly ManualResetEventSlim gate;
+            private readonly ManualResetEventSlim done;
+
+            public RecordingTarget(string name, List<string> calls, ManualResetEventSlim gate = null, ManualResetEventSlim done = null)
+            {
+                this.name = name;
+                this.calls = calls;
+                this.gate = gate;
+                this.done = done;
+            }
+
+            public event FeedbackValuesUpdatedHandler FeedbackValuesChanged;
+
+            public event TargetProcessedHandler TargetProcessed;
+
+            public ManualResetEventSlim Started { get; } = new ManualResetEventSlim(false);
+
+            public int Priority { get; set; }
+
+            public void RequestFeedbackValues(CancellationToken cancellationToken)
+            {
+                Record("prepare");
+            }
+
+            public void RequestProcess(CancellationToken cancellationToken)
+            {
+                Record("process");
+            }
+
+            public void Dispose()
+            {
+            }
+
+            private void Record(string call)
+            {
+                lock (calls)
+                {
+                    calls.Add(name + ":" + call);
+                }
+
+                Started.Set();
+                gate?.Wait(5000);
+                done?.Set();
+            }
+        }
+    }
+}
