@@ -51,7 +51,7 @@ namespace Solvanex.Correction.Common
             }
             else
             {
-                Log.Helper.Addins().Log(LogLevel.Warn, "PreviewImageAttribute is not found or relative path is not specified for {0}.", value);
+                Log.Helper.Addins().Log(LogLevel.Warning, "PreviewImageAttribute is not found or relative path is not specified for {0}.", value);
                 return null;
             }
         }

@@ -69,7 +69,7 @@ namespace Solvanex.Correction.Common.Controls
                 if (value != isProcessingPreview)
                 {
                     isProcessingPreview = value;
-                    RaisePropertiesChanged(() => IsProcessingPreview);
+                    RaisePropertyChanged(() => IsProcessingPreview);
                 }
             }
         }
@@ -82,7 +82,7 @@ namespace Solvanex.Correction.Common.Controls
                 if (value != isProcessingRequested)
                 {
                     isProcessingRequested = value;
-                    RaisePropertiesChanged(() => IsProcessingRequested);
+                    RaisePropertyChanged(() => IsProcessingRequested);
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace Solvanex.Correction.Common.Controls
                 if (value != isPreviewValid)
                 {
                     isPreviewValid = value;
-                    RaisePropertiesChanged(() => IsPreviewValid);
+                    RaisePropertyChanged(() => IsPreviewValid);
                 }
             }
         }
@@ -124,7 +124,7 @@ namespace Solvanex.Correction.Common.Controls
                 var rotation = thumbnailProvider.DisplayRotation;
                 // Only the two flip values swap the axes: a 300x200 loupe reports 200x300 for
                 // them.
-                if (rotation == ImageRotation.HorizontalFlip || rotation == ImageRotation.VerticalFlip)
+                if (rotation == ImageRotation.Clockwise90 || rotation == ImageRotation.Clockwise270)
                 {
                     // in that case dimensions of the image are inverted (width = height and height = width)
                     // the bitmap image is not rotated 

@@ -1,5 +1,3 @@
-using LandeZa.OpticsPro.Interfaces.OpticsProject;
-using PelveNex.Data;
 using PelveNex.UI.Interfaces;
 using PelveNex.UI.Mvvm;
 

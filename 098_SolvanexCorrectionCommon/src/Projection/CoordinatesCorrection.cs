@@ -10,7 +10,7 @@ namespace Solvanex.Correction.Common.Projection
    /// Deal with projection of point in between two transformations
    /// </summary>
    [PartCreationPolicy(CreationPolicy.Shared)]
-   public class CoordinatesCorrection : ICoordinatesCorrection, ISharedModule
+   public class CoordinatesCorrection : ICoordinatesCorrection, ICorrectionDescriptor<ICoordinatesCorrection>, ISharedModule
    {
       /// <summary>
       /// Gets or sets the point converter.

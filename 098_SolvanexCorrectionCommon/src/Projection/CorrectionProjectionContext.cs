@@ -174,7 +174,7 @@ namespace Solvanex.Correction.Common.Projection
         {
             // Rebuild only for feedback coming from settings, and only after a geometrical
             // correction changed since the last rebuild.
-            if (updateSource != UpdateSource.FromSettings || !this.hasGeometryChanges)
+            if (updateSource != UpdateSource.Prepare || !this.hasGeometryChanges)
             {
                 return;
             }

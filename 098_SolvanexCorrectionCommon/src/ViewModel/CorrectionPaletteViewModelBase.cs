@@ -468,7 +468,7 @@ namespace Solvanex.Correction.Common.ViewModel
             // The cast needs the stored default to be exactly TValue; a boxed value of another
             // type throws InvalidCastException.
             this.SetValue(defaultProperty, (TValue)this.Controller.GetDefaultValue(property));
-            this.RaisePropertiesChanged(defaultProperty);
+            this.RaisePropertyChanged(defaultProperty);
          }
       }
 
@@ -490,8 +490,8 @@ namespace Solvanex.Correction.Common.ViewModel
             this.SetValue(minProperty, (TValue)Convert.ChangeType(validator.MinValue, typeof(TValue)));
             this.SetValue(maxProperty, (TValue)Convert.ChangeType(validator.MaxValue, typeof(TValue)));
 
-            this.RaisePropertiesChanged(minProperty);
-            this.RaisePropertiesChanged(maxProperty);
+            this.RaisePropertyChanged(minProperty);
+            this.RaisePropertyChanged(maxProperty);
          }
       }
 

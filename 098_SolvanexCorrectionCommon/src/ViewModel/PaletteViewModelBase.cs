@@ -132,7 +132,7 @@ namespace Solvanex.Correction.Common.ViewModel
          // A null context, or an idle batch item outside preset edition, gets the empty controller
          // and so a read-only palette.
          if (context == null || (context.Source.AssociatedItem != null &&
-             context.Source.AssociatedItem.ProcessingStatus == BatchStatus.Idle &&
+             context.Source.AssociatedItem.ProcessingStatus == BatchStatus.CannotProcess &&
              !((CorrectionSettingsController)context.Controller).IsPresetEdition))
          {
             this.InitializeController(CorrectionSettingsController.Empty);
