@@ -26,6 +26,14 @@ namespace PelveNex.ViewModel
         }
 
         /// <summary>
+        /// The name some view models give <see cref="RaisePropertyChanged(Expression{Func{object}}[])"/>.
+        /// </summary>
+        public void RaisePropertiesChanged(params Expression<Func<object>>[] propertyExpressions)
+        {
+            RaisePropertyChanged(propertyExpressions);
+        }
+
+        /// <summary>
         /// Name of the member a lambda reads; the boxing of a value-type property to object is
         /// looked through.
         /// </summary>
