@@ -361,7 +361,7 @@ namespace LandeZa.OpticsPro.DataModels
             // Only input items that have a source take part.
             IEnumerable<IDopItem> enumerable = dopItems.Where((IDopItem dopItem) => dopItem is IDopInputItem && dopItem.Source != null);
             List<IDopFileSource> list = new List<IDopFileSource>();
-            using (DOPDB.Instance.Lock(DbLockMode.EditItemSettings))
+            using (DOPDB.Instance.Lock(DbLockMode.Write))
             {
                 foreach (IDopItem item in enumerable)
                 {
@@ -405,7 +405,7 @@ namespace LandeZa.OpticsPro.DataModels
         {
             // The database lock is held for the whole operation, and the selection transaction is
             // nested inside it.
-            using (DOPDB.Instance.Lock(DbLockMode.EditItemSettings))
+            using (DOPDB.Instance.Lock(DbLockMode.Write))
             {
                 try
                 {

@@ -17,13 +17,17 @@ using LandeZa.OpticsPro.Database.EF;
 using LandeZa.OpticsPro.DopCommon.Extensions;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Database;
-using LandeZa.OpticsPro.Interfaces.DopPerspective;
 using LandeZa.OpticsPro.Interfaces.Sidecars;
 using PelveNex;
 using PelveNex.Extensibility;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
 using PostSharp.Patterns.Contracts;
+// The v7 model's framework assembly (System.Data.Entity) holds names that EntityFramework 6 also
+// holds; this catalogue runs on EntityFramework 6.
+using EntityException = System.Data.Entity.Core.EntityException;
+using EntityState = System.Data.Entity.EntityState;
+using OptimisticConcurrencyException = System.Data.Entity.Core.OptimisticConcurrencyException;
 
 namespace LandeZa.OpticsPro.Database
 {
@@ -61,9 +65,10 @@ namespace LandeZa.OpticsPro.Database
 
         /// <summary>
         /// The returned handle must be disposed on the same thread that acquired it;
-        /// ReaderWriterLockSlim requires exits from the owning thread.
+        /// ReaderWriterLockSlim requires exits from the owning thread. Without a mode (the
+        /// handlers' plain Lock() around their queries) it is a read lock.
         /// </summary>
-        public IDisposable Lock(DbLockMode mode)
+        public IDisposable Lock(DbLockMode mode = DbLockMode.Read)
         {
             return new DbLock(locker, mode);
         }
@@ -547,6 +552,7 @@ namespace LandeZa.OpticsPro.Database
                         edmConnectionString = new ConnectionStringSettings("DOPDBv7Entities", csb.ConnectionString, "System.Data.EntityClient");
                         try
                         {
+                            SQLiteDbConfiguration.Register();
                             edmContext = new OpticsProDBEntities(edmConnectionString.ConnectionString);
                             // Ensure that connection is open
                             edmContext.Connection.Open();

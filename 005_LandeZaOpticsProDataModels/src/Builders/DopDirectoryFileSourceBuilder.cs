@@ -12,7 +12,6 @@ using LandeZa.OpticsPro.Interfaces;
 using PostSharp.Extensibility;
 using PelveNex.CorrectionEngine;
 using LandeZa.OpticsPro.DopCommon;
-using PelveNex.Configurations;
 
 namespace LandeZa.OpticsPro.DataModels.Builders
 {

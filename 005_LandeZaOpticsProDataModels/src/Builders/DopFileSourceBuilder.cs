@@ -10,7 +10,6 @@ using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
-using PelveNex.SettingsCore;
 using PelveNex.Uri;
 
 namespace LandeZa.OpticsPro.DataModels.Builders

@@ -10,11 +10,8 @@ using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using LandeZa.OpticsPro.Database;
-using LandeZa.OpticsPro.Database.Contracts;
 using LandeZa.OpticsPro.Database.EF;
 using LandeZa.OpticsPro.DataModels.Helpers;
-using LandeZa.OpticsPro.DataModels.ServiceLocator;
-using LandeZa.OpticsPro.DataModels.Source;
 using LandeZa.OpticsPro.DopCommon;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Metadata;
@@ -25,7 +22,6 @@ using PelveNex.Extensions;
 using PelveNex.Helpers;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
-using PelveNex.Patterns;
 using PostSharp.Patterns.Contracts;
 
 namespace LandeZa.OpticsPro.DataModels.Handlers
@@ -773,7 +769,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
       {
          // Raw formats are accepted even when the plain extension check rejects them.
          return ImageIO.Instance.IsSupportedFileFromExtension(filePath)
-                || ImageIO.Instance.GetFileFormatFromExtension(filePath) == PelveNex.CorrectionEngine.Interfaces.Image.FileFormat.Raw;
+                || ImageIO.Instance.IsRawFormat(filePath);
       }
 
       private bool IsSupportedFile(string filePath)

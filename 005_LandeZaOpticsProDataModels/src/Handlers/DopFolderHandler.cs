@@ -189,7 +189,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
         {
             // An upgradeable read lock is taken first so the common case of nothing to delete
             // never takes the write lock.
-            using (DOPDB.Instance.Lock(DbLockMode.UpgradeableRead))
+            using (DOPDB.Instance.Lock(DbLockMode.UpgradableRead))
             {
                 IEnumerable<EFDOPFolder> cachedDatabaseSubFolders = from v in DOPDB.EDMContext.Folders
                                                where v.ParentFolderId == folderId
@@ -362,7 +362,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
                 return null;
             }
 
-            using (DOPDB.Instance.Lock(DbLockMode.UpgradeableRead))
+            using (DOPDB.Instance.Lock(DbLockMode.UpgradableRead))
             {
                 // Find runs before SaveFolder under the same upgradeable lock so a concurrent
                 // caller cannot add a second record for the same folder.
@@ -473,7 +473,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
                     // including a share path, is classed as network.
                     if (Guid.TryParse(uniqueId, out uniqueIdAsGuid))
                     {
-                        volumeType = volumeService.IsRemovableDrive(folderPath) ? VolumeType.Removable.ToString() : VolumeType.Drive.ToString();
+                        volumeType = volumeService.IsRemovableDrive(folderPath) ? VolumeType.Removable.ToString() : VolumeType.Local.ToString();
                     }
                     else //  other case compute like a network device
                     {

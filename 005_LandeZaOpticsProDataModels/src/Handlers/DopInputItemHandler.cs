@@ -7,16 +7,17 @@ using System.Threading;
 using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.Database.EF;
 using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.Lists;
 using LandeZa.OpticsPro.Interfaces.Metadata;
+using LandeZa.OpticsPro.Interfaces.Progression;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
+using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using PelveNex.CorrectionEngine.Settings;
 using PelveNex.Logger;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Logger.Extension;
 using PostSharp.Patterns.Contracts;
-using LandeZa.OpticsPro.Interfaces.Progress;
-using PelveNex.Threading.Interfaces;
 
 namespace LandeZa.OpticsPro.DataModels.Handlers
 {
@@ -116,6 +117,33 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
             }
             return newItems;
         }
+        /// <summary>
+        /// Relinks the item as the overload above does, reporting on the given progression (when
+        /// it is one the program can move) and refreshing the project the item was opened from,
+        /// so that it shows the relinked items.
+        /// </summary>
+        public IEnumerable<IDopItem> FixItemPath(IDopInputItem dopInputItem, string newPath, IDopProjectList containingProject, IProgression progression)
+        {
+            var settableProgression = progression as DopCommon.Progression.Progression;
+            if (settableProgression != null)
+            {
+                settableProgression.Status = ProgressionStatus.Running;
+            }
+
+            var newItems = FixItemPath(dopInputItem, newPath);
+            if (containingProject != null)
+            {
+                containingProject.RefreshItems();
+            }
+
+            if (settableProgression != null)
+            {
+                settableProgression.Current = settableProgression.Maximum;
+                settableProgression.Status = ProgressionStatus.Finished;
+            }
+            return newItems;
+        }
+
         public IEnumerable<IDopItem> FindAllDopInputItemsForSource([NotNull] IDopSource dopSource)
         {
             try
@@ -235,7 +263,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
                 return null;
             }
 
-            using (DOPDB.Instance.Lock(DbLockMode.UpgradeableRead))
+            using (DOPDB.Instance.Lock(DbLockMode.UpgradableRead))
             {
 
                 Log.Helper.DataModels().Debug(string.Format("Creating new inputitem with associated source: {0}", dopSource.Name));
@@ -275,31 +303,31 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
             var preset = lazyPresetManager.Value.GetDefaultPresetFromMetadata(source as IDopMetadataHolder);
             // Notifications are turned off so that applying the preset does not mark the item as
             // modified by the user. The finally block always turns them back on.
-            item.Settings.DisableUserModifiedNotification();
+            ((CorrectionSettings)item.Settings).DisableUserModifiedNotification();
             try
             {
-                item.Settings.AppliedPresetDisplayName = preset.DisplayName;
-                item.Settings.AppliedPresetUniqueName = preset.UniqueName;
+                ((CorrectionSettings)item.Settings).AppliedPresetDisplayName = preset.DisplayName;
+                ((CorrectionSettings)item.Settings).AppliedPresetUniqueName = preset.UniqueName;
 
                 correctionSettingsService.ApplyCorrectionSettings(preset.
                                                                       CorrectionSettings,
-                                                                  item.Settings.
+                                                                  ((CorrectionSettings)item.Settings).
                                                                       Base, true);
 
-                var temp = correctionSettingsService.GetParameters(item.Settings.Base);
+                var temp = correctionSettingsService.GetParameters(((CorrectionSettings)item.Settings).Base);
 
                 // The settings are checked twice, first for compatibility with preset application
                 // and then for compatibility with an unknown camera.
                 correctionSettingsService.ValidateSettings(temp, item,
                                                            (ValidatorCompatibility)
-                                                           ValidatorCompatibility.FromPresetApplication);
+                                                           ValidatorCompatibility.WhenApplyingInitialPreset);
                 correctionSettingsService.ValidateSettings(temp, item,
-                                                           (ValidatorCompatibility)ValidatorCompatibility.UnknownCamera);
+                                                           (ValidatorCompatibility)ValidatorCompatibility.WhenLoadingItem);
             }
             finally
             {
                 // now reset pretendToBeUnmodified from true to false in the correctionSettings
-                item.Settings.EnableUserModifiedNotification();
+                ((CorrectionSettings)item.Settings).EnableUserModifiedNotification();
             }
         }
         #endregion

@@ -121,12 +121,12 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
                 rawStats =
                     new Queue<Tuple<TimeSpan, long>>(
                         outputItems.Where(o => ((EFDOPSingleSource)o.StoreInputItem.StoreSource).StoreMetadata.IsRaw).Select(
-                            e => new Tuple<TimeSpan, long>(e.ProcessingDuration, e.InputItem.Source.Metadata.ImageSize.Value)).OrderBy(
+                            e => new Tuple<TimeSpan, long>(e.ProcessingDuration, ((IDopMetadataHolder)e.InputItem.Source).Metadata.ImageSize.Value)).OrderBy(
                                 t => t.Item1));
                 rgbStats =
                     new Queue<Tuple<TimeSpan, long>>(
                         outputItems.Where(o => !((EFDOPSingleSource)o.StoreInputItem.StoreSource).StoreMetadata.IsRaw).Select(
-                            e => new Tuple<TimeSpan, long>(e.ProcessingDuration, e.InputItem.Source.Metadata.ImageSize.Value)).OrderBy(
+                            e => new Tuple<TimeSpan, long>(e.ProcessingDuration, ((IDopMetadataHolder)e.InputItem.Source).Metadata.ImageSize.Value)).OrderBy(
                                 t => t.Item1));
             }
         }
@@ -157,9 +157,9 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
                 CreationDate = DateTime.UtcNow,
                 ModificationDate = DateTime.UtcNow,
                 Name = Path.GetFileName(outputPath),
-                ProcessingStatus = BatchStatus.PendingBatchStatus,
+                ProcessingStatus = BatchStatus.ProcessWaiting,
                 Uuid = Guid.NewGuid().ToString().ToUpper(),
-                Rotation = ImageRotation.NoRotation,
+                Rotation = ImageRotation.Clockwise0,
                 Format = outputSettings,
                 ProcessingDuration = processingItem.Durations.ElapsedDuration,
                 StoreSource = (EFDOPFileSource) source

@@ -18,7 +18,6 @@ using PelveNex.Extensibility;
 using PelveNex.Logger.Extension;
 using PelveNex.Threading;
 using PelveNex.Uri;
-using LandeZa.OpticsPro.Interfaces.Processing.Tiling;
 
 #endregion
 
@@ -178,7 +177,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
             foreach (var itemToFix in items)
             {
                 // Keep items with "CannotBeFound" Reason as well as a Folder path starting with the volume name
-                if (((itemToFix.Item as EFDOPInputItem).CannotProcessReason & CannotProcessReason.CannotFindSource) != CannotProcessReason.CannotFindSource ||
+                if (((itemToFix.Item as EFDOPInputItem).CannotProcessReason & CannotProcessReason.FileNotFound) != CannotProcessReason.FileNotFound ||
                     !((EFDOPFileSource)itemToFix.Item.Source).FullPath.StartsWith(volume.Name))
                 {
                     continue;

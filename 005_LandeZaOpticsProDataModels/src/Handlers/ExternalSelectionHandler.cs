@@ -71,7 +71,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
 			};
 			try
 			{
-				using (DOPDB.Instance.Lock(DbLockMode.ReadWrite))
+				using (DOPDB.Instance.Lock(DbLockMode.Write))
 				{
 					DOPDB.EDMContext.Projects.AddObject(eFDOPExternalSelection);
 				}
@@ -107,12 +107,12 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
 				if (progression.Status == ProgressionStatus.Running)
 				{
 					progression.Current = progression.Maximum;
-					progression.Status = ProgressionStatus.Completed;
+					progression.Status = ProgressionStatus.Finished;
 					databaseService.SaveDatabase();
 				}
 				else
 				{
-					using (DOPDB.Instance.Lock(DbLockMode.ReadWrite))
+					using (DOPDB.Instance.Lock(DbLockMode.Write))
 					{
 						DOPDB.EDMContext.Projects.DeleteObject(eFDOPExternalSelection);
 					}
@@ -146,7 +146,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
 				throw new ArgumentNullException("uri");
 			}
 			IExternalSelection result;
-			using (DOPDB.Instance.Lock(DbLockMode.ReadOnly))
+			using (DOPDB.Instance.Lock(DbLockMode.Read))
 			{
 				// Yields -1 when the link has no numeric Id query value; that case returns null
 				// without querying.
@@ -168,7 +168,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
 		public IExternalSelection GetExternalSelectionById(string id)
 		{
 			IExternalSelection result = null;
-			using (DOPDB.Instance.Lock(DbLockMode.ReadOnly))
+			using (DOPDB.Instance.Lock(DbLockMode.Read))
 			{
 				long idLong;
 				// An id that is null or not numeric returns null instead of throwing.
@@ -187,7 +187,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
 			{
 				throw new ArgumentException("externalSelection must be EFDOPProjectList type");
 			}
-			using (DOPDB.Instance.Lock(DbLockMode.ReadWrite))
+			using (DOPDB.Instance.Lock(DbLockMode.Write))
 			{
 				DOPDB.EDMContext.Projects.DeleteObject(eFDOPProjectList);
 				// Saving happens inside the write lock so no other writer runs between the delete

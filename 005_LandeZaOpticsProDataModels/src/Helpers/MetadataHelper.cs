@@ -46,7 +46,7 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
             }
 
             // All setters and DetermineCanProcess run inside one read-write database lock.
-            using ( DOPDB.Instance.Lock( DbLockMode.ReadWrite ) )
+            using ( DOPDB.Instance.Lock( DbLockMode.Write ) )
             {
                 double dbl;
                 // Apertures are rounded to one decimal, e.g. 5.657 becomes 5.7; exposure, focal
@@ -154,7 +154,7 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
             if ( exif != null ) {
                 bool isSRaw;
                 if ( exif.TryGetValue( ExifKey.LandeZaIsSRaw, out isSRaw ) && isSRaw ) {
-                    metadata.CannotProcessReason = dopMetadata.CannotProcessReason.GetValueOrDefault() | CannotProcessReason.UnsupportedSraw;
+                    metadata.CannotProcessReason = dopMetadata.CannotProcessReason.GetValueOrDefault() | CannotProcessReason.FormatsRawNotSupported;
                 }
 
                 if ( metadata.IsRaw ) {
@@ -164,7 +164,7 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
                     bool hasOpticalCalibration = dopMetadata.IsBodyCalibrated;
 
                     if ( !hasBody || !hasOpticalCalibration ) {
-                        metadata.CannotProcessReason = dopMetadata.CannotProcessReason.GetValueOrDefault() | CannotProcessReason.UnsupportedModel;
+                        metadata.CannotProcessReason = dopMetadata.CannotProcessReason.GetValueOrDefault() | CannotProcessReason.InvalidColorData;
                     }
                 }
             }

@@ -49,7 +49,7 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
                 return false;
             }
 
-            using ( DOPDB.Instance.Lock( DbLockMode.ReadWrite ) )
+            using ( DOPDB.Instance.Lock( DbLockMode.Write ) )
             {
                 ReadXmpData( fileSource, metadata, xmp );
             }

@@ -155,7 +155,7 @@ namespace LandeZa.OpticsPro.DataModels.Memory
         /// </summary>
         public Rating Rating
         {
-            get { return Rating.Undefined; }
+            get { return Rating.Nothing; }
             set { throw new NotImplementedException(); }
         }
 

@@ -4,7 +4,6 @@ using LandeZa.OpticsPro.Interfaces.Metadata;
 using PelveNex.CorrectionEngine.Interfaces.Calibration;
 using PelveNex.CorrectionEngine.Interfaces.Image;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
-using PelveNex.CorrectionEngine.Metadata.Interface;
 using PelveNex.Helpers;
 
 namespace LandeZa.OpticsPro.DataModels.Memory

@@ -411,7 +411,7 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 						{
 							// The flag is OR-ed onto any reason already recorded rather than
 							// replacing it.
-							metadata.CannotProcessReason = new CannotProcessReason?(fileSource.Metadata.CannotProcessReason.GetValueOrDefault() | CannotProcessReason.ExifProfileProblem);
+							metadata.CannotProcessReason = new CannotProcessReason?(fileSource.Metadata.CannotProcessReason.GetValueOrDefault() | CannotProcessReason.UnsupportedExif);
 						}
 						Log.Helper.Metadata().Warn(ex, "Unable to load exif data for file: '{0}'", new object[]
 						{
@@ -460,7 +460,7 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 					this.IsImageSupported(fileSource);
 					if (!((IDOPMetadata)metadata).CannotProcessReason.HasValue)
 					{
-						metadata.CannotProcessReason = new CannotProcessReason?(CannotProcessReason.UnknownCanon);
+						metadata.CannotProcessReason = new CannotProcessReason?(CannotProcessReason.UnknownError);
 					}
 				}
 			}

@@ -1,5 +1,5 @@
 using System;
-using System.Data.Objects.DataClasses;
+using System.Data.Entity.Core.Objects.DataClasses;
 using System.Runtime.Serialization;
 
 namespace LandeZa.OpticsPro.Database.EF
@@ -12,6 +12,17 @@ namespace LandeZa.OpticsPro.Database.EF
     [DataContractAttribute(IsReference = true)]
     public partial class EFDOPDataSource : EFDOPSingleSource
     {
+        /// <summary>
+        /// The services a single source needs come from the service locator, as for
+        /// EFDOPFileSource.
+        /// </summary>
+        public EFDOPDataSource()
+            : base(PelveNex.Extensibility.ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModule<PelveNex.Profiles.Interfaces.IProfilesManager>(),
+                   PelveNex.Extensibility.ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModule<PelveNex.Profiles.Interfaces.IProfilesDownloader>(),
+                   PelveNex.Extensibility.ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModule<LandeZa.OpticsPro.Interfaces.Metadata.IMetadataLoader>())
+        {
+        }
+
         #region Factory Method
         /// <summary>
         /// Create a new EFDOPDataSource object.

@@ -7,7 +7,6 @@ using System.Data.Entity;
 using System.Globalization;
 using System.Runtime.Serialization;
 
-using PelveNex.Common;
 using PelveNex.Logger;
 using PelveNex.CorrectionEngine.Initialization;
 using PelveNex.CorrectionEngine.Interfaces;
@@ -73,13 +72,30 @@ namespace LandeZa.OpticsPro.Database.EF
                         inputItems.Count() > 1 ||   // if this is a copy
                         inputItems.Any(it =>
                             it.Settings.HasOverrides ||                         // or has correction overloads
-                            it.Rating != LandeZa.OpticsPro.Interfaces.Rating.None ||  // or is rated
-                            it.ShouldProcess != ShouldProcess.Processable));    // or is 'picked'
+                            it.Rating != LandeZa.OpticsPro.Interfaces.Rating.Nothing ||  // or is rated
+                            it.ShouldProcess != ShouldProcess.Maybe));    // or is 'picked'
                 }
             }
         }
 
         public Nullable<CannotProcessReason> CannotProcessReason { get; set; }
+
+        /// <summary>
+        /// A source that is not a file has no extension; EFDOPFileSource reads it from its name.
+        /// </summary>
+        public virtual string Extension
+        {
+            get { return string.Empty; }
+        }
+
+        /// <summary>
+        /// Only a file source reads a profile from EXIF (EFDOPFileSource implements it again);
+        /// any other source has nothing to load.
+        /// </summary>
+        bool IDopSource.LoadFromProfile(IExif source)
+        {
+            return false;
+        }
 
         public bool HasItemsInProjects
         {

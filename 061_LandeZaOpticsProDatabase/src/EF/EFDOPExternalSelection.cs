@@ -17,7 +17,7 @@ namespace LandeZa.OpticsPro.Database.EF
     [Serializable]
     [EdmEntityType(NamespaceName = "OpticsProDBModel", Name = "EFDOPExternalSelection")]
     [DataContract(IsReference = true)]
-    [AnalyticsPayload]
+    [AnalyticsPayload("ListType", "ExternalSelection")]
     public class EFDOPExternalSelection : EFDOPProjectList, IExternalSelection, IEditableDopList, IDopList
     {
         #region Properties

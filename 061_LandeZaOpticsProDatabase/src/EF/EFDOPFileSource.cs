@@ -167,7 +167,7 @@ namespace LandeZa.OpticsPro.Database.EF
                     // An unreachable file adds the Unreachable flag to any reason stored in the
                     // metadata. With no metadata this gives Unreachable alone; when the file is
                     // available and there is no metadata, the result is null.
-                    returnValue = returnValue.GetValueOrDefault() | CannotProcessReason.Unreachable;
+                    returnValue = returnValue.GetValueOrDefault() | LandeZa.OpticsPro.Interfaces.Metadata.CannotProcessReason.FileNotFound;
                 }
 
                 return returnValue;
@@ -292,11 +292,11 @@ namespace LandeZa.OpticsPro.Database.EF
                             CreationDate = source.CreationDate,
                             ModificationDate = source.ModificationDate,
                             Name = Name,
-                            ProcessingStatus = ConvertSidecarValue(source.ProcessingStatus, BatchStatus.NeverProcessed),
+                            ProcessingStatus = ConvertSidecarValue(source.ProcessingStatus, BatchStatus.ReadyToProcess),
                             Uuid = uuid.ToString().ToUpper(),
-                            Rotation = ConvertSidecarValue(source.Rotation, ImageRotation.Normal),
-                            Rating = ConvertSidecarValue(source.Rank, Rating.Unspecified),
-                            ShouldProcess = ConvertSidecarValue(source.ShouldProcess, ShouldProcess.TakeParent),
+                            Rotation = ConvertSidecarValue(source.Rotation, ImageRotation.Clockwise0),
+                            Rating = ConvertSidecarValue(source.Rank, Rating.Nothing),
+                            ShouldProcess = ConvertSidecarValue(source.ShouldProcess, ShouldProcess.Maybe),
                             Settings = source.CorrectionSettings
                         };
                         AddItem(item);
@@ -311,7 +311,7 @@ namespace LandeZa.OpticsPro.Database.EF
 
                         // Ensures keys cannot be null
                         var parameters = correctionSettingsService.GetParameters(item.Settings);
-                        correctionSettingsService.ValidateSettings(parameters, item, ValidatorCompatibility.Moderate);
+                        correctionSettingsService.ValidateSettings(parameters, item, ValidatorCompatibility.WhenLoadingItem);
                     }
 
                     bool uuidGenerated = false;
@@ -396,7 +396,7 @@ namespace LandeZa.OpticsPro.Database.EF
             // Components were collected from the file name up to the root, so they are reversed
             // before combining. For file "a.orf" in "Photos" on volume "D:", the list ["a.orf",
             // "Photos", "D:\"] becomes "D:\Photos\a.orf".
-            return Path.Combine(components.ToArray().Reverse().ToArray());
+            return Path.Combine(Enumerable.Reverse(components.ToArray()).ToArray());
         }
 
         /// <summary>
@@ -437,10 +437,10 @@ namespace LandeZa.OpticsPro.Database.EF
                 // Items always take the file source's name, so renaming the source is reflected on
                 // merged items.
                 destination.Name = Name;
-                ((IDopInputItem)destination).ShouldProcess = ConvertSidecarValue(source.ShouldProcess, ShouldProcess.TakeParent);
-                destination.ProcessingStatus = ConvertSidecarValue(source.ProcessingStatus, BatchStatus.NeverProcessed);
-                destination.Rating = ConvertSidecarValue(source.Rank, Rating.Unspecified);
-                destination.Rotation = ConvertSidecarValue(source.Rotation, ImageRotation.Normal);
+                ((IDopInputItem)destination).ShouldProcess = ConvertSidecarValue(source.ShouldProcess, ShouldProcess.Maybe);
+                destination.ProcessingStatus = ConvertSidecarValue(source.ProcessingStatus, BatchStatus.ReadyToProcess);
+                destination.Rating = ConvertSidecarValue(source.Rank, Rating.Nothing);
+                destination.Rotation = ConvertSidecarValue(source.Rotation, ImageRotation.Clockwise0);
 
                 var custServ = PelveNex.Extensibility.ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetService<ICustomizeContextService>();
                 // Correction settings are applied through the item's customize context and not

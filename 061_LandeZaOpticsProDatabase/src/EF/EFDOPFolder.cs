@@ -130,7 +130,7 @@ namespace LandeZa.OpticsPro.Database.EF
 
             // The list runs from leaf to root, so it is reversed into root-first order before
             // combining.
-            return Path.Combine(path.ToArray().Reverse().ToArray());
+            return Path.Combine(Enumerable.Reverse(path.ToArray()).ToArray());
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace LandeZa.OpticsPro.Database.EF
     [DataContractAttribute(IsReference = true)]
     public class EFDOPInputItem : EFDOPItem, IDopInputItem, INotifyPropertyChanged
     {
-        private const LandeZa.OpticsPro.Interfaces.ShouldProcess DefaultShouldProcess = ShouldProcess.RELY_ON_PREFERENCE;
+        private const LandeZa.OpticsPro.Interfaces.ShouldProcess DefaultShouldProcess = ShouldProcess.Maybe;
 
         private Nullable<short> _StoreShouldProcess;
 
@@ -84,7 +84,7 @@ namespace LandeZa.OpticsPro.Database.EF
                     CreationDate = DateTime.UtcNow,
                     ModificationDate = DateTime.UtcNow,
                     Name = Source.Name,
-                    ProcessingStatus = BatchStatus.BATCH_NOT_PROCESSED,
+                    ProcessingStatus = BatchStatus.ReadyToProcess,
                     Uuid = Guid.NewGuid().ToString().ToUpper(),
                     Rotation = Rotation,
                     StoreRank = StoreRank,
@@ -105,7 +105,7 @@ namespace LandeZa.OpticsPro.Database.EF
         /// <summary>
         /// With no source the reason is NONE instead of null.
         /// </summary>
-        public CannotProcessReason? CannotProcessReason => Source == null ? LandeZa.OpticsPro.Interfaces.Metadata.CannotProcessReason.NONE : Source.CannotProcessReason;
+        public CannotProcessReason? CannotProcessReason => Source == null ? LandeZa.OpticsPro.Interfaces.Metadata.CannotProcessReason.Undefined : Source.CannotProcessReason;
 
         public int GetCopyIndex()
         {

@@ -28,7 +28,7 @@ namespace LandeZa.OpticsPro.Database.EF
     [DataContract(IsReference = true)]
     public abstract class EFDOPItem : EntityObject, IDopItem, IHasThumbnail, INotifyPropertyChanged
     {
-        private const Rating DefaultRating = Rating.None;
+        private const Rating DefaultRating = Rating.Nothing;
         protected static readonly ImageRotation DefaultRotation;
         private Guid guid = Guid.Empty;
         protected readonly IThumbnailService thumbnailService;
@@ -162,11 +162,11 @@ namespace LandeZa.OpticsPro.Database.EF
                 // stored value means NotProcessed.
                 if (!CanProcess)
                 {
-                    return BatchStatus.None;
+                    return BatchStatus.CannotProcess;
                 }
                 if (StoreProcessingStatus == null)
                 {
-                    return BatchStatus.NotProcessed;
+                    return BatchStatus.ReadyToProcess;
                 }
                 return (BatchStatus)StoreProcessingStatus.Value;
             }
@@ -180,7 +180,7 @@ namespace LandeZa.OpticsPro.Database.EF
                         // None is only ever derived and never stored, so assigning None is
                         // ignored. Other values are written and announced only when they differ
                         // from the stored value.
-                        if (value != BatchStatus.None)
+                        if (value != BatchStatus.CannotProcess)
                         {
                             if (StoreProcessingStatus != (short)value)
                             {
@@ -444,7 +444,7 @@ namespace LandeZa.OpticsPro.Database.EF
                         ImageType imageType = ImageType.Undefined;
                         if (HasMetadata)
                         {
-                            imageType = ((IDopMetadataHolder)Source).Metadata.IsRaw ? ImageType.Raw : ImageType.Image;
+                            imageType = ((IDopMetadataHolder)Source).Metadata.IsRaw ? ImageType.Raw : ImageType.Rgb;
                         }
                         correctionSettings = CorrectionSettings.Deserialize(StoreSettings, imageType);
                     }
@@ -555,9 +555,9 @@ namespace LandeZa.OpticsPro.Database.EF
                 ReportPropertyChanging(nameof(StoreSettings));
                 ReportPropertyChanged(nameof(StoreSettings));
                 // Only a Processed result becomes Changed. Statuses such as NotProcessed are kept.
-                if (ProcessingStatus == BatchStatus.Processed)
+                if (ProcessingStatus == BatchStatus.ProcessDone)
                 {
-                    ProcessingStatus = BatchStatus.Changed;
+                    ProcessingStatus = BatchStatus.ProcessOutOfDate;
                 }
             }
         }
@@ -640,9 +640,9 @@ namespace LandeZa.OpticsPro.Database.EF
         {
             using (DOPDB.Instance.Lock(DbLockMode.Write))
             {
-                if (ProcessingStatus == BatchStatus.Processed)
+                if (ProcessingStatus == BatchStatus.ProcessDone)
                 {
-                    ProcessingStatus = BatchStatus.Changed;
+                    ProcessingStatus = BatchStatus.ProcessOutOfDate;
                 }
             }
         }

@@ -29,6 +29,8 @@ using PostSharp.Patterns.Contracts;
 
 namespace LandeZa.OpticsPro.Database.EF
 {
+    using PixelFormat = LandeZa.OpticsPro.Interfaces.Metadata.PixelFormat;
+
     [Serializable()]
     [EdmEntityTypeAttribute(NamespaceName = "OpticsProDBModel", Name = "EFDOPMetadata")]
     [DataContractAttribute(IsReference = true)]
@@ -80,18 +82,18 @@ namespace LandeZa.OpticsPro.Database.EF
                 // never get this flag, whatever the body is.
                 if (IsRaw && !IsBodyAllowed)
                 {
-                    cannotProcessReason |= CannotProcessReason.CannotProcess_BodyNotFoundInLandeZa;
+                    cannotProcessReason |= CannotProcessReason.CameraBodyNotAllowed;
                 }
                 // A missing ImageSize is passed as 0. The memory check then sees a zero-pixel
                 // image for entries whose size has not been loaded yet.
                 if (!ImageMemoryTable.CanDisplayImage(ImageSize ?? 0, IsRaw, PixelFormat))
                 {
-                    cannotProcessReason |= CannotProcessReason.CannotDisplay_MemoryLimitationIssue;
+                    cannotProcessReason |= CannotProcessReason.NotEnoughMemory;
                 }
 
                 // None becomes null, so callers can test HasValue to ask whether anything blocks
                 // the image.
-                return cannotProcessReason == CannotProcessReason.None ? (CannotProcessReason?)null : cannotProcessReason;
+                return cannotProcessReason == CannotProcessReason.Undefined ? (CannotProcessReason?)null : cannotProcessReason;
             }
         }
 
@@ -1488,25 +1490,25 @@ namespace LandeZa.OpticsPro.Database.EF
 
             switch (state) {
                 case SupportedImageState.Supported:
-                    metadata.CannotProcessReason = CannotProcessReason.None;
+                    metadata.CannotProcessReason = CannotProcessReason.Undefined;
                     isSupported = false;
                     break;
                 case SupportedImageState.ImageWrongSizeTooSmall:
                     isSupported = false;
                     // GetValueOrDefault(0) lets a null reason combine with the new flag. For
                     // example, null | ImageTooSmall gives ImageTooSmall.
-                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0)) | CannotProcessReason.CannotProcess_ImageTooSmall;
+                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0)) | CannotProcessReason.ImageSizeTooSmall;
                     break;
                 case SupportedImageState.NoProfile:
                     isSupported = false;
-                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0)) | CannotProcessReason.CannotProcess_NoProfile;
+                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0)) | CannotProcessReason.InvalidColorData;
                     break;
                 case SupportedImageState.FileNotFound:
                     isSupported = false;
                     // A missing file blocks both processing and display, so both flags are added
                     // together.
-                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0) | CannotProcessReason.CannotProcess_FileNotFound |
-                                                    CannotProcessReason.CannotDisplay_FileNotFound);
+                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0) | CannotProcessReason.FileNotFound |
+                                                    CannotProcessReason.FileNotFound);
                     break;
                 // When the state was not checked, the existing flags are left as they are.
                 case SupportedImageState.NotChecked:
@@ -1517,7 +1519,7 @@ namespace LandeZa.OpticsPro.Database.EF
                 // through to the unknown-reason flag.
                 default:
                     isSupported = false;
-                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0)) | CannotProcessReason.CannotProcess_UnknowReason;
+                    metadata.CannotProcessReason = (dopMetadata.CannotProcessReason.GetValueOrDefault(0)) | CannotProcessReason.UnknownError;
                     break;
 
             }
@@ -1668,8 +1670,8 @@ namespace LandeZa.OpticsPro.Database.EF
                     // Worked example: if the value is FileNotFound | MemoryLimitationIssue, only
                     // FileNotFound is stored. If the value is only MemoryLimitationIssue, the
                     // result is None, and the next line turns that into null.
-                    var cannotProcessReason = value & ~(CannotProcessReason.CannotProcess_BodyNotAllowed | CannotProcessReason.CannotDisplay_MemoryLimitationIssue);
-                    cannotProcessReason = cannotProcessReason == CannotProcessReason.None ? null : cannotProcessReason;
+                    var cannotProcessReason = value & ~(CannotProcessReason.CameraBodyNotAllowed | CannotProcessReason.NotEnoughMemory);
+                    cannotProcessReason = cannotProcessReason == CannotProcessReason.Undefined ? null : cannotProcessReason;
 
                     StoreCannotProcessReason = (short?)cannotProcessReason;
 		        }

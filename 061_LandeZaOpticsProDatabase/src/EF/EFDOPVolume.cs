@@ -52,7 +52,7 @@ namespace LandeZa.OpticsPro.Database.EF
             // Check only Volume that can be recreated by ageing managment
             var volumeType = ((IDopVolume)this).Type;
             string driveLetter;
-            return (volumeType != VolumeType.CD && volumeType != VolumeType.DVD) ||
+            return (volumeType != VolumeType.Removable) ||
                    VolumeService.TryGetVolumeLetter(UniqueId, out driveLetter);
         }
 

@@ -1,0 +1,77 @@
+using System;
+using System.Data;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using LandeZa.OpticsPro.DataModels.Handlers;
+using LandeZa.OpticsPro.Database;
+using Xunit;
+
+namespace LandeZa.OpticsPro.DataModels.Tests
+{
+    /// <summary>
+    /// Projects in the catalogue (job B2's data side): DopProjectListHandler creates, renames and
+    /// deletes the project lists stored by 061's catalogue.
+    /// </summary>
+    public class ProjectListTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "ProjectListTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string path;
+
+        public ProjectListTests()
+        {
+            Directory.CreateDirectory(folder);
+            Assert.NotNull(Program.Locator);
+
+            // A new catalogue, as a new installation creates it from 061's schema.
+            path = Path.Combine(folder, "OpticsProDB.opdb");
+            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
+            using (var reader = new StreamReader(stream))
+            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(reader.ReadToEnd(), connection))
+                {
+                    command.ExecuteNonQuery();
+                }
+            }
+
+            Assert.True(DOPDB.Instance.OpenDatabase(path));
+        }
+
+        public void Dispose()
+        {
+            DOPDB.Instance.Terminate(false);
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        [Fact]
+        public void ProjectsAreCreatedWithoutNameClashAndDeleted()
+        {
+            var trip = DopProjectListHandler.CreateProject("Trip", null);
+            var second = DopProjectListHandler.CreateProject("trip", null);
+            DopProjectListHandler.DeleteProject(trip);
+            DOPDB.Instance.Terminate();
+
+            Assert.True(DOPDB.Instance.OpenDatabase(path));
+            Assert.Equal("trip (1)", second.Name);
+            Assert.Equal(new[] { "trip (1)" }, DopProjectListHandler.GetAllProjectLists(null).Select(p => p.Name).ToArray());
+        }
+
+        [Fact]
+        public void RenamingOntoAnotherProjectsNameIsRefused()
+        {
+            DopProjectListHandler.CreateProject("Trip", null);
+            var other = DopProjectListHandler.CreateProject("Other", null);
+
+            Assert.Throws<DuplicateNameException>(() => DopProjectListHandler.RenameProject(other, "TRIP"));
+            Assert.Equal("Other", other.Name);
+        }
+    }
+}

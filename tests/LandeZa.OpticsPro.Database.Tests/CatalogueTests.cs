@@ -1,0 +1,137 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using LandeZa.OpticsPro.Database.EF;
+using LandeZa.OpticsPro.Database.Functions;
+using LandeZa.OpticsPro.Interfaces.Thumbnail;
+using Xunit;
+
+namespace LandeZa.OpticsPro.Database.Tests
+{
+    /// <summary>
+    /// The catalogue (job C1): DOPDB opens a catalogue file through the Entity Framework model
+    /// shipped with the part, saves items and finds them again; a wrong or locked file is refused.
+    /// DOPDB is one instance per process, so these tests run one after the other.
+    /// </summary>
+    [Collection("DOPDB")]
+    public class CatalogueTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "CatalogueTests-" + Guid.NewGuid().ToString("N"));
+
+        public CatalogueTests()
+        {
+            Directory.CreateDirectory(folder);
+            Assert.NotNull(Program.Locator);
+        }
+
+        public void Dispose()
+        {
+            DOPDB.Instance.Terminate(false);
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        /// <summary>A new catalogue, as a new installation creates it from the part's schema.</summary>
+        private string CreateCatalogue()
+        {
+            var path = Path.Combine(folder, "OpticsProDB.opdb");
+            string schema;
+            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
+            using (var reader = new StreamReader(stream))
+            {
+                schema = reader.ReadToEnd();
+            }
+
+            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(schema, connection))
+                {
+                    command.ExecuteNonQuery();
+                }
+            }
+
+            return path;
+        }
+
+        private static EFDOPInputItem NewItem(long id, string name)
+        {
+            var thumbnails = Program.Locator.GetService<IThumbnailService>();
+            return new EFDOPInputItem(thumbnails)
+            {
+                Id = id,
+                CreationDate = DateTime.UtcNow,
+                ModificationDate = DateTime.UtcNow,
+                Name = name,
+                Uuid = Guid.NewGuid().ToString().ToUpper()
+            };
+        }
+
+        [Fact]
+        public void NewCatalogueOpensTakesAnItemAndFindsItAgain()
+        {
+            var path = CreateCatalogue();
+
+            Assert.True(DOPDB.Instance.VerifyDatabaseFile(path));
+            Assert.True(DOPDB.Instance.OpenDatabase(path));
+            Assert.Equal(1100L, DOPDB.DatabaseVersion);
+
+            var item = NewItem(1, "DSC_0001.NEF");
+            DOPDB.EDMContext.AddToItems(item);
+            DOPDB.Instance.SaveChanges();
+            DOPDB.Instance.Terminate();
+
+            Assert.True(DOPDB.Instance.OpenDatabase(path));
+            var found = DOPDB.EDMContext.Items.OfType<EFDOPInputItem>().Single(i => i.Uuid == item.Uuid);
+            Assert.Equal("DSC_0001.NEF", found.Name);
+            Assert.NotNull(found.StoreSettings);
+        }
+    
+        [Fact]
+        public void SearchOnNamesIgnoresAccentsAndCase()
+        {
+            // The search criteria of the folder browser (043) run this SQLite function in the query.
+            Assert.True(DOPDB.Instance.OpenDatabase(CreateCatalogue()));
+            DOPDB.EDMContext.AddToItems(NewItem(1, "Été à Paris.jpg"));
+            DOPDB.EDMContext.AddToItems(NewItem(2, "Winter.jpg"));
+            DOPDB.Instance.SaveChanges();
+
+            var names = DOPDB.EDMContext.Items.Where(i => SQLiteFunctions.DiacriticsAndCaseInsensitiveContains(i.Name, "ete a")).Select(i => i.Name).ToList();
+
+            Assert.Equal(new[] { "Été à Paris.jpg" }, names);
+        }
+
+        [Fact]
+        public void FileThatIsNoCatalogueIsRefused()
+        {
+            var path = Path.Combine(folder, "OpticsProDB.opdb");
+            File.WriteAllText(path, "not a catalogue");
+
+            Assert.False(DOPDB.Instance.VerifyDatabaseFile(path));
+            Assert.False(DOPDB.Instance.OpenDatabase(path));
+            Assert.False(DOPDB.Instance.OpenDatabase(Path.Combine(folder, "missing.opdb")));
+        }
+
+        [Fact]
+        public void CatalogueLockedByAnotherProgramIsRefused()
+        {
+            var path = CreateCatalogue();
+            using (var other = new SQLiteConnection("data source=\"" + path + "\""))
+            {
+                other.Open();
+                using (var command = new SQLiteCommand("BEGIN EXCLUSIVE", other))
+                {
+                    command.ExecuteNonQuery();
+                }
+
+                Assert.False(DOPDB.Instance.OpenDatabase(path));
+            }
+        }
+    }
+}
