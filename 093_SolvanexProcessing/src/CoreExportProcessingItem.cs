@@ -8,7 +8,6 @@ using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using LandeZa.OpticsPro.Interfaces.Sidecars;
 using PostSharp.Patterns.Contracts;
 using PelveNex.Logger;
-using PelveNex.Logger.Util;
 using PelveNex.Logger.Extension;
 using PelveNex.SystemInfos;
 
@@ -111,15 +110,15 @@ namespace Solvanex.Processing
 		{
 			switch (newStatus)
 			{
-				case ProcessingItemStatus.OK:
-					item.ProcessingStatus = BatchStatus.SUCCESS;
+				case ProcessingItemStatus.Processed:
+					item.ProcessingStatus = BatchStatus.ProcessDone;
 					return;
-				case ProcessingItemStatus.KO:
+				case ProcessingItemStatus.Error:
 					// Errors become message text; an exception with an empty message is listed
 					// under its full type name.
 					item.Errors = (from ex in Errors
 						select string.IsNullOrEmpty(ex.Message) ? ex.GetType().FullName : ex.Message).ToList();
-					item.ProcessingStatus = BatchStatus.ERROR;
+					item.ProcessingStatus = BatchStatus.ProcessError;
 					break;
 				// Other statuses leave the item's processing status as it was.
 				default:

@@ -16,10 +16,10 @@ namespace Solvanex.Processing
 
     using LandeZa.OpticsPro.Processing;
 
-    using PelveNex.SolvanexCor.Interfaces;
+    using PelveNex.DopCor.Interfaces;
 
     using Solvanex.Processing.Properties;
-    using PelveNex.SolvanexCor.OutputSettings;
+    using PelveNex.DopCor.OutputSettings;
 
     internal class ProcessingItemWorker : IDisposable
     {
@@ -102,7 +102,7 @@ namespace Solvanex.Processing
             RaiseProcessStarted();
 
             processingUnit = unit;
-            var solvanexCor = unit.SolvanexCor;
+            var solvanexCor = unit.DopCor;
 
             try {
 
@@ -128,7 +128,7 @@ namespace Solvanex.Processing
                                 processingItem.RaiseImageDeleted(outputFile);
                             }
                             else if (!fileOutputSetting.UseUniqueNaming) {
-                                throw new SaveImageException(SaveImageStatusCode.FileExistsError, outputFile);
+                                throw new SaveImageException(SaveImageStatusCode.FileAlreadyExists, outputFile);
                             }
                         }
                     }
@@ -176,7 +176,7 @@ namespace Solvanex.Processing
         public void SetAwaitingStatus()
         {
             
-            if (Status == ProcessingItemStatus.NothingToDo)
+            if (Status == ProcessingItemStatus.Nothing)
             {
                 Status = ProcessingItemStatus.Awaiting;
             }
@@ -186,13 +186,13 @@ namespace Solvanex.Processing
         {
             if (Status == ProcessingItemStatus.Awaiting)
             {
-                Status = ProcessingItemStatus.NothingToDo;
+                Status = ProcessingItemStatus.Nothing;
             }
         }
 
         public void SetErrorStatus(Exception e = null)
         {
-            if (Status == ProcessingItemStatus.Awaiting || Status == ProcessingItemStatus.Started)
+            if (Status == ProcessingItemStatus.Awaiting || Status == ProcessingItemStatus.InProcess)
             {
                 if (e != null) {
                     AddError(e);
@@ -203,7 +203,7 @@ namespace Solvanex.Processing
 
         public void SetCancelledStatus()
         {
-            if (Status == ProcessingItemStatus.Awaiting || Status == ProcessingItemStatus.Started)
+            if (Status == ProcessingItemStatus.Awaiting || Status == ProcessingItemStatus.InProcess)
             {
                 Status = ProcessingItemStatus.Cancelled;
             }
@@ -227,9 +227,9 @@ namespace Solvanex.Processing
 
         internal void SetDoneStatus()
         {
-            if (Status == ProcessingItemStatus.Started)
+            if (Status == ProcessingItemStatus.InProcess)
             {
-                Status = ProcessingItemStatus.Done;
+                Status = ProcessingItemStatus.Processed;
             }
         }
 
@@ -261,17 +261,17 @@ namespace Solvanex.Processing
         }
 
         #region SolvanexCor event handling
-        private void SolvanexCorProcessStarted(ISolvanexCor solvanexCor, IProcessInfo processInfos)
+        private void SolvanexCorProcessStarted(IDopCor solvanexCor, IProcessInfo processInfos)
         {
-            if (Status == ProcessingItemStatus.NothingToDo || Status == ProcessingItemStatus.Awaiting)
+            if (Status == ProcessingItemStatus.Nothing || Status == ProcessingItemStatus.Awaiting)
             {
-                Status = ProcessingItemStatus.Started;
+                Status = ProcessingItemStatus.InProcess;
                 processInfos.Subscribe(ProcessProgressionChanged, p => p.Progression);
                 processInfos.ErrorAdded += AddError;
             }
         }
 
-        private void SolvanexCorProcessFinished(ISolvanexCor solvanexCor, IProcessInfo processInfos)
+        private void SolvanexCorProcessFinished(IDopCor solvanexCor, IProcessInfo processInfos)
         {
             solvanexCor.ProcessFinished -= SolvanexCorProcessFinished;
             processInfos.Unsubscribe(ProcessProgressionChanged, p => p.Progression);

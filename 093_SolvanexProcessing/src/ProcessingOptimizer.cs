@@ -72,8 +72,8 @@ namespace Solvanex.Processing
         {
             // The user setting is capped by what the hardware allows; writes are capped the same
             // way before they are stored.
-            get { return (uint)Math.Min(MaxProcessingUnitCount, Settings.Default.MaxSolvanexCorProcesses); }
-            set { Settings.Default.MaxSolvanexCorProcesses = (int)Math.Min(MaxProcessingUnitCount, value); }
+            get { return (uint)Math.Min(MaxProcessingUnitCount, Settings.Default.MaxDopCorProcesses); }
+            set { Settings.Default.MaxDopCorProcesses = (int)Math.Min(MaxProcessingUnitCount, value); }
         }
 
         public virtual int TotalPhysicalMemory
@@ -139,7 +139,7 @@ namespace Solvanex.Processing
             // Capped at MaxProcessingThreadCount (8) per unit.
             if (processingThreadCountPerUnit > MaxProcessingThreadCount)
             {
-                Log.Helper.SolvanexCor().Warn("Downgrade max processing threads from {0} to {1}", processingThreadCountPerUnit, MaxProcessingThreadCount);
+                Log.Helper.DopCor().Warn("Downgrade max processing threads from {0} to {1}", processingThreadCountPerUnit, MaxProcessingThreadCount);
                 processingThreadCountPerUnit = MaxProcessingThreadCount;
             }
 

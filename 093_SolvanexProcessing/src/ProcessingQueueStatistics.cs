@@ -224,7 +224,7 @@ namespace Solvanex.Processing
 							ItemsCount--;
 							break;
 
-						case ProcessingItemStatus.Done:
+						case ProcessingItemStatus.Processed:
 							ItemsProcessedCount--;
 							ItemsCount--;
 							break;
@@ -249,13 +249,13 @@ namespace Solvanex.Processing
 					ItemsToProcessCount++;
 					break;
 
-				case ProcessingItemStatus.Started:
+				case ProcessingItemStatus.InProcess:
 					// The first Started item starts the refresh cycle; while it runs, Start on the
 					// timer has no effect.
 					elapsedTimer.Start();
 					break;
 
-				case ProcessingItemStatus.Done:
+				case ProcessingItemStatus.Processed:
 					// Done items feed the duration history that later remaining-time estimates
 					// use.
 					processingStatistics.UpdateLastDuration(sender);
@@ -292,7 +292,7 @@ namespace Solvanex.Processing
 						GlobalProgression = 0;
 						break;
 
-					case ProcessingServiceStatus.Canceled:
+					case ProcessingServiceStatus.Stopped:
 						StopProgression();
 						break;
 				}
@@ -310,7 +310,7 @@ namespace Solvanex.Processing
 				ElapsedDuration = DateTime.UtcNow.Subtract(startDate.Value);
 
 				var itemsToProcess = items.
-					Where (i=>i.Status == ProcessingItemStatus.Awaiting || i.Status == ProcessingItemStatus.Started).ToArray();
+					Where (i=>i.Status == ProcessingItemStatus.Awaiting || i.Status == ProcessingItemStatus.InProcess).ToArray();
 				// With nothing Awaiting or Started the run is over: the timer is not restarted and
 				// progress is set to complete.
 				if (!itemsToProcess.Any()) {

@@ -177,7 +177,7 @@ namespace Solvanex.Processing
                 }
             }
 
-            OnProcessingListChanged(ListChangedAction.Remove, removedItems);
+            OnProcessingListChanged(ListChangedAction.Removed, removedItems);
         }
 
         public bool ProcessItem(INotifiableProcessingItem processingItem)
@@ -239,7 +239,7 @@ namespace Solvanex.Processing
                 processingUnitPool.InitAllUnits();
             }
 
-            OnProcessingListChanged(ListChangedAction.ResetAll, Enumerable.Empty<IProcessingItem>());
+            OnProcessingListChanged(ListChangedAction.Cleared, Enumerable.Empty<IProcessingItem>());
 
             Status = ProcessingServiceStatus.Stopped;
         }
@@ -293,7 +293,7 @@ namespace Solvanex.Processing
 
             // Ready is required by ProcessItem(IWorkItem), so items are dequeued but not processed
             // until InitService has run.
-            Status = ProcessingServiceStatus.Ready;
+            Status = ProcessingServiceStatus.Started;
         }
 
         #endregion Methods
@@ -309,7 +309,7 @@ namespace Solvanex.Processing
 
                 var cancellationToken = new CancellationTokenSource();
 
-                if (!workItem.IsCancelled && Status == ProcessingServiceStatus.Ready && itemToProcess.Status != ProcessingItemStatus.UserCanceled)
+                if (!workItem.IsCancelled && Status == ProcessingServiceStatus.Started && itemToProcess.Status != ProcessingItemStatus.Cancelled)
                 {
                     Action<IWorkItem<ProcessingItemWorker>> onWorkItemCancelled = (workitem) =>
                         {
@@ -332,7 +332,7 @@ namespace Solvanex.Processing
                         // item gets no registration and its unit goes straight back to the pool.
                         lock (syncObject)
                         {
-                            if (itemToProcess.Status != ProcessingItemStatus.UserCanceled)
+                            if (itemToProcess.Status != ProcessingItemStatus.Cancelled)
                             {
                                 itemToProcess.WorkerStatusChanged += ItemStatusChanged;
                                 itemsInProcess.Add(Tuple.Create(itemToProcess, unit));
@@ -377,7 +377,7 @@ namespace Solvanex.Processing
 
             // The Add event is raised outside the lock so handlers that call back into the service
             // do not run while syncObject is held.
-            OnProcessingListChanged(ListChangedAction.Add, new[] { worker.ProcessingItem });
+            OnProcessingListChanged(ListChangedAction.Added, new[] { worker.ProcessingItem });
             worker.SetAwaitingStatus();
 
             return worker;
@@ -387,7 +387,7 @@ namespace Solvanex.Processing
         {
             // A unit is released only on terminal statuses. Awaiting and Processing keep it. The
             // handler unsubscribes first so each worker releases its unit once.
-            if (itemStatus == ProcessingItemStatus.Finished || itemStatus == ProcessingItemStatus.Error || itemStatus == ProcessingItemStatus.UserCanceled)
+            if (itemStatus == ProcessingItemStatus.Processed || itemStatus == ProcessingItemStatus.Error || itemStatus == ProcessingItemStatus.Cancelled)
             {
                 item.WorkerStatusChanged -= ItemStatusChanged;
 
@@ -420,7 +420,7 @@ namespace Solvanex.Processing
                 {
                     // The check covers every tracked item, including ones never dequeued. An empty
                     // list counts as completed.
-                    if (!items.Any(i => i.Status == ProcessingItemStatus.Awaiting || i.Status == ProcessingItemStatus.Processing))
+                    if (!items.Any(i => i.Status == ProcessingItemStatus.Awaiting || i.Status == ProcessingItemStatus.InProcess))
                     {
                         isBatchCompleted = true;
                     }
@@ -439,7 +439,7 @@ namespace Solvanex.Processing
 
         private bool NeedsKillDopCor(ProcessingItemWorker item, ProcessingItemStatus itemStatus)
         {
-            return (itemStatus == ProcessingItemStatus.Error || itemStatus == ProcessingItemStatus.UserCanceled)
+            return (itemStatus == ProcessingItemStatus.Error || itemStatus == ProcessingItemStatus.Cancelled)
                 && item.Errors.OfType<EngineException>().Any();
         }
 

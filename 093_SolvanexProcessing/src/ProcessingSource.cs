@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-using LandeZa.OpticsPro.DopCommon.Helpers;
+using LandeZa.OpticsPro.DopCommon;
 
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Processing;
@@ -141,7 +141,7 @@ namespace Solvanex.Processing
 			// Cloning first means validation never touches the item's own settings.
 			ICorrectionSettings clonedSettings = sourceCorrectionSettings.Clone();
 			ICorrectionsParameters @params = correctionSettingsService.GetParameters(clonedSettings);
-			correctionSettingsService.ValidateSettings(@params, this.item, ValidatorCompatibility.Processing);
+			correctionSettingsService.ValidateSettings(@params, this.item, ValidatorCompatibility.WhenBatchProcessingItem);
 			return clonedSettings;
 		}
 
@@ -149,7 +149,7 @@ namespace Solvanex.Processing
 		{
 			// Deletion is refused only while an export is running or paused; in any other state
 			// other handlers decide.
-			if (exportStatusController.ExportStatus == ExportStatus.Running || exportStatusController.ExportStatus == ExportStatus.Paused)
+			if (exportStatusController.ExportStatus == ExportStatus.InProgress || exportStatusController.ExportStatus == ExportStatus.Waiting)
 			{
 				args.Cancel = true;
 			}

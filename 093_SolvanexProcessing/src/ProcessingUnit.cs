@@ -41,7 +41,7 @@ namespace Solvanex.Processing
         static ProcessingUnit()
         {
             DopCorDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            DopCorFilePath = Path.Combine(DopCorDirectory, "dopcor.exe");
+            DopCorFilePath = Path.Combine(DopCorDirectory, "DopCor.exe");
         }
 
         public ProcessingUnit(ushort port, IDopCorInitOptions options)

@@ -14,6 +14,8 @@ using PelveNex.Logger.Extension;
 using Solvanex.Processing.Properties;
 using PostSharp.Patterns.Diagnostics;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Dop.Processing.Tests")]
+
 namespace Solvanex.Processing
 {
     /// <summary>
@@ -168,7 +170,7 @@ namespace Solvanex.Processing
 
                             // The item may have been cancelled while this call was waiting. The
                             // unit is stopped instead of being used.
-                            if (itemToProcess.Status == ProcessingItemStatus.CANCELLED)
+                            if (itemToProcess.Status == ProcessingItemStatus.Cancelled)
                             {
                                 ReleaseUnit(dopCor, true);
                                 return null; // Processing just has to be canceled

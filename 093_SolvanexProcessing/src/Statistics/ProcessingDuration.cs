@@ -50,7 +50,7 @@ namespace Solvanex.Processing.Statistics
         {
             // Elapsed time is zero while the item is waiting or completed. For other statuses it
             // counts from startDateTime, which is set only when Processing is signalled.
-            get { return (processingItem.Status != ProcessingItemStatus.Completed && processingItem.Status != ProcessingItemStatus.Waiting
+            get { return (processingItem.Status != ProcessingItemStatus.Processed && processingItem.Status != ProcessingItemStatus.Awaiting
                 ? DateTime.UtcNow.Subtract(startDateTime)
                 : TimeSpan.Zero); }
         }
@@ -110,7 +110,7 @@ namespace Solvanex.Processing.Statistics
         private void OnProcessingItemStatusChanged(IProcessingItem sender, ProcessingItemStatus status)
         {
             //Starts processing
-            if (status == ProcessingItemStatus.Processing)
+            if (status == ProcessingItemStatus.InProcess)
             {
                 // The estimate is recomputed because history may have grown since construction,
                 // and the clock restarts on every Processing signal.

@@ -86,7 +86,7 @@ namespace Solvanex.Processing.Statistics
         public TimeSpan ComputeProcessingItemsRemainingDuration(IEnumerable<IProcessingItem> allItems)
         {
             // Processing items run in parallel, so the longest remaining one is the total.
-            var items = allItems.Where(item => item.Status == ProcessingItemStatus.Processing);
+            var items = allItems.Where(item => item.Status == ProcessingItemStatus.InProcess);
             if (items.Any())
             {
                 //Now process the max of all
@@ -103,7 +103,7 @@ namespace Solvanex.Processing.Statistics
         public TimeSpan ComputeWaitingRemainingDuration(IEnumerable<IProcessingItem> allItems)
         {
             var remainingDuration = TimeSpan.Zero;
-            var items = allItems.Where(item => item.Status == ProcessingItemStatus.Waiting);
+            var items = allItems.Where(item => item.Status == ProcessingItemStatus.Awaiting);
             if (items.Any())
             {
                 // This simulates MaxDopCorProcesses workers and gives each waiting item to the

@@ -108,7 +108,7 @@ namespace Solvanex.Processing.UI
             var textBox = (TextBox)sender;
             // When the typed ICC profile path failed validation, leaving the box restores the text
             // from the bound source value, discarding the invalid entry.
-            if (Validation.GetHasError(textBox))
+            if (System.Windows.Controls.Validation.GetHasError(textBox))
             {
                 var bindingExpression = textBox.GetBindingExpression(TextBox.TextProperty);
                 if (null != bindingExpression)

@@ -12,6 +12,7 @@ using PelveNex.CorrectionEngine.Interfaces.Color;
 using PelveNex.ViewModel;
 using Solvanex.UI.DialogBox;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
 using Solvanex.Correction.Watermark.ViewModel;
@@ -233,11 +234,11 @@ namespace Solvanex.Processing.UI
         {
             get
             {
-                return visibleSections.HasFlag(OutputSettingsSections.Compression) ||
-                       visibleSections.HasFlag(OutputSettingsSections.Resampling) ||
+                return visibleSections.HasFlag(OutputSettingsSections.Quality) ||
+                       visibleSections.HasFlag(OutputSettingsSections.Resize) ||
                        visibleSections.HasFlag(OutputSettingsSections.Resolution) ||
-                       visibleSections.HasFlag(OutputSettingsSections.IccProfile) ||
-                       visibleSections.HasFlag(OutputSettingsSections.Exif);
+                       visibleSections.HasFlag(OutputSettingsSections.IccProfiles) ||
+                       visibleSections.HasFlag(OutputSettingsSections.ExifRemoval);
             }
         }
 
@@ -322,22 +323,22 @@ namespace Solvanex.Processing.UI
         {
             // Removing EXIF is stored as keeping only the Description field, so any other
             // combination of saved fields reads as false here.
-            get { return outputSettings.SavedExifFields == ExifFields.Description; }
+            get { return outputSettings.SavedExifFields == ExifFields.ColorSpace; }
             set
             {
-                outputSettings.SavedExifFields = value ? ExifFields.Description : ExifFields.All;
+                outputSettings.SavedExifFields = value ? ExifFields.ColorSpace : ExifFields.All;
                 RaisePropertyChanged(() => RemoveExif);
             }
         }
 
         public DestinationType SelectedDestinationType
         {
-            get { return outputSettings.DestinationIsOriginalFolder ? DestinationType.OriginalImageFolder : DestinationType.CustomFolder; }
+            get { return outputSettings.DestinationIsOriginalFolder ? DestinationType.OriginalFolder : DestinationType.CustomFolder; }
             set
             {
-                if (outputSettings.DestinationIsOriginalFolder != (value == DestinationType.OriginalImageFolder))
+                if (outputSettings.DestinationIsOriginalFolder != (value == DestinationType.OriginalFolder))
                 {
-                    outputSettings.DestinationIsOriginalFolder = value == DestinationType.OriginalImageFolder;
+                    outputSettings.DestinationIsOriginalFolder = value == DestinationType.OriginalFolder;
                     RaisePropertyChanged(() => SelectedDestinationType);
                     RaisePropertyChanged(() => CanBrowseCustomDestinationPath);
                     ((RelayCommand)ChooseDestinationPathCommand).RaiseCanExecuteChanged();
@@ -535,7 +536,7 @@ namespace Solvanex.Processing.UI
             SelectedTiffQuality = outputSettings.TiffQuality;
 
             DestinationTypes = Enum.GetValues(typeof(DestinationType)).Cast<DestinationType>();
-            SelectedDestinationType = outputSettings.DestinationIsOriginalFolder ? DestinationType.OriginalImageFolder : DestinationType.CustomFolder;
+            SelectedDestinationType = outputSettings.DestinationIsOriginalFolder ? DestinationType.OriginalFolder : DestinationType.CustomFolder;
 
             Units = Enum.GetValues(typeof(ImageSizeUnit)).Cast<ImageSizeUnit>();
             SelectedUnit = outputSettings.OutputSizeUnit;
@@ -636,8 +637,8 @@ namespace Solvanex.Processing.UI
                 {
                     string sMessage = Properties.Resources.InvalidIccProfileExport;
                     string sTitle = PelveNex.Extensibility.Services.Helper.MainWindow().Title;
-                    LandeZaMessageBox.Show(sMessage, sTitle, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error,
-                                        LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.OK, false);
+                    LandeZaMessageBox.Show(sMessage, sTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error,
+                                        LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Ok, false);
                 }
             }
         }
@@ -654,7 +655,7 @@ namespace Solvanex.Processing.UI
             // pixels becomes 10000.
             switch (SelectedUnit)
             {
-                case ImageSizeUnit.Cm:
+                case ImageSizeUnit.Centimeters:
                     LargestSize = Math.Min(MaxCm, Math.Max(MinCm, outputSettings.OutputWidth));
                     break;
 
@@ -678,7 +679,7 @@ namespace Solvanex.Processing.UI
             // Every unit that is not Dpi is clamped as pixels per centimetre. For example, 20
             // becomes 28 in ppc but 72 in dpi. The two sets of bounds match: 72 dpi is about 28
             // ppc (72 / 2.54 ≈ 28.3), and 10000 dpi is about 3937 ppc.
-            if (SelectedResolutionUnit == ImageResolutionUnit.Dpi)
+            if (SelectedResolutionUnit == ImageResolutionUnit.dpi)
             {
                 CustomResolution = Math.Min(MaxDpi, Math.Max(MinDpi, outputSettings.CustomResolution));
             }
@@ -698,11 +699,11 @@ namespace Solvanex.Processing.UI
                 // Resets these values so that a Dng export never carries a resolution, resampling,
                 // profile, EXIF removal or watermark choice that could not be edited. The unit is
                 // set before the resolution so that MinDpi is clamped against the dpi range.
-                SelectedResolutionUnit = ImageResolutionUnit.Dpi;
+                SelectedResolutionUnit = ImageResolutionUnit.dpi;
                 CustomResolution = MinDpi;
                 AllowResampling = false;
                 // Setting NoProfile leaves Custom, so this never opens the profile browser.
-                SelectedIccProfile = ImageIccProfile.NoProfile;
+                SelectedIccProfile = ImageIccProfile.Original;
                 RemoveExif = false;
                 AllowWatermark = false;
             }
@@ -728,7 +729,7 @@ namespace Solvanex.Processing.UI
             // UpdateSizeBoundaryValues.
             switch (outputSettings.OutputSizeUnit)
             {
-                case ImageSizeUnit.Cm:
+                case ImageSizeUnit.Centimeters:
                     LargestSize = 15;
                     break;
 
@@ -752,7 +753,7 @@ namespace Solvanex.Processing.UI
         {
             switch (SelectedUnit)
             {
-                case ImageSizeUnit.Cm:
+                case ImageSizeUnit.Centimeters:
                     MinimumSize = MinCm;
                     MaximumSize = MaxCm;
                     break;
@@ -817,7 +818,7 @@ namespace Solvanex.Processing.UI
                     RaisePropertyChanged(() => SelectedTiffQuality);
                     break;
 
-                case FileOutputSettingsPropertyName.DestinationTypeChanged:
+                case FileOutputSettingsPropertyName.DestinationIsOriginalFolder:
                     RaisePropertyChanged(() => SelectedDestinationType);
                     RaisePropertyChanged(() => CanBrowseCustomDestinationPath);
                     break;
@@ -830,7 +831,7 @@ namespace Solvanex.Processing.UI
                     RaisePropertyChanged(() => Suffix);
                     break;
 
-                case FileOutputSettingsPropertyName.ResolutionUnitType:
+                case FileOutputSettingsPropertyName.ResolutionUnit:
                     RaisePropertyChanged(() => SelectedResolutionUnit);
                     CheckResolution();
                     break;
