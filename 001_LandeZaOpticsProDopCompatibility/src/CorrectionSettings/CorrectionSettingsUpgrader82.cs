@@ -64,7 +64,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V8.CorrectionSettings
 
             // Only default settings receive the blur, framing, texture and edge-texture keys;
             // other settings types keep whatever they already hold for these effects.
-            if (type == SettingsType.Default)
+            if (type == SettingsType.Standard)
             {
                 // Every effect added here is written with its Active flag false, so upgraded
                 // defaults keep rendering the same as before until a user enables one.

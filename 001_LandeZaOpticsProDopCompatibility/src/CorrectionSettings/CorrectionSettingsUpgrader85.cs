@@ -31,7 +31,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V8.CorrectionSettings
             // This applies to every LANDEZA preset, and to any other preset that already has the
             // FramingActive key. The values are written to Base and overwrite whatever is already
             // there.
-            if (type == SettingsType.LANDEZA|| settings.ContainsKey("FramingActive"))
+            if (type == SettingsType.Standard|| settings.ContainsKey("FramingActive"))
             {
                     // The f suffix stores a float rather than a double.
                     settings.Base["FramingScaleFactor"] = 0.25f;
@@ -45,7 +45,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V8.CorrectionSettings
         {
             // Same rule as framing, keyed on EdgeTexturingActive. The position is written as the
             // string "Random".
-            if (type == SettingsType.LANDEZA || settings.ContainsKey("EdgeTexturingActive"))
+            if (type == SettingsType.Standard || settings.ContainsKey("EdgeTexturingActive"))
             {
                 settings.Base["EdgeTexturingPosition"] = "Random";
                 settings.Base["EdgeTexturingApplyToning"] = false;
@@ -55,7 +55,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V8.CorrectionSettings
         private void UpdateTexturingSettingsIfNeeded(IOverridableCorrectionSettings settings, SettingsType type)
         {
             // Same rule again, keyed on TexturingActive.
-            if (type == SettingsType.LANDEZA || settings.ContainsKey("TexturingActive"))
+            if (type == SettingsType.Standard || settings.ContainsKey("TexturingActive"))
             {
                 settings.Base["TexturingApplyToning"] = false;
             }

@@ -102,7 +102,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
         {
             var activeIsPresent = settings.ContainsKey("KeystoningActive");
             var hasHorizonValue = settings.ContainsKey("KeystoningHorizon");
-            if (type == SettingsType.Default)
+            if (type == SettingsType.Standard)
             {
                 // Dictionary Add throws on a duplicate key, so a default that already holds this
                 // key makes the upgrade fail.
@@ -130,7 +130,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
         private void UpgradeWhiteBalance(IOverridableCorrectionSettings settings, SettingsType type)
         {
             var whiteBalanceRawActive = settings.ContainsKey("WhiteBalanceRawActive");
-            if (type == SettingsType.Default ||
+            if (type == SettingsType.Standard ||
                 (type == SettingsType.Preset && whiteBalanceRawActive))
             {
                 if (!settings.ContainsKey("WhiteBalanceRawInputImageColor"))
@@ -148,7 +148,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
         {
             switch (type)
             {
-                case SettingsType.Default:
+                case SettingsType.Standard:
                     ApplyKeystoningSettingsForCrop(settings.Base, true);
                     break;
                 case SettingsType.Preset:
@@ -202,7 +202,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
         /// </summary>
         private void UpgradeLightingV3(IOverridableCorrectionSettings settings, SettingsType type)
         {
-            if (type == SettingsType.Default || settings.Base.ContainsKey("LightingActive"))
+            if (type == SettingsType.Standard || settings.Base.ContainsKey("LightingActive"))
             {
                 settings.Base.Add("LightingV3Intensity", 25f);
             }
@@ -214,7 +214,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
         /// </summary>
         private void UpgradeLightingV2Mode(IOverridableCorrectionSettings settings)
         {
-            foreach (var settingsDictionary in new IDictionary<string, object>[] { settings.Base, settings })
+            foreach (var settingsDictionary in new IDictionary<string, object>[] { settings.Base, (IDictionary<string, object>)settings })
             {
                 if (settingsDictionary.ContainsKey("LightingMode"))
                 {
@@ -253,7 +253,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
         /// </summary>
         private void EnableLightingV2Mode(IOverridableCorrectionSettings correctionSettings, SettingsType settingsType)
         {
-            foreach (var settings in new IDictionary<string, object>[] { correctionSettings.Base, correctionSettings })
+            foreach (var settings in new IDictionary<string, object>[] { correctionSettings.Base, (IDictionary<string, object>)correctionSettings })
             {
                 if (settings.ContainsKey("SelectiveTonalControlActive"))
                 {
@@ -289,7 +289,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
         /// </summary>
         private void AddSelectiveToneV10(IOverridableCorrectionSettings settings, SettingsType settingsType)
         {
-            if (settingsType == SettingsType.Default ||
+            if (settingsType == SettingsType.Standard ||
                 (settingsType == SettingsType.Preset && settings.ContainsKey("SelectiveTonalControlActive")))
             {
                 settings.Base["LightingV3BlackPoint"] = 0.0f;
@@ -302,7 +302,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
 
         private void UpgradeClearViewSettings(IOverridableCorrectionSettings settings, SettingsType type)
         {
-            if (type == SettingsType.Default)
+            if (type == SettingsType.Standard)
             {
                 // Add throws if a default already holds these keys. AddMicroContrast has the same
                 // rule.
@@ -313,7 +313,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
 
         private void AddCreativeBlurMode(IOverridableCorrectionSettings settings, SettingsType settingsType)
         {
-            if (settingsType == SettingsType.Default)
+            if (settingsType == SettingsType.Standard)
             {
                 settings.Base["VignettedBlurMode"] = "Vignetting";
             }
@@ -322,7 +322,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
 
         private void AddSplitToning(IOverridableCorrectionSettings settings, SettingsType settingsType)
         {
-            if (settingsType == SettingsType.Default)
+            if (settingsType == SettingsType.Standard)
             {
                 settings.Base["ToningMode"] = "single";
                 settings.Base["LowlightToningStyle"] = "Gold";
@@ -337,7 +337,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.CorrectionSettings
 
         private void AddMicroContrast(IOverridableCorrectionSettings settings, SettingsType type)
         {
-            if (type == SettingsType.Default)
+            if (type == SettingsType.Standard)
             {
                 settings.Base.Add("ContrastEnhancementActive", false);
                 settings.Base.Add("ContrastEnhancementGlobalIntensity", 0.0f);

@@ -73,7 +73,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V9.CorrectionSettings
         {
             // Piecewise map that joins at 30, which becomes 45. For example 10 becomes 15, and 100
             // becomes about 100. RawBridge images keep their values.
-            if (imageType != ImageType.RawBridge)
+            if (imageType != ImageType.Raw)
             {
                 if (value < 30)
                 {
@@ -90,7 +90,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V9.CorrectionSettings
 
         private float UpgradeMultiply2(float value, ImageType imageType)
         {
-            if (imageType == ImageType.RawBridge)
+            if (imageType == ImageType.Raw)
             {
                 return value;
             }

@@ -83,8 +83,8 @@ namespace LandeZa.OpticsPro.DopCompatibility.V9.Database
             // Items left in Processing by an interrupted session are put back to Queued so they
             // are processed again.
             var sql = string.Format("UPDATE DOPItem SET StoreProcessingStatus={0} WHERE StoreProcessingStatus={1}",
-                                    (int)ThumbnailProcessingStatus.Queued,
-                                    (int)ThumbnailProcessingStatus.Processing);
+                                    (int)BatchStatus.ProcessWaiting,
+                                    (int)BatchStatus.Processing);
             using (var cmd = new System.Data.SQLite.SQLiteCommand(connection) { CommandText = sql })
             {
                 var linesAffected = cmd.ExecuteNonQuery();

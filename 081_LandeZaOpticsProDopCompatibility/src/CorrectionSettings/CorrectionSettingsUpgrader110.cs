@@ -68,7 +68,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V11.CorrectionSettings
 		{
 			// Only imported settings get red-eye defaults. Add throws if a key is already present,
 			// so the source must lack these keys.
-			if (type == SettingsType.Imported)
+			if (type == SettingsType.Standard)
 			{
 				settings.Base.Add("RedEyeCorrectionActive", false);
 				settings.Base.Add("RedEyeLocateMode", "DetectedEyes");
@@ -81,7 +81,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V11.CorrectionSettings
 		{
 			// This also runs for any settings that have LightingActive, so Add throws if either
 			// priority key already exists.
-			if (type == SettingsType.Imported || settings.ContainsKey("LightingActive"))
+			if (type == SettingsType.Standard || settings.ContainsKey("LightingActive"))
 			{
 				settings.Base.Add("LightingV3RegionPriorityMode", "None");
 				settings.Base.Add("LightingPriorityRegions", new object[] { });

@@ -90,7 +90,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V7.CorrectionSettings
 	    {
 		    // For base settings every entry gets the tonal control values reset to 0.0, whether or
 		    // not it held them before.
-		    if (type == SettingsType.Bases)
+		    if (type == SettingsType.Standard)
 		    {
 				upgrader.RegisterBasesOnly(null, d => { d["SelectiveTonalControlActive"] = false; d["LightingV2HiLightsGain"]= 0.0f; d["LightingV2BrightnessAmount"]= 0.0f; d["LightingV2LoLightsGain"]= 0.0f; d["LightingV2BlackPoint"]= 0.0f; });
 		    }
@@ -114,7 +114,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V7.CorrectionSettings
 		    // false ColorModeActive has already stored 0.0f above.
 		    upgrader.RegisterBasesOnly((d) => (d.IsTrue("ColorModeActive") || d.IsTrue("VibrancyActive")) && !d.ContainsKey("VibrancyIntensity"), (d) => d["VibrancyIntensity"] = 0);
 		    upgrader.RegisterBasesOnly((d) => (d.IsTrue("ColorModeActive") || d.IsTrue("VibrancyActive")) && !d.ContainsKey("ColorModeSaturation"), (d) => d["ColorModeSaturation"] = 0);
-		    if (type == SettingsType.Bases)
+		    if (type == SettingsType.Standard)
 		    {
 				upgrader.RegisterBasesOnly(null, (d) => d["LightingV2LocalContrastAmount"] = 0.0f);
 				upgrader.RegisterGlobal((d) => d.ContainsKey("ColorModeActive") || d.ContainsKey("VibrancyActive"), (d) => d["ColorAccentuationActive"] = d.IsTrue("ColorModeActive") || d.IsTrue("VibrancyActive"));

@@ -30,10 +30,10 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.Sidecars.Upgraders
                     // can be processed again.
                     switch ((BatchStatus)editableInputItem.ProcessingStatus)
                     {
-                        case BatchStatus.Processed:
-                        case BatchStatus.AlreadyDone:
-                        case BatchStatus.AddedToStudy:
-                            editableInputItem.ProcessingStatus = (int)BatchStatus.Ready;
+                        case BatchStatus.ProcessDone:
+                        case BatchStatus.ProcessSkipped:
+                        case BatchStatus.ProcessOutOfDate:
+                            editableInputItem.ProcessingStatus = (int)BatchStatus.ReadyToProcess;
                             break;
                     }
                 }

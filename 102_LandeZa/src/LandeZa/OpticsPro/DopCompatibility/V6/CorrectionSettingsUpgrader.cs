@@ -162,7 +162,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6
 				// uint, or the cast throws.
 				if (dic.ContainsKey("Converted_DistortionType") && ((uint) dic["Converted_DistortionType"] == 2) && dic.ContainsKey("Converted_DistortionManualStrengthBarrel"))
 				{
-					parameters.GetCorrectionParameter<IDistortionCorrection>(k => k.DistortionType).SetValue(DistortionType.Manual, true);
+					parameters.GetCorrectionParameter<IDistortionCorrection>(k => k.DistortionType).SetValue(DistortionType.Barrel, true);
 					parameters.GetCorrectionParameter<IDistortionCorrection>(k => k.Intensity).SetValue((float) dic["Converted_DistortionManualStrengthBarrel"], true);
 				}
 			}

@@ -100,7 +100,7 @@ namespace DopCorrectionEngine.Settings.IO.Presets.Readers
 				}
 
 				// The preset keeps version "6.0", while its settings are stamped "1.0".
-				preset = new DopPreset(new LandeZa.OpticsPro.CorrectionEngine.Settings.CorrectionSettings(settingsDictionary)
+				preset = new DopPreset(new LandeZa.OpticsPro.CorrectionEngine.Settings.CorrectionSettings(settingsDictionary, null)
 				{
 					AppliedPresetDisplayName = "DOP v6 settings",
 				},

@@ -68,7 +68,7 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Readers
 	{
 		#region fields
 
-		private static readonly Lazy<ICorrectionSettingsService> settingsService = Services.Helper.ServiceLocator().GetLazyModule<ICorrectionSettingsService>(null);
+		private static readonly Lazy<ICorrectionSettingsService> settingsService = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetLazyModule<ICorrectionSettingsService>(null);
 
 		#endregion fields
 
@@ -137,7 +137,7 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Readers
 			// empty array, not null.
 			var item = new InputItemV6
 			{
-				CorrectionSettings = new LandeZa.OpticsPro.CorrectionEngine.Settings.CorrectionSettings(values)
+				CorrectionSettings = new LandeZa.OpticsPro.CorrectionEngine.Settings.CorrectionSettings(values, null)
 				{
 					Version = "1.0"
 				},

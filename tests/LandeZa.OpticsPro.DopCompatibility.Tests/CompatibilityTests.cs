@@ -1,0 +1,322 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
+using System.Data;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.Database;
+using LandeZa.OpticsPro.Interfaces.DbImporter;
+using LandeZa.OpticsPro.Interfaces.Presets;
+using LandeZa.OpticsPro.Interfaces.Sidecars;
+using Microsoft.Win32;
+using Moq;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
+using PelveNex.Extensibility;
+using PelveNex.Interfaces;
+using PelveNex.Profiles;
+using PelveNex.Profiles.Interfaces;
+using Solvanex.Analytics.Interfaces;
+using Xunit;
+
+namespace LandeZa.OpticsPro.DopCompatibility.Tests
+{
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestApplicationPaths : IApplicationPaths
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "dop-compatibility-" + Guid.NewGuid().ToString("N"));
+        public string CommonApplicationDataPathLandeZa => Root;
+        public string CommonApplicationDataPathDop => Root;
+        public string LocalApplicationDataPathLandeZa => Root;
+        public string LocalApplicationDataPathDop => Root;
+        public string RoamingApplicationDataPathLandeZa => Root;
+        public string RoamingApplicationDataPathDop => Root;
+        public string UpdatePath => Root;
+        public string ExecutablePath => Root;
+        public string CrashReportPath => Root;
+        public string LogPath => Root;
+        public string CafListPath => Root;
+        public string PreferencesPath => Root;
+        public string SamplesPath => Root;
+        public string PresetsPath => Path.Combine(Root, "Presets");
+        public string ExternalEditorsPath => Root;
+        public RegistryKey GetRegistryUserPathLandeZa() => null;
+        public RegistryKey GetRegistryUserPathDopCurrentVersion() => null;
+        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() => null;
+        public RegistryKey GetRegistryMachinePathDop() => null;
+        public RegistryKey GetRegistryMachinePathDopCurrentVersion() => null;
+    }
+
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestActivationService : IActivationService
+    {
+        public string LicensesFolderPath => null;
+        public string LicenseExtension => null;
+        public bool IsInitialized => true;
+        public event Action Initialized { add { } remove { } }
+        public event Action Reloaded { add { } remove { } }
+        public void Reload() { }
+        public void InitService() { }
+        public bool CanCloseService() => true;
+        public void CloseService() { }
+    }
+
+    /// <summary>The catalogue service as far as the upgrade steps reach it (062's is not built here).</summary>
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestDatabaseService : IDopDatabaseService
+    {
+        public void CommitWAL() { }
+        public event Action<IDbImporterProgression> ImportDatabaseStarted { add { } remove { } }
+        public event Action<IDbImporterProgression> ImportDatabaseFinished { add { } remove { } }
+        public event Action DatabaseClosed { add { } remove { } }
+        public bool IsDatabaseOpened => false;
+        public string DefaultDatabaseFolderPath => TestApplicationPaths.Root;
+        public string DefaultDatabaseFileName => "OpticsProDB.opdb";
+        public string DatabaseFolderPath { get; set; }
+        public string DatabaseFileName { get; set; }
+        public string DatabaseFullPath => null;
+        public long CurrentDbVersion => 1100;
+        public IEnumerable<IDbImporterDescriptor> ImportersDescriptors => new IDbImporterDescriptor[0];
+        public void SaveDatabase() { }
+        public bool OpenDatabase(string customDatabaseFullPath = null) => false;
+        public void CloseDatabase() { }
+        public void SetDatabaseFullPath(string tempDb)
+        {
+            DatabaseFolderPath = Path.GetDirectoryName(tempDb);
+            DatabaseFileName = Path.GetFileName(tempDb);
+        }
+        public void MoveDatabase(string destinationFolderPath) { }
+        public void ReloadDatabase() { }
+        public bool BackupDatabase(string path, out string actualPath, bool addCurrentTimeSuffix = false, bool overwrite = false) => throw new NotSupportedException();
+        public bool RestoreDatabase(string path) => false;
+        public bool TryGetDatabaseVersion(string databaseFilename, out long version, out bool isCurrentVersion) => throw new NotSupportedException();
+        public void ImportDatabase(string filePath, IDbImporterDescriptor importerDescriptor) { }
+        public void SetDatabaseFolder(string databaseFolder) { }
+        public void CreateDatabaseFromResource(string dbPath) { }
+        public void InitService() { }
+        public bool CanCloseService() => true;
+        public void CloseService() { }
+    }
+
+    /// <summary>Reads SQLite user_version, as 062's DbVersionReader does for catalogues from 7.x on.</summary>
+    public class UserVersionReader : IDbVersionReader
+    {
+        public bool TryReadVersion(IDbConnection connection, out long version)
+        {
+            using (var command = new SQLiteCommand("PRAGMA main.user_version", (SQLiteConnection)connection))
+            {
+                version = (long)command.ExecuteScalar();
+                return true;
+            }
+        }
+    }
+
+    public class CompatibilityTests
+    {
+        private static readonly IServiceLocator Locator = InitLocator();
+
+        private static IServiceLocator InitLocator()
+        {
+            Directory.CreateDirectory(TestApplicationPaths.Root);
+            // As the program starts: the settings service (082), the correction engine (074), the
+            // settings I/O (029) and the compatibility parts, found by MEF.
+            foreach (var type in new[] { typeof(ICorrectionSettingsService), typeof(CorrectionSettings), typeof(DopCorrectionEngine.Settings.IO.Services.PresetService),
+                                         typeof(DopCorrectionEngine.Settings.IO.Sidecars.Readers.SidecarV6), typeof(V7.Database.DbUpgrader750), typeof(V8.Database.DbUpgrader810),
+                                         typeof(V9.Database.DbUpgrader900), typeof(V10.Database.DbUpgrader1000), typeof(V11.Database.DbUpgrader1100) })
+            {
+                ServiceLocatorInitializer.Registry.RegisterAssembly(type.Assembly);
+            }
+            foreach (var type in new[] { typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestDatabaseService), typeof(UserVersionReader) })
+            {
+                ServiceLocatorInitializer.Registry.RegisterType(type);
+            }
+            ServiceLocatorInitializer.Initialize();
+            return Services.Helper.ServiceLocator();
+        }
+
+        /// <summary>The version correction settings reach: the target of the last upgrade step found.</summary>
+        private static string CurrentSettingsVersion => Locator.GetModules<ICorrectionSettingsUpgrader>().Max(u => u.ToVersion).ToString(2);
+
+        [Fact]
+        public void CatalogueAt722UpgradesStepByStepToTheCurrentSchemaWithItsRows()
+        {
+            var path = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "Catalogue")).FullName, "OpticsProDB.opdb");
+            Execute(path, File.ReadAllText("Catalogue722.sql"));
+
+            // As 062's DatabaseService.UpgradeDatabase: every step above the file's version, by
+            // source version, the first one asked for a backup.
+            long fromVersion = 722;
+            var upgraders = Locator.GetModules<IDbUpgrader>().Where(u => fromVersion < u.ToVersion).OrderBy(u => u.FromVersion).ToArray();
+            Assert.Equal(new long[] { 750, 751, 800, 810, 820, 830, 850, 900, 910, 1000, 1010, 1030, 1042, 1050, 1100 }, upgraders.Select(u => u.ToVersion));
+            var isFirst = true;
+            foreach (var upgrader in upgraders)
+            {
+                Assert.True(upgrader.Upgrade(ref path, isFirst), upgrader.FromVersion + " -> " + upgrader.ToVersion);
+                isFirst = false;
+            }
+            // The copy kept before the first step is named after its version.
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(path), "OpticsProDB_722.opdb")));
+
+            Assert.Equal(1100L, Execute(path, "PRAGMA main.user_version"));
+            // Same tables and columns as a new catalogue (061), and no v9 table left.
+            var fresh = Path.Combine(TestApplicationPaths.Root, "New.opdb");
+            Execute(fresh, File.ReadAllText("DOPDBSchema.sql"));
+            Assert.Equal(Columns(fresh), Columns(path));
+
+            // The volume and its folder stay; the file source stays, the source no file refers to
+            // goes (830).
+            Assert.Equal("1 EFDOPVolume C:\\ | 3 EFDOPFolder 1", Rows(path, "SELECT Id, FolderTypeDiscriminator, IFNULL(MountPoint, ParentFolderId) FROM Folders ORDER BY Id"));
+            Assert.Equal("1 IMG_0001.jpg 3 caf-1 1", Rows(path, "SELECT Id, Name, FolderId, CafId, CafAmbiguityId FROM Sources"));
+            // Rotation -1 becomes 3 (750); an item left in processing is queued again (910).
+            Assert.Equal("1 EFDOPInputItem 3 " + (int)BatchStatus.ProcessWaiting + " 1   | 2 EFDOPOutputItem 0 3  1 Jpeg",
+                         Rows(path, "SELECT Id, ItemTypeDiscriminator, StoreRotation, StoreProcessingStatus, StoreShouldProcess, InputItemId, StoreFormat FROM Items ORDER BY Id"));
+            // Reason 66 loses NotEnoughMemory (751); text columns retyped are emptied (800, 810); the
+            // metadata is to be read again.
+            Assert.Equal("2 False False  ", Rows(path, "SELECT StoreCannotProcessReason, IsUpToDate, IsMultiFrame, StoreFormatName, MeteringMode FROM Metadatas"));
+            Assert.Equal("Trips\\2014 EFDOPProjectList 1 1", Rows(path, "SELECT Name, ProjectTypeDiscriminator, ItemId, ProjectId FROM Projects, ProjectsItems"));
+        }
+
+        [Fact]
+        public void Version8SidecarReadsAsCurrentSidecarAndSettings()
+        {
+            var image = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "Images")).FullName, "photo.jpg");
+            File.WriteAllBytes(image, new byte[] { 1, 2, 3 });
+            File.WriteAllText(image + ".dop",
+                "Sidecar = {\n" +
+                "  Date = \"2013-06-01T10:00:00Z\",\n  Software = \"OpticsPro 8.0\",\n  Version = \"8.0\",\n" +
+                "  Source = {\n    CafId = \"caf-1\",\n    Items = {\n      {\n" +
+                "        Name = \"photo.jpg\", Rank = 3, Rotation = 1, ShouldProcess = 1, ProcessingStatus = " + (int)BatchStatus.ProcessDone + ",\n" +
+                "        Uuid = \"6f1c9c1e-6d7a-4a57-9d0b-2f8f2a4c1b11\", CreationDate = \"2013-06-01T10:00:00Z\", ModificationDate = \"2013-06-01T10:00:00Z\",\n" +
+                "        OutputItems = {\n          {\n            Name = \"photo_out.jpg\",\n" +
+                "            OutputFormat = \"Jpeg.FileOutputSettings\",\n" +
+                "            Uuid = \"0b5e2a8c-1f0e-4c3b-8a49-5d7f6e2c9a10\", CreationDate = \"2013-06-01T11:00:00Z\"\n          }\n        },\n" +
+                "        Settings = { Version = \"8.0\", Base = { NoiseLuminance = 10, NoiseLuminanceAuto = false, NoiseSaturation = 20 }, Overrides = {} }\n" +
+                "      }\n    }\n  }\n}\n");
+            var source = new Mock<IDopFileSource>();
+            source.SetupGet(s => s.FullPath).Returns(image);
+
+            var sidecar = Locator.GetService<ISidecarService>().ReadFromFileSource(source.Object);
+
+            // Read by the 7.0-8.1 reader (OutputFormat tables of 8.0 dropped), then upgraded from
+            // 8.0 step by step to 11.0.
+            Assert.Equal("11.0", sidecar.Version);
+            var item = sidecar.FileSource.InputItems.Single();
+            Assert.Empty(item.Outputs.Single().OutputFormat);
+            // A finished item is ready to be processed again (9.0 -> 10.0).
+            Assert.Equal((int)BatchStatus.ReadyToProcess, item.ProcessingStatus);
+            var settings = (CorrectionSettings)item.CorrectionSettings;
+            Assert.Equal(CurrentSettingsVersion, settings.Version);
+            // 8.2: full settings gain the new effects; 8.5: framing defaults follow.
+            Assert.Equal(false, settings["FramingActive"]);
+            Assert.Equal(0.25f, settings["FramingScaleFactor"]);
+            // 9.0: noise saturation is gone, manual luminance rescaled (10 -> 15).
+            Assert.False(settings.ContainsKey("NoiseSaturation"));
+            Assert.Equal("standard", settings["NoiseRemovalMethod"]);
+            Assert.Equal(15.0, Convert.ToDouble(settings["NoiseLuminance"]), 3);
+        }
+
+        [Fact]
+        public void Version6PresetReadsAsCurrentSettings()
+        {
+            var file = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "V6")).FullName, "Clean.landeza");
+            File.WriteAllText(file,
+                "<PresetDataObject><Property_Source>" +
+                "<Property Name=\"Exposure.Active\" Type=\"Boolean\">True</Property>" +
+                "<Property Name=\"Denoise.Active\" Type=\"Boolean\">True</Property>" +
+                "<Property Name=\"Denoise.RemoveColorMoire\" Type=\"Boolean\">True</Property>" +
+                "<Property Name=\"Denoise.RemoveDeadPixels\" Type=\"Boolean\">True</Property>" +
+                "</Property_Source></PresetDataObject>");
+
+            var preset = Locator.GetService<IPresetService>().ReadFromFile(file);
+
+            var settings = (CorrectionSettings)preset.CorrectionSettings;
+            Assert.Equal(CurrentSettingsVersion, settings.Version);
+            Assert.Equal(true, settings["ExposureActive"]);
+            // 1.0 -> 8.0: moire removal and dead pixels become their own switches.
+            Assert.Equal(true, settings["NoiseRemoveMoireActive"]);
+            Assert.False(settings.ContainsKey("NoiseRemoveMoire"));
+            Assert.Equal(true, settings["NoiseDeadPixelAuto"]);
+            Assert.False(settings.ContainsKey("NoiseDeadPixelActive"));
+            Assert.Equal("standard", settings["NoiseRemovalMethod"]);
+        }
+
+        [Fact]
+        public void Version10CatalogueModulesAndUserPresetsMoveToTheCurrentFolders()
+        {
+            var v10 = Path.Combine(TestApplicationPaths.Root, "LandeZa OpticsPro 10");
+            var catalogue = Path.Combine(Directory.CreateDirectory(Path.Combine(v10, "Catalogue")).FullName, "OpticsProDB.opdb");
+            File.WriteAllText(catalogue, "catalogue");
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(v10, "Presets", "Mine")).FullName, "Warm.preset"),
+                              "Preset = { Version = \"10.0\", Settings = { Version = \"10.0\", Base = { ExposureAmount = 0.5 }, Overrides = {} } }\n");
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(v10, "Modules")).FullName, "caf-1.caf"), "module");
+            var database = new TestDatabaseService();
+            database.SetDatabaseFullPath(catalogue);
+            var cafs = Path.Combine(TestApplicationPaths.Root, "Cafs");
+            var startup = new Mock<IAppStartupService>();
+
+            // The upgrader as the program's UpgraderService gets it: a MEF part with its imports.
+            var container = new CompositionContainer(new TypeCatalog(typeof(V10.Database.DbUpgrader1000).Assembly.GetType("LandeZa.OpticsPro.DopCompatibility.V10.SettingsUpgraderV10")));
+            container.ComposeExportedValue<IDopDatabaseService>(database);
+            container.ComposeExportedValue(Locator.GetModule<IApplicationPaths>());
+            container.ComposeExportedValue(Locator.GetService<IPresetService>());
+            container.ComposeExportedValue(Mock.Of<IProfilesConfig>(c => c.CafFilesDirectory == cafs));
+            container.ComposeExportedValue(Mock.Of<IAnalyticsService>());
+            container.ComposeExportedValue(Mock.Of<IProfilesDownloader>());
+            container.ComposeExportedValue(startup.Object);
+            container.ComposeExportedValue(Mock.Of<ITaskFactoryHelper>());
+            container.GetExportedValue<ISettingsUpgrader>().UpgradeSettings(new Version(10, 2), new Version(11, 0));
+
+            // The catalogue is copied to the default folder and used from there.
+            Assert.Equal("catalogue", File.ReadAllText(Path.Combine(TestApplicationPaths.Root, "OpticsProDB.opdb")));
+            Assert.Equal(TestApplicationPaths.Root, database.DatabaseFolderPath);
+            // A user preset is written again in the current presets folder, its folder kept.
+            var preset = Locator.GetService<IPresetService>().ReadFromFile(Path.Combine(TestApplicationPaths.Root, "Presets", "Mine", "Warm.preset"));
+            Assert.Equal(0.5, Convert.ToDouble(preset.CorrectionSettings["ExposureAmount"]));
+            // Modules are copied; the installs are reported once the application has started.
+            Assert.Equal("module", File.ReadAllText(Path.Combine(cafs, "caf-1.caf")));
+            startup.VerifyAdd(s => s.ApplicationStarted += It.IsAny<Action>());
+        }
+
+        private static object Execute(string path, string sql)
+        {
+            using (var connection = new SQLiteConnection(string.Format("data source=\"{0}\"", path)))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(sql, connection))
+                {
+                    return command.ExecuteScalar();
+                }
+            }
+        }
+
+        private static string Rows(string path, string sql, string table = null)
+        {
+            using (var connection = new SQLiteConnection(string.Format("data source=\"{0}\"", path)))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(sql, connection))
+                {
+                    command.Parameters.AddWithValue("@table", table);
+                    using (var reader = command.ExecuteReader())
+                    {
+                        var rows = new List<string>();
+                        while (reader.Read())
+                        {
+                            rows.Add(string.Join(" ", Enumerable.Range(0, reader.FieldCount).Select(i => Convert.ToString(reader.GetValue(i)))));
+                        }
+                        return string.Join(" | ", rows);
+                    }
+                }
+            }
+        }
+
+        private static string[] Columns(string path)
+        {
+            var tables = Rows(path, "SELECT name FROM sqlite_master WHERE type = 'table' AND name <> 'sqlite_sequence' ORDER BY name").Split(new[] { " | " }, StringSplitOptions.None);
+            return tables.SelectMany(t => Rows(path, "SELECT @table, name, type, [notnull], dflt_value FROM pragma_table_info(@table)", t).Split(new[] { " | " }, StringSplitOptions.None)).ToArray();
+        }
+    }
+}
