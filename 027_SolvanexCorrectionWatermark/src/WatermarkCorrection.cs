@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Runtime.CompilerServices;
-using DopInterfaces;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using PelveNex.CorrectionEngine.Settings.Attributes;

@@ -8,7 +8,7 @@ namespace Solvanex.Correction.CreativeVignetting
     /// Settings model for the vignetting correction; one instance is shared through MEF.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class CreativeVignettingCorrection : ICreativeVignettingCorrection
+    internal class CreativeVignettingCorrection : ICreativeVignettingCorrection, ICorrectionDescriptor<ICreativeVignettingCorrection>
     {
         public bool Active { get; set; }
 

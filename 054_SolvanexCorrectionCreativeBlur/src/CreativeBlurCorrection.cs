@@ -1,5 +1,4 @@
 using PelveNex.CorrectionEngine.Settings;
-using PelveNex.CorrectionEngine.Settings.Extensibility;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using System.ComponentModel.Composition;
@@ -11,7 +10,7 @@ namespace Solvanex.Correction.CreativeBlur
   /// CreativeBlur correction.
   /// </summary>
   [PartCreationPolicy(CreationPolicy.Shared)]
-  internal class CreativeBlurCorrection : ICreativeBlurCorrection
+  internal class CreativeBlurCorrection : ICreativeBlurCorrection, ICorrectionDescriptor<ICreativeBlurCorrection>
   {
     #region Properties
 

@@ -8,7 +8,7 @@ namespace Solvanex.Correction.EdgeDefects
   /// scaled by 100.
   /// </summary>
   [PartCreationPolicy(CreationPolicy.Shared)]
-  public class EdgeDefectsCorrection : IEdgeDefectsCorrection, ISharedModule
+  public class EdgeDefectsCorrection : IEdgeDefectsCorrection, PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionDescriptor<IEdgeDefectsCorrection>, ISharedModule
   {
     public bool Active { get; set; }
 

@@ -12,7 +12,7 @@ namespace Solvanex.Correction.Framing
     /// </description>
     [HasInheritedAttribute]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class FramingCorrection : IFramingCorrection
+    internal class FramingCorrection : IFramingCorrection, ICorrectionDescriptor<IFramingCorrection>
     {
         #region Properties / IFramingCorrection Membres
 

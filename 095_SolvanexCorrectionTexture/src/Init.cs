@@ -4,6 +4,7 @@ using Solvanex.Correction.Common;
 using PelveNex.CorrectionEngine.Settings.Validators;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Converters;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility.Attributes;
 
 namespace Solvanex.Correction.Texture

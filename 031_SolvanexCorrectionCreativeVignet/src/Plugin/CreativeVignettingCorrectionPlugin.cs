@@ -125,7 +125,7 @@ namespace Solvanex.Correction.CreativeVignetting.Plugin
 		{
 			get
 			{
-				return CorrectionType.CreativeVignetting;
+				return CorrectionType.FilmPack;
 			}
 		}
 

@@ -38,7 +38,7 @@ namespace Solvanex.Correction.CreativeVignetting.PreviewTool
         /// </summary>
         private static readonly PreviewMode requiredPreviewMode;
         private static readonly Rect ValidArea;
-        private readonly Uri spriteUri;
+        private readonly Uri spriteUri = new Uri("pack://application:,,,/Solvanex.Correction.CreativeVignetting;Component/Resources/cursor.png");
         private readonly ICursorsHelper cursorsHelper;
         private readonly ICursors cursors;
         private readonly ICustomizeContextService customizeContextService;
@@ -324,7 +324,7 @@ namespace Solvanex.Correction.CreativeVignetting.PreviewTool
         static CreativeVignettingPreviewTool()
         {
             ModeDescriptor modeDescriptor = new ModeDescriptor();
-            modeDescriptor.Add(ModeDescriptorCategory.Correction, false);
+            modeDescriptor.Add(2, false);
             requiredPreviewMode = new PreviewMode(modeDescriptor);
 
             ValidArea = new Rect(0, 0, 1, 1);

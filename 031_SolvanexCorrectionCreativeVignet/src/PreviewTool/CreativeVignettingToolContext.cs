@@ -3,7 +3,6 @@ using System.Windows;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using PelveNex.CorrectionEngine.Settings.PropertyChanged.Common;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.UI;
 using PelveNex.UI.UI.Viewing.Display;

@@ -24,7 +24,7 @@ namespace Solvanex.Correction.CreativeVignetting.Validators
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Custom | ValidatorCompatibility.Processing; }
+            get { return ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem; }
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Solvanex.Correction.Common.CorrectionItemView;
 using Solvanex.Correction.Common.Interfaces;
 using Solvanex.Correction.Common.ViewModel;
 using Solvanex.Correction.CreativeVignetting.Feature;
@@ -8,7 +7,6 @@ using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Interfaces;
 using PelveNex.UI.Interfaces;
-using PelveNex.Validation;
 using GalaSoft.MvvmLight;
 
 

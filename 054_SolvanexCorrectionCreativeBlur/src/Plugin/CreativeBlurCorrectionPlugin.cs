@@ -69,7 +69,7 @@ namespace Solvanex.Correction.CreativeBlur.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.CreativeBlurCorrection; }
+            get { return CorrectionType.FilmPack; }
         }
 
         public override string DisplayName

@@ -90,7 +90,7 @@ namespace Solvanex.Correction.CreativeBlur.PreviewTool
         static CreativeBlurPreviewTool()
         {
             var modeDescriptor = new ModeDescriptor();
-            modeDescriptor.Add(PreviewModes.IsCorrected);
+            modeDescriptor.Add(2, false);
 
             requiredPreviewMode = new PreviewMode(modeDescriptor);
         }
@@ -109,7 +109,7 @@ namespace Solvanex.Correction.CreativeBlur.PreviewTool
                     commandDescriptor = new PreviewToolCommandDescriptor(
                         icon: BuildIcon(),
                         displayName: Resources.ToolName,
-                        tooltip: Resources.ToolName);
+                        toolTip: Resources.ToolName);
                 }
 
                 return commandDescriptor;

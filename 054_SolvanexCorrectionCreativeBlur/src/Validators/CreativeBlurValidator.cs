@@ -1,7 +1,6 @@
 using System;
 using Solvanex.Correction.CreativeBlur.Feature;
 using LandeZa.OpticsPro.Activation.Interfaces;
-using PelveNex.CorrectionEngine.Settings.Extensibility;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using System.ComponentModel.Composition;
@@ -52,7 +51,7 @@ namespace Solvanex.Correction.CreativeBlur.Validators
 
     public ValidatorCompatibility Compatibility
     {
-      get { return ValidatorCompatibility.SoftDiscriminative; }
+      get { return ValidatorCompatibility.All; }
     }
 
     /// <summary>
@@ -68,7 +67,7 @@ namespace Solvanex.Correction.CreativeBlur.Validators
 
         if (activeParam.HasValue && (bool)activeParam.GetValue())
         {
-          activeParam.SetValue(false, undoable: true);
+          activeParam.SetValue(false, notify: true);
           return;
         }
       }
@@ -82,7 +81,7 @@ namespace Solvanex.Correction.CreativeBlur.Validators
           var activeParam = correctionsParameters.GetCorrectionParameter<ICreativeBlurCorrection>(c => c.Active);
           // Only Active is cleared. The mode stays soft focus, which the palette then shows as
           // emulated vignetting.
-          activeParam.SetValue(false, undoable: true);
+          activeParam.SetValue(false, notify: true);
         }
       }
     }

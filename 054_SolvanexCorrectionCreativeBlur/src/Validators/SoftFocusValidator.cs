@@ -1,4 +1,3 @@
-using PelveNex.CorrectionEngine.Settings.Extensibility;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using System.ComponentModel.Composition;
@@ -17,7 +16,7 @@ namespace Solvanex.Correction.CreativeBlur.Validators
 
     public ValidatorCompatibility Compatibility
     {
-      get { return ValidatorCompatibility.SoftDiscriminative; }
+      get { return ValidatorCompatibility.All; }
     }
 
     /// <summary>
@@ -31,7 +30,7 @@ namespace Solvanex.Correction.CreativeBlur.Validators
       if (modeParam.HasValue && modeParam.GetValue<CreativeBlurMode>() == CreativeBlurMode.SoftFocus)
       {
         // This write is undoable, so it is recorded like a user edit.
-        correctionsParameters.GetCorrectionParameter<ICreativeBlurCorrection>(c => c.Radius).SetValue(0f, undoable: true);
+        correctionsParameters.GetCorrectionParameter<ICreativeBlurCorrection>(c => c.Radius).SetValue(0f, notify: true);
       }
     }
 

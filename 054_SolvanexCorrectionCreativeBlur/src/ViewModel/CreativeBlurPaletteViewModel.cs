@@ -76,7 +76,7 @@ namespace Solvanex.Correction.CreativeBlur.ViewModel
         }
         set
         {
-            Controller.SetValue<ICreativeBlurCorrection>(c => c.Active, value, undoable: true);
+            Controller.SetValue<ICreativeBlurCorrection>(c => c.Active, value, notify: true);
         }
     }
 
@@ -97,7 +97,7 @@ namespace Solvanex.Correction.CreativeBlur.ViewModel
         // vignetting. This runs before the write so the new value lands in a vignetting
         // correction.
         ResetToVignettingIfNeeded();
-        Controller.SetValue<ICreativeBlurCorrection>(c => c.Diffusion, Math.Abs(value - DiffusionDiff), undoable: true);
+        Controller.SetValue<ICreativeBlurCorrection>(c => c.Diffusion, Math.Abs(value - DiffusionDiff), notify: true);
       }
     }
 
@@ -115,7 +115,7 @@ namespace Solvanex.Correction.CreativeBlur.ViewModel
         ResetToVignettingIfNeeded();
         // The slider value is halved on write: a slider value of 50 stores 25. This is the inverse
         // of the getter.
-        Controller.SetValue<ICreativeBlurCorrection>(c => c.Intensity, value/IntensityScaleFactor, undoable: true);
+        Controller.SetValue<ICreativeBlurCorrection>(c => c.Intensity, value/IntensityScaleFactor, notify: true);
       }
     }
 
@@ -131,7 +131,7 @@ namespace Solvanex.Correction.CreativeBlur.ViewModel
       set
       {
         ResetToVignettingIfNeeded();
-        Controller.SetValue<ICreativeBlurCorrection>(c => c.Radius, value * RadiusScaleFactor, undoable: true);
+        Controller.SetValue<ICreativeBlurCorrection>(c => c.Radius, value * RadiusScaleFactor, notify: true);
       }
     }
 
@@ -147,7 +147,7 @@ namespace Solvanex.Correction.CreativeBlur.ViewModel
       set
       {
         ResetToVignettingIfNeeded();
-        Controller.SetValue<ICreativeBlurCorrection>(c => c.Roundness, value, undoable: true);
+        Controller.SetValue<ICreativeBlurCorrection>(c => c.Roundness, value, notify: true);
       }
     }
 
@@ -163,7 +163,7 @@ namespace Solvanex.Correction.CreativeBlur.ViewModel
       set
       {
         ResetToVignettingIfNeeded();
-        Controller.SetValue<ICreativeBlurCorrection>(c => c.Transition, value, undoable: true);
+        Controller.SetValue<ICreativeBlurCorrection>(c => c.Transition, value, notify: true);
       }
     }
 
@@ -187,7 +187,7 @@ namespace Solvanex.Correction.CreativeBlur.ViewModel
       }
       set
       {
-        Controller.SetValue<ICreativeBlurCorrection>(c => c.Mode, value, undoable: true);
+        Controller.SetValue<ICreativeBlurCorrection>(c => c.Mode, value, notify: true);
       }
     }
 

@@ -79,7 +79,7 @@ namespace Solvanex.Correction.EdgeDefects.Plugin
     {
       get
       {
-        return CorrectionType.EdgeDefects;
+        return CorrectionType.FilmPack;
       }
     }
 

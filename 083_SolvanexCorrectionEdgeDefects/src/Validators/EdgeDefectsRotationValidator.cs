@@ -2,7 +2,6 @@ using LandeZa.OpticsPro.Interfaces;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using System.ComponentModel.Composition;
-using PelveNex.CorrectionEngine.Settings.Helpers;
 using PelveNex.UI;
 
 namespace Solvanex.Correction.EdgeDefects.Validators
@@ -17,13 +16,13 @@ namespace Solvanex.Correction.EdgeDefects.Validators
     {
       get
       {
-        return ValidatorCompatibility.RAW;
+        return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem;
       }
     }
 
     public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
     {
-      ISolvanexItem solvanexItem = data as ISolvanexItem;
+      IDopItem solvanexItem = data as IDopItem;
       if (solvanexItem == null)
         return;
       ICorrectionParameter correctionParameter1 = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => (object) c.Active));
@@ -33,12 +32,12 @@ namespace Solvanex.Correction.EdgeDefects.Validators
       ICorrectionParameter correctionParameter2 = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => (object) c.Position));
       EdgeDefectsPosition defectsPosition = (EdgeDefectsPosition)correctionParameter2.GetValue();
       // Random and None have no side to rotate.
-      if (defectsPosition == EdgeDefectsPosition.Random || defectsPosition == EdgeDefectsPosition.None)
+      if (defectsPosition == EdgeDefectsPosition.Random || defectsPosition == EdgeDefectsPosition.Undefined)
         return;
       correctionParameter2.SetValue((object) this.GetRotatedPosition(solvanexItem, defectsPosition), true);
     }
 
-    private EdgeDefectsPosition GetRotatedPosition(ISolvanexItem solvanexItem, EdgeDefectsPosition position)
+    private EdgeDefectsPosition GetRotatedPosition(IDopItem solvanexItem, EdgeDefectsPosition position)
     {
       if (solvanexItem == null)
         return position;

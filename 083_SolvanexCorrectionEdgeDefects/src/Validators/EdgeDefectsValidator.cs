@@ -5,7 +5,6 @@ using LandeZa.OpticsPro.Interfaces;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using System.ComponentModel.Composition;
-using PelveNex.CorrectionEngine.Settings.Helpers;
 
 namespace Solvanex.Correction.EdgeDefects.Validators
 {
@@ -29,7 +28,7 @@ namespace Solvanex.Correction.EdgeDefects.Validators
     {
       get
       {
-        return ValidatorCompatibility.BIT_DEPTH | ValidatorCompatibility.RESOLUTION;
+        return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem;
       }
     }
 

@@ -6,7 +6,6 @@ namespace Solvanex.Correction.Framing.Feature
     using PostSharp.Extensibility;
 
     using LandeZa.OpticsPro.Activation.Interfaces;
-    using Dop.Activation.Feature;
 
     using PelveNex.Extensibility;
 

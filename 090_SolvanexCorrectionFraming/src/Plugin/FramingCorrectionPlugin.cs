@@ -14,6 +14,7 @@ namespace Solvanex.Correction.Framing.Plugin
 
     using PelveNex.CorrectionEngine.Initialization;
     using PelveNex.CorrectionEngine.Interfaces.Resources;
+    using PelveNex.Extensibility;
     using PelveNex.Helpers;
     using PelveNex.Interfaces;
 
@@ -116,7 +117,7 @@ namespace Solvanex.Correction.Framing.Plugin
         /// </value>
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.Framing; }
+            get { return CorrectionType.FilmPack; }
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Solvanex.Correction.Framing.Validators
         {
             get
             {
-                return ValidatorCompatibility.CorrectionEngine;
+                return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem;
             }
         }
 

@@ -48,7 +48,7 @@ namespace Solvanex.Correction.Framing.Validators
             {
                 // Runs for format and file transfer checks, unlike the outside placement
                 // validator, which runs for the correction engine.
-                return ValidatorCompatibility.Format | ValidatorCompatibility.FileTransfer;
+                return ValidatorCompatibility.WhenBatchProcessingItem | ValidatorCompatibility.WhenLoadingItem;
             }
         }
 

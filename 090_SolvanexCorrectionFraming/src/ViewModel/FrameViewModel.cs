@@ -43,7 +43,7 @@ namespace Solvanex.Correction.Framing.ViewModel
             // values share the id; falls back to the enum default when none matches.
             this.FrameType = FrameViewModel.FrameTypes.SingleOrDefault(x => AppKitEnumAttribute.GetValue(x) == frameInfo.Id);
             // The preview is resolved once, from the matched type and the root path.
-            this.Preview = this.FrameType.GetPreview(previewRootPath);
+            this.Preview = PreviewImageAttribute.GetPreview(this.FrameType, previewRootPath);
             this.CanBeOutside = frameInfo.CanBeOutside;
         }
 

@@ -9,7 +9,6 @@ namespace Solvanex.Correction.Framing.ViewModel
     using PelveNex.Interfaces;
     using Solvanex.Correction.Common.ViewModel;
     using Solvanex.Correction.Framing.Feature;
-    using Dop.Activation.Feature;
     using Solvanex.Mvvm.Commands;
 
     /// <summary>

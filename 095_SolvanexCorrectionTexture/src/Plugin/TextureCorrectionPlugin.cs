@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using LandeZa.OpticsPro.Activation.Interfaces.Feature;
 using LandeZa.OpticsPro.Interfaces;
 using Solvanex.Correction.Common.Plugin;
 using Solvanex.Correction.Common.View;
@@ -78,7 +77,7 @@ namespace Solvanex.Correction.Texture.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.Texture; }
+            get { return CorrectionType.FilmPack; }
         }
 
         public override string DisplayName

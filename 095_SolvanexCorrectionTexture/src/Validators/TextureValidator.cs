@@ -29,7 +29,7 @@ namespace Solvanex.Correction.Texture.Validators
         public ValidatorCompatibility Compatibility
         {
             // Applies whatever crop or reframing the settings use.
-            get { return ValidatorCompatibility.AnyCropReframing; }
+            get { return ValidatorCompatibility.All; }
         }
 
         public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)

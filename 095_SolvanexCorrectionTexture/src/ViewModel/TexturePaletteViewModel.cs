@@ -57,7 +57,7 @@ namespace Solvanex.Correction.Texture.ViewModel
         public override bool Active
         {
             get { return Controller.GetValueOrDefault<ITextureCorrection, bool>(c => c.Active); }
-            set { Controller.SetValue<ITextureCorrection>(c => c.Active, value, broadcastAppKitValueChanged: true); }
+            set { Controller.SetValue<ITextureCorrection>(c => c.Active, value, notify: true); }
         }
  
         #endregion CorrectionPaletteRestrictedViewModelBase overriding
@@ -68,19 +68,19 @@ namespace Solvanex.Correction.Texture.ViewModel
             // 28.
             get { return (int)Math.Round(Controller.GetValueOrDefault<ITextureCorrection, float>(c => c.Opacity) * OpacityEnlargementFactor); }
             // Integer slider value back to the stored fraction, e.g. 75 becomes 0.75f.
-            set { Controller.SetValue<ITextureCorrection>(c => c.Opacity, value / OpacityEnlargementFactor, broadcastAppKitValueChanged: true); }
+            set { Controller.SetValue<ITextureCorrection>(c => c.Opacity, value / OpacityEnlargementFactor, notify: true); }
         }
 
         public int Seed
         {
             get { return Controller.GetValueOrDefault<ITextureCorrection, int>(c => c.Seed); }
-            set { Controller.SetValue<ITextureCorrection>(c => c.Seed, value, broadcastAppKitValueChanged: true); }
+            set { Controller.SetValue<ITextureCorrection>(c => c.Seed, value, notify: true); }
         }
 
         public bool ApplyToning
         {
             get { return Controller.GetValueOrDefault<ITextureCorrection, bool>(c => c.ApplyToning); }
-            set { Controller.SetValue<ITextureCorrection>(c => c.ApplyToning, value, broadcastAppKitValueChanged: true); }
+            set { Controller.SetValue<ITextureCorrection>(c => c.ApplyToning, value, notify: true); }
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Solvanex.Correction.Texture.ViewModel
                 // Null, or a type missing from the pack, is ignored, so the stored TextureType is
                 // left unchanged.
                 if (value != null && this.textureCollection.IsValidType(value.TextureType))
-                    Controller.SetValue<ITextureCorrection>(c => c.TextureType, value.TextureType, broadcastAppKitValueChanged: true);
+                    Controller.SetValue<ITextureCorrection>(c => c.TextureType, value.TextureType, notify: true);
             }
         }
 
@@ -148,7 +148,7 @@ namespace Solvanex.Correction.Texture.ViewModel
 
             // Texture is computed from TextureType, so a change to that setting must raise Texture
             // for the bindings.
-            if (NamesOf<ITextureCorrection>.Property(c => c.TextureType) == propertyName)
+            if (PropertyChangedExtension.GetPropertyNameFromExpression<ITextureCorrection>(c => c.TextureType) == propertyName)
             {
                 RaisePropertyChanged(() => Texture);
             }
