@@ -9,7 +9,7 @@ namespace Solvanex.Correction.Filter
     /// this part is injected.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class FilterCorrection : IFilterCorrection
+    internal class FilterCorrection : IFilterCorrection, ICorrectionDescriptor<IFilterCorrection>
     {
         public bool Active { get; set; }
         public ColorModeFilter Filter { get; set; }

@@ -48,17 +48,17 @@ namespace Solvanex.Export.Common
 		/// </summary>
 		protected bool IsWaiting(ProgressionStatus status)
 		{
-			return (status == ProgressionStatus.Waiting) || (status == ProgressionStatus.WaitingPaused);
+			return (status == ProgressionStatus.Waiting) || (status == ProgressionStatus.Waiting);
 		}
 
 		protected bool IsCancelled(ProgressionStatus status)
 		{
-			return (status == ProgressionStatus.Cancelled) || (status == ProgressionStatus.CancelledPaused);
+			return (status == ProgressionStatus.Cancelled) || (status == ProgressionStatus.Cancelled);
 		}
 
 		protected bool IsFinished(ProgressionStatus status)
 		{
-			return (status == ProgressionStatus.Finished) || (status == ProgressionStatus.FinishedWithError);
+			return (status == ProgressionStatus.Finished) || (status == ProgressionStatus.Error);
 		}
 
 		#endregion

@@ -58,7 +58,7 @@ namespace Solvanex.Export
     {
       // A null parameter unboxes to a null ExportMethod? and falls back to Standalone; any other
       // non-ExportMethod value throws InvalidCastException.
-      ExportMethod exportMethod = (ExportMethod?)e.Parameter ?? ExportMethod.Standalone;
+      ExportMethod exportMethod = (ExportMethod?)e.Parameter ?? ExportMethod.Undefined;
       // ToArray fixes the list once, so the service gets the items as filtered now, not a query
       // that reruns if the selection changes.
       IEnumerable<IDopItem> items = GetSortedItems().ToArray();
@@ -77,8 +77,8 @@ namespace Solvanex.Export
       // pass the first filter.
       return this.sortedItemsProvider
                  .GetSortedSelectedItems()
-                 .Where(item => !(item is IDopInputItem inputItem && inputItem.ShouldProcess == ShouldProcess.NoExport))
-                 .Where(item => item.ProcessingStatus != ProcessingStatus.NotStarted);
+                 .Where(item => !(item is IDopInputItem inputItem && inputItem.ShouldProcess == ShouldProcess.No))
+                 .Where(item => item.ProcessingStatus != BatchStatus.CannotProcess);
     }
 
     private void RaiseExecuted()

@@ -77,7 +77,7 @@ namespace Solvanex.Export
                 // Cancelling is allowed once only, and only while the weighted progression reports
                 // Pending or Running; a finished or failed job cannot be cancelled.
                 return this.isCancelled == false
-                    && (this.progression.Status == ProgressionStatus.Pending || this.progression.Status == ProgressionStatus.Running);
+                    && (this.progression.Status == ProgressionStatus.Waiting || this.progression.Status == ProgressionStatus.Running);
             }
         }
 

@@ -33,8 +33,8 @@ namespace Solvanex.Export
 		/// </summary>
 		private readonly ProgressionStatus[] doneStates =
 		{
-			ProgressionStatus.Completed,
-			ProgressionStatus.Failed,
+			ProgressionStatus.Finished,
+			ProgressionStatus.Error,
 			ProgressionStatus.Cancelled,
 			ProgressionStatus.Error
 		};
@@ -46,6 +46,24 @@ namespace Solvanex.Export
 		private readonly MultipleDynamicProgression dynamicProgression;
 
 		#endregion Private fields
+
+		#region Constructors
+
+		/// <summary>
+		/// Jobs run one at a time on a pool thread, in the order they were enqueued; the overall
+		/// progress starts empty.
+		/// </summary>
+		public ExportQueue()
+		{
+			this.syncLock = new object();
+			this.allJobs = new SafeList<IExportJob>();
+			this.dynamicProgression = new MultipleDynamicProgression();
+			this.jobQueue = new PrioritizedBackgroundQueue<IExportJob>(this.ExecuteJob, new ThreadPoolThreadProvider());
+
+			this.RegisterEvents();
+		}
+
+		#endregion Constructors
 
 		#region Public methods and operators
 

@@ -15,7 +15,6 @@ namespace Solvanex.Export
     using LandeZa.OpticsPro.Interfaces.Processing;
     using LandeZa.OpticsPro.Interfaces.Commands;
     using LandeZa.OpticsPro.Common.Globalization;
-    using LandeZa.OpticsPro.Common.UI.Controls;
     using Solvanex.Analytics.Interfaces;
     using Solvanex.Export.Interfaces;
     using Solvanex.Export.Interfaces.Control;
@@ -203,7 +202,7 @@ namespace Solvanex.Export
             var exportItems = items.Select(x => this.CreateAndRegisterItem(exportPlugin.ExportItemFactory, x)).ToArray();
             var session = exportPlugin.ExportSessionFactory.Create(exportSession, exportItems);
                      
-            this.CreateTaskAndStartJob(exportPlugin, session, exportItems.Count(), ExportMethod.Direct);
+            this.CreateTaskAndStartJob(exportPlugin, session, exportItems.Count(), ExportMethod.FilmStripMenu);
         }
 
         private void CreateTaskAndStartJob(IExportPlugin plugin, IExportSession session, double weight, ExportMethod method)

@@ -5,7 +5,7 @@ namespace Solvanex.Export
 	using System.ComponentModel.Composition;
 	using System.Windows.Input;
 
-	using PelveNex.UI.Commands;
+	using Solvanex.UI.Commands;
 	#endregion
 
 	/// <summary>

@@ -12,10 +12,10 @@ namespace Solvanex.Correction.Toning
     /// Shared MEF export: one instance holds the toning settings definition; each property's
     /// attributes give its section, key and allowed values.
     /// </summary>
-    [ExportModule(typeof(ISharedModule))]
+    [ExportInModule(typeof(IToningCorrection), typeof(ISharedModule))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     [MultiplyInherit(MultiplyInheritTypes.ExportOnly)]
-    internal class ToningCorrection : IToningCorrection
+    internal class ToningCorrection : IToningCorrection, ICorrectionDescriptor<IToningCorrection>
     {
         #region Properties
 
@@ -29,7 +29,7 @@ namespace Solvanex.Correction.Toning
         /// into Single by SplitToningValidator and shown as Single by the view model.
         /// </summary>
         [CorrectionDefinition("Toning correction", "<N:ToningMode>")]
-        [UniqueConstraint((Int64)ToningMode.Default)]
+        [UniqueConstraint((Int64)ToningMode.Single)]
         public ToningMode ToningMode
         { get; set; }
 
@@ -63,7 +63,7 @@ namespace Solvanex.Correction.Toning
         /// to 1 with default 0.
         /// </summary>
         [CorrectionDefinition("Toning correction", "<N:LowlightToning>")]
-        [UniqueConstraint((Int64)ColorToning.Default)]
+        [UniqueConstraint((Int64)ColorToning.Gold)]
         public ColorToning LowlightToning
         { get; set; }
 
@@ -79,7 +79,7 @@ namespace Solvanex.Correction.Toning
 
 
         [CorrectionDefinition("Toning correction", "<N:HighlightToning>")]
-        [UniqueConstraint((Int64)ColorToning.Default)]
+        [UniqueConstraint((Int64)ColorToning.Sepia)]
         public ColorToning HighlightToning
         { get; set; }
 

@@ -9,7 +9,7 @@ namespace Solvanex.Correction.ColorRendering
     /// values set anywhere are seen by all.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class ColorRenderingCorrection : IColorRenderingCorrection
+    internal class ColorRenderingCorrection : IColorRenderingCorrection, ICorrectionDescriptor<IColorRenderingCorrection>
     {
         public bool Active { get; set; }
         public int Intensity { get; set; }

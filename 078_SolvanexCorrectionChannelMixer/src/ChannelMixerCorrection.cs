@@ -64,7 +64,7 @@ namespace Solvanex.Correction.ChannelMixer
     /// machinery to read through the interface.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class ChannelMixerCorrection : IChannelMixerCorrection
+    internal class ChannelMixerCorrection : IChannelMixerCorrection, ICorrectionDescriptor<IChannelMixerCorrection>
     {
         public bool Active { get; set; }
         public float Red { get; set; }

@@ -8,7 +8,7 @@ namespace Solvanex.Correction.HiliteRecovery
     /// properties hold a single state.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class HiliteRecoveryCorrection : IHiliteRecoveryCorrection
+    public class HiliteRecoveryCorrection : IHiliteRecoveryCorrection, PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionDescriptor<IHiliteRecoveryCorrection>
     {
         public bool Active { get; set; }
 

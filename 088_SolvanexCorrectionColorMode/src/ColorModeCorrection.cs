@@ -8,7 +8,7 @@ namespace Solvanex.Correction.ColorMode
     /// validators.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class ColorModeCorrection : IColorModeCorrection
+    internal class ColorModeCorrection : IColorModeCorrection, PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionDescriptor<IColorModeCorrection>
     {
         #region Implementation of IBaseCorrection
 

@@ -5,11 +5,11 @@ using Solvanex.Correction.Filter.View;
 using LandeZa.OpticsPro.Activation.Restrictions;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZaActivation;
+using ColorFilterRestriction = LandeZa.OpticsPro.Activation.Restrictions.ColorFilterRestriction;
 using PelveNex;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Helpers;
 using PelveNex.Interfaces;
-using PelveNex.PluginGlueInterfaces;
 using Solvanex.Correction.Filter.ViewModel;
 using Solvanex.Correction.Common.Plugin;
 using Solvanex.Correction.Common.ViewModel;
@@ -72,7 +72,7 @@ namespace Solvanex.Correction.Filter.Plugin
         {
             get
             {
-                return CorrectionType.Filter;
+                return CorrectionType.FilmPack;
             }
         }
 

@@ -6,6 +6,7 @@ using PelveNex.Extensibility;
 using LandeZaActivation;
 using PelveNex;
 using LandeZa.OpticsPro.Activation.Restrictions;
+using ColorFilterRestriction = LandeZa.OpticsPro.Activation.Restrictions.ColorFilterRestriction;
 
 namespace Solvanex.Correction.Filter.Validators
 {

@@ -75,11 +75,11 @@ namespace Solvanex.Correction.Filter.ViewModel
         {
             get
             {
-                return Controller.GetValueOrDefault(c => c.Active);
+                return Controller.GetValueOrDefault<IFilterCorrection, bool>(c => c.Active);
             }
             set
             {
-                Controller.SetValue(c => c.Active, value, true);
+                Controller.SetValue<IFilterCorrection>(c => c.Active, value, true);
                 // Every setter ends with this call so that a preset being edited stores all three
                 // values together, not just the one that changed.
                 SetAllpresetParameters();
@@ -115,11 +115,11 @@ namespace Solvanex.Correction.Filter.ViewModel
         {
             get
             {
-                return Controller.GetValueOrDefault(c => c.Filter);
+                return Controller.GetValueOrDefault<IFilterCorrection, ColorModeFilter>(c => c.Filter);
             }
             set
             {
-                Controller.SetValue(c => c.Filter, value, true);
+                Controller.SetValue<IFilterCorrection>(c => c.Filter, value, true);
                 SetAllpresetParameters();
             }
         }
@@ -138,11 +138,11 @@ namespace Solvanex.Correction.Filter.ViewModel
         {
             get
             {
-                return Controller.GetValueOrDefault(c => c.FilterIntensity);
+                return Controller.GetValueOrDefault<IFilterCorrection, float>(c => c.FilterIntensity);
             }
             set
             {
-                Controller.SetValue(c => c.FilterIntensity, value, true);
+                Controller.SetValue<IFilterCorrection>(c => c.FilterIntensity, value, true);
                 SetAllpresetParameters();
             }
         }
@@ -168,9 +168,9 @@ namespace Solvanex.Correction.Filter.ViewModel
         /// </summary>
         private void InitMinMaxDefaultItensity()
         {
-            if (Controller.HasDefaultValue(c => c.FilterIntensity))
+            if (Controller.HasDefaultValue<IFilterCorrection>(c => c.FilterIntensity))
             {
-                DefaultFilterIntensity = (float)Controller.GetDefaultValue(c => c.FilterIntensity);
+                DefaultFilterIntensity = (float)Controller.GetDefaultValue<IFilterCorrection>(c => c.FilterIntensity);
             }
             else
             {
@@ -178,7 +178,7 @@ namespace Solvanex.Correction.Filter.ViewModel
                 DefaultFilterIntensity = 0;
             }
 
-            var validator = Controller.GetValueValidator(c => c.FilterIntensity) as IAppKitValueRangeValidator;
+            var validator = Controller.GetValueValidator<IFilterCorrection>(c => c.FilterIntensity) as IAppKitValueRangeValidator;
             // Without a range validator, Min and Max keep their earlier values, which start at 0.
             if (validator != null)
             {
@@ -223,9 +223,9 @@ namespace Solvanex.Correction.Filter.ViewModel
                 // change.
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.Active, Active, true);
-                    Controller.SetValue(c => c.Filter, Filter, true);
-                    Controller.SetValue(c => c.FilterIntensity, FilterIntensity, true);
+                    Controller.SetValue<IFilterCorrection>(c => c.Active, Active, true);
+                    Controller.SetValue<IFilterCorrection>(c => c.Filter, Filter, true);
+                    Controller.SetValue<IFilterCorrection>(c => c.FilterIntensity, FilterIntensity, true);
                 }
             }
         }

@@ -3,6 +3,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Solvanex.Export.Interfaces;
+using Solvanex.Export.Interfaces.ActionCommand;
 
 namespace Solvanex.Export.Common.Commands
 {

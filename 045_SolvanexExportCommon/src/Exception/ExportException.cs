@@ -19,6 +19,14 @@ namespace Solvanex.Export.Common.Exception
             SourcePath = sourcePath;
         }
 
+        /// <summary>
+        /// For a failure tied to no single item (DeleteDirectoryTask): no name and no source path.
+        /// </summary>
+        public ExportException(System.Exception innerException)
+            : this(innerException, null, null)
+        {
+        }
+
         public string Name { get; private set; }
 
         public string SourcePath { get; private set; }

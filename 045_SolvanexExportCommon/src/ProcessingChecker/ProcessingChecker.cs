@@ -12,6 +12,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
     using Solvanex.Export.Interfaces.ExportItem;
     using Solvanex.Export.Interfaces.ProcessingChecker;
     using Solvanex.Mvvm.DialogBox;
+    using PelveNex.UI;
     using Solvanex.Export.Common.Properties;
     using PelveNex.Extensibility;
     using PelveNex.Extensions;
@@ -46,14 +47,14 @@ namespace Solvanex.Export.Common.ProcessingChecker
             var itemTuples = allItems.Select(x => new Tuple<IExportItem, string>(x, x.SourcePath)).ToArray();
             var outputSettings = allItems.SelectMany(x => this.ConfigureItemOutputSettings(x, itemTuples, settingsArray)).ToArray();
 
-            var result = OverwriteResult.DoNotOverwrite;
+            var result = OverwriteResult.Undefined;
             var outputs = outputSettings.Where(x => x.HasConflict).ToArray();
             int numberOfConflics = outputs.Count();
             foreach (var output in outputs)
             {
                 // Once the user picks an "all" answer, the dialog is no longer shown and that
                 // answer is applied to every remaining conflict.
-                if (result != OverwriteResult.RenameToUniqueForAll && 
+                if (result != OverwriteResult.UniqueNameAll && 
                     result != OverwriteResult.OverwriteAll)
                 {
                     var fileName = Path.GetFileName(output.OutputSettings.FullOutputPath);
@@ -61,12 +62,12 @@ namespace Solvanex.Export.Common.ProcessingChecker
                     // conflicts left after this one. With 3 conflicts it receives 2, then 1, then
                     // 0.
                     result = this.notificationService.ShowConflictMessage(exportPluginDescription.Name, fileName, Resources.TheOutputFileAlreadyExists, --numberOfConflics);
-                    if (result == OverwriteResult.StopProcessing)
+                    if (result == OverwriteResult.Cancel)
                     {
                         return null;
                     }
 
-                    if (result == OverwriteResult.DoNotOverwrite)
+                    if (result == OverwriteResult.Undefined)
                     {
                         // DoNotOverwrite is only the starting value that tells the loop nothing
                         // has been chosen yet. The dialog returning it would leave both flags
@@ -77,7 +78,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
 
                 // it depends on the choice in the dialog whether to set the first or second property
                 output.OutputSettings.OverwriteOutputFile = result == OverwriteResult.OverwriteAll || result == OverwriteResult.Overwrite;
-                output.OutputSettings.UseUniqueNaming = result == OverwriteResult.RenameToUnique || result == OverwriteResult.RenameToUniqueForAll;
+                output.OutputSettings.UseUniqueNaming = result == OverwriteResult.UniqueName || result == OverwriteResult.UniqueNameAll;
             }
 
             // Outputs whose path equals an input are dropped unless unique naming is on, because
@@ -129,7 +130,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
 
             // First, find in export queue
             var inQueue = this.processingService.GetItems<IExportProcessingItem>()
-                .Where(i => i.Status == ProcessingItemStatus.Queued || i.Status == ProcessingItemStatus.WaitForParent)
+                .Where(i => i.Status == ProcessingItemStatus.Awaiting || i.Status == ProcessingItemStatus.Awaiting)
                 .ToArray()
                 .Where(i => IsSameSource(i.ProcessingSource.Name, i.ProcessingSource.FullPath, outputFileName, outputPath))
                 .Any();
@@ -151,7 +152,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
 
         private bool IsSettingValidForItem(IExportItem item, IFileOutputSettings setting)
         {
-            var formatTypeRaw = setting.FormatType == OutputFormatType.Raw;
+            var formatTypeRaw = setting.FormatType == OutputFormatType.Dng;
             // Raw output is only possible from a raw source. Every other format is valid for any
             // item.
             return item.IsRaw || !formatTypeRaw;
@@ -202,7 +203,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
                 // empty here, so the length never goes below zero.
                 messageBuilder.Remove(messageBuilder.Length - Environment.NewLine.Length, Environment.NewLine.Length);
 
-                this.notificationService.ShowMessage(messageBuilder.ToString(), Resources.Error + " " + this.mainWindowService.Title, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.OK);
+                this.notificationService.ShowMessage(messageBuilder.ToString(), Resources.Error + " " + this.mainWindowService.Title, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.Ok);
 
                 // Validation stops at missing drives, so the conflict check and its dialog are not
                 // reached.

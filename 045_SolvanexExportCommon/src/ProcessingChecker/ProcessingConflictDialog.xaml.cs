@@ -94,7 +94,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
         {
             // Cancel sets Resolution to No, which yields a false DialogResult; any other choice
             // yields true.
-            DialogResult = Resolution != Solvanex.Export.Interfaces.ProcessingChecker.OverwriteResult.No;
+            DialogResult = Resolution != Solvanex.Export.Interfaces.ProcessingChecker.OverwriteResult.Cancel;
             Close();
         }
 

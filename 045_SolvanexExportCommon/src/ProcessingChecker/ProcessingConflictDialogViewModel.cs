@@ -86,18 +86,18 @@ namespace Solvanex.Export.Common.ProcessingChecker
         {
             switch (resolution)
             {
-                case OverwriteResult.NewName:
+                case OverwriteResult.UniqueName:
                     
                     // With "same for all" ticked, a single rename becomes a rename for every later
                     // conflict too.
-                    this.Resolution = this.SameForAll ? OverwriteResult.RenameRemaining : OverwriteResult.NewName;
+                    this.Resolution = this.SameForAll ? OverwriteResult.UniqueNameAll : OverwriteResult.UniqueName;
                     this.settings.ResolveRemainingConflicts = this.SameForAll;
                     
                     break;
 
-                case OverwriteResult.RenameRemaining:
+                case OverwriteResult.UniqueNameAll:
                     
-                    this.Resolution = OverwriteResult.RenameRemaining;
+                    this.Resolution = OverwriteResult.UniqueNameAll;
                     // The choice already covers the remaining conflicts, so the saved setting is
                     // forced on whatever the box shows.
                     this.settings.ResolveRemainingConflicts = true;
@@ -106,14 +106,14 @@ namespace Solvanex.Export.Common.ProcessingChecker
 
                 case OverwriteResult.Overwrite:
 
-                    this.Resolution = this.SameForAll ? OverwriteResult.OverwriteRemaining : OverwriteResult.Overwrite;
+                    this.Resolution = this.SameForAll ? OverwriteResult.OverwriteAll : OverwriteResult.Overwrite;
                     this.settings.ResolveRemainingConflicts = this.SameForAll;
 
                     break;
 
-                case OverwriteResult.OverwriteRemaining:
+                case OverwriteResult.OverwriteAll:
                     
-                    this.Resolution = OverwriteResult.OverwriteRemaining;
+                    this.Resolution = OverwriteResult.OverwriteAll;
                     this.settings.ResolveRemainingConflicts = true;
                     
                     break;
@@ -121,7 +121,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
                 default:
 
                     // Any other value, including Cancel, resolves to No, which stops the caller.
-                    this.Resolution = OverwriteResult.No;
+                    this.Resolution = OverwriteResult.Cancel;
 
                     break;
             }          

@@ -3,6 +3,7 @@ using System.Windows.Threading;
 using Solvanex.UI.DialogBox;
 using Solvanex.UI.Controls;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using System.ComponentModel.Composition;
 using System.Windows;
 using Solvanex.Export.Interfaces;
@@ -84,7 +85,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
         public OverwriteResult ShowConflictMessage(string exportName, string fileName, string message, int remainingConflicts)
         {
             // Stays Invalid only if the dispatched action never assigns it.
-            OverwriteResult result = OverwriteResult.Invalid;
+            OverwriteResult result = OverwriteResult.Undefined;
             
             // The dialog is built and shown on the dispatcher thread and the call blocks, so this
             // can be called from a worker and still return the user's answer.
@@ -110,7 +111,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
                 }
                 else
                 {
-                    result = OverwriteResult.No;
+                    result = OverwriteResult.Cancel;
                 }
             }, DispatcherPriority.Normal);
 
@@ -166,11 +167,11 @@ namespace Solvanex.Export.Common.ProcessingChecker
             LandeZaMessageBoxResult result = LandeZaMessageBox.Show(
                 Resources.ConfirmQuitIfBatchRunning, 
                 Application.Current.MainWindow.Title, 
-                LandeZaMessageBoxButton.OKCancel,
+                LandeZaMessageBoxButton.OkCancel,
                 LandeZaMessageBoxImage.Question,
                 LandeZaMessageBoxResult.Cancel);
 
-            if (result != LandeZaMessageBoxResult.OK)
+            if (result != LandeZaMessageBoxResult.Ok)
             {
                 e.Cancel = true;
             }

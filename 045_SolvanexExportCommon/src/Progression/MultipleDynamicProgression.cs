@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace Solvanex.Export.Common.Progression
 {
+    using Exception = System.Exception;
+
     /// <summary>
     /// This progression class allow composition of many other progression with weight value
     /// It is possible to add and remove progression dynamically
@@ -149,15 +151,15 @@ namespace Solvanex.Export.Common.Progression
             }
             else if (this.progressions.All(IsFinished))
             {
-                Status = ProgressionStatus.Success;
+                Status = ProgressionStatus.Finished;
             }
             else if (this.progressions.Any(IsFinished) || this.progressions.Any(IsRunning) || Current > 0)
             {
-                Status = ProgressionStatus.InProgress;
+                Status = ProgressionStatus.Running;
             }
-            else if (this.progressions.Any((x) => x.Status == ProgressionStatus.Pending))
+            else if (this.progressions.Any((x) => x.Status == ProgressionStatus.Waiting))
             {
-                Status = ProgressionStatus.Pending;
+                Status = ProgressionStatus.Waiting;
             }
             else
             {
@@ -177,14 +179,14 @@ namespace Solvanex.Export.Common.Progression
 
         private bool IsFinished(IProgression progression)
         {
-            return progression.Status == ProgressionStatus.Success ||
+            return progression.Status == ProgressionStatus.Finished ||
                    progression.Status == ProgressionStatus.Cancelled ||
                    progression.Status == ProgressionStatus.Error;
         }
 
         private bool IsRunning(IProgression progression)
         {
-            return progression.Status == ProgressionStatus.InProgress ||
+            return progression.Status == ProgressionStatus.Running ||
                    progression.Status == ProgressionStatus.Cancelling;
         }
 

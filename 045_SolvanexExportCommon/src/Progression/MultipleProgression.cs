@@ -8,6 +8,8 @@ using Solvanex.Export.Common.Log;
 
 namespace Solvanex.Export.Common.Progression
 {
+    using Exception = System.Exception;
+
     /// <summary>
     /// This progression class allow to aggregate other progression
     /// </summary>
@@ -153,11 +155,11 @@ namespace Solvanex.Export.Common.Progression
             {
                 // Once finished, events are unsubscribed, so later changes of the parts are no
                 // longer seen.
-                FinishProgression(progressions.Any(IsCancelled) ? ProgressionStatus.Cancelled : ProgressionStatus.Success);
+                FinishProgression(progressions.Any(IsCancelled) ? ProgressionStatus.Cancelled : ProgressionStatus.Finished);
             }
             else if (progressions.All(IsWaiting))
             {
-                Status = ProgressionStatus.Pending;
+                Status = ProgressionStatus.Waiting;
             }
             else if (progressions.Any(IsCancelled))
             { 
@@ -171,7 +173,7 @@ namespace Solvanex.Export.Common.Progression
 
         private bool IsWaiting(IProgression progression)
         {
-            return progression.Status == ProgressionStatus.Waiting || progression.Status == ProgressionStatus.Pending;
+            return progression.Status == ProgressionStatus.Waiting || progression.Status == ProgressionStatus.Waiting;
         }
 
         private bool IsCancelled(IProgression progression)
@@ -182,19 +184,19 @@ namespace Solvanex.Export.Common.Progression
 
         private bool IsRunning(IProgression progression)
         {
-            return progression.Status == ProgressionStatus.InProgress;
+            return progression.Status == ProgressionStatus.Running;
         }
 
         private bool IsFinished(IProgression progression)
         {
-            return progression.Status == ProgressionStatus.Success ||
+            return progression.Status == ProgressionStatus.Finished ||
                    progression.Status == ProgressionStatus.Cancelled ||
                    progression.Status == ProgressionStatus.Error;
         }
 
         private bool IsFinishedWithoutErrors(IProgression progression)
         {
-            return progression.Status == ProgressionStatus.Success && progression.Error == null;
+            return progression.Status == ProgressionStatus.Finished && progression.Error == null;
         }
 
         private void StartProgression()
@@ -203,7 +205,7 @@ namespace Solvanex.Export.Common.Progression
             if (!IsRunning(this))
             {
                 stopwatch.Start();
-                Status = ProgressionStatus.InProgress;
+                Status = ProgressionStatus.Running;
             }
         }
 

@@ -4,6 +4,8 @@ using System;
 
 namespace Solvanex.Export.Common.Progression
 {
+    using Exception = System.Exception;
+
     /// <summary>
     /// Abstract class for progression decoration.
     /// Override HandleCurrentProgress, HandleMaximumProgress or HandleProgressStatus, to update progression and/or maximum and/or status.

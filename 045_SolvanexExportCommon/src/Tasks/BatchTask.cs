@@ -99,7 +99,7 @@ namespace Solvanex.Export.Common.Tasks
       {
          // Cancels in reverse order so the tasks queued last are stopped before the one that may
          // be running.
-         foreach (IExportTask decoratedTask in this.tasks.Reverse())
+         foreach (IExportTask decoratedTask in Enumerable.Reverse(this.tasks))
          {
             decoratedTask.Cancel();
          }
@@ -133,7 +133,7 @@ namespace Solvanex.Export.Common.Tasks
 
       private bool IsCompleted()
       {
-         return this.Progression.Status == ProgressionStatus.Finish
+         return this.Progression.Status == ProgressionStatus.Finished
                 || this.Progression.Status == ProgressionStatus.Cancelled
                 || this.Progression.Status == ProgressionStatus.Error;
       }

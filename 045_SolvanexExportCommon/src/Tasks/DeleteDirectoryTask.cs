@@ -36,7 +36,7 @@ namespace Solvanex.Export.Common.Tasks
          // The deletion counts as 5 units of progression.
          this.progression = new LandeZa.OpticsPro.DopCommon.Progression.Progression()
          {
-            Status = ProgressionStatus.Ready,
+            Status = ProgressionStatus.Waiting,
             Maximum = 5,
          };
       }
@@ -60,7 +60,7 @@ namespace Solvanex.Export.Common.Tasks
                Directory.Delete(this.directoryPath, true);
             }
 
-            this.FinishTask(ProgressionStatus.Finish);
+            this.FinishTask(ProgressionStatus.Finished);
          }
          catch (System.Exception ex)
          {
@@ -91,7 +91,7 @@ namespace Solvanex.Export.Common.Tasks
       {
          // Only the first final status is kept, so a cancel after the deletion cannot override its
          // result.
-         if (this.progression.Status == ProgressionStatus.Finish
+         if (this.progression.Status == ProgressionStatus.Finished
              || this.progression.Status == ProgressionStatus.Error
              || this.progression.Status == ProgressionStatus.Cancelled)
          {

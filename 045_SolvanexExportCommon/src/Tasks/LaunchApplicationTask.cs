@@ -72,13 +72,13 @@ namespace Solvanex.Export.Common.Tasks
         public void Execute()
         {
             // A task canceled before it runs never starts the program.
-            if (this.progression.Status == ProgressionStatus.Canceling ||
-                this.progression.Status == ProgressionStatus.Canceled)
+            if (this.progression.Status == ProgressionStatus.Cancelling ||
+                this.progression.Status == ProgressionStatus.Cancelled)
             {
                 return;
             }
 
-            this.progression.Status = ProgressionStatus.Processing;
+            this.progression.Status = ProgressionStatus.Running;
 
             try
             {
@@ -88,7 +88,7 @@ namespace Solvanex.Export.Common.Tasks
             }
             catch (System.Exception error)
             {
-                this.FinishTask(ProgressionStatus.Failed, error: new LaunchApplicationException(this.applicationPath, error));
+                this.FinishTask(ProgressionStatus.Error, error: new LaunchApplicationException(this.applicationPath, error));
             }
         }
 
@@ -99,7 +99,7 @@ namespace Solvanex.Export.Common.Tasks
 
         public void Cancel()
         {
-            this.FinishTask(ProgressionStatus.Canceled);
+            this.FinishTask(ProgressionStatus.Cancelled);
         }
 
         private void LaunchApplication()
@@ -130,8 +130,8 @@ namespace Solvanex.Export.Common.Tasks
         private void FinishTask(ProgressionStatus status, System.Exception error = null)
         {
             if (this.progression.Status == ProgressionStatus.Finished ||
-                this.progression.Status == ProgressionStatus.Failed ||
-                this.progression.Status == ProgressionStatus.Canceled)
+                this.progression.Status == ProgressionStatus.Error ||
+                this.progression.Status == ProgressionStatus.Cancelled)
             {
                 return;
             }

@@ -75,7 +75,7 @@ namespace Solvanex.Export.Common.Tasks
             this.tasks.Where(t => t.Progression.Status == ProgressionStatus.Waiting).ToArray().ForEach(t => t.Cancel());
 
             //then cancel running tasks
-            this.tasks.Where(t => t.Progression.Status == ProgressionStatus.Processing).Reverse().ToArray().ForEach(t => t.Cancel());
+            this.tasks.Where(t => t.Progression.Status == ProgressionStatus.Running).Reverse().ToArray().ForEach(t => t.Cancel());
 
             // then cancel the others
             this.tasks.Where(t => t.Progression.Status != ProgressionStatus.Finished).ToArray().ForEach(t => t.Cancel());

@@ -94,7 +94,7 @@ namespace Solvanex.Export.Common.Tasks
 
          this.progression = new LandeZa.OpticsPro.DopCommon.Progression.Progression()
          {
-            Status = ProgressionStatus.Ready,
+            Status = ProgressionStatus.Waiting,
             Maximum = ProgressionWeight,
          };
       }
@@ -141,7 +141,7 @@ namespace Solvanex.Export.Common.Tasks
             this.photoUploadResult.UploadProgressChanged += this.OnUploadProgressChanged;
             this.photoUploadResult.Wait();
 
-            this.FinishTask(ProgressionStatus.Finish);
+            this.FinishTask(ProgressionStatus.Finished);
          }
          catch (System.Exception ex)
          {
@@ -200,7 +200,7 @@ namespace Solvanex.Export.Common.Tasks
             this.parentTask.WaitForCompletion();
             // A parent that ended with any status but Finish, or that carries an error, passes its
             // status and error on to this task.
-            if (this.parentTask.Progression.Status != ProgressionStatus.Finish || this.parentTask.Progression.Error != null)
+            if (this.parentTask.Progression.Status != ProgressionStatus.Finished || this.parentTask.Progression.Error != null)
             {
                this.FinishTask(this.parentTask.Progression.Status, this.parentTask.Progression.Error);
                return false;
@@ -221,7 +221,7 @@ namespace Solvanex.Export.Common.Tasks
       {
          // Only the first final status counts; a later cancel or error cannot overwrite a finished
          // task or signal twice.
-         if (this.progression.Status == ProgressionStatus.Finish
+         if (this.progression.Status == ProgressionStatus.Finished
              || this.progression.Status == ProgressionStatus.Error
              || this.progression.Status == ProgressionStatus.Cancelled)
          {

@@ -33,7 +33,7 @@ namespace Solvanex.Export.Common.Tasks
                 {
                     // Only a writing error counts as a save failure; every other image status
                     // reports a load failure.
-                    if (imageException.StatusCode == ImageStatusCode.WritingError)
+                    if (imageException.StatusCode == ImageStatusCode.SaveImageError)
                     {
                         return Properties.Resources.CouldNotSaveImage;
                     }

@@ -86,11 +86,11 @@ namespace Solvanex.Export.Common.Tasks
             {
                 if ((this.processingItem.ImageFormat.IsMultiFrame))
                 {
-                    this.Features |= ExportFeature.MultiFramePrime;
+                    this.Features |= ExportFeature.SuperRaw;
                 }
                 else
                 {
-                    this.Features |= ExportFeature.SingleFramePrime;
+                    this.Features |= ExportFeature.IsoUltra;
                 }
             }
 
@@ -108,15 +108,15 @@ namespace Solvanex.Export.Common.Tasks
 
         public void Execute()
         {
-            if (this.progression.Status == ProgressionStatus.Canceled ||
-                this.progression.Status == ProgressionStatus.Canceling)
+            if (this.progression.Status == ProgressionStatus.Cancelled ||
+                this.progression.Status == ProgressionStatus.Cancelling)
             {
                 return;
             }
 
             // Only queues the item at low priority and returns; completion is signaled by status
             // events, so callers wait with WaitForCompletion.
-            this.processingService.AddItemToQueue(this.processingItem, ProcessingServicePriority.Low);
+            this.processingService.AddItemToQueue(this.processingItem, ProcessingServicePriority.BelowNormal);
         }
 
         public bool WaitForCompletion(int millisecondsTimeout = -1)
@@ -128,7 +128,7 @@ namespace Solvanex.Export.Common.Tasks
         {
             // Marks the task canceled and releases waiters before asking the service to drop the
             // item; handlers are already detached, so any later status from the item is ignored.
-            this.FinishTask(ProgressionStatus.Canceled);
+            this.FinishTask(ProgressionStatus.Cancelled);
             this.processingService.RemoveItemFromQueueAsync(this.processingItem);
         }
 
@@ -183,11 +183,11 @@ namespace Solvanex.Export.Common.Tasks
             // Other statuses are ignored.
             switch (status)
             {
-                case ProcessingItemStatus.Processing:
-                    this.progression.Status = ProgressionStatus.Processing;
+                case ProcessingItemStatus.InProcess:
+                    this.progression.Status = ProgressionStatus.Running;
                     break;
 
-                case ProcessingItemStatus.Finished:
+                case ProcessingItemStatus.Processed:
                     this.FinishTask(ProgressionStatus.Finished);
                     break;
 
@@ -199,11 +199,11 @@ namespace Solvanex.Export.Common.Tasks
                         this.progression.Error = new ProcessingException(sender.Errors.First(), this.exportItem.Name, this.exportItem.SourcePath);
                     }
 
-                    this.FinishTask(ProgressionStatus.Failed);
+                    this.FinishTask(ProgressionStatus.Error);
                     break;
 
-                case ProcessingItemStatus.Canceled:
-                    this.FinishTask(ProgressionStatus.Canceled);
+                case ProcessingItemStatus.Cancelled:
+                    this.FinishTask(ProgressionStatus.Cancelled);
                     break;
             }
         }

@@ -4,6 +4,8 @@ using LandeZa.OpticsPro.Interfaces.Progression;
 
 namespace Solvanex.Export.Common.Upload
 {
+	using Exception = System.Exception;
+
 	/// <summary>
 	/// Handles the progression of an upload of many photos.
 	/// </summary>

@@ -16,10 +16,10 @@ namespace Solvanex.Export.ViewModels
     using Solvanex.Export.Interfaces.Job;
     using Solvanex.Export.Interfaces.Tasks;
     using Solvanex.Export.Properties;
-    using Solvanex.Export.Resources;
     using Solvanex.Export.Views;
     using Solvanex.Mvvm.Commands;
     using Solvanex.Mvvm.DialogBox;
+    using PelveNex.UI;
 
     using LandeZa.OpticsPro.Interfaces;
     using LandeZa.OpticsPro.Interfaces.Progression;
@@ -55,12 +55,12 @@ namespace Solvanex.Export.ViewModels
                         x => x.Progression.Status == ProgressionStatus.Error || x.Progression.Error != null,
                         ExportStatusIcon.Error
                         },
-                    { x => x.Progression.Status == ProgressionStatus.Cancelled || x.Progression.Status == ProgressionStatus.CancelledWithError, ExportStatusIcon.Cancelled },
+                    { x => x.Progression.Status == ProgressionStatus.Cancelled || x.Progression.Status == ProgressionStatus.Cancelled, ExportStatusIcon.Cancelled },
                     {
                         x => x.Progression.Status == ProgressionStatus.Running || x.IsExecuting,
                         ExportStatusIcon.Exporting
                         },
-                    { x => x.Progression.Status == ProgressionStatus.Success, ExportStatusIcon.Finished },
+                    { x => x.Progression.Status == ProgressionStatus.Finished, ExportStatusIcon.Finished },
                     { x => x.Progression.Status == ProgressionStatus.Waiting, ExportStatusIcon.Waiting },
                     { x => x.Progression.Status == ProgressionStatus.Undefined, ExportStatusIcon.Waiting },
                 };
@@ -165,11 +165,11 @@ namespace Solvanex.Export.ViewModels
         public bool HasIsoUltraFeature
             =>
                 (!this.HasSuperRawFeature
-                 && this.exportJob.Features.HasFlag(ExportFeature.IsoUltraRaw) == true);
+                 && this.exportJob.Features.HasFlag(ExportFeature.IsoUltra) == true);
 
         public bool HasSuperRawFeature
             =>
-                this.exportJob.Features.HasFlag(ExportFeature.SuperRawOriginal) == true;
+                this.exportJob.Features.HasFlag(ExportFeature.SuperRaw) == true;
 
         public ObservableCollection<IExportErrorViewModel> ExportErrors => this.exportErrors;
 

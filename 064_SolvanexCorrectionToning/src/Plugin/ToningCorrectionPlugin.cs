@@ -14,6 +14,7 @@ namespace Solvanex.Correction.Toning.Plugin
     using LandeZaActivation;
 
     using LandeZa.OpticsPro.Activation.Restrictions;
+    using ColorModeStyleRestriction = LandeZa.OpticsPro.Activation.Restrictions.ColorModeStyleRestriction;
     using LandeZa.OpticsPro.Interfaces;
 
     using PelveNex;
@@ -119,7 +120,7 @@ namespace Solvanex.Correction.Toning.Plugin
         {
             get
             {
-                return CorrectionType.Toning;
+                return CorrectionType.FilmPack;
             }
         }
 

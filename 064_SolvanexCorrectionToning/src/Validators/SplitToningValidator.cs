@@ -8,7 +8,7 @@ using Solvanex.Correction.Toning.Feature;
 
 namespace Solvanex.Correction.Toning.Validators
 {
-    [ExportModule(typeof(ISharedModule))]
+    [ExportInModule(typeof(ICorrectionSettingsValidator), typeof(ISharedModule))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     [MultiplyInherit(MultiplyInheritTypes.ExportOnly)]
     public class SplitToningValidator : ICorrectionSettingsValidator
@@ -30,7 +30,7 @@ namespace Solvanex.Correction.Toning.Validators
         /// </summary>
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Import | ValidatorCompatibility.Auto; }
+            get { return ValidatorCompatibility.WhenLoadingItem | ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenApplyingInitialPreset; }
         }
 
         public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)

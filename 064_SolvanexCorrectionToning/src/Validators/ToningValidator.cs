@@ -11,6 +11,7 @@ namespace Solvanex.Correction.Toning.Validators
 
     using LandeZa.OpticsPro.Activation.Interfaces;
     using LandeZa.OpticsPro.Activation.Restrictions;
+    using ColorModeStyleRestriction = LandeZa.OpticsPro.Activation.Restrictions.ColorModeStyleRestriction;
     using PelveNex;
     using PelveNex.Reactive;
 
@@ -66,7 +67,7 @@ namespace Solvanex.Correction.Toning.Validators
         {
             get
             {
-                return ValidatorCompatibility.ModelCorrection;
+                return ValidatorCompatibility.All;
             }
         }
 

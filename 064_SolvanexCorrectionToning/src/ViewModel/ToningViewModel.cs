@@ -11,8 +11,6 @@ using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Constraints;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Interfaces;
-using PelveNex.Common.Interfaces;
-using PelveNex.CorrectionEngine.Settings.Interfaces.Constraints;
 using PelveNex.LocalizationHelpers;
 using PelveNex.DataBinding.Extensions;
 using System.Windows.Media.Imaging;
@@ -84,10 +82,10 @@ namespace Solvanex.Correction.Toning.ViewModel
 
         public override Boolean Active
         {
-            get { return Controller.GetValueOrDefault(c => c.Active); }
+            get { return Controller.GetValueOrDefault<IToningCorrection, Boolean>(c => c.Active); }
             set
             {
-                Controller.SetValue(c => c.Active, value);
+                Controller.SetValue<IToningCorrection>(c => c.Active, value);
                 SetAllPresetParameters();
             }
         }
@@ -98,11 +96,11 @@ namespace Solvanex.Correction.Toning.ViewModel
             {
                 // Without a split-toning license a stored Split mode is shown as Single; the
                 // stored value is left unchanged until a single-toning setter writes.
-                return emulateSingleToning() ? ToningMode.Single : Controller.GetValueOrDefault(c => c.ToningMode);
+                return emulateSingleToning() ? ToningMode.Single : Controller.GetValueOrDefault<IToningCorrection, ToningMode>(c => c.ToningMode);
             }
             set
             {
-                Controller.SetValue(c => c.ToningMode, value);
+                Controller.SetValue<IToningCorrection>(c => c.ToningMode, value);
             }
         }
 
@@ -115,7 +113,7 @@ namespace Solvanex.Correction.Toning.ViewModel
 
         public ToningStyleViewModel Toning
         {
-            get { return GetSingleToningStyleViewModel(Controller.GetValueOrDefault(c => c.Toning)); }
+            get { return GetSingleToningStyleViewModel(Controller.GetValueOrDefault<IToningCorrection, ColorToning>(c => c.Toning)); }
             set
             {
                 // Editing a single-toning value while Split is only emulated makes the stored mode
@@ -123,18 +121,18 @@ namespace Solvanex.Correction.Toning.ViewModel
                 resetToSingleToningIfNeeded();
                 // Sepia is shown as SepiaFp when the toning feature is activated; this converts it
                 // back to the stored value.
-                Controller.SetValue(c => c.Toning, ConvertLocalizedToColorModeStyle(value.Toning));
+                Controller.SetValue<IToningCorrection>(c => c.Toning, ConvertLocalizedToColorModeStyle(value.Toning));
                 SetAllPresetParameters();
             }
         }
 
         public Single ToningIntensity
         {
-            get { return Controller.GetValueOrDefault(c => c.ToningIntensity); }
+            get { return Controller.GetValueOrDefault<IToningCorrection, Single>(c => c.ToningIntensity); }
             set
             {
                 resetToSingleToningIfNeeded();
-                Controller.SetValue(c => c.ToningIntensity, value);
+                Controller.SetValue<IToningCorrection>(c => c.ToningIntensity, value);
                 SetAllPresetParameters();
             }
         }
@@ -154,20 +152,20 @@ namespace Solvanex.Correction.Toning.ViewModel
 
         public ToningStyleViewModel HighToning
         {
-            get { return GetSplitToningStyleViewModel(Controller.GetValueOrDefault(c => c.HighlightToning)); }
+            get { return GetSplitToningStyleViewModel(Controller.GetValueOrDefault<IToningCorrection, ColorToning>(c => c.HighlightToning)); }
             set
             {
-                Controller.SetValue(c => c.HighlightToning, ConvertLocalizedToColorModeStyle(value.Toning));
+                Controller.SetValue<IToningCorrection>(c => c.HighlightToning, ConvertLocalizedToColorModeStyle(value.Toning));
                 SetAllPresetParameters();
             }
         }
 
         public Single HighToningIntensity
         {
-            get { return Controller.GetValueOrDefault(c => c.HighlightToningIntensity); }
+            get { return Controller.GetValueOrDefault<IToningCorrection, Single>(c => c.HighlightToningIntensity); }
             set
             {
-                Controller.SetValue(c => c.HighlightToningIntensity, value);
+                Controller.SetValue<IToningCorrection>(c => c.HighlightToningIntensity, value);
                 SetAllPresetParameters();
             }
         }
@@ -180,10 +178,10 @@ namespace Solvanex.Correction.Toning.ViewModel
 
         public Single HighlighsLowlightsSeparation
         {
-            get { return Controller.GetValueOrDefault(c => c.HighlighsLowlightsSeparation); }
+            get { return Controller.GetValueOrDefault<IToningCorrection, Single>(c => c.HighlighsLowlightsSeparation); }
             set
             {
-                Controller.SetValue(c => c.HighlighsLowlightsSeparation, value);
+                Controller.SetValue<IToningCorrection>(c => c.HighlighsLowlightsSeparation, value);
                 SetAllPresetParameters();
             }
         }
@@ -198,20 +196,20 @@ namespace Solvanex.Correction.Toning.ViewModel
 
         public ToningStyleViewModel LowToning
         {
-            get { return GetSplitToningStyleViewModel(Controller.GetValueOrDefault(c => c.LowlightToning)); }
+            get { return GetSplitToningStyleViewModel(Controller.GetValueOrDefault<IToningCorrection, ColorToning>(c => c.LowlightToning)); }
             set
             {
-                Controller.SetValue(c => c.LowlightToning, ConvertLocalizedToColorModeStyle(value.Toning));
+                Controller.SetValue<IToningCorrection>(c => c.LowlightToning, ConvertLocalizedToColorModeStyle(value.Toning));
                 SetAllPresetParameters();
             }
         }
 
         public Single LowToningIntensity
         {
-            get { return Controller.GetValueOrDefault(c => c.LowlightToningIntensity); }
+            get { return Controller.GetValueOrDefault<IToningCorrection, Single>(c => c.LowlightToningIntensity); }
             set
             {
-                Controller.SetValue(c => c.LowlightToningIntensity, value);
+                Controller.SetValue<IToningCorrection>(c => c.LowlightToningIntensity, value);
                 SetAllPresetParameters();
             }
         }
@@ -291,7 +289,7 @@ namespace Solvanex.Correction.Toning.ViewModel
             if (IsSplitToningAvailable)
                 return false;
 
-            return Controller.GetValueOrDefault(c => c.ToningMode) == ToningMode.Split;
+            return Controller.GetValueOrDefault<IToningCorrection, ToningMode>(c => c.ToningMode) == ToningMode.Split;
         }
 
         /// <summary>
@@ -311,10 +309,10 @@ namespace Solvanex.Correction.Toning.ViewModel
 
         void initMinMaxDefault()
         {
-            InitMinMaxDefaultValue<IToningCorrection, Single>(x => x.ToningIntensity, () => MinToningIntensity, () => MaxToningIntensity, () => DefaultToningIntensity);
-            InitMinMaxDefaultValue<IToningCorrection, Single>(x => x.HighlighsLowlightsSeparation, () => MinHighlighsLowlightsSeparation, () => MaxHighlighsLowlightsSeparation, () => DefaultHighlighsLowlightsSeparation);
-            InitMinMaxDefaultValue<IToningCorrection, Single>(x => x.HighlightToningIntensity, () => MinHighToningIntensity, () => MaxHighToningIntensity, () => DefaultHighToningIntensity);
-            InitMinMaxDefaultValue<IToningCorrection, Single>(x => x.LowlightToningIntensity, () => MinLowToningIntensity, () => MaxLowToningIntensity, () => DefaultLowToningIntensity);
+            InitMinMaxDefaultValue<Single>(x => x.ToningIntensity, () => MinToningIntensity, () => MaxToningIntensity, () => DefaultToningIntensity);
+            InitMinMaxDefaultValue<Single>(x => x.HighlighsLowlightsSeparation, () => MinHighlighsLowlightsSeparation, () => MaxHighlighsLowlightsSeparation, () => DefaultHighlighsLowlightsSeparation);
+            InitMinMaxDefaultValue<Single>(x => x.HighlightToningIntensity, () => MinHighToningIntensity, () => MaxHighToningIntensity, () => DefaultHighToningIntensity);
+            InitMinMaxDefaultValue<Single>(x => x.LowlightToningIntensity, () => MinLowToningIntensity, () => MaxLowToningIntensity, () => DefaultLowToningIntensity);
         }
 
         /// <summary>
@@ -395,17 +393,17 @@ namespace Solvanex.Correction.Toning.ViewModel
             {
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.Active, Active);
-                    Controller.SetValue(c => c.ToningMode, ToningMode);
+                    Controller.SetValue<IToningCorrection>(c => c.Active, Active);
+                    Controller.SetValue<IToningCorrection>(c => c.ToningMode, ToningMode);
                     // Throws NullReferenceException if the stored style is not in the allowed
                     // list, since the getters then return null.
-                    Controller.SetValue(c => c.Toning, ConvertLocalizedToColorModeStyle(Toning.Toning));
-                    Controller.SetValue(c => c.ToningIntensity, ToningIntensity);
-                    Controller.SetValue(c => c.HighlightToning, ConvertLocalizedToColorModeStyle(HighToning.Toning));
-                    Controller.SetValue(c => c.HighlightToningIntensity, HighToningIntensity);
-                    Controller.SetValue(c => c.HighlighsLowlightsSeparation, HighlighsLowlightsSeparation);
-                    Controller.SetValue(c => c.LowlightToning, ConvertLocalizedToColorModeStyle(LowToning.Toning));
-                    Controller.SetValue(c => c.LowlightToningIntensity, LowToningIntensity);
+                    Controller.SetValue<IToningCorrection>(c => c.Toning, ConvertLocalizedToColorModeStyle(Toning.Toning));
+                    Controller.SetValue<IToningCorrection>(c => c.ToningIntensity, ToningIntensity);
+                    Controller.SetValue<IToningCorrection>(c => c.HighlightToning, ConvertLocalizedToColorModeStyle(HighToning.Toning));
+                    Controller.SetValue<IToningCorrection>(c => c.HighlightToningIntensity, HighToningIntensity);
+                    Controller.SetValue<IToningCorrection>(c => c.HighlighsLowlightsSeparation, HighlighsLowlightsSeparation);
+                    Controller.SetValue<IToningCorrection>(c => c.LowlightToning, ConvertLocalizedToColorModeStyle(LowToning.Toning));
+                    Controller.SetValue<IToningCorrection>(c => c.LowlightToningIntensity, LowToningIntensity);
                 }
             }
         }

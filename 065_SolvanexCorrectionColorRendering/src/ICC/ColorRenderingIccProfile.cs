@@ -9,7 +9,6 @@ using Solvanex.Correction.ICC.IccProfiles;
 
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using LandeZaDataModelsONET;
 
 namespace Solvanex.Correction.ColorRendering.ICC
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Xml.Serialization;
 
-using LandeZaDataModelsONET ;
 using Solvanex.Correction.ColorRendering.Properties;
 using Solvanex.Correction.ICC.IccProfiles;
 

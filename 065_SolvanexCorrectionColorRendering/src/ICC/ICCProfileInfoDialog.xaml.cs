@@ -1,10 +1,9 @@
 using System.Windows;
-using LandeZaDataModelsONET;
 using Solvanex.UI.Controls;
 
 namespace Solvanex.Correction.ColorRendering.ICC
 {
-    public partial class ICCProfileInfoDialog : SolvanexWindow
+    public partial class ICCProfileInfoDialog : DopWindow
     {
         public IccProfileReference ICCProfile
 		{

@@ -12,6 +12,7 @@ namespace Solvanex.Correction.ColorRendering.Plugin
     using PelveNex.Interfaces;
 
     using LandeZaActivation;
+    using ColorRenderingRestriction = LandeZa.OpticsPro.Activation.Restrictions.ColorRenderingRestriction;
 
     using Solvanex.Correction.Common.Plugin;
     using Solvanex.Correction.Common.ViewModel;
@@ -164,7 +165,7 @@ namespace Solvanex.Correction.ColorRendering.Plugin
         {
             get
             {
-                return CorrectionType.ColorRendering;
+                return CorrectionType.Color;
             }
         }
 

@@ -20,13 +20,13 @@ namespace Solvanex.Correction.ColorRendering.Validators
 		{
 			get
 			{
-				return ValidatorCompatibility.Activation | ValidatorCompatibility.Loading;
+				return ValidatorCompatibility.All;
 			}
 		}
 
-        public void ValidateSettings(CorrectionsParameters correctionsParameters, object data)
+        public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
         {
-            CorrectionParameter correctionParameter = correctionsParameters.GetCorrectionParameter<IColorRenderingCorrection>(c => c.ColorRenderingType);
+            ICorrectionParameter correctionParameter = correctionsParameters.GetCorrectionParameter<IColorRenderingCorrection>(c => c.ColorRenderingType);
             // Settings without a color rendering value are left as they are.
             if (!correctionParameter.HasValue)
             {

@@ -12,6 +12,7 @@ namespace Solvanex.Correction.ColorRendering.Validators
     using PelveNex.CorrectionEngine.Settings.Attributes;
     using PelveNex.CorrectionEngine.Settings.Interfaces;
     using LandeZaActivation;
+    using ColorRenderingRestriction = LandeZa.OpticsPro.Activation.Restrictions.ColorRenderingRestriction;
 
     /// <summary>
     /// Class to verify whether Restricted Color Renderings are anymore black listed
@@ -61,7 +62,7 @@ namespace Solvanex.Correction.ColorRendering.Validators
             get
             {
                 // Album only; RestrictedColorRenderingsValidator covers files as well.
-                return ValidatorCompatibility.Album;
+                return ValidatorCompatibility.All;
             }
         }
 

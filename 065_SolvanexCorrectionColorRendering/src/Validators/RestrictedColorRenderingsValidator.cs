@@ -9,6 +9,7 @@ namespace Solvanex.Correction.ColorRendering.Validators
     using PelveNex.CorrectionEngine.Settings.Attributes;
     using PelveNex.CorrectionEngine.Settings.Interfaces;
     using LandeZaActivation;
+    using ColorRenderingRestriction = LandeZa.OpticsPro.Activation.Restrictions.ColorRenderingRestriction;
 
     /// <summary>
     /// Class to verify whether Restricted Color Renderings are anymore black listed
@@ -60,7 +61,7 @@ namespace Solvanex.Correction.ColorRendering.Validators
             get
             {
                 // Runs on both single files and albums, while RGBValidator runs on albums only.
-                return ValidatorCompatibility.File | ValidatorCompatibility.Album;
+                return ValidatorCompatibility.All;
             }
         }
 

@@ -11,7 +11,6 @@ namespace Solvanex.Correction.ColorRendering.ViewModel
 
     using LandeZa.OpticsPro.Interfaces;
     using LandeZa.OpticsPro.Interfaces.MainWindow;
-    using LandeZa.OpticsPro.Interfaces.MainWindow.Windows;
     using LandeZa.OpticsPro.Interfaces.Preview;
 
     using Solvanex.Correction.Common.ViewModel;
@@ -533,8 +532,7 @@ namespace Solvanex.Correction.ColorRendering.ViewModel
             // The source counts as RGB only when both PreBayer and Demosaic are set in its state;
             // any other combination falls back to the raw table, which also offers camera body and
             // ICC categories.
-            var dictionaryIsRgb = (Controller.SourceItemState & TransformState.PreBayer) == TransformState.PreBayer &&
-                    (Controller.SourceItemState & TransformState.Demosaic) == TransformState.Demosaic;
+            var dictionaryIsRgb = (Controller.SourceItemState & SourceItemState.SourceItemRgb) == SourceItemState.SourceItemRgb;
 
             // Every getter that reads categoriesDictionary depends on this assignment, so a
             // binding that is read before the controller is initialized would meet a null
@@ -641,7 +639,7 @@ namespace Solvanex.Correction.ColorRendering.ViewModel
         {
             // Feedback is only taken from the controller, and only while the correction is active
             // and outside preset edition.
-            if (source != UpdateSource.Controller || !this.Active || this.IsPresetEdition)
+            if (source != UpdateSource.Prepare || !this.Active || this.IsPresetEdition)
             {
                 return;
             }

@@ -53,7 +53,7 @@ namespace Solvanex.Correction.ChannelMixer.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.ChannelMixer; }
+            get { return CorrectionType.FilmPack; }
         }
 
         public override string DisplayName

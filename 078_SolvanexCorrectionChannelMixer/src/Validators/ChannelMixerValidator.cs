@@ -27,7 +27,7 @@ namespace Solvanex.Correction.ChannelMixer.Validators
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.EditSettings | ValidatorCompatibility.LandeZaFilmPack; }
+            get { return ValidatorCompatibility.WhenApplyingPreset; }
         }
 
         public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)

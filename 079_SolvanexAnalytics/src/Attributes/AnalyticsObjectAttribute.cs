@@ -18,6 +18,21 @@ namespace Solvanex.Analytics.Attributes
         private readonly IDictionary<string, object> analyticsDataHolder = new Dictionary<string, object>();
         private readonly IDictionary<string, Func<object>> analyticsDynamicDataHolder = new Dictionary<string, Func<object>>();
 
+        public AnalyticsObjectAttribute()
+        {
+        }
+
+        /// <summary>
+        /// The prefix names the object in the analytics, e.g. [AnalyticsObject("Lr")] on the
+        /// Lightroom plug-in.
+        /// </summary>
+        public AnalyticsObjectAttribute(string prefix)
+        {
+            this.Prefix = prefix;
+        }
+
+        public string Prefix { get; set; }
+
         public override object CreateInstance(AdviceArgs adviceArgs)
         {
             // A fresh aspect per target instance keeps payload dictionaries from being shared

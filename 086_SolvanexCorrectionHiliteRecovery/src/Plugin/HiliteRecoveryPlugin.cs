@@ -41,8 +41,13 @@ namespace Solvanex.Correction.HiliteRecovery.Plugin
         {
             get
             {
-                return CorrectionType.Dynamic;
+                return CorrectionType.Light;
             }
+        }
+
+        protected override HiliteRecoveryViewModel GenerateViewModel()
+        {
+            return new HiliteRecoveryViewModel();
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Solvanex.Correction.HiliteRecovery.Validator
         {
             get
             {
-                return ValidatorCompatibility.Dynamic;
+                return ValidatorCompatibility.All;
             }
         }
 
@@ -25,7 +25,7 @@ namespace Solvanex.Correction.HiliteRecovery.Validator
         /// </summary>
         /// <param name="correctionsParameters">Correction parameters</param>
         /// <param name="data">Data (should be an IDopItem)</param>
-        public void ValidateSettings(CorrectionsParameters correctionsParameters, object data)
+        public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
         {
             // Any other kind of data is left untouched.
             IDopItem dopItem = data as IDopItem;
@@ -45,7 +45,7 @@ namespace Solvanex.Correction.HiliteRecovery.Validator
 
             if (!dopMetadataHolder.Metadata.IsRaw)
             {
-                CorrectionParameter correctionParameter = correctionsParameters.GetCorrectionParameter<IHiliteRecoveryCorrection>(c => c.Mode);
+                ICorrectionParameter correctionParameter = correctionsParameters.GetCorrectionParameter<IHiliteRecoveryCorrection>(c => c.Mode);
 
                 // Only a mode that is already set is reset to None; an unset mode keeps its
                 // default, which is None anyway.

@@ -80,7 +80,7 @@ namespace Solvanex.Correction.HiliteRecovery.ViewModel
                 // rendering has produced it; before that it falls back to the stored bias.
                 if (this.IsGlobalAuto && this.Controller.HasFeedbackValue<IHiliteRecoveryCorrection>(c => c.ExposureBiasOutput))
                 {
-                    return (float)this.Controller.GetFeedbackValue<IHiliteRecoveryCorrection>(c => c.ExposureBiasOutput);
+                    return this.Controller.TryGetFeedbackValue<IHiliteRecoveryCorrection>(c => c.ExposureBiasOutput, out var exposureBiasOutput) ? (float)exposureBiasOutput : this.Controller.GetValueOrDefault<IHiliteRecoveryCorrection, float>(c => c.ExposureBias);
                 }
                 else
                 {
@@ -228,7 +228,7 @@ namespace Solvanex.Correction.HiliteRecovery.ViewModel
         {
             // Only rendering results matter; inactive corrections and preset editing have no
             // computed bias to show.
-            if (source != UpdateSource.UpdateSourceRendering || !this.Active || this.IsPresetEdition)
+            if (source != UpdateSource.Process || !this.Active || this.IsPresetEdition)
             {
                 return;
             }
@@ -284,7 +284,7 @@ namespace Solvanex.Correction.HiliteRecovery.ViewModel
         {
             // Preset editing has no single image, so the mode stays editable there; otherwise only
             // a source flagged RAW unlocks it.
-            this.CanChangeHiliteRecoveryMode = this.IsPresetEdition || (this.Controller.SourceItemState & SourceItemState.RAW) == SourceItemState.RAW;
+            this.CanChangeHiliteRecoveryMode = this.IsPresetEdition || (this.Controller.SourceItemState & SourceItemState.SourceItemRaw) == SourceItemState.SourceItemRaw;
             if (!this.CanChangeHiliteRecoveryMode)
             {
                 // Written while already locked, so the Mode setter ignores it; the stored mode is

@@ -46,7 +46,12 @@ namespace Solvanex.Correction.ColorMode.Plugin
         /// </summary>
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.ColorMode; }
+            get { return CorrectionType.Color; }
+        }
+
+        protected override ColorModeViewModel GenerateViewModel()
+        {
+            return new ColorModeViewModel();
         }
 
         #endregion

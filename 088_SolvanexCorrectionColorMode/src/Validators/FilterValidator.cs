@@ -17,10 +17,10 @@ namespace Solvanex.Correction.ColorMode.Validators
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.CONSTRUCTION | ValidatorCompatibility.SET_SETTINGS_CORE | ValidatorCompatibility.SET_SETTINGS_API; }
+            get { return ValidatorCompatibility.All; }
         }
 
-        public void ValidateSettings(CorrectionsParameters correctionsParameters, object data)
+        public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
         {
             var correctionParameter = correctionsParameters.GetCorrectionParameter<IColorModeCorrection>(c=>c.Filter);
             // A parameter without a value is left alone.

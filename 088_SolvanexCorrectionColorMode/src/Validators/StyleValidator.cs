@@ -17,10 +17,10 @@ namespace Solvanex.Correction.ColorMode.Validators
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.CONSTRUCTION | ValidatorCompatibility.SET_SETTINGS_CORE; }
+            get { return ValidatorCompatibility.WhenLoadingItem | ValidatorCompatibility.WhenApplyingInitialPreset | ValidatorCompatibility.WhenApplyingPreset; }
         }
 
-        public void ValidateSettings(CorrectionsParameters correctionsParameters, object data)
+        public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
         {
             var correctionParameter = correctionsParameters.GetCorrectionParameter<IColorModeCorrection>(c => c.Style);
             // A parameter without a value is left alone.

@@ -3,7 +3,7 @@
 
 namespace System.Windows.Media.Imaging
 {
-    public abstract class BitmapSource
+    public abstract class BitmapSource : ImageSource
     {
     }
 }

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The palette's view model, correction, feature and plug-in are internal; the tests reach them.
+[assembly: InternalsVisibleTo("Solvanex.Correction.ChannelMixer.Tests")]
