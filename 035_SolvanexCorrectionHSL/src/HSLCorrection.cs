@@ -9,7 +9,7 @@ namespace Solvanex.Correction.HSL
     /// saturation and luminance triplet for each of the six colour ranges.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class HSLCorrection : IHSLCorrection
+    internal class HSLCorrection : IHSLCorrection, ICorrectionDescriptor<IHSLCorrection>
     {
         /// <summary>
         /// Whether the HSL correction is applied at all; the slider values below are kept either

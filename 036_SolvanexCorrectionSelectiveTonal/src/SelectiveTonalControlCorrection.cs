@@ -10,7 +10,7 @@ namespace Solvanex.Correction.SelectiveTonalControl
     /// palettes see the same values.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class SelectiveTonalControlCorrection : ISelectiveTonalControlCorrection
+    internal class SelectiveTonalControlCorrection : ISelectiveTonalControlCorrection, PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionDescriptor<ISelectiveTonalControlCorrection>
     {
         public bool Active { get; set; }
         public float HighLights { get; set; }

@@ -1,11 +1,8 @@
 using System.ComponentModel.Composition;
 using PostSharp.Patterns.Model;
 using PelveNex.CorrectionEngine.Settings.Attributes;
-using PelveNex.CorrectionEngine.Settings.Constants.Default;
-using PelveNex.CorrectionEngine.Settings.Constants.ValueRange;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
-using PelveNex.CorrectionEngine.Settings.Helpers;
 
 namespace Solvanex.Correction.Contrast
 {
@@ -16,13 +13,12 @@ namespace Solvanex.Correction.Contrast
     [NotifyPropertyChanged]
     [Export(typeof(IFpContrastCorrection))]
     [Export(typeof(IBaseCorrection))]
-    [Export(typeof(ICorrectionDescriptor))]
     [Export(typeof(ICorrectionDescriptor<IFpContrastCorrection>))]
     [Export(typeof(ISharedModule))]
     [Export(typeof(IModuleBase))]
     [Export(typeof(IExtension))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class FpContrastCorrection : IFpContrastCorrection
+    internal class FpContrastCorrection : IFpContrastCorrection, ICorrectionDescriptor<IFpContrastCorrection>
     {
         /// <summary>
         /// Forced to false on import by FpContrastValidator when the feature is not activated.

@@ -10,7 +10,7 @@ namespace Solvanex.Correction.Contrast
     /// Settings for the basic contrast group, each mapped to a stored key, with defaults and
     /// allowed ranges taken from the attributes.
     /// </summary>
-    public interface IDopContrastCorrection : IBaseCorrection
+    public interface ISolvanexContrastCorrection : IBaseCorrection
     {
         /// <summary>
         /// Activation flag for Feature

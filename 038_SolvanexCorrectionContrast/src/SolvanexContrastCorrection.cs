@@ -1,11 +1,8 @@
 using System.ComponentModel.Composition;
 using PostSharp.Patterns.Model;
 using PelveNex.CorrectionEngine.Settings.Attributes;
-using PelveNex.CorrectionEngine.Settings.Constants.Default;
-using PelveNex.CorrectionEngine.Settings.Constants.ValueRange;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
-using PelveNex.CorrectionEngine.Settings.Helpers;
 
 namespace Solvanex.Correction.Contrast
 {
@@ -16,13 +13,12 @@ namespace Solvanex.Correction.Contrast
     [NotifyPropertyChanged]
     [Export(typeof(ISolvanexContrastCorrection))]
     [Export(typeof(IBaseCorrection))]
-    [Export(typeof(ICorrectionDescriptor))]
     [Export(typeof(ICorrectionDescriptor<ISolvanexContrastCorrection>))]
     [Export(typeof(ISharedModule))]
     [Export(typeof(IModuleBase))]
     [Export(typeof(IExtension))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class SolvanexContrastCorrection : ISolvanexContrastCorrection
+    internal class SolvanexContrastCorrection : ISolvanexContrastCorrection, ICorrectionDescriptor<ISolvanexContrastCorrection>
     {
         public bool Active { get; set; }
 

@@ -1,9 +1,10 @@
 using System.ComponentModel.Composition;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
 
 namespace Solvanex.Correction.Exif
 {
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class ExifCorrection : IExifCorrection
+    public class ExifCorrection : IExifCorrection, ICorrectionDescriptor<IExifCorrection>
     {
         public bool Active { get; set; }
 

@@ -10,7 +10,7 @@ namespace Solvanex.Correction.ToneCurve
     using PelveNex.Extensibility;
 
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class ToneCurveCorrection : IToneCurveCorrection
+    internal class ToneCurveCorrection : IToneCurveCorrection, ICorrectionDescriptor<IToneCurveCorrection>
     {
         public bool Active { get; set; }
 

@@ -50,7 +50,7 @@ namespace Solvanex.Correction.Noise
             this.internalFilter = this.filterFactory();
             // The removal method is always overridden: Prime when enablePrime is true, otherwise
             // Standard.
-            internalFilter.SetOverride("NoiseRemovalMethod", AppKitEnumAttribute.GetValue(enablePrime ? NoiseRemovalMethod.Prime : NoiseRemovalMethod.Standard));
+            internalFilter.SetOverride("NoiseRemovalMethod", AppKitEnumAttribute.GetValue(enablePrime ? NoiseRemovalMethod.Prime : NoiseRemovalMethod.High));
             // TNR and EIS overrides are set only when enabled; when false the keys are left unset
             // rather than forced off.
             if (enableTNR)

@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
 
 namespace Solvanex.Correction.Noise
 {
@@ -7,7 +8,7 @@ namespace Solvanex.Correction.Noise
     /// consumers.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class EISCorrection : IEISCorrection
+    public class EISCorrection : IEISCorrection, ICorrectionDescriptor<IEISCorrection>
     {
         public bool Active { get; set; }
     }

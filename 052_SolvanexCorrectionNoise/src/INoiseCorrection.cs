@@ -134,5 +134,13 @@ namespace Solvanex.Correction.Noise
         [AppKitDefaultValue(NoiseRemovalMethod.High)]
         [TypeConverter(typeof(AppKitEnumConverter))]
         NoiseRemovalMethod NoiseRemovalMethod { get; set; }
+
+        /// <summary>
+        /// Gets/sets if the noise reduction is previewed at low scales (the raw preview flag that
+        /// NoiseCorrectionValidator copies from the user's preference).
+        /// </summary>
+        [AppKitKey("NoisePreviewRawEnable")]
+        [AppKitDefaultValue(false)]
+        bool NoisePreviewRawEnable { get; set; }
     }
 }

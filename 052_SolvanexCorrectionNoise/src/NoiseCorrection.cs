@@ -1,11 +1,12 @@
 using System.ComponentModel.Composition;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
 namespace Solvanex.Correction.Noise
 {
     /// <summary>
     /// Shared part: all importers read and write the same settings instance.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class NoiseCorrection : INoiseCorrection
+    internal class NoiseCorrection : INoiseCorrection, ICorrectionDescriptor<INoiseCorrection>
     {
         public bool Active { get; set; }
 
@@ -41,5 +42,7 @@ namespace Solvanex.Correction.Noise
         public float DeadPixelIntensity { get; set; }
 
         public float DeadPixelIntensityOutput { get; set; }
+
+        public bool NoisePreviewRawEnable { get; set; }
     }
 }

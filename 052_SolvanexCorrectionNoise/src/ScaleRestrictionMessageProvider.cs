@@ -2,10 +2,7 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using Solvanex.Correction.Common;
 using Solvanex.Correction.Noise.Properties;
-using LandeZa.Interface.ColorRendering;
-using LandeZaFramework;
-using LandeZaFramework.CorrectionPipeline;
-using LandeZaFramework.MessageBus;
+using LandeZa.OpticsPro.Interfaces;
 
 namespace Solvanex.Correction.Noise
 {
@@ -40,7 +37,7 @@ namespace Solvanex.Correction.Noise
             // A missing controller or an item without the Active flag yields no message, so the
             // preview scale is only checked for an active source item; other state flags are
             // masked off.
-            if (CurrentController != null && (CurrentController.SourceItemState & ItemState.Active) == ItemState.Active)
+            if (CurrentController != null && (CurrentController.SourceItemState & SourceItemState.HasSourceItem) == SourceItemState.HasSourceItem)
             {
                 // Restricted on rendering scale > 0
                 if (scale > 0)

@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
 
 namespace Solvanex.Correction.Noise
 {
@@ -6,7 +7,7 @@ namespace Solvanex.Correction.Noise
     /// Shared part: one Active flag for all importers.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TNRCorrection : ITNRCorrection
+    public class TNRCorrection : ITNRCorrection, ICorrectionDescriptor<ITNRCorrection>
     {
         public bool Active { get; set; }
     }

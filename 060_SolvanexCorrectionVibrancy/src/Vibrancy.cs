@@ -43,7 +43,7 @@ namespace Solvanex.Correction.Vibrancy
     /// The module used to simplify code
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class VibrancyCorrection : IVibrancyCorrection
+    internal class VibrancyCorrection : IVibrancyCorrection, ICorrectionDescriptor<IVibrancyCorrection>
     {
         #region Interface implementation
         /// <summary>

@@ -3,7 +3,6 @@ namespace Solvanex.Correction.WhiteBalance
     using System.ComponentModel;
     using Common.Analytics;
     using Common.Plugin;
-    using PelveNex.CorrectionEngine.AppKit.Conditions;
     using PelveNex.CorrectionEngine.Color;
     using PelveNex.CorrectionEngine.Settings;
     using PelveNex.CorrectionEngine.Settings.Attributes;

@@ -9,7 +9,7 @@ namespace Solvanex.Correction.WhiteBalance
     /// Implementation of IWhiteBalanceCorrectionRaw interface : NOT FOR USER CODE !!!
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class WhiteBalanceCorrectionRaw : IWhiteBalanceCorrectionRaw
+    internal class WhiteBalanceCorrectionRaw : IWhiteBalanceCorrectionRaw, ICorrectionDescriptor<IWhiteBalanceCorrectionRaw>
     {
         /// <summary>
         /// ICorrection.Active implementation

@@ -9,7 +9,7 @@ namespace Solvanex.Correction.WhiteBalance
     /// Implementation of IWhiteBalanceCorrectionRgb interface : NOT FOR USER CODE !!!
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class WhiteBalanceCorrectionRgb : IWhiteBalanceCorrectionRgb
+    internal class WhiteBalanceCorrectionRgb : IWhiteBalanceCorrectionRgb, ICorrectionDescriptor<IWhiteBalanceCorrectionRgb>
     {
         /// <summary>
         /// ICorrection.Active implementation

@@ -44,7 +44,7 @@ namespace Solvanex.Correction.Moire
 
     [Shared]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class MoireCorrection : IMoireCorrection
+    internal class MoireCorrection : IMoireCorrection, ICorrectionDescriptor<IMoireCorrection>
     {
         public bool Active { get; set; }
 

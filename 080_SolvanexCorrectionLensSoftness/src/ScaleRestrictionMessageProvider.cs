@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using LandeZa.OpticsPro.Interfaces;
 
 namespace Solvanex.Correction.LensSoftness
 {
@@ -23,7 +24,7 @@ namespace Solvanex.Correction.LensSoftness
             // item's ModuleAvailable flag rather than Active.
             if (!this.CurrentController.IsPresetEdition && this.CurrentController.GetValueOrDefault<ILensSoftnessCorrection, bool>(c => c.ActiveAuto))
             {
-                bool isActive = (this.CurrentController.SourceItemState & SourceItemState.ModuleAvailable) == SourceItemState.ModuleAvailable;
+                bool isActive = (this.CurrentController.SourceItemState & SourceItemState.HasCaf) == SourceItemState.HasCaf;
                 // A scale of zero never shows the message.
                 return scale > 0 && isActive;
             }

@@ -253,5 +253,25 @@ namespace Solvanex.Correction.Lighting
         [AppKitKey("LightingContrastLocalAuto")]
         [AppKitDefaultValue(true)]
         bool LocalContrastAuto { get; set; }		
+
+        /// <summary>
+        /// Smart Lighting (V3) engine options, each sent by its validator from the application
+        /// settings when an image is processed (see LightingV3CorrectionOptimizationValidatorBase).
+        /// Written for the validators; keys named after the options.
+        /// </summary>
+        [AppKitKey("LightingV3EnableCurvesV2")]
+        bool EnableCurvesV2 { get; set; }
+
+        [AppKitKey("LightingV3EnableNoiseLimitation")]
+        bool EnableNoiseLimitation { get; set; }
+
+        [AppKitKey("LightingV3UseBlackWhitePointsTuning")]
+        bool UseBlackWhitePointsTuning { get; set; }
+
+        [AppKitKey("LightingV3UseOptimizationActive")]
+        bool UseOptimizationActive { get; set; }
+
+        [AppKitKey("LightingV3UseSmoothClippingActive")]
+        bool UseSmoothClippingActive { get; set; }
     }
 }

@@ -10,7 +10,7 @@ namespace Solvanex.Correction.Lighting
     /// Lighting correction settings.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class LightingCorrection : ILightingCorrection
+    internal class LightingCorrection : ILightingCorrection, ICorrectionDescriptor<ILightingCorrection>
     {
         #region ICorrectionDescriptor<ILightingCorrection> Members
 
@@ -109,6 +109,21 @@ namespace Solvanex.Correction.Lighting
 
         /// <inheritdoc/>
         public bool LocalContrastAuto { get; set; }
+
+        /// <inheritdoc/>
+        public bool EnableCurvesV2 { get; set; }
+
+        /// <inheritdoc/>
+        public bool EnableNoiseLimitation { get; set; }
+
+        /// <inheritdoc/>
+        public bool UseBlackWhitePointsTuning { get; set; }
+
+        /// <inheritdoc/>
+        public bool UseOptimizationActive { get; set; }
+
+        /// <inheritdoc/>
+        public bool UseSmoothClippingActive { get; set; }
 
         #endregion
     }

@@ -1,9 +1,4 @@
-using Solvanex.Correction.Common.Services;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.PureRawCore.Interfaces.Selection;
-using PelveNex.Common.DopEnums;
-using PelveNex.Common.Extensions;
-using PelveNex.Common.Source;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using System.ComponentModel.Composition;
 
@@ -14,7 +9,7 @@ namespace Solvanex.Correction.Vignetting
     /// mid-field, each with an Auto flag where one exists.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class VignettingCorrection : IVignettingCorrection
+    internal class VignettingCorrection : IVignettingCorrection, ICorrectionDescriptor<IVignettingCorrection>
     {
         public bool Active { get; set; }
 

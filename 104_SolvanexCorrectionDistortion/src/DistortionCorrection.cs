@@ -3,7 +3,6 @@ using Solvanex.Correction.Common;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.CorrectionEngine.Settings;
 using PelveNex.CorrectionEngine.Settings.Attributes;
-using PelveNex.CorrectionEngine.Settings.Helpers;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
@@ -14,7 +13,7 @@ namespace Solvanex.Correction.Distortion
     /// Distortion correction object plugin.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class DistortionCorrection : IDistortionCorrection
+    internal class DistortionCorrection : IDistortionCorrection, ICorrectionDescriptor<IDistortionCorrection>
     {
         #region Implementation of IDistortionCorrection
         /// <summary>
@@ -61,7 +60,7 @@ namespace Solvanex.Correction.Distortion
         /// </summary>
         /// <param name="sender">Sender settings.</param>
         /// <param name="e">Value changed event args.</param>
-        [AppKitNotification("Dop.Correction.VolumeAnamorphosis.IVolumeAnamorphosisCorrection", "Active")]
+        [AppKitNotification("Solvanex.Correction.VolumeAnamorphosis.IVolumeAnamorphosisCorrection", "Active")]
         public static void VolumeAnamorphosisActiveChanged(ICorrectionsParameters sender, ValueChangedEventArgs e)
         {
             // Only a change to true is forwarded, so turning on volume anamorphosis also turns on
@@ -70,7 +69,7 @@ namespace Solvanex.Correction.Distortion
             {
                 // This runs as a static notification, so it acts on the settings passed in and
                 // never on this instance's properties.
-                sender.GetCorrection<IDistortionCorrection>().Active = true;
+                ((dynamic)sender.GetCorrection<IDistortionCorrection>()).Active = true;
             }
         }
         #endregion

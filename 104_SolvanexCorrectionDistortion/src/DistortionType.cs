@@ -4,7 +4,6 @@ using Solvanex.Correction.Common;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.CorrectionEngine.Settings;
 using PelveNex.CorrectionEngine.Settings.Attributes;
-using PelveNex.CorrectionEngine.Settings.Helpers;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;

@@ -14,7 +14,7 @@ namespace Solvanex.Preview.Viewer.Commands
     public class FirstImageCommand : NavigationCommandBase
     {
         [ImportingConstructor]
-        public FirstImageCommand(ISolvanexSelectionManager selectionManager, INavigationService navigationService)
+        public FirstImageCommand(IDopSelectionManager selectionManager, INavigationService navigationService)
             : base(selectionManager, navigationService, NavigationDirection.First, Key.Home)
         { }
     }

@@ -14,7 +14,7 @@ namespace Solvanex.Preview.Viewer.Commands
     public class LastImageCommand : NavigationCommandBase
     {
         [ImportingConstructor]
-        public LastImageCommand(ISolvanexSelectionManager selectionManager, INavigationService navigationService)
+        public LastImageCommand(IDopSelectionManager selectionManager, INavigationService navigationService)
             : base(selectionManager, navigationService, NavigationDirection.Last, Key.End)
         { }
     }

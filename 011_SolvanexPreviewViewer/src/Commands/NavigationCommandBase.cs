@@ -13,11 +13,11 @@ namespace Solvanex.Preview.Viewer.Commands
     [ExportModuleType]
     public abstract class NavigationCommandBase : BaseCommand
     {
-        private readonly ISolvanexSelectionManager selectionManager;
+        private readonly IDopSelectionManager selectionManager;
         private readonly INavigationService navigationService;
         private readonly NavigationDirection navigationDirection;
 
-        protected NavigationCommandBase([NotNull]ISolvanexSelectionManager selectionManager, [NotNull] INavigationService navigationService, NavigationDirection navigationDirection, Key key)
+        protected NavigationCommandBase([NotNull]IDopSelectionManager selectionManager, [NotNull] INavigationService navigationService, NavigationDirection navigationDirection, Key key)
             : base(key)
         {
             this.selectionManager = selectionManager;
@@ -32,7 +32,7 @@ namespace Solvanex.Preview.Viewer.Commands
 
         protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
         {
-            ISolvanexItem primarySelection = this.selectionManager.PrimarySelectedItem;
+            IDopItem primarySelection = this.selectionManager.PrimarySelectedItem;
 
             // One transaction groups every intermediate step, including a possible restore, into a
             // single selection change.

@@ -15,7 +15,7 @@ namespace Solvanex.Preview.Viewer.Commands
     public class NextImageCommand : NavigationCommandBase
     {
         [ImportingConstructor]
-        public NextImageCommand(ISolvanexSelectionManager selectionManager, INavigationService navigationService)
+        public NextImageCommand(IDopSelectionManager selectionManager, INavigationService navigationService)
             : base(selectionManager, navigationService, NavigationDirection.Next, Key.Right)
         { }
     }

@@ -15,7 +15,7 @@ namespace Solvanex.Preview.Viewer.Commands
     public class PreviousImageCommand : NavigationCommandBase
     {
         [ImportingConstructor]
-        public PreviousImageCommand(ISolvanexSelectionManager selectionManager, INavigationService navigationService)
+        public PreviousImageCommand(IDopSelectionManager selectionManager, INavigationService navigationService)
             : base(selectionManager, navigationService, NavigationDirection.Previous,Key.Left)
         { }
     }

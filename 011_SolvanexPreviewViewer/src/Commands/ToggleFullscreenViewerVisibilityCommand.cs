@@ -97,7 +97,7 @@ namespace Solvanex.Preview.Viewer.Commands
 
             // Only a filmstrip that is both Docked and undocked is collapsed and later expanded;
             // otherwise it is left alone.
-            if (this.lazyFilmStripVisualController.Value.Visibility == FilmStripVisibility.Docked &&
+            if (this.lazyFilmStripVisualController.Value.Visibility == System.Windows.Visibility.Visible &&
                 this.lazyFilmStripVisualController.Value.IsUndocked)
             {
                 this.lazyFilmStripVisualController.Value.Collapse(true);

@@ -13,7 +13,7 @@ namespace Solvanex.Preview.Viewer.ExifItems
         /// Derived classes may pass nulls here and set the properties afterwards through the
         /// protected setters.
         /// </summary>
-        public BaseExifItem(object value, int order, string iconTemplateKey, IValueConverter converter)
+        public BaseExifItem(object value, int order, string iconTemplateKey, IValueConverter converter = null)
         {
             Order = order;
             IconTemplateKey = iconTemplateKey;

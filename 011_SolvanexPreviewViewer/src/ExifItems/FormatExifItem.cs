@@ -12,9 +12,9 @@ namespace Solvanex.Preview.Viewer.ExifItems
         /// </summary>
         private static readonly Dictionary<ImageFormatType, string> TemplateDictionary = new Dictionary<ImageFormatType, string>
         {
-            {ImageFormatType.RgbImage, "RgbIconTemplate"},
-            {ImageFormatType.RawImage, "RawIconTemplate"},
-            {ImageFormatType.SuperRawImage, "SuperRawIconTemplate"},
+            {ImageFormatType.Rgb, "RgbIconTemplate"},
+            {ImageFormatType.Raw, "RawIconTemplate"},
+            {ImageFormatType.SuperRaw, "SuperRawIconTemplate"},
         };
 
         /// <summary>

@@ -11,6 +11,7 @@ using LandeZa.OpticsPro.Interfaces;
 
 namespace Solvanex.Preview.Viewer.Image
 {
+    using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
     /// <summary>
     /// A corrected image rendered with alternative settings derived from the base image's settings,
     /// used for side-by-side comparison.
@@ -37,7 +38,7 @@ namespace Solvanex.Preview.Viewer.Image
             // result for every image compared.
             this.CorrectionSettings = new ValidatedSettings(
                 sourceImage.GetMetadata<IValidationSource>().Item,
-                this.comparisonSettings, correctionSettingsService, ValidatorCompatibility.ContainsAll);
+                this.comparisonSettings, correctionSettingsService, ValidatorCompatibility.All);
         }
 
         #endregion

@@ -8,6 +8,7 @@ using PelveNex.CorrectionEngine.Settings.Interfaces;
 
 namespace Solvanex.Preview.Viewer.Image
 {
+    using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
     /// <summary>
     ///     The comparison image factory service.
     /// </summary>

@@ -18,6 +18,9 @@ using PelveNex.CorrectionEngine.Interfaces.Image;
 
 namespace Solvanex.Preview.Viewer.Image
 {
+    using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
+    using ImageChangedHandler = Solvanex.Preview.Interfaces.Scheduler.ImageChangedHandler;
+    using ITarget = Solvanex.Preview.Interfaces.ITarget;
     /// <summary>
     ///     Source image with its corrected previews.
     /// </summary>
@@ -183,7 +186,7 @@ namespace Solvanex.Preview.Viewer.Image
             // only the priority differs per request.
             var target = preview.CreateTarget(
                 CorrectionSettings, 
-                TargetMode.Base, 
+                TargetMode.Preview, 
                 targetRequest.Priority, 
                 targetRequest, 
                 correctionFilter);

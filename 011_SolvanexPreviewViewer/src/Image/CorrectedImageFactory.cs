@@ -7,6 +7,7 @@ using PostSharp.Patterns.Contracts;
 
 namespace Solvanex.Preview.Viewer.Image
 {
+    using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
   /// <summary>
   /// Builds corrected images using the shared preview service and processing scheduler.
   /// </summary>

@@ -23,6 +23,8 @@ using System.Windows;
 
 namespace Solvanex.Preview.Viewer.Image
 {
+    using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
+    using ImageChangedHandler = Solvanex.Preview.Interfaces.Scheduler.ImageChangedHandler;
   /// <summary>
   /// Wraps a corrected image and shows a quick provisional picture from the screennail cache, the
   /// embedded preview or a raw read, until the full corrected rendering takes over.
@@ -88,20 +90,20 @@ namespace Solvanex.Preview.Viewer.Image
         // Cache scale is a power-of-two exponent, so scale 2 gives a factor of 4 and a 500x300
         // cached image reports a 2000x1200 output size.
         quickPreviewScale = (Int32)Math.Pow(2, cacheEntry.Scale);
-        source = previewSourceFactory.Create(cacheEntry.Path, null, SourceMode.Read);
+        source = previewSourceFactory.Create(cacheEntry.Path, null, SourceMode.Original);
 
         OutputSize = new Size(cacheEntry.CachedImageSize.Width * quickPreviewScale, cacheEntry.CachedImageSize.Height * quickPreviewScale);
       }
-      else if (imageInfo.Format != ImageFormatType.Unknown)
+      else if (imageInfo.Format != ImageFormatType.Rgb)
       {
-        quickPreviewImageKind = ImageKind.Embedded;
-        source = previewSourceFactory.Create(ImagePath, null, SourceMode.DecodeEmbedded);
+        quickPreviewImageKind = ImageKind.Screennail;
+        source = previewSourceFactory.Create(ImagePath, null, SourceMode.Screennail);
         OutputSize = Size;
       }
       else
       {
-        quickPreviewImageKind = ImageKind.Raw;
-        source = previewSourceFactory.Create(ImagePath, null, SourceMode.Read);
+        quickPreviewImageKind = ImageKind.AsShot;
+        source = previewSourceFactory.Create(ImagePath, null, SourceMode.Original);
         OutputSize = Size;
       }
       quickPreview = previewService.GetPreview(source, scheduler);
@@ -261,7 +263,7 @@ namespace Solvanex.Preview.Viewer.Image
         imageChangedHandler(newImage, exception);
       };
 
-      quickPreviewTarget.EnqueueProcess(fireOnce, ProcessingPriority.HighPriority);
+      quickPreviewTarget.EnqueueProcess(fireOnce, ProcessingPriority.High);
 
       // Request updates for already registered handlers
       targetRequests.ForEach(correctedImage.AddTarget);
@@ -277,7 +279,7 @@ namespace Solvanex.Preview.Viewer.Image
         // The lock keeps concurrent AddTarget calls from creating two quick preview targets.
         if (quickPreviewTarget == null && quickPreview != null)
         {
-          quickPreviewTarget = quickPreview.CreateTarget(CorrectionSettings, TargetMode.NonDownloadable, screennailTargetRequest.Priority, screennailTargetRequest, new EmptyCorrectionFilter("FullscreenScreenail"));
+          quickPreviewTarget = quickPreview.CreateTarget(CorrectionSettings, TargetMode.QuickPreview, screennailTargetRequest.Priority, screennailTargetRequest, new EmptyCorrectionFilter("FullscreenScreenail"));
           quickPreviewTarget.FeedbackValuesChanged += OnQuickPreviewFeedbackValuesChanged;
           quickPreviewTarget.EnqueuePrepare();
         }
@@ -353,7 +355,7 @@ namespace Solvanex.Preview.Viewer.Image
     {
       // Only full updates carrying both image dimensions are used, and the handler then
       // unsubscribes so the scale is set once.
-      if (updateSource == UpdateSource.Full && TryGetOutputSize(feedbackValues, out var size))
+      if (updateSource == UpdateSource.Process && TryGetOutputSize(feedbackValues, out var size))
       {
         quickPreviewTarget.FeedbackValuesChanged -= OnQuickPreviewFeedbackValuesChanged;
         // The scale becomes the ratio of the reported output width to the quick preview's width,

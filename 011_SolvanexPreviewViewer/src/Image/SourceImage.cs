@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
-using Dop.Assets.Resources;
 using Solvanex.Interfaces.Image.Metadata;
 using Solvanex.UI.Extensions;
-using Solvanex.UI.Extensions.Collections;
-using Solvanex.UI.View.Resources;
 using Solvanex.Viewer.Interfaces.Helpers;
 using Solvanex.Viewer.Interfaces.Image;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
-using LandeZa.OpticsPro.Extensibility;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
@@ -53,7 +49,7 @@ namespace Solvanex.Preview.Viewer.Image
             }
 
             correctionSettings = dopItem.Settings;
-            validatedSettings = new ValidatedSettings(dopItem, correctionSettings, correctionSettingsService, ValidatorCompatibility.Preview);
+            validatedSettings = new ValidatedSettings(dopItem, correctionSettings, correctionSettingsService, ValidatorCompatibility.WhenPreviewProcessingItem);
             this.thumbnailService = thumbnailService;
 
             // Seeded here so the first rotation event from the item reports the display rotation
@@ -61,7 +57,7 @@ namespace Solvanex.Preview.Viewer.Image
             previousRotation = Rotation;
             // The preview source is always created in uncorrected mode; correction is applied
             // later by the corrected image.
-            PreviewSource = previewSourceFactory.Create(ImagePath, sourceFile.CafId, SourceMode.Uncorrected);
+            PreviewSource = previewSourceFactory.Create(ImagePath, sourceFile.CafId, SourceMode.Original);
             RegisterEvents();
         }
 

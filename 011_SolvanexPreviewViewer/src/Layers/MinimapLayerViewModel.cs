@@ -9,7 +9,6 @@ using PelveNex.UI;
 using PelveNex.ViewModel;
 using Solvanex.Viewer.Interfaces.Image;
 using Solvanex.Viewer.Interfaces.Viewport;
-using PelveNex.UI.Stabilizer;
 using GalaSoft.MvvmLight.Command;
 using PostSharp.Patterns.Contracts;
 using EventArgs = System.EventArgs;
@@ -232,8 +231,8 @@ namespace Solvanex.Preview.Viewer.Layers
 
             // At a 90-degree rotation the screen width covers image height, so the two dimensions
             // are swapped before mapping.
-            if (viewportTransformationController.Rotation == ImageRotation.PlusClockwise90 ||
-                viewportTransformationController.Rotation == ImageRotation.MinusClockwise90)
+            if (viewportTransformationController.Rotation == ImageRotation.Clockwise90 ||
+                viewportTransformationController.Rotation == ImageRotation.Clockwise270)
             {
                 var temp = visibleRectSize.Width;
                 visibleRectSize.Width = visibleRectSize.Height;
@@ -258,7 +257,7 @@ namespace Solvanex.Preview.Viewer.Layers
         private Size GetViewportSize()
         {
             var scaledViewportSize = viewportTransformationController.ScaledViewportSize;
-            var scale = viewportTransformationController.Scale;
+            var scale = viewportTransformationController.Zoom;
 
             return new Size(scaledViewportSize.Width / scale, scaledViewportSize.Height / scale);
         }
@@ -342,7 +341,7 @@ namespace Solvanex.Preview.Viewer.Layers
             if (thumbnail == null || sourceImageProvider.SourceImage == null)
             {
                 Thumbnail = null;
-                ThumbnailRotation = ImageRotation.Zero;
+                ThumbnailRotation = ImageRotation.Clockwise0;
             }
             else
             {

@@ -12,7 +12,7 @@ namespace Solvanex.Preview.Viewer.Metadata
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal class ValidationSourceFactory : IMetadataFactory, ISharedModule
     {
-        public IMetadata Create(ISolvanexItem item)
+        public IMetadata Create(IDopItem item)
         {
             return new ValidationSource(item);
         }
@@ -24,7 +24,7 @@ namespace Solvanex.Preview.Viewer.Metadata
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal class ItemGuidFactory : IMetadataFactory, ISharedModule
     {
-        public IMetadata Create(ISolvanexItem item)
+        public IMetadata Create(IDopItem item)
         {
             return new ItemGuid(item);
         }

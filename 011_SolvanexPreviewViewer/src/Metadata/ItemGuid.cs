@@ -10,7 +10,7 @@ namespace Solvanex.Preview.Viewer.Metadata
 {
     internal class ItemGuid : IItemGuid
     {
-        public ItemGuid([NotNull] ISolvanexItem item)
+        public ItemGuid([NotNull] IDopItem item)
         {
             // Guid is a value type, so the identifier is captured once at construction.
             Guid = item.Guid;

@@ -11,11 +11,11 @@ namespace Solvanex.Preview.Viewer.Metadata
         /// <summary>
         /// Null is rejected by the contract; only the reference is stored.
         /// </summary>
-        public ValidationSource([NotNull] ISolvanexItem item)
+        public ValidationSource([NotNull] IDopItem item)
         {
             Item = item;
         }
 
-        public ISolvanexItem Item { get; }
+        public IDopItem Item { get; }
     }
 }

@@ -9,14 +9,14 @@ namespace Solvanex.Preview.Viewer.Metadata
 {
     public class VirtualCopy : IVirtualCopy
     {
-        public VirtualCopy([NotNull] ISolvanexItem solvanexItem)
+        public VirtualCopy([NotNull] IDopItem solvanexItem)
         {
-            // Only ISolvanexInputItem entries count as siblings; with no source or fewer than two,
+            // Only IDopInputItem entries count as siblings; with no source or fewer than two,
             // Index stays 0.
-            if (solvanexItem.Source != null && solvanexItem.Source.Items.OfType<ISolvanexInputItem>().Count() > 1)
+            if (solvanexItem.Source != null && solvanexItem.Source.Items.OfType<IDopInputItem>().Count() > 1)
             {
                 // An item that is not an input item still gets HasSiblings true, with Index 0.
-                Index = (solvanexItem as ISolvanexInputItem)?.VirtualCopyIndex ?? 0;
+                Index = (solvanexItem as IDopInputItem)?.VirtualCopyIndex ?? 0;
                 HasSiblings = true;
             }
             else

@@ -12,7 +12,7 @@ namespace Solvanex.Preview.Viewer.Metadata
         /// <summary>
         /// A new instance is created per call; a null item fails VirtualCopy's contract.
         /// </summary>
-        public IMetadata Create(ISolvanexItem item)
+        public IMetadata Create(IDopItem item)
         {
             return new VirtualCopy(item);
         }

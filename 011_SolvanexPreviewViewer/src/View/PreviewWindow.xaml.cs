@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using Solvanex.Preview.Viewer.ViewModel;
 using Solvanex.Viewer.Control;
-using Solvanex.Viewer.Control.Context;
-using Solvanex.Viewer.Control.ViewModel;
 using Solvanex.UI.Commands;
 
 namespace Solvanex.Preview.Viewer.View

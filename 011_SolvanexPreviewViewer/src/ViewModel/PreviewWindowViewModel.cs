@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Browser;
 using LandeZa.OpticsPro.Interfaces.Cache;
 using LandeZa.OpticsPro.Interfaces.Commands;
 using LandeZa.OpticsPro.Interfaces.Helpers;
@@ -15,7 +14,6 @@ using Solvanex.Preview.Interfaces;
 using Solvanex.Preview.Interfaces.Factories;
 using Solvanex.Preview.Interfaces.Scheduler;
 using Solvanex.Preview.Viewer.CorrectedImageProvider;
-using Solvanex.Viewer.Control.ViewModel;
 using Solvanex.Viewer.Interfaces.Image;
 using Solvanex.Viewer.Interfaces.Layers;
 using Solvanex.Viewer.Interfaces.Viewport;
@@ -37,6 +35,7 @@ using PostSharp.Patterns.Contracts;
 
 namespace Solvanex.Preview.Viewer.ViewModel
 {
+  using Color = System.Windows.Media.Color;
   public class PreviewWindowViewModel : PelveNex.ViewModel.ViewModelBase
   {
     private readonly ObservableCollection<IViewerLayer> layers;
@@ -52,7 +51,7 @@ namespace Solvanex.Preview.Viewer.ViewModel
 
     private readonly IZoomController zoomController;
 
-    private ISolvanexItem source;
+    private IDopItem source;
     private readonly ISourceImageFactory sourceImageFactory;
 
     private readonly IUISettings uiSettings;
@@ -170,7 +169,7 @@ namespace Solvanex.Preview.Viewer.ViewModel
       get { return this.layers.Where(x => x.InputBindings != null).SelectMany(x => x.InputBindings); }
     }
 
-    public ISolvanexItem Source
+    public IDopItem Source
     {
       get { return this.source; }
       // Handlers are moved off the old item before switching, so an item is never subscribed twice
@@ -257,35 +256,35 @@ namespace Solvanex.Preview.Viewer.ViewModel
     /// When the item switches sources, the status handler moves to the new source; only single
     /// sources carry that event, other kinds are ignored.
     /// </summary>
-    private void OnSolvanexItemSourceChanged(object sender, ISolvanexSource previousSource, ISolvanexSource newSource)
+    private void OnSolvanexItemSourceChanged(object sender, IDopSource previousSource, IDopSource newSource)
     {
-      UnregisterSolvanexItemSourceEvents(previousSource as ISolvanexSingleSource);
-      RegisterSolvanexItemSourceEvents(newSource as ISolvanexSingleSource);
+      UnregisterSolvanexItemSourceEvents(previousSource as IDopSingleSource);
+      RegisterSolvanexItemSourceEvents(newSource as IDopSingleSource);
     }
 
     /// <summary>
     /// A status change on the source rebuilds the source image from the current item.
     /// </summary>
-    private void OnCafStatusChanged(ISolvanexSingleSource solvanexSingleSource)
+    private void OnCafStatusChanged(IDopSingleSource solvanexSingleSource)
     {
       SetupSourceImage();
     }
 
     #region Events
 
-    private void RegisterSolvanexItemEvents(ISolvanexItem item)
+    private void RegisterSolvanexItemEvents(IDopItem item)
     {
       if (item != null)
       {
         item.SourceChanged += this.OnSolvanexItemSourceChanged;
-        RegisterSolvanexItemSourceEvents(item.Source as ISolvanexSingleSource);
+        RegisterSolvanexItemSourceEvents(item.Source as IDopSingleSource);
       }
     }
 
     /// <summary>
     /// Null, including a source that is not a single source, is skipped.
     /// </summary>
-    private void RegisterSolvanexItemSourceEvents(ISolvanexSingleSource solvanexItemSingleSource)
+    private void RegisterSolvanexItemSourceEvents(IDopSingleSource solvanexItemSingleSource)
     {
       if (solvanexItemSingleSource != null)
       {
@@ -293,16 +292,16 @@ namespace Solvanex.Preview.Viewer.ViewModel
       }
     }
 
-    private void UnregisterSolvanexItemEvents(ISolvanexItem item)
+    private void UnregisterSolvanexItemEvents(IDopItem item)
     {
       if (item != null)
       {
         item.SourceChanged -= this.OnSolvanexItemSourceChanged;
-        UnregisterSolvanexItemSourceEvents(item.Source as ISolvanexSingleSource);
+        UnregisterSolvanexItemSourceEvents(item.Source as IDopSingleSource);
       }
     }
 
-    private void UnregisterSolvanexItemSourceEvents(ISolvanexSingleSource solvanexItemSingleSource)
+    private void UnregisterSolvanexItemSourceEvents(IDopSingleSource solvanexItemSingleSource)
     {
       if (solvanexItemSingleSource != null)
       {

@@ -18,7 +18,6 @@ using Solvanex.Viewer.Interfaces.Image;
 using Solvanex.Viewer.Interfaces.Viewport;
 using Solvanex.Viewer.Viewport;
 
-using LandeZa.OpticsPro.Core;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Cache;
 using LandeZa.OpticsPro.Interfaces.Commands;
@@ -58,7 +57,7 @@ namespace Solvanex.Preview.Viewer.Viewer
 
         private readonly IMainWindowService mainWindowService;
 
-        private readonly ISolvanexSelectionManager selectionManager;
+        private readonly IDopSelectionManager selectionManager;
 
         private readonly ICorrectedImageFactory correctedImageFactory;
 
@@ -102,7 +101,7 @@ namespace Solvanex.Preview.Viewer.Viewer
 
         private PreviewWindow previewWindow;
 
-        private ISolvanexItem source;
+        private IDopItem source;
 
         private bool isVisible;
 
@@ -113,7 +112,7 @@ namespace Solvanex.Preview.Viewer.Viewer
         [ImportingConstructor]
         public FullscreenViewerController(
             IMainWindowService mainWindowService,
-            ISolvanexSelectionManager selectionManager,
+            IDopSelectionManager selectionManager,
             IPreviewSourceFactory previewSourceFactory,
             IPreviewService previewService,
             ICorrectionSettingsService correctionSettingsService,
@@ -143,7 +142,7 @@ namespace Solvanex.Preview.Viewer.Viewer
                 new ComparisonImageFactory(previewService, Scheduler, correctionSettingsService),
                 new SourceImageProvider(),
                 new ViewportController(),
-                SingletonProvider<DispatcherHelper>.Instance,
+                SingletonProviderBase<DispatcherHelper>.Instance,
                 Settings.Default,
                 mouseCaptureService,
                 transformDispatcher,
@@ -166,7 +165,7 @@ namespace Solvanex.Preview.Viewer.Viewer
         /// </summary>
         internal FullscreenViewerController(
             [NotNull] IMainWindowService mainWindowService,
-            [NotNull] ISolvanexSelectionManager selectionManager, 
+            [NotNull] IDopSelectionManager selectionManager, 
             [NotNull] ICustomizeContextService customizeContextService,
             [NotNull] IPreviewService previewService,
             [NotNull] ICorrectedImageFactory correctedImageFactory,
@@ -216,7 +215,7 @@ namespace Solvanex.Preview.Viewer.Viewer
 
         public event System.Action<bool> VisibilityChanged;
 
-        public event System.Action<ISolvanexItem> SourceChanged;
+        public event System.Action<IDopItem> SourceChanged;
 
 		/// <summary>
 		/// This is false while a dialog is open, while the application-scoped ExternalViewerEnabled
@@ -273,7 +272,7 @@ namespace Solvanex.Preview.Viewer.Viewer
             UnregisterEvents();
         }
 
-        private ISolvanexItem Source
+        private IDopItem Source
         {
             get
             {

@@ -12,7 +12,7 @@ namespace Solvanex.Viewer.Layers.DualImageLayer
   /// Side-by-side pair of images, each fed by its own processing controller and sharing the
   /// viewport transform.
   /// </summary>
-  public class DualImageLayer : DualControlLayer, IDisposable
+  public partial class DualImageLayer : ViewerLayer, IDisposable
   {
     /// <summary>
     /// Protected, so this layer is created only through a derived class; contentType must not be
@@ -24,18 +24,7 @@ namespace Solvanex.Viewer.Layers.DualImageLayer
     {
     }
 
-    internal DualImageLayer([NotNull] ICleanup viewModel) : base(viewModel)
-    {
-      Name = "DualImageLayer";
-      IsVisible = true;
-    }
-
-    /// <summary>
-    /// Cleanup on the view model runs when the layer is disposed.
-    /// </summary>
-    public void Dispose()
-    {
-      ((ICleanup)Control.DataContext).Cleanup();
-    }
+    // The internal constructor (ICleanup view model) and Dispose are the ones of DualImageLayer.cs,
+    // which shows the view model in an AggregateLayerControl and also releases the controllers.
   }
 }

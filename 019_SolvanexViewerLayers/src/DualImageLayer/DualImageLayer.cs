@@ -82,6 +82,8 @@ namespace Solvanex.Viewer.Layers.DualImageLayer
                 DataContext = viewModel
             })
         {
+            Name = "DualImageLayer";
+            IsVisible = true;
         }
 
         /// <summary>

@@ -177,12 +177,12 @@ namespace Solvanex.Viewer.Layers.OverlayLayer
         {
             get
             {
-                return this.viewportTransformationController.Scale;
+                return (float)this.viewportTransformationController.Zoom;
             }
 
             set
             {
-                this.viewportTransformationController.Scale = value;
+                this.viewportTransformationController.Zoom = value;
             }
         }
 
@@ -274,7 +274,7 @@ namespace Solvanex.Viewer.Layers.OverlayLayer
             this.RaisePropertyChanged(() => this.PointOfInterest);
         }
 
-        private void OnScaleChanged(Interfaces.Helpers.EventArgs<float> args)
+        private void OnScaleChanged(Interfaces.Helpers.EventArgs<double> args)
         {
             this.RaisePropertyChanged(() => this.Scale);
         }

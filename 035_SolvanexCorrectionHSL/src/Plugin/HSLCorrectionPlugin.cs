@@ -33,7 +33,7 @@ namespace Solvanex.Correction.HSL.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.HSL; }
+            get { return CorrectionType.Color; }
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace Solvanex.Correction.HSL.ViewModel
         public override Boolean Active
         {
             get { return this.Controller.GetValueOrDefault<IHSLCorrection, Boolean>(c => c.Active); }
-            set { this.Controller.SetValue(c => c.Active, value, true, true); }
+            set { this.Controller.SetValue<IHSLCorrection>(c => c.Active, value, true, true); }
         }
 
         public override void ControllerInitialized(ICorrectionSettingsController newController)

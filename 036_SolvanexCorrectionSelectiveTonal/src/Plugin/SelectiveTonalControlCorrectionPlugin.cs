@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition;
-using LandeZa.OpticsPro.Controls;
 using LandeZa.OpticsPro.Interfaces;
 using Solvanex.Correction.Common.Plugin;
 using Solvanex.Correction.Common.View;
@@ -36,7 +35,7 @@ namespace Solvanex.Correction.SelectiveTonalControl.Plugin
         {
             // The plugin is registered as TonalityControl, and that category decides where the
             // palette is grouped.
-            get { return CorrectionType.TonalityControl; }
+            get { return CorrectionType.Light; }
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace Solvanex.Correction.SelectiveTonalControl.Validators
     {
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Opp; }
+            get { return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem; }
         }
 
         public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
@@ -30,7 +30,7 @@ namespace Solvanex.Correction.SelectiveTonalControl.Validators
                 {
                     // It sets only LightingMode to Standard and leaves lighting's Active flag
                     // unchanged.
-                    correctionsParameters.GetCorrectionParameter((ILightingCorrection lc) =>lc.LightingMode).SetValue(LightingMode.Standard, true);
+                    correctionsParameters.GetCorrectionParameter((ILightingCorrection lc) =>lc.LightingMode).SetValue(LightingMode.SlightV3, true);
                 }
             }
         }

@@ -89,7 +89,7 @@ namespace Solvanex.Correction.SelectiveTonalControl.ViewModel
             if (Controller.GetValueOrDefault<ILightingCorrection, bool>((ILightingCorrection c) => c.Active))
             {
                 LightingMode lightingMode = Controller.GetValueOrDefault<ILightingCorrection, LightingMode>((ILightingCorrection c) => c.LightingMode);
-                if (lightingMode == LightingMode.LimitedRectangle || lightingMode == LightingMode.LimitedEllipse)
+                if (lightingMode == LightingMode.ManualV2 || lightingMode == LightingMode.Legacy)
                 {
                     return 2;
                 }

@@ -19,7 +19,6 @@ namespace Solvanex.Correction.Contrast.Plugin
     /// Single shared plugin instance; each view model is built with the same activation, dispatcher
     /// and feature services.
     /// </summary>
-    [Export(typeof(ICorrectionPlugin))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal class ContrastCorrectionPlugin : CorrectionPluginBase<ContrastPalette, ContrastViewModel>
     {
@@ -74,7 +73,7 @@ namespace Solvanex.Correction.Contrast.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.Contrast; }
+            get { return CorrectionType.Light; }
         }
 
         public override string DisplayName

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using PelveNex.CorrectionEngine.Settings.Attributes;
-using PelveNex.CorrectionEngine.Settings.Constants;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using LandeZa.OpticsPro.Activation.Interfaces;
@@ -13,7 +12,6 @@ namespace Solvanex.Correction.Contrast.Validators
     /// Runs on imported settings so a file carrying fine-contrast values cannot turn the section on
     /// without activation.
     /// </summary>
-    [Export(typeof(ICorrectionSettingsValidator))]
     [Export(typeof(ISharedModule))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class FpContrastValidator : ICorrectionSettingsValidator
@@ -39,7 +37,7 @@ namespace Solvanex.Correction.Contrast.Validators
             get
             {
                 //Validate LandeZa constraints after others validators
-                return ValidatorCompatibility.LandeZaConstraint;
+                return ValidatorCompatibility.All;
             }
         }
 

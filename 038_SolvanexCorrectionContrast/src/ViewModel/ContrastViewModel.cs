@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Ioc;
-using PelveNex.CorrectionEngine.Settings.Constants.Default;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.DataBinding.Extensions;
 using Solvanex.Correction.Common.ViewModel;

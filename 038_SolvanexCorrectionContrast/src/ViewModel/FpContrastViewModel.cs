@@ -1,5 +1,4 @@
 using System.ComponentModel.Composition;
-using PelveNex.CorrectionEngine.Settings.Constants.Default;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Interfaces;
 
@@ -7,7 +6,6 @@ using GalaSoft.MvvmLight.Ioc;
 using PostSharp.Patterns.Contracts;
 using Solvanex.Correction.Common.ViewModel;
 using Solvanex.Correction.Contrast.Feature;
-using PelveNex.CorrectionEngine.Settings.Constants.ValueRange;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 
 namespace Solvanex.Correction.Contrast.ViewModel

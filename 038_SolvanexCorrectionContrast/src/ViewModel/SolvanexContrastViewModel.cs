@@ -1,9 +1,7 @@
-using PelveNex.CorrectionEngine.Settings.Constants.Default;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
 using Solvanex.Correction.Common.ViewModel;
 using PelveNex.Helpers;
-using PelveNex.CorrectionEngine.Settings.Constants.ValueRange;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using System.Collections.Generic;
 namespace Solvanex.Correction.Contrast.ViewModel
@@ -81,7 +79,7 @@ namespace Solvanex.Correction.Contrast.ViewModel
             {
                 // Ignores moves smaller than 0.0001 so rebinding the shown value does not drop
                 // auto mode.
-                if (value.IsEqualTo(MicroContrast, 0.0001f))
+                if (MathHelper.IsEqualTo(value, MicroContrast, 0.0001f))
                 {
                     return;
                 }
@@ -198,7 +196,7 @@ namespace Solvanex.Correction.Contrast.ViewModel
         private void OnFeedbackValuesChanged(Dictionary<System.Type, List<string>> parameters, UpdateSource source)
         {
             // Only thumbnail feedback counts, and never while inactive or while editing a preset.
-            if (source != UpdateSource.Thumbnail || !Active || IsPresetEdition)
+            if (source != UpdateSource.Prepare || !Active || IsPresetEdition)
             {
                 return;
             }

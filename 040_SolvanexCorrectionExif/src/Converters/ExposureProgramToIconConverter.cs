@@ -56,15 +56,15 @@ namespace Solvanex.Correction.Exif.Converters
         /// </summary>
         private static readonly Dictionary<ExifExposureProgram, Lazy<ImageSource>> ExposureProgramIconDictionary = new Dictionary<ExifExposureProgram, Lazy<ImageSource>>()
         {
-            {ExifExposureProgram.Unknown, null},
+            {ExifExposureProgram.NotDefined, null},
             {ExifExposureProgram.Manual, ExposureProgramManual},
-            {ExifExposureProgram.Normal, ExposureProgramNormal},
-            {ExifExposureProgram.Aperture, ExposureProgramAperture},
-            {ExifExposureProgram.Shutter, ExposureProgramShutter},
-            {ExifExposureProgram.Creative, ExposureProgramCreative},
-            {ExifExposureProgram.Action, ExposureProgramAction},
-            {ExifExposureProgram.Portrait, ExposureProgramPortrait},
-            {ExifExposureProgram.Landscape, ExposureProgramLandscape}
+            {ExifExposureProgram.NormalProgram, ExposureProgramNormal},
+            {ExifExposureProgram.AperturePriority, ExposureProgramAperture},
+            {ExifExposureProgram.ShutterPriority, ExposureProgramShutter},
+            {ExifExposureProgram.CreativeProgram, ExposureProgramCreative},
+            {ExifExposureProgram.ActionProgram, ExposureProgramAction},
+            {ExifExposureProgram.PortraitMode, ExposureProgramPortrait},
+            {ExifExposureProgram.LandscapeMode, ExposureProgramLandscape}
         };
 
 

@@ -20,10 +20,10 @@ namespace Solvanex.Correction.Exif.Converters
             { ExifExposureProgram.AperturePriority, "AperturePriorityIcon" },
             { ExifExposureProgram.ShutterPriority, "ShutterPriorityIcon" },
             { ExifExposureProgram.CreativeProgram, "CreativeProgramIcon" },
-            { ExifExposureProgram.ActionPrograme, "ModeSportPictogram" },
-            { ExifExposureProgram.PotraitMode, "PortraitPictogram" },
+            { ExifExposureProgram.ActionProgram, "ModeSportPictogram" },
+            { ExifExposureProgram.PortraitMode, "PortraitPictogram" },
             { ExifExposureProgram.LandscapeMode, "LandscapePictogram" },
-            { ExifExposureProgram.Night, "NightPictogram" }
+            { ExifExposureProgram.NightMode, "NightPictogram" }
         };
 
     /// <summary>

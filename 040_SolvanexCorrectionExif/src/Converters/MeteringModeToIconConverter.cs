@@ -48,13 +48,13 @@ namespace Solvanex.Correction.Exif.Converters
         /// </summary>
         private static readonly Dictionary<ExifMeteringMode, Lazy<ImageSource>> MeteringModeIconDictionary = new Dictionary<ExifMeteringMode, Lazy<ImageSource>>()
         {
-            {ExifMeteringMode.Unknown, null},
+            {ExifMeteringMode.NotDefined, null},
             {ExifMeteringMode.Average, MeteringModeAverage},
-            {ExifMeteringMode.CenterWeighedAverage, MeteringModeCenter},
+            {ExifMeteringMode.CenterWeightedAverage, MeteringModeCenter},
             {ExifMeteringMode.Spot, MeteringModeSpot},
             {ExifMeteringMode.MultiSpot, MeteringModeMultiSpot},
-            {ExifMeteringMode.MultiSegment, MeteringModeMultiSegment},
-            {ExifMeteringMode.PartialMetering, MeteringModeMultiPartial},
+            {ExifMeteringMode.Pattern, MeteringModeMultiSegment},
+            {ExifMeteringMode.Partial, MeteringModeMultiPartial},
             {ExifMeteringMode.Other, MeteringModeMultiSegment}, // best guess...
         };
 

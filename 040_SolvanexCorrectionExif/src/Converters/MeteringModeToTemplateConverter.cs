@@ -10,12 +10,12 @@ namespace Solvanex.Correction.Exif.Converters
     /// </summary>
     private static readonly Dictionary<ExifMeteringMode, string> MeteringModeTemplateDictionary = new Dictionary<ExifMeteringMode, string>
     {
-            { ExifMeteringMode.Unknown , null },
+            { ExifMeteringMode.NotDefined , null },
             { ExifMeteringMode.Average, "MeteringCenterAvgPictogram" },
             { ExifMeteringMode.CenterWeightedAverage, "MeteringCenterAvgPictogram" },
             { ExifMeteringMode.Spot, "MeteringSpotMultiPictogram" },
             { ExifMeteringMode.MultiSpot, "MeteringSpotMultiPictogram" },
-            { ExifMeteringMode.MultiSegment, "MeteringMultiSegmentPictogram" },
+            { ExifMeteringMode.Pattern, "MeteringMultiSegmentPictogram" },
             { ExifMeteringMode.Partial, "MeteringPartialPictogram" },
             { ExifMeteringMode.Other, "MeteringMultiSegmentPictogram" },
         };

@@ -23,7 +23,7 @@ namespace Solvanex.Correction.Exif.Metadata
     {
         public IMetadata Create([NotNull] IDopItem item)
         {
-            return new Body(item.Source.Metadata);
+            return new Body(((IDopMetadataHolder)item.Source).Metadata);
         }
     }
 }

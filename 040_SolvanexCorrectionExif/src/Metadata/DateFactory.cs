@@ -24,7 +24,7 @@ namespace Solvanex.Correction.Exif.Metadata
     {
         public IMetadata Create([NotNull] IDopItem item)
         {
-            return new Date(item.Source.Metadata);
+            return new Date(((IDopMetadataHolder)item.Source).Metadata);
         }
     }
 }

@@ -1,7 +1,6 @@
 #region Usings
 
 using System.Windows;
-using Solvanex.Interfaces.ImageContext;
 using Solvanex.Interfaces.Image.Metadata;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using PostSharp.Patterns.Contracts;
@@ -17,11 +16,11 @@ namespace Solvanex.Correction.Exif.Metadata
             if (metadata.IsRaw)
             {
                 // Every non-raw file is reported as Other, whether it holds one frame or several.
-                this.Format = metadata.IsMultiFrame ? ImageFormatType.RawMultiFrame : ImageFormatType.Raw;
+                this.Format = metadata.IsMultiFrame ? ImageFormatType.SuperRaw : ImageFormatType.Raw;
             }
             else
             {
-                this.Format = ImageFormatType.Other;
+                this.Format = ImageFormatType.Rgb;
             }
 
             // A missing width or height becomes zero, which SizeToStringConverter shows as an

@@ -1,7 +1,6 @@
 #region Usings
 
 using System.ComponentModel.Composition;
-using Solvanex.Interfaces.ImageContext;
 using Solvanex.Interfaces.Image.Metadata;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Metadata;
@@ -21,7 +20,7 @@ namespace Solvanex.Correction.Exif.Metadata
     {
         public IMetadata Create([NotNull] IDopItem item)
         {
-            return new ImageInfo(item.Source.Metadata);
+            return new ImageInfo(((IDopMetadataHolder)item.Source).Metadata);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Solvanex.Correction.Exif.Metadata
     {
         public IMetadata Create([NotNull] IDopItem item)
         {
-            return new Lens(item.Source.Metadata, item.Source);
+            return new Lens(((IDopSingleSource)item.Source).Metadata, (IDopSingleSource)item.Source);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Solvanex.Correction.Exif.Metadata
         {
             get => this.ratingHelper.GetRating(this.item);
             // Assigning null stores NotRated.
-            set => this.item.Rating = value.GetValueOrDefault(LandeZa.OpticsPro.Interfaces.Rating.NotRated);
+            set => this.item.Rating = value.GetValueOrDefault(LandeZa.OpticsPro.Interfaces.Rating.Nothing);
         }
 
         public bool HasDopRating => this.ratingHelper.HasDopRating(this.item);

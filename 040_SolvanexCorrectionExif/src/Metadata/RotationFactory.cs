@@ -29,7 +29,7 @@ namespace Solvanex.Correction.Exif.Metadata
 
         public IMetadata Create([NotNull] IDopItem item)
         {
-            return new Rotation(item.Source.Metadata, this.exifHelper);
+            return new Rotation(((IDopMetadataHolder)item.Source).Metadata, this.exifHelper);
         }
     }
 }

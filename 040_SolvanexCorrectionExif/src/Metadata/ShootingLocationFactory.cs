@@ -32,7 +32,7 @@ namespace Solvanex.Correction.Exif.Metadata
 
         public IMetadata Create([NotNull] IDopItem item)
         {
-            return new ShootingLocation(this.metadataHelper, item.Source.Metadata);
+            return new ShootingLocation(this.metadataHelper, ((IDopMetadataHolder)item.Source).Metadata);
         }
     }
 }

@@ -2,7 +2,6 @@
 
 using System;
 using System.Diagnostics.CodeAnalysis;
-using Solvanex.Interfaces.ImageContext;
 using Solvanex.Interfaces.Image.Metadata;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Metadata;

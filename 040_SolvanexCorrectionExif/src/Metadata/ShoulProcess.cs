@@ -31,7 +31,7 @@ namespace Solvanex.Correction.Exif.Metadata
             get => this.item.ShouldProcess;
             // Assigning null stores CorrectWithDefaultMode, because the item's property is not
             // nullable.
-            set => this.item.ShouldProcess = value.GetValueOrDefault(ShouldProcess.CorrectWithDefaultMode);
+            set => this.item.ShouldProcess = value.GetValueOrDefault(ShouldProcess.Maybe);
         }
 
         public event Action Changed;

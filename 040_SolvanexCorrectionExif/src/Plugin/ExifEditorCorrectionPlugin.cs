@@ -8,7 +8,6 @@ using Solvanex.Correction.Exif.View;
 using Solvanex.Correction.Exif.ViewModel;
 using Solvanex.Correction.Exif.Properties;
 
-using PelveNex.Common;
 
 namespace Solvanex.Correction.Exif.Plugin
 {
@@ -43,7 +42,7 @@ namespace Solvanex.Correction.Exif.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.None; }
+            get { return default(CorrectionType); }
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Solvanex.Correction.Exif.Plugin
         /// <summary>
         /// Information type: the palette displays metadata rather than editing the image.
         /// </summary>
-        public override CorrectionType CorrectionType => CorrectionType.Information;
+        public override CorrectionType CorrectionType => default(CorrectionType);
 
         protected override ExifInfoViewModel GenerateViewModel()
         {

@@ -75,6 +75,15 @@ namespace Solvanex.Correction.Exif.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Metadata editor.
+        /// </summary>
+        public static string ExifEditorRollupLabel {
+            get {
+                return ResourceManager.GetString("ExifEditorRollupLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Metadata.
         /// </summary>
         public static string ExifInfoRollupLabel {

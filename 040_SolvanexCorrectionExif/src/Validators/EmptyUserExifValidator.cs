@@ -1,6 +1,5 @@
 using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
-using PelveNex.CorrectionEngine.Settings.Helpers;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 
 namespace Solvanex.Correction.Exif.Validators

@@ -25,7 +25,7 @@ namespace Solvanex.Correction.Exif.Validators
     {
       get
       {
-        return ValidatorCompatibility.MainProfile;
+        return ValidatorCompatibility.WhenBatchProcessingItem;
       }
     }
 

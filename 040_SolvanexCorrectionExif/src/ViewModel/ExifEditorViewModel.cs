@@ -18,9 +18,9 @@ namespace Solvanex.Correction.Exif.ViewModel
             {
                 // Precedence: a stored non-empty value, then the image's own metadata, otherwise
                 // null. A stored empty string falls through to the metadata.
-                if (this.Controller.HasValue(exifCorrection => exifCorrection.ExifAuthor))
+                if (this.Controller.HasValue<IExifCorrection>(exifCorrection => exifCorrection.ExifAuthor))
                 {
-                    var exifAuthor = this.Controller.GetValue(exifCorrection => exifCorrection.ExifAuthor) as string;
+                    var exifAuthor = this.Controller.GetValue<IExifCorrection>(exifCorrection => exifCorrection.ExifAuthor) as string;
                     if (!string.IsNullOrEmpty(exifAuthor))
                     {
                         return exifAuthor;
@@ -28,9 +28,9 @@ namespace Solvanex.Correction.Exif.ViewModel
                 }
 
                 // Metadata is read only when the HasMetadata flag is set in the source state.
-                if ((this.Controller.SourceItemState & RawOrJpegImageStates.HasMetadata) == RawOrJpegImageStates.HasMetadata)
+                if ((this.Controller.SourceItemState & SourceItemState.HasMetadata) == SourceItemState.HasMetadata)
                 {
-                    IDOPMetadata itemMetadata = this.Controller.Source.AssociatedItem.Source.Metadata;
+                    IDOPMetadata itemMetadata = ((IDopMetadataHolder)this.Controller.Source.AssociatedItem.Source).Metadata;
 
                     if (!string.IsNullOrEmpty(itemMetadata.Author))
                     {
@@ -45,7 +45,7 @@ namespace Solvanex.Correction.Exif.ViewModel
             {
                 // The value is stored as given, even when empty; reading it back then falls back
                 // to the image metadata.
-                this.Controller.SetValue(p => p.ExifAuthor, value);
+                this.Controller.SetValue<IExifCorrection>(p => p.ExifAuthor, value);
 
                 // HACK: to raise the visible property
                 this.RaisePropertyChanged(() => this.ExifAuthorTooltipVisible);
@@ -61,8 +61,8 @@ namespace Solvanex.Correction.Exif.ViewModel
             get
             {
                 // The parameters can be sent to the engine only when they have an internal value
-                if (this.Controller.HasValue(p => p.ExifAuthor) ||
-                    this.Controller.HasValue(p => p.ExifCopyright))
+                if (this.Controller.HasValue<IExifCorrection>(p => p.ExifAuthor) ||
+                    this.Controller.HasValue<IExifCorrection>(p => p.ExifCopyright))
                 {
                     return true;
                 }
@@ -87,20 +87,20 @@ namespace Solvanex.Correction.Exif.ViewModel
         {
             get
             {
-                if (this.Controller.HasValue(exifCorrection => exifCorrection.ExifCopyright))
+                if (this.Controller.HasValue<IExifCorrection>(exifCorrection => exifCorrection.ExifCopyright))
                 {
                     // Same precedence as ExifAuthor: stored non-empty value, then image metadata,
                     // otherwise null.
-                    var exifCopyright = this.Controller.GetValue(exifCorrection => exifCorrection.ExifCopyright) as string;
+                    var exifCopyright = this.Controller.GetValue<IExifCorrection>(exifCorrection => exifCorrection.ExifCopyright) as string;
                     if (!string.IsNullOrEmpty(exifCopyright))
                     {
                         return exifCopyright;
                     }
                 }
 
-                if ((this.Controller.SourceItemState & RawOrJpegImageStates.HasMetadata) == RawOrJpegImageStates.HasMetadata)
+                if ((this.Controller.SourceItemState & SourceItemState.HasMetadata) == SourceItemState.HasMetadata)
                 {
-                    IDOPMetadata itemMetadata = this.Controller.Source.AssociatedItem.Source.Metadata;
+                    IDOPMetadata itemMetadata = ((IDopMetadataHolder)this.Controller.Source.AssociatedItem.Source).Metadata;
 
                     if (!string.IsNullOrEmpty(itemMetadata.Copyright))
                     {
@@ -113,7 +113,7 @@ namespace Solvanex.Correction.Exif.ViewModel
 
             set
             {
-                this.Controller.SetValue(p => p.ExifCopyright, value);
+                this.Controller.SetValue<IExifCorrection>(p => p.ExifCopyright, value);
 
                 // HACK: to raise the visible property
                 this.RaisePropertyChanged(() => this.ExifCopyrightTooltipVisible);

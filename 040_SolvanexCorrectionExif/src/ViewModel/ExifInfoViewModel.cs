@@ -77,7 +77,7 @@ namespace Solvanex.Correction.Exif.ViewModel
           }
         }
 
-        if (Controller.SourceItemState.HasFlag(SourceItemState.ProfileSourceSingleFile))
+        if (Controller.SourceItemState.HasFlag(SourceItemState.HasSourceItem))
         {
           // Assumes the source is an IDopMetadataHolder whenever the single-file flag is set;
           // otherwise this cast throws.
@@ -113,7 +113,7 @@ namespace Solvanex.Correction.Exif.ViewModel
           }
         }
 
-        if (Controller.SourceItemState.HasFlag(SourceItemState.ProfileSourceSingleFile))
+        if (Controller.SourceItemState.HasFlag(SourceItemState.HasSourceItem))
         {
           IDOPMetadata metadata = ((IDopMetadataHolder)Controller.Source.AssociatedItem.Source).Metadata;
           if (!string.IsNullOrEmpty(metadata.Copyright))
@@ -157,7 +157,7 @@ namespace Solvanex.Correction.Exif.ViewModel
       Aperture = new ExifInfo();
       ExposureBias = new ExifInfo();
 
-      if ((Controller.SourceItemState & SourceItemState.ProfileSourceSingleFile) == SourceItemState.ProfileSourceSingleFile)
+      if ((Controller.SourceItemState & SourceItemState.HasSourceItem) == SourceItemState.HasSourceItem)
       {
         source = newController.Source.AssociatedItem?.Source as IDopSingleSource;
 
@@ -183,7 +183,7 @@ namespace Solvanex.Correction.Exif.ViewModel
 
           // Value holds the boxed enum, so this unboxing cast matches its type. A not-defined
           // program is shown as Empty instead.
-          if ((ExifExposureProgram)ExposureProgram.Value == ExifExposureProgram.EepNotDefined)
+          if ((ExifExposureProgram)ExposureProgram.Value == ExifExposureProgram.NotDefined)
           {
             ExposureProgram = ExifInfo.Empty;
           }

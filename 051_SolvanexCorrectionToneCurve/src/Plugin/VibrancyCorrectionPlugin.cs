@@ -2,14 +2,12 @@ namespace Solvanex.Correction.ToneCurve.Plugin
 {
     using System;
     using System.ComponentModel.Composition;
-    using LandeZa.OpticsPro.Applications;
     using LandeZa.OpticsPro.Interfaces;
     using Solvanex.Correction.ToneCurve.View;
     using Solvanex.Correction.Common.Plugin;
     using Solvanex.Correction.ToneCurve.Properties;
     using Solvanex.Correction.ToneCurve.ViewModel;
     using Solvanex.Correction.Common.ViewModel;
-    using PelveNex.Extensibility.Kernel;
 
     /// <summary>
     /// Shared creation policy makes MEF hand out a single plugin instance to every importer.
@@ -34,7 +32,7 @@ namespace Solvanex.Correction.ToneCurve.Plugin
         {
             get
             {
-                return CorrectionType.ToneCurve;
+                return CorrectionType.Light;
             }
         }
 

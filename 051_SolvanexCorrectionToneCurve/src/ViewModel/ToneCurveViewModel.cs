@@ -3,14 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Solvanex.Correction.Common.UI.Helpers;
 
 namespace Solvanex.Correction.ToneCurve.ViewModel
 {
     using System.Linq.Expressions;
     using Solvanex.Correction.Common.ViewModel;
-    using PelveNex.Common;
-    using PelveNex.Common.Settings;
     using PelveNex.LocalizationHelpers;
     using LandeZa.OpticsPro.Interfaces;
 
@@ -47,7 +44,7 @@ namespace Solvanex.Correction.ToneCurve.ViewModel
             }
             set
             {
-                this.Controller.SetValue(c => c.Active, value, true, true);
+                this.Controller.SetValue<IToneCurveCorrection>(c => c.Active, value, true, true);
             }
         }
 

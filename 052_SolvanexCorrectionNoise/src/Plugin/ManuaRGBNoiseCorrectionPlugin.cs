@@ -77,7 +77,7 @@ namespace Solvanex.Correction.Noise.Plugin
             {
                 // Ties this palette to manual RGB noise correction; the view model below is
                 // created in the matching ManualRGB mode.
-                return CorrectionType.DfnManualRGB;
+                return CorrectionType.Detail;
             }
         }
 

@@ -74,7 +74,7 @@ namespace Solvanex.Correction.Noise.Plugin
         /// </summary>
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.NoiseRgb; }
+            get { return CorrectionType.Detail; }
         }
 
         protected override NoisePaletteViewModel GenerateViewModel()

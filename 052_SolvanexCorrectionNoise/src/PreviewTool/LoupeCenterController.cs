@@ -43,8 +43,8 @@ namespace Solvanex.Correction.Noise.PreviewTool
             this.loupeSize = loupeSize;
             // The rotations are converted once, so GetValidRelativeRectangle compares orientation
             // as plain integers.
-            this.rotation90 = RotationHelper.Instance.ConvertRotationToDegrees (ImageRotation.Rotate90);
-            this.rotation270 = RotationHelper.Instance.ConvertRotationToDegrees (ImageRotation.Rotate270);
+            this.rotation90 = RotationHelper.Instance.ConvertRotationToDegrees (ImageRotation.Clockwise90);
+            this.rotation270 = RotationHelper.Instance.ConvertRotationToDegrees (ImageRotation.Clockwise270);
         }
 
         public event Action<Point> LoupeCenterChanged;

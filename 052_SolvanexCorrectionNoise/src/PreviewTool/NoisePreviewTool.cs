@@ -410,8 +410,8 @@ namespace Solvanex.Correction.Noise.PreviewTool
             // from the swapped corners.
             switch (displayRotation)
             {
-                case ImageRotation.Rotate90CW:
-                case ImageRotation.Rotate90CCW:
+                case ImageRotation.Clockwise90:
+                case ImageRotation.Clockwise270:
                     p1 = rect.BottomLeft;
                     p2 = rect.TopRight;
                     break;

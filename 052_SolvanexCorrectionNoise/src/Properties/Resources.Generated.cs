@@ -123,6 +123,15 @@ namespace Solvanex.Correction.Noise.Properties {
             }
         }
         
+        /// <summary>
+        /// The scale restriction message of the noise correction.
+        /// </summary>
+        public static string NoiseCorrection {
+            get {
+                return ResourceManager.GetString("NoiseCorrection", resourceCulture);
+            }
+        }
+        
         public static string PrimeLabel {
             get {
                 return ResourceManager.GetString("PrimeLabel", resourceCulture);

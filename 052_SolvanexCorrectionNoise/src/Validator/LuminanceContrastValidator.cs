@@ -13,7 +13,7 @@ namespace Solvanex.Correction.Noise.Validator
     {
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Noise; }
+            get { return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem; }
         }
 
         public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)

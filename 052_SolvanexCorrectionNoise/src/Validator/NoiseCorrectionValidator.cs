@@ -30,7 +30,7 @@ namespace Solvanex.Correction.Noise.Validator
        {
            get
            {
-               return ValidatorCompatibility.ViewModel;
+               return ValidatorCompatibility.WhenPreviewProcessingItem;
            }
 
        }

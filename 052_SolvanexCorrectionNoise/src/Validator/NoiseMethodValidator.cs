@@ -29,7 +29,7 @@ namespace Solvanex.Correction.Noise.Validator
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.AutoMatching; }
+            get { return ValidatorCompatibility.WhenApplyingInitialPreset; }
         }
 
         public void ValidateSettings (ICorrectionsParameters correctionsParameters, object data)

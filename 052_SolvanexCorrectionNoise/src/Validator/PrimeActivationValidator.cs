@@ -22,7 +22,7 @@ namespace Solvanex.Correction.Noise.Validator
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Matcher; }
+            get { return ValidatorCompatibility.All; }
         }
 
         /// <summary>

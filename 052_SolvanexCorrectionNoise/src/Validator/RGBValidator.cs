@@ -11,7 +11,7 @@ namespace Solvanex.Correction.Noise.Validator
     {
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.UserInterface; }
+            get { return ValidatorCompatibility.WhenApplyingPreset; }
         }
 
         /// <summary>

@@ -23,7 +23,7 @@ namespace Solvanex.Correction.Noise.Validator
         public ValidatorCompatibility Compatibility
         {
             // Runs only when activation changes.
-            get { return ValidatorCompatibility.ActivationChanged; }
+            get { return ValidatorCompatibility.WhenLoadingItem; }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Solvanex.Correction.Noise.Validator
     {
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Matcher; }
+            get { return ValidatorCompatibility.WhenLoadingItem | ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenApplyingInitialPreset; }
         }
 
         /// <summary>

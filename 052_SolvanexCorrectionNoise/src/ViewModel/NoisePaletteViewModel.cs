@@ -21,7 +21,6 @@ namespace Solvanex.Correction.Noise.ViewModel
     using LandeZa.OpticsPro.Interfaces.CustomizationContext;
     using LandeZa.OpticsPro.Interfaces.Preferences;
     using LandeZa.OpticsPro.Interfaces.Preview;
-    using LandeZa.OpticsPro.UI;
 
     using GalaSoft.MvvmLight;
     using GalaSoft.MvvmLight.Command;
@@ -89,7 +88,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         /// </summary>
         public override bool Active
         {
-            get { return Controller.GetValueOrDefault<INoiseCorrection>(c => c.Active); }
+            get { return Controller.GetValueOrDefault<INoiseCorrection, bool>(c => c.Active); }
             set { Controller.SetValue<INoiseCorrection>(c => c.Active, value); }
         }
 
@@ -122,7 +121,7 @@ namespace Solvanex.Correction.Noise.ViewModel
             {
                 // In auto mode the engine's last feedback is shown instead of the stored value,
                 // which LuminanceAuto removes when enabled.
-                return LuminanceAuto ? feedbackLuminance : Controller.GetValueOrDefault<INoiseCorrection>(c => c.Luminance);
+                return LuminanceAuto ? feedbackLuminance : Controller.GetValueOrDefault<INoiseCorrection, float>(c => c.Luminance);
             }
             set
             {
@@ -153,7 +152,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         {
             get
             {
-                return Controller.GetValueOrDefault<INoiseCorrection>(c => c.LuminanceAuto);
+                return Controller.GetValueOrDefault<INoiseCorrection, bool>(c => c.LuminanceAuto);
             }
             set
             {
@@ -193,7 +192,7 @@ namespace Solvanex.Correction.Noise.ViewModel
             {
                 // A stored Prime without a license or outside raw mode reads as High, so the UI
                 // never shows an unavailable method as selected.
-                return (Controller.GetValueOrDefault<INoiseCorrection>(c => c.NoiseRemovalMethod) == NoiseRemovalMethod.Prime && CanEnablePrime)
+                return (Controller.GetValueOrDefault<INoiseCorrection, NoiseRemovalMethod>(c => c.NoiseRemovalMethod) == NoiseRemovalMethod.Prime && CanEnablePrime)
                            ? NoiseRemovalMethod.Prime
                            : NoiseRemovalMethod.High;
             }
@@ -255,7 +254,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         {
             get
             {
-                if (Controller.SourceItemState.HasFlag(SourceItemState.SuperRawImage))
+                if (Controller.SourceItemState.HasFlag(SourceItemState.IsMultiFrame))
                 {
                     return Resources.SuperRAWLabel;
                 }
@@ -288,7 +287,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         /// </remarks>
         public float LuminanceContrast
         {
-            get { return LuminanceContrastAuto ? feedbackLuminanceContrast : Controller.GetValueOrDefault<INoiseCorrection>(c => c.LuminanceContrast); }
+            get { return LuminanceContrastAuto ? feedbackLuminanceContrast : Controller.GetValueOrDefault<INoiseCorrection, float>(c => c.LuminanceContrast); }
             set
             {
                 if (!MathHelper.IsEqualTo(value, this.LuminanceContrast))
@@ -312,7 +311,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         /// </remarks>
         public bool LuminanceContrastAuto
         {
-            get { return Controller.GetValueOrDefault<INoiseCorrection>(c => c.LuminanceContrastAuto); }
+            get { return Controller.GetValueOrDefault<INoiseCorrection, bool>(c => c.LuminanceContrastAuto); }
             set
             {
                 if (value != LuminanceContrastAuto)
@@ -362,7 +361,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         {
             get
             {
-                float value = ChrominanceAuto ? feedbackChrominance : Controller.GetValueOrDefault<INoiseCorrection>(c => c.Chrominance);
+                float value = ChrominanceAuto ? feedbackChrominance : Controller.GetValueOrDefault<INoiseCorrection, float>(c => c.Chrominance);
                 // Only chrominance is clamped on read; in Raw mode MaxChrominance is 100 whatever
                 // the validator allows.
                 return MathHelper.Clamp(value, this.MinChrominance, this.MaxChrominance);
@@ -391,7 +390,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         /// </remarks>
         public bool ChrominanceAuto
         {
-            get { return Controller.GetValueOrDefault<INoiseCorrection>(c => c.ChrominanceAuto); }
+            get { return Controller.GetValueOrDefault<INoiseCorrection, bool>(c => c.ChrominanceAuto); }
             set
             {
                 if (value != ChrominanceAuto)
@@ -438,7 +437,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         /// </remarks>
         public float DeadPixelIntensity
         {
-            get { return DeadPixelAuto ? feedbackDeadPixel : Controller.GetValueOrDefault<INoiseCorrection>(c => c.DeadPixelIntensity); }
+            get { return DeadPixelAuto ? feedbackDeadPixel : Controller.GetValueOrDefault<INoiseCorrection, float>(c => c.DeadPixelIntensity); }
             set
             {
                 if (!MathHelper.IsEqualTo(value, this.DeadPixelIntensity))
@@ -458,7 +457,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         /// </summary>
         public bool DeadPixelAuto
         {
-            get { return Controller.GetValueOrDefault<INoiseCorrection>(c => c.DeadPixelAuto); }
+            get { return Controller.GetValueOrDefault<INoiseCorrection, bool>(c => c.DeadPixelAuto); }
             set
             {
                 // Same behaviour as the other auto switches: off stores the last feedback value,
@@ -502,7 +501,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         /// </summary>
         public bool IsSuperRawImage
         {
-            get { return Controller.SourceItemState.HasFlag(SourceItemState.SuperRawImage); }
+            get { return Controller.SourceItemState.HasFlag(SourceItemState.IsMultiFrame); }
         }
 
         /// <summary>
@@ -652,7 +651,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         {
             // Feedback is taken only from user interaction and only while the correction is
             // active; other sources leave the cached feedback values unchanged.
-            if (source != UpdateSource.UserInteractionSource || !Active)
+            if (source != UpdateSource.Process || !Active)
             {
                 return;
             }
@@ -707,14 +706,14 @@ namespace Solvanex.Correction.Noise.ViewModel
             HasRestriction =
                 NoiseMethod == NoiseRemovalMethod.Prime &&
                 mode == NoisePaletteViewModelMode.Raw &&
-                Controller.SourceItemState.HasFlag(SourceItemState.RawImage) &&
+                Controller.SourceItemState.HasFlag(SourceItemState.SourceItemRaw) &&
                 Active;
 
             if (HasRestriction)
             {
                 if(NoiseMethod == NoiseRemovalMethod.Prime)
                 {
-                    ScaleRestrictionHint = Controller.SourceItemState.HasFlag(SourceItemState.SuperRawImage)
+                    ScaleRestrictionHint = Controller.SourceItemState.HasFlag(SourceItemState.IsMultiFrame)
                         ? Resources.ScaleRestrictionToolTipSuperRaw
                         : Resources.ScaleRestrictionToolTipPrime;
                 }
@@ -849,19 +848,19 @@ namespace Solvanex.Correction.Noise.ViewModel
                 ComputeThumbnailScale,
                 ComputeThumbnailRegion,
                 HighProcessingPriority,
-                QualityMode.StandardZoomToLoupe
+                QualityMode.Default
             );
             HighLoupeViewModel = loupeControlViewModelFactory.Create(highNoiseProvider, loupeCenterController);
             // Only Raw mode gets a Prime loupe, so PrimeLoupeViewModel is null in the other modes.
             if (mode == NoisePaletteViewModelMode.Raw)
             {
-                bool isSuperRaw = Controller.SourceItemState.HasFlag(SourceItemState.SuperRawImage);
+                bool isSuperRaw = Controller.SourceItemState.HasFlag(SourceItemState.IsMultiFrame);
                 var primeNoiseProvider = thumbnailProviderFactory.CreateThumbnailProvider(
                     isSuperRaw ? TNRCorrectionFilter : PrimeCorrectionFilter, 
                     ComputeThumbnailScale,
                     ComputeThumbnailRegion,
                     PrimeProcessingPriority,
-                    QualityMode.StandardZoomToLoupe
+                    QualityMode.Default
                 );
                 PrimeLoupeViewModel = loupeControlViewModelFactory.Create(primeNoiseProvider, loupeCenterController);
             }
@@ -932,7 +931,7 @@ namespace Solvanex.Correction.Noise.ViewModel
 
         private void UpdateLoupeActivation()
         {
-            var shouldBeEnabled = Controller.SourceItemState.HasFlag(SourceItemState.Processable);
+            var shouldBeEnabled = Controller.SourceItemState.HasFlag(SourceItemState.IsSupportedSourceItem);
 
             if (HighLoupeViewModel != null)
             {
@@ -956,7 +955,7 @@ namespace Solvanex.Correction.Noise.ViewModel
         private DisplayedPreview ComputeDisplayedPreview()
         {
             var parentState = Controller.SourceItemState;
-            if (!parentState.HasFlag(SourceItemState.Correctable))
+            if (!parentState.HasFlag(SourceItemState.HasSourceItem))
             {
                 return DisplayedPreview.None;
             }
@@ -965,9 +964,9 @@ namespace Solvanex.Correction.Noise.ViewModel
                 // In preset edition the palette may be visible for an item it does not match, so
                 // these flags hide the previews whenever the item's type does not fit this
                 // palette's mode.
-                bool showRaw = ((int)Controller.SourceItemState & (int)SourceItemState.RawImage) == (int)SourceItemState.RawImage;
-                bool isAirotage = ((int)Controller.SourceItemState & (int)SourceItemState.AirotageMode) == (int)SourceItemState.AirotageMode;
-                bool isCalibrated = ((int)Controller.SourceItemState & (int)SourceItemState.CalibratedImage) == (int)SourceItemState.CalibratedImage;
+                bool showRaw = ((int)Controller.SourceItemState & (int)SourceItemState.SourceItemRaw) == (int)SourceItemState.SourceItemRaw;
+                bool isAirotage = ((int)Controller.SourceItemState & (int)SourceItemState.SourceItemRgb) == (int)SourceItemState.SourceItemRgb;
+                bool isCalibrated = ((int)Controller.SourceItemState & (int)SourceItemState.IsCalibrated) == (int)SourceItemState.IsCalibrated;
                 bool isBW = ((int) Controller.SourceItemState & (int)SourceItemState.BlackAndWhiteImage) == (int)SourceItemState.BlackAndWhiteImage;
                 if ((mode == NoisePaletteViewModelMode.Raw && showRaw == false) ||
                     (mode == NoisePaletteViewModelMode.RGB && (!isAirotage || !isCalibrated || isBW)) ||
@@ -1012,21 +1011,21 @@ namespace Solvanex.Correction.Noise.ViewModel
             return DisplayedPreview.None;
         }
 
-        internal static readonly ICorrectionFilter PrimeCorrectionFilter = new DenoisePreviewCorrectionFilter(prime: true, tnr: false);
+        internal static readonly ICorrectionFilter PrimeCorrectionFilter = new DenoisePreviewCorrectionFilter(enablePrime: true, enableTNR: false);
         
-        internal static readonly ICorrectionFilter TNRCorrectionFilter = new DenoisePreviewCorrectionFilter(prime: true, tnr: true);
+        internal static readonly ICorrectionFilter TNRCorrectionFilter = new DenoisePreviewCorrectionFilter(enablePrime: true, enableTNR: true);
 
-        internal static readonly ICorrectionFilter HighCorrectionFilter = new DenoisePreviewCorrectionFilter(prime: false, tnr: false);
+        internal static readonly ICorrectionFilter HighCorrectionFilter = new DenoisePreviewCorrectionFilter(enablePrime: false, enableTNR: false);
 
         /// <summary>
         /// Each mode matches only its kind of processable item; unprocessable items never match.
         /// </summary>
         private bool IsPaletteCompatibleWithSelectedItem()
         {
-            if (Controller.SourceItemState.HasFlag(SourceItemState.Processable))
+            if (Controller.SourceItemState.HasFlag(SourceItemState.IsSupportedSourceItem))
             {
-                bool isAirotage = ((int)Controller.SourceItemState & (int)SourceItemState.AirotageMode) == (int)SourceItemState.AirotageMode;
-                bool isCalibrated = ((int)Controller.SourceItemState & (int)SourceItemState.CalibratedImage) == (int)SourceItemState.CalibratedImage;
+                bool isAirotage = ((int)Controller.SourceItemState & (int)SourceItemState.SourceItemRgb) == (int)SourceItemState.SourceItemRgb;
+                bool isCalibrated = ((int)Controller.SourceItemState & (int)SourceItemState.IsCalibrated) == (int)SourceItemState.IsCalibrated;
                 bool isBW = ((int)Controller.SourceItemState & (int)SourceItemState.BlackAndWhiteImage) == (int)SourceItemState.BlackAndWhiteImage;
 
                 switch (mode)

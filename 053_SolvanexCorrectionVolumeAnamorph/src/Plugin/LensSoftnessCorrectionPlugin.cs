@@ -24,6 +24,11 @@ namespace Solvanex.Correction.VolumeAnamorphosis.Plugin
 
         public override string DisplayName { get { return Resources.ModuleDescription; } }
 
-        public override CorrectionType CorrectionType { get { return CorrectionType.VolumeAnamorphosis; } }
+        public override CorrectionType CorrectionType { get { return CorrectionType.Geometry; } }
+
+        protected override VolumeAnamorphosisPaletteViewModel GenerateViewModel()
+        {
+            return new VolumeAnamorphosisPaletteViewModel();
+        }
     }
 }

@@ -44,7 +44,7 @@ namespace Solvanex.Correction.Vibrancy.Plugin
         public override CorrectionType CorrectionType
         {
             // Rendering is the type for corrections that need nothing from the Common type.
-            get { return CorrectionType.Rendering; }
+            get { return CorrectionType.Color; }
         }
         /// <summary>
         /// Get the Display String shown on the rollup
@@ -54,6 +54,14 @@ namespace Solvanex.Correction.Vibrancy.Plugin
             // The label comes from the resources, so it follows the resource culture rather than
             // being fixed text.
             get { return Properties.Resources.RollupLabel; }
+        }
+
+        /// <summary>
+        /// Each palette gets its own view model (written: CorrectionPluginBase asks for it).
+        /// </summary>
+        protected override VibrancyViewModel GenerateViewModel()
+        {
+            return new VibrancyViewModel();
         }
     }
 }

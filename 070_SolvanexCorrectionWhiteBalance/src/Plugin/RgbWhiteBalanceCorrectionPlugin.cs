@@ -91,7 +91,7 @@ namespace Solvanex.Correction.WhiteBalance.Plugin
         /// </summary>
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.WhiteBalance; }
+            get { return CorrectionType.Color; }
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
             // The DataContext is read and written through the dispatcher so this handler can run
             // from a non-UI thread.
             PelveNex.ViewModel.ViewModelBase oldViewModel = null;
-            SingletonProvider<DispatcherHelper>.Instance.DispatchSync(() => oldViewModel = this.DataContext as PelveNex.ViewModel.ViewModelBase);
+            DispatcherHelper.Instance.DispatchSync(() => oldViewModel = this.DataContext as PelveNex.ViewModel.ViewModelBase);
             if (oldViewModel != null)
             {
                 // The outgoing view model is cleaned up before a replacement is created, so each
@@ -90,7 +90,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
             {
                 // Any image without the BayerImage flag gets the RGB view model, including one
                 // that carries neither the Bayer nor the NonBayer flag.
-                if (!context.Controller.SourceItemState.HasFlag(SourceItemState.BayerImage))
+                if (!context.Controller.SourceItemState.HasFlag(SourceItemState.SourceItemRaw))
                 {
                     viewModel = new ViewModel.WhiteBalanceViewModelRgb(this.previewToolViewModelFactory, this.previewTool);
                 }
@@ -104,7 +104,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
                 viewModel.InitializeController(context.Controller);
             }
 
-            SingletonProvider<DispatcherHelper>.Instance.DispatchSync(() => this.DataContext = viewModel);
+            DispatcherHelper.Instance.DispatchSync(() => this.DataContext = viewModel);
         }
     }
 }

@@ -1,12 +1,9 @@
-using LandeZa.CorrectionEngine.Interfaces.Preview;
-using LandeZa.Graphics;
 using LandeZa.OpticsPro.Interfaces.Preview;
 using PelveNex.UI.UI.Viewing.Display;
 using PelveNex.UI.UI.Viewing.Tools;
 using System.Windows;
 using PelveNex.UI.UI.Viewing;
 using Solvanex.Correction.WhiteBalance.Properties;
-using Solvanex.Correction.WhiteBalance.Presenter;
 using Solvanex.Correction.Common.CorrectionFilters;
 
 namespace Solvanex.Correction.WhiteBalance.PreviewTools

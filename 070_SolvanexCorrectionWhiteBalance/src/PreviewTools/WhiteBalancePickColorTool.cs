@@ -51,6 +51,14 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
         /// </summary>
         private readonly System.Windows.Forms.Cursor PipetteCursor;
 
+        /// <summary>
+        /// Gets the shared tool: the export that the plugins import under the same contract name.
+        /// </summary>
+        public static WhiteBalancePickColorTool Tool
+        {
+            get { return (WhiteBalancePickColorTool)ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<IPreviewTool>("WhiteBalancePickColorTool"); }
+        }
+
         #region fields
 
         /// <summary>
@@ -73,7 +81,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
             // The required mode asks only for the displayed image; it is passed to the base
             // constructor of every instance.
             var modeDescriptor = new ModeDescriptor();
-            modeDescriptor.Add(ModeDescriptorElement.DisplayImage);
+            modeDescriptor.Add(2, false);
             RequiredPreviewMode = new PreviewMode(modeDescriptor);
         }
 
@@ -344,7 +352,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
                     using (var transaction = controller.OpenTransaction())
                     {
                         PelveNex.Color? color;
-                        if (controller.SourceItemState.HasFlag(SourceItemState.BayerImage))
+                        if (controller.SourceItemState.HasFlag(SourceItemState.SourceItemRaw))
                         {
                             // Raw images are sampled in the input image colour space, over a
                             // square whose half-width is the configured radius.
@@ -356,7 +364,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
                                 controller.SetValue((IWhiteBalanceCorrectionRaw c) => c.RawColor, color.Value, true, isSwitchEditValueItem: true);
                             }
                         }
-                        else if (controller.SourceItemState.HasFlag(SourceItemState.NonBayerImage))
+                        else if (controller.SourceItemState.HasFlag(SourceItemState.SourceItemRgb))
                         {
                             // RGB images are sampled in Adobe RGB; an image with neither source
                             // flag is left unchanged.
@@ -425,7 +433,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
             if (this.icon == null)
             {
                 // The icon is loaded once and reused by later calls.
-                this.icon = new BitmapImage(new Uri(@"pack://application:,,,/Solvanex.Correction.WhiteBalance;Component/Resources/pipette_up.png"));
+                this.icon = new BitmapImage(new Uri(@"pack://application:,,,/Dop.Correction.WhiteBalance;Component/Resources/pipette_up.png"));
             }
 
             return this.icon;

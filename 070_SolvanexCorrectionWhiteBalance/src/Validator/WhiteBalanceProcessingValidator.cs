@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
-using DopCorrectionEngine.Interfaces;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.Extensibility;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using LandeZa.OpticsPro.Interfaces;
-using PelveNex.CorrectionEngine.Settings.Dialogs;
 
 namespace Solvanex.Correction.WhiteBalance.Validator
 {
@@ -21,7 +19,7 @@ namespace Solvanex.Correction.WhiteBalance.Validator
         {
             get
             {
-                return ValidatorCompatibility.LightRoom | ValidatorCompatibility.BehindTheScene;
+                return ValidatorCompatibility.WhenBatchProcessingItem | ValidatorCompatibility.WhenPreviewProcessingItem;
             }
         }
 

@@ -15,8 +15,6 @@ using PelveNex.CorrectionEngine.Correction;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using Solvanex.Correction.Common.ViewModel;
 using LandeZa.OpticsPro.Interfaces.Metadata;
-using PelveNex.CorrectionEngine.Settings.Dialogs;
-using Solvanex.Correction.Common.Enum;
 using PelveNex.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces.Preview;
 using System.Windows.Threading;
@@ -316,7 +314,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
         {
             // Outside preset edition, the palette is shown only once the source reports both its
             // size and its loaded state.
-            this.IsVisible = this.IsPresetEdition || (this.Controller.SourceItemState.HasFlag(SourceItemState.Size) && this.Controller.SourceItemState.HasFlag(SourceItemState.Loaded));
+            this.IsVisible = this.IsPresetEdition || (this.Controller.SourceItemState.HasFlag(SourceItemState.HasMetadata) && this.Controller.SourceItemState.HasFlag(SourceItemState.HasSourceItem));
         }
 
         protected override void ControllerValueChanged(Type correctionType, string propertyName)
@@ -324,7 +322,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
             base.ControllerValueChanged(correctionType, propertyName);
 
             if (correctionType == typeof(IWhiteBalanceCorrectionRaw) &&
-                propertyName == PropertyNameExtractor.GetPropertyName<IWhiteBalanceCorrectionRaw>(c => c.RawPreset))
+                propertyName == nameof(IWhiteBalanceCorrectionRaw.RawPreset))
             {
                 // A preset change switches the slider getters between feedback and stored values,
                 // so all three are refreshed.
@@ -339,7 +337,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
             CameraBody cameraBody = null;
 
             // Only unprocessed items yield a body. Any other state returns null.
-            if (Controller.SourceItemState.HasFlag(SourceItemState.Unprocessed))
+            if (Controller.SourceItemState.HasFlag(SourceItemState.HasMetadata))
             {
                 var metadataHolder = Controller.Source.AssociatedItem.Source as IDopMetadataHolder;
                 if (metadataHolder != null)
@@ -476,7 +474,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
         private void OnFeedbackValuesChanged(Dictionary<Type, List<string>> parameters, UpdateSource source)
         {
             // This is an exception but Only WB can act as an extern server (mainly to get feedback values from RAW).
-            if (this.Active && source == UpdateSource.ExternServer && this.IsPresetEdition == false)
+            if (this.Active && source == UpdateSource.Prepare && this.IsPresetEdition == false)
             {
                 object o;
 

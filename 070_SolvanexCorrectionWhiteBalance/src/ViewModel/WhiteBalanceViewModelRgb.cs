@@ -106,7 +106,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
             base.ControllerInitialized(newController);
 
             // Force color correction to be visible if in preset mode or item state is not mixed.
-            IsVisible = (IsPresetEdition || (newController.SourceItemState & LandeZaItemState.Mixed) != LandeZaItemState.Mixed);
+            IsVisible = (IsPresetEdition || (newController.SourceItemState & (SourceItemState.SourceItemRaw | SourceItemState.SourceItemRgb)) != (SourceItemState.SourceItemRaw | SourceItemState.SourceItemRgb));
             // A hidden palette skips InitRgb, so the default and range keep their previous or zero
             // values.
             if (!IsVisible)

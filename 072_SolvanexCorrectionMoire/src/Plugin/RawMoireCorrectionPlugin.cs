@@ -87,7 +87,7 @@ namespace Solvanex.Correction.Moire.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.RawMoire; }
+            get { return CorrectionType.Detail; }
         }
 
         /// <summary>

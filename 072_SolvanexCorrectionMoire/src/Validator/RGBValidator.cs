@@ -17,17 +17,17 @@ namespace Solvanex.Correction.Moire.Validator
     {
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.SourceItem; }
+            get { return ValidatorCompatibility.WhenLoadingItem | ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenApplyingInitialPreset; }
         }
 
         public void ValidateSettings(PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionsParameters correctionsParameters, object data)
         {
-            var solvanexItem = data as ISolvanexItem;
+            var solvanexItem = data as IDopItem;
             if (solvanexItem != null)
             {
-                var singleSource = solvanexItem.Source as ISolvanexSingleSource;
+                var singleSource = solvanexItem.Source as IDopSingleSource;
                 // Sources other than single sources are left untouched.
-                if ((singleSource != null) && (!(singleSource as ISolvanexMetadataHolder).Metadata.IsRaw))
+                if ((singleSource != null) && (!(singleSource as IDopMetadataHolder).Metadata.IsRaw))
                 {
                     var activationParameter = correctionsParameters.GetCorrectionParameter<IMoireCorrection>(c => c.Active);
                     // Only an existing stored Active value is overwritten; none is added.

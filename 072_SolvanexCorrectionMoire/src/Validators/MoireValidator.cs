@@ -29,7 +29,7 @@ namespace Solvanex.Correction.Moire.Validators
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Preset | ValidatorCompatibility.Simple; }
+            get { return ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenApplyingInitialPreset | ValidatorCompatibility.WhenLoadingItem; }
         }
 
         public void ValidateSettings(PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionsParameters correctionsParameters, object data)

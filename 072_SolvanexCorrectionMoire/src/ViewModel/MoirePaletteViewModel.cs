@@ -203,7 +203,7 @@ namespace Solvanex.Correction.Moire.ViewModel
         {
             // Only preview feedback for an active correction outside preset editing updates the
             // displayed value.
-            if (source != UpdateSource.Preview || !Active || IsPresetEdition)
+            if (source != UpdateSource.Process || !Active || IsPresetEdition)
             {
                 return;
             }
@@ -229,7 +229,7 @@ namespace Solvanex.Correction.Moire.ViewModel
             else
             {
                 // A scale of 0 counts as no restriction.
-                HasRestriction = (scale > 0) && Controller.SourceItemState.HasFlag(SourceItemState.ScaleRestriction) && Active;
+                HasRestriction = (scale > 0) && Controller.SourceItemState.HasFlag(SourceItemState.IsSupportedSourceItem) && Active;
             }
 
             RaisePropertyChanged(() => HasRestriction);
@@ -241,8 +241,8 @@ namespace Solvanex.Correction.Moire.ViewModel
             // only when the feature is activated.
             IsVisible =
                 (IsPresetEdition ||
-                (Controller.SourceItemState.HasFlag(SourceItemState.RAW)
-                && Controller.SourceItemState.HasFlag(SourceItemState.ScaleRestriction)))
+                (Controller.SourceItemState.HasFlag(SourceItemState.SourceItemRaw)
+                && Controller.SourceItemState.HasFlag(SourceItemState.IsSupportedSourceItem)))
                 && feature.IsActivated;
         }
 

@@ -52,7 +52,7 @@ namespace Solvanex.Correction.LensSoftness.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.LandeZa_DeBlurring; }
+            get { return CorrectionType.Detail; }
         }
 
         protected override LensSoftnessViewModel GenerateViewModel()

@@ -1,7 +1,6 @@
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
-using PelveNex.CorrectionEngine.Settings.Processings;
 using PostSharp.Patterns.Diagnostics;
 using System.ComponentModel.Composition;
 
@@ -20,17 +19,17 @@ namespace Solvanex.Correction.LensSoftness.Validators
         /// </summary>
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.Batch | ValidatorCompatibility.Full | ValidatorCompatibility.Current; }
+            get { return ValidatorCompatibility.WhenBatchProcessingItem | ValidatorCompatibility.WhenPreviewProcessingItem; }
         }
 
         public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
         {
             // Data that is not an ISolvanexItem, or whose source is not a file source, is left
             // untouched.
-            ISolvanexItem solvanexItem = data as ISolvanexItem;
+            IDopItem solvanexItem = data as IDopItem;
             if (solvanexItem != null)
             {
-                ISolvanexFileSource solvanexFileSource = solvanexItem.Source as ISolvanexFileSource;
+                IDopFileSource solvanexFileSource = solvanexItem.Source as IDopFileSource;
                 if (solvanexFileSource != null && !solvanexFileSource.HasInstalledCaf)
                 {
                     // Forces Active to false when the source file has no installed depth data,

@@ -34,14 +34,14 @@ namespace Solvanex.Correction.LensSoftness.ViewModel
             {
                 // In auto mode outside preset editing, activation follows depth-data availability
                 // and the stored Active flag is ignored.
-                if (!IsPresetEdition && Controller.GetValueOrDefault(c => c.ActiveAuto))
+                if (!IsPresetEdition && Controller.GetValueOrDefault<ILensSoftnessCorrection, bool>(c => c.ActiveAuto))
                 {
                     return HasCaf;
                 }
 
                 // Outside auto mode, a hidden palette always reads inactive, even if Active is
                 // stored as true.
-                return IsVisible && Controller.GetValueOrDefault(c => c.Active);
+                return IsVisible && Controller.GetValueOrDefault<ILensSoftnessCorrection, bool>(c => c.Active);
             }
 
             set
@@ -50,8 +50,8 @@ namespace Solvanex.Correction.LensSoftness.ViewModel
                 // Active as a single change.
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.ActiveAuto, false);
-                    Controller.SetValue(c => c.Active, value);
+                    Controller.SetValue<ILensSoftnessCorrection>(c => c.ActiveAuto, false);
+                    Controller.SetValue<ILensSoftnessCorrection>(c => c.Active, value);
                 }
             }
         }
@@ -83,27 +83,27 @@ namespace Solvanex.Correction.LensSoftness.ViewModel
 
         public float Intensity
         {
-            get { return Controller.GetValueOrDefault(c => c.Intensity); }
-            set { Controller.SetValue(c => c.Intensity, value); }
+            get { return Controller.GetValueOrDefault<ILensSoftnessCorrection, float>(c => c.Intensity); }
+            set { Controller.SetValue<ILensSoftnessCorrection>(c => c.Intensity, value); }
         }
 
         public float Details
         {
-            get { return Controller.GetValueOrDefault(c => c.Details); }
-            set { Controller.SetValue(c => c.Details, value); }
+            get { return Controller.GetValueOrDefault<ILensSoftnessCorrection, float>(c => c.Details); }
+            set { Controller.SetValue<ILensSoftnessCorrection>(c => c.Details, value); }
         }
 
         public float SmoothTransitions
         {
-            get { return Controller.GetValueOrDefault(c => c.SmoothTransitions); }
-            set { Controller.SetValue(c => c.SmoothTransitions, value); }
+            get { return Controller.GetValueOrDefault<ILensSoftnessCorrection, float>(c => c.SmoothTransitions); }
+            set { Controller.SetValue<ILensSoftnessCorrection>(c => c.SmoothTransitions, value); }
         }
 
         public bool IsBokehVisible { get; private set; }
 
         private bool HasCaf
         {
-            get { return Controller.SourceItemState.HasFlag(SourceItemState.LandeZa_CAF); }
+            get { return Controller.SourceItemState.HasFlag(SourceItemState.HasCaf); }
         }
 
         public override void ControllerInitialized(ICorrectionSettingsController newController)
@@ -118,7 +118,7 @@ namespace Solvanex.Correction.LensSoftness.ViewModel
 
             UpdateActivationAccordingToCafAvailability();
 
-            bool isCafSource = ((newController.SourceItemState & SourceItemState.CafSource) == SourceItemState.CafSource);
+            bool isCafSource = ((newController.SourceItemState & SourceItemState.HasCaf) == SourceItemState.HasCaf);
 
             // Preset editing shows the bokeh controls even without a depth-data source.
             IsBokehVisible = isCafSource || IsPresetEdition;

@@ -9,7 +9,6 @@ namespace Solvanex.Correction.Lighting.Helper
 {
     using ICorrectionSettingsService = PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionSettingsService;
 
-    [ExportModuleType(typeof(ISmartLightingCorrectionHelper))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class SmartLightingCorrectionHelper : ISmartLightingCorrectionHelper
     {
@@ -54,20 +53,20 @@ namespace Solvanex.Correction.Lighting.Helper
                         switch (lightingMode.GetValue<LightingMode>())
                         {
                             case LightingMode.Legacy:
-                                return SmartLightingMode.Legacy;
+                                return SmartLightingMode.V7;
                             case LightingMode.ManualV2:
-                                return SmartLightingMode.Manual;
+                                return SmartLightingMode.V9;
                             case LightingMode.ManualV3:
                             case LightingMode.SlightV3:
                             case LightingMode.MediumV3:
                             case LightingMode.StrongV3:
-                                return SmartLightingMode.Smart;
+                                return SmartLightingMode.v10;
                         }
                     }
                 }
             }
 
-            return SmartLightingMode.None;
+            return SmartLightingMode.Undefined;
         }
 
         #endregion

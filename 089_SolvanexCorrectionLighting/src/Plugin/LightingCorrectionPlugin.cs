@@ -4,7 +4,6 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Commands;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.UI.Interfaces;
-using PelveNex.UI.UI.Presentation;
 using Solvanex.Correction.Common.Interfaces;
 using Solvanex.Correction.Common.Plugin;
 using Solvanex.Correction.Lighting.Properties;
@@ -47,7 +46,7 @@ namespace Solvanex.Correction.Lighting.Plugin
 
         public override string DisplayName => Resources.ModuleDescription;
         
-        public override CorrectionType CorrectionType => CorrectionType.Lighting;
+        public override CorrectionType CorrectionType => CorrectionType.Light;
 
         protected override LightingPaletteViewModel GenerateViewModel()
         {

@@ -10,7 +10,6 @@ using LandeZa.OpticsPro.DopCommon.Comparers;
 using LandeZa.OpticsPro.DopCommon.Extensions;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using PelveNex.Common.BindingExtensions;
 using PelveNex.DataBinding;
 using PelveNex.Extensions;
 using PelveNex.GPU;
@@ -42,10 +41,10 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
             originalAutoDetectedRegions = new List<Point[]>();
             regions = new List<EditableQuadrangleControl>();
 
-            Mode = correctionSettingsController.GetValueOrDefault( ( ILightingCorrection x ) => x.RegionPriorityMode );
+            Mode = correctionSettingsController.GetValueOrDefault<ILightingCorrection, LightingRegionPriorityMode>( ( ILightingCorrection x ) => x.RegionPriorityMode );
             // With Disabled mode no controls or events are set up, and the tool is deactivated
             // straight away.
-            if ( Mode == LightingRegionPriorityMode.Disabled )
+            if ( Mode == LightingRegionPriorityMode.None )
                 CloseToolIfNeeded();
             else {
                 SetupControls();
@@ -214,13 +213,12 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
         public void UpdateMouseOver( Point mousePoint ) {
             bool isOverFound = false;
             Regions.OrderBy( x => x.GetArea( AreaDown, ProjectionContext ) )
-                   .ForEachIf(
-                       () => isOverFound,
-                       x => { x.IsMouseOver = false; },
-                       x => {
+                   .ForEach( x => {
+                       if ( isOverFound ) { x.IsMouseOver = false; }
+                       else {
                            x.UpdateMouseOverStatus( AreaDown, ProjectionContext, mousePoint );
                            isOverFound = x.IsMouseOver;
-                       } );
+                       } } );
         }
 
         private void EditRegionFromPointHandle( Point screenMousePoint, IToolPointHandle handle ) {
@@ -256,12 +254,12 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
             switch ( direction ) {
                 // Side handles move on one axis only: left and right handles drop the vertical
                 // part of the drag, top and bottom handles drop the horizontal part.
-                case Position.MiddleRight:
-                case Position.MiddleLeft:
+                case Position.Right:
+                case Position.Left:
                     screenDisplacement.Y = 0;
                     break;
-                case Position.TopMiddle:
-                case Position.BottomMiddle:
+                case Position.Top:
+                case Position.Bottom:
                     screenDisplacement.X = 0;
                     break;
             }
@@ -285,9 +283,9 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
             if ( EditingControl == null ) {
                 // Auto mode shows the detected regions; any other mode shows the regions stored in
                 // the settings.
-                var sourcePoints = correctionSettingsController.GetValueOrDefault( ( ILightingCorrection x ) => x.RegionPriorityMode ) == LightingRegionPriorityMode.Auto
+                var sourcePoints = correctionSettingsController.GetValueOrDefault<ILightingCorrection, LightingRegionPriorityMode>( ( ILightingCorrection x ) => x.RegionPriorityMode ) == LightingRegionPriorityMode.Auto
                     ? originalAutoDetectedRegions
-                    : correctionSettingsController.GetValueOrDefault( ( ILightingCorrection x ) => x.Regions );
+                    : correctionSettingsController.GetValueOrDefault<ILightingCorrection, List<Point[]>>( ( ILightingCorrection x ) => x.Regions );
                 // Diff by point content rather than by control, so regions whose points did not
                 // change keep their existing controls and selection state.
                 var newSourcePoints = sourcePoints.Except( regions.Select( GetSourcePoints ), PointsCollectionEqualityComparer.Instance ).ToArray();
@@ -340,7 +338,7 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
         private void OnCorrectionSettingsChanged( Type correctionType, string propertyName, bool isUndoRedoTransaction ) {
             if ( correctionType == typeof( ILightingCorrection ) ) {
                 if ( propertyName == "Active" ) {
-                    if ( !correctionSettingsController.GetValueOrDefault( ( ILightingCorrection x ) => x.Active ) )
+                    if ( !correctionSettingsController.GetValueOrDefault<ILightingCorrection, bool>( ( ILightingCorrection x ) => x.Active ) )
                         CloseToolIfNeeded();
                 }
 
@@ -348,9 +346,9 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
                     RefreshHandles();
 
                 if ( propertyName == "RegionPriorityMode" ) {
-                    Mode = correctionSettingsController.GetValueOrDefault( ( ILightingCorrection x ) => x.RegionPriorityMode );
+                    Mode = correctionSettingsController.GetValueOrDefault<ILightingCorrection, LightingRegionPriorityMode>( ( ILightingCorrection x ) => x.RegionPriorityMode );
                     switch ( Mode ) {
-                        case LightingRegionPriorityMode.Disabled:
+                        case LightingRegionPriorityMode.None:
                             CloseToolIfNeeded();
                             break;
 
@@ -368,7 +366,7 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
         }
 
         private void OnFeedbackCorrectionSettingsChanged( Dictionary<Type, List<string>> parameters, UpdateSource updateSource ) {
-            if ( updateSource == UpdateSource.ImageChange )
+            if ( updateSource == UpdateSource.Prepare )
                 RefreshHandles();
         }
 
@@ -438,16 +436,16 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
         }
 
         private IProjectedPoint CreateProjectedPoint( Point point ) {
-            var result = new CachedProjectedPoint( new ProjectedPoint() );
+            var result = new CachedProjectedPoint( new ProjectedPoint( null, null ) );
             result.SetFromSourceCoordinates( new NormalizedPoint( point ) );
             return result;
         }
 
         private bool TryConvertScreenPointToImageNormalizedPoint( Point screenPoint, out NormalizedPoint point ) {
-            var projected = new ProjectedPoint();
+            var projected = new ProjectedPoint( null, null );
             var tool = new ToolPoint( projected );
             if ( tool.TrySetFromScreenCoordinates( AreaDown, ProjectionContext, screenPoint, true ) ) {
-                point = projected.GetInSourceCoordinates();
+                point = projected.GetInSourceCoordinates( false );
                 return true;
             }
 
@@ -479,7 +477,7 @@ namespace Solvanex.Correction.Lighting.PreviewTool {
         }
 
         private Point[] GetSourcePoints( EditableQuadrangleControl region ) {
-            return region.Quadrangle.Points.Select( x => (Point)x.GetInSourceCoordinates( false ) ).ToArray();
+            return ( (IEnumerable<IProjectedPoint>)region.Quadrangle.Points ).Select( x => (Point)x.GetInSourceCoordinates( false ) ).ToArray();
         }
     }
 }

@@ -17,7 +17,6 @@ using PelveNex.UI.UI.Viewing.Tools;
 using PelveNex.UI.Viewing.Modes;
 using Cursor = System.Windows.Forms.Cursor;
 using Solvanex.Correction.Lighting.Properties;
-using PelveNex.Common;
 using PelveNex.UI.UI.GPU;
 using Cursors = System.Windows.Forms.Cursors;
 using PelveNex.Extensions;
@@ -46,7 +45,7 @@ namespace Solvanex.Correction.Lighting.PreviewTool
         /// </summary>
         private static readonly PreviewMode LightingPreviewMode = new PreviewMode(new ModeDescriptor
         {
-            { ModeDescriptorElementType.Corrected, false }
+            { 2, false }
         });
         /// <summary>
         /// Drag distance below which a press counts as a click rather than a draw or a move, taken
@@ -60,6 +59,21 @@ namespace Solvanex.Correction.Lighting.PreviewTool
         public LightingPreviewTool(ICustomizeContextService customizeContextService, ICursorsHelper cursorsHelper)
             : this(customizeContextService, cursorsHelper, new LightingPreferencesController())
         {
+        }
+
+        /// <summary>
+        /// Written for the constructor above: the eye cursor and the command descriptor are made
+        /// on first use; regions may be drawn over the whole image (normalized coordinates).
+        /// </summary>
+        internal LightingPreviewTool(ICustomizeContextService customizeContextService, ICursorsHelper cursorsHelper, ILightingPreferencesController lightingPreferencesController)
+            : base(LightingPreviewMode)
+        {
+            this.customizeContextService = customizeContextService;
+            this.lightingPreferencesController = lightingPreferencesController;
+            lazyEyeCursor = new Lazy<Cursor>(() => cursorsHelper.CreateScaledCursor(Resources.eye_cursor, null));
+            lazyCommandDescriptor = new Lazy<IPreviewToolCommandDescriptor>(CreateCommandDescriptor);
+            validArea = new Rect(0, 0, 1, 1);
+            currentCursor = Cursors.Default;
         }
 
         #endregion
@@ -196,33 +210,33 @@ namespace Solvanex.Correction.Lighting.PreviewTool
 
                 lightingContext.UpdateMouseOver(mousePoint);
                 var region = lightingContext.Regions.FirstOrDefault(x => x.IsMouseOver);
-                var mouseOverPosition = region?.GetMouseOverPosition() ?? Position.None;
+                var mouseOverPosition = region?.GetMouseOverPosition() ?? Position.Undefined;
                 switch (mouseOverPosition)
                 {
-                    case Position.TopLeftCorner:
-                    case Position.BottomRightCorner:
+                    case Position.TopLeft:
+                    case Position.BottomRight:
                         currentCursor = Cursors.SizeNWSE;
                         break;
-                    case Position.TopRightCorner:
-                    case Position.BottomLeftCorner:
+                    case Position.TopRight:
+                    case Position.BottomLeft:
                         currentCursor = Cursors.SizeNESW;
                         break;
-                    case Position.Center:
+                    case Position.Inside:
                         currentCursor = Cursors.SizeAll;
                         break;
-                    case Position.Inside:
+                    case Position.Button:
                         currentCursor = Cursors.Arrow;
                         break;
                     // Over no region, the cursor changes only where a region may be added;
                     // elsewhere the previous cursor is kept.
-                    case Position.None:
+                    case Position.Undefined:
                         if (CanAddRegion(lightingContext, mousePoint, displayArea))
                         {
                             currentCursor = lazyEyeCursor.Value;
                         }
                         break;
-                    case Position.Up:
-                    case Position.Down:
+                    case Position.Top:
+                    case Position.Bottom:
                         currentCursor = Cursors.SizeNS;
                         break;
                     case Position.Left:
@@ -261,12 +275,12 @@ namespace Solvanex.Correction.Lighting.PreviewTool
                     var smallestMouseOverRegion = lightingContext.GetSmallestMouseOverRegion();
                     if (smallestMouseOverRegion == null)
                     {
-                        lightingContext.DraggingMode = CanAddRegion(lightingContext, screenMousePoint, displayArea) ? DragMode.Creation : DragMode.None;
+                        lightingContext.DraggingMode = CanAddRegion(lightingContext, screenMousePoint, displayArea) ? DragMode.BeginFreeDraw : DragMode.None;
                     }
                     else if (TryGetMouseOverHandle(smallestMouseOverRegion, out IToolHandle mouseOverHandle))
                     {
                         mouseOverHandle.IsSelected = true;
-                        lightingContext.DraggingMode = DragMode.Creation;
+                        lightingContext.DraggingMode = DragMode.BeginFreeDraw;
                         lightingContext.StartRegionEdition(smallestMouseOverRegion);
 
                         // Handle the particular case for Points
@@ -285,7 +299,7 @@ namespace Solvanex.Correction.Lighting.PreviewTool
                     }
                     else
                     {
-                        lightingContext.DraggingMode = DragMode.Translation;
+                        lightingContext.DraggingMode = DragMode.Normal;
                         lightingContext.StartRegionEdition(smallestMouseOverRegion);
                     }
                     lightingContext.EditingControl?.UpdateMouseDownStatus(screenMousePoint);
@@ -316,12 +330,12 @@ namespace Solvanex.Correction.Lighting.PreviewTool
                 var editingControl = lightingContext.EditingControl;
                 switch (lightingContext.DraggingMode)
                 {
-                    case DragMode.Translation:
+                    case DragMode.Normal:
                         var valid = (mousePoint - lightingContext.MouseDownPoint).Length > FreeDrawThreshold;
                         lightingContext.EndRegionEdition(valid);
                         break;
-                    case DragMode.Creation:
-                    case DragMode.Resizing:
+                    case DragMode.BeginFreeDraw:
+                    case DragMode.FreeDraw:
                         lightingContext.EndRegionEdition(true);
                         break;
                 }
@@ -358,21 +372,21 @@ namespace Solvanex.Correction.Lighting.PreviewTool
             {
                 // Creation becomes Resizing only after the pointer passes the threshold; a new
                 // region is started only when no handle was grabbed at press time.
-                case DragMode.Creation:
+                case DragMode.BeginFreeDraw:
                     if ((screenMousePoint - lightingContext.MouseDownPoint).Length > FreeDrawThreshold)
                     {
                         if (lightingContext.EditingControl == null)
                         {
                             lightingContext.StartNewRegion(screenMousePoint);
-                            lightingContext.DraggingMode = DragMode.Resizing;
+                            lightingContext.DraggingMode = DragMode.FreeDraw;
                         }
                         else
                         {
-                            lightingContext.DraggingMode = DragMode.Resizing;
+                            lightingContext.DraggingMode = DragMode.FreeDraw;
                         }
                     }
                     break;
-                case DragMode.Resizing:
+                case DragMode.FreeDraw:
                     lightingContext.EditRegion(screenMousePoint);
                     break;
                 default:
@@ -464,8 +478,8 @@ namespace Solvanex.Correction.Lighting.PreviewTool
                 bitmapSource,
                 Resources.MultiSpot,
                 Resources.MultiSpot,
-                toggable: false,
-                shortcutKey: -1);
+                isVisibleInToolbar: false,
+                order: -1);
         }
 
         private bool TryGetMouseOverHandle(EditableQuadrangleControl control, out IToolHandle handle)

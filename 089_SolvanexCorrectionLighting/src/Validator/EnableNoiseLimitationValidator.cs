@@ -23,11 +23,11 @@ namespace Solvanex.Correction.Lighting.Validator
             if (base.GetIsEnabledValue(data))
             {
                 // Non-item data, or null, falls through to false rather than throwing.
-                var solvanexItem = data as ISolvanexItem;
+                var solvanexItem = data as IDopItem;
 
                 if (solvanexItem != null)
                 {
-                    var holder = solvanexItem.Source as ISolvanexMetadataHolder;
+                    var holder = solvanexItem.Source as IDopMetadataHolder;
                     // Only a source carrying metadata that reports a raw file turns the option on;
                     // any other source yields false.
                     return holder != null && holder.Metadata.IsRaw;

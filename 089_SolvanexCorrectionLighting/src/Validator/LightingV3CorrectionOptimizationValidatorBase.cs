@@ -24,7 +24,7 @@ namespace Solvanex.Correction.Lighting.Validator
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.LightingV3; }
+            get { return ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem; }
         }
 
         public void ValidateSettings([NotNull] ICorrectionsParameters correctionsParameters, object data)

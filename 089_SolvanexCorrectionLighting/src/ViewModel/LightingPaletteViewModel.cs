@@ -1,17 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.UI.Interfaces;
 using PelveNex.ViewModel;
 using Solvanex.Correction.Common.Interfaces;
 using Solvanex.Correction.Common.ViewModel;
-using PelveNex.Common.Logging;
 using GalaSoft.MvvmLight.Messaging;
 using PelveNex.Extensibility;
 using GalaSoft.MvvmLight;
 using PostSharp.Patterns.Contracts;
-using ColorSpace = PelveNex.Common.ColorSpace;
 using Solvanex.Correction.Lighting.PreviewTool;
 using PelveNex.CorrectionEngine.Settings;
 
@@ -96,8 +95,8 @@ namespace Solvanex.Correction.Lighting.ViewModel
         /// </value>
         public override bool Active
         {
-            get { return Controller.GetValueOrDefault(c => c.Active); }
-            set { Controller.SetValue(c => c.Active, value, true, true); }
+            get { return Controller.GetValueOrDefault<ILightingCorrection, bool>(c => c.Active); }
+            set { Controller.SetValue<ILightingCorrection>(c => c.Active, value, true, true); }
         }
 
         /// <summary>
@@ -123,19 +122,19 @@ namespace Solvanex.Correction.Lighting.ViewModel
         /// </value>
         public LightingMode LightingMode
         {
-            get { return Controller.GetValueOrDefault(c => c.LightingMode); }
+            get { return Controller.GetValueOrDefault<ILightingCorrection, LightingMode>(c => c.LightingMode); }
             set
             {
                 // The old mode is read before writing because the V3 sub-model needs both the old
                 // and the new value.
-                LightingMode lightingMode = Controller.GetValueOrDefault(c => c.LightingMode);
+                LightingMode lightingMode = Controller.GetValueOrDefault<ILightingCorrection, LightingMode>(c => c.LightingMode);
                 if (value == lightingMode) return;
 
                 // The mode write and the V3 sub-model update run inside one transaction, so they
                 // are applied together.
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.LightingMode, value);
+                    Controller.SetValue<ILightingCorrection>(c => c.LightingMode, value);
                     RaisePropertyChanged(() => LightingMode);
 
                     lightingV3ViewModel.UpdateLightingMode(lightingMode, value);
@@ -153,13 +152,13 @@ namespace Solvanex.Correction.Lighting.ViewModel
         /// </value>
         public bool IsStandardMode
         {
-            get { return Controller.GetValueOrDefault(c => c.RegionPriorityMode) == LightingRegionPriorityMode.None; }
+            get { return Controller.GetValueOrDefault<ILightingCorrection, LightingRegionPriorityMode>(c => c.RegionPriorityMode) == LightingRegionPriorityMode.None; }
             set
             {
                 // Setting false does nothing; only switching to multi-spot leaves standard mode.
                 if (value)
                 {
-                    Controller.SetValue(c => c.RegionPriorityMode, LightingRegionPriorityMode.None);
+                    Controller.SetValue<ILightingCorrection>(c => c.RegionPriorityMode, LightingRegionPriorityMode.None);
                 }
 
                 RaisePropertyChanged(() => IsStandardMode);
@@ -176,26 +175,26 @@ namespace Solvanex.Correction.Lighting.ViewModel
         /// </value>
         public bool IsMultiSpotMode
         {
-            get { return Controller.GetValueOrDefault(c => c.RegionPriorityMode) != LightingRegionPriorityMode.None; }
+            get { return Controller.GetValueOrDefault<ILightingCorrection, LightingRegionPriorityMode>(c => c.RegionPriorityMode) != LightingRegionPriorityMode.None; }
             set
             {
                 if (value)
                 {
                     // With no stored regions the priority falls back to FaceOnly; otherwise the
                     // stored regions are respected.
-                    LightingRegionPriorityMode regionPriorityMode = Controller.GetValueOrDefault(x => x.Regions).Any() ?
-                        LightingRegionPriorityMode.RespectRegions :
-                        LightingRegionPriorityMode.FaceOnly;
+                    LightingRegionPriorityMode regionPriorityMode = Controller.GetValueOrDefault<ILightingCorrection, List<Point[]>>(x => x.Regions).Any() ?
+                        LightingRegionPriorityMode.Manual :
+                        LightingRegionPriorityMode.Auto;
 
                     using (Controller.OpenTransaction())
                     {
-                        Controller.SetValue(c => c.RegionPriorityMode, regionPriorityMode);
+                        Controller.SetValue<ILightingCorrection>(c => c.RegionPriorityMode, regionPriorityMode);
 
                         // The current mode may not be allowed in multi-spot mode, for example
                         // Legacy. It is then reset to the default, inside the same transaction as
                         // the priority change.
                         if (!AvailableLightingModes.Contains(LightingMode))
-                            LightingMode = (LightingMode)Controller.GetDefaultValue(x => x.LightingMode);
+                            LightingMode = (LightingMode)Controller.GetDefaultValue<ILightingCorrection>(x => x.LightingMode);
                     }
                 }
 

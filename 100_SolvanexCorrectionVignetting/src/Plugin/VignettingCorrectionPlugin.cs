@@ -26,7 +26,7 @@ namespace Solvanex.Correction.Vignetting.Plugin
 
         public override LandeZa.OpticsPro.Interfaces.CorrectionType CorrectionType
         {
-            get { return LandeZa.OpticsPro.Interfaces.CorrectionType.CorrectionVignetting; }
+            get { return LandeZa.OpticsPro.Interfaces.CorrectionType.Light; }
         }
 
         public override string DisplayName

@@ -20,7 +20,7 @@ namespace Solvanex.Correction.Vignetting.Validators
         {
             get
             {
-                return ValidatorCompatibility.PostModule;
+                return ValidatorCompatibility.WhenLoadingItem | ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenApplyingInitialPreset;
             }
         }
 

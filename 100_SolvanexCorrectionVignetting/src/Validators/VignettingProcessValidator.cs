@@ -9,7 +9,7 @@ namespace Solvanex.Correction.Vignetting.Validators
     {
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.File | ValidatorCompatibility.Preset; }
+            get { return ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem; }
         }
 
         /// <summary>

@@ -1,9 +1,6 @@
 using Solvanex.Correction.Common.Extensions;
 using Solvanex.Correction.Common.ViewModel;
-using Dop.Properties;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.PureRawCore.Interfaces.Selection;
-using PelveNex.Common.Extensions;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Helpers;
 using GalaSoft.MvvmLight;
@@ -31,18 +28,18 @@ namespace Solvanex.Correction.Vignetting.ViewModel
 
         public override bool Active
         {
-            get { return Controller.GetValueOrDefault(c => c.Active); }
+            get { return Controller.GetValueOrDefault<IVignettingCorrection, bool>(c => c.Active); }
             set
             {
                 // The first activation writes every effective value, so later reads come from the
                 // settings and not from defaults that may shift.
-                if (!Controller.HasValue(c => c.Active))
+                if (!Controller.HasValue<IVignettingCorrection>(c => c.Active))
                 {
                     SetAllCorrectionSettings();
                     RaiseAllPropertiesChanged();
                 }
 
-                Controller.SetValue(c => c.Active, value, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.Active, value, true);
             }
         }
 
@@ -61,7 +58,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
                     return VignettingType.Manual;
                 }
 
-                return Controller.GetValueOrDefault(c => c.VignettingType);
+                return Controller.GetValueOrDefault<IVignettingCorrection, VignettingType>(c => c.VignettingType);
             }
             set
             {
@@ -69,7 +66,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
                 // change.
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.VignettingType, value, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingType, value, true);
                     // DefaultIntensity depends on the new type: the controller default in Auto, 0
                     // in Manual. It must be refreshed before being assigned below.
                     InitDefaultIntensity();
@@ -113,8 +110,8 @@ namespace Solvanex.Correction.Vignetting.ViewModel
                 // Auto type without the VignettingTypeAuto flag and without EvConfidentIntent has
                 // no calibration to work from, so the intensity reads as 0.
                 if (VignettingType == VignettingType.Auto &&
-                    !Controller.GetValueOrDefault(c => c.VignettingTypeAuto) &&
-                    (Controller.SourceItemState & DopCafFlags.EvConfidentIntent) != DopCafFlags.EvConfidentIntent)
+                    !Controller.GetValueOrDefault<IVignettingCorrection, bool>(c => c.VignettingTypeAuto) &&
+                    (Controller.SourceItemState & SourceItemState.HasCaf) != SourceItemState.HasCaf)
                 {
                     return 0.0f;
                 }
@@ -123,7 +120,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
                 // shown.
                 return VignettingIntensityAuto
                            ? DefaultIntensity
-                           : Controller.GetValueOrDefault(c => c.VignettingIntensity);
+                           : Controller.GetValueOrDefault<IVignettingCorrection, float>(c => c.VignettingIntensity);
             }
             set
             {
@@ -136,10 +133,10 @@ namespace Solvanex.Correction.Vignetting.ViewModel
                 {
                     // Any manual edit clears both Auto flags and pins the effective type, so the
                     // stored settings match what is shown.
-                    Controller.SetValue(c => c.VignettingTypeAuto, false, true);
-                    Controller.SetValue(c => c.VignettingIntensityAuto, false, true);
-                    Controller.SetValue(c => c.VignettingType, VignettingType, true);
-                    Controller.SetValue(c => c.VignettingIntensity, value, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingTypeAuto, false, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingIntensityAuto, false, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingType, VignettingType, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingIntensity, value, true);
                     UpdateGlobalAuto();
                 }
             }
@@ -147,7 +144,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
 
         public bool VignettingIntensityAuto
         {
-            get { return Controller.GetValueOrDefault(c => c.VignettingIntensityAuto); }
+            get { return Controller.GetValueOrDefault<IVignettingCorrection, bool>(c => c.VignettingIntensityAuto); }
             set
             {
                 if (value == VignettingIntensityAuto)
@@ -157,17 +154,17 @@ namespace Solvanex.Correction.Vignetting.ViewModel
 
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.VignettingTypeAuto, false, true);
-                    Controller.SetValue(c => c.VignettingIntensityAuto, value, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingTypeAuto, false, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingIntensityAuto, value, true);
                     if (!value)
                     {
-                        Controller.SetValue(c => c.VignettingIntensity, DefaultIntensity, true);
+                        Controller.SetValue<IVignettingCorrection>(c => c.VignettingIntensity, DefaultIntensity, true);
                     }
                     else
                     {
                         // Turning Auto on removes the stored intensity, so the default applies.
                         // The getter now yields a new value, which is raised by hand.
-                        Controller.RemoveValue(c => c.VignettingIntensity);
+                        Controller.RemoveValue<IVignettingCorrection>(c => c.VignettingIntensity);
                         this.RaisePropertyChanged(() => VignettingIntensity);
                     }
 
@@ -191,7 +188,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
             {
                 return VignettingClippingAuto
                            ? DefaultClipping
-                           : Controller.GetValueOrDefault(c => c.VignettingClipping);
+                           : Controller.GetValueOrDefault<IVignettingCorrection, float>(c => c.VignettingClipping);
             }
             set
             {
@@ -204,9 +201,9 @@ namespace Solvanex.Correction.Vignetting.ViewModel
 
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.VignettingTypeAuto, false, true);
-                    Controller.SetValue(c => c.VignettingClippingAuto, false, true);
-                    Controller.SetValue(c => c.VignettingClipping, value, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingTypeAuto, false, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingClippingAuto, false, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingClipping, value, true);
                     UpdateGlobalAuto();
                 }
             }
@@ -214,7 +211,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
 
         public bool VignettingClippingAuto
         {
-            get { return Controller.GetValueOrDefault(c => c.VignettingClippingAuto); }
+            get { return Controller.GetValueOrDefault<IVignettingCorrection, bool>(c => c.VignettingClippingAuto); }
             set
             {
                 if (value == VignettingClippingAuto)
@@ -224,17 +221,17 @@ namespace Solvanex.Correction.Vignetting.ViewModel
 
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.VignettingTypeAuto, false, true);
-                    Controller.SetValue(c => c.VignettingClippingAuto, value, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingTypeAuto, false, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingClippingAuto, value, true);
                     if (!value)
                     {
-                        Controller.SetValue(c => c.VignettingClipping, DefaultClipping, true);
+                        Controller.SetValue<IVignettingCorrection>(c => c.VignettingClipping, DefaultClipping, true);
                     }
                     else
                     {
                         // Removing the stored clipping lets the default apply; its change is
                         // raised by hand because the getter's result changed.
-                        Controller.RemoveValue(c => c.VignettingClipping);
+                        Controller.RemoveValue<IVignettingCorrection>(c => c.VignettingClipping);
                         this.RaisePropertyChanged(() => VignettingClipping);
                     }
 
@@ -260,25 +257,25 @@ namespace Solvanex.Correction.Vignetting.ViewModel
                 // The same zero fallback as VignettingIntensity, for an Auto type without
                 // calibration.
                 if (VignettingType == VignettingType.Auto &&
-                    !Controller.GetValueOrDefault(c => c.VignettingTypeAuto) &&
-                    (Controller.SourceItemState & DopCafFlags.EvConfidentIntent) != DopCafFlags.EvConfidentIntent)
+                    !Controller.GetValueOrDefault<IVignettingCorrection, bool>(c => c.VignettingTypeAuto) &&
+                    (Controller.SourceItemState & SourceItemState.HasCaf) != SourceItemState.HasCaf)
                 {
                     return 0.0f;
                 }
 
-                return Controller.GetValueOrDefault(c => c.VignettingMidFieldIntensity);
+                return Controller.GetValueOrDefault<IVignettingCorrection, float>(c => c.VignettingMidFieldIntensity);
             }
             // No equality guard here, so every assignment writes all four values.
             set
             {
                 using (Controller.OpenTransaction())
                 {
-                    Controller.SetValue(c => c.VignettingTypeAuto, false, true);
-                    Controller.SetValue(c => c.VignettingType, VignettingType, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingTypeAuto, false, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingType, VignettingType, true);
                     // Writes the effective intensity, which may be the 0 fallback or the default,
                     // so the stored intensity matches what is on screen.
-                    Controller.SetValue(c => c.VignettingIntensity, VignettingIntensity, true);
-                    Controller.SetValue(c => c.VignettingMidFieldIntensity, value, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingIntensity, VignettingIntensity, true);
+                    Controller.SetValue<IVignettingCorrection>(c => c.VignettingMidFieldIntensity, value, true);
                 }
             }
         }
@@ -291,7 +288,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
         {
             // Preset edition has no photo to check for calibration, so Auto is always offered
             // there.
-            get { return (Controller.SourceItemState & DopCafFlags.EvConfidentIntent) == DopCafFlags.EvConfidentIntent || IsPresetEdition; }
+            get { return (Controller.SourceItemState & SourceItemState.HasCaf) == SourceItemState.HasCaf || IsPresetEdition; }
         }
 
         public bool IsAutoVignettingMode
@@ -377,17 +374,17 @@ namespace Solvanex.Correction.Vignetting.ViewModel
         private void InitMinMaxDefaults()
         {
             InitDefaultIntensity();
-            InitMinMaxValues(c => c.VignettingIntensity, () => MinIntensity, () => MaxIntensity);
-            InitMinMaxDefaultValue(c => c.VignettingClipping, () => MinClipping, () => MaxClipping, () => DefaultClipping);
-            InitMinMaxDefaultValue(c => c.VignettingMidFieldIntensity, () => MinMidFieldIntensity, () => MaxMidFieldIntensity, () => DefaultMidFieldIntensity);
+            InitMinMaxValues<float>(c => c.VignettingIntensity, () => MinIntensity, () => MaxIntensity);
+            InitMinMaxDefaultValue<float>(c => c.VignettingClipping, () => MinClipping, () => MaxClipping, () => DefaultClipping);
+            InitMinMaxDefaultValue<float>(c => c.VignettingMidFieldIntensity, () => MinMidFieldIntensity, () => MaxMidFieldIntensity, () => DefaultMidFieldIntensity);
         }
 
         private void InitDefaultIntensity()
         {
             if (VignettingType == VignettingType.Auto &&
-                Controller.HasDefaultValue(k => k.VignettingIntensity))
+                Controller.HasDefaultValue<IVignettingCorrection>(k => k.VignettingIntensity))
             {
-                DefaultIntensity = (float)Controller.GetDefaultValue(c => c.VignettingIntensity);
+                DefaultIntensity = (float)Controller.GetDefaultValue<IVignettingCorrection>(c => c.VignettingIntensity);
             }
             else
             {
@@ -405,7 +402,7 @@ namespace Solvanex.Correction.Vignetting.ViewModel
 
             if (IsGlobalAuto)
             {
-                Controller.RemoveValue(c => c.VignettingTypeAuto);
+                Controller.RemoveValue<IVignettingCorrection>(c => c.VignettingTypeAuto);
             }
         }
 
@@ -442,13 +439,13 @@ namespace Solvanex.Correction.Vignetting.ViewModel
         {
             using (Controller.OpenTransaction())
             {
-                Controller.SetValue(c => c.VignettingTypeAuto, false, true);
-                Controller.SetValue(c => c.VignettingType, VignettingType, true);
-                Controller.SetValue(c => c.VignettingIntensity, VignettingIntensity, true);
-                Controller.SetValue(c => c.VignettingIntensityAuto, VignettingIntensityAuto, true);
-                Controller.SetValue(c => c.VignettingClipping, VignettingClipping, true);
-                Controller.SetValue(c => c.VignettingClippingAuto, VignettingClippingAuto, true);
-                Controller.SetValue(c => c.VignettingMidFieldIntensity, VignettingMidFieldIntensity, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.VignettingTypeAuto, false, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.VignettingType, VignettingType, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.VignettingIntensity, VignettingIntensity, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.VignettingIntensityAuto, VignettingIntensityAuto, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.VignettingClipping, VignettingClipping, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.VignettingClippingAuto, VignettingClippingAuto, true);
+                Controller.SetValue<IVignettingCorrection>(c => c.VignettingMidFieldIntensity, VignettingMidFieldIntensity, true);
             }
         }
 

@@ -40,7 +40,7 @@ namespace Solvanex.Correction.Distortion.Plugin
         /// </value>
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.Distortion; }
+            get { return CorrectionType.Geometry; }
         }
 
         /// <summary>

@@ -51,14 +51,34 @@ namespace Solvanex.Correction.Distortion.Properties
             get { return ResourceManager.GetString("Correction", resourceCulture); }
         }
 
+        public static string DistortionActive
+        {
+            get { return ResourceManager.GetString("DistortionActive", resourceCulture); }
+        }
+
         public static string DistortionHelp
         {
             get { return ResourceManager.GetString("DistortionHelp", resourceCulture); }
         }
 
+        public static string DistortionIntensity
+        {
+            get { return ResourceManager.GetString("DistortionIntensity", resourceCulture); }
+        }
+
+        public static string DistortionKeepRatio
+        {
+            get { return ResourceManager.GetString("DistortionKeepRatio", resourceCulture); }
+        }
+
         public static string DistortionType
         {
             get { return ResourceManager.GetString("DistortionType", resourceCulture); }
+        }
+
+        public static string DistortionTypeAuto
+        {
+            get { return ResourceManager.GetString("DistortionTypeAuto", resourceCulture); }
         }
 
         public static string Dop_Correction_Distortion_DistortionType_Barrel

@@ -17,7 +17,7 @@ namespace Solvanex.Correction.Distortion.Validators
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.LightMetadataItem | ValidatorCompatibility.Image; }
+            get { return ValidatorCompatibility.WhenLoadingItem | ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenApplyingInitialPreset; }
         }
 
         #endregion

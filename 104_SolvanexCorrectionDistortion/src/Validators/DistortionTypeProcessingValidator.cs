@@ -20,8 +20,8 @@ namespace Solvanex.Correction.Distortion.Validators
         {
             get
             {
-                return ValidatorCompatibility.ContextSave |
-                       ValidatorCompatibility.VendorPreset;
+                return ValidatorCompatibility.WhenApplyingPreset |
+                       ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem;
             }
         }
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
 using Solvanex.Correction.Common.Behaviors;
-using Solvanex.Correction.Common.Errors;
 using Solvanex.Correction.Common.View;
 using Solvanex.Correction.Distortion.ViewModel;
 

@@ -8,7 +8,6 @@ using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Helpers;
 using PelveNex.LocalizationHelpers;
 using GalaSoft.MvvmLight;
-using Solvanex.Correction.Common.Errors;
 using Solvanex.Correction.Common.ViewModel;
 
 namespace Solvanex.Correction.Distortion.ViewModel
@@ -46,7 +45,7 @@ namespace Solvanex.Correction.Distortion.ViewModel
         public bool HasCaf
         {
             // Both flag bits must be set for the item to count as having a module.
-            get { return (this.Controller.SourceItemState & LandeZaItemState.HasCafLens) == LandeZaItemState.HasCafLens; }
+            get { return (this.Controller.SourceItemState & SourceItemState.HasCaf) == SourceItemState.HasCaf; }
         }
 
         /// <summary>

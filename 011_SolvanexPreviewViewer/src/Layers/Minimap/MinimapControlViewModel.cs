@@ -251,8 +251,8 @@ namespace Solvanex.Preview.Viewer.Layers.Minimap
             var viewportSize = GetViewportSize();
             // At a quarter turn the screen's width runs along the image's height, so the viewport
             // size is swapped into image axes.
-            if (viewportTransformationController.Rotation == ImageRotation.Rotate90 ||
-                viewportTransformationController.Rotation == ImageRotation.Rotate270)
+            if (viewportTransformationController.Rotation == ImageRotation.Clockwise90 ||
+                viewportTransformationController.Rotation == ImageRotation.Clockwise270)
             {
                 var temp = viewportSize.Width;
                 viewportSize.Width = viewportSize.Height;
@@ -349,7 +349,7 @@ namespace Solvanex.Preview.Viewer.Layers.Minimap
             if (newThumbnail == null || sourceImage == null)
             {
                 ThumbnailBitmap = null;
-                ThumbnailRotation = ImageRotation.Rotate0;
+                ThumbnailRotation = ImageRotation.Clockwise0;
                 return;
             }
 

@@ -5,7 +5,6 @@ namespace Solvanex.Preview.Viewer.Layers.Toolbar
     using Solvanex.Interfaces.Image.Metadata;
     using Solvanex.Mvvm.Commands;
     using Solvanex.Preview.Viewer.ExifItems;
-    using Solvanex.Preview.Viewer.Interfaces.Layers.StatusBar;
     using Solvanex.Viewer.Interfaces.Helpers;
     using Solvanex.Viewer.Interfaces.Image;
     using LandeZa.OpticsPro.Interfaces;
@@ -36,21 +35,21 @@ namespace Solvanex.Preview.Viewer.Layers.Toolbar
             this.sourceImageProvider = sourceImageProvider;
             this.nextImageCommand = nextImageCommand;
 
-            this.Rating0Command = new RelayCommand(x => ChangeRating(Rating.NoStar));
-            this.Rating1Command = new RelayCommand(x => ChangeRating(Rating.OneStar));
-            this.Rating2Command = new RelayCommand(x => ChangeRating(Rating.TwoStars));
-            this.Rating3Command = new RelayCommand(x => ChangeRating(Rating.ThreeStars));
-            this.Rating4Command = new RelayCommand(x => ChangeRating(Rating.FourStars));
-            this.Rating5Command = new RelayCommand(x => ChangeRating(Rating.FiveStars));
+            this.Rating0Command = new RelayCommand(x => ChangeRating(Rating.Nothing));
+            this.Rating1Command = new RelayCommand(x => ChangeRating(Rating.Rating1));
+            this.Rating2Command = new RelayCommand(x => ChangeRating(Rating.Rating2));
+            this.Rating3Command = new RelayCommand(x => ChangeRating(Rating.Rating3));
+            this.Rating4Command = new RelayCommand(x => ChangeRating(Rating.Rating4));
+            this.Rating5Command = new RelayCommand(x => ChangeRating(Rating.Rating5));
             this.DecreaseRatingCommand = new RelayCommand(x => ShiftRating(-1));
             this.IncreaseRatingCommand = new RelayCommand(x => ShiftRating(1));
 
-            this.PickImageCommand = new RelayCommand(x => ChangeShouldProcess(LandeZa.OpticsPro.Interfaces.ShouldProcess.Pick));
-            this.UntagImageCommand = new RelayCommand(x => ChangeShouldProcess(LandeZa.OpticsPro.Interfaces.ShouldProcess.Empty));
-            this.RejectImageCommand = new RelayCommand(x => ChangeShouldProcess(LandeZa.OpticsPro.Interfaces.ShouldProcess.Reject));
-            this.PickAndGoToNextImageCommand = new RelayCommand(x => ChangeShouldProcessAndGoToNextImage(LandeZa.OpticsPro.Interfaces.ShouldProcess.Pick));
-            this.UntagAndGoToNextImageCommand = new RelayCommand(x => ChangeShouldProcessAndGoToNextImage(LandeZa.OpticsPro.Interfaces.ShouldProcess.Empty));
-            this.RejectAndGoToNextImageCommand = new RelayCommand(x => ChangeShouldProcessAndGoToNextImage(LandeZa.OpticsPro.Interfaces.ShouldProcess.Reject));
+            this.PickImageCommand = new RelayCommand(x => ChangeShouldProcess(LandeZa.OpticsPro.Interfaces.ShouldProcess.Yes));
+            this.UntagImageCommand = new RelayCommand(x => ChangeShouldProcess(LandeZa.OpticsPro.Interfaces.ShouldProcess.Maybe));
+            this.RejectImageCommand = new RelayCommand(x => ChangeShouldProcess(LandeZa.OpticsPro.Interfaces.ShouldProcess.No));
+            this.PickAndGoToNextImageCommand = new RelayCommand(x => ChangeShouldProcessAndGoToNextImage(LandeZa.OpticsPro.Interfaces.ShouldProcess.Yes));
+            this.UntagAndGoToNextImageCommand = new RelayCommand(x => ChangeShouldProcessAndGoToNextImage(LandeZa.OpticsPro.Interfaces.ShouldProcess.Maybe));
+            this.RejectAndGoToNextImageCommand = new RelayCommand(x => ChangeShouldProcessAndGoToNextImage(LandeZa.OpticsPro.Interfaces.ShouldProcess.No));
             // Fills the properties before subscribing, so the view has values even if no image
             // change event ever fires.
             this.UpdateImageProperties(this.sourceImageProvider.SourceImage);
@@ -77,13 +76,13 @@ namespace Solvanex.Preview.Viewer.Layers.Toolbar
 
         public string ImagePathTooltip { get; private set; }
 
-        public bool HasSolvanexRatings => this.rating != null && this.rating.HasSolvanexRating;
+        public bool HasSolvanexRatings => this.rating != null && this.rating.HasDopRating;
 
         public Rating Rating
         {
             // A missing rating object and a null current rating both read as NoStar, so bindings
             // never see null.
-            get => this.rating == null ? Rating.NoStar : this.rating.Current ?? Rating.NoStar;
+            get => this.rating == null ? Rating.Nothing : this.rating.Current ?? Rating.Nothing;
             set
             {
                 if (this.rating != null)
@@ -101,7 +100,7 @@ namespace Solvanex.Preview.Viewer.Layers.Toolbar
                 {
                     // No source label is shown for an app-own rating or for no stars; otherwise
                     // XMP takes precedence over EXIF.
-                    if (this.rating.HasSolvanexRating || this.Rating == Rating.NoStar)
+                    if (this.rating.HasDopRating || this.Rating == Rating.Nothing)
                     {
                         return null;
                     }
@@ -124,7 +123,7 @@ namespace Solvanex.Preview.Viewer.Layers.Toolbar
         public ShouldProcess ShouldProcess
         {
             // Null metadata or a null current value both read as Empty.
-            get => this.shouldProcess == null ? LandeZa.OpticsPro.Interfaces.ShouldProcess.Empty : this.shouldProcess.Current ?? LandeZa.OpticsPro.Interfaces.ShouldProcess.Empty;
+            get => this.shouldProcess == null ? LandeZa.OpticsPro.Interfaces.ShouldProcess.Maybe : this.shouldProcess.Current ?? LandeZa.OpticsPro.Interfaces.ShouldProcess.Maybe;
             set
             {
                 if (this.shouldProcess != null)
@@ -132,7 +131,7 @@ namespace Solvanex.Preview.Viewer.Layers.Toolbar
                     // Setting the value the image already has toggles it back to Empty, so
                     // pressing Pick twice untags. A null current value counts as Empty, so setting
                     // Empty then stays Empty.
-                    this.shouldProcess.Current = (this.shouldProcess.Current ?? LandeZa.OpticsPro.Interfaces.ShouldProcess.Empty) == value ? LandeZa.OpticsPro.Interfaces.ShouldProcess.Empty : value;
+                    this.shouldProcess.Current = (this.shouldProcess.Current ?? LandeZa.OpticsPro.Interfaces.ShouldProcess.Maybe) == value ? LandeZa.OpticsPro.Interfaces.ShouldProcess.Maybe : value;
                 }
             }
         }

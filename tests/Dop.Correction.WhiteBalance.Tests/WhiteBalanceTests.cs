@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using PaletteTestSupport;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
+using Solvanex.Correction.Common.ViewModel;
+using Solvanex.Correction.WhiteBalance;
+using Solvanex.Correction.WhiteBalance.Validator;
+using Xunit;
+using Color = PelveNex.Color;
+
+namespace Dop.Correction.WhiteBalance.Tests
+{
+    public class WhiteBalanceTests
+    {
+        private static readonly Type Part = typeof(ColorConverter);
+
+        static WhiteBalanceTests()
+        {
+            // The part's exports as the program finds them: both corrections and both validators.
+            PaletteTestHost.Init(
+                Part.Assembly.GetType("Solvanex.Correction.WhiteBalance.WhiteBalanceCorrectionRaw"),
+                Part.Assembly.GetType("Solvanex.Correction.WhiteBalance.WhiteBalanceCorrectionRgb"),
+                typeof(WhiteBalanceProcessingValidator),
+                typeof(WhiteBalanceRawInputImageColorValidator));
+        }
+
+        private static object Get(object o, string name) => o.GetType().GetProperty(name).GetValue(o);
+
+        private static void Set(object o, string name, object value) => o.GetType().GetProperty(name).SetValue(o, value);
+
+        [Fact]
+        public void RgbPaletteTemperatureReachesTheSettingsAndResetRestoresTheDefault()
+        {
+            var settings = new CorrectionSettings();
+            var controller = PaletteTestHost.NewController(settings);
+            var palette = PaletteTestHost.NewToolPalette<CorrectionPaletteViewModelBase<IWhiteBalanceCorrectionRgb>>(
+                Part.Assembly.GetType("Solvanex.Correction.WhiteBalance.ViewModel.WhiteBalanceViewModelRgb"));
+            palette.InitializeController(controller);
+            // The slider's range and default come from the settings interface.
+            Assert.Equal(2000f, Get(palette, "MinRgbTemperature"));
+            Assert.Equal(10000f, Get(palette, "MaxRgbTemperature"));
+            Assert.Equal(5200f, Get(palette, "DefaultRgbTemperature"));
+
+            palette.Active = true;
+            controller.SetValue<IWhiteBalanceCorrectionRgb>(c => c.RgbColor, Color.FromRgb(255, 0, 51));
+            // A picked colour is stored in the engine's form.
+            Assert.Equal(new[] { 1.0, 0.0, 0.2 }, (double[])settings["WhiteBalanceRGBColor"]);
+
+            Set(palette, "RgbTemperature", 6000f);
+            Assert.Equal(6000f, settings["WhiteBalanceRGBTemperature"]);
+            // A temperature replaces the picked colour.
+            Assert.False(settings.ContainsKey("WhiteBalanceRGBColor"));
+
+            palette.ResetCommand.Execute(null);
+            Assert.False(settings.ContainsKey("WhiteBalanceRGBTemperature"));
+            Assert.Equal(5200f, Get(palette, "RgbTemperature"));
+            Assert.True(palette.Active);
+        }
+
+        [Fact]
+        public void RawPresetMakesTemperatureAndTintAutomaticWhenProcessing()
+        {
+            var settings = new CorrectionSettings();
+            settings["WhiteBalanceRawPreset"] = "Daylight";
+            settings["WhiteBalanceRawTemperature"] = 6000f;
+            settings["WhiteBalanceRawTint"] = 5f;
+
+            PaletteTestHost.Service.ValidateSettings(PaletteTestHost.Service.GetParameters(settings), null, ValidatorCompatibility.WhenBatchProcessingItem);
+
+            Assert.Equal(true, settings["WhiteBalanceRawTemperatureAuto"]);
+            Assert.Equal(true, settings["WhiteBalanceRawTintAuto"]);
+            Assert.False(settings.ContainsKey("WhiteBalanceRawTemperature"));
+            Assert.False(settings.ContainsKey("WhiteBalanceRawTint"));
+
+            // A manual preset keeps the user's values and turns both automatic flags off.
+            settings["WhiteBalanceRawPreset"] = "ManualTemp";
+            settings["WhiteBalanceRawTemperature"] = 6000f;
+            PaletteTestHost.Service.ValidateSettings(PaletteTestHost.Service.GetParameters(settings), null, ValidatorCompatibility.WhenPreviewProcessingItem);
+
+            Assert.Equal(false, settings["WhiteBalanceRawTemperatureAuto"]);
+            Assert.Equal(6000f, settings["WhiteBalanceRawTemperature"]);
+        }
+
+        [Fact]
+        public void EmptyColorIsTransparentAndOtherLengthsAreRefused()
+        {
+            // The upgraders' empty array is "no colour".
+            var parameter = PaletteTestHost.Service.GetReadOnlyParameter<IWhiteBalanceCorrectionRaw>(
+                new Dictionary<string, object> { { "WhiteBalanceRawInputImageColor", new double[0] } }, c => c.RawColor);
+            Assert.Equal(Color.Transparent, parameter.GetValue<Color>());
+            Assert.Throws<ArgumentOutOfRangeException>(() => new ColorConverter().ConvertFrom(new[] { 1.0, 0.5 }));
+        }
+    }
+}
