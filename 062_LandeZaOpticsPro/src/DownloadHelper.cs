@@ -8,7 +8,6 @@ using System.Web.Services.Protocols;
 using System.Windows;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
 using LandeZa.OpticsPro.Properties;
-using LandeZa.OpticsPro.SystemInfos;
 using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.WSCheckForUpdates;
 using LandeZa.OpticsPro.Controls;
@@ -23,10 +22,10 @@ using System.ComponentModel.Composition;
 using PelveNex.Profiles;
 using PostSharp.Aspects;
 using PelveNex.Logger.Extension;
-using PelveNex.Logger.Extension.Aspects;
 
 namespace LandeZa.OpticsPro
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType]
     [PartCreationPolicy(CreationPolicy.Shared)]
     [LogInfo(Log.Helper)]
@@ -335,7 +334,7 @@ namespace LandeZa.OpticsPro
                 {
                     // if this is a manull check, notify that there's no update. Otherwise (auto) nothing happens.
                     if( i_check == UpdateCheck.Manual )
-                        LandeZaMessageBox.Show(Resources.Update_NoUpdate, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Information);
+                        LandeZaMessageBox.Show(Resources.Update_NoUpdate, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Information);
                 }
                 else if (i_errResult == LandeZa.OpticsPro.WSCheckForUpdates.ErrorType.NoError && !string.IsNullOrEmpty(newVersion) && !string.IsNullOrEmpty(downloadUrl))
                 {
@@ -350,7 +349,7 @@ namespace LandeZa.OpticsPro
                 {
                     // if this is a manull check, notify about the error. Otherwise (auto) nothing happens.
                     if (i_check == UpdateCheck.Manual)
-                        LandeZaMessageBox.Show(Resources.Update_Error, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Information);
+                        LandeZaMessageBox.Show(Resources.Update_Error, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Information);
                 }
 
                 if (showDownloadProgress)

@@ -53,7 +53,7 @@ namespace LandeZa.OpticsPro.Interfaces
     /// <summary>
     /// Nothing is 0, so Rating1 to Rating5 have values 1 to 5.
     /// </summary>
-    public enum Rating { Nothing, Rating1, Rating2, Rating3, Rating4, Rating5 }
+    public enum Rating { Nothing, Rating1, Rating2, Rating3, Rating4, Rating5, ZeroStar = Nothing, OneStar = Rating1, TwoStars = Rating2, ThreeStars = Rating3, FourStars = Rating4, FiveStars = Rating5 }
 
     /// <summary>
     /// Maybe is a third state between Yes and No.

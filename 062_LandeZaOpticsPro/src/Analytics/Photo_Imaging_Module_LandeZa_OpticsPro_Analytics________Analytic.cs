@@ -37,7 +37,7 @@ namespace LandeZa.OpticsPro.Analytics
 
         public ProviderCompatibility Compatibility
         {
-            get { return ProviderCompatibility.ExitEvent; }
+            get { return ProviderCompatibility.Exit; }
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace LandeZa.OpticsPro.Analytics
 
         public ProviderCompatibility Compatibility
         {
-            get { return ProviderCompatibility.StartupEvent; }
+            get { return ProviderCompatibility.Startup; }
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace LandeZa.OpticsPro.Analytics
 
         public ProviderCompatibility Compatibility
         {
-            get { return ProviderCompatibility.ExitEvent; }
+            get { return ProviderCompatibility.Exit; }
         }
 
         public IDictionary<string, object> GetAnalytics()
@@ -160,7 +160,7 @@ namespace LandeZa.OpticsPro.Analytics
 
         public ProviderCompatibility Compatibility
         {
-            get { return ProviderCompatibility.ExitEvent; }
+            get { return ProviderCompatibility.Exit; }
         }
 
         public IDictionary<string, object> GetAnalytics()

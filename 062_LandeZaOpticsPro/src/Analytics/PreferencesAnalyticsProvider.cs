@@ -14,7 +14,7 @@ namespace LandeZa.OpticsPro.Analytics
     {
         #region Methods
 
-        public ProviderCompatibility Compatibility => ProviderCompatibility.StartupEvent;
+        public ProviderCompatibility Compatibility => ProviderCompatibility.Startup;
         private readonly IUISettings uiSettings;
         [ImportingConstructor]
         public PreferencesAnalyticsProvider([NotNull] IUISettings uiSettings)

@@ -34,7 +34,7 @@ namespace LandeZa.OpticsPro.Analytics
 
         public ProviderCompatibility Compatibility
         {
-            get { return ProviderCompatibility.AllEvents; }
+            get { return ProviderCompatibility.All; }
         }
 
         /// <summary>

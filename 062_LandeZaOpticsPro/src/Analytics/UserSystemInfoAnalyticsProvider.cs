@@ -17,7 +17,7 @@ namespace LandeZa.OpticsPro.Analytics
 
         public ProviderCompatibility Compatibility
         {
-            get { return ProviderCompatibility.StartupEvent; }
+            get { return ProviderCompatibility.Startup; }
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 namespace LandeZa.OpticsPro.Caching
 {
-    using LandeZa.OpticsPro.Caching.CachedItems;
     using LandeZa.OpticsPro.Interfaces;
     using PelveNex.CorrectionEngine.Image;
     using PelveNex.CorrectionEngine.Interfaces.Image;

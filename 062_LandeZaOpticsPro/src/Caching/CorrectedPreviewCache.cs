@@ -8,10 +8,8 @@ namespace LandeZa.OpticsPro.Caching
     using System.Threading;
     using System.Windows.Forms;
     using Microsoft.WindowsAPICodePack.Shell;
-    using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
     using PostSharp.Patterns.Contracts;
 
-    using LandeZa.OpticsPro.Caching.CachedItems;
     using LandeZa.OpticsPro.CorrectionEngine.Settings;
     using LandeZa.OpticsPro.CorrectionFilters;
     using LandeZa.OpticsPro.CustomizationContext;

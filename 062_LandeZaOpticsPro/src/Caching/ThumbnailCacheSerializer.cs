@@ -5,8 +5,7 @@ using CSharpTest.Net.Serialization;
 namespace LandeZa.OpticsPro.Caching
 {
     using System.Windows.Media.Imaging;
-    using LandeZa.OpticsPro.Caching.Serializers;
-    using LandeZa.OpticsPro.Interfaces.Contracts;
+    using PostSharp.Patterns.Contracts;
 
     /// <summary>
     /// A serializer for <see cref="CachedThumbnail"/> objects.

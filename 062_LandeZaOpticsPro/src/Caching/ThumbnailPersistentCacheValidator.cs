@@ -2,7 +2,6 @@ using System;
 
 namespace LandeZa.OpticsPro.Caching
 {
-    using LandeZa.OpticsPro.Caching.Validators;
     using PelveNex.Caching.Interfaces;
 
     public class ThumbnailPersistentCacheValidator : CorrectedImageCacheValidator<CachedThumbnail>

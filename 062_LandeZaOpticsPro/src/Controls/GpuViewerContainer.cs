@@ -8,7 +8,6 @@ using Solvanex.UI.Helpers;
 using LandeZa.OpticsPro.Controls.DisplayGPU;
 using PelveNex.DataBinding;
 using PelveNex.Extensions;
-using PelveNex.Log;
 using PelveNex.UI;
 using PelveNex.UI.UI.Viewing.Display;
 using PelveNex.UI.UI.ZoomManager;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using LandeZa.OpticsPro.Localization;
 using System.Windows.Controls;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Properties;
@@ -10,6 +9,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.Controls
 {
+      using Services = PelveNex.Extensibility.Services;
       public partial class InfoBoxProjectContent : UserControl
     {
 

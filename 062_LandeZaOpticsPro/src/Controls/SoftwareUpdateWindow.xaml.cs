@@ -5,7 +5,6 @@ using Solvanex.UI.Controls;
 using PelveNex.SystemInfos;
 using System.Windows.Navigation;
 using System.Windows.Shell;
-using DopCor.Core;
 using LandeZa.OpticsPro.DopCommon.Helpers;
 using System.Text;
 using System.Text.RegularExpressions;

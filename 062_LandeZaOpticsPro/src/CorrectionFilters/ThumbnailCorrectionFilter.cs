@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using LandeZa.OpticsPro.Light.Photo.Model;
-using LandeZa.OpticsPro.Models;
 using PelveNex.CorrectionEngine;
 using PelveNex.CorrectionEngine.Filter;
-using PelveNex.CorrectionEngine.Properties;
 
 namespace LandeZa.OpticsPro.CorrectionFilters
 {

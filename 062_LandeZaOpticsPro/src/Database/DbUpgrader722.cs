@@ -12,6 +12,7 @@ using PelveNex.Logger.Extension;
 
 namespace LandeZa.OpticsPro.Database
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Moves the 700 database out of the old roaming storage folder and clears one cannot-process
     /// reason for images of at least 256 by 256.

@@ -13,6 +13,7 @@ using PelveNex.Logger.Extension;
 
 namespace LandeZa.OpticsPro.Database
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// One upgrade step from FromVersion to ToVersion. Steps chain when each one's ToVersion equals
     /// the next one's FromVersion.

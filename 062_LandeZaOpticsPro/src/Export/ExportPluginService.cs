@@ -8,6 +8,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.Export
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Shared MEF part; Exporters stays null until InitService runs.
     /// </summary>

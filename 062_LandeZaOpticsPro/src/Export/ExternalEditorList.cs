@@ -7,6 +7,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.Export
 {
+    using Services = PelveNex.Extensibility.Services;
     public class ExternalEditorList : ObservableCollection<ExternalEditor>
     {
         /// <summary>

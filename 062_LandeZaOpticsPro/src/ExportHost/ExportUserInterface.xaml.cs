@@ -13,12 +13,12 @@ namespace LandeZa.OpticsPro.ExportHost
   using LandeZa.OpticsPro.UI;
 
   using PelveNex.UI.Interfaces;
-  using PelveNex.OutputSettings;
   using PelveNex.Extensibility;
   using PelveNex.UI;
 
   using LandeZa.OpticsPro.Export;
   using LandeZa.OpticsPro.Properties;
+  using Services = PelveNex.Extensibility.Services;
 
 
   /// <summary>

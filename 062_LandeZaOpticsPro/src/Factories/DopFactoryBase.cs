@@ -6,6 +6,7 @@ using PelveNex.Logger.Extension;
 
 namespace LandeZa.OpticsPro.Factories
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Groups the builders by Prefix; several builders can share the same prefix.
     /// </summary>

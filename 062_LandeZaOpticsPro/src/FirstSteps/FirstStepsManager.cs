@@ -10,6 +10,7 @@ using PostSharp.Aspects;
 
 namespace LandeZa.OpticsPro.FirstSteps
 {
+    using Services = PelveNex.Extensibility.Services;
     [Export(typeof(IService))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     [ExportModuleType]

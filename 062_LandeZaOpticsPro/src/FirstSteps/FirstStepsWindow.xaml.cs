@@ -7,7 +7,7 @@ using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using System.Windows.Resources;
 using PelveNex.Extensibility;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.FirstSteps
 {

@@ -9,6 +9,7 @@ namespace LandeZa.OpticsPro.Helper
 
     using Solvanex.CafManagement;
     using Solvanex.Mvvm.DialogBox;
+    using PelveNex.UI;
     using Solvanex.UI.DialogBox;
 
     using LandeZa.OpticsPro.Controls;
@@ -27,6 +28,7 @@ namespace LandeZa.OpticsPro.Helper
     using PostSharp.Patterns.Contracts;
 
     using Resources = LandeZa.OpticsPro.Properties.Resources;
+    using Services = PelveNex.Extensibility.Services;
 
     /// <summary>
     /// Exported as a shared module, so a single instance serves every update check in the
@@ -189,10 +191,10 @@ namespace LandeZa.OpticsPro.Helper
                     LandeZaMessageBox.Show(
                         noUpdateFound,
                         MainWindowServiceExtension.MainWindow(Services.Helper).Title,
-                        LandeZaMessageBoxButton.OK,
+                        LandeZaMessageBoxButton.Ok,
                         LandeZaMessageBoxImage.Exclamation,
                         LandeZaMessageBoxResult.Cancel,
-                        LandeZaMessageBoxResult.OK,
+                        LandeZaMessageBoxResult.Ok,
                         false);
                 }
                 if (flag)

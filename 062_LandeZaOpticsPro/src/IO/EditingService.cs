@@ -16,7 +16,6 @@ using PelveNex.IO;
 using PelveNex.Helpers;
 using System.IO;
 using PostSharp.Patterns.Contracts;
-using LandeZa.OpticsPro.Proxies;
 using System.ServiceModel;
 using LandeZaActivation;
 

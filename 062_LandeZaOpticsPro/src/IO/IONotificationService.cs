@@ -8,6 +8,7 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using LandeZa.OpticsPro.Properties;
 using Solvanex.UI.DialogBox;
+using PelveNex.UI;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
 using PelveNex.IO;
@@ -207,9 +208,9 @@ namespace LandeZa.OpticsPro.IO
         {
             LandeZaMessageBox.Show(errorMessage,
                                Resources.Error,
-                               Solvanex.Mvvm.DialogBox.LandeZaMessageBoxButton.OK,
-                               Solvanex.Mvvm.DialogBox.LandeZaMessageBoxImage.Warning,
-                               Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.OK);
+                               PelveNex.UI.LandeZaMessageBoxButton.Ok,
+                               PelveNex.UI.LandeZaMessageBoxImage.Warning,
+                               PelveNex.UI.LandeZaMessageBoxResult.Ok);
         }
 
 

@@ -8,6 +8,7 @@ using LandeZaActivation.Helpers;
 
 namespace LandeZa.OpticsPro.Modules
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class AssembliesValidatorModule : ISharedModule

@@ -4,7 +4,6 @@ using PelveNex.Extensibility;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Logger.Extension;
 using Microsoft.Win32;
-using LandeZa.OpticsPro.Common;
 using LandeZa.OpticsPro.DopCommon;
 using PostSharp.Patterns.Contracts;
 using Registry = LandeZa.OpticsPro.DopCommon.Registry;

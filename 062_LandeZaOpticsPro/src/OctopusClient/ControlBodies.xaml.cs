@@ -8,7 +8,6 @@ using System.Windows.Data;
 using LandeZa.OpticsPro.Properties;
 using PelveNex.CorrectionEngine.Metadata;
 using PelveNex.Extensibility;
-using PelveNex.Extensibility.Accessor;
 using PelveNex.Profiles;
 
 namespace LandeZa.OpticsPro.OctopusClient

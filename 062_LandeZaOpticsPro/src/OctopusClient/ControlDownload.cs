@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using Solvanex.Analytics.Interfaces;
 using Solvanex.CafManagement;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.DialogBox;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
@@ -16,6 +17,7 @@ using LandeZa.OpticsPro.Properties;
 
 namespace LandeZa.OpticsPro.OctopusClient
 {
+    using Services = PelveNex.Extensibility.Services;
     public partial class ControlDownload : UserControl, IOctopusWizardPage
     {
         private readonly CafInstallOrigin callOrigin;
@@ -105,7 +107,7 @@ namespace LandeZa.OpticsPro.OctopusClient
                                                                         {
                                                                             LandeZaMessageBox.Show(GetTopParent(), message,
                                                                                                MainWindowServiceExtension.MainWindow(Services.Helper).Title,
-                                                                                               LandeZaMessageBoxButton.OK,
+                                                                                               LandeZaMessageBoxButton.Ok,
                                                                                                errors.Any()
                                                                                                    ? LandeZaMessageBoxImage.Error
                                                                                                    : LandeZaMessageBoxImage.Information);

@@ -1,6 +1,6 @@
 using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.UI.VisualPresets;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PostSharp.Patterns.Utilities;
 
 namespace LandeZa.OpticsPro.PresetManager

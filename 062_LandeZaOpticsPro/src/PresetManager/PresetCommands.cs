@@ -20,6 +20,7 @@ using GalaSoft.MvvmLight;
 
 namespace LandeZa.OpticsPro.PresetManager
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Command availables in PresetManager
     /// </summary>

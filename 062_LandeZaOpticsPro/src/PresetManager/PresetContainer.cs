@@ -11,6 +11,7 @@ using LandeZa.OpticsPro.Properties;
 
 namespace LandeZa.OpticsPro.PresetManager
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// A root folder with functions to manage 
     /// folders and files in it

@@ -9,10 +9,9 @@ using System.Xml.Serialization;
 using System.IO;
 
 using Solvanex.UI;
-using PelveNex.Intl.Resources;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.DialogBox;
-using PelveNex.Common.Decibels;
 using Solvanex.UI.Commands;
 using PelveNex.Extensibility;
 using PelveNex.Interfaces;
@@ -23,16 +22,15 @@ using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
-using LandeZa.OpticsPro.Activation.Interfaces.Feature;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using PelveNex.Logger.Extension;
-using LandeZa.OpticsPro.Activation.Interfaces.License;
 using PelveNex.PropertySources;
 using DopCorrectionEngine.Settings.IO.Presets;
 using LandeZa.OpticsPro.Interfaces.Preview;
 
 namespace  LandeZa.OpticsPro.PresetManager
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Singleton reached through SharedPresetManager. Deriving from ContentElement gives it
     /// dependency properties and routed events, and all of its routed events tunnel.
@@ -762,7 +760,7 @@ namespace  LandeZa.OpticsPro.PresetManager
                                 || !aFolderElementToRemove.ParentFolderElement.RemoveElement(aFolderElementToRemove))
                             {
                                 String letMeKnowRemoveROElement = LandeZa.OpticsPro.Properties.Resources.Preset_RemoveROElementText;
-                                LandeZaMessageBox.Show(letMeKnowRemoveROElement, LandeZa.OpticsPro.Properties.Resources.Preset_RemoveAlertTitle, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.OK, LandeZaMessageBoxResult.Cancel, false);
+                                LandeZaMessageBox.Show(letMeKnowRemoveROElement, LandeZa.OpticsPro.Properties.Resources.Preset_RemoveAlertTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.Ok, LandeZaMessageBoxResult.Cancel, false);
                             }
                         }
                         else
@@ -851,7 +849,7 @@ namespace  LandeZa.OpticsPro.PresetManager
             if (!parentFolder.StartsWith(applicationPaths.PresetsPath, StringComparison.CurrentCultureIgnoreCase))
             {
                 var letMeKnowReadOnly = LandeZa.OpticsPro.Properties.Resources.Preset_FromImageOutbound;
-                LandeZaMessageBox.Show(letMeKnowReadOnly, LandeZa.OpticsPro.Properties.Resources.Preset_DreateFromImageDialogTitle, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Information, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, false);
+                LandeZaMessageBox.Show(letMeKnowReadOnly, LandeZa.OpticsPro.Properties.Resources.Preset_DreateFromImageDialogTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Information, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, false);
 
                 string filename = Path.GetFileNameWithoutExtension(io_strFilename);
                 io_strFilename = Path.Combine(applicationPaths.PresetsPath, filename);

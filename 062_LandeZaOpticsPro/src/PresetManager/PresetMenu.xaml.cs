@@ -1,16 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
-using LandeZaInterfaces.Misc;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZaInterfaces.Presets;
-using QuickZip.IO.PIDL;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.Extensibility;
-using PelveNex.Presets;
-using LandeZaInterfaces.Toolbox;
 using PelveNex.ViewModel;
 using PelveNex.DataBinding.Extensions;
-using LandeZaInterfaces.Types;
 
 namespace LandeZa.OpticsPro.PresetManager
 {

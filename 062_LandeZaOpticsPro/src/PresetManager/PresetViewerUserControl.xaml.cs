@@ -9,18 +9,12 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Input;
 
-using PluginBase;
-using LandeZa.OpticsPro.Models;
-using PelveNex.Common;
 using PelveNex.Helpers;
 using System.Windows.Threading;
 using PelveNex.Extensibility;
-using DopInterfaces;
 using LandeZa.OpticsPro.Interfaces;
 using DopCorrectionEngine.Settings;
 
-using LandeZa.Toolkit;
-using DopController;
 
 #endregion // Using 
 

@@ -6,7 +6,6 @@ using System.Linq;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
 
-using PelveNex.Log;
 
 namespace LandeZa.OpticsPro.Preview {
     /// <summary>

@@ -8,7 +8,6 @@ using System.Threading;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Cache;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using LandeZa.OpticsPro.Interfaces.QuickPreview;
 using LandeZa.OpticsPro.Preview.QuickPreview;
 using Solvanex.Preview.Interfaces.Caches;
 using PelveNex;
@@ -23,12 +22,12 @@ using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Extensions;
 using PelveNex.Logger.Extension;
-using PelveNex.Settings.Interfaces;
 using PelveNex.Threading;
 using PelveNex.Uri;
 
 namespace LandeZa.OpticsPro.Preview
 {
+	using Services = PelveNex.Extensibility.Services;
 	[DebuggerDisplay(@"Source={((IDopFileSource)sourceItem.Source).FullPath,nq}, Groups={correctionGroups.Count}", Name = "Preview")]
 	internal class Preview : IPreview, IDisposable
 	{

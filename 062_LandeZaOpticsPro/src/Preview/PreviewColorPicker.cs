@@ -3,17 +3,12 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Windows;
-using Solvanex.UI.Interfaces;
-using LandeZa.SystemInfos.Connection;
-using LandeZa.SystemInfos.Gpu.Interfaces;
 using PelveNex;
 using PelveNex.CorrectionEngine.Interfaces.Color;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.Extensibility.Interfaces;
 using PelveNex.Logger.Extension;
 using PelveNex.Threading;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.ColorPicker;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using Solvanex.Processing.Properties;
 

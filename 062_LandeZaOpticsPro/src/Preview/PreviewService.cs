@@ -5,7 +5,7 @@ using LandeZa.OpticsPro.Preview.QuickPreview;
 using PelveNex.CorrectionEngine.Image;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.JetBrains.Annotations;
+using PostSharp.Patterns.Contracts;
 
 namespace LandeZa.OpticsPro.Preview
 {

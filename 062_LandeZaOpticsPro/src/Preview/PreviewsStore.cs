@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using LandeZa.OpticsPro.Interfaces.QuickPreview;
 
 namespace LandeZa.OpticsPro.Preview
 {

@@ -18,7 +18,6 @@ using PelveNex.CorrectionEngine.Interfaces.Image;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
 using PelveNex.Logger.Extension;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Gpu;
 using LandeZa.OpticsPro.Interfaces.Preview;
 
 #endregion

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.OutputSettings;
+using LandeZa.OpticsPro.OutputSettings;
 
 namespace LandeZa.OpticsPro.Interfaces.Processing
 {

@@ -9,7 +9,6 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using LandeZa.OpticsPro.Interfaces.Processing;
-using LandeZa.OpticsPro.Interfaces.UI.Module;
 using LandeZa.OpticsPro.Properties;
 using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.UI.FilmStrip;
@@ -18,8 +17,9 @@ using PelveNex.DopCor.OutputSettings;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
 using PelveNex.Logger.Aspects;
-using PelveNex.OutputSettings;
+using LandeZa.OpticsPro.OutputSettings;
 using PelveNex.UI;
+using Solvanex.UI.DialogBox;
 
 namespace LandeZa.OpticsPro.Processing
 {
@@ -388,7 +388,7 @@ namespace LandeZa.OpticsPro.Processing
 
                     ((ProcessingService)processingService).EmptyBatchProcessNotificationEnabled = false;
 
-                    LandeZaMessageBox.Show(Resources.BatchMsg_OnlyJPEGForDNG, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Information, LandeZaMessageBoxResult.OK);
+                    LandeZaMessageBox.Show(Resources.BatchMsg_OnlyJPEGForDNG, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Information, LandeZaMessageBoxResult.Ok);
 
                     ((ProcessingService)processingService).EmptyBatchProcessNotificationEnabled = true;
                 }
@@ -402,9 +402,9 @@ namespace LandeZa.OpticsPro.Processing
                     {
                         ((ProcessingService)processingService).EmptyBatchProcessNotificationEnabled = false;
 
-                        answer = LandeZaMessageBox.Show(Resources.JPEGInDNGOutput, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.RejectRefuse, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.OK);
+                        answer = LandeZaMessageBox.Show(Resources.JPEGInDNGOutput, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.RejectRefuse, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.Ok);
 
-                        if (answer != LandeZaMessageBoxResult.OK)
+                        if (answer != LandeZaMessageBoxResult.Ok)
                         {
                             // needed when RefuseAllWindow of user display: no process launched
                             selectionCopy.Clear();
@@ -433,9 +433,9 @@ namespace LandeZa.OpticsPro.Processing
                     {
                         ((ProcessingService)processingService).EmptyBatchProcessNotificationEnabled = false;
 
-                        answer = LandeZaMessageBox.Show(Resources.JPEGInDNGOutput, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.RejectRefuse, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.OK);
+                        answer = LandeZaMessageBox.Show(Resources.JPEGInDNGOutput, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.RejectRefuse, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.Ok);
 
-                        if (answer != LandeZaMessageBoxResult.OK)
+                        if (answer != LandeZaMessageBoxResult.Ok)
                         {
                             // we reject the output modification and prevent any process
                             selectionCopy.Clear();
@@ -454,9 +454,9 @@ namespace LandeZa.OpticsPro.Processing
                     {
                         ((ProcessingService)processingService).EmptyBatchProcessNotificationEnabled = false;
 
-                        answer = LandeZaMessageBox.Show(Resources.JPEGInDNGOutput, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.RejectRefuse, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.OK);
+                        answer = LandeZaMessageBox.Show(Resources.JPEGInDNGOutput, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.RejectRefuse, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.Ok);
 
-                        bool answerBool = answer == LandeZaMessageBoxResult.OK;
+                        bool answerBool = answer == LandeZaMessageBoxResult.Ok;
                         ((ProcessingService)processingService).EmptyBatchProcessNotificationEnabled = true;
 
                         if (answerBool)
@@ -532,7 +532,7 @@ namespace LandeZa.OpticsPro.Processing
                 // EmptyBatchProcessNotificationEnabled and back on, so that notification is
                 // disabled while a message box is open.
                 LandeZaMessageBox.Show(outputName, Resources.Error + " " + PelveNex.Extensibility.Services.Helper.MainWindow().Title,
-                    LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None);
+                    LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None);
 
                 ((ProcessingService)processingService).EmptyBatchProcessNotificationEnabled = true;
                 return false;

@@ -25,6 +25,7 @@ using PelveNex.OutputSettings;
 
 namespace LandeZa.OpticsPro.Processing
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// A processing item : a DopItem to correct, DopItem's output settings list, corrections settings
     /// and the ScriptsPath, everything needed for DopCor

@@ -18,6 +18,7 @@ using System.Windows;
 
 namespace LandeZa.OpticsPro.Processing
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// One shared instance per container; ProcessQueue relies on this by fetching the service
     /// through the locator instead of capturing it.

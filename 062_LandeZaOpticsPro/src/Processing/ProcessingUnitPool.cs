@@ -15,6 +15,7 @@ using PelveNex.Logger.Extension;
 
 namespace LandeZa.OpticsPro.Processing
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Pool of engine units. Only one instance may exist per process, because the constructor
     /// enforces it through the static isInitialized flag. Units are counted by dopCorCount, which

@@ -8,9 +8,9 @@ using System.Windows;
 using System.Data.SQLite;
 using System.Data;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.DialogBox;
 using LandeZa.OpticsPro.Database;
-using LandeZa.OpticsPro.Database.DbVersionReader;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Database;
 using LandeZa.OpticsPro.Interfaces.DbImporter;
@@ -18,10 +18,8 @@ using LandeZa.OpticsPro.Interfaces.MainWindow;
 using LandeZa.OpticsPro.Properties;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.Extensibility.Extension;
 using PelveNex.Helpers;
 using PelveNex.Logger.Extension;
-using PelveNex.Logger.Extension.Mdc;
 using PostSharp.Patterns.Diagnostics;
 using PostSharp.Patterns.Model;
 using System.Timers;
@@ -390,7 +388,7 @@ namespace LandeZa.OpticsPro.Services
             {
                 // . cannot restore database with greater version
                 LandeZaMessageBox.Show(Properties.Resources.DatabaseRestoreGreaterVersionError, PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IDopProductDescription>().ProductNameAndDisplayVersion,
-    LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Close, true);
+    LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, true);
 
                 return false;
             }
@@ -451,7 +449,7 @@ namespace LandeZa.OpticsPro.Services
 
                 // The read-write lock is held for the whole swap, so nothing else can use the
                 // database between close, copy, import and replace.
-                using (DOPDB.Instance.Lock(DbLockMode.ReadWrite))
+                using (DOPDB.Instance.Lock(DbLockMode.Write))
                 {
                     try
                     {
@@ -576,7 +574,7 @@ namespace LandeZa.OpticsPro.Services
             // The lock is kept until ReleaseCloseServiceLock is called, so no database work can
             // start after shutdown has begun. Calling that method before CloseService throws on
             // null.
-            closeServiceLock = DOPDB.Instance.Lock(DbLockMode.ReadWrite);
+            closeServiceLock = DOPDB.Instance.Lock(DbLockMode.Write);
             CloseDatabase();
             SaveSettings();
         }
@@ -789,7 +787,7 @@ namespace LandeZa.OpticsPro.Services
                 }
 
                 LandeZaMessageBox.Show(errorMessage, PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IDopProductDescription>().ProductNameAndDisplayVersion,
-                LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Close, true);
+                LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, true);
 
                 try
                 {
@@ -837,10 +835,10 @@ namespace LandeZa.OpticsPro.Services
         private bool ShowDatabaseErrorMessageAndRestartFromDefault(string errorMessage, string backupSuffix)
         {
             LandeZaMessageBox.Show(errorMessage, PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IDopProductDescription>().ProductNameAndDisplayVersion,
-            LandeZaMessageBoxButton.OK,
+            LandeZaMessageBoxButton.Ok,
             LandeZaMessageBoxImage.Error,
             LandeZaMessageBoxResult.None,
-            LandeZaMessageBoxResult.Close,
+            LandeZaMessageBoxResult.Cancel,
             true);
 
 
@@ -910,7 +908,7 @@ namespace LandeZa.OpticsPro.Services
         public void CommitWAL()
         {
             //global lock to prevent termination when database shared resource are still locked.
-            using (DOPDB.Instance.Lock(DbLockMode.ReadWrite))
+            using (DOPDB.Instance.Lock(DbLockMode.Write))
             {
                 dopdb.ExecuteSQLCommand("pragma wal_checkpoint;");
             }
@@ -985,7 +983,7 @@ namespace LandeZa.OpticsPro.Services
                 // . the database is still NOT accessible, trigger recovering procedure
                 string errorMessage = Properties.Resources.DatabaseLoadingError;
                 LandeZaMessageBox.Show(errorMessage, LandeZa.OpticsPro.Interfaces.MainWindow.MainWindowServiceExtension.MainWindow(PelveNex.Extensibility.Services.Helper).Title,
-                LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.OK, LandeZaMessageBoxResult.Close, true);
+                LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.Ok, LandeZaMessageBoxResult.Cancel, true);
 
                 try
                 {

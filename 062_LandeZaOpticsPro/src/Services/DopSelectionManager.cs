@@ -2,7 +2,6 @@ using Solvanex.Analytics.Interfaces;
 using PelveNex.Extensions;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
-using LandeZa.OpticsPro.EventHandler;
 using LandeZa.OpticsPro.Helpers;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Lists;

@@ -12,7 +12,6 @@ using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.UI.Commands.NavigationCommands;
 using LandeZa.OpticsPro.UI.Commands.ViewerCommands;
 using LandeZa.OpticsPro.UI.Export;
-using LandeZa.OpticsPro.UI.ViewModels;
 using LandeZa.OpticsPro.UI.WpfCommands.ImageCommands;
 using LandeZa.OpticsPro.UI.WpfCommands.IOCommands;
 using LandeZa.OpticsPro.UI.WpfCommands.MainCommands;

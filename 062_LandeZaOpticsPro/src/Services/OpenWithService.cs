@@ -12,10 +12,8 @@ using PelveNex.Extensibility.Attributes;
 using PelveNex.Helpers;
 using PelveNex.Logger.Extension;
 using PelveNex.Threading;
-using PelveNex.Threading.Providers;
 using System.ServiceModel;
-using PelveNex.UI.Commands;
-using PelveNex.UI.Custom;
+using Solvanex.UI.Commands;
 using System.Windows.Threading;
 
 namespace LandeZa.OpticsPro.Services

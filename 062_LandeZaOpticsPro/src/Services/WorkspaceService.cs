@@ -16,6 +16,7 @@ using PelveNex.Interfaces;
 using PelveNex.Logger.Extension;
 using PelveNex.UI.UI.Controls;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.Commands;
 using Solvanex.UI.DialogBox;
 using PostSharp.Patterns.Contracts;
@@ -434,7 +435,7 @@ namespace LandeZa.OpticsPro.Services
         str = LandeZa.OpticsPro.Properties.Resources.Workspace_EmptyNameError;
       if (!string.IsNullOrEmpty(str))
       {
-        LandeZaMessageBox.Show(str, LandeZa.OpticsPro.Properties.Resources.Workspace_SaveTitle, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Exception, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, false);
+        LandeZaMessageBox.Show(str, LandeZa.OpticsPro.Properties.Resources.Workspace_SaveTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, false);
         return (string) null;
       }
       return newName;

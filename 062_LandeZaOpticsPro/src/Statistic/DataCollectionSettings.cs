@@ -4,7 +4,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Modules;
-using LandeZa.OpticsPro.Products;
 using PelveNex.DataBinding;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Extensibility;

@@ -15,6 +15,8 @@ namespace LandeZa.OpticsPro.Thumbnail
     using PelveNex.CorrectionEngine.Interfaces.Engine;
     using PelveNex.CorrectionEngine.Interfaces.Image;
     using PelveNex.Logger.Extension;
+    using IPreview = Solvanex.Preview.Interfaces.IPreview;
+    using ITarget = Solvanex.Preview.Interfaces.ITarget;
 
     /// <summary>
     /// Thumbnail correction provider for parametrized image thumbnail.

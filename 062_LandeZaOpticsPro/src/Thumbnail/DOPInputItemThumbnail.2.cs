@@ -7,14 +7,11 @@ using LandeZa.OpticsPro.DataModels.Handlers;
 using LandeZa.OpticsPro.DopCommon;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
-using PelveNex.CorrectionEngine.Images;
 using PelveNex.Extensibility;
-using PelveNex.Common;
 using PelveNex.Helpers;
 using PelveNex.Interfaces;
 using PelveNex.Logger.Extension;
 using PelveNex.Threading;
-using PelveNex.Threading.Providers;
 
 namespace LandeZa.OpticsPro.Thumbnail
 {

@@ -8,18 +8,13 @@ using Solvanex.UI.Converters;
 using LandeZa.OpticsPro.DopCommon.Helpers;
 using LandeZa.OpticsPro.Interfaces.Commands;
 using LandeZa.OpticsPro.Interfaces.ImportPlugin;
-using LandeZa.OpticsPro.Interfaces.Project;
-using LandeZa.OpticsPro.Interfaces.Provider;
-using LandeZa.OpticsPro.Models;
-using LandeZa.OpticsPro.UI.Main.FilmStrip;
-using LandeZa.OpticsPro.UI.Main.ImportExport;
 using LandeZa.OpticsPro.UI.Preferences;
 using PelveNex.Extensibility;
 using PelveNex.Logger;
-using PelveNex.UI.DataBinding;
 
 namespace LandeZa.OpticsPro.UI
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Interaction logic for DOPMainMenu.xaml
     /// </summary>

@@ -13,6 +13,7 @@ using LandeZa.OpticsPro.Properties;
 
 namespace LandeZa.OpticsPro.UI
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Interaction logic for FilmStripFrame.xaml
     /// </summary>

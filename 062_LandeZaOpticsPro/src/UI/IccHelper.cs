@@ -1,20 +1,13 @@
 using System;
 using System.IO;
 using System.Text;
-using LandeZa.OpticsPro.Globals;
 using LandeZa.OpticsPro.Helpers;
 using LandeZa.OpticsPro.Interop;
 using LandeZa.OpticsPro.Properties;
-using LandeZa.OpticsPro.WPF.Preview.Views;
-using PelveNex.Common;
-using PelveNex.CorrectionEngine.Images;
 using PelveNex.CorrectionEngine.Settings;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.Extensibility.Data;
-using PelveNex.Extensibility.Services;
 using PelveNex.Logger;
-using PelveNex.Output;
 using PelveNex.UI;
 
 namespace LandeZa.OpticsPro.UI
@@ -44,7 +37,7 @@ namespace LandeZa.OpticsPro.UI
 
         public void ApplyDisplayIcc(CorrectionsParameters correctionsParameters)
         {
-            var iccProfile = correctionsParameters.GetCorrectionParameter<Preview.Validators.IICCCorrection>(c => c.OutputICCProfile);
+            var iccProfile = correctionsParameters.GetCorrectionParameter<Solvanex.Correction.ICC.IICCCorrection>(c => c.OutputICCProfile);
 
             // sRGB is set first so it stays in effect when the preference matches no case or the
             // monitor profile cannot be read.
@@ -100,7 +93,7 @@ namespace LandeZa.OpticsPro.UI
                 !CheckDisplayIccProfile())
             {
                 LandeZaMessageBox.Show(Resources.MainWindow_DisplayICCInitialCheck,
-                                                   Resources.Warning, LandeZaMessageBoxButton.OK,
+                                                   Resources.Warning, LandeZaMessageBoxButton.Ok,
                                                    LandeZaMessageBoxImage.Warning);
                 Settings.Default.PrefsICCDisplay = (int)ImageICCProfile.sRGB;
             }

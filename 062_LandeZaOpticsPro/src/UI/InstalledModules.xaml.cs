@@ -10,6 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using Solvanex.CafManagement;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.Controls;
 using Solvanex.UI.DialogBox;
 using LandeZa.OpticsPro.OctopusClient;

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.DialogBox;
 using LandeZa.OpticsPro.UI.Commands;
 using PelveNex.Extensibility;
@@ -20,6 +21,7 @@ using LandeZa.OpticsPro.Interfaces.MainWindow;
 
 namespace LandeZa.OpticsPro.UI
 {
+    using Services = PelveNex.Extensibility.Services;
     class Misc
     {
         public enum Win32Mouse
@@ -74,7 +76,7 @@ namespace LandeZa.OpticsPro.UI
 
         public static void DiplayErrorMessage(string msg)
         {
-            LandeZaMessageBox.Show(msg, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.Cancel, LandeZaMessageBoxResult.OK, false);
+            LandeZaMessageBox.Show(msg, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.Cancel, LandeZaMessageBoxResult.Ok, false);
         }
 
         /// <summary>

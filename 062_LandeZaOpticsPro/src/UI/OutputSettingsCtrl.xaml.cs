@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using PelveNex.Extensibility;
-using PelveNex.OutputSettings;
+using LandeZa.OpticsPro.OutputSettings;
 using PelveNex.UI;
 
 namespace LandeZa.OpticsPro.UI

@@ -12,9 +12,11 @@ using LandeZa.OpticsPro.Properties;
 using LandeZa.OpticsPro.UI.FineTune.Palettes;
 using PelveNex.Extensibility;
 using PelveNex.UI;
+using Solvanex.UI.DialogBox;
 
 namespace LandeZa.OpticsPro.UI
 {
+    using Services = PelveNex.Extensibility.Services;
     public partial class ProcessPrefsTab : IPreferenceTabPage
     {
         private readonly IProcessingOptimizer optimizer = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<IProcessingOptimizer>(null);
@@ -88,7 +90,7 @@ namespace LandeZa.OpticsPro.UI
                     strListError += strError;
                 }
 
-                LandeZaMessageBox.Show(strListError, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.OK);
+                LandeZaMessageBox.Show(strListError, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.Ok);
 
                 if (i_btnToCheck != null)
                     i_btnToCheck.IsChecked = true;

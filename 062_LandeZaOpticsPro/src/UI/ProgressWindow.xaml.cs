@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Logger.Extension;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using System.Windows.Forms;
 using Resources = LandeZa.OpticsPro.Properties.Resources;
 using PelveNex.UI;
@@ -177,8 +176,8 @@ namespace LandeZa.OpticsPro.UI
                 if (!e.Cancelled)
                 {
                     LandeZaMessageBox.Show(Properties.Resources.Update_Error, Title,
-                              LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Error,
-                              LandeZaMessageBoxResult.OK);
+                              LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error,
+                              LandeZaMessageBoxResult.Ok);
                 }
                 Close();
             }

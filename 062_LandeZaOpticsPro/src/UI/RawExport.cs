@@ -14,6 +14,7 @@ using System.Linq;
 
 namespace LandeZa.OpticsPro.UI
 {
+    using Services = PelveNex.Extensibility.Services;
     public class RawExport
     {
         /// <summary>

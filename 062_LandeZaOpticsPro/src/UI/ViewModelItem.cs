@@ -1,4 +1,3 @@
-using LandeZa.OpticsPro.Interfaces.Common;
 using LandeZa.OpticsPro.Services;
 using PelveNex.Extensibility;
 using PelveNex.Logger;

@@ -11,6 +11,7 @@ namespace LandeZa.OpticsPro.UI
     using LandeZa.OpticsPro.Properties;
 
     using PelveNex.UI;
+    using Solvanex.UI.DialogBox;
 
     /// <summary>
     /// Interaction logic for WindowExport.xaml

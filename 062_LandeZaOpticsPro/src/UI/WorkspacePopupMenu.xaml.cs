@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using PelveNex.Extensibility;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI
 {

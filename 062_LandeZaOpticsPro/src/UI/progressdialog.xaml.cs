@@ -201,7 +201,7 @@ namespace LandeZa.OpticsPro.UI
     using System.Windows.Input;
     using PelveNex.ViewModel;
     using PelveNex.UI;
-    using PelveNex.UI.Commands;
+    using Solvanex.UI.Commands;
 
     public class ProgressionViewModel : ViewModelBase
     {

@@ -3,8 +3,6 @@ namespace LandeZa.OpticsPro.WSStatistics {
     using System.Web.Services;
     using System.Web.Services.Protocols;
     using System.Xml.Serialization;
-    using PelveNex.Common.Tools;
-    using PelveNex.Common.Exceptions;
     
     
     /// <remarks/>

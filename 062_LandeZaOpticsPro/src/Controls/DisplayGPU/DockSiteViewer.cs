@@ -6,11 +6,7 @@ using LandeZa.OpticsPro.UI.FineTune;
 using LandeZa.OpticsPro.UI.FineTune.Palettes;
 using PelveNex.Extensibility;
 using PelveNex.UI.UI.Viewing;
-using PelveNex.Extensibility.Observer;
-using PelveNex.Extensibility.Observer.Synchroniser;
 using PelveNex.UI.UI.Viewing.Display;
-using PelveNex.UI.UI.Viewing.Overlay;
-using PelveNex.UI.UI.UserControls.Rendering;
 
 namespace LandeZa.OpticsPro.Controls.DisplayGPU
 {

@@ -13,10 +13,11 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 	using LandeZa.OpticsPro.Interfaces;
 	using System.Drawing;
 	using LandeZa.OpticsPro.UI;
-	using PelveNex.UI.Commands;
+	using Solvanex.UI.Commands;
 	using System.Windows.Input;
 	using LandeZa.OpticsPro.PresetManager;
 	using Application = System.Windows.Application;
+	using Services = PelveNex.Extensibility.Services;
 
 	#endregion
 	/// <summary>

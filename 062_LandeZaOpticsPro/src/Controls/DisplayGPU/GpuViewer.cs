@@ -6,7 +6,6 @@ using System.Windows.Forms.Integration;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using LandeZa.OpticsPro.UI.CameraUser;
 using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools;
 using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.DefaultTool;
@@ -34,6 +33,7 @@ using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
 namespace LandeZa.OpticsPro.Controls.DisplayGPU
 {
+	using Services = PelveNex.Extensibility.Services;
 	public partial class GpuViewer : GpuControl
     {
         #region enums, consts, delegates, events, variables

@@ -8,7 +8,7 @@ using System.Windows.Interop;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.DataBinding.Extensions;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.Helpers;
 using LandeZa.OpticsPro.Converters;
 using PelveNex.Threading;
@@ -19,6 +19,7 @@ using System.IO;
 
 namespace LandeZa.OpticsPro.Controls.DisplayGPU
 {
+	using Services = PelveNex.Extensibility.Services;
 	/// <summary>
 	/// Interaction logic for MultiproofSelectorButton.xaml
 	/// </summary>

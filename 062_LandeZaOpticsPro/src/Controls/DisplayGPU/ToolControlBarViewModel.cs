@@ -15,6 +15,7 @@ using PelveNex.Interfaces;
 
 namespace LandeZa.OpticsPro.Controls.DisplayGPU
 {
+	using Services = PelveNex.Extensibility.Services;
 	public class ToolControlBarViewModel : ViewModelBase
 	{
 		private readonly IPreviewToolController previewToolController;

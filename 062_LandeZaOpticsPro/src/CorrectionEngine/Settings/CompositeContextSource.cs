@@ -1,6 +1,5 @@
 using System;
 using LandeZa.OpticsPro;
-using LandeZa.OpticsPro.Infrastructure;
 using LandeZa.OpticsPro.Interfaces;
 
 namespace LandeZa.OpticsPro.CorrectionEngine.Settings {

@@ -4,7 +4,6 @@ using System.Timers;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using LandeZa.OpticsPro.Settings;
 using LandeZa.OpticsPro.UI;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
 using PelveNex.UI.UI.Viewing;

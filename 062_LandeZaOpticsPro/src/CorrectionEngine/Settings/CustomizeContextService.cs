@@ -3,12 +3,10 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using LandeZa.OpticsPro.Interfaces.ProjectManagement;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Threading;
-using LandeZa.OpticsPro.Interfaces.Settings;
 using PostSharp.Patterns.Contracts;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 

@@ -17,6 +17,7 @@ using PelveNex.Interfaces;
 
 namespace LandeZa.OpticsPro.Preview.QuickPreview
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Preview rendered with default (as-shot) settings, either from the file's embedded screennail
     /// or from the cached source image. Dispose may run on another thread while ProcessPreview is

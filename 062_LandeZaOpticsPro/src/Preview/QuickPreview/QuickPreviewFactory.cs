@@ -3,7 +3,6 @@ using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Cache;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using LandeZa.OpticsPro.Interfaces.QuickPreview;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Logger.Extension;

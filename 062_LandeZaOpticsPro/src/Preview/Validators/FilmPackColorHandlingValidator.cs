@@ -5,9 +5,7 @@ using System.ComponentModel.DataAnnotations;
 using LandeZa.OpticsPro.Interfaces.Image;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Converters;
-using static PelveNex.Common.Interfaces.Correction.Constants;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
-using PelveNex.CorrectionEngine.Settings.Clone;
 
 namespace LandeZa.OpticsPro.Preview.Validators
 {

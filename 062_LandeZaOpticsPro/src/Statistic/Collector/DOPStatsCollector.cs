@@ -4,15 +4,14 @@ using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Profiles.Interfaces;
 using PostSharp.Patterns.Contracts;
 using System.Globalization;
-using LandeZa.OpticsPro.Common;
 using Microsoft.Win32;
 using Solvanex.Processing;
 using LandeZa.OpticsPro.DopCommon;
-using Solvanex.Processing.Settings;
 using Registry = LandeZa.OpticsPro.DopCommon.Registry;
 
 namespace LandeZa.OpticsPro.Statistic.Collector
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Class for statistics
     /// </summary>

@@ -1,18 +1,11 @@
 using System.Windows;
 using Solvanex.UI.Commands;
 using PelveNex.Extensibility.Attributes;
-using Solvanex.Mvvm.DataBinding;
-using LandeZa.OpticsPro.ViewModel;
-using LandeZa.OpticsPro.Models.Extensions;
-using PelveNex.UI.UI.Utils;
 using Solvanex.Mvvm;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.UI;
-using LandeZa.OpticsPro.Models;
-using LandeZa.OpticsPro.UI.Views;
 using LandeZa.OpticsPro.Interfaces.Progression;
 using LandeZa.OpticsPro.Properties;
-using LandeZa.OpticsPro.Services.Path;
 
 namespace LandeZa.OpticsPro.UI.Commands
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LandeZa.OpticsPro.ViewModel;
 using LandeZa.OpticsPro.Export;
 using LandeZa.OpticsPro.Interfaces;
 

@@ -29,7 +29,7 @@ using PelveNex.Extensibility;
 using PelveNex.Helpers;
 using PelveNex.Interop;
 using PelveNex.Threading;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.ViewModel;
 
 namespace LandeZa.OpticsPro.UI.FilmStrip
@@ -1070,7 +1070,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
         private readonly BackgroundQueue<Tuple<IDopList, DopFilmStripViewModel>> itemsToLoad =
             new BackgroundQueue<Tuple<IDopList, DopFilmStripViewModel>>(
                 AsyncLoadDopItemViewModel,
-                new PelveNex.Threading.Providers.ThreadPoolThreadProvider(),
+                new PelveNex.Threading.ThreadPoolThreadProvider(),
                 1);
 
         private readonly IExportPluginService exportPluginService = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<IExportPluginService>();

@@ -1,6 +1,5 @@
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
-using PelveNex.Repository;
 using PelveNex.ViewModel;
 using System.Collections.ObjectModel;
 

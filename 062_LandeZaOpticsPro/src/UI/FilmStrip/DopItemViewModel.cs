@@ -11,7 +11,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using LandeZa.OpticsPro.Ambiguity;
-using LandeZa.OpticsPro.CorrectionEngineSettings;
 using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.DataModels.Handlers;
 using LandeZa.OpticsPro.Interfaces;
@@ -21,8 +20,6 @@ using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using LandeZa.OpticsPro.IO;
 using LandeZa.OpticsPro.OctopusClient;
 using LandeZa.OpticsPro.Properties;
-using LandeZa.OpticsPro.UI.Helpers;
-using LandeZa.OpticsPro.XMLExportSettings;
 using PelveNex.CorrectionEngine;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.DataBinding.Extensions;
@@ -30,12 +27,12 @@ using PelveNex.Extensibility;
 using PelveNex.Helpers;
 using PelveNex.LocalizationHelpers;
 using PelveNex.UI;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.ViewModel;
-using CorrectionSettingsManager = LandeZa.OpticsPro.CorrectionEngineSettings.CorrectionSettingsManager;
 
 namespace LandeZa.OpticsPro.UI.FilmStrip
 {
+    using Services = PelveNex.Extensibility.Services;
     [DebuggerDisplay("Name: {Name}")]
     public partial class DopItemViewModel : ViewModelBase
     {
@@ -976,7 +973,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                     LandeZaMessageBox.Show(
                         message,
                         Resources.Error,
-                        LandeZaMessageBoxButton.OK,
+                        LandeZaMessageBoxButton.Ok,
                         LandeZaMessageBoxImage.Error);
 
                     return;

@@ -1,6 +1,4 @@
-using LandeZa.OpticsPro.Environment.Folder;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Collections;
 using LandeZa.OpticsPro.Interfaces.Lists;
 using LandeZa.OpticsPro.Interfaces.UI.FilmStrip;
 using PostSharp.Patterns.Contracts;

@@ -28,7 +28,6 @@ using PelveNex.DataBinding.Extensions;
 using PelveNex.Extensions;
 using PelveNex.Interop;
 using DopUiControls = Solvanex.UI.Controls.HorizontalDockPanel;
-using Solvanex.UI.Touch;
 using PelveNex.Helpers;
 using PelveNex.Interfaces;
 using PostSharp.Patterns.Contracts;

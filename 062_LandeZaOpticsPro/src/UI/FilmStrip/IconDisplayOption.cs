@@ -1,6 +1,5 @@
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Image;
-using LandeZa.OpticsPro.Preview.ResultAvailable;
 using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using PelveNex.Extensibility;
 using PostSharp.Patterns.Utilities;

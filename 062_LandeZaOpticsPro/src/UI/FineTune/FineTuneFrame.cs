@@ -1,10 +1,8 @@
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Controls;
 using LandeZa.OpticsPro.Controls.DisplayGPU;
-using LandeZa.OpticsPro.Entitlements;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Annotations;
-using LandeZa.OpticsPro.Interfaces.DataProcessing;
+using PostSharp.Patterns.Contracts;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.Interfaces.Preview;
@@ -12,7 +10,6 @@ using LandeZa.OpticsPro.Interfaces.UI;
 using LandeZa.OpticsPro.PresetManager;
 using LandeZa.OpticsPro.Properties;
 using LandeZa.OpticsPro.UI.FineTune.Palettes;
-using LandeZa.OpticsPro.UI.Workspace;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
@@ -38,6 +35,7 @@ using System.Windows.Threading;
 
 namespace LandeZa.OpticsPro.UI.FineTune
 {
+    using Services = PelveNex.Extensibility.Services;
     [Log(AttributeExclude = true)]
     public class FineTuneFrame : Controls.DisplayGPU.GpuFrameBase, INotifyPropertyChanged
     {

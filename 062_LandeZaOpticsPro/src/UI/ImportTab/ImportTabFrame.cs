@@ -10,7 +10,6 @@ using PelveNex.DataBinding.Extensions;
 using PelveNex.UI.UI.Viewing;
 using PelveNex.UI.UI.Viewing.Display;
 using PelveNex.UI.UI.Viewing.Modes;
-using PelveNex.UI.UI.Viewing.Palettes;
 using System.ComponentModel;
 
 using LandeZa.OpticsPro.Properties;

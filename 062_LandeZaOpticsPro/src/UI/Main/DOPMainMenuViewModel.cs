@@ -22,8 +22,6 @@ using LandeZa.OpticsPro.Properties;
 using LandeZa.OpticsPro.UI.FilmStrip;
 using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using LandeZa.OpticsPro.UI.FineTune;
-using LandeZa.OpticsPro.UI.Notification;
-using LandeZa.OpticsPro.UI.Workspace;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
@@ -33,6 +31,7 @@ using PostSharp.Patterns.Contracts;
 
 namespace LandeZa.OpticsPro.UI.Main
 {
+    using Services = PelveNex.Extensibility.Services;
     [DebuggerDisplay("Name: {Name}")]
     public class DOPMainMenuViewModel : ViewModelBase
     {
@@ -269,7 +268,7 @@ namespace LandeZa.OpticsPro.UI.Main
         /// Falls back to NotRated when nothing is selected so the rating menu always has a value to
         /// bind.
         /// </summary>
-        public Rating SelectedItemRating => SelectedItem == null ? Rating.NotRated : SelectedItem.RatingViewModel.Rating;
+        public Rating SelectedItemRating => SelectedItem == null ? Rating.Nothing : SelectedItem.RatingViewModel.Rating;
 
         /// <summary>
         /// Falls back to Undecided when nothing is selected.

@@ -16,13 +16,11 @@ namespace LandeZa.OpticsPro.UI.Process
   using LandeZa.OpticsPro.Generic;
   using LandeZa.OpticsPro.Interfaces;
   using LandeZa.OpticsPro.Converters;
-  using LandeZa.OpticsPro.UI.Interfaces;
   using LandeZa.OpticsPro.UI.ProcessTabView;
 
   using PelveNex.Extensibility;
   using PelveNex.Logger;
-  using PelveNex.Output;
-  using PelveNex.OutputSettings;
+  using LandeZa.OpticsPro.OutputSettings;
   using PelveNex.UI;
 
   using LandeZa.OpticsPro.Interfaces.MainWindow;
@@ -874,7 +872,7 @@ namespace LandeZa.OpticsPro.UI.Process
       if (outputSettingsManager.ActiveOutputSettings.Count() < 2)
         return;
 
-      var ret = LandeZaMessageBox.Show(LandeZa.OpticsPro.Properties.Resources.Warning_Remove_OutputSetting, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.YesNo, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.OK, LandeZaMessageBoxResult.Cancel, false);
+      var ret = LandeZaMessageBox.Show(LandeZa.OpticsPro.Properties.Resources.Warning_Remove_OutputSetting, PelveNex.Extensibility.Services.Helper.MainWindow().Title, LandeZaMessageBoxButton.YesNo, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.Ok, LandeZaMessageBoxResult.Cancel, false);
 
       if (ret != LandeZaMessageBoxResult.Yes)
         return;

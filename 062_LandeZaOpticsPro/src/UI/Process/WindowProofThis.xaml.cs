@@ -24,6 +24,7 @@ using PostSharp.Patterns.Contracts;
 
 namespace LandeZa.OpticsPro.UI.Process
 {
+	using Services = PelveNex.Extensibility.Services;
 	/// <summary>
 	/// Interaction logic for WindowProofThis.xaml
 	/// </summary>
@@ -149,7 +150,7 @@ namespace LandeZa.OpticsPro.UI.Process
 
 			public Rating Rating
 			{
-				get { return Rating._0_ZeroStar; }
+				get { return Rating.Nothing; }
 				set { throw new NotImplementedException(); }
 			}
 

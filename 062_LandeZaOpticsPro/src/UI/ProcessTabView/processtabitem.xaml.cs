@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
 using LandeZa.OpticsPro.Controls;
-using LandeZa.OpticsPro.Filtering;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Filtering;
 using LandeZa.OpticsPro.Interfaces.Processing;
@@ -16,7 +15,7 @@ using LandeZa.OpticsPro.UI.Processing;
 using PelveNex.DataBinding;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI.ProcessTabView
 {

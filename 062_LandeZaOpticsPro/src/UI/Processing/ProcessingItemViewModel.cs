@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media;
 using LandeZa.OpticsPro.Ambiguity;
-using LandeZa.OpticsPro.Extensions.Helpers;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Helpers;
 using LandeZa.OpticsPro.Interfaces.Metadata;
@@ -19,11 +18,12 @@ using PelveNex.CorrectionEngine;
 using PelveNex.Extensibility;
 using PelveNex.LocalizationHelpers;
 using PelveNex.UI;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.ViewModel;
 
 namespace LandeZa.OpticsPro.UI.Processing
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Represents a visual tile to display a photo in a list.
     /// </summary>

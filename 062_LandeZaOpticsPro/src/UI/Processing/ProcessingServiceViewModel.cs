@@ -12,7 +12,7 @@ using LandeZa.OpticsPro.UI.Process;
 using LandeZa.OpticsPro.UI.ProcessTabView;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.ViewModel;
 using System;
 using System.Collections;
@@ -31,6 +31,7 @@ using System.Windows.Threading;
 
 namespace LandeZa.OpticsPro.UI.Processing
 {
+  using Services = PelveNex.Extensibility.Services;
   public class ProcessingServiceViewModel : ViewModelBase
   {
     private readonly IProcessingService processingService;

@@ -11,6 +11,7 @@ using LandeZa.OpticsPro.Interfaces.MainWindow;
 
 namespace LandeZa.OpticsPro.UI.Splash
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Shared, so every importer sees the same splash window and thread.
     /// </summary>

@@ -15,6 +15,7 @@ using LandeZa.OpticsPro.Activation.Interfaces;
 
 namespace LandeZa.OpticsPro.UI.Splash
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Backs the splash window and the about box: the background image, content items, progress and
     /// close behaviour.

@@ -8,8 +8,8 @@ using LandeZa.OpticsPro.Interfaces.Preview;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using LandeZa.OpticsPro.Thumbnail;
 using PelveNex.CorrectionEngine.Interfaces.Agent;
-using PelveNex.CorrectionEngine.Interfaces.Preview;
 using Solvanex.Preview.Interfaces;
+using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
 
 namespace LandeZa.OpticsPro.UI.VisualPresets
 {

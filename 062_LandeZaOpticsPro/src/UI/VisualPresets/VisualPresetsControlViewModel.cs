@@ -15,7 +15,6 @@ using LandeZa.OpticsPro.Interfaces.Preview;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using LandeZa.OpticsPro.Presets;
 using LandeZa.OpticsPro.Properties;
-using LandeZa.OpticsPro.Tools.Extensions;
 using PelveNex.CorrectionEngine.Interfaces;
 using PelveNex.CorrectionEngine.Interfaces.Agent;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
@@ -26,6 +25,7 @@ using Solvanex.Mvvm.Commands;
 using Solvanex.Preview.Interfaces;
 using Solvanex.Preview.TargetRequests;
 using PostSharp.Patterns.Contracts;
+using IPreviewService = Solvanex.Preview.Interfaces.IPreviewService;
 
 namespace LandeZa.OpticsPro.UI.VisualPresets
 {

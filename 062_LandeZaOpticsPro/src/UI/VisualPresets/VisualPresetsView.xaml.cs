@@ -5,18 +5,13 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
-using Microsoft.WindowsAPICodePack.Dialogs;
 using Microsoft.WindowsAPICodePack.Shell;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Library;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.Interfaces.Preview;
 using LandeZa.OpticsPro.Interfaces.Processing;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
-using LandeZa.OpticsPro.Interfaces.VisualPresets;
 using PelveNex.SystemInfos;
-using DopInterfaces.Outputs.Export;
-using DopInterfaces.Processing;
 
 namespace LandeZa.OpticsPro.UI.VisualPresets
 {

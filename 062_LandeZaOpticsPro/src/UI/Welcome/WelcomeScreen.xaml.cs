@@ -4,11 +4,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using System.Windows.Threading;
 
 namespace LandeZa.OpticsPro.UI.Welcome
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Interaction logic for WelcomeScreen.xaml
     /// </summary>

@@ -1,10 +1,9 @@
 using System.ComponentModel.Composition;
 using System.Windows.Input;
-using LandeZa.Common.Helpers;
 using LandeZa.OpticsPro.DopCommon.Helpers;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PostSharp.Patterns.Diagnostics;
 
 namespace LandeZa.OpticsPro.UI.Commands.GeneralCommands

@@ -1,12 +1,8 @@
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces;
-using PelveNex.Common.Interfaces.Correction;
 using PelveNex.Extensibility;
-using PelveNex.ImportResult;
-using PelveNex.UI.Commands;
-using PelveNex.Common.Tools;
+using Solvanex.UI.Commands;
 using PostSharp.Patterns.Diagnostics;
-using PelveNex.Common.AbstractInterfaces.Applications;
 using System.ComponentModel;
 namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
 {

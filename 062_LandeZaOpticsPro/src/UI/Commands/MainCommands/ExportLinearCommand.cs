@@ -11,9 +11,9 @@ namespace LandeZa.OpticsPro.UI.Commands.MainCommands
 
     using PelveNex.Extensibility;
     using PelveNex.Extensibility.Attributes;
-    using Services = PelveNex.Extensibility.Services;
 
     using NotNullAttribute = PostSharp.Patterns.Contracts.NotNullAttribute;
+    using Services = PelveNex.Extensibility.Services;
 
     /// <summary>
     /// Defines the export linear command class.

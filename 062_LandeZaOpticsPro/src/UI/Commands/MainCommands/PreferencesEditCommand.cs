@@ -10,18 +10,16 @@ namespace LandeZa.OpticsPro.UI.Commands.MainCommands
     using LandeZa.OpticsPro.Interfaces.Preferences;
     using LandeZa.OpticsPro.Interfaces.Processing;
     using LandeZa.OpticsPro.Interfaces.Sidecars;
-    using LandeZa.OpticsPro.Preferences;
     using LandeZa.OpticsPro.UI.Preferences;
     using LandeZa.OpticsPro.UI.Preferences.ViewModels.Editables;
     using LandeZa.OpticsPro.UI.Preferences.ViewModels.Implementation;
     using LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces;
-    using LandeZa.OpticsPro.UI.Utilities;
     using LandeZa.OpticsPro.Interfaces.UI.Presets;
     using PelveNex.CorrectionEngine.Initialization;
     using PelveNex.Extensibility.Attributes;
-    using Services = PelveNex.Extensibility.Services;
     using LandeZa.OpticsPro.Interfaces.MainWindow;
     using LandeZa.OpticsPro.Interfaces.Presets;
+    using Services = PelveNex.Extensibility.Services;
 
     /// <summary>
     /// Defines the edit preferences command class.

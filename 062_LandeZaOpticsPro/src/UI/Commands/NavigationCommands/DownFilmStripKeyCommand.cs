@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility.Attributes;
-using LandeZa.OpticsPro.UI.Views;
 
 namespace LandeZa.OpticsPro.UI.Commands.NavigationCommands
 {

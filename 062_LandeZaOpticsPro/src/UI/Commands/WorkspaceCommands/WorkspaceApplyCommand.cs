@@ -2,7 +2,6 @@ using System.ComponentModel.Composition;
 using PostSharp.Patterns.Threading;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.UI.WpfCommands.WorkspaceCommands;
-using LandeZa.OpticsPro.UI.Workspace;
 using PelveNex.Extensibility.Attributes;
 using Solvanex.UI.Commands;
 using PostSharp.Patterns.Contracts;

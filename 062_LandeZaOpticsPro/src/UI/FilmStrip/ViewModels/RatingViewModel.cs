@@ -56,7 +56,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
         public Rating Rating
         {
             // A null result from the helper becomes NoRating, so bindings never receive null.
-            get { return ratingHelper.GetRating(dopItem) ?? Rating.NoRating; }
+            get { return ratingHelper.GetRating(dopItem) ?? Rating.Nothing; }
             set
             {
                 dopItem.Rating = value;
@@ -76,7 +76,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
             get
             {
                 // Unrated items get no tooltip at all.
-                if (Rating == Rating.NoRating)
+                if (Rating == Rating.Nothing)
                     return null;
 
                 // The checks run in priority order: the rating from this app wins over XMP, and

@@ -6,17 +6,12 @@ using System.Windows.Controls;
 using LandeZa.OpticsPro.Controls.DisplayGPU;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.UI.FineTune.Palettes.Rollups;
-using LandeZa.OpticsPro.UI.Workspace;
-using LandeZa.OpticsPro.UI.Workspace.Workspace;
-using LandeZa.OpticsPro.UI.ZoomWindow;
 using PelveNex.Extensibility;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
 using PelveNex.Threading;
 using PelveNex.UI;
-using Solvanex.Mvvm.Messages;
 using Solvanex.UI.Commands;
-using WorkspacePalette = LandeZa.OpticsPro.UI.Workspace.Workspace.Palette;
 
 namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 {

@@ -1,4 +1,3 @@
-using PluginBase;
 using System;
 using System.Linq;
 using System.Windows;

@@ -4,11 +4,8 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 	using LandeZa.OpticsPro.Interfaces;
 	using LandeZa.OpticsPro.Interfaces.MainWindow;
 	using LandeZa.OpticsPro.Interfaces.UI;
-	using LandeZa.OpticsPro.Models;
     using LandeZa.OpticsPro.Properties;
-	using LandeZa.OpticsPro.UI.DialogBox;
 	using LandeZa.OpticsPro.UI.FineTune.Palettes.Rollups;
-	using LandeZa.OpticsPro.UI.Workspace;
 	using PelveNex.Extensibility;
     using PelveNex.UI.UI.Viewing.Tools;
     using System;

@@ -5,6 +5,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Logique d'interaction pour PalettePopupMenu.xaml
     /// </summary>

@@ -1,4 +1,5 @@
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.UI.Controls;
 using Solvanex.UI.DialogBox;
 using System;
@@ -83,7 +84,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
             if (!string.IsNullOrEmpty(errorMessage))
             {
-                LandeZaMessageBox.Show(errorMessage, Properties.Resources.Workspace_SaveTitle, LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Warning);
+                LandeZaMessageBox.Show(errorMessage, Properties.Resources.Workspace_SaveTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Warning);
                 return false;
             }
 

@@ -1,12 +1,9 @@
 using LandeZa.OpticsPro.Controls.DisplayGPU;
 using LandeZa.OpticsPro.CorrectionEngine;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Models;
 using LandeZa.OpticsPro.PresetManager;
 using LandeZa.OpticsPro.Properties;
 using LandeZa.OpticsPro.UI.FineTune.Palettes.Rollups;
-using LandeZa.OpticsPro.UI.ZoomWindow;
-using PelveNex.Common;
 using PelveNex.UI;
 
 namespace LandeZa.OpticsPro.UI.FineTune.Palettes

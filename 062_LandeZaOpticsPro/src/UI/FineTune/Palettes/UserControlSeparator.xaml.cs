@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Solvanex.Mvvm.Messages;
 using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI.FineTune.Palettes

@@ -16,7 +16,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
         /// Resolved once when the type is first used; the XAML binds both menu items to these
         /// static fields.
         /// </summary>
-        public static PelveNex.UI.Commands.BaseCommand PaletteUserCreateCommand = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<PelveNex.UI.Commands.BaseCommand>("PaletteUserCreateCommand");
-        public static PelveNex.UI.Commands.BaseCommand PaletteToggleAllCommand = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<PelveNex.UI.Commands.BaseCommand>("PaletteToggleAllCommand");
+        public static Solvanex.UI.Commands.BaseCommand PaletteUserCreateCommand = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<Solvanex.UI.Commands.BaseCommand>("PaletteUserCreateCommand");
+        public static Solvanex.UI.Commands.BaseCommand PaletteToggleAllCommand = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<Solvanex.UI.Commands.BaseCommand>("PaletteToggleAllCommand");
     }
 }

@@ -8,6 +8,7 @@ using PelveNex.UI.Interfaces;
 
 namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools
 {
+	using Services = PelveNex.Extensibility.Services;
 	/// <summary>
 	/// Holds the shared before-compare and pan tool instances used across previews.
 	/// </summary>

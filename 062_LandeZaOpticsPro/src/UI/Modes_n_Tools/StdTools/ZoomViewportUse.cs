@@ -1,10 +1,7 @@
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.UI.Modes_n_Tools.Modes.Interfaces;
-using PelveNex.CorrectionEngine.Settings.DataContracts;
 using PostSharp.Patterns.Utilities;
 using System;
 using System.Windows;
-using InterfacesIRect = PelveNex.Interfaces.IRect;
 
 namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools
 {

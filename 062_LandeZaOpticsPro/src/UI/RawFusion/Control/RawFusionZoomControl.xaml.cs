@@ -9,6 +9,7 @@ using System.Windows.Input;
 
 namespace LandeZa.OpticsPro.UI.RawFusion.Control
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Logique d'interaction pour RawFusionZoomControl.xaml
     /// </summary>

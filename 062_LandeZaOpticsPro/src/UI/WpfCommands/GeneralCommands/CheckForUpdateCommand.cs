@@ -7,6 +7,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("CheckForUpdateCommand", typeof(Solvanex.UI.Commands.BaseCommand))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class CheckForUpdateCommand : GeneralCommand

@@ -6,6 +6,7 @@ using LandeZa.OpticsPro.FirstSteps;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Command that can be called to enable first step assistant tips or not
     /// 
@@ -13,7 +14,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
     ///     - If true, assistants will be displayed again at next first start of the application
     ///     - If false, assistants will never be displayed
     /// </summary>
-    [ExportModuleType("EnableFirstStepAssistantCommand", typeof(PelveNex.UI.Commands.BaseCommand))]
+    [ExportModuleType("EnableFirstStepAssistantCommand", typeof(Solvanex.UI.Commands.BaseCommand))]
     public class EnableFirstStepAssistantCommand : GeneralCommand
     {
         #region Overrides

@@ -2,6 +2,7 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
 using LandeZa.OpticsPro.Properties;
 using Solvanex.UI.DialogBox;
+using PelveNex.UI;
 using PelveNex.Extensibility.Attributes;
 using System;
 using System.ComponentModel.Composition;
@@ -12,6 +13,7 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("ExportDataBaseCommand", typeof(Solvanex.UI.Commands.BaseCommand))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class ExportDataBaseCommand : GeneralCommand
@@ -58,10 +60,10 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
                 // The dialog icon follows the outcome: information on success, error on failure.
                 LandeZaMessageBox.Show(succeeded ? Resources.DBExportSucceeded : Resources.DBExportFailed,
                     MainWindowServiceExtension.MainWindow(Services.Helper).Title,
-                    Solvanex.Mvvm.DialogBox.LandeZaMessageBoxButton.OK,
-                    succeeded ? Solvanex.Mvvm.DialogBox.LandeZaMessageBoxImage.Information : Solvanex.Mvvm.DialogBox.LandeZaMessageBoxImage.Error, 
-                    Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.Yes,
-                    Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.OK,
+                    PelveNex.UI.LandeZaMessageBoxButton.Ok,
+                    succeeded ? PelveNex.UI.LandeZaMessageBoxImage.Information : PelveNex.UI.LandeZaMessageBoxImage.Error, 
+                    PelveNex.UI.LandeZaMessageBoxResult.Yes,
+                    PelveNex.UI.LandeZaMessageBoxResult.Ok,
                     false);
             }
         }

@@ -1,5 +1,5 @@
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
@@ -11,6 +11,7 @@ using PelveNex.Threading;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType(CommandsName.ExternalDropCommand, typeof(BaseCommand))]
     public class ExternalDropCommand : GeneralCommand
     {

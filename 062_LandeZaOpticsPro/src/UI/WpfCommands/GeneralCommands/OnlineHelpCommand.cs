@@ -1,5 +1,5 @@
 using System.Windows.Input;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using LandeZa.OpticsPro.Properties;
 using LandeZa.OpticsPro.DopCommon;
 using PelveNex.Extensibility.Attributes;

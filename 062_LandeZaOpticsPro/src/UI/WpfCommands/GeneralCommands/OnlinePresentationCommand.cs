@@ -1,5 +1,5 @@
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using System.Windows.Input;
 using LandeZa.OpticsPro.DopCommon;
 using LandeZa.OpticsPro.Properties;

@@ -2,12 +2,10 @@ using System.Windows;
 using System.Windows.Input;
 
 using LandeZa.OpticsPro.Activation.Interfaces;
-using LandeZa.OpticsPro.UI.Dialogs;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PostSharp.Aspects;
 using PelveNex.Logger.Extension;
-using PelveNex.Logger.Extension.Aspects;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {

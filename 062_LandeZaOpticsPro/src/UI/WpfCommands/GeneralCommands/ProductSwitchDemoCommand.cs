@@ -3,23 +3,20 @@ using System.Windows.Input;
 
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Properties;
-using LandeZa.OpticsPro.UI.Dialogs;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.Extensibility;
 using PelveNex.UI;
+using Solvanex.UI.DialogBox;
 using LandeZaActivation;
-using LandeZa.OpticsPro.Libraries.DAL;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
-using LandeZa.OpticsPro.UI.Options.Component;
-using LandeZa.OpticsPro.PlugIns.Interfaces;
 using PostSharp.Aspects;
 using PelveNex.Logger.Extension;
-using PelveNex.Logger.Extension.Aspects;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("ProductSwitchDemoCommand", typeof(BaseCommand))]
     public class ProductSwitchDemoCommand : GeneralCommand
     {

@@ -1,16 +1,14 @@
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Activation.UI;
 using LandeZa.OpticsPro.Properties;
-using LandeZa.OpticsPro.UI.Dialogs;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.UI;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using System.Windows;
 using System.Windows.Input;
 using LandeZaActivation;
 using PostSharp.Aspects;
 using PelveNex.Logger.Extension;
-using PelveNex.Logger.Extension.Aspects;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {

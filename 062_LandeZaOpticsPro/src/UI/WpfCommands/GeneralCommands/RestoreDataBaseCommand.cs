@@ -2,6 +2,7 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
 using LandeZa.OpticsPro.Properties;
 using Solvanex.UI.DialogBox;
+using PelveNex.UI;
 using PelveNex.Extensibility.Attributes;
 using System.ComponentModel.Composition;
 using System.Windows;
@@ -11,6 +12,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("RestoreDataBaseCommand", typeof(Solvanex.UI.Commands.BaseCommand))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class RestoreDataBaseCommand : GeneralCommand
@@ -20,9 +22,9 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
             // The user must confirm with Yes before any file is chosen, since a restore replaces
             // the current database.
             if (LandeZaMessageBox.Show(Resources.DBImportWarningMsg, MainWindowServiceExtension.MainWindow(Services.Helper).Title,
-                                   Solvanex.Mvvm.DialogBox.LandeZaMessageBoxButton.YesNo,
-                                   Solvanex.Mvvm.DialogBox.LandeZaMessageBoxImage.Question, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.Yes, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.OK,
-                                   false) != Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.Yes)
+                                   PelveNex.UI.LandeZaMessageBoxButton.YesNo,
+                                   PelveNex.UI.LandeZaMessageBoxImage.Question, PelveNex.UI.LandeZaMessageBoxResult.Yes, PelveNex.UI.LandeZaMessageBoxResult.Ok,
+                                   false) != PelveNex.UI.LandeZaMessageBoxResult.Yes)
                 return;
 
             var openFileDialog = new OpenFileDialog();
@@ -54,8 +56,8 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
                 if (!dopDatabaseService.TryGetDatabaseVersion(path, out restoredDbDbVersion, out isPictureDatabase) || string.Compare(path, dopDatabaseService.DatabaseFullPath, System.StringComparison.InvariantCultureIgnoreCase) == 0)
                 {
                     LandeZaMessageBox.Show(Resources.DBImportFailed, MainWindowServiceExtension.MainWindow(Services.Helper).Title,
-                                       Solvanex.Mvvm.DialogBox.LandeZaMessageBoxButton.OK,
-                                       Solvanex.Mvvm.DialogBox.LandeZaMessageBoxImage.Error, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.Yes, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.OK,
+                                       PelveNex.UI.LandeZaMessageBoxButton.Ok,
+                                       PelveNex.UI.LandeZaMessageBoxImage.Error, PelveNex.UI.LandeZaMessageBoxResult.Yes, PelveNex.UI.LandeZaMessageBoxResult.Ok,
                                        false);
                     return;
                 }
@@ -69,8 +71,8 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
                     // dismisses it.
                     string successMsg = Resources.DBImportSucceeded + "\n" + Resources.OpticsProWillBeRestarted;
                     LandeZaMessageBox.Show(successMsg, MainWindowServiceExtension.MainWindow(Services.Helper).Title,
-                        Solvanex.Mvvm.DialogBox.LandeZaMessageBoxButton.OK,
-                        Solvanex.Mvvm.DialogBox.LandeZaMessageBoxImage.Information, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.Yes, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.OK,
+                        PelveNex.UI.LandeZaMessageBoxButton.Ok,
+                        PelveNex.UI.LandeZaMessageBoxImage.Information, PelveNex.UI.LandeZaMessageBoxResult.Yes, PelveNex.UI.LandeZaMessageBoxResult.Ok,
                         false);
                     ((App)System.Windows.Application.Current).SaveSettingsAndRestart(false);
                 }
@@ -78,8 +80,8 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
                 {
                     // A failed restore leaves the application running on its existing database.
                     LandeZaMessageBox.Show(Resources.DBImportFailed, MainWindowServiceExtension.MainWindow(Services.Helper).Title, 
-                            Solvanex.Mvvm.DialogBox.LandeZaMessageBoxButton.OK,
-                            Solvanex.Mvvm.DialogBox.LandeZaMessageBoxImage.Error, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.Yes, Solvanex.Mvvm.DialogBox.LandeZaMessageBoxResult.OK,
+                            PelveNex.UI.LandeZaMessageBoxButton.Ok,
+                            PelveNex.UI.LandeZaMessageBoxImage.Error, PelveNex.UI.LandeZaMessageBoxResult.Yes, PelveNex.UI.LandeZaMessageBoxResult.Ok,
                             false);
                 }
             }

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {

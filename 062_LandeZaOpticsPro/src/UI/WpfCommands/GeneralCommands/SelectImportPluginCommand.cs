@@ -3,10 +3,9 @@ using System.Windows.Input;
 
 using LandeZa.OpticsPro.Properties;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PostSharp.Aspects;
 using PelveNex.Logger.Extension;
-using PelveNex.Logger.Extension.Aspects;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {

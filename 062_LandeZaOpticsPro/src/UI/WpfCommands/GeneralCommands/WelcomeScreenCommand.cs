@@ -3,11 +3,10 @@ using System.Windows.Input;
 
 using LandeZa.OpticsPro.UI.Welcome;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.Extensibility;
 using PostSharp.Aspects;
 using PelveNex.Logger.Extension;
-using PelveNex.Logger.Extension.Aspects;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {

@@ -8,6 +8,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.IOCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Copies the items of an ICopyMoveFilesCommandParam to its destination path; always
     /// executable.

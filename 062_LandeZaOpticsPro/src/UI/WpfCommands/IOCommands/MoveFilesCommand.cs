@@ -9,6 +9,7 @@ using PelveNex.Extensibility;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.IOCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Moves the items of an ICopyMoveFilesCommandParam, then refreshes the current list once the
     /// move finishes.

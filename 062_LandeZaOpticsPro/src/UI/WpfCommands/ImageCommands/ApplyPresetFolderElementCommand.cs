@@ -7,10 +7,11 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.PresetManager;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("ApplyPresetFolderElementCommand", typeof(BaseCommand))]
     public class ApplyPresetFolderElementCommand : ImageCommand
     {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.PresetManager;
-using LandeZa.OpticsPro.UI.ViewModelsImages;
 using PelveNex.Extensibility.Attributes;
 using Solvanex.UI.Commands;
 

@@ -5,7 +5,7 @@ using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Extensibility.Services;
 using PelveNex.UI;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using LandeZa.OpticsPro.Properties;
 using System.Windows;
 using System.Windows.Input;
@@ -17,7 +17,6 @@ using System.IO;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using System.Linq;
 using System.Windows.Forms;
-using LandeZa.OpticsPro.UI.Models.Lists;
 using System.Threading.Tasks;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands

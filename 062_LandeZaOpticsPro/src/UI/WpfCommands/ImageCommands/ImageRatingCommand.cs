@@ -38,7 +38,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
             // Toggle behaviour: applying the rating an item already has clears it to NotRated. The
             // comparison only looks at the clicked item. For example, pressing three stars on a
             // three-star item sets every affected item to NotRated.
-            var ratingToUse = dopItemViewModel != null && dopItemViewModel.RatingViewModel.Rating == rating ? Rating.NotRated : rating;
+            var ratingToUse = dopItemViewModel != null && dopItemViewModel.RatingViewModel.Rating == rating ? Rating.Nothing : rating;
 
             // If the clicked item is part of the selection, or no item was given, the rating
             // applies to the whole selection. Otherwise only the clicked item changes and the
@@ -79,7 +79,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
         /// </summary>
         [ImportingConstructor]
         public ImageRating0Command(IDopSelectionManager selectionManager) 
-            : base(new[] {new Tuple<Key, ModifierKeys>(Key.D0, ModifierKeys.Control), new Tuple<Key, ModifierKeys>(Key.NumPad0, ModifierKeys.Control)}, selectionManager, Settings.Default, Rating.NotRated)
+            : base(new[] {new Tuple<Key, ModifierKeys>(Key.D0, ModifierKeys.Control), new Tuple<Key, ModifierKeys>(Key.NumPad0, ModifierKeys.Control)}, selectionManager, Settings.Default, Rating.Nothing)
         {            
         }
     }

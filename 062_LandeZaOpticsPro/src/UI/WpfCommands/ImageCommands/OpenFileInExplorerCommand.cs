@@ -4,7 +4,6 @@ using System.Windows.Input;
 using LandeZa.OpticsPro.DopCommon.Helpers;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
-using LandeZa.OpticsPro.UI.ViewModelsImages;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using Solvanex.UI.Commands;
@@ -12,6 +11,7 @@ using System.IO;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("OpenFileInExplorerCommand", typeof (BaseCommand))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class OpenFileInExplorerCommand : ImageCommand

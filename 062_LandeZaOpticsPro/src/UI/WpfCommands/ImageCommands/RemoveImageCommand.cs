@@ -18,6 +18,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
     using LandeZa.OpticsPro.Properties;
     using LandeZa.OpticsPro.Database.EF;
     using Solvanex.Mvvm.DialogBox;
+    using PelveNex.UI;
     using Solvanex.Export.Interfaces.ExportStatus;
     using Solvanex.UI.DialogBox;
 

@@ -6,7 +6,7 @@ using PelveNex.Extensibility.Attributes;
 using PelveNex.Extensibility.Services;
 using PelveNex.UI;
 using LandeZa.OpticsPro.Interfaces;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -13,7 +13,7 @@ using PostSharp.Patterns.Diagnostics;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 {
-    [ExportModuleType("OpenHelpCommand", typeof (PelveNex.UI.Commands.BaseCommand))]
+    [ExportModuleType("OpenHelpCommand", typeof (Solvanex.UI.Commands.BaseCommand))]
     public class OpenHelpCommand : MainCommand
     {
         private readonly IApplicationPaths applicationPaths;

@@ -15,11 +15,12 @@ using LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces;
 using PelveNex.CorrectionEngine.Initialization;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using GalaSoft.MvvmLight.Messaging;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     /// <summary>
     /// Exported as a command module under this name; the shortcut is Ctrl+Shift+P, set in the base
     /// constructor call.

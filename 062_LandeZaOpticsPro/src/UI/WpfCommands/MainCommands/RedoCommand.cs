@@ -8,6 +8,7 @@ using System.ComponentModel.Composition;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 {
+  using Services = PelveNex.Extensibility.Services;
   /// <summary>
   /// Exported both as a command and as a shared module, so the same instance is reachable through
   /// either contract.

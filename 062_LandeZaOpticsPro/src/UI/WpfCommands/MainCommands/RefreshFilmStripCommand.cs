@@ -7,6 +7,7 @@ using System.ComponentModel.Composition;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 {
+  using Services = PelveNex.Extensibility.Services;
   [ExportModuleType("RefreshFilmStripCommand", typeof(BaseCommand)), PartCreationPolicy(CreationPolicy.Shared)]
   public class RefreshFilmStripCommand : MainCommand
   {

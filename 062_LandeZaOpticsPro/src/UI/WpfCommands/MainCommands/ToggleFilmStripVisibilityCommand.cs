@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Input;
 using LandeZa.OpticsPro.UI.FilmStrip;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 {

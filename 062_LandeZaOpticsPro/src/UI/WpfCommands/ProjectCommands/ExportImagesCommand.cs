@@ -2,7 +2,7 @@ using System.ComponentModel.Composition;
 using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.ProjectCommands
 {

@@ -5,11 +5,12 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Sidecars;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using System.Linq;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.ProjectCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("ExportSidecarsCommand", typeof(BaseCommand))]
     public class ExportSidecarsCommand : ProjectCommand
     {

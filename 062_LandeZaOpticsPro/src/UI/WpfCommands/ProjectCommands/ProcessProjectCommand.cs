@@ -9,14 +9,15 @@ using LandeZa.OpticsPro.Interfaces.Processing;
 using LandeZa.OpticsPro.UI.FilmStrip;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.OutputSettings;
+using LandeZa.OpticsPro.OutputSettings;
 using PelveNex.Threading;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.UI;
-using PelveNex.Threading.Providers;
+using Solvanex.UI.DialogBox;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.ProjectCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("ProcessProjectCommand", typeof(ProjectCommand))]
     [ExportModuleType("ProcessProjectCommand", typeof(BaseCommand))]
     public class ProcessProjectCommand : ProjectCommand
@@ -58,7 +59,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ProjectCommands
                         MainWindow.MainWin,
                         Properties.Resources.ProcessTab_NoOutputFormat,
                         "Error",
-                        LandeZaMessageBoxButton.OK,
+                        LandeZaMessageBoxButton.Ok,
                         LandeZaMessageBoxImage.None,
                         LandeZaMessageBoxResult.None,
                         LandeZaMessageBoxResult.Cancel

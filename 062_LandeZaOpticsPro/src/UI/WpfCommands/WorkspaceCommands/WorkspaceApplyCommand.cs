@@ -2,10 +2,11 @@ using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.WorkspaceCommands
 {
+    using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("WorkspaceApplyCommand", typeof(BaseCommand))]
     public class WorkspaceApplyCommand : WorkspaceCommand
     {

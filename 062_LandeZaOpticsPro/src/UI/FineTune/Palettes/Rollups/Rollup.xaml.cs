@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
-using LandeZa.OpticsPro.UI.Windows;
 using Solvanex.Correction.Common.ScaleRestriction;
 using Solvanex.Correction.Common.View;
 using Solvanex.Correction.Common.ViewModel;

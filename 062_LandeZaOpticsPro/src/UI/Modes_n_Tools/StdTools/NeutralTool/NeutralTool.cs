@@ -7,8 +7,6 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.NeutralTool
 
     using PelveNex.GPU;
     using PelveNex.UI.Controls;
-    using PelveNex.UI.Data;
-    using PelveNex.UI.UI.Data.Helpers;
     using PelveNex.UI.UI.Viewing.Display;
     using PelveNex.UI.UI.Viewing.Modes;
     using PelveNex.UI.UI.Viewing.Tools;

@@ -6,11 +6,8 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
     using LandeZa.OpticsPro.Properties;
 
     using PelveNex.UI.Controls;
-    using PelveNex.UI.Data;
     using PelveNex.UI.UI.Controls;
-    using PelveNex.UI.UI.Datas;
     using PelveNex.UI.UI.GPU;
-    using PelveNex.UI.UI.Helpers;
     using PelveNex.UI.UI.Viewing.Display;
     using PelveNex.UI.UI.Viewing.Modes;
     using PelveNex.UI.UI.Viewing.Tools;

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Media;
 using Key = System.Windows.Input.Key;
 using PelveNex.GPU;
-using PelveNex.UI.Viewing.Manager;
 using System.Windows.Forms;
 using Cursor = System.Windows.Forms.Cursor;
 using Cursors = System.Windows.Forms.Cursors;
@@ -16,7 +15,6 @@ using KeyEventArgs = System.Windows.Input.KeyEventArgs;
 using PelveNex.UI.Controls;
 using PelveNex.UI.UI.GPU;
 using PelveNex.UI.UI.Viewing.Display;
-using PelveNex.UI.UI.Viewing.ON_Screen_Display;
 using PelveNex.UI.UI.Viewing.Tools;
 
 #endregion

@@ -1,8 +1,5 @@
 using System.Windows;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using PelveNex.Common.Tools;
 using PostSharp.Patterns.Diagnostics;
-using PelveNex.ImportResult;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces
 {

@@ -1,13 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
-using LandeZa.OpticsPro.Conversion;
 using LandeZa.OpticsPro.Services;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using LandeZa.OpticsPro.Utils;
 using PostSharp.Patterns.Diagnostics;
-using PelveNex.Common.Tools;
-using PelveNex.ImportResult;
-using GartaRix;
 using PostSharp.Patterns.Utilities;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces

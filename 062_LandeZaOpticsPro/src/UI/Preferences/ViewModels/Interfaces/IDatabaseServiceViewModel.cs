@@ -1,9 +1,5 @@
 using System.Windows;
 using LandeZa.OpticsPro.Services;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using LandeZa.OpticsPro.Utils;
-using PelveNex.Common.Tools;
-using PelveNex.ImportResult;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using LandeZa.OpticsPro.Interfaces.Preferences;
 using LandeZa.OpticsPro.UI.Preferences.Interfaces;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using PelveNex.ImportResult;
 using PostSharp.Patterns.Utilities;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces

@@ -2,10 +2,6 @@ using System.Windows;
 using System.Xml.Serialization;
 using LandeZa.OpticsPro.OutputSettings;
 using LandeZa.OpticsPro.Services;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using LandeZa.OpticsPro.Utils;
-using PelveNex.Common.Tools;
-using PelveNex.ImportResult;
 using PostSharp.Patterns.Utilities;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces

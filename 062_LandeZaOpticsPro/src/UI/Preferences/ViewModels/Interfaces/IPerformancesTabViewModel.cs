@@ -1,11 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
-using LandeZa.OpticsPro.Conversion;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using LandeZa.OpticsPro.UI.UserCall;
 using PostSharp.Patterns.Diagnostics;
-using PelveNex.Common.Tools;
-using PelveNex.ImportResult;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces
 {

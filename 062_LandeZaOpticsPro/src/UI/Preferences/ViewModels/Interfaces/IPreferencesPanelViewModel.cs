@@ -1,9 +1,6 @@
-using PelveNex.Common.Tools;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces
 {
-    using LandeZa.OpticsPro.UI.Preferences.Services;
-    using PelveNex.ImportResult;
     using PostSharp.Patterns.Diagnostics;
     using System;
     using System.Windows;

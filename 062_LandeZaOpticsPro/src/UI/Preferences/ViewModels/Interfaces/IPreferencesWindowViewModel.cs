@@ -1,10 +1,6 @@
 using PelveNex.Extensibility.Attributes;
-using PelveNex.ImportResult;
 using System.Windows.Input;
 using LandeZa.OpticsPro.Services;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using PelveNex.Common.Exceptions;
-using PelveNex.Common.Tools;
 using PelveNex.Extensibility;
 using PostSharp.Patterns.Diagnostics;
 using PostSharp.Patterns.Utilities;

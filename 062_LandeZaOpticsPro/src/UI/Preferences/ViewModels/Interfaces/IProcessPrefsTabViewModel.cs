@@ -1,26 +1,12 @@
 using System.Windows;
 using System.Windows.Input;
-using LandeZa.OpticsPro.Controls.ViewerFilmstrip.Commands;
-using LandeZa.OpticsPro.Conversion;
-using LandeZa.OpticsPro.Image;
 using LandeZa.OpticsPro.OutputSettings;
-using LandeZa.OpticsPro.ProcessWatchLog;
-using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewModels;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using LandeZa.OpticsPro.UI.VisualPresets.Services;
 using PostSharp.Patterns.Diagnostics;
-using PelveNex.Common.Tools;
-using PelveNex.ImportResult;
 using PostSharp.Patterns.Utilities;
-using PelveNex.Common.Interfaces.Correction;
-using PelveNex.CorrectionEngine.Settings.Applications;
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
 using LandeZa.OpticsPro.UI.Preferences.Interfaces;
 using System.Net.NetworkInformation;
-using LandeZaFoundation.Utils;
-using static PelveNex.Common.Interfaces.Correction.Constants;
-using LandeZa.OpticsPro.UI.Preferences.ViewModels.Services;
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using LandeZa.OpticsPro.Interfaces;
 

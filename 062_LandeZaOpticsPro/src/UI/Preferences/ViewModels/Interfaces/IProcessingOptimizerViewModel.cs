@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using LandeZa.OpticsPro.App;
-using LandeZa.OpticsPro.UI.Preferences.Services;
 using PostSharp.Patterns.Model;
 using PostSharp.Patterns.Utilities;
 

@@ -1,8 +1,5 @@
 using System.Windows;
-using LandeZa.OpticsPro.UI.Preferences.Services;
 using PostSharp.Patterns.Diagnostics;
-using PelveNex.Common.Tools;
-using PelveNex.ImportResult;
 
 namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces
 {

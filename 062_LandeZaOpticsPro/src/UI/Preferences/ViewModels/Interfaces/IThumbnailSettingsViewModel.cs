@@ -1,7 +1,4 @@
-using LandeZa.OpticsPro.Controls.Viewer.Services;
 using LandeZa.OpticsPro.Interfaces.Preferences;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using PelveNex.ImportResult;
 using PostSharp.Patterns.Utilities;
 using System.Net.NetworkInformation;
 using System.Windows;

@@ -1,15 +1,9 @@
 using System.Collections.Generic;
 using System.Windows;
-using LandeZa.OpticsPro.Conversion;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using LandeZa.OpticsPro.Services;
-using LandeZa.OpticsPro.UI.Preferences.Services;
-using LandeZa.OpticsPro.Utils;
-using ExCSS;
 using PostSharp.Patterns.Diagnostics;
-using PelveNex.Common.Tools;
-using PelveNex.ImportResult;
 using PostSharp.Patterns.Utilities;
 using System.Net.NetworkInformation;
 using LandeZa.OpticsPro.Statistic.Collector;
