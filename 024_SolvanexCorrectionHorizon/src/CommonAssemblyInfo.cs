@@ -2,6 +2,7 @@ using System.Reflection;
 using System.Resources;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Markup;
 
 // Information générale comportant l'assemblée se fait par le biais du jeu
 // d'attributs suivant. Changez ces valeurs d'attributs pour modifier les informations

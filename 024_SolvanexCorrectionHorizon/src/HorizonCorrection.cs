@@ -1,4 +1,5 @@
 using System.ComponentModel.Composition;
+using LandeZa.OpticsPro.Interfaces;
 
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 
@@ -10,11 +11,11 @@ namespace Solvanex.Correction.Horizon
     /// A single shared instance carries the horizon state: whether the correction is on, and its
     /// tilt value.
     /// </summary>
-    [Correction(CorrectionType.eHorizon)]
+    [Correction(CorrectionType.Geometry)]
     [Export(typeof(IHorizonCorrection))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    [ExportModule(typeof(IHorizonCorrection))]
-    public class HorizonCorrection : IHorizonCorrection
+    [ExportModuleType(typeof(IHorizonCorrection))]
+    public class HorizonCorrection : IHorizonCorrection, ICorrectionDescriptor<IHorizonCorrection>
     {
         public bool Active { get; set; }
 

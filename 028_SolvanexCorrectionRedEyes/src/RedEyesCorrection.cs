@@ -4,9 +4,9 @@ using System.Windows;
 
 using PelveNex.CorrectionEngine.Settings;
 using PelveNex.CorrectionEngine.Settings.Attributes;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility.Attributes;
 
-using SolvanexInterfaces;
 
 namespace Solvanex.Correction.RedEyes
 {
@@ -14,7 +14,7 @@ namespace Solvanex.Correction.RedEyes
     /// Shared creation policy means every importer receives the same instance.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    internal class RedEyesCorrection : IRedEyesCorrection
+    internal class RedEyesCorrection : IRedEyesCorrection, ICorrectionDescriptor<IRedEyesCorrection>
     {
         public bool Active { get; set; }
 

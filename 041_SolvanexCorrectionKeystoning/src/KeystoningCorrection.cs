@@ -29,7 +29,7 @@ namespace Solvanex.Correction.Keystoning
         public bool KeepCenter { get; set; }
 
         [AppKitNotification("Solvanex.Correction.Crop.ICropCorrection", "CropAuto")]
-        public static void CropAutoChanged(CorrectionsParameters sender, ValueChangedEventArgs e)
+        public static void CropAutoChanged(ICorrectionsParameters sender, ValueChangedEventArgs e)
         {
             // Only a change to true is forwarded. Turning CropAuto off leaves Active as it is.
             if (e.HasNewValue && (bool)e.NewValue)

@@ -4,7 +4,6 @@ namespace Solvanex.Correction.Perspective {
     using Solvanex.Correction.Common;
     using Solvanex.Correction.Common.Analytics;
     using PelveNex.CorrectionEngine.Settings.Attributes;
-    using PelveNex.CorrectionEngine.Core;
     using PelveNex.CorrectionEngine.Settings.Converters;
     using PelveNex.CorrectionEngine.Settings.Interfaces;
     using PelveNex.CorrectionEngine.Settings.Validators;
@@ -121,7 +120,6 @@ namespace Solvanex.Correction.Perspective.Context {
 
 namespace Solvanex.Correction.Perspective.PreviewTools {
     using System;
-    using PelveNex.CorrectionEngine.Core;
     
     public interface IPointsConfigurationValidator {
         /// <summary>

@@ -2,9 +2,6 @@ using System.Xml.Serialization;
 using PelveNex.CorrectionEngine.Interfaces;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
-using PelveNex.CorrectionEngine.Occurence.Interfaces;
-using PelveNex.CorrectionEngine.PreprocessOccurence.Interfaces;
-using PelveNex.CorrectionEngine.Interfaces.Data.Content;
 using System.ComponentModel.Composition;
 using Solvanex.Correction.Common.Interfaces;
 
@@ -15,7 +12,7 @@ namespace Solvanex.Correction.Perspective
     /// settings object.
     /// </summary>
     [PartCreationPolicy(System.ComponentModel.Composition.CreationPolicy.Shared)]
-    public class PerspectiveCorrection : IPerspectiveCorrection
+    public class PerspectiveCorrection : IPerspectiveCorrection, ICorrectionDescriptor<IPerspectiveCorrection>
     {
         /// <summary>
         /// Gets or sets a value indicating whether the correction is active.

@@ -50,7 +50,7 @@ namespace Solvanex.Correction.Crop
         /// <summary>
         /// Optional key, so settings stored without it still load.
         /// </summary>
-        [AppKitKey("CropRectAuto", AppKitKeyType.Optional)]
+        [AppKitKey("CropRectAuto", AppKitKeyType.Feedback)]
         [TypeConverter(typeof(RectangleFConverter))]
         RectangleF CropRectangleAuto { get; set; }
 

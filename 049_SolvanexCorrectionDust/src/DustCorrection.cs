@@ -13,7 +13,7 @@ namespace Solvanex.Correction.Dust
 	/// One shared instance per container.
 	/// </summary>
 	[PartCreationPolicy(CreationPolicy.Shared)]
-	internal class DustCorrection : IDustCorrection
+	internal class DustCorrection : IDustCorrection, ICorrectionDescriptor<IDustCorrection>
 	{
 		#region IDustCorrection Members
 

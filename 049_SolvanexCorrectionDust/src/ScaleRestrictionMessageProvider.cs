@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using Solvanex.Correction.Common;
-using PelveNex.Common;
 
 namespace Solvanex.Correction.Dust
 {

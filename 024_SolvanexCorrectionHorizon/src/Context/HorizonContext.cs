@@ -7,7 +7,6 @@ using Solvanex.Correction.Common.CorrectionFilters;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Preview;
-using PelveNex.Common.Interfaces;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Extensions;
 using PelveNex.GPU;
@@ -300,11 +299,11 @@ namespace Solvanex.Correction.Horizon.Context
         {
             // Handles are projected through the Crop filter, matching the partial preview filter
             // set in SetCorrectionFilter.
-            projectedToolPointHandle1 = new CachedProjectedPoint(new ProjectedPoint(correctionFilter: "Crop"));
+            projectedToolPointHandle1 = new CachedProjectedPoint(new ProjectedPoint(null, "Crop"));
             toolPointHandle1 = new ToolPointHandle(new ToolPoint(projectedToolPointHandle1), OuterHandleRadius);
             handleControl1 = new HandleControl(toolPointHandle1, InnerHandleRadius, OuterHandleRadius);
 
-            projectedToolPointHandle2 = new CachedProjectedPoint(new ProjectedPoint(correctionFilter: "Crop"));
+            projectedToolPointHandle2 = new CachedProjectedPoint(new ProjectedPoint(null, "Crop"));
             toolPointHandle2 = new ToolPointHandle(new ToolPoint(projectedToolPointHandle2), OuterHandleRadius);
             handleControl2 = new HandleControl(toolPointHandle2, InnerHandleRadius, OuterHandleRadius);
 

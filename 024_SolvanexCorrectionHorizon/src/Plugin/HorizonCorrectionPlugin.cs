@@ -61,7 +61,7 @@ namespace Solvanex.Correction.Horizon.Plugin
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.eHorizon; }
+            get { return CorrectionType.Geometry; }
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
     /// HorizonContext, not in this shared instance.
     /// </summary>
     [Export]
-    [ExportModule("HorizonPreviewTool", typeof(IPreviewTool))]
+    [ExportModuleType("HorizonPreviewTool", typeof(IPreviewTool))]
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class HorizonPreviewTool : PreviewTool
     {
@@ -53,7 +53,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
         /// The tool runs in a single mode: the view before transformation (the AfterTransformation
         /// flag is false).
         /// </summary>
-        private static readonly ModeDescriptor HorizonModeDescriptor = new ModeDescriptor { { ModeType.AfterTransformation, false } };
+        private static readonly ModeDescriptor HorizonModeDescriptor = new ModeDescriptor { { 2, false } };
         /// <summary>
         /// A press turns into line drawing only after the pointer moves farther than the system
         /// drag distance. Plain clicks therefore never create a line.
@@ -67,7 +67,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
         /// One colour object is shared by the control bar and every context. Changing it redraws
         /// through OnLineColorChanged.
         /// </summary>
-        private readonly ToolColor line1ToolColor = new ToolColor(0xE7, 0xA1, 0x22);
+        private readonly ToolColor line1ToolColor = new HorizonLineToolColor(0xE7, 0xA1, 0x22);
 
         private PreviewToolCommandDescriptor commandDescriptor;
         private Rect validArea;
@@ -115,7 +115,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
                                                                                Properties.Resources.MenuHorizon,
                                                                                Properties.Resources.MenuHorizon,
                                                                                true,
-                                                                               ModeType.AfterTransformation);
+                                                                               0);
                 }
                 return this.commandDescriptor;
             }
@@ -200,7 +200,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
                         // jump to the cursor while it is dragged.
                         context.MouseDownDelta = mousePoint - selectedHandlePoint;
                         context.MouseDownPoint = mousePoint;
-                        context.DraggingMode = DragMode.Moving;
+                        context.DraggingMode = DragMode.Normal;
                     }
                 }
                 else
@@ -215,7 +215,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
                         // MouseDownPoint instead.
                         context.MouseDownDelta = new Vector(0, 0);
                         context.MouseDownPoint = mousePoint;
-                        context.DraggingMode = DragMode.Moving;
+                        context.DraggingMode = DragMode.Normal;
                     }
                     else
                     {
@@ -223,7 +223,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
                         if (displayArea.GetDrawRectangle().Contains(mousePoint))
                         {
                             context.MouseDownPoint = mousePoint;
-                            context.DraggingMode = DragMode.FreeDrawing;
+                            context.DraggingMode = DragMode.BeginFreeDraw;
                         }
                         else
                         {
@@ -245,7 +245,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
             {
                 // A finished draw always applies. A move applies only when Ctrl is held and the
                 // pointer actually moved; a plain move just repositions the line.
-                if (context.DraggingMode == DragMode.Drawing || (context.DraggingMode == DragMode.Moving &&
+                if (context.DraggingMode == DragMode.FreeDraw || (context.DraggingMode == DragMode.Normal &&
                                                                  (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)) &&
                                                                  (context.MouseDownPoint - mousePoint).Length > 0))
                 {
@@ -268,21 +268,21 @@ namespace Solvanex.Correction.Horizon.PreviewTools
 
             if (customTiltContext.MouseButton == MouseButtons.Left && customTiltContext.DraggingMode != DragMode.None)
             {
-                if (customTiltContext.DraggingMode == DragMode.FreeDrawing || customTiltContext.DraggingMode == DragMode.Drawing)
+                if (customTiltContext.DraggingMode == DragMode.BeginFreeDraw || customTiltContext.DraggingMode == DragMode.FreeDraw)
                 {
-                    if (customTiltContext.DraggingMode == DragMode.FreeDrawing)
+                    if (customTiltContext.DraggingMode == DragMode.BeginFreeDraw)
                     {
                         // Point 1 is fixed at the press position only once the threshold is
                         // crossed. From then on, point 2 follows the pointer.
                         if ((mousePoint - customTiltContext.MouseDownPoint).Length > FreeDrawThreshold)
                         {
                             customTiltContext.ToolPointHandle1.TrySetFromScreenCoordinates(displayArea,customTiltContext.ProjectionContext, customTiltContext.MouseDownPoint, true);
-                            customTiltContext.DraggingMode = DragMode.Drawing;
+                            customTiltContext.DraggingMode = DragMode.FreeDraw;
                         }
                     }
                     // Checked again on purpose, so the move that leaves FreeDrawing also places
                     // point 2.
-                    if (customTiltContext.DraggingMode == DragMode.Drawing)
+                    if (customTiltContext.DraggingMode == DragMode.FreeDraw)
                     {
                         customTiltContext.ToolPointHandle2.TrySetFromScreenCoordinates(displayArea, customTiltContext.ProjectionContext, mousePoint, true);
                     }

@@ -62,7 +62,7 @@ namespace Solvanex.Correction.Horizon.ViewModel
             {
                 // Going through the controller keeps the palette and the on-image tool on the same
                 // stored value instead of a local copy.
-                return this.Controller.GetValueOrDefault((IHorizonCorrection c) => c.Active);
+                return this.Controller.GetValueOrDefault<IHorizonCorrection, bool>((IHorizonCorrection c) => c.Active);
             }
             set
             {
@@ -79,7 +79,7 @@ namespace Solvanex.Correction.Horizon.ViewModel
         {
             get
             {
-                return this.Controller.GetValueOrDefault((IHorizonCorrection c) => c.Horizon);
+                return this.Controller.GetValueOrDefault<IHorizonCorrection, float>((IHorizonCorrection c) => c.Horizon);
             }
             set
             {

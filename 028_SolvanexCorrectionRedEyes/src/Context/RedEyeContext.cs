@@ -9,11 +9,9 @@ using LandeZa.OpticsPro.Interfaces.Preview;
 using LandeZa.OpticsPro.DopCommon.Extensions;
 using PelveNex.Extensions;
 using PelveNex.GPU;
-using PelveNex.UI.UI.SimpleToolChainUI;
 using PelveNex.UI.UI.Tools;
 using PelveNex.UI.UI.Viewing.Display;
 using PelveNex.UI.UI.Viewing.Tools;
-using PelveNex.UI.UI.Viewing.Viewing;
 using PelveNex.UI.UI.ZoomManager;
 using Solvanex.Correction.RedEyes.PreviewTool;
 using Solvanex.Correction.RedEyes.ViewModel;
@@ -224,7 +222,7 @@ namespace Solvanex.Correction.RedEyes.Context
             {
                 // The offset is measured from the press point, not the last move, so each call
                 // moves from the original position.
-                EditingControl?.TryMoveFromScreenCoordinates(AreaDown, ProjectionContext, screenMousePoint, screenMousePoint - MouseDownPoint);
+                EditingControl?.TryMoveFromScreenCoordinates(AreaDown, ProjectionContext, screenMousePoint, screenMousePoint - MouseDownPoint, true);
             }
         }
 
@@ -414,7 +412,7 @@ namespace Solvanex.Correction.RedEyes.Context
 
         private void OnFeedbackCorrectionSettingsChanged(Dictionary<Type, List<string>> parameters, UpdateSource updateSource)
         {
-            if (updateSource == UpdateSource.OwnEngine)
+            if (updateSource == UpdateSource.Process)
             {
                 RefreshHandles();
             }
@@ -509,12 +507,12 @@ namespace Solvanex.Correction.RedEyes.Context
 
         private bool TryConvertScreenPointToImageNormalizedPoint(Point screenPoint, out NormalizedPoint point)
         {
-            var projectedPoint = new ProjectedPoint();
+            var projectedPoint = new ProjectedPoint(null, null);
 
             var bac = new ToolPoint(projectedPoint);
-            if (bac.TrySetFromScreenCoordinates(AreaDown, ProjectionContext, screenPoint))
+            if (bac.TrySetFromScreenCoordinates(AreaDown, ProjectionContext, screenPoint, false))
             {
-                point = projectedPoint.GetInSourceCoordinates();
+                point = projectedPoint.GetInSourceCoordinates(false);
                 return true;
             }
 

@@ -35,7 +35,7 @@ namespace Solvanex.Correction.RedEyes.Plugin
     {
       get
       {
-        return CorrectionType.RedEyeReduction;
+        return CorrectionType.Color;
       }
     }
 

@@ -56,7 +56,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
       ModeDescriptor modeDescription = new ModeDescriptor()
       {
         {
-          SpecificTool.RedEyeReduction,
+          2,
           false
         }
       };
@@ -71,6 +71,22 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
     public RedEyePreviewTool(ICustomizeContextService customizeContextService, ICursorsHelper cursorsHelper, IAppStartupService appStartupService, IMainWindowService mainWindowService)
       : this(customizeContextService, cursorsHelper, appStartupService, mainWindowService, (IRedEyesPreferencesController) new RedEyesPreferencesController())
     {
+    }
+
+    /// <summary>
+    /// Regions may be added anywhere on the image (validArea is the whole normalized image). The
+    /// hover state of the viewer follows the main window's mouse moves once the application has
+    /// started and its main window exists.
+    /// </summary>
+    private RedEyePreviewTool(ICustomizeContextService customizeContextService, ICursorsHelper cursorsHelper, IAppStartupService appStartupService, IMainWindowService mainWindowService, IRedEyesPreferencesController redEyesPreferencesController)
+      : base(RedEyePreviewTool.RedEyePreviewMode)
+    {
+      this.customizeContextService = customizeContextService;
+      this.redEyesPreferencesController = redEyesPreferencesController;
+      this.lazyEyeCursor = new Lazy<Cursor>(() => cursorsHelper.CreateScaledCursor(Resources.redeye_cursors));
+      this.lazyCommandDescriptor = new Lazy<IPreviewToolCommandDescriptor>(this.CreateCommandDescriptor);
+      this.validArea = new Rect(0.0, 0.0, 1.0, 1.0);
+      appStartupService.ApplicationStarted += () => mainWindowService.MainWindow.PreviewMouseMove += this.OnPreviewMouseMove;
     }
 
     public override bool IsLivePreviewTool
@@ -111,7 +127,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
 
     public override PreviewToolContext CreateContext(DisplayArea displayArea)
     {
-      return (PreviewToolContext) new RedEyeContext((IPreviewTool) this, this.customizeContextService, displayArea, new Action(base.InvalidateGpuControl), this.redEyesPreferencesController);
+      return (PreviewToolContext) new RedEyeContext(this, this.customizeContextService, displayArea, new Action(base.InvalidateGpuControl), this.redEyesPreferencesController);
     }
 
     public override FrameworkElement GetToolControlBar()
@@ -133,41 +149,41 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
           return this.currentCursor;
         redEyeContext.UpdateMouseOver(mousePoint);
         RedEye redEye = redEyeContext.RedEyes.FirstOrDefault<RedEye>((Func<RedEye, bool>) (x => x.IsMouseOver));
-        Position position = redEye != null ? redEye.GetMouseOverPosition() : Position.None;
+        Position position = redEye != null ? redEye.GetMouseOverPosition() : Position.Undefined;
         switch (position)
         {
-          case Position.NorthWest:
-          case Position.SouthEast:
+          case Position.TopLeft:
+          case Position.BottomRight:
             this.currentCursor = Cursors.SizeNWSE;
             break;
-          case Position.NorthEast:
-          case Position.SouthWest:
+          case Position.TopRight:
+          case Position.BottomLeft:
             this.currentCursor = Cursors.SizeNESW;
             break;
           case Position.Inside:
             this.currentCursor = Cursors.SizeAll;
             break;
-          case Position.Center:
+          case Position.Button:
             this.currentCursor = Cursors.Arrow;
             break;
           // The eye cursor appears only where a new region may be added. Otherwise currentCursor
           // keeps its last value.
-          case Position.None:
+          case Position.Undefined:
             if (this.CanAddRegion(redEyeContext, mousePoint, displayArea))
             {
               this.currentCursor = this.lazyEyeCursor.Value;
               break;
             }
             break;
-          case Position.North:
-          case Position.South:
+          case Position.Top:
+          case Position.Bottom:
             this.currentCursor = Cursors.SizeNS;
             break;
-          case Position.East:
-          case Position.West:
+          case Position.Right:
+          case Position.Left:
             this.currentCursor = Cursors.SizeWE;
             break;
-          case Position.Rotation:
+          case Position.Radius:
             this.currentCursor = Cursors.Arrow;
             break;
         }
@@ -254,16 +270,16 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
           // With no region hit, ElementResize is a pending state. MouseMove turns it into a new
           // region once the drag threshold is passed.
           if (smallestMouseOverRedEye == null)
-            redEyeContext.DraggingMode = this.CanAddRegion(redEyeContext, screenMousePoint, displayArea) ? DragMode.ElementResize : DragMode.None;
+            redEyeContext.DraggingMode = this.CanAddRegion(redEyeContext, screenMousePoint, displayArea) ? DragMode.BeginFreeDraw : DragMode.None;
           else if (this.TryGetMouseOverHandle(smallestMouseOverRedEye, out handle))
           {
             handle.IsSelected = true;
-            redEyeContext.DraggingMode = DragMode.ElementResize;
+            redEyeContext.DraggingMode = DragMode.BeginFreeDraw;
             redEyeContext.StartRedEyeEdition(smallestMouseOverRedEye);
           }
           else
           {
-            redEyeContext.DraggingMode = DragMode.ElementMove;
+            redEyeContext.DraggingMode = DragMode.Normal;
             redEyeContext.StartRedEyeEdition(smallestMouseOverRedEye);
           }
           RedEye editingControl = redEyeContext.EditingControl;
@@ -289,14 +305,14 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
         RedEye editingControl = redEyeContext.EditingControl;
         switch (redEyeContext.DraggingMode)
         {
-          case DragMode.ElementMove:
+          case DragMode.Normal:
             // A move is committed only if the pointer travelled past the threshold. For example,
             // with a threshold of 4, a 3-pixel move is discarded and acts as a plain click.
             bool toBeCommited = (mousePoint - redEyeContext.MouseDownPoint).Length > RedEyePreviewTool.FreeDrawThreshold;
             redEyeContext.EndRedEyeEdition(toBeCommited);
             break;
-          case DragMode.ElementResize:
-          case DragMode.ElementCreate:
+          case DragMode.BeginFreeDraw:
+          case DragMode.FreeDraw:
             // Resizes and creations are always committed.
             redEyeContext.EndRedEyeEdition(true);
             break;
@@ -323,7 +339,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
       displayArea.ZoomManager.ImageRelativeToScreen(imageRelative, ref screenMousePoint);
       switch (redEyeContext.DraggingMode)
       {
-        case DragMode.ElementResize:
+        case DragMode.BeginFreeDraw:
           // Nothing happens until the threshold is passed. After that, an empty selection starts a
           // new region at the current point. Both cases continue as ElementCreate.
           if ((screenMousePoint - redEyeContext.MouseDownPoint).Length > RedEyePreviewTool.FreeDrawThreshold)
@@ -333,14 +349,14 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
             if (redEyeContext.EditingControl == null)
             {
               redEyeContext.StartNewRedEyeRegion(screenMousePoint);
-              redEyeContext.DraggingMode = DragMode.ElementCreate;
+              redEyeContext.DraggingMode = DragMode.FreeDraw;
               break;
             }
-            redEyeContext.DraggingMode = DragMode.ElementCreate;
+            redEyeContext.DraggingMode = DragMode.FreeDraw;
             break;
           }
           break;
-        case DragMode.ElementCreate:
+        case DragMode.FreeDraw:
           if (redEyeContext.Mode == RedEyeLocateMode.DetectedEyes)
             redEyeContext.SwitchToManualMode();
           redEyeContext.EditSelectedRedEye(screenMousePoint);
@@ -417,7 +433,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
 
     private IPreviewToolCommandDescriptor CreateCommandDescriptor()
     {
-      return (IPreviewToolCommandDescriptor) new PreviewToolCommandDescriptor((ImageSource) new BitmapImage(new Uri("pack://application:,,,/Solvanex.Correction.RedEyes;Component/Resources/redeye-tool.png")), Resources.RedEyesDescription, Resources.RedEyesDescription, true, ApplicationCommandId.RedEyeReduction, (IEnumerable<InputGesture>) null);
+      return (IPreviewToolCommandDescriptor) new PreviewToolCommandDescriptor((ImageSource) new BitmapImage(new Uri("pack://application:,,,/Dop.Correction.RedEyes;Component/Resources/redeye-tool.png")), Resources.RedEyesDescription, Resources.RedEyesDescription, true, 0, (IEnumerable<InputGesture>) null);
     }
 
     private bool TryGetMouseOverHandle(RedEye redEye, out IToolHandle handle)

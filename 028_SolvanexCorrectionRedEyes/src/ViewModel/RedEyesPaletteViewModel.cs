@@ -110,7 +110,7 @@ namespace Solvanex.Correction.RedEyes.ViewModel
 
         private void OnFeedbackValuesChanged(Dictionary<System.Type, List<string>> parameters, UpdateSource source)
         {
-            if (source == UpdateSource.DesiredOutputRectsCalculated)
+            if (source == UpdateSource.Process)
             {
                 // Processing is cleared even while the correction is inactive, so the busy state
                 // never sticks.
@@ -121,7 +121,7 @@ namespace Solvanex.Correction.RedEyes.ViewModel
                 return;
             }
 
-            if (source == UpdateSource.DesiredOutputRectsCalculated)
+            if (source == UpdateSource.Process)
             {
                 this.UpdateRedEyesDetectionTip();
             }

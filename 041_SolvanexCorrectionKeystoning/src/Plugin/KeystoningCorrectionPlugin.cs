@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.Interfaces;
-using PelveNex.ComponentModel;
 using Solvanex.Correction.Common.Plugin;
 using Solvanex.Correction.Keystoning.View;
 using Solvanex.Correction.Keystoning.ViewModel;
@@ -40,7 +39,7 @@ namespace Solvanex.Correction.Keystoning.Plugin
         {
             get
             {
-                return CorrectionType.Keystoning;
+                return CorrectionType.Geometry;
             }
         }
     }

@@ -428,7 +428,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
 						if (availableTool != null)
 						{
 							var name = array[i];
-							var uriString = string.Format("{0}{1}_mode_up.png", "pack://application:,,,/Solvanex.Correction.Keystoning;Component/Resources/", name);
+							var uriString = string.Format("{0}{1}_mode_up.png", "pack://application:,,,/Dop.Correction.Keystoning;Component/Resources/", name);
 							imageIcons[i] = new BitmapImage(new Uri(uriString));
 						}
 					}

@@ -204,7 +204,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
                 switch (keystoningToolContext.Mode)
                 {
                     case PointsModes.Aucun:
-                        mode = KeystoningMode.Off;
+                        mode = KeystoningMode.None;
                         break;
                     case PointsModes.Verticales:
                         mode = KeystoningMode.Parallel;
@@ -215,7 +215,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
                     // Horizontales maps to Off because keystoning has no horizontal mode.
                     default:
                         // le mode Horizontales n'est pas valide pour la keystoning
-                        mode = KeystoningMode.Off;
+                        mode = KeystoningMode.None;
                         break;
                 }
                 controller.SetValue<IKeystoningCorrection>(k => k.Mode, mode, true, true);
@@ -246,7 +246,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
 
                 //On applique les points
                 controller.SetValue<IKeystoningCorrection>(k => k.Points, points, true, true);
-                controller.EndTransaction(true);
+                controller.EndTransaction();
             }
             return true;
         }
@@ -374,7 +374,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
                 if (propertyName == modeName)
                 {
                     var mode = controller.GetValueOrDefault<IKeystoningCorrection, KeystoningMode>(c => c.Mode);
-                    if (mode == KeystoningMode.Off)
+                    if (mode == KeystoningMode.None)
                         Init(PointMode);
                     return;
                 }
@@ -426,7 +426,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
 
                 // On applique l'angle de correction en le soustrayant à la valeur présente.
                 // Cela empêche l'écrasement d'un éventuel angle de correction défini au préalable
-                if (this.AreaDown.IsCorrectedItem())
+                if (this.AreaDown.IsCorrectedItem)
                 {
                     if (controller.HasValue<IKeystoningCorrection>(a => a.Horizon))
                     {

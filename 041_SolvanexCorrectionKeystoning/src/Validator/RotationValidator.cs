@@ -21,11 +21,11 @@ namespace Solvanex.Correction.Keystoning.Validator
         {
             get
             {
-                return ValidatorCompatibility.AnyVersion;
+                return ValidatorCompatibility.All;
             }
         }
 
-        public void ValidateSettings(CorrectionsParameters correctionsParameters, Object data)
+        public void ValidateSettings(ICorrectionsParameters correctionsParameters, Object data)
         {
             // Data other than an IDopItem leaves the settings untouched.
             IDopItem dopItem = data as IDopItem;
@@ -60,19 +60,19 @@ namespace Solvanex.Correction.Keystoning.Validator
                 && dopItem.Source != null
                 && dopItem.HasMetadata)
             {
-                if (dopItem.Source.Metadata.Rotation.HasValue)
+                if (((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.HasValue)
                 {
                     // Here the rotation comes from the EXIF orientation in the metadata, not from
                     // the item's Rotation property that the view model uses.
-                    var rot = ExifHelper.GetRotationFromExif((Int16)dopItem.Source.Metadata.Rotation.Value);
+                    var rot = ExifHelper.GetRotationFromExif((Int16)((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value);
                     {
                         switch (rot)
                         {
-                            case ImageRotation.Deg270Ccw:
+                            case ImageRotation.Clockwise90:
                                 return new Tuple<int, int>(rLr, -rUd);
-                            case ImageRotation.Deg180:
+                            case ImageRotation.Clockwise180:
                                 return new Tuple<int, int>(-rUd, -rLr);
-                            case ImageRotation.Deg90Ccw:
+                            case ImageRotation.Clockwise270:
                                 return new Tuple<int, int>(-rLr, rUd);
                         }
                     }
@@ -87,13 +87,13 @@ namespace Solvanex.Correction.Keystoning.Validator
                 && dopItem.Source != null
                 && dopItem.HasMetadata)
             {
-                if (dopItem.Source.Metadata.Rotation.HasValue)
+                if (((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.HasValue)
                 {
-                    var rot = ExifHelper.GetRotationFromExif((Int16)dopItem.Source.Metadata.Rotation.Value);
+                    var rot = ExifHelper.GetRotationFromExif((Int16)((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value);
                     switch (rot)
                     {
-                        case ImageRotation.Deg270Ccw:
-                        case ImageRotation.Deg90Ccw:
+                        case ImageRotation.Clockwise90:
+                        case ImageRotation.Clockwise270:
                             return ratio * -1;
                     }
                 }

@@ -22,9 +22,9 @@ namespace Solvanex.Correction.Keystoning.View
             // looks the same as the button.
             foreach (var keystoningMode in KeystoningModes.s_modes)
             {
-                keystoningMode.Value.SetImage(PreviewModeImage.Released,Toggle.ReleasedImage);
-                keystoningMode.Value.SetImage(PreviewModeImage.Pressed,Toggle.PressedImage);
-                keystoningMode.Value.SetImage(PreviewModeImage.Over, Toggle.OverImage);
+                keystoningMode.Value.SetImage(PreviewModeImage.ImageReleased,Toggle.ReleasedImage);
+                keystoningMode.Value.SetImage(PreviewModeImage.ImagePressed,Toggle.PressedImage);
+                keystoningMode.Value.SetImage(PreviewModeImage.ImagesOver, Toggle.OverImage);
             }
 
             // Menu items raise this command with this control as their target, so the binding has

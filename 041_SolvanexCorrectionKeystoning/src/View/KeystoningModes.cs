@@ -39,14 +39,14 @@ namespace Solvanex.Correction.Keystoning.View
             // The integers added to each ModeDescriptor select its preview areas. Horizon uses one
             // area, while Other uses two so that IsModeCompatible can find both an as-shot area
             // and a corrected area.
-            s_Horizon.Add(2);
+            s_Horizon.Add(2, false);
             KeystoningModeHorizon = new KeystoningMode(2, s_Horizon);
             s_modes.Add(Resources.MenuHorizon, KeystoningModeHorizon);
             
             // Other
             s_Other = new ModeDescriptor();
-            s_Other.Add(1);
-            s_Other.Add(2);
+            s_Other.Add(1, false);
+            s_Other.Add(2, false);
             KeystoningModeOther = new KeystoningMode(4, s_Other);
             s_modes.Add(Resources.MenuOthers, KeystoningModeOther);
         }

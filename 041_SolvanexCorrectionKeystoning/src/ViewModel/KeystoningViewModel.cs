@@ -384,11 +384,11 @@ namespace Solvanex.Correction.Keystoning.ViewModel
                 ImageRotation rot = (ImageRotation)(((int)Controller.Source.AssociatedItem.Rotation + 4) % 4);
                 switch (rot)
                 {
-                    case ImageRotation.Deg270Ccw:
+                    case ImageRotation.Clockwise90:
                         return new Tuple<int, int>(rLr, -rUd);
-                    case ImageRotation.Deg180:
+                    case ImageRotation.Clockwise180:
                         return new Tuple<int, int>(-rUd, -rLr);
-                    case ImageRotation.Deg90Ccw:
+                    case ImageRotation.Clockwise270:
                         return new Tuple<int, int>(-rLr, rUd);
                 }
             }
@@ -408,11 +408,11 @@ namespace Solvanex.Correction.Keystoning.ViewModel
                 ImageRotation rot = (ImageRotation)(((int)Controller.Source.AssociatedItem.Rotation + 4) % 4);
                 switch (rot)
                 {
-                    case ImageRotation.Deg270Ccw:
+                    case ImageRotation.Clockwise90:
                         return new Tuple<int, int>(-lr, ud);
-                    case ImageRotation.Deg180:
+                    case ImageRotation.Clockwise180:
                         return new Tuple<int, int>(-ud, -lr);
-                    case ImageRotation.Deg90Ccw:
+                    case ImageRotation.Clockwise270:
                         return new Tuple<int, int>(lr, -ud);
                 }
             }
@@ -430,8 +430,8 @@ namespace Solvanex.Correction.Keystoning.ViewModel
                 ImageRotation rot = (ImageRotation)(((int)Controller.Source.AssociatedItem.Rotation + 4) % 4);
                 switch (rot)
                 {
-                    case ImageRotation.Deg270Ccw:
-                    case ImageRotation.Deg90Ccw:
+                    case ImageRotation.Clockwise90:
+                    case ImageRotation.Clockwise270:
                         return ratio * -1;
                 }
             }
@@ -446,8 +446,8 @@ namespace Solvanex.Correction.Keystoning.ViewModel
                 ImageRotation rot = (ImageRotation)(((int)Controller.Source.AssociatedItem.Rotation + 4) % 4);
                 switch (rot)
                 {
-                    case ImageRotation.Deg270Ccw:
-                    case ImageRotation.Deg90Ccw:
+                    case ImageRotation.Clockwise90:
+                    case ImageRotation.Clockwise270:
                         return ratio * -1;
                 }
             }

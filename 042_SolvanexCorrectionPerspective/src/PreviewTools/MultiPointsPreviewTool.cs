@@ -1,7 +1,6 @@
 using Solvanex.Correction.Common.PreviewTool;
 using Solvanex.Correction.Perspective.Context;
 using Solvanex.Correction.Perspective.ViewModel;
-using Solvanex.Correction.Perspective.ViewModel.Errors;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Helpers;
@@ -189,7 +188,7 @@ namespace Solvanex.Correction.Perspective.PreviewTools
                                 // A click on empty valid area clears the selection and ends any
                                 // drag.
                                 context.SelectedHandle = null;
-                                context.DraggingMode = DragMode.NotDragging;
+                                context.DraggingMode = DragMode.None;
                             }
                         }
 
@@ -212,7 +211,7 @@ namespace Solvanex.Correction.Perspective.PreviewTools
 
             // Dragging continues only while the left button is held, after MouseDown chose a
             // handle.
-            if ((context.MouseButton == MouseButtons.Left) && (context.DraggingMode != DragMode.NotDragging))
+            if ((context.MouseButton == MouseButtons.Left) && (context.DraggingMode != DragMode.None))
             {
                 context.MoveSelectedHandle(displayArea, mousePoint);
                 gpuControl.Invalidate();
@@ -229,14 +228,14 @@ namespace Solvanex.Correction.Perspective.PreviewTools
             {
                 // A line drag released with Ctrl held and a non-zero movement previews the
                 // correction straight away; a click without movement does not.
-                if ((context.DraggingMode == DragMode.DraggingLine) && (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)) && ((context.MouseDownPoint - mousePoint).Length > 0))
+                if ((context.DraggingMode == DragMode.Normal) && (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)) && ((context.MouseDownPoint - mousePoint).Length > 0))
                 {
                     context.Preview(displayArea);
                 }
 
                 // Ends every drag and goes back to the point validator, even when MouseDown had
                 // switched to the line validator.
-                context.DraggingMode = DragMode.NotDragging;
+                context.DraggingMode = DragMode.None;
 
                 ApplyPointsConfigurationValidator(context, new PerspectivePointConfigurationValidator(context));
             }
@@ -368,7 +367,7 @@ namespace Solvanex.Correction.Perspective.PreviewTools
                 // A line is dragged from where it was grabbed, so no offset is kept.
                 context.MouseDownDelta = default(Vector);
                 context.MouseDownPoint = mousePoint;
-                context.DraggingMode = DragMode.DraggingLine;
+                context.DraggingMode = DragMode.Normal;
 
                 // While a line is dragged, validity is judged by the line validator until MouseUp
                 // switches back.
@@ -406,7 +405,7 @@ namespace Solvanex.Correction.Perspective.PreviewTools
                 context.MouseDownPoint = mousePoint;
                 // Point drags also use DraggingLine, so MouseMove treats both kinds of drag the
                 // same way and the Ctrl preview on release also follows a point drag.
-                context.DraggingMode = DragMode.DraggingLine;
+                context.DraggingMode = DragMode.Normal;
                 ApplyPointsConfigurationValidator(context, new PerspectivePointConfigurationValidator(context));
                 return true;
             }

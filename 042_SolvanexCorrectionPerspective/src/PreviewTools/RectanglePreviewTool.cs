@@ -97,14 +97,14 @@ namespace Solvanex.Correction.Perspective.PreviewTools
                     if (displayArea.GetDrawRectangle().Contains(mousePoint))
                     {
                         context.MouseDownPoint = mousePoint;
-                        context.DraggingMode = DragMode.SurfaceProbablyToDraw;
+                        context.DraggingMode = DragMode.BeginFreeDraw;
                     }
                     else
                     {
                         // A press outside the image clears the selection so later moves do
                         // nothing.
                         context.SelectedHandle = null;
-                        context.DraggingMode = DragMode.NotDragging;
+                        context.DraggingMode = DragMode.None;
                     }
                 }
                 gpuControl.Invalidate();
@@ -129,15 +129,15 @@ namespace Solvanex.Correction.Perspective.PreviewTools
             }
 
             // Moves without the left button, or with no drag in progress, are ignored.
-            if (context.MouseButton != System.Windows.Forms.MouseButtons.Left || context.DraggingMode == DragMode.NotDragging)
+            if (context.MouseButton != System.Windows.Forms.MouseButtons.Left || context.DraggingMode == DragMode.None)
             {
                 return true;
             }
 
-            if ((context.DraggingMode == DragMode.SurfaceProbablyToDraw) ||
-                (context.DraggingMode == DragMode.SurfaceToDraw))
+            if ((context.DraggingMode == DragMode.BeginFreeDraw) ||
+                (context.DraggingMode == DragMode.FreeDraw))
             {
-                if (context.DraggingMode == DragMode.SurfaceProbablyToDraw)
+                if (context.DraggingMode == DragMode.BeginFreeDraw)
                 {
                     // Example: with a threshold of 4 pixels, a move of 3 pixels from the press
                     // point keeps the press a click, and a move of 5 pixels starts the rectangle.
@@ -146,12 +146,12 @@ namespace Solvanex.Correction.Perspective.PreviewTools
                         // The first corner is placed at the original press point, not at the
                         // current mouse position, so the rectangle starts where the user clicked.
                         StartRectangle(context, displayArea, context.ProjectionContext, context.MouseDownPoint);
-                        context.DraggingMode = DragMode.SurfaceToDraw;
+                        context.DraggingMode = DragMode.FreeDraw;
                     }
                 }
                 // This is checked again after the switch above, so the move that crosses the
                 // threshold also sets the other three corners straight away.
-                if(context.DraggingMode == DragMode.SurfaceToDraw)
+                if(context.DraggingMode == DragMode.FreeDraw)
                 {
                     FinishRectangle(context, displayArea, context.ProjectionContext, context.MouseDownPoint, mousePoint);
                 }

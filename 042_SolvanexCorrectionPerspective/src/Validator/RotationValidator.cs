@@ -66,15 +66,15 @@ namespace Solvanex.Correction.Perspective.Validator
                 {
                     if (dopItem.HasMetadata)
                     {
-                        if (dopItem.Source.Metadata.Rotation.HasValue)
+                        if (((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.HasValue)
                         {
-                            switch (ExifHelper.GetRotationFromExif(dopItem.Source.Metadata.Rotation.Value))
+                            switch (ExifHelper.GetRotationFromExif(((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value))
                             {
-                                case ImageRotation.PiOver2:
+                                case ImageRotation.Clockwise90:
                                     return new Tuple<int, int>(rLr, -rUd);
-                                case ImageRotation.Pi:
+                                case ImageRotation.Clockwise180:
                                     return new Tuple<int, int>(-rUd, -rLr);
-                                case ImageRotation.ThreePiOver2:
+                                case ImageRotation.Clockwise270:
                                     return new Tuple<int, int>(-rLr, rUd);
                             }
                         }
@@ -97,10 +97,10 @@ namespace Solvanex.Correction.Perspective.Validator
                 {
                     if (dopItem.HasMetadata)
                     {
-                        if (dopItem.Source.Metadata.Rotation.HasValue)
+                        if (((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.HasValue)
                         {
-                            var hasInvertedHv = ExifHelper.GetRotationFromExif(dopItem.Source.Metadata.Rotation.Value);
-                            if (hasInvertedHv == ImageRotation.PiOver2 || hasInvertedHv == ImageRotation.ThreePiOver2)
+                            var hasInvertedHv = ExifHelper.GetRotationFromExif(((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value);
+                            if (hasInvertedHv == ImageRotation.Clockwise90 || hasInvertedHv == ImageRotation.Clockwise270)
                             {
                                 return ratio * -1;
                             }

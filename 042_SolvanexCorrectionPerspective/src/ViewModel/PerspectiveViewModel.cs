@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using PelveNex.CorrectionEngine.Occurence.Interfaces;
 using PelveNex.UI.Interfaces;
 using PelveNex.UI.Mvvm;
 using Solvanex.Correction.Common.Interfaces;
@@ -765,13 +764,13 @@ namespace Solvanex.Correction.Perspective.ViewModel
                 // not covered.
                 switch ((ImageRotation)(((int)this.Controller.Source.AssociatedItem.Rotation + 4) % 4))
                 {
-                    case ImageRotation.Vertical270:
+                    case ImageRotation.Clockwise90:
                         return new Tuple<int, int>(rLr, -rUd);
 
-                    case ImageRotation.Horizontal180:
+                    case ImageRotation.Clockwise180:
                         return new Tuple<int, int>(-rUd, -rLr);
 
-                    case ImageRotation.Vertical90:
+                    case ImageRotation.Clockwise270:
                         return new Tuple<int, int>(-rLr, rUd);
                 }
             }
@@ -790,13 +789,13 @@ namespace Solvanex.Correction.Perspective.ViewModel
             {
                 switch ((ImageRotation)(((int)this.Controller.Source.AssociatedItem.Rotation + 4) % 4))
                 {
-                    case ImageRotation.Vertical270:
+                    case ImageRotation.Clockwise90:
                         return new Tuple<int, int>(-lr, ud);
 
-                    case ImageRotation.Horizontal180:
+                    case ImageRotation.Clockwise180:
                         return new Tuple<int, int>(-ud, -lr);
 
-                    case ImageRotation.Vertical90:
+                    case ImageRotation.Clockwise270:
                         return new Tuple<int, int>(lr, -ud);
                 }
             }
@@ -812,7 +811,7 @@ namespace Solvanex.Correction.Perspective.ViewModel
             if (this.Controller.Source != null && this.Controller.Source.AssociatedItem != null)
             {
                 var imageRotation = (ImageRotation)(((int)this.Controller.Source.AssociatedItem.Rotation + 4) % 4);
-                if (imageRotation == ImageRotation.Vertical270 || imageRotation == ImageRotation.Vertical90)
+                if (imageRotation == ImageRotation.Clockwise90 || imageRotation == ImageRotation.Clockwise270)
                 {
                     return ratio * -1;
                 }
@@ -826,7 +825,7 @@ namespace Solvanex.Correction.Perspective.ViewModel
             if (this.Controller.Source != null && this.Controller.Source.AssociatedItem != null)
             {
                 var imageRotation = (ImageRotation)(((int)this.Controller.Source.AssociatedItem.Rotation + 4) % 4);
-                if (imageRotation == ImageRotation.Vertical270 || imageRotation == ImageRotation.Vertical90)
+                if (imageRotation == ImageRotation.Clockwise90 || imageRotation == ImageRotation.Clockwise270)
                 {
                     return ratio * -1;
                 }

@@ -79,7 +79,7 @@ namespace Solvanex.Correction.Crop.Plugin
 		{
 			get
 			{
-				return CorrectionType.Crop;
+				return CorrectionType.Geometry;
 			}
 		}
 

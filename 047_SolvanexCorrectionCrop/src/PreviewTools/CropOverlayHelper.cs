@@ -160,7 +160,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
 				rect.Size.y = cropTopLeft.y - imageTopLeft.y;
 
 				// A crop touching an image edge leaves that strip empty, so it is skipped.
-				if (rect.Size.x.IsDifferentThan(0) && rect.Size.y.IsDifferentThan(0))
+				if (MathHelper.IsDifferentThan(rect.Size.x, 0) && MathHelper.IsDifferentThan(rect.Size.y, 0))
 				{
 					drawingConnection.DrawRectClipped(rect, OverlayColor, transform, clipRect);
 				}
@@ -176,7 +176,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
 				rect.Size.x = imageBottomRight.x - imageTopLeft.x + 1;
 				rect.Size.y = imageBottomRight.y - cropBottomRight.y;
 
-				if (rect.Size.x.IsDifferentThan(0) && rect.Size.y.IsDifferentThan(0))
+				if (MathHelper.IsDifferentThan(rect.Size.x, 0) && MathHelper.IsDifferentThan(rect.Size.y, 0))
 				{
 					drawingConnection.DrawRectClipped(rect, OverlayColor, transform, clipRect);
 				}
@@ -190,7 +190,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
 				rect.Size.x = cropTopLeft.x - imageTopLeft.x;
 				rect.Size.y = cropBottomRight.y - cropTopLeft.y + 1;
 
-				if (rect.Size.x.IsDifferentThan(0) && rect.Size.y.IsDifferentThan(0))
+				if (MathHelper.IsDifferentThan(rect.Size.x, 0) && MathHelper.IsDifferentThan(rect.Size.y, 0))
 				{
 					drawingConnection.DrawRectClipped(rect, OverlayColor, transform, clipRect);
 				}
@@ -204,7 +204,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
 				rect.Size.x = imageBottomRight.x - cropBottomRight.x;
 				rect.Size.y = cropBottomRight.y - cropTopLeft.y + 1;
 
-				if (rect.Size.x.IsDifferentThan(0) && rect.Size.y.IsDifferentThan(0))
+				if (MathHelper.IsDifferentThan(rect.Size.x, 0) && MathHelper.IsDifferentThan(rect.Size.y, 0))
 				{
 					drawingConnection.DrawRectClipped(rect, OverlayColor, transform, clipRect);
 				}

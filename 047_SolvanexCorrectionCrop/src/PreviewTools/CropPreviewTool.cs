@@ -20,10 +20,10 @@ using PelveNex.UI.Interfaces;
 using PelveNex.UI.UI.GPU;
 using PelveNex.UI.UI.Viewing.Display;
 using PelveNex.UI.UI.Viewing.Tools;
+using PelveNex.UI.UI.Viewing.Modes;
 using PelveNex.UI.Viewing.Modes;
 using PelveNex.UI.Viewing.Tools;
 using Solvanex.Correction.Common.Interfaces;
-using Solvanex.Correction.Crop.CropControlBar;
 using Solvanex.Correction.Crop.Interfaces;
 using Solvanex.Correction.Crop.Properties;
 using PostSharp.Patterns.Contracts;
@@ -326,15 +326,15 @@ namespace Solvanex.Correction.Crop.PreviewTools
                         currentHandle = CropToolContext.CropHandle.HandleBottomRight;
                         break;
 
-                    case ImageRotation.Rotation90CW:
+                    case ImageRotation.Clockwise90:
                         currentHandle = CropToolContext.CropHandle.HandleTopRight;
                         break;
 
-                    case ImageRotation.Rotation180CW:
+                    case ImageRotation.Clockwise180:
                         currentHandle = CropToolContext.CropHandle.HandleTopLeft;
                         break;
 
-                    case ImageRotation.Rotation270CW:
+                    case ImageRotation.Clockwise270:
                         currentHandle = CropToolContext.CropHandle.HandleBottomLeft;
                         break;
                 }
@@ -744,7 +744,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
         {
             var modeDescriptor = new ModeDescriptor();
             // The tool needs a mode where the display-aspect element is off.
-            modeDescriptor.Add(ModeDescriptorElement.DxonDisplayAspect, false);
+            modeDescriptor.Add(2, false);
             RequiredPreviewMode = new PreviewMode(modeDescriptor);
         }
 

@@ -39,7 +39,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
         /// </summary>
         static CropTools()
         {
-            CropPreviewTool tool = new CropPreviewTool();
+            CropPreviewTool tool = (CropPreviewTool)PelveNex.Extensibility.ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModule<PelveNex.UI.Interfaces.IPreviewTool>("CropPreviewTool");
             Tool = tool;
         }
 

@@ -2,9 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using PelveNex.GPU;
-using PelveNex.UI.Converters;
 using PelveNex.UI.UI.Viewing.Display;
-using PelveNex.UI.UI.Viewing.Rendering;
 using Solvanex.Correction.Crop.Interfaces;
 
 namespace Solvanex.Correction.Crop.PreviewTools

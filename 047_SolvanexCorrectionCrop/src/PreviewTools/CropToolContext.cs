@@ -303,7 +303,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
         public static bool IsImageRotated(DisplayArea area)
         {
             var rotation = area.GetRotation();
-            return (rotation == ImageRotation.Right) || (rotation == ImageRotation.Left);
+            return (rotation == ImageRotation.Clockwise90) || (rotation == ImageRotation.Clockwise270);
         }
 
         /// <summary>
@@ -618,7 +618,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
         {
             // The auto rectangle is only read after a demosaicing update, the trigger on which it
             // is taken to be fresh.
-            if (updateSource == UpdateSource.Demosaicing)
+            if (updateSource == UpdateSource.Prepare)
             {
                 if (this.AutoCrop)
                 {

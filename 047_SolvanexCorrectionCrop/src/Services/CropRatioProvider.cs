@@ -185,21 +185,21 @@ namespace Solvanex.Correction.Crop.Services
 
 			// NaN, infinity, values near zero and values at or above the maximum give an empty
 			// string instead of a label.
-			if (!float.IsNaN(ratio) && !float.IsInfinity(ratio) && ratio.IsDifferentThan(0, limiteValue) && ratio < MaximumRatio)
+			if (!float.IsNaN(ratio) && !float.IsInfinity(ratio) && MathHelper.IsDifferentThan(ratio, 0, limiteValue) && ratio < MaximumRatio)
 			{
 				// When the current ratio is numeric, its label, or that of its inverse, is always
 				// used, even if the value differs from it.
 				if (CurrentRatio.CropRatio > 0)
 				{
 					// Preset ratio and normal ratio are inverse if this result is different to 1
-					return !(ratio / currentRatio.CropRatio - 1).IsEqualTo(0, limiteValue) ? CurrentRatio.Inverse().DisplayName : CurrentRatio.DisplayName;
+					return !MathHelper.IsEqualTo(ratio / currentRatio.CropRatio - 1, 0, limiteValue) ? CurrentRatio.Inverse().DisplayName : CurrentRatio.DisplayName;
 				}
 
 				var cropRatio = Items.FirstOrDefault(x => x.IsEqualOrInverse(ratio, limiteValue));
 				if (cropRatio != null)
 				{
 					// Preset ratio and normal ratio are inverse if this result is different to 1
-					if ((ratio / cropRatio.CropRatio - 1).IsDifferentThan(0, limiteValue) && cropRatio.CropRatio > 0)
+					if (MathHelper.IsDifferentThan(ratio / cropRatio.CropRatio - 1, 0, limiteValue) && cropRatio.CropRatio > 0)
 					{
 						cropRatio = cropRatio.Inverse();
 					}

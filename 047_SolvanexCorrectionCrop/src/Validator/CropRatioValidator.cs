@@ -20,7 +20,7 @@ namespace Solvanex.Correction.Crop.Validator
 		/// </summary>
 		public ValidatorCompatibility Compatibility
 		{
-			get { return ValidatorCompatibility.FilmPack | (ValidatorCompatibility.RawClassic | ValidatorCompatibility.Raw); }
+			get { return ValidatorCompatibility.WhenLoadingItem | (ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem); }
 		}
 
 		#region ICorrectionSettingsValidator members
@@ -73,10 +73,10 @@ namespace Solvanex.Correction.Crop.Validator
 		/// <returns></returns>
 		private static bool IsItemRotated(IDopItem dopItem)
 		{
-			if (dopItem != null && dopItem.Source != null && dopItem.HasMetadata && dopItem.Source.Metadata.Width.HasValue && dopItem.Source.Metadata.Height.HasValue)
+			if (dopItem != null && dopItem.Source != null && dopItem.HasMetadata && ((IDopMetadataHolder)dopItem.Source).Metadata.Width.HasValue && ((IDopMetadataHolder)dopItem.Source).Metadata.Height.HasValue)
 			{
-				long width = dopItem.Source.Metadata.Width.Value;
-				long height = dopItem.Source.Metadata.Height.Value;
+				long width = ((IDopMetadataHolder)dopItem.Source).Metadata.Width.Value;
+				long height = ((IDopMetadataHolder)dopItem.Source).Metadata.Height.Value;
 				// An image counts as rotated when it is taller than wide; a square image is not
 				// rotated.
 				return (float)width / height < 1;

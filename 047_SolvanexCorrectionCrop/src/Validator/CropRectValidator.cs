@@ -20,7 +20,7 @@ namespace Solvanex.Correction.Crop.Validator
 		/// </summary>
 		public ValidatorCompatibility Compatibility
 		{
-			get { return ValidatorCompatibility.FilmPack | (ValidatorCompatibility.RawClassic | ValidatorCompatibility.Raw); }
+			get { return ValidatorCompatibility.WhenLoadingItem | (ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem); }
 		}
 
 		#region ICorrectionSettingsValidator members
@@ -44,10 +44,10 @@ namespace Solvanex.Correction.Crop.Validator
 
 				// Reset crop rectangle only if crop is active and not auto (custom crop area)
 				if (isCropActive.HasValue && cropAuto.HasValue && ((bool) isCropActive.GetValue() && !(bool) cropAuto.GetValue() && cropRectangle.HasValue &&
-					dopItem.Source != null && dopItem.HasMetadata && dopItem.Source.Metadata.Width != null && dopItem.Source.Metadata.Height != null))
+					dopItem.Source != null && dopItem.HasMetadata && ((IDopMetadataHolder)dopItem.Source).Metadata.Width != null && ((IDopMetadataHolder)dopItem.Source).Metadata.Height != null))
 				{
-					var width = (double)dopItem.Source.Metadata.Width.Value;
-					var height = (double)dopItem.Source.Metadata.Height.Value;
+					var width = (double)((IDopMetadataHolder)dopItem.Source).Metadata.Width.Value;
+					var height = (double)((IDopMetadataHolder)dopItem.Source).Metadata.Height.Value;
 
 					// The stored rectangle is in normalised image units, which CropHelper checks
 					// against the image size in pixels.

@@ -1,7 +1,6 @@
 using System.ComponentModel.Composition;
 using System.Drawing;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Corrections;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
@@ -21,7 +20,7 @@ namespace Solvanex.Correction.Crop.Validator
 		/// </summary>
 		public ValidatorCompatibility Compatibility
 		{
-			get { return ValidatorCompatibility.Preset; }
+			get { return ValidatorCompatibility.WhenApplyingPreset; }
 		}
 
 		/// <summary>
@@ -38,8 +37,8 @@ namespace Solvanex.Correction.Crop.Validator
 			}
 
 			// Missing dimensions become zero, which the size test below treats as unusable.
-			long itemWidth = item.Source.Metadata.Width ?? 0;
-			long itemHeight = item.Source.Metadata.Height ?? 0;
+			long itemWidth = ((IDopMetadataHolder)item.Source).Metadata.Width ?? 0;
+			long itemHeight = ((IDopMetadataHolder)item.Source).Metadata.Height ?? 0;
 
 			ICorrectionParameter cropRectangle = correctionsParameters.GetCorrectionParameter<ICropCorrection>(c => c.CropRectangle);
 			ICorrectionParameter cropAuto = correctionsParameters.GetCorrectionParameter<ICropCorrection>(c => c.CropAuto);

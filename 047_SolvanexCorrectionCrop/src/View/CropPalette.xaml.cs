@@ -15,7 +15,7 @@ namespace Solvanex.Correction.Crop.View
 		/// Static, so every palette shares it. It is resolved on the first Enter press, not when
 		/// the type loads.
 		/// </summary>
-		private static readonly System.Lazy<LandeZa.OpticsPro.Interfaces.UI.IViewerFocusHandler> ViewerFocusHandler = Services.Helper.ServiceLocator().GetLazyModule<LandeZa.OpticsPro.Interfaces.UI.IViewerFocusHandler>();
+		private static readonly System.Lazy<LandeZa.OpticsPro.Interfaces.UI.IViewerFocusHandler> ViewerFocusHandler = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetLazyModule<LandeZa.OpticsPro.Interfaces.UI.IViewerFocusHandler>();
 
 		public CropPalette()
 		{

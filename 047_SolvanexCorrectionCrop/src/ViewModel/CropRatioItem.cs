@@ -112,7 +112,7 @@ namespace Solvanex.Correction.Crop.ViewModel
 		
 		public bool IsEqualOrInverse(float ratio, float epsilon)
 		{
-			return (CropRatio.IsEqualTo(ratio, epsilon)) || ((1 / CropRatio).IsEqualTo(ratio, epsilon));
+			return (MathHelper.IsEqualTo(CropRatio, ratio, epsilon)) || (MathHelper.IsEqualTo(1 / CropRatio, ratio, epsilon));
 		}
 
 		public bool IsEqualOrInverse(CropRatioItem other, float epsilon)
@@ -123,7 +123,7 @@ namespace Solvanex.Correction.Crop.ViewModel
 			}
 
 			// An inverse is recognised only by swapped terms: 2/3 matches 3/2 but not 6/4.
-			if (!CropRatio.IsEqualTo(other.CropRatio, epsilon))
+			if (!MathHelper.IsEqualTo(CropRatio, other.CropRatio, epsilon))
 			{
 				if (this.numerator != other.numerator || this.denominator != other.denominator)
 				{
@@ -169,7 +169,7 @@ namespace Solvanex.Correction.Crop.ViewModel
 		public int CompareTo(float other)
 		{
 			float delta = CropRatio - other;
-			return (delta.IsEqualTo(0.0f, 0.000001f) ? 0 : Math.Sign(delta));
+			return (MathHelper.IsEqualTo(delta, 0.0f, 0.000001f) ? 0 : Math.Sign(delta));
 		}
 
 		public override string ToString()

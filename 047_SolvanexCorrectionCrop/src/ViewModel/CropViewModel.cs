@@ -328,7 +328,7 @@ namespace Solvanex.Correction.Crop.ViewModel
 				var rec = CropHelper.BuildRect(lastRec, ratio, lastSize.Width, lastSize.Height, new Vector(0, 0),
 					CropToolContext.CropHandle.HandleBottomRight);
 				
-				if (lastRec.Location.IsDifferentThan(rec.Location, 0.0001) || lastRec.Size.IsDifferentThan(rec.Size, 0.0001))
+				if (lastRec.Location.IsDifferentThan(rec.Location, 0.0001) || ((Point)lastRec.Size).IsDifferentThan((Point)rec.Size, 0.0001))
 				{
 					var cropRect = new RectangleF((float)rec.X, (float)rec.Y, (float)rec.Width, (float)rec.Height);
 					this.Controller.SetValue<ICropCorrection>(c => c.CropRectangle, cropRect);

@@ -70,7 +70,7 @@ namespace Solvanex.Correction.Dust.Plugin
         {
             get
             {
-                return CorrectionType.Dust;
+                return CorrectionType.Detail;
             }
         }
 

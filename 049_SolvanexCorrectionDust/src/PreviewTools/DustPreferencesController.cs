@@ -6,7 +6,6 @@ using System;
 
 using System.Windows;
 using GalaSoft.MvvmLight.Command;
-using LandeZa.OpticsPro.Models.Keywordization;
 using System.ComponentModel.Composition;
 
 namespace Solvanex.Correction.Dust.PreviewTools

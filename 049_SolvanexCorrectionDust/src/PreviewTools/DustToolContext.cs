@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows;
-using SolvanexCorrectionEngine.Settings;
 using PelveNex.Extensions;
 using PelveNex.GPU;
 using PelveNex.UI.UI.Tools;

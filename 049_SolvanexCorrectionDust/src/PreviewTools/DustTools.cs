@@ -7,7 +7,7 @@ namespace Solvanex.Correction.Dust.PreviewTools
         static DustTools()
         {
             // Single shared tool instance, created once when the type is first used.
-            Tool = new DustPreviewTool();
+            Tool = (DustPreviewTool)PelveNex.Extensibility.ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModule<PelveNex.UI.Interfaces.IPreviewTool>("DustPreviewTool");
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Solvanex.Correction.Dust.PreviewTools
 {
     public class OnePath
     {
-        public DustTarget m_target = new DustTarget();
+        public DustTarget m_target = new DustTarget(0);
 
         private readonly DisplayArea m_area;
 

@@ -199,7 +199,7 @@ namespace Solvanex.Correction.Dust.PreviewTools
 			// we need to convert from absolute (float) coordinates in output image because every projected
 			// point is tied to its projection context.
 			var outputPositionFromSource = new Point();
-			outputPointFromSource.TryGetInOutputAbsoluteCoordinates(correctedImageProjectionContext, false, ref outputPositionFromSource);
+			outputPointFromSource.TryGetInOutputAbsoluteCoordinates(correctedImageProjectionContext, false, out outputPositionFromSource);
 			var outputPosition = outputPositionFromSource;
 			outputPosition.Offset(dustTarget.Diameter / 2.0, dustTarget.Diameter / 2.0);
 			outputPointFromSource.TrySetFromOutputAbsoluteCoordinates(outputPosition, correctedImageProjectionContext);
@@ -383,7 +383,7 @@ namespace Solvanex.Correction.Dust.PreviewTools
 				var outputPositionFromSource = CreateProjectedPoint();
 				outputPositionFromSource.SetFromSourceCoordinates((NormalizedPoint)pointsToDraw[i]);
 				var positionFromSource = new Point();
-				if (outputPositionFromSource.TryGetInOutputAbsoluteCoordinates(correctedImageProjectionContext, false, ref positionFromSource))
+				if (outputPositionFromSource.TryGetInOutputAbsoluteCoordinates(correctedImageProjectionContext, false, out positionFromSource))
 				{
 					imagePointsToDraw.Add(positionFromSource);
 				}
@@ -398,7 +398,7 @@ namespace Solvanex.Correction.Dust.PreviewTools
 
 		IProjectedPoint CreateProjectedPoint()
 		{
-			return new CachedProjectedPoint(new ProjectedPoint());
+			return new CachedProjectedPoint(new ProjectedPoint(null, null));
 		}
 
 		bool TryConvertFromScreenToSource(DisplayArea displayArea, Point screenPoint, out NormalizedPoint sourceImageNormalizedPoint)

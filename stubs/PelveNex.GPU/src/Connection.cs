@@ -60,12 +60,36 @@ namespace PelveNex.GPU
             return false;
         }
 
+        /// <summary>
+        /// A dashed line: pattern is the 32-pixel on/off mask, stretched by patternScale.
+        /// </summary>
+        public bool DrawLine(Vector2D start, Vector2D end, float width, Color color, uint pattern, float patternScale)
+        {
+            return false;
+        }
+
         public bool DrawLineClipped(Vector2D start, Vector2D end, float width, Color color, Rect2D clip)
         {
             return false;
         }
 
         public bool DrawLineClipped(Vector2D start, Vector2D end, float width, Color color, uint pattern, float patternScale, Rect2D clip)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// A rectangle filled with color, mapped through transform and clipped to clip.
+        /// </summary>
+        public bool DrawRectClipped(Rect2D rect, Color color, Transform2D transform, Rect2D clip)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// A polyline through points, width pixels wide (a brush stroke), clipped to clip.
+        /// </summary>
+        public bool DrawPolyLineClipped(Vector2D[] points, float width, Color color, Rect2D clip)
         {
             return false;
         }

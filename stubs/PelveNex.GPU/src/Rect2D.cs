@@ -9,8 +9,15 @@ namespace PelveNex.GPU
         public Rect2D(float x, float y, float width, float height)
         {
             this.Position = new Vector2D(x, y);
-            this.Width = width;
-            this.Height = height;
+            this.Size = new Vector2D(width, height);
+        }
+
+        /// <summary>
+        /// A copy of other, with its own position and size that callers then move in place.
+        /// </summary>
+        public Rect2D(Rect2D other)
+            : this(other.Position.x, other.Position.y, other.Width, other.Height)
+        {
         }
 
         /// <summary>
@@ -18,9 +25,30 @@ namespace PelveNex.GPU
         /// </summary>
         public Vector2D Position { get; }
 
-        public float Width { get; set; }
+        /// <summary>
+        /// The width (x) and height (y); callers set them in place.
+        /// </summary>
+        public Vector2D Size { get; }
 
-        public float Height { get; set; }
+        public float Width
+        {
+            get { return this.Size.x; }
+            set { this.Size.x = value; }
+        }
+
+        public float Height
+        {
+            get { return this.Size.y; }
+            set { this.Size.y = value; }
+        }
+
+        /// <summary>
+        /// True when the point lies inside the rectangle or on its edges.
+        /// </summary>
+        public bool Contains(Point point)
+        {
+            return this.ToRect().Contains(point);
+        }
 
         public Rect ToRect()
         {

@@ -12,8 +12,8 @@ namespace PelveNex.GPU
         private readonly double m12;
         private readonly double m21;
         private readonly double m22;
-        private readonly double dx;
-        private readonly double dy;
+        private double dx;
+        private double dy;
 
         /// <summary>
         /// The identity transform.
@@ -31,6 +31,14 @@ namespace PelveNex.GPU
         {
         }
 
+        /// <summary>
+        /// A rotation about the origin.
+        /// </summary>
+        public Transform2D(Rotation2D rotation)
+            : this(Math.Cos(rotation.Angle), Math.Sin(rotation.Angle), -Math.Sin(rotation.Angle), Math.Cos(rotation.Angle), 0, 0)
+        {
+        }
+
         private Transform2D(double m11, double m12, double m21, double m22, double dx, double dy)
         {
             this.m11 = m11;
@@ -39,6 +47,19 @@ namespace PelveNex.GPU
             this.m22 = m22;
             this.dx = dx;
             this.dy = dy;
+        }
+
+        /// <summary>
+        /// The offset applied after the linear part; setting it moves the transform in place.
+        /// </summary>
+        public Vector2D Translation
+        {
+            get { return new Vector2D((float)this.dx, (float)this.dy); }
+            set
+            {
+                this.dx = value.x;
+                this.dy = value.y;
+            }
         }
 
         public Transform2D Offset(Vector2D offset)

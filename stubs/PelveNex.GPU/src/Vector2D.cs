@@ -27,6 +27,19 @@ namespace PelveNex.GPU
         {
         }
 
+        public Vector2D(Vector vector)
+            : this((float)vector.X, (float)vector.Y)
+        {
+        }
+
+        /// <summary>
+        /// Returns this vector with both coordinates rounded to the nearest whole pixel.
+        /// </summary>
+        public Vector2D SnapToInt()
+        {
+            return new Vector2D((float)Math.Round(this.x), (float)Math.Round(this.y));
+        }
+
         /// <summary>
         /// Returns this vector moved by offset.
         /// </summary>

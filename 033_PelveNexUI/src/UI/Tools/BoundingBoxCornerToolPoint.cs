@@ -48,6 +48,14 @@ namespace PelveNex.UI.UI.Tools
             return this.handle.IsInImage(context);
         }
 
+        /// <summary>
+        /// The point of the handle at this corner, which a move of the corner sets.
+        /// </summary>
+        public NormalizedPoint GetInSourceCoordinates(bool clamped)
+        {
+            return this.handle.GetInSourceCoordinates(clamped);
+        }
+
         public bool TryGetScreenCoordinatesClampedToImage(DisplayArea displayArea, IProjectionContext context, out Point point)
         {
             // The box is recomputed before each read so the corner follows the current handles and

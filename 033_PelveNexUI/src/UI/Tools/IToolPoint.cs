@@ -23,5 +23,10 @@ namespace PelveNex.UI.UI.Tools
         bool TryGetScreenCoordinatesClampedToImage(DisplayArea displayArea, IProjectionContext context, out Point screenCoordinates);
         bool TryGetScreenCoordinates(DisplayArea displayArea, IProjectionContext context, out Point screenCoordinates);
         bool IsInImage(IProjectionContext context);
+
+        /// <summary>
+        /// The point in source (normalized input image) coordinates, clamped to the image if asked.
+        /// </summary>
+        NormalizedPoint GetInSourceCoordinates(bool clamped);
     }
 }

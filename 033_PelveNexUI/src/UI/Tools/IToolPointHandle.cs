@@ -13,6 +13,11 @@ namespace PelveNex.UI.UI.Tools
     public interface IToolPointHandle : IToolHandle
     {
         bool IsInImage(IProjectionContext context);
+
+        /// <summary>
+        /// The point in source (normalized input image) coordinates, clamped to the image if asked.
+        /// </summary>
+        NormalizedPoint GetInSourceCoordinates(bool clamped);
         bool TryGetScreenCoordinatesClampedToImage(DisplayArea displayArea, IProjectionContext context, out Point point);
         bool TryGetScreenCoordinates(DisplayArea displayArea, IProjectionContext context, out Point point);
         /// <summary>

@@ -72,6 +72,11 @@ namespace PelveNex.UI.UI.Tools
             return this.projectedPoint.IsInImage(context);
         }
 
+        public NormalizedPoint GetInSourceCoordinates(bool clamped)
+        {
+            return this.projectedPoint.GetInSourceCoordinates(clamped);
+        }
+
         private bool TryGetScreenCoordinates(DisplayArea displayArea, IProjectionContext context, bool clampToImage, out Point screenCoordinates)
         {
             if (displayArea == null)

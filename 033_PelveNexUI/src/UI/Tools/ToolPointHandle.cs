@@ -55,6 +55,11 @@ namespace PelveNex.UI.UI.Tools
             return this.toolPoint.IsInImage(context);
         }
 
+        public NormalizedPoint GetInSourceCoordinates(bool clamped)
+        {
+            return this.toolPoint.GetInSourceCoordinates(clamped);
+        }
+
         public void UpdateMouseOverStatus(DisplayArea displayArea, IProjectionContext context, Point mousePoint)
         {
             Point point;

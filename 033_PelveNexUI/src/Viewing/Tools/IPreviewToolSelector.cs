@@ -1,0 +1,13 @@
+namespace PelveNex.UI.Viewing.Tools
+{
+    using PelveNex.Extensibility.Attributes;
+
+    /// <summary>
+    /// A tool selector (the toggle of a preview tool in the tools bar) that a correction part
+    /// exports, so the host finds every part's selectors through this contract.
+    /// </summary>
+    [ExportModuleType]
+    public interface IPreviewToolSelector
+    {
+    }
+}
