@@ -15,6 +15,7 @@ using PostSharp.Patterns.Contracts;
 using PelveNex.CorrectionEngine.Interfaces.Exceptions;
 using PelveNex.CorrectionEngine.Interfaces.Engine;
 using PelveNex.CorrectionEngine.Interfaces.Image;
+using PelveNex.CorrectionEngine.Metadata;
 
 namespace Solvanex.Preview.Viewer.Image
 {
@@ -238,6 +239,12 @@ namespace Solvanex.Preview.Viewer.Image
         public TMetadata GetMetadata<TMetadata>() where TMetadata : IMetadata
         {
             return sourceImage.GetMetadata<TMetadata>();
+        }
+
+        /// <inheritdoc />
+        public T GetExifValueOrDefault<T>(ExifKey key, T defaultValue)
+        {
+            return sourceImage.GetExifValueOrDefault(key, defaultValue);
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using LandeZa.OpticsPro.Interfaces.Preview;
 using PelveNex.Caching.Interfaces;
 using PelveNex.CorrectionEngine.Interfaces.Agent;
 using PelveNex.CorrectionEngine.Interfaces.Exceptions;
+using PelveNex.CorrectionEngine.Metadata;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Extensions;
 using PelveNex.Logger.Extension;
@@ -169,6 +170,8 @@ namespace Solvanex.Preview.Viewer.Image
     }
 
     public TMetadata GetMetadata<TMetadata>() where TMetadata : IMetadata => correctedImage.GetMetadata<TMetadata>();
+
+    public T GetExifValueOrDefault<T>(ExifKey key, T defaultValue) => correctedImage.GetExifValueOrDefault(key, defaultValue);
 
     public void AddTarget(ITargetRequest targetRequest)
     {

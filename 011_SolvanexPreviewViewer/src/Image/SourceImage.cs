@@ -9,9 +9,13 @@ using Solvanex.Viewer.Interfaces.Image;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
+using PelveNex.CorrectionEngine.Image;
+using PelveNex.CorrectionEngine.Interfaces.Metadata;
+using PelveNex.CorrectionEngine.Metadata;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensions;
 using PelveNex.Logger;
+using PelveNex.Logger.Extension;
 using PelveNex.UI;
 using Solvanex.Preview.Interfaces;
 using Solvanex.Preview.Interfaces.Factories;
@@ -33,6 +37,8 @@ namespace Solvanex.Preview.Viewer.Image
         private readonly ValidatedSettings validatedSettings;
         private readonly IMetadata[] metadata;
         private ImageRotation previousRotation;
+        private IExif fileExif;
+        private bool isFileExifRead;
 
         internal SourceImage([NotNull] IDopItem source, [NotNull] IPreviewSourceFactory previewSourceFactory, [NotNull] ICorrectionSettingsService correctionSettingsService, [NotNull] IThumbnailService thumbnailService, [NotNull] IEnumerable<IMetadataFactory> metadataFactories)
         {
@@ -114,6 +120,7 @@ namespace Solvanex.Preview.Viewer.Image
             // dropped.
             metadata.OfType<IDisposable>().ForEach(x => x.Dispose());
             ((IDisposable)validatedSettings)?.Dispose();
+            fileExif?.Dispose();
         }
 
         public IThumbnail GetThumbnail()
@@ -129,6 +136,41 @@ namespace Solvanex.Preview.Viewer.Image
             // Returns the first metadata of the requested type; throws InvalidOperationException
             // if no factory produced one.
             return (TMetadata)metadata.First(x => x is TMetadata);
+        }
+
+        public T GetExifValueOrDefault<T>(ExifKey key, T defaultValue)
+        {
+            T value;
+            return FileExif != null && FileExif.TryGetValue(key, out value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// The file's EXIF, read through the engine on first use and kept; a file the engine can't
+        /// read has none, and every value is then the default.
+        /// </summary>
+        private IExif FileExif
+        {
+            get
+            {
+                if (!isFileExifRead)
+                {
+                    isFileExifRead = true;
+                    try
+                    {
+                        using (var image = ImageIO.Instance.LoadInfoImage(ImagePath, ImageIO.Instance.GetFileFormat(ImagePath), LoadImageOptions.Default))
+                        {
+                            // A copy, so the EXIF outlives the image it was read with.
+                            fileExif = new Exif((Exif)image.Exif);
+                        }
+                    }
+                    catch (Exception e)
+                    {
+                        Log.Helper.Image().Warn(e, "Cannot read the EXIF of {0}", ImagePath);
+                    }
+                }
+
+                return fileExif;
+            }
         }
 
         private void RegisterEvents()

@@ -128,7 +128,7 @@ namespace Solvanex.Viewer.TileGrid
 				tiles.Clear();
 			}
 
-			TilesChanged.Raise(ImageKind.Input, e.ImageKind);
+			TilesChanged.Raise(ImageKind.AsShot, e.ImageKind);
 		}
 
 		private Guid GetImageId(ICorrectedImage image)

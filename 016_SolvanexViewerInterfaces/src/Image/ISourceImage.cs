@@ -1,5 +1,6 @@
 using System.Windows;
 using LandeZa.OpticsPro.Interfaces;
+using PelveNex.CorrectionEngine.Metadata;
 using Solvanex.Interfaces.Image.Metadata;
 using Solvanex.Preview.Interfaces;
 using Solvanex.Viewer.Interfaces.Helpers;
@@ -56,5 +57,11 @@ namespace Solvanex.Viewer.Interfaces.Image
         /// Reads typed metadata attached to the image; TMetadata must implement IMetadata.
         /// </summary>
         TMetadata GetMetadata<TMetadata>() where TMetadata : IMetadata;
+
+        /// <summary>
+        /// Reads one EXIF value of the image as T; defaultValue when the image has no such value
+        /// or it does not convert to T.
+        /// </summary>
+        T GetExifValueOrDefault<T>(ExifKey key, T defaultValue);
     }
 }
