@@ -43,7 +43,7 @@ namespace LandeZa.OpticsPro.DataModels
         /// The list's own SyncLock guards check-then-add and check-then-remove, so a concurrent
         /// writer cannot slip in between the check and the change.
         /// </summary>
-        private readonly SafeList<IDopItem> items = new SafeList<IDopItem>(shareLock: true);
+        private readonly SafeList<IDopItem> items = new SafeList<IDopItem>(useSafeIterator: true);
 
         private string name;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Net;
 using Solvanex.Export.Common.Exception;
 using Solvanex.Export.Common.Interfaces.Upload;
-using Solvanex.Export.Common.Model;
 using Solvanex.Export.Common.Upload;
 using LandeZa.OpticsPro.DopCommon.Helpers;
 using LandeZa.OpticsPro.Interfaces.Helpers;
@@ -34,6 +33,20 @@ namespace FlickrExport
         private OAuthRequestToken requestToken;
         private string accessToken;
         private string accessTokenSecret;
+
+        /// <summary>
+        /// Starts from the tokens saved by an earlier sign-in; the connector uploads through
+        /// instances built with the current tokens.
+        /// </summary>
+        public FlickrClient(INetworkConnectionHelper networkConnectionHelper)
+            : base(() => new FlickrConnector(networkConnectionHelper))
+        {
+            this.networkConnectionHelper = networkConnectionHelper;
+            this.authenticationFlickr = new Flickr("YOUR_FLICKR_API_KEY", "YOUR_FLICKR_API_SECRET");
+            this.accessToken = Properties.Settings.Default.AccessToken;
+            this.accessTokenSecret = Properties.Settings.Default.AccessTokenSecret;
+            this.photoUploadConnector.AssignInstanceCreator(this.CreateFlickrInstance);
+        }
 
         /// <summary>
         /// Occurs when a user is successfully authenticated.

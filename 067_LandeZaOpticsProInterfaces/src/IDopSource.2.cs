@@ -80,7 +80,11 @@ namespace LandeZa.OpticsPro.Interfaces
         IsSupportedBody     = 0x0100,
         IsCreatedByLandeZa      = 0x0200,
         IsSupportedSourceItem = 0x0400,
-        IsMultiFrame        = 0x0800
+        IsMultiFrame        = 0x0800,
+        // Image kinds some palettes read; nothing sets them yet.
+        BlackAndWhiteImage  = 0x1000,
+        LocalAdjustment     = 0x2000,
+        LandeZa_Vignetting  = 0x4000
     }
 
     /// <summary>

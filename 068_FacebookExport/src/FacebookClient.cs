@@ -1,14 +1,11 @@
-using LandeZa.Common.Logger;
 using LandeZa.OpticsPro.Interfaces.Helpers;
 using Facebook;
 using FacebookExport.Interfaces;
-using FacebookExport.Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Threading.Tasks;
 using Solvanex.Export.Common.Upload;
-using Solvanex.Mvvm.Services;
 using FacebookExport.Upload;
 
 namespace FacebookExport
@@ -16,6 +13,14 @@ namespace FacebookExport
     [PartCreationPolicy(CreationPolicy.NonShared)]
     internal class FacebookClient : PhotoUploadClient<FacebookConnector>, IFacebookClient
     {
+        /// <summary>
+        /// The connector restores the token saved by an earlier sign-in.
+        /// </summary>
+        public FacebookClient(INetworkConnectionHelper networkConnectionHelper)
+            : base(() => new FacebookConnector(networkConnectionHelper))
+        {
+        }
+
         #region Events
 
         public event Action<IEnumerable<IFacebookAlbum>, Exception> AlbumsLoaded;

@@ -1,10 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using LandeZa.OpticsPro;
+using LandeZa.OpticsPro.Export.Lightroom.Interfaces;
+using LandeZa.OpticsPro.Export.Lightroom.Service;
 using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.Msi;
 using LandeZa.OpticsPro.Paths;
+using Solvanex.ApplicationUpdate.LightroomPlugin;
 using Solvanex.ApplicationUpdate.OclCheck;
+using static PelveNex.Interop.Msi;
 using Xunit;
 
 namespace Dop.ApplicationUpdate.Tests
@@ -27,6 +34,78 @@ namespace Dop.ApplicationUpdate.Tests
             var start = Assert.Single(runner.Started);
             Assert.Equal("\"" + Path.Combine(paths.ExecutablePath, "oclcheck.exe") + "\"", start.FileName);
             Assert.Equal("-c ocl64.cache", start.Arguments);
+        }
+
+        [Fact]
+        public void LightroomPluginReplacesAnOlderInstalledPluginKeepingItsLanguage()
+        {
+            // msiexec and the plug-in package are Windows Installer's: the installed product and the
+            // package record the steps instead of running them.
+            var paths = new ApplicationPaths(new DopProductDescription());
+            var steps = new List<string>();
+            var package = new PluginPackage(new Version(2, 0), steps);
+            var installer = new LightroomPluginInstaller(new NoLightroom(), paths, new RecordingProcessRunner(), package, new InstalledPlugin(new Version(1, 5), 1036, steps));
+
+            Assert.True(new LightroomPluginUpdateHandler(installer).HandleEvents(new[] { "--squirrel-updated", "11.0.2" }));
+
+            Assert.Equal(new[] { "uninstall", "install" }, steps);
+            Assert.Equal(new[] { "OPTICS_PRO_PATH=\"" + Path.Combine(paths.ExecutablePath, "LandeZaOpticsPro.exe") + "\"", "TRANSFORMS=\":fr-FR.mst\"" }, package.Arguments);
+        }
+
+        private class NoLightroom : ILightroomDiscoveryService
+        {
+            public IEnumerable<IApplication> DiscoveredLightroomVersions => Enumerable.Empty<IApplication>();
+
+            public void InitService()
+            {
+            }
+
+            public bool CanCloseService() => true;
+
+            public void CloseService()
+            {
+            }
+        }
+
+        private class PluginPackage : IMsiPackage
+        {
+            private readonly List<string> steps;
+
+            public PluginPackage(Version version, List<string> steps)
+            {
+                this.Version = version;
+                this.steps = steps;
+            }
+
+            public Version Version { get; }
+
+            public string[] Arguments { get; private set; }
+
+            public void Install(IProcessRunner processRunner, IEnumerable<string> arguments)
+            {
+                this.steps.Add("install");
+                this.Arguments = arguments.ToArray();
+            }
+        }
+
+        private class InstalledPlugin : IMsiProduct
+        {
+            private readonly List<string> steps;
+
+            public InstalledPlugin(Version version, int language, List<string> steps)
+            {
+                this.Version = version;
+                this.Language = language;
+                this.steps = steps;
+            }
+
+            public Version Version { get; }
+
+            public int Language { get; }
+
+            public void Uninstall(IProcessRunner processRunner) => this.steps.Add("uninstall");
+
+            public INSTALLSTATE GetState() => INSTALLSTATE.INSTALLSTATE_DEFAULT;
         }
 
         private class RecordingProcessRunner : IProcessRunner

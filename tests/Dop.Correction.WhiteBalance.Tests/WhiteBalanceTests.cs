@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.Metadata;
 using PaletteTestSupport;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using Solvanex.Correction.Common.ViewModel;
 using Solvanex.Correction.WhiteBalance;
+using Solvanex.Correction.WhiteBalance.Converters;
 using Solvanex.Correction.WhiteBalance.Validator;
 using Xunit;
 using Color = PelveNex.Color;
@@ -80,6 +84,51 @@ namespace Dop.Correction.WhiteBalance.Tests
 
             Assert.Equal(false, settings["WhiteBalanceRawTemperatureAuto"]);
             Assert.Equal(6000f, settings["WhiteBalanceRawTemperature"]);
+        }
+
+        /// <summary>The settings of an unprocessed raw image whose metadata name a camera body.</summary>
+        private class RawItemSource : ICustomizeContextSource
+        {
+            public RawItemSource(ICorrectionSettings settings, long bodyId)
+            {
+                SourceSettings = settings;
+                var metadata = ItemProxy.Of<IDOPMetadata>(new Dictionary<string, object> { { "BodyId", (long?)bodyId }, { "IsRaw", true } });
+                var source = ItemProxy.Of<IDopSource>(new Dictionary<string, object> { { "Metadata", metadata } });
+                AssociatedItem = ItemProxy.Of<IDopItem>(new Dictionary<string, object> { { "Source", source }, { "HasMetadata", true } });
+            }
+
+            public event Action RotationChanged { add { } remove { } }
+            public IDopItem AssociatedItem { get; }
+            public ICorrectionSettings SourceSettings { get; }
+        }
+
+        [Fact]
+        public void RawPaletteOfAnUncalibratedBodyOffersAsShotAndCustomOnly()
+        {
+            var settings = new CorrectionSettings();
+            settings["WhiteBalanceRawPreset"] = "Daylight";
+            // 1013 is Body_Canon5D; the locator is the one the static constructor started.
+            var locator = PaletteTestHost.Init();
+            var controller = new CorrectionSettingsController(new RawItemSource(settings, 1013),
+                locator.GetService<ICustomizeContextService>(), PaletteTestHost.Service, locator.GetService<IActivationService>());
+            var palette = PaletteTestHost.NewToolPalette<CorrectionPaletteViewModelBase<IWhiteBalanceCorrectionRaw>>(
+                Part.Assembly.GetType("Solvanex.Correction.WhiteBalance.ViewModel.WhiteBalanceViewModelRaw"));
+            // NewToolPalette runs only the base constructor: what the view model's own constructor
+            // and field initializers make is set here.
+            palette.GetType().GetProperty("TemperatureConverter").SetValue(palette, new ExponentialConverter());
+            palette.GetType().GetField("availableWhiteBalancePresets", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(palette, new List<WhiteBalanceColorPreset>());
+            palette.InitializeController(controller);
+
+            // The stand-in engine has calibrated no body: none of its presets is known.
+            Assert.Equal("AsShot ManualOrCustom", string.Join(" ", (IEnumerable<WhiteBalanceColorPreset>)Get(palette, "AvailableColorPresets")));
+
+            // (Reading the stored Daylight back would switch it to AsShot through the WPF
+            // dispatcher, which Mono lacks.) A preset chosen on the palette reaches the settings; a
+            // manual one turns the automatic temperature and tint off.
+            Set(palette, "RawPreset", WhiteBalanceColorPreset.ManualOrCustom);
+            Assert.Equal("ManualTemp", settings["WhiteBalanceRawPreset"]);
+            Assert.Equal(false, settings["WhiteBalanceRawTemperatureAuto"]);
+            Assert.Equal(false, settings["WhiteBalanceRawTintAuto"]);
         }
 
         [Fact]

@@ -216,6 +216,8 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
             Assert.False(settings.ContainsKey("NoiseSaturation"));
             Assert.Equal("standard", settings["NoiseRemovalMethod"]);
             Assert.Equal(15.0, Convert.ToDouble(settings["NoiseLuminance"]), 3);
+            // 11.0: full settings gain the red-eye correction, off.
+            Assert.Equal(false, settings["RedEyeCorrectionActive"]);
         }
 
         [Fact]

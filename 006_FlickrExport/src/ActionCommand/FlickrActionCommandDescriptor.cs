@@ -87,9 +87,9 @@ namespace FlickrExport.ActionCommand
         {
             // Cancel and partial completion also count, so the button appears after a stopped run
             // that has some successes.
-            var isCompletedOrCanceled = progression.Status == ProgressionStatus.Canceled ||
-                                        progression.Status == ProgressionStatus.Completed ||
-                                        progression.Status == ProgressionStatus.CompletedPartially;
+            var isCompletedOrCanceled = progression.Status == ProgressionStatus.Cancelled ||
+                                        progression.Status == ProgressionStatus.Finished ||
+                                        progression.Status == ProgressionStatus.Error;
             var hasProcessedUpload = progression.FinishedWithoutErrorsCount > 0;
             var newValue = isCompletedOrCanceled && hasProcessedUpload;
             // The event is raised only when the value actually changes.

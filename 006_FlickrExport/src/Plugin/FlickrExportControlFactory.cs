@@ -3,6 +3,7 @@ namespace FlickrExport.Plugin
     using Solvanex.Export.Common;
     using Solvanex.Export.Common.Interfaces.Upload;
     using Solvanex.Export.Interfaces;
+    using Solvanex.Export.Interfaces.ActionCommand;
     using Solvanex.Export.Interfaces.Control;
     using Solvanex.Export.Interfaces.Session;
     using LandeZa.OpticsPro.Interfaces.Commands;

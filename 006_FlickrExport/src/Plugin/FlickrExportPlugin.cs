@@ -2,6 +2,7 @@ namespace FlickrExport.Plugin
 {
     using Solvanex.Analytics.Attributes;
     using Solvanex.Export.Common;
+    using Solvanex.Export.Common.Commands;
     using Solvanex.Export.Common.Interfaces.Upload;
     using Solvanex.Export.Common.Tasks;
     using Solvanex.Export.Common.Upload;
@@ -19,6 +20,7 @@ namespace FlickrExport.Plugin
     using PelveNex.Helpers;
     using PelveNex.Interfaces;
     using FlickrExport.ActionCommand;
+    using FlickrExport.Interfaces;
     using FlickrExport.Session;
     using FlickrExport.Upload;
     using System;
@@ -33,7 +35,7 @@ namespace FlickrExport.Plugin
     /// the constructor serve every export.
     /// </summary>
     [AnalyticsObject]
-    [AnalyticsPayload]
+    [AnalyticsPayload("Plugin", "Flickr")]
     [PartCreationPolicy(CreationPolicy.Shared)]
     internal class FlickrExportPlugin : IExportPlugin
     {
@@ -98,7 +100,7 @@ namespace FlickrExport.Plugin
             return new ExportCommandDescriptor(
                 "FlickrExportCommand",
                 new Uri(@"pack://application:,,,/FlickrExport;component/Resources/Flickr_icon.png"),
-                ExportIconStyle.PlainIcon,
+                ExportIconStyle.BasicImage,
                 ConstResources.FlickrExport,
                 ConstResources.FlickrExportDescription,
                 3,
@@ -114,7 +116,7 @@ namespace FlickrExport.Plugin
             {
                 Icon = new BitmapImage(new Uri(@"pack://application:,,,/FlickrExport;component/Resources/Flickr_24x24.png")),
                 LargeIcon = new BitmapImage(new Uri(@"pack://application:,,,/FlickrExport;component/Resources/Flickr_64x64.png")),
-                IconStyle = ExportIconStyle.PlainIcon,
+                IconStyle = ExportIconStyle.BasicImage,
                 Name = ConstResources.FlickrExportWindowTitle
             };
         }

@@ -77,7 +77,7 @@ namespace FlickrExport.Session
             {
                 Suffix = "_LandeZa",
                 OverwriteOutputFile = true,
-                OutputSizeUnit = ImageSizeUnit.MaximumSize
+                OutputSizeUnit = ImageSizeUnit.Pixels
             };
         }
     }

@@ -71,9 +71,9 @@ namespace FlickrExport.Session
             }
 
             // Disable the dimension size limitation if necessary
-            if (flickrExportSession.OutputSettings.OutputSizeUnit != ImageSizeUnit.MaximumSize)
+            if (flickrExportSession.OutputSettings.OutputSizeUnit != ImageSizeUnit.Pixels)
             {
-                flickrExportSession.OutputSettings.OutputSizeUnit = ImageSizeUnit.MaximumSize;
+                flickrExportSession.OutputSettings.OutputSizeUnit = ImageSizeUnit.Pixels;
                 // The width is forced only when the unit was not MaximumSize. A session already
                 // using MaximumSize keeps its saved width.
                 flickrExportSession.OutputSettings.OutputWidth = 1024; // change if a new size is needed

@@ -30,6 +30,48 @@ namespace FlickrExport.Upload
             this.networkConnectionHelper = networkConnectionHelper;
         }
 
+        /// <summary>
+        /// Signed in when the client hands over instances carrying an access token.
+        /// </summary>
+        public bool IsAuthenticated
+        {
+            get { return this.flickrInstanceCreator != null && !string.IsNullOrEmpty(this.flickrInstanceCreator().OAuthAccessToken); }
+        }
+
+        /// <inheritdoc />
+        public string GetIdentity()
+        {
+            try
+            {
+                return this.flickrInstanceCreator().TestLogin().UserName;
+            }
+            catch (FlickrApiException e)
+            {
+                throw new GetDataListException(e, this.networkConnectionHelper);
+            }
+            catch (System.Exception e)
+            {
+                throw new FlickrConnectorException(FlickrError.ServiceUnavailable, e);
+            }
+        }
+
+        /// <summary>
+        /// Flickr's sign-in needs the code the user types (FlickrClient.OpenAuthWebPage, then
+        /// SignIn); here it only tells whether saved tokens are present.
+        /// </summary>
+        public bool SignIn(CancellationToken cancellationToken)
+        {
+            return this.IsAuthenticated;
+        }
+
+        /// <summary>
+        /// The tokens belong to the client (FlickrClient.SignOut); nothing is sent to the service.
+        /// </summary>
+        public bool SignOut(CancellationToken cancellationToken)
+        {
+            return true;
+        }
+
         /// <inheritdoc />
         public void UploadPhoto(
             IPhotoUploadParameters photoUploadParameters,
@@ -134,7 +176,7 @@ namespace FlickrExport.Upload
                         // Code 105 is reported as not connected only when the machine is offline,
                         // otherwise as service unavailable.
                         flickrError = networkConnectionHelper.IsConnectedToInternet ? FlickrError.ServiceUnavailable
-                                          : FlickrError.NotConnectedToInternet;
+                                          : FlickrError.NotConnected;
                         break;
                     // Unlisted API codes count as internal service errors; non-API exceptions keep
                     // UnknownError.

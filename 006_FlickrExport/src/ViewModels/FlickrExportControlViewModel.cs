@@ -8,13 +8,11 @@ namespace FlickrExport.ViewModels
 
     using PelveNex.Interfaces;
     using PelveNex.Logger.Extension;
-    using PelveNex.Picturebox.OutputSettings.ViewModels;
     using PelveNex.UI.Serialization;
     using PelveNex.ViewModel;
 
     using Solvanex.Export.Common.Interfaces.Upload;
     using Solvanex.Export.Interfaces.Session;
-    using Solvanex.Export.Publish.Interfaces.Upload;
     using Solvanex.Mvvm.Commands;
     using Solvanex.Mvvm.DialogBox;
 
@@ -166,7 +164,7 @@ namespace FlickrExport.ViewModels
                 }
                 else
                 {
-                    return this.ImageFormats.Single(x => x.ImageFormat == this.OutputSettings.FormatType);
+                    return this.ImageFormats.Single(x => x.ImageFormat == (FlickrImageFormat)this.OutputSettings.FormatType);
                 }
             }
             set
@@ -180,7 +178,7 @@ namespace FlickrExport.ViewModels
                 else
                 {
                     this.exportSession.ExportOriginalImages = false;
-                    this.OutputSettings.FormatType = value.ImageFormat;
+                    this.OutputSettings.FormatType = (LandeZa.OpticsPro.Interfaces.OutputSettings.OutputFormatType)value.ImageFormat;
                 }
 
                 this.RaisePropertyChanged(() => this.SelectedImageFormat);
@@ -247,10 +245,10 @@ namespace FlickrExport.ViewModels
                 }
                 else
                 {
-                    return  LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.ColorProfile |
-                            LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.Compression |
-                            LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.Metadatas |
-                            LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.Resizing;
+                    return  LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.IccProfiles |
+                            LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.Quality |
+                            LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.ExifRemoval |
+                            LandeZa.OpticsPro.Interfaces.OutputSettings.OutputSettingsSections.Resize;
                 }
             }
         }

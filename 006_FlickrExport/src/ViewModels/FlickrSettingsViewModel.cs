@@ -92,7 +92,7 @@ namespace FlickrExport.ViewModels
             {
                 // Family and friends visibility only applies to Visible privacy. Otherwise it
                 // reads false even if the flag is stored.
-                return this.Privacy == FlickrPrivacy.Visible &&
+                return this.Privacy == FlickrPrivacy.Private &&
                        this.visibility.HasFlag(FlickrVisibility.Family);
             }
             set
@@ -111,7 +111,7 @@ namespace FlickrExport.ViewModels
         {
             get
             {
-                return this.Privacy == FlickrPrivacy.Visible &&
+                return this.Privacy == FlickrPrivacy.Private &&
                        this.visibility.HasFlag(FlickrVisibility.Friends);
             }
             set

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Solvanex.Export.Common.Model;
-using PelveNex.Ui.Helpers;
 using FlickrExport.ViewModels;
 using GalaSoft.MvvmLight.Command;
 

@@ -5,7 +5,6 @@ using LandeZa.OpticsPro.Export.OpenWith.ViewModels;
 using LandeZa.OpticsPro.Export.OpenWith.Views;
 using PelveNex.Helpers;
 using PelveNex.Logger.Extension;
-using PelveNex.UI.Utils;
 
 using Solvanex.Export.Common;
 using Solvanex.Export.Interfaces.Control;

@@ -29,7 +29,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.Plugin
             [NotNull] ICorrectionSettingsService correctionSettingsService,
             [NotNull] IProcessingServiceStatistics processingServiceStatistics)
         {
-            IExportItem exportItem = new OpenWithItem(dopItem, exportStatusController, correctionSettingsService, processingServiceStatistics);
+            IOpenWithItem exportItem = new OpenWithItem(dopItem, exportStatusController, correctionSettingsService, processingServiceStatistics);
             // The source width and height of every created item are logged at Info level.
             Log.Helper.OpenWith()
                 .Info("CMS image in Open with : WIDTH = {0} - HEIGHT = {1}",

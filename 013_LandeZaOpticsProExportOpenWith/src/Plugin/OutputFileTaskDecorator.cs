@@ -64,7 +64,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.Plugin
             // progress never shows done while files still have temporary names.
             base.PostExecute();
             this.TryRenameFiles();
-            ((OutputFileProgressionDecorator)Progression).SetStatus(ProgressionStatus.Done);
+            ((OutputFileProgressionDecorator)Progression).SetStatus(ProgressionStatus.Finished);
         }
 
         private string RenameFile(IFileOutputSettings outputSettings, string savedImagePath)

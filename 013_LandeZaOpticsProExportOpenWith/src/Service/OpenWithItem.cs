@@ -1,6 +1,5 @@
 namespace LandeZa.OpticsPro.Export.OpenWith.Service
 {
-    using LandeZa.OpticsPro.Export.Processing;
     using LandeZa.OpticsPro.Export.Service;
     using LandeZa.OpticsPro.Interfaces;
     using LandeZa.OpticsPro.Interfaces.Processing;
@@ -10,6 +9,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.Service
     using Solvanex.Export.Interfaces.ExportItem;
 
     using Solvanex.Export.Interfaces.ExportStatus;
+    using LandeZa.OpticsPro.Interfaces.Metadata;
     using LandeZa.OpticsPro.Interfaces.OutputSettings;
     using System.ComponentModel.Composition;
 
@@ -28,5 +28,23 @@ namespace LandeZa.OpticsPro.Export.OpenWith.Service
         }
 
         public IFileOutputSettings OutputSettings { get; set; }
+
+        public long? SourceWidth
+        {
+            get { return this.Metadata == null ? null : this.Metadata.Width; }
+        }
+
+        public long? SourceHeight
+        {
+            get { return this.Metadata == null ? null : this.Metadata.Height; }
+        }
+
+        /// <summary>
+        /// Read as ExportItem reads IsRaw: only an item that has metadata is asked for it.
+        /// </summary>
+        private IDOPMetadata Metadata
+        {
+            get { return this.DopItem.HasMetadata ? ((IDopMetadataHolder)this.DopItem.Source).Metadata : null; }
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.Service
         /// </summary>
         protected override ProgressionStatus HandleProgressStatus(ProgressionStatus status)
         {
-            if (status == ProgressionStatus.FinishedWithoutError)
+            if (status == ProgressionStatus.Finished)
             {
                 return this.Status;
             }

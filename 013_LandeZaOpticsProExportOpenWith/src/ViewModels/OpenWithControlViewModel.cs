@@ -85,7 +85,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.ViewModels
                     return ExportImageFormat.Original;
                 }
 
-                return this.outputSettings.FormatType;
+                return (ExportImageFormat)this.outputSettings.FormatType;
             }
 
             set
@@ -99,7 +99,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.ViewModels
                 else
                 {
                     this.openWithSession.ExportOriginalImages = false;
-                    this.outputSettings.FormatType = value;
+                    this.outputSettings.FormatType = (OutputFormatType)value;
                 }
 
                 this.RaisePropertyChanged(() => this.ImageFormat);
@@ -142,7 +142,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.ViewModels
                     return OutputSettingsSections.None;
                 }
 
-                return OutputSettingsSections.File | OutputSettingsSections.FileName | OutputSettingsSections.Common;
+                return OutputSettingsSections.All & ~(OutputSettingsSections.Format | OutputSettingsSections.DestinationPath);
             }
         }
 

@@ -9,7 +9,6 @@ namespace LandeZa.OpticsPro.Export.OpenWith.ViewModels
     using LandeZa.OpticsPro.Export.OpenWith.Applications;
     using LandeZa.OpticsPro.Export.OpenWith.Service;
     using LandeZa.OpticsPro.Interfaces;
-    using LandeZa.OpticsPro.Interfaces.FileOutput;
     using LandeZa.OpticsPro.Interfaces.OutputSettings;
 
     using LandeZa.OpticsPro.Export.OpenWith.Properties;

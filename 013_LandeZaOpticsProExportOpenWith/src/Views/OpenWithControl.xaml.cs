@@ -42,7 +42,7 @@ namespace LandeZa.OpticsPro.Export.OpenWith.Views
         private void ShowOpenDialog(ShowDialogMessage<OpenFileDialog> obj)
         {
             // A null dialog result counts as accepted.
-            if (obj.Instance.ShowDialog(this.FindParent<Window>()).GetValueOrDefault(true))
+            if (obj.Instance.ShowDialog(UIHelper.FindParent<Window>(this)).GetValueOrDefault(true))
             {
                 obj.Execute(obj.Instance.FileName);
             }

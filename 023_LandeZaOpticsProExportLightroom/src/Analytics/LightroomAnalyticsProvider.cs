@@ -14,7 +14,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Analytics
 	/// Shared creation policy means one provider instance serves every analytics request, reading
 	/// discovery results afresh on each call.
 	/// </summary>
-	[ExportModule(typeof(IAnalyticsProvider))]
+	[ExportModuleType(typeof(IAnalyticsProvider))]
 	[PartCreationPolicy(CreationPolicy.Shared)]
 	internal class LightroomAnalyticsProvider : IAnalyticsProvider
 	{
@@ -27,7 +27,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Analytics
 			this.lightroomDiscoveryService = lightroomDiscoveryService;
 		}
 
-		public ProviderCompatibility Compatibility => ProviderCompatibility.UserAnalytics;
+		public ProviderCompatibility Compatibility => ProviderCompatibility.Startup;
 
 		public IDictionary<string, object> GetAnalytics()
 		{

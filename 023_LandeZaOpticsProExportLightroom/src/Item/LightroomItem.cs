@@ -3,8 +3,6 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Item
     using LandeZa.OpticsPro.Export.Lightroom.Interfaces;
     using LandeZa.OpticsPro.Export.OpenWith.Service;
     using LandeZa.OpticsPro.Interfaces;
-    using LandeZa.OpticsPro.Interfaces.IO;
-    using LandeZa.OpticsPro.Interfaces.Tags;
 
     using Solvanex.Export.Interfaces.ExportStatus;
     using PelveNex.CorrectionEngine.Settings.Interfaces;

@@ -11,6 +11,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Plugin
     using Solvanex.Analytics.Attributes;
     using Solvanex.Analytics.Interfaces;
     using Solvanex.Export.Common;
+    using Solvanex.Export.Common.Commands;
     using Solvanex.Export.Interfaces;
     using Solvanex.Export.Interfaces.ActionCommand;
     using Solvanex.Export.Interfaces.Control;
@@ -155,7 +156,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Plugin
             {
                 Icon = new BitmapImage(new System.Uri("pack://application:,,,/LightroomExport;component/Resources/Lightroom_24x24.png")),
                 LargeIcon = new BitmapImage(new System.Uri("pack://application:,,,/LightroomExport;component/Resources/Lightroom_64x64.png")),
-                IconStyle = ExportIconStyle.LibraryAndRepairedFiles,
+                IconStyle = ExportIconStyle.BasicImage,
                 Name = Resources.LightroomWindowTitle
             };
         }
@@ -165,7 +166,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Plugin
             return new ExportCommandDescriptor(
                 "LightroomCommand",
                 new System.Uri("pack://application:,,,/LightroomExport;component/Resources/Lightroom_18x18.png"),
-                ExportIconStyle.LibraryAndRepairedFiles,
+                ExportIconStyle.BasicImage,
                 Resources.LightroomExport,
                 Resources.LightroomExport,
                 5,

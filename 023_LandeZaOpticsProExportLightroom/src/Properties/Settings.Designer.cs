@@ -42,6 +42,22 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Properties
 			}
 		}
 
+		// The legacy exporter's Lightroom program path (LightroomExporter, UserControlAppPath).
+		[UserScopedSetting]
+		[DebuggerNonUserCode]
+		[DefaultSettingValue("")]
+		public string AdobeLRPath
+		{
+			get
+			{
+				return ((string)(this["AdobeLRPath"]));
+			}
+			set
+			{
+				this["AdobeLRPath"] = value;
+			}
+		}
+
 		#endregion
 	}
 }

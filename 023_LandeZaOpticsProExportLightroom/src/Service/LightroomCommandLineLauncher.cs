@@ -16,6 +16,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Service
 	using PostSharp.Patterns.Contracts;
 	using Solvanex.Export;
 	using PelveNex.Logger.Extension;
+	using ProcessHelper = LandeZa.OpticsPro.DopCommon.Helpers.ProcessHelper;
 
 	/// <summary>
 	/// Handles launches in "lightroom" mode: it loads the given files, shows the Home tab and makes
@@ -74,7 +75,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Service
 
 				var dropCommandData = DropCommandData.FromFiles(options.Files, applicationFilePath, true);
 				this.createExternalSelectionCommand.Execute(dropCommandData, this.mainWindowService.MainWindow);
-				this.navigationService.SelectTab(ApplicationNavigationTab.Home);
+				this.navigationService.SelectTab(ApplicationNavigationTab.Import);
 				// Runs after the selection is created, so the files are already loaded if this
 				// step fails.
 				this.SwitchLastUsedExportToLightroomExport();

@@ -14,6 +14,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.ViewModels
 	using PelveNex.ViewModel;
 	using Solvanex.Mvvm.Commands;
 	using Solvanex.Mvvm.DialogBox;
+	using PelveNex.UI;
 	using GalaSoft.MvvmLight.Messaging;
 
 	/// <summary>
@@ -76,9 +77,9 @@ namespace LandeZa.OpticsPro.Export.Lightroom.ViewModels
 			// A remembered DNG choice is dropped when any item is not raw, because DNG is then
 			// missing from OutputFormats. This must run after InitializeOutputFormats and relies
 			// on session.Items.
-			if (this.outputSettings.FormatType == OutputFormatType.DNG && !this.CanProcessToDng())
+			if (this.outputSettings.FormatType == OutputFormatType.Dng && !this.CanProcessToDng())
 			{
-				this.ImageFormat = OpenWith.Interfaces.ExportImageFormat.JPEG;
+				this.ImageFormat = OpenWith.Interfaces.ExportImageFormat.Jpeg;
 			}
 
 			this.InitializeLightrooms();
@@ -94,7 +95,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.ViewModels
 			{
 				if (this.session.ExportOriginalImages)
 				{
-					return ExportImageFormat.OriginalImages;
+					return ExportImageFormat.Original;
 				}
 				else
 				{
@@ -108,7 +109,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.ViewModels
 			{
 				// OriginalImages leaves FormatType untouched, so switching back restores the
 				// earlier format.
-				if (value == ExportImageFormat.OriginalImages)
+				if (value == ExportImageFormat.Original)
 				{
 					this.session.ExportOriginalImages = true;
 				}
@@ -171,13 +172,13 @@ namespace LandeZa.OpticsPro.Export.Lightroom.ViewModels
 		{
 			get
 			{
-				if (this.session.ExportOriginalImages || this.session.OutputSettings.FormatType == OutputFormatType.DNG)
+				if (this.session.ExportOriginalImages || this.session.OutputSettings.FormatType == OutputFormatType.Dng)
 				{
 					return OutputSettingsSections.None;
 				}
 				else
 				{
-					return OutputSettingsSections.Resize | OutputSettingsSections.DefinitionAndCompression;
+					return OutputSettingsSections.Resize | OutputSettingsSections.Resolution | OutputSettingsSections.Quality;
 				}
 			}
 		}
@@ -210,13 +211,13 @@ namespace LandeZa.OpticsPro.Export.Lightroom.ViewModels
 		private void InitializeOutputFormats()
 		{
 			var outputFormats = new List<ExportImageFormat>();
-			outputFormats.Add(ExportImageFormat.OriginalImages);
-			outputFormats.Add(ExportImageFormat.JPEG);
-			outputFormats.Add(ExportImageFormat.TIFF);
+			outputFormats.Add(ExportImageFormat.Original);
+			outputFormats.Add(ExportImageFormat.Jpeg);
+			outputFormats.Add(ExportImageFormat.Tiff);
 
 			if (this.CanProcessToDng())
 			{
-				outputFormats.Add(ExportImageFormat.DNG);
+				outputFormats.Add(ExportImageFormat.Dng);
 			}
 
 			this.OutputFormats = outputFormats.ToArray();

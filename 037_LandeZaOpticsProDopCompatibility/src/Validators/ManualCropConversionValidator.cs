@@ -49,7 +49,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10.Validators
             this.settingsUpgrader100 = settingsUpgrader100;
         }
 
-        public ValidatorCompatibility Compatibility => ValidatorCompatibility.Dop10Compatibility;
+        public ValidatorCompatibility Compatibility => ValidatorCompatibility.WhenLoadingItem;
 
         /// <summary>
         /// Only items backed by a file source are converted. Any other data is logged and left

@@ -30,7 +30,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Commands
         protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
         {
             // Only switches to the file browser tab; no folder is chosen.
-            navigationService.SelectTab(ApplicationNavigationTab.FileBrowser);
+            navigationService.SelectTab(ApplicationNavigationTab.Import);
         }
     }
 }

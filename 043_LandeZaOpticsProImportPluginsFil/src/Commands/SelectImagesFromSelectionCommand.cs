@@ -61,7 +61,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Commands
                 {
                     // At least one source must have a reachable folder; sources with no reason set
                     // count as reachable.
-                    if (sources.Any(source => source.CannotProcessReason == null || (source.CannotProcessReason.Value & CannotProcessReason.DirectoryNotAccessible) != CannotProcessReason.DirectoryNotAccessible))
+                    if (sources.Any(source => source.CannotProcessReason == null || (source.CannotProcessReason.Value & CannotProcessReason.FileNotFound) != CannotProcessReason.FileNotFound))
                     {
                         var folderPath = Path.GetDirectoryName(sources.First().FullPath);
                         // The folder comparison ignores case, as Windows paths do.

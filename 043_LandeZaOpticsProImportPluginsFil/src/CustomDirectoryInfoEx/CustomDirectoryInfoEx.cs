@@ -10,7 +10,6 @@ using PelveNex.Interop.Shell;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
 using Microsoft.WindowsAPICodePack.Shell;
-using Dop.Helpers;
 
 using PostSharp.Patterns.Contracts;
 
@@ -304,7 +303,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.CustomDirectoryInfoEx
         public SampleImagesDirectoryInfoEx([NotNull] LandeZa.OpticsPro.Interfaces.IApplicationPaths applicationPaths, [NotNull] LandeZa.OpticsPro.Interfaces.IDopProductDescription dopProductDescription)
             : base(applicationPaths.SamplesPath, string.Format(Properties.Resources.SampleImagesFolderNameTemplate, dopProductDescription.ProductNameAndMajorVersion))
         {
-            var iconStream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/LandeZaOpticsPro;Component/Dop256.ico"));
+            var iconStream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/GartaRix;Component/Dop256.ico"));
             // When the resource cannot be found, Icon stays null.
             if (iconStream != null)
             {

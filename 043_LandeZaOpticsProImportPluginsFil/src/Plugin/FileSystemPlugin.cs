@@ -18,6 +18,7 @@ using PelveNex.Interfaces;
 using PelveNex.Logger.Extension;
 using PelveNex.Uri;
 using PostSharp.Patterns.Contracts;
+using ImportHistoryItem = LandeZa.OpticsPro.PluginBase.Import.ImportHistoryItem;
 
 namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Plugin
 {

@@ -7,7 +7,6 @@ using LandeZa.OpticsPro.ImportPlugins.FileSystem.ViewModel.Search;
 using LandeZa.OpticsPro.Interfaces.ImportPlugin;
 using PelveNex.Helpers;
 using PelveNex.Interfaces;
-using PelveNex.StandardDataTypes;
 using PostSharp.Patterns.Contracts;
 
 namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.ViewModel

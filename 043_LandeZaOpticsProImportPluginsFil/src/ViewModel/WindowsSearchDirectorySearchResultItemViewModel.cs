@@ -1,6 +1,7 @@
 using Solvanex.Analytics.Attributes;
 
 using LandeZa.OpticsPro.ImportPlugins.FileSystem.Search;
+using LandeZa.OpticsPro.ImportPlugins.FileSystem.ViewModel.Search;
 using LandeZa.OpticsPro.Interfaces.ImportPlugin;
 
 namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.ViewModel

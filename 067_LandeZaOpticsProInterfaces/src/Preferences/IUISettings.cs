@@ -37,6 +37,11 @@ namespace LandeZa.OpticsPro.Interfaces.Preferences
         bool AutoApplySceneModePresets { get; set; }
 
         /// <summary>
+        /// Whether the low-scale preview runs the raw noise reduction.
+        /// </summary>
+        bool NoiseReductionLowScalePreviewEnabled { get; }
+
+        /// <summary>
         /// Size of the viewer grid; listeners of GridSizeChanged receive the new value.
         /// </summary>
         double PrefsGridSize { get; set; }

@@ -87,8 +87,8 @@ namespace FacebookExport.ActionCommand
         /// </summary>
         private void UpdateCanPerformAction()
         {
-            var sessionFinished = this.progression.Status == ProgressionStatus.Failed
-                                  || this.progression.Status == ProgressionStatus.Aborted
+            var sessionFinished = this.progression.Status == ProgressionStatus.Error
+                                  || this.progression.Status == ProgressionStatus.Cancelled
                                   || this.progression.Status == ProgressionStatus.Finished;
             var atLeastOneSent = this.progression.FinishedWithoutErrorsCount > 0;
             var canPerformAction = (sessionFinished && atLeastOneSent);

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using System.Threading.Tasks;
-using LandeZa.OpticsPro.Interfaces.AppLib.Entities.Export;
 using LandeZa.OpticsPro.Interfaces.Progression;
-using Dop.OpticsPro.Interfaces;
 using Solvanex.Export.Common.Interfaces.Upload;
 
 namespace FacebookExport.Interfaces

@@ -17,10 +17,10 @@ namespace FacebookExport.Plugin
     internal class FacebookExportControlFactory : IExportControlFactory
     {
         private readonly IPhotoUploadClientFactory<IFacebookClient> facebookClientFactory;
-        private readonly Solvanex.Export.Interfaces.IExportCommandDescriptor commandDescriptor;
+        private readonly Solvanex.Export.Interfaces.ActionCommand.IExportCommandDescriptor commandDescriptor;
         private readonly IDispatcherHelper dispatcher;
 
-        public FacebookExportControlFactory(IPhotoUploadClientFactory<IFacebookClient> facebookClientFactory, Solvanex.Export.Interfaces.IExportCommandDescriptor commandDescriptor, IDispatcherHelper dispatcher)
+        public FacebookExportControlFactory(IPhotoUploadClientFactory<IFacebookClient> facebookClientFactory, Solvanex.Export.Interfaces.ActionCommand.IExportCommandDescriptor commandDescriptor, IDispatcherHelper dispatcher)
         {
             if (facebookClientFactory == null)
                 throw new ArgumentNullException("facebookClientFactory");

@@ -4,8 +4,9 @@ using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.Interfaces.Processing;
 using LandeZa.OpticsPro.Interfaces.Helpers;
 
-using Solvanex.Analytics;
+using Solvanex.Analytics.Attributes;
 using Solvanex.Export.Common;
+using Solvanex.Export.Common.Commands;
 using Solvanex.Export.Common.Upload;
 using Solvanex.Export.Common.Tasks;
 using Solvanex.Export.Common.Interfaces.Upload;
@@ -29,7 +30,7 @@ using FacebookExport.Interfaces;
 
 namespace FacebookExport.Plugin
 {
-    [Analytics]
+    [AnalyticsObject]
     internal class FacebookExportPlugin : IExportPlugin
     {
         /// <summary>
@@ -112,11 +113,11 @@ namespace FacebookExport.Plugin
         {
             return new ExportCommandDescriptor("FacebookExportCommand",
                                                new Uri("pack://application:,,,/FacebookExport;component/Resources/Facebook_icon.png"),
-                                               ExportIconStyle.PngWithTransparency,
+                                               ExportIconStyle.BasicImage,
                                                Properties.Resources.FacebookExport,
                                                Properties.Resources.FacebookExportDescription,
                                                3,
-                                               true);
+                                               true, new System.Windows.Input.InputGesture[0]);
         }
 
         /// <summary>
@@ -129,7 +130,7 @@ namespace FacebookExport.Plugin
             {
                 Icon = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/FacebookExport;component/Resources/Facebook_24x24.png")),
                 LargeIcon = new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/FacebookExport;component/Resources/Facebook_64x64.png")),
-                IconStyle = ExportIconStyle.PngWithTransparency,
+                IconStyle = ExportIconStyle.BasicImage,
                 Name = Properties.Resources.FacebookExportWindowTitle,
             };
         }

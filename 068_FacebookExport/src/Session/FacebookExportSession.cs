@@ -6,8 +6,6 @@ using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using LandeZa.OpticsPro.DopCommon.Extensions;
 using LandeZa.OpticsPro.OutputSettings;
 
-using PelveNex.UI.Messages;
-using PelveNex.Common.Helpers;
 
 using Solvanex.Export.Interfaces.Session;
 using Solvanex.Export.Interfaces.ExportItem;
@@ -76,7 +74,7 @@ namespace FacebookExport.Session
             {
                 Suffix = "_Export",
                 OverwriteOutputFile = true,
-                OutputSizeUnit = ImageSizeUnit.PX,
+                OutputSizeUnit = ImageSizeUnit.Pixels,
                 IccProfile = ImageIccProfile.sRGB,
             };
         }

@@ -75,9 +75,9 @@ namespace FacebookExport.Session
                 facebookExportSession.ExportOriginalImages = false;
             }
 
-            if (facebookExportSession.OutputSettings.OutputSizeUnit != ImageSizeUnit.PX)
+            if (facebookExportSession.OutputSettings.OutputSizeUnit != ImageSizeUnit.Pixels)
             {
-                facebookExportSession.OutputSettings.OutputSizeUnit = ImageSizeUnit.PX;
+                facebookExportSession.OutputSettings.OutputSizeUnit = ImageSizeUnit.Pixels;
                 facebookExportSession.OutputSettings.OutputWidth = 1024;
             }
         }

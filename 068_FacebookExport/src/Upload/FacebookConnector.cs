@@ -21,6 +21,8 @@ using PostSharp.Patterns.Contracts;
 
 namespace FacebookExport.Upload
 {
+    using FacebookClient = Facebook.FacebookClient;
+
     /// <summary>
     /// Facebook connector class that handles signing in/out as much as uploading for Facebook
     /// </summary>
@@ -327,7 +329,7 @@ namespace FacebookExport.Upload
             // the user can tell a dead connection from a service problem.
             if (innerException is IOException || innerException is WebExceptionWrapper)
             {
-                facebookError = networkConnectionHelper.IsConnectedToInternet ? FacebookError.NetworkError : FacebookError.NetworkUnreachable;
+                facebookError = networkConnectionHelper.IsConnectedToInternet ? FacebookError.ServiceUnavailable : FacebookError.NotConnected;
             }
             else if (innerException is FacebookOAuthException)
             {

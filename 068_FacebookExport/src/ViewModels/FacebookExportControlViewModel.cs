@@ -11,6 +11,7 @@ using Solvanex.Export.Common.Interfaces.Upload;
 using Solvanex.Export.Interfaces.ExportItem;
 using Solvanex.Mvvm.Commands;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using PelveNex.Interfaces;
 using PelveNex.Logger.Extension;
@@ -152,7 +153,7 @@ namespace FacebookExport.ViewModels
                     return ImageFormats.Single(x => x.ImageFormat == FacebookImageFormat.Original);
                 }
 
-                return ImageFormats.Single(x => x.ImageFormat == OutputSettings.FormatType);
+                return ImageFormats.Single(x => x.ImageFormat == (FacebookImageFormat)OutputSettings.FormatType);
             }
             // Choosing Original leaves OutputSettings.FormatType untouched, so the previous format
             // comes back when JPEG is chosen again.
@@ -165,7 +166,7 @@ namespace FacebookExport.ViewModels
                 else
                 {
                     exportSession.ExportOriginalImages = false;
-                    OutputSettings.FormatType = value.ImageFormat;
+                    OutputSettings.FormatType = (OutputFormatType)value.ImageFormat;
                 }
                 RaisePropertyChanged(() => SelectedImageFormat);
                 // Section visibility depends on ExportOriginalImages, so it changes along with the
@@ -197,7 +198,7 @@ namespace FacebookExport.ViewModels
         public OutputSettingsSections VisibleSections
         {
             // Originals are sent untouched, so no format or quality sections are shown for them.
-            get { return exportSession.ExportOriginalImages ? OutputSettingsSections.None : OutputSettingsSections.Format | OutputSettingsSections.QualityGrid; }
+            get { return exportSession.ExportOriginalImages ? OutputSettingsSections.None : OutputSettingsSections.Format | OutputSettingsSections.Quality; }
         }
         #endregion
 

@@ -9,6 +9,7 @@ using FacebookExport.Interfaces;
 using FacebookExport.Utils;
 using GalaSoft.MvvmLight.Messaging;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using FacebookExport.Models;
 
 namespace FacebookExport.ViewModels

@@ -35,6 +35,15 @@ namespace Solvanex.Analytics.Attributes
             this.converterParameter = converterParameter;
         }
 
+        /// <summary>
+        /// The field's or property's own value, keyed by the name of the AnalyticsPayloadType
+        /// member numbered payloadType.
+        /// </summary>
+        public AnalyticsDynamicPayloadValueAttribute(int payloadType)
+            : this(((Enums.AnalyticsPayloadType)payloadType).ToString(), null, null, null)
+        {
+        }
+
         public override void RuntimeInitialize(LocationInfo locationInfo)
         {
             base.RuntimeInitialize(locationInfo);

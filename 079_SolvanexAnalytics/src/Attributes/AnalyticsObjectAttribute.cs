@@ -31,6 +31,14 @@ namespace Solvanex.Analytics.Attributes
             this.Prefix = prefix;
         }
 
+        /// <summary>
+        /// The prefix is the object's kind and type, e.g. "DataModel.BasicDirectory".
+        /// </summary>
+        public AnalyticsObjectAttribute(Enums.AnalyticsObjectType objectType, Enums.AnalyticsCoreType coreType)
+            : this(objectType + "." + coreType)
+        {
+        }
+
         public string Prefix { get; set; }
 
         public override object CreateInstance(AdviceArgs adviceArgs)

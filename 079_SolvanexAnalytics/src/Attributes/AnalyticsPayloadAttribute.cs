@@ -26,6 +26,15 @@ namespace Solvanex.Analytics.Attributes
             this.value = value;
         }
 
+        /// <summary>
+        /// A payload keyed by the payload type's name; on a property, the property gives the
+        /// value.
+        /// </summary>
+        public AnalyticsPayloadAttribute(Enums.AnalyticsPayloadType payloadType)
+            : this(payloadType.ToString(), null)
+        {
+        }
+
         public override void RuntimeInitialize(Type type)
         {
             base.RuntimeInitialize(type);

@@ -8,8 +8,6 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Windows.Input;
 using Solvanex.Export.Interfaces.ActionCommand;
-using LandeZa.OpticsPro.Interfaces.DopCore;
-using LandeZa.OpticsPro.Interfaces.DopCore.Enums;
 
 namespace FileExport.Commands
 {
@@ -115,8 +113,8 @@ namespace FileExport.Commands
             // ShouldProcess is N. ToArray fixes the result at call time, so later enumeration by
             // the export does not re-run the query.
             return this.sortedItemsProvider.GetSortedSelectedItems()
-                .Where(i => i.ProcessingStatus != ProcessingStatus.Offline)
-                .Where(i => i.ShouldProcess != ShouldProcess.N).ToArray();
+                .Where(i => i.ProcessingStatus != BatchStatus.CannotProcess)
+                .Where(i => (i as IDopInputItem)?.ShouldProcess != ShouldProcess.No).ToArray();
         }
 
         #endregion Private helpers

@@ -13,6 +13,7 @@ using PelveNex.UI;
 using Solvanex.Analytics.Attributes;
 using Solvanex.Analytics.Interfaces;
 using Solvanex.Export.Common;
+using Solvanex.Export.Common.Commands;
 using Solvanex.Export.Interfaces;
 using Solvanex.Export.Interfaces.ActionCommand;
 using Solvanex.Export.Interfaces.Control;
@@ -140,7 +141,7 @@ namespace FileExport.Plugin
             // assembly.
             ExportCommandDescriptor descriptor = new ExportCommandDescriptor("FileExportCommand",
                                                                              new Uri("pack://application:,,,/FileExport;component/Resources/Export_to_disk_icon.png"),
-                                                                             ExportIconStyle.Popup,
+                                                                             ExportIconStyle.OpacityMask,
                                                                              Resources.ProcessDescription,
                                                                              Resources.ProcessDescription,
                                                                              0,
@@ -161,7 +162,7 @@ namespace FileExport.Plugin
             // surfaces as an exception from the plugin constructor.
             description.Icon = new BitmapImage(new Uri("pack://application:,,,/FileExport;component/Resources/Export_to_disk_24x24.png"));
             description.LargeIcon = new BitmapImage(new Uri("pack://application:,,,/FileExport;component/Resources/Export_to_disk_64x64.png"));
-            description.IconStyle = ExportIconStyle.Popup;
+            description.IconStyle = ExportIconStyle.OpacityMask;
             description.Name = Resources.ProcessWindowTitle;
 
             return description;

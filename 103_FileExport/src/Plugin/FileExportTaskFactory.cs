@@ -3,7 +3,6 @@ using LandeZa.OpticsPro.Interfaces.Helpers;
 using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using LandeZa.OpticsPro.Interfaces.Processing;
 using Solvanex.Export.Common.Tasks;
-using Solvanex.Export.Common.Tasks.ProcessingProgression;
 using Solvanex.Export.Interfaces;
 using Solvanex.Export.Interfaces.ExportStatus;
 using Solvanex.Export.Interfaces.ProcessingChecker;

@@ -4,10 +4,10 @@ namespace FileExport.ViewModels
     using System.Collections.ObjectModel;
     using System.ComponentModel;
     using System.Linq;
-    using Solvanex.Export.Common.Settings;
     using Solvanex.Export.Interfaces.ExportItem;
     using Solvanex.Mvvm.Commands;
     using Solvanex.Mvvm.DialogBox;
+    using PelveNex.UI;
 
     using LandeZa.OpticsPro.Activation.Interfaces;
     using LandeZa.OpticsPro.Interfaces.MainWindow;
@@ -337,7 +337,7 @@ namespace FileExport.ViewModels
             int enabledOutputSettingsCount = enabledOutputSettings.Length;
 
             // The raw output format counts as the DNG output.
-            int numberOfDngOutput = enabledOutputSettings.Count(x => x.FormatType == OutputFormatType.Raw);
+            int numberOfDngOutput = enabledOutputSettings.Count(x => x.FormatType == OutputFormatType.Dng);
 
             int exportItemsCount = this.fileExportSession.ExportItems.Count();
             // Despite its name, this counts items that are not raw; every export item must be an

@@ -87,6 +87,14 @@ namespace PelveNex.GPU
         }
 
         /// <summary>
+        /// The outline of rect, width pixels wide, mapped through transform and clipped to clip.
+        /// </summary>
+        public bool DrawFrameClipped(Rect2D rect, float width, Color color, Transform2D transform, Rect2D clip)
+        {
+            return false;
+        }
+
+        /// <summary>
         /// A polyline through points, width pixels wide (a brush stroke), clipped to clip.
         /// </summary>
         public bool DrawPolyLineClipped(Vector2D[] points, float width, Color color, Rect2D clip)

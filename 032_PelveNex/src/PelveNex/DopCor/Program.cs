@@ -15,6 +15,8 @@ using PelveNex.Profiles;
 using Solvanex.Correction.ICC;
 
 [assembly: InternalsVisibleTo("DopCor.Tests")]
+// The file export tests run a job in-process, as DopCor.Tests does.
+[assembly: InternalsVisibleTo("FileExport.Tests")]
 
 namespace PelveNex.DopCor
 {

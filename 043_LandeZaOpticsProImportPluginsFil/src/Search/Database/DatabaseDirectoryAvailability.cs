@@ -9,5 +9,6 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Search.Database
         Available = 1,
         NotFound = 2,
         NotConnected = 3,
+        Timeout = 4,
     }
 }

@@ -17,7 +17,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Search.Database
     /// <summary>
     /// Defines a <see cref="ISearchProvider" /> seeking for database directories matching certain criteria.
     /// </summary>
-    [ExportModule(typeof(ISearchProvider)), PartCreationPolicy(CreationPolicy.Shared)]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     internal class DatabaseDirectorySearchProvider : ISearchProvider, ISharedModule
     {
         #region Fields

@@ -12,7 +12,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Search.Database
     /// <summary>
     /// Defines a <see cref="ISearchResultItemViewModelFactory" /> resolving <see cref="DatabaseDirectorySearchResultItemViewModel" /> instances.
     /// </summary>
-    [ExportModule(typeof(ISearchResultItemViewModelFactory)), PartCreationPolicy(CreationPolicy.Shared)]
+    [PartCreationPolicy(CreationPolicy.Shared)]
     internal class DatabaseDirectorySearchResultItemViewModelFactory : ISearchResultItemViewModelFactory, ISharedModule
     {
         #region Fields

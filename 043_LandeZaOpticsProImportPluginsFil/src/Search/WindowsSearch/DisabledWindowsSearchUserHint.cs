@@ -1,6 +1,7 @@
 using LandeZa.OpticsPro.DopCommon.Helpers;
 using LandeZa.OpticsPro.Interfaces.Helpers;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 using Solvanex.Search.Interfaces;
 using GalaSoft.MvvmLight.Messaging;
 using PostSharp.Patterns.Contracts;
@@ -113,7 +114,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Search.WindowsSearch
             {
                 Messenger.Default.Send(new LandeZaDialogMessage(
                     ReducedResources.WindowsSearchCannotBeEnabledMessage,
-                    LandeZaMessageBoxButton.OK,
+                    LandeZaMessageBoxButton.Ok,
                     LandeZaMessageBoxImage.Error));
 
                 return false;
