@@ -36,6 +36,14 @@ namespace LandeZa.OpticsPro.PluginBase.Import
         public System.Windows.Input.ICommand Command { get; private set; }
 
         /// <summary>
+        /// A native command takes no parameter.
+        /// </summary>
+        public object CommandParameter
+        {
+            get { return null; }
+        }
+
+        /// <summary>
         /// Icon can't be supported because the command is a native one.
         /// </summary>
         public System.Windows.Media.ImageSource Icon

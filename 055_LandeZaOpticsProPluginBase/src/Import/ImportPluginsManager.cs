@@ -20,6 +20,9 @@ namespace LandeZa.OpticsPro.PluginBase.Import
     [LogInterfaceMethodCalls]
     [PartCreationPolicy(CreationPolicy.Shared)]
     [Export(typeof(IService))]
+    // 062 and 063 look the manager up by its own type (CurrentImportPlugin, DisableRestore); the
+    // part is shared, so every contract gives the same instance.
+    [Export]
     public class ImportPluginsManager : IImportPluginsManager
     {
         /// <summary>
@@ -45,6 +48,27 @@ namespace LandeZa.OpticsPro.PluginBase.Import
         {
             get;
             set;
+        }
+
+        /// <summary>
+        /// Set before InitService (062's OpenWithService, when files come on the command line):
+        /// the plug-ins are restored, but none reselects its last list.
+        /// </summary>
+        public bool DisableRestore
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// The plug-in whose list was made current last (the saved name), null when none. Setting
+        /// it makes that plug-in's current list the application's current list, as a list change
+        /// raised by the plug-in does.
+        /// </summary>
+        public IImportPlugin CurrentImportPlugin
+        {
+            get { return ImportPlugins == null ? null : ImportPlugins.FirstOrDefault(plugin => plugin.Name == CurrentPluginName); }
+            set { ChangePluginList(value, value.BuildCurrentList()); }
         }
 
         #region IImportPluginsManager members
@@ -156,7 +180,7 @@ namespace LandeZa.OpticsPro.PluginBase.Import
             {
                 foreach (var importPlugin in ImportPlugins)
                 {
-                    bool isLastPlugin = importPlugin == lastPlugin;
+                    bool isLastPlugin = importPlugin == lastPlugin && !DisableRestore;
                     importPlugin.Restore(isLastPlugin);
 
                 }
@@ -223,7 +247,7 @@ namespace LandeZa.OpticsPro.PluginBase.Import
             // Events without a plugin are ignored.
             if (plugin != null)
             {
-                if (args.Action == ListChangeAction.Rename)
+                if (args.Action == ListChangeAction.ListRenamed)
                 {
                     // A rename updates the current list in place and rebuilds it. It skips
                     // ChangePluginList, so other selections and the saved name stay as they are.
