@@ -17,6 +17,7 @@ namespace LandeZa.OpticsPro
     using LandeZa.OpticsPro.Interfaces.UI;
     using PelveNex.Helpers;
     using PelveNex.Logger.Extension;
+    using PelveNex.Logger.Extension.Aspects;
     using PostSharp.Aspects;
 
     public class DpiAwareSplashScreen

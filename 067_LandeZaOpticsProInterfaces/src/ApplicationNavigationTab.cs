@@ -13,7 +13,10 @@ namespace LandeZa.OpticsPro.Interfaces
         Import,
 
         [Description("Customize")]
-        Customize
+        Customize,
+
+        [Description("Process")]
+        Process
     }
 
     public delegate void ApplicationNavigationTabChangedHandler(ApplicationNavigationTab newTab);

@@ -1,6 +1,7 @@
 namespace LandeZa.OpticsPro.Caching
 {
     using LandeZa.OpticsPro.Interfaces;
+    using LandeZa.OpticsPro.Interfaces.Cache;
     using PelveNex.CorrectionEngine.Image;
     using PelveNex.CorrectionEngine.Interfaces.Image;
     using PelveNex.Logger.Extension;
@@ -66,7 +67,7 @@ namespace LandeZa.OpticsPro.Caching
                 // ImageIO is shared, so loads are serialized on its instance.
                 lock (ImageIO.Instance)
                 {
-                    image = ImageIO.Instance.LoadFullImage(Path, FileFormat.Unknown, LoadImageOptions.AllFalse);
+                    image = ImageIO.Instance.LoadFullImage(Path, FileFormat.FileFormatUnknown, LoadImageOptions.AllFalse);
                 }
 
                 var bitmapSource = image.ToBitmapSource();
@@ -97,7 +98,7 @@ namespace LandeZa.OpticsPro.Caching
         /// </summary>
         protected override void DoApplyDisplayIcc()
         {
-            this.Bitmap = IccService.ApplyDisplayIccToBitmap(this.Bitmap, this.ColorContext);
+            this.Bitmap = IccService.ApplyDisplayIccToBitmap(this.Bitmap, ColorContext);
         }
         #endregion
 

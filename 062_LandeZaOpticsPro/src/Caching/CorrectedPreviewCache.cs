@@ -143,7 +143,7 @@ namespace LandeZa.OpticsPro.Caching
                 this.ComputeThumbnailSize,
                 null,
                 this.processingPriority,
-                QualityMode.Full);
+                QualityMode.HighQuality);
             // When preview caching is turned off in settings, the provider produces no images, so
             // nothing reaches the cache.
             provider.IsEnabled = Settings.Default.ProcessPreviewCache;
@@ -265,7 +265,7 @@ namespace LandeZa.OpticsPro.Caching
                                     ulong sourceSize = (ulong)(metadata.DataSize ?? 0);
                                     Guid sourceId = associatedItem.Guid;
                                     DateTime modificationDate = new DateTime((metadata.ModificationDate ?? DateTime.UtcNow).Ticks, DateTimeKind.Utc);
-                                    ImageRotation rotation = ImageRotation.Normal;
+                                    ImageRotation rotation = ImageRotation.None;
                                     long settingsHash = CachedCorrectedImageBase.GetSettingsHash(settings, associatedItem, false);
                                     string cafId = dopSource.CafId;
                                     Size imageSize = new Size((int)image.Width, (int)image.Height);

@@ -1,6 +1,7 @@
 using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands;
+using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PostSharp.Patterns.Model;
 using System.Windows;

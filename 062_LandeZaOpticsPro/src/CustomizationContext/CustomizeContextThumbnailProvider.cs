@@ -293,7 +293,7 @@ namespace LandeZa.OpticsPro.CustomizationContext
                 // UnsupportedRaw are still hooked and processed.
                 if (item == null
                     || (item.CannotProcessReason != null
-                        && (item.CannotProcessReason & CannotProcessReason.UnsupportedRaw) != CannotProcessReason.UnsupportedRaw))
+                        && (item.CannotProcessReason & CannotProcessReason.FormatsRawNotSupported) != CannotProcessReason.FormatsRawNotSupported))
                 {
                     return;
                 }
@@ -305,7 +305,7 @@ namespace LandeZa.OpticsPro.CustomizationContext
                     // Setup current preview
                     this.currentPreview = this.previewService.GetPreview(
                         item, 
-                        PreviewPriority.Low);
+                        PreviewPriority.BelowNormal);
                     this.correctionGroup = this.currentPreview.AddCorrectionGroup(
                         this.currentContextSource.SourceSettings,
                         this.correctionFilter,

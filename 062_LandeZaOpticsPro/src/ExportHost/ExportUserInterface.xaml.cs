@@ -17,6 +17,7 @@ namespace LandeZa.OpticsPro.ExportHost
   using PelveNex.UI;
 
   using LandeZa.OpticsPro.Export;
+  using LandeZa.OpticsPro.OutputSettings;
   using LandeZa.OpticsPro.Properties;
   using Services = PelveNex.Extensibility.Services;
 
@@ -354,14 +355,14 @@ namespace LandeZa.OpticsPro.ExportHost
         if (Exporter.LastPageExportCaption != null)
           btnNext.Content = Exporter.LastPageExportCaption;
         else
-          btnNext.Content = LandeZa.OpticsPro.Properties.Resources.ButtonFinish;
+          btnNext.Content = LandeZa.OpticsPro.Properties.Resources.Finish;
 
         // Finishing is allowed only when at least one file matched the selected format.
         currentExporter.WizardController.NextButtonEnabled = currentExporter.Session.Files.Count > 0;
       }
       else
       {
-        btnNext.Content = LandeZa.OpticsPro.Properties.Resources.ButtonNext;
+        btnNext.Content = LandeZa.OpticsPro.Properties.Resources.Next;
         currentExporter.WizardController.PreviousButtonEnabled = wizard.CurrentPosition > 0;
       }
     }

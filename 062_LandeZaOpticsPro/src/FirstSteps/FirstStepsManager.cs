@@ -215,7 +215,7 @@ namespace LandeZa.OpticsPro.FirstSteps
                 dictItems = new Dictionary<ApplicationNavigationTab, FirstStepItem>();
 
                 dictItems.Add(ApplicationNavigationTab.Import, new FirstStepItem("ImportTab.rtf"));
-                dictItems.Add(ApplicationNavigationTab.Browse, new FirstStepItem("SelectTab.rtf"));
+                dictItems.Add(ApplicationNavigationTab.Customize, new FirstStepItem("SelectTab.rtf"));
                 dictItems.Add(ApplicationNavigationTab.Process, new FirstStepItem("ProcessTab.rtf"));
 
                 LoadTopics();

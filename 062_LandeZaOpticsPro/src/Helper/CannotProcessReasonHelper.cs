@@ -47,7 +47,7 @@ namespace LandeZa.OpticsPro.Helper
                             // Any unexpected code falls back to the camera-unsupported text.
                             default:
                                 {
-                                    errorMessage = LocalizedEnumConverter.GetEnumDescription(CannotProcessReason.CameraUnsupported);
+                                    errorMessage = LocalizedEnumConverter.GetEnumDescription(CannotProcessReason.CameraBodyNotAllowed);
                                     break;
                                 }
                         }
@@ -62,8 +62,8 @@ namespace LandeZa.OpticsPro.Helper
         /// </summary>
         internal CannotProcessReasonCode GetCode(IDopInputItem inputItem)
         {
-            var reason = (inputItem.CannotProcessReason ?? CannotProcessReason.Original);
-            var notEnoughMemory = !Environment.Is64BitProcess && reason.HasFlag(CannotProcessReason.RAW_NOT_ENOUGH_MEMORY);
+            var reason = (inputItem.CannotProcessReason ?? CannotProcessReason.Undefined);
+            var notEnoughMemory = !Environment.Is64BitProcess && reason.HasFlag(CannotProcessReason.NotEnoughMemory);
             if (notEnoughMemory && inputItem.HasMetadata)
             {
 
@@ -74,9 +74,9 @@ namespace LandeZa.OpticsPro.Helper
                     return CannotProcessReasonCode.NotEnoughMemoryRaw;
                 if (ImageInfoHelper.Is16BitImage(metadata.PixelFormat))
                     return CannotProcessReasonCode.NotEnoughMemoryTIFF16;
-                if (metadata.FormatName == FileFormat.Tiff)
+                if (metadata.FormatName == FileFormat.FileFormatTIFF)
                     return CannotProcessReasonCode.NotEnoughMemoryTIFF8;
-                if (metadata.FormatName == FileFormat.Jpeg)
+                if (metadata.FormatName == FileFormat.FileFormatJPEG)
                     return CannotProcessReasonCode.NotEnoughMemoryJPEG;
             }
             return CannotProcessReasonCode.Original;

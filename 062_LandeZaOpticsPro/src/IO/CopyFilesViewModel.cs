@@ -67,8 +67,8 @@ namespace LandeZa.OpticsPro.IO
 
             // Backslashes are doubled after escaping and truncation to 32 characters because the
             // text is inserted into RTF, where a backslash starts a control word.
-            CurrentSourceDetails = string.Format(Properties.Resources.Editing_CopyFileSourceInfo, sourceDirectoryName.GetRtfString(), TruncatePath(sourceFilepath.GetRtfString(), 32).Replace(@"\", @"\\"));
-            CurrentDestinationDetails = string.Format(Properties.Resources.Editing_CopyFileDestinationInfo, destinationDirectoryName.GetRtfString(), TruncatePath(destinationFilepath.GetRtfString(), 32).Replace(@"\", @"\\"));
+            CurrentSourceDetails = string.Format(Properties.Resources.Editing_CopyFileSourceInfo, StringHelper.GetRtfString(sourceDirectoryName), TruncatePath(StringHelper.GetRtfString(sourceFilepath), 32).Replace(@"\", @"\\"));
+            CurrentDestinationDetails = string.Format(Properties.Resources.Editing_CopyFileDestinationInfo, StringHelper.GetRtfString(destinationDirectoryName), TruncatePath(StringHelper.GetRtfString(destinationFilepath), 32).Replace(@"\", @"\\"));
         }
 
         protected override void ProgressChangedHandler(object sender, PropertyChangedEventArgs e)

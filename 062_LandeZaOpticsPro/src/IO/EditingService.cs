@@ -5,6 +5,7 @@ using System.Linq;
 
 using LandeZa.OpticsPro.IO.Operations;
 using LandeZa.OpticsPro.IO.Providers;
+using LandeZa.OpticsPro.Proxies;
 using PelveNex.Extensibility;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Logger;

@@ -221,7 +221,7 @@ namespace LandeZa.OpticsPro.OutputSettings
             si3.OutputName = PelveNex.UI.Properties.Resources.TiffOutput;
             si3.Id = Guid.NewGuid();
             si3.FormatType = OutputFormatType.Tiff;
-            si3.TiffQuality = TiffQualityMode.Enhanced;
+            si3.TiffQuality = TiffQualityMode.Tiff16bit;
             si3.CustomResolution = 300;
             availableSettings.Add(si3);
 

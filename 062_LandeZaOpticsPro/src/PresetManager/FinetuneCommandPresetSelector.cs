@@ -40,7 +40,7 @@ namespace LandeZa.OpticsPro.PresetManager
             }
 
             MenuItem miCreatePreset = new MenuItem();
-            miCreatePreset.Header = Resources.Preset_CreateFromImage;
+            miCreatePreset.Header = Properties.Resources.Preset_CreateFromImage;
             miCreatePreset.Command = PresetCommands.CreateFromSettings;
             // Routing through the main window lets the command reach the handler bound there,
             // whatever element has focus.

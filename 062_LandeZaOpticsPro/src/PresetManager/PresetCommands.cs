@@ -341,7 +341,7 @@ namespace LandeZa.OpticsPro.PresetManager
                                            new PresetDataObject.CustomPreset(Path.GetFileNameWithoutExtension(m_strStoragePath), null,
                                                                      new CorrectionSettings(new Dictionary(),
                                                                      null),
-                                                                     PresetDataObject.CustomPreset.CustomPresetType.Default,
+                                                                     PresetDataObject.CustomPreset.CustomPresetType.User,
                                                                      vPathToPreset));
                             m_presetDataObject.SaveToFile(vPathToPreset);
                         }

@@ -308,7 +308,7 @@ namespace  LandeZa.OpticsPro.PresetManager
         /// </summary>
         private bool ComputeCanApplyPreset(IEnumerable<IDopItem> items)
         {
-            return items.Any(item => item.ProcessingStatus != ItemProcessingStatus.Unsupported);
+            return items.Any(item => item.ProcessingStatus != BatchStatus.CannotProcess);
         }
 
         /// <summary>
@@ -374,6 +374,43 @@ namespace  LandeZa.OpticsPro.PresetManager
         public FolderElement FindElement(int i_uuid)
         {
             return m_PresetContainer.FindElement(i_uuid);
+        }
+
+        /// <summary>
+        /// The longest display name of the preset files, which sizes the preset selectors; null
+        /// when there is no preset.
+        /// </summary>
+        public string LongestName
+        {
+            get
+            {
+                string longest = null;
+                var pending = new Stack<FolderElement>();
+                pending.Push(m_PresetContainer.Root);
+                while (pending.Count > 0)
+                {
+                    FolderElement element = pending.Pop();
+                    if (element == null)
+                    {
+                        continue;
+                    }
+
+                    if (element.IsFile)
+                    {
+                        string name = element.DisplayName;
+                        if (name != null && (longest == null || name.Length > longest.Length))
+                        {
+                            longest = name;
+                        }
+                    }
+                    else if (element.SubFolders != null)
+                    {
+                        element.SubFolders.ForEach(pending.Push);
+                    }
+                }
+
+                return longest;
+            }
         }
 
         /// <summary>

@@ -357,7 +357,7 @@ namespace LandeZa.OpticsPro.PresetManager
 
             if (i_bFile)
             {
-                newElt = manager.CreatePresetFile(parentFolderElement);
+                newElt = manager.CreatePresetFile(parentFolderElement, null, null);
             }
             else
             {
@@ -948,7 +948,7 @@ namespace LandeZa.OpticsPro.PresetManager
             bool enableCommand = (elt != null && elt.IsFile);
             // Apply is enabled only if at least one selected image has a ProcessingStatus other
             // than Idle, and, through CanApply, only when a preset file is selected.
-            bool enableApplyCommand = selectionManager.SelectedItems.Any(item => item.ProcessingStatus != LandeZa.OpticsPro.Interfaces.ProcessingStatus.Idle);
+            bool enableApplyCommand = selectionManager.SelectedItems.Any(item => item.ProcessingStatus != LandeZa.OpticsPro.Interfaces.BatchStatus.CannotProcess);
             bool isPresetReadOnly = elt != null && elt.PresetDataObject != null && elt.PresetDataObject.IsPresetReadOnly;
 
             CanCopy = enableCommand;

@@ -32,7 +32,7 @@ namespace LandeZa.OpticsPro.Presets
             // Empty preference entries must be filled before LoadAllPresets reads them.
             this.InitDefaultRawAndRGBPresets();
 
-            Interfaces.Presets.IPresetManager presetManager = LandeZa.OpticsPro.PresetManager.PresetManager.SharedPresetManager;
+            LandeZa.OpticsPro.PresetManager.PresetManager presetManager = LandeZa.OpticsPro.PresetManager.PresetManager.SharedPresetManager;
             // The shared manager is initialised before any LoadPreset call queries it.
             presetManager.Init();
 
@@ -104,7 +104,7 @@ namespace LandeZa.OpticsPro.Presets
 
         private IPreset LoadPreset(string presetName)
         {
-            Interfaces.Presets.IPresetManager pm = LandeZa.OpticsPro.PresetManager.PresetManager.SharedPresetManager;
+            LandeZa.OpticsPro.PresetManager.PresetManager pm = LandeZa.OpticsPro.PresetManager.PresetManager.SharedPresetManager;
             if (pm != null)
             {
                 return pm.GetPreset(presetName);

@@ -35,14 +35,14 @@ namespace LandeZa.OpticsPro.Presets
         /// </summary>
         private static readonly IDictionary<ExifExposureProgram, string> ExposureProgramPresets = new Dictionary<ExifExposureProgram, string>
             {
-                { ExifExposureProgram.CreativeSlow    , "1 - LandeZa ONE - Auto.preset" },
-                { ExifExposureProgram.Portrait        , "2 - LandeZa ONE - Portrait.preset" },
-                { ExifExposureProgram.Landscape       , "3 - LandeZa ONE - Landscape.preset" },
-                { ExifExposureProgram.SceneMode       , "4 - LandeZa ONE - Night.preset" },
-                { ExifExposureProgram.ActionSlow      , "5 - LandeZa ONE - Sport.preset" },
-                { ExifExposureProgram.Normal          , "1 - LandeZa ONE - Auto.preset" },
+                { ExifExposureProgram.CreativeProgram , "1 - LandeZa ONE - Auto.preset" },
+                { ExifExposureProgram.PortraitMode    , "2 - LandeZa ONE - Portrait.preset" },
+                { ExifExposureProgram.LandscapeMode   , "3 - LandeZa ONE - Landscape.preset" },
+                { ExifExposureProgram.NightMode       , "4 - LandeZa ONE - Night.preset" },
+                { ExifExposureProgram.ActionProgram   , "5 - LandeZa ONE - Sport.preset" },
+                { ExifExposureProgram.NormalProgram   , "1 - LandeZa ONE - Auto.preset" },
                 { ExifExposureProgram.AperturePriority, "1 - LandeZa ONE - Auto.preset" },
-                { ExifExposureProgram.SpeedPriority   , "1 - LandeZa ONE - Auto.preset" },
+                { ExifExposureProgram.ShutterPriority , "1 - LandeZa ONE - Auto.preset" },
                 { ExifExposureProgram.NotDefined      , "1 - LandeZa ONE - Auto.preset" }
             };
 
@@ -71,7 +71,7 @@ namespace LandeZa.OpticsPro.Presets
 
         public ValidatorCompatibility Compatibility
         {
-            get { return ValidatorCompatibility.SceneMode; }
+            get { return ValidatorCompatibility.WhenApplyingInitialPreset; }
         }
 
         /// <summary>

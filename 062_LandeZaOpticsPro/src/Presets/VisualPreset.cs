@@ -47,7 +47,7 @@ namespace LandeZa.OpticsPro.Presets
             this.previewProvider = previewProvider;
             this.thumbnailService = thumbnailService;
 
-            this.validatedSettings = new ValidatedSettings(dopItem, new CorrectionSettings(dopItem.Settings, preset.CorrectionSettings), correctionSettingsService, ValidatorCompatibility.VisualPreset);
+            this.validatedSettings = new ValidatedSettings(dopItem, new CorrectionSettings(dopItem.Settings, preset.CorrectionSettings), correctionSettingsService, ValidatorCompatibility.WhenApplyingPreset);
         }
 
         #region IVisualPreset Members

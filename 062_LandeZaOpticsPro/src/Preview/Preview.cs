@@ -49,7 +49,7 @@ namespace LandeZa.OpticsPro.Preview
 				// gets one at below-normal priority. The meaning of the 5000 argument is defined
 				// by StandardThreadProvider.
 				AsyncPreviews.Add(PreviewPriority.Normal, new BackgroundQueue<PreviewToken>(AsyncLoadPreview, new StandardThreadProvider(ThreadPriority.Normal, 5000), 2, true));
-				AsyncPreviews.Add(PreviewPriority.Background, new BackgroundQueue<PreviewToken>(AsyncLoadPreview, new StandardThreadProvider(ThreadPriority.BelowNormal, 5000), 1, true));
+				AsyncPreviews.Add(PreviewPriority.BelowNormal, new BackgroundQueue<PreviewToken>(AsyncLoadPreview, new StandardThreadProvider(ThreadPriority.BelowNormal, 5000), 1, true));
 			}
 
 			/// <summary>
@@ -342,7 +342,7 @@ namespace LandeZa.OpticsPro.Preview
 						return false;
 
 					// Update exif
-					if (ImageIO.Instance.GetFileFormat(path) != FileFormat.Generic)
+					if (ImageIO.Instance.GetFileFormat(path) != FileFormat.FileFormatUnknown)
 					{
 						preview.OnExifLoaded(image.Exif);
 					}
@@ -674,7 +674,7 @@ namespace LandeZa.OpticsPro.Preview
 				// Retrieve lens and body parameters
 				var parameters = CorrectionSettingsService.GetParameters(correctionSettings);
 
-				CorrectionSettingsService.ValidateSettings(parameters, this.SourceItem, ValidatorCompatibility.SoftwareDevelopment | ValidatorCompatibility.Hardware);
+				CorrectionSettingsService.ValidateSettings(parameters, this.SourceItem, ValidatorCompatibility.WhenPreviewProcessingItem);
 
 				// For each correctiongroup involved in the AgentRunner 
 				foreach (CorrectionGroup item2 in similarGroups)

@@ -5,6 +5,7 @@ using System.ComponentModel.Composition;
 using System.Windows;
 using PelveNex;
 using PelveNex.CorrectionEngine.Interfaces.Color;
+using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Logger.Extension;
 using PelveNex.Threading;
@@ -105,7 +106,7 @@ namespace LandeZa.OpticsPro.Preview
         {
             PreviewColorPicker instance = workItem.Item;
             var color = new Color?();
-            bool getPixelResult = (instance.DisplayArea != null && instance.DisplayArea.GetVisiblePixel(instance.Position, out color));
+            bool getPixelResult = (instance.DisplayArea != null && instance.DisplayArea.GetVisiblePixel(instance.Position, out color, 0u));
             Color? tempColor = color;
             if (tempColor != instance.previousColor)
             {

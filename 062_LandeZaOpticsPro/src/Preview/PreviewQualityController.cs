@@ -13,7 +13,7 @@ namespace LandeZa.OpticsPro.Preview {
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class PreviewQualityController : IPreviewQualityController {
-        private QualityMode mode = QualityMode.Good;
+        private QualityMode mode = QualityMode.Default;
         public event Action<QualityMode> ModeChanged;
 
         public QualityMode Mode

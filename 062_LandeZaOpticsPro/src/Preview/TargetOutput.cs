@@ -251,7 +251,7 @@ namespace LandeZa.OpticsPro.Preview
 
         private void AddTarget(Agent agent, ICorrectionSettings settings)
         {
-            target = agent.AddTarget(targetGuid.ToString(), multiscaleOutput.OutputMode, (IDictionary<string, object>)settings, filter);
+            target = agent.AddTarget(targetGuid.ToString(), (TargetMode)multiscaleOutput.OutputMode, (IDictionary<string, object>)settings, filter);
             settingsHash = settings.ComputeHash();
         }
 
@@ -269,7 +269,7 @@ namespace LandeZa.OpticsPro.Preview
             if (exception != null)
             {
                 // Canceled agents are expected and are neither logged nor reported.
-                if (exception.StatusCode != EngineStatusCode.Gpu_CanceledAgent)
+                if (exception.StatusCode != EngineStatusCode.ExecutionCancel)
                 {
                     Log.Helper.Preview().Debug(exception, "Engine exception reported in TargetDidPrepare ({0} - {1})", exception.StatusCode, exception.Message);
                     multiscaleOutput.CorrectionGroup.Preview.OnPreviewError(exception);
@@ -343,7 +343,7 @@ namespace LandeZa.OpticsPro.Preview
 
             if (exception != null)
             {
-                if (exception.StatusCode != EngineStatusCode.Gpu_CanceledAgent)
+                if (exception.StatusCode != EngineStatusCode.ExecutionCancel)
                 {
                     Log.Helper.Preview().Debug(exception, "Engine exception reported in TargetDidProcess ({0} - {1})", exception.StatusCode, exception.Message);
                     lock (scalePriorities)
@@ -406,7 +406,7 @@ namespace LandeZa.OpticsPro.Preview
 
             if (multiscaleOutput.OutputMode == OutputMode.Thumbnail)
             {
-                multiscaleOutput.CorrectionGroup.Preview.OnPreviewError();
+                multiscaleOutput.CorrectionGroup.Preview.OnPreviewError(multiscaleOutput.CorrectionGroup.Preview.PreviewException);
             }
 
             try

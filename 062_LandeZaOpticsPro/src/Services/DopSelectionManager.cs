@@ -301,7 +301,7 @@ namespace LandeZa.OpticsPro.Services
         {
             // Only completed loads of the list that is still current are reported; late events
             // from a replaced list are ignored.
-            if (list == this.CurrentList && list.LoadingStatus == ListLoadingStatus.Completed)
+            if (list == this.CurrentList && list.LoadingStatus == ListLoadingStatus.Loaded)
             {
                 analyticsService.Value.TrackValue("List loaded", CurrentList);
             }

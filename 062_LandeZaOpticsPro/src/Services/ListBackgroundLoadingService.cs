@@ -74,7 +74,7 @@ namespace LandeZa.OpticsPro.Services
             // without throwing.
             workItem.Item.LoadingStatus = ListLoadingStatus.Loading;
             workItem.Item.LoadItems(workItem.CancellationToken);
-            workItem.Item.LoadingStatus = ListLoadingStatus.Complete;
+            workItem.Item.LoadingStatus = ListLoadingStatus.Loaded;
         }
 
         private void ListOnLoadingStatusChanged(IAsynchronousLoadingList list)
@@ -101,7 +101,7 @@ namespace LandeZa.OpticsPro.Services
 
         private void WorkItemException(object sender, IAsynchronousLoadingList list, Exception ex)
         {
-            this.Log().OpticsPro().Warn(ex, "Error while loading list");
+            Log.Helper.OpticsPro().Warn(ex, "Error while loading list");
             // A failed load ends in Error rather than staying in Loading.
             list.LoadingStatus = ListLoadingStatus.Error;
         }

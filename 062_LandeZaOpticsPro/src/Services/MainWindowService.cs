@@ -56,7 +56,7 @@ namespace LandeZa.OpticsPro.Services
         /// <summary>
         /// Reported as an analytics payload. It starts as None.
         /// </summary>
-        [AnalyticsDynamicPayloadValue]
+        [AnalyticsDynamicPayloadValue(nameof(analyticsFullscreenMode), null, null, null)]
         private FullscreenMode analyticsFullscreenMode;
         private Window topMostWindow;
 
@@ -120,6 +120,15 @@ namespace LandeZa.OpticsPro.Services
         public Window MainWindow
         {
             get { return Application.Current.MainWindow; }
+        }
+
+        /// <summary>
+        /// The language preference of the user interface (applied at the next start).
+        /// </summary>
+        public string UILanguage
+        {
+            get { return Properties.Settings.Default.PrefsLanguage; }
+            set { Properties.Settings.Default.PrefsLanguage = value; }
         }
 
         public Window TopMostWindow

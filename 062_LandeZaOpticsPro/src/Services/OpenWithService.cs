@@ -6,6 +6,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows;
 using LandeZa.OpticsPro.DopCommon;
+using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.PluginBase.Import;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
@@ -15,6 +16,7 @@ using PelveNex.Threading;
 using System.ServiceModel;
 using Solvanex.UI.Commands;
 using System.Windows.Threading;
+using Application = System.Windows.Application;
 
 namespace LandeZa.OpticsPro.Services
 {
@@ -34,6 +36,12 @@ namespace LandeZa.OpticsPro.Services
         BaseCommand ExternalDropCommand;
 
         #endregion
+
+        [ImportingConstructor]
+        internal OpenWithService(IAppStartupService startupService)
+            : base(startupService)
+        {
+        }
 
         #region IOpenWithRemote implementation
 
@@ -126,13 +134,13 @@ namespace LandeZa.OpticsPro.Services
 
             // Runs synchronously on the UI thread because the command targets the main window, so
             // the queue's worker waits until the drop has finished.
-            DispatcherHelper.DispatchSync(new Action(() => ExternalDropCommand.Execute(new DropCommandData(CreateDataObject(item.Item), false), Application.Current.MainWindow)), DispatcherPriority.Normal);
+            DispatcherHelper.Instance.DispatchSync(new Action(() => ExternalDropCommand.Execute(new DropCommandData(CreateDataObject(item.Item), useBackgroundThread: false), Application.Current.MainWindow)), DispatcherPriority.Normal);
         }
 
         private void CreateProjectFromCommandLine(IEnumerable<string> files)
         {
             var projectCommand = ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModule<BaseCommand>("ExternalDropOnProjectCommand");
-            projectCommand.Execute(new DropCommandData(CreateDataObject(files), false), Application.Current.MainWindow);
+            projectCommand.Execute(new DropCommandData(CreateDataObject(files), useBackgroundThread: false), Application.Current.MainWindow);
         }
 
         private IDataObject CreateDataObject(IEnumerable<string> files)

@@ -10,6 +10,8 @@ using PelveNex.Logger.Extension;
 
 namespace LandeZa.OpticsPro.Services
 {
+	using Helpers = LandeZa.OpticsPro.DopCommon.WCF.Helpers;
+
 	[PostSharp.Patterns.Model.INotifyPropertyChangedAttribute]
 	internal abstract class RemoteServiceBase : DopCommon.Services.SingleInstanceServiceBase
 	{
@@ -82,7 +84,7 @@ namespace LandeZa.OpticsPro.Services
 					{
 						((ICommunicationObject)contract).Open(AttemptTimeout);
 						remoteAction(contract);
-						this.Log().OpticsPro().Info("Command sent to remote instance with baseUri {0}", baseUri);
+						Log.Helper.OpticsPro().Info("Command sent to remote instance with baseUri {0}", baseUri);
 						return true;
 					}
 					catch (EndpointNotFoundException)
@@ -90,7 +92,7 @@ namespace LandeZa.OpticsPro.Services
 					}
 					catch (Exception ex)
 					{
-						this.Log().OpticsPro().Warn(ex, "Unable to send command to remote instance with baseUri {0}", baseUri);
+						Log.Helper.OpticsPro().Warn(ex, "Unable to send command to remote instance with baseUri {0}", baseUri);
 					}
 					finally
 					{

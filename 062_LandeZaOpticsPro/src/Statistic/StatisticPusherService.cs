@@ -218,7 +218,7 @@ namespace LandeZa.OpticsPro.Statistic
 
         private void CafLoadingEnded(LoadCafState state, object sender)
         {
-            if (state == LoadCafState.Ended)
+            if (state == LoadCafState.AddingCafsEnded)
             {
                 this.CollectAndSendStatisticsIfNeeded();
             }

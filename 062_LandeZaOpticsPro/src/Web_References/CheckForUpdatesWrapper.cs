@@ -23,7 +23,7 @@ namespace LandeZa.OpticsPro.Web_References {
             UpdateType updateType;
             var error = wrapper.FindUpdate(product, "Win", version,
                 out newVersion, out downloadUrl, out message, out updateType);
-            return error;
+            return (CheckForUpdateResult)error;
         }
     }
 }

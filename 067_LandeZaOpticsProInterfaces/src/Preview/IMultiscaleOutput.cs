@@ -79,7 +79,15 @@ namespace LandeZa.OpticsPro.Interfaces.Preview
         PreviewOneShot,
 
         // The viewer (033's ViewerContext) names the preview output Color.
-        Color = Preview
+        Color = Preview,
+
+        // The outputs of a correction group that the customize context and the thumbnails ask
+        // for: each is kept apart from the others.
+        Rgb = PreviewOneShot + 1,
+        Luminance,
+        Feedback,
+        Cache,
+        Thumbnail
     }
 
     /// <summary>

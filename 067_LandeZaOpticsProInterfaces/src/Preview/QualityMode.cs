@@ -21,6 +21,11 @@ namespace LandeZa.OpticsPro.Interfaces.Preview
         /// <summary>
         /// High quality.
         /// </summary>
-        HighQuality = 6
+        HighQuality = 6,
+
+        // The names the customize context's quality flags use: an optical (low quality) pass and
+        // the committed pass.
+        Optical = LowQuality,
+        Commit = 4
     }
 }

@@ -188,7 +188,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
             {
                 RegisterItemSourceChanged();
 
-                preview = previewService.GetPreview(source.AssociatedItem);
+                preview = previewService.GetPreview(source.AssociatedItem, PreviewPriority.Normal);
 
                 if (preview != null)
                 {
@@ -227,13 +227,13 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
             if (dopInputItem != null)
             {
                 if (dopInputItem.CannotProcessReason.HasValue &&
-                    dopInputItem.CannotProcessReason != CannotProcessReason.CPR_CANNOT_SAVE_REASON)
+                    dopInputItem.CannotProcessReason != CannotProcessReason.FileNotFound)
                 {
                     exception = new PreviewException(dopInputItem);
                 }
                 else if (dopInputItem.Source != null && !dopInputItem.Source.IsAvailable)
                 {
-                    exception = new PreviewException(CannotProcessReason.CPR_CANNOT_SAVE_REASON);
+                    exception = new PreviewException(CannotProcessReason.FileNotFound);
                 }
             }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
@@ -170,7 +171,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         {
             if (
                 appliedContext != null && appliedContext.Source != null && appliedContext.Source.AssociatedItem != null &&
-                appliedContext.Source.AssociatedItem.ProcessingStatus != BatchStatus.BS_NONE)
+                appliedContext.Source.AssociatedItem.ProcessingStatus != BatchStatus.CannotProcess)
             {
                 appliedContext.Controller.ApplyCorrectionSettings(preset.CorrectionSettings, true);
             }
@@ -231,7 +232,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
 
                 SafeRaise(source.SourceSettings, notifier => notifier.RaiseBeginSettingsChanged());
 
-                correctionSettingsService.ValidateSettings(correctionSettingsParameters, source.AssociatedItem, ValidatorCompatibility.Compatible);
+                correctionSettingsService.ValidateSettings(correctionSettingsParameters, source.AssociatedItem, ValidatorCompatibility.WhenLoadingItem);
 
                 SafeRaise(source.SourceSettings, notifier => notifier.RaiseEndSettingsChanged());
             }
@@ -387,7 +388,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
 
                 if (item != null)
                 {
-                    this.lastPreview = this.previewService.GetPreview(item);
+                    this.lastPreview = this.previewService.GetPreview(item, PreviewPriority.Normal);
                 }
             }
 

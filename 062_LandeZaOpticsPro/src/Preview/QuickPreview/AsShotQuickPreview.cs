@@ -6,6 +6,7 @@ using PelveNex.CorrectionEngine.Collection;
 using PelveNex.CorrectionEngine.Engine;
 using PelveNex.CorrectionEngine.Filter;
 using PelveNex.CorrectionEngine.Image;
+using PelveNex.CorrectionEngine.Interfaces.Agent;
 using PelveNex.CorrectionEngine.Interfaces.Image;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
@@ -120,7 +121,7 @@ namespace LandeZa.OpticsPro.Preview.QuickPreview
                 try
                 {
                     // Any load failure falls back to the cached full source image below.
-                    sourceImage = ImageIO.Instance.LoadPreviewImage(sourceImagePath, FileFormat.Any, LoadImageOptions.Default);
+                    sourceImage = ImageIO.Instance.LoadPreviewImage(sourceImagePath, FileFormat.FileFormatUnknown, LoadImageOptions.Default);
                 }
                 catch { /* ignore */ }
             }

@@ -32,7 +32,7 @@ namespace LandeZa.OpticsPro.Preview.QuickPreview
             if (item.Source != null && item.Source.IsAvailable == false)
                 return null;
 
-            if (previewPriority == PreviewPriority.Low)
+            if (previewPriority == PreviewPriority.BelowNormal)
                 return null;
 
             // A corrected cached image takes precedence over rendering as shot.

@@ -15,7 +15,7 @@ namespace LandeZa.OpticsPro.Preview.Validators
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class LegacyFilmpackColorHandlingValidator : ICorrectionSettingsValidator
     {
-        public ValidatorCompatibility Compatibility => ValidatorCompatibility.SoftOnly;
+        public ValidatorCompatibility Compatibility => ValidatorCompatibility.WhenPreviewProcessingItem | ValidatorCompatibility.WhenBatchProcessingItem;
 
         public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
         {

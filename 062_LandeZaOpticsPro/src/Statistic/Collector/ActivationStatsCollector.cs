@@ -65,7 +65,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
 		/// Each property tagged with this attribute supplies one payload value under the key given.
 		/// Changing the key string changes the name under which the value is recorded.
 		/// </summary>
-		[AnalyticsDynamicPayloadValueAttribute("DOPActivationKey4Digits")]
+		[AnalyticsDynamicPayloadValueAttribute("DOPActivationKey4Digits", null, null, null)]
 		public string DOPActivationKey4Digits
 		{
 			get
@@ -85,7 +85,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
 			}
 		}
 
-		[AnalyticsDynamicPayloadValueAttribute("FPV1ActivationState")]
+		[AnalyticsDynamicPayloadValueAttribute("FPV1ActivationState", null, null, null)]
 		public FilmPackActivationStatus FPV1ActivationState
 		{
 			get
@@ -94,7 +94,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
 			}
 		}
 
-		[AnalyticsDynamicPayloadValueAttribute("FPV2ActivationState")]
+		[AnalyticsDynamicPayloadValueAttribute("FPV2ActivationState", null, null, null)]
 		public FilmPackActivationStatus FPV2ActivationState
 		{
 			get
@@ -103,7 +103,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
 			}
 		}
 
-		[AnalyticsDynamicPayloadValueAttribute("FPV3ActivationState")]
+		[AnalyticsDynamicPayloadValueAttribute("FPV3ActivationState", null, null, null)]
 		public FilmPackSegmentedActivationStatus FPV3ActivationState
 		{
 			get
@@ -121,7 +121,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
 			}
 		}
 
-		[AnalyticsDynamicPayloadValueAttribute("FPV4ActivationState")]
+		[AnalyticsDynamicPayloadValueAttribute("FPV4ActivationState", null, null, null)]
 		public FilmPackSegmentedActivationStatus FPV4ActivationState
 		{
 			get
@@ -137,7 +137,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
 			}
 		}
 
-		[AnalyticsDynamicPayloadValueAttribute("FPV5ActivationState")]
+		[AnalyticsDynamicPayloadValueAttribute("FPV5ActivationState", null, null, null)]
 		public FilmPackSegmentedActivationStatus FPV5ActivationState
 		{
 			get
@@ -162,13 +162,13 @@ namespace LandeZa.OpticsPro.Statistic.Collector
 			}
 		}
 
-		[AnalyticsDynamicPayloadValueAttribute("ViewPoint1ActivationState")]
+		[AnalyticsDynamicPayloadValueAttribute("ViewPoint1ActivationState", null, null, null)]
 		public ActivationStatus ViewPoint1ActivationState
 		{
 			get { return GetActivationStatus(viewPoint1Feature); }
 		}
 
-		[AnalyticsDynamicPayloadValueAttribute("ViewPoint2ActivationState")]
+		[AnalyticsDynamicPayloadValueAttribute("ViewPoint2ActivationState", null, null, null)]
 		public ActivationStatus ViewPoint2ActivationState
 		{
 			get { return GetActivationStatus(viewPoint2Feature); }

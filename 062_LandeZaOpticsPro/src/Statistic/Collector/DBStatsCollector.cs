@@ -1,3 +1,4 @@
+using PelveNex.Logger.Aspects;
 using PelveNex.Logger.Extension;
 using System;
 using System.Data.Entity;
@@ -14,7 +15,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
     internal class DBStatsCollector
     {
         private static readonly object locker = new object();
-        [Timing]
+        [LogTiming]
         public int NbRAWImages
         {
             get
@@ -47,7 +48,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public int NbProcessedRAW
         {
             get
@@ -80,7 +81,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public int NbProcessedNonRAW
         {
             get
@@ -110,7 +111,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public int NbNonRAWImages
         {
             get
@@ -135,7 +136,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public int NbProjects
         {
             get
@@ -160,7 +161,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public int NbStacks
         {
             get
@@ -170,7 +171,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public float NbImagesPerProject
         {
             get
@@ -208,7 +209,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public int NbVirtualCopies
         {
             get
@@ -248,7 +249,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             }
         }
 
-        [Timing]
+        [LogTiming]
         public float NbOutputsPerImage
         {
             get

@@ -6,6 +6,7 @@ using System.Linq;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using LandeZa.OpticsPro.Interfaces.UI.FilmStrip;
+using PelveNex.Logger.Extension.Aspects;
 using PostSharp.Patterns.Contracts;
 using LandeZa.OpticsPro.DopCommon.Extensions;
 
