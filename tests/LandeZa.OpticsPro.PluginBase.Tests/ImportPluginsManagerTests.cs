@@ -4,6 +4,8 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.ImportPlugin;
 using LandeZa.OpticsPro.PluginBase.Import;
 using PelveNex.Extensibility;
+using PelveNex.Uri;
+using ImportHistoryItem = LandeZa.OpticsPro.PluginBase.Import.ImportHistoryItem;
 using Xunit;
 
 namespace LandeZa.OpticsPro.PluginBase.Tests
@@ -40,6 +42,20 @@ namespace LandeZa.OpticsPro.PluginBase.Tests
             Assert.True(folders.Cleared);
             Assert.False(projects.Cleared);
             Assert.Equal(1, ((TestSelectionManager)selection).CurrentListChanges);
+        }
+
+        [Fact]
+        public void HistoryEntryReadsBackFromTheSettingsItIsSavedIn()
+        {
+            var plugin = new FoldersPlugin();
+            var saved = new ImportHistoryItem(plugin, new DopUri("dopprojectlist", "localhost/Holiday 2024", new DopUriQuery("Id", "7")), "Holiday 2024", new DateTime(2024, 8, 1, 10, 30, 0, DateTimeKind.Utc));
+
+            var read = ImportHistoryItem.FromSetting(plugin, saved.ToSetting());
+
+            Assert.Equal(saved.Uri, read.Uri);
+            Assert.Equal("7", read.Uri.GetQueryValue("Id"));
+            Assert.Equal("Holiday 2024", read.DisplayName);
+            Assert.Equal(saved.Timestamp, read.Timestamp);
         }
     }
 }

@@ -26,7 +26,9 @@ namespace LandeZa.OpticsPro.PluginBase.Import
             // The string is built once here and the properties cannot change later, so ToSetting
             // always matches them. The invariant format drops fractional seconds, so a reloaded
             // entry can differ by up to one second.
-            string[] elements = new string[] { Uri.ToString(), DisplayName, Timestamp.ToString(CultureInfo.InvariantCulture) };
+            // The URI goes in whole (EncodedUri), as FromSetting reads it back with new DopUri;
+            // DopUri.ToString gives the path only.
+            string[] elements = new string[] { Uri.EncodedUri, DisplayName, Timestamp.ToString(CultureInfo.InvariantCulture) };
             serializedHistoryItem = string.Join(";", elements);
         }
 

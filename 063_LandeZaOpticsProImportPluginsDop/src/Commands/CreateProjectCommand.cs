@@ -44,7 +44,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
             importTabViewModel.IsVisible = true;
 
             // Select our tab
-            navigationService.SelectTab(ApplicationNavigationTab.BatchProcessing);
+            navigationService.SelectTab(ApplicationNavigationTab.Import);
 
             // Add new project
             try

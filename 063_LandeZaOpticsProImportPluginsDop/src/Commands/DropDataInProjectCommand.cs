@@ -66,7 +66,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
                     }
 
                     // Show project list
-                    navigationService.SelectTab(ApplicationNavigationTab.BatchProcessing);
+                    navigationService.SelectTab(ApplicationNavigationTab.Import);
 
                     // Reached only after items were added and the tab was switched; a failure in
                     // either ends in the catch and returns null.

@@ -11,16 +11,19 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Lists;
 using LandeZa.OpticsPro.PluginBase.Import;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.Helpers;
 using PelveNex.Extensibility;
 using PelveNex.Logger.Extension;
 using System.Threading.Tasks;
 using System.Threading;
 using System.Windows.Threading;
+using Application = System.Windows.Application;
 
 namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 {
+	using Services = PelveNex.Extensibility.Services;
+
 	/// <summary>
 	/// Handles external drop commands on the project list
 	/// </summary>
@@ -106,7 +109,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 				                      		// running after about a second; showDialog is cleared
 				                      		// once the loop ends, so short imports never show it.
 				                      		Thread.Sleep(1000);
-				                      		DispatcherHelper.DispatchAsync(() =>
+				                      		DispatcherHelper.Instance.DispatchAsync(() =>
 				                      		{
 				                      			if (showDialog)
 				                      			{
@@ -161,7 +164,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 				// Must be cleared before dispatching the close, so a delayed dialog that has not
 				// opened yet never opens.
 				showDialog = false;
-				DispatcherHelper.DispatchAsync(() =>
+				DispatcherHelper.Instance.DispatchAsync(() =>
 				                               	{
 				                               		// Setting DialogResult before Close is required; the
 				                               		// dialog's Closing handler cancels any close while
@@ -180,7 +183,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 					IEditableDopList list = null;
 					// Project creation, list updates and selection touch UI-bound objects, so they
 					// run synchronously on the dispatcher thread.
-					DispatcherHelper.DispatchSync(() =>
+					DispatcherHelper.Instance.DispatchSync(() =>
 					                         	{
 													list = CreateProjectAndSwitchImportTab();
 													if (list != null)
@@ -244,13 +247,13 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 						if (pluginViewModel != null)
 						{
 							//Switch to file import interface
-							navigationService.CurrentTab = ApplicationNavigationTab.Import;
+							navigationService.SelectTab(ApplicationNavigationTab.Import);
 
 							// create a new project
-							var newProject = pluginViewModel.ProjectsListViewModel.CreateProject();
+							var newProject = pluginViewModel.ProjectsListViewModel.CreateProject(dopProjectsPlugin.Description, null, true);
 							if (newProject != null)
 							{
-								return newProject.DopList as IEditableDopList;
+								return newProject;
 							}
 						}
 					}

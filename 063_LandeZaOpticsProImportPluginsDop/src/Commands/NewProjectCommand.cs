@@ -6,11 +6,13 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.PluginBase.Import;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using PelveNex.Logger.Extension;
 
 namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 {
+	using Services = PelveNex.Extensibility.Services;
+
 	/// <summary>
 	/// Command to create a new project
     /// </summary>
@@ -34,7 +36,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 		{
 			// The tab is switched before the plugin lookup, so it changes even if creating the
 			// project fails.
-			navigationService.CurrentTab = ApplicationNavigationTab.Import;
+			navigationService.SelectTab(ApplicationNavigationTab.Import);
 
 			// First throws if no such plugin is registered, and this call sits outside the try
 			// block.
@@ -54,7 +56,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 						if (pluginViewModel != null)
 						{
 							// create a new project
-							pluginViewModel.ProjectsListViewModel.CreateProject();
+							pluginViewModel.ProjectsListViewModel.CreateProject(dopProjectsPlugin.Description, null, true);
 						}
 					}
 				}

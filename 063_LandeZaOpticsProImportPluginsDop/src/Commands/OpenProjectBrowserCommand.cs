@@ -28,7 +28,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 
         protected override void ExecutedRoutedEvent(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
         {
-            navigationService.SelectTab(ApplicationNavigationTab.BatchProcessing);
+            navigationService.SelectTab(ApplicationNavigationTab.Import);
         }
 
         #region Private fields

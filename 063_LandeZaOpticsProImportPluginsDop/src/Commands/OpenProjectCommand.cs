@@ -5,11 +5,13 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.PluginBase.Import;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
-using PelveNex.UI.Commands;
+using Solvanex.UI.Commands;
 using LandeZa.OpticsPro.Interfaces.ImportPlugin;
 
 namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 {
+	using Services = PelveNex.Extensibility.Services;
+
 	/// <summary>
 	/// Command to open projects
     /// </summary>
@@ -26,7 +28,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 		{
 			// The import tab is shown first; the plugin is then made current so its projects view
 			// is displayed.
-			navigationService.CurrentTab = ApplicationNavigationTab.Import;
+			navigationService.SelectTab(ApplicationNavigationTab.Import);
 
 			// First throws when no such plugin is registered; the null check only covers a match
 			// that fails the cast.

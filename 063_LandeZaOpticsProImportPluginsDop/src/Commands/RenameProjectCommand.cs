@@ -44,7 +44,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
         {
             // The tab is switched first so the project list holding the editor is displayed before
             // edit mode starts.
-            applicationNavigationService.SelectTab(ApplicationNavigationTab.BatchProcessing);
+            applicationNavigationService.SelectTab(ApplicationNavigationTab.Import);
             var selectedProject = dopProjectsListViewModel.SelectedProject;
             // With no project selected the command only switches the tab.
             if (selectedProject != null)

@@ -1,3 +1,4 @@
+using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.ImportPlugin;
 using LandeZa.OpticsPro.Interfaces.Lists;
 using System.Collections.Generic;

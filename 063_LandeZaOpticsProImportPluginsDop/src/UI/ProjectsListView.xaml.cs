@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Threading;
 using Solvanex.Mvvm;
-using Solvanex.Mvvm.Extensions;
 using Solvanex.UI.Extensions;
 using Solvanex.UI.Helpers;
 using LandeZa.OpticsPro.DopCommon.Comparers;

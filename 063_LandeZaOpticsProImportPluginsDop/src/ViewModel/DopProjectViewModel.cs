@@ -16,6 +16,7 @@ using Solvanex.UI.DialogBox;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.ViewModel;
 using Solvanex.Mvvm.DialogBox;
+using PelveNex.UI;
 
 
 #endregion
@@ -147,13 +148,13 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.ViewModel {
                         }
                         catch (DuplicateNameException) {
                             LandeZaMessageBox.Show(Resources.Message_ProjectName_AlreadyExists, Resources.RenameProject,
-                                   LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Warning,
-                                   LandeZaMessageBoxResult.OK, LandeZaMessageBoxResult.Yes, false);
+                                   LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Warning,
+                                   LandeZaMessageBoxResult.Ok, LandeZaMessageBoxResult.Yes, false);
                         }
                         catch {
                             LandeZaMessageBox.Show(Resources.Message_ProjectName_Generic, Resources.RenameProject,
-                                   LandeZaMessageBoxButton.OK, LandeZaMessageBoxImage.Warning,
-                                   LandeZaMessageBoxResult.OK, LandeZaMessageBoxResult.Yes, false);
+                                   LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Warning,
+                                   LandeZaMessageBoxResult.Ok, LandeZaMessageBoxResult.Yes, false);
                         }
 
                     }

@@ -30,6 +30,7 @@ using PelveNex.Logger;
 using PelveNex.Logger.Extension;
 using PelveNex.ViewModel;
 using MouseButtonState = System.Windows.Input.MouseButtonState;
+using Application = System.Windows.Application;
 
 
 #endregion

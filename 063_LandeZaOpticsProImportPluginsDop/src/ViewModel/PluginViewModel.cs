@@ -11,14 +11,15 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.ViewModel
 		/// One list view model per plugin view model; the property always returns this same
 		/// instance.
 		/// </summary>
-		private readonly DopProjectsListViewModel dopProjectsListViewModel = new DopProjectsListViewModel();
+		private readonly DopProjectsListViewModel dopProjectsListViewModel;
 
 		/// <summary>
 		/// Constructor
 		/// </summary>
-		public PluginViewModel()
+		public PluginViewModel(DopProjectsListViewModel dopProjectsListViewModel)
 		{
-
+			// The shared list (a MEF part), which the plug-in and the commands use too.
+			this.dopProjectsListViewModel = dopProjectsListViewModel;
 		}
 
 		/// <summary>

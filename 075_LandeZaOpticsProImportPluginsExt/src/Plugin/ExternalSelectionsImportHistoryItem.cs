@@ -9,6 +9,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin
     using LandeZa.OpticsPro.PluginBase.Import;
     using PelveNex.Uri;
     using PostSharp.Patterns.Contracts;
+    using ImportHistoryItem = LandeZa.OpticsPro.PluginBase.Import.ImportHistoryItem;
 
     /// <summary>
     /// Contains a description of an ExternalSelections that has been imported.

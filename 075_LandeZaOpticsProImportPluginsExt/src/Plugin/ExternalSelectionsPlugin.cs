@@ -18,7 +18,6 @@ using LandeZa.OpticsPro.ImportPlugins.ExternalSelections.ViewModel;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.ImportPlugin;
 using LandeZa.OpticsPro.Interfaces.Progression;
-using LandeZa.OpticsPro.PluginBase.Import.ExternalSelections;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Helpers;
@@ -292,6 +291,19 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin
             this.SaveHistory();
         }
 
+        /// <summary>
+        /// Records the list at uri under name, as AddToHistory(IDopList) does for a list.
+        /// </summary>
+        public void AddToHistory(IDopUri uri, string name)
+        {
+            this.historyMap[uri] = new ExternalSelectionsImportHistoryItem(
+                this, this.externalSelectionHandler, uri, name, DateTime.UtcNow);
+
+            this.CleanHistory();
+
+            this.SaveHistory();
+        }
+
         public IProgression AddExternalSelectionAsync(
             string applicationFilePath, IEnumerable<string> files)
         {
@@ -373,7 +385,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin
             // Runs on a background task. The view model is changed only on the dispatcher thread,
             // and only when the progression finished as Completed, so a cancelled or failed import
             // adds nothing.
-            if (progression.Status == ProgressionStatus.Completed)
+            if (progression.Status == ProgressionStatus.Finished)
             {
                 this.dispatcherHelper.DispatchSync(() => this.AddExternalSelectionToViewModel(externalSelection), DispatcherPriority.Normal);
                 this.RaiseVisibilityChanged();

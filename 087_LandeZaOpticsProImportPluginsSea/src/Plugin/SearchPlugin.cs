@@ -17,6 +17,8 @@ using PostSharp.Patterns.Contracts;
 
 namespace LandeZa.OpticsPro.ImportPlugins.Search.Plugin
 {
+    using ImportHistoryItem = LandeZa.OpticsPro.PluginBase.Import.ImportHistoryItem;
+
     /// <summary>
     /// Shared, so the single view and view model live as long as the container. Dispose has nothing
     /// to release.
