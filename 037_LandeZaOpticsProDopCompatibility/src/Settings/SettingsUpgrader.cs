@@ -3,6 +3,7 @@ using System.ComponentModel.Composition;
 using System.Xml;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Helpers;
+using PelveNex.Interfaces;
 using PelveNex.Uri;
 using System.IO;
 using PostSharp.Patterns.Contracts;
