@@ -7,9 +7,13 @@ using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using LandeZa.OpticsPro.DataModels.Handlers;
+using LandeZa.OpticsPro.Database;
+using LandeZa.OpticsPro.Database.EF;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Database;
 using LandeZa.OpticsPro.Interfaces.DbImporter;
+using LandeZa.OpticsPro.Interfaces.Metadata;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.Interfaces.Sidecars;
 using Microsoft.Win32;
@@ -72,7 +76,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
         public event Action<IDbImporterProgression> ImportDatabaseStarted { add { } remove { } }
         public event Action<IDbImporterProgression> ImportDatabaseFinished { add { } remove { } }
         public event Action DatabaseClosed { add { } remove { } }
-        public bool IsDatabaseOpened => false;
+        public bool IsDatabaseOpened => DOPDB.EDMContext != null;
         public string DefaultDatabaseFolderPath => TestApplicationPaths.Root;
         public string DefaultDatabaseFileName => "OpticsProDB.opdb";
         public string DatabaseFolderPath { get; set; }
@@ -80,7 +84,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
         public string DatabaseFullPath => null;
         public long CurrentDbVersion => 1100;
         public IEnumerable<IDbImporterDescriptor> ImportersDescriptors => new IDbImporterDescriptor[0];
-        public void SaveDatabase() { }
+        public void SaveDatabase() => DOPDB.Instance.SaveChanges();
         public bool OpenDatabase(string customDatabaseFullPath = null) => false;
         public void CloseDatabase() { }
         public void SetDatabaseFullPath(string tempDb)
@@ -129,7 +133,18 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
             {
                 ServiceLocatorInitializer.Registry.RegisterAssembly(type.Assembly);
             }
-            foreach (var type in new[] { typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestDatabaseService), typeof(UserVersionReader) })
+            // The corrections the v6 upgrade rewrites (100, 104 with the 053 it names: palette assemblies,
+            // so type by type).
+            var corrections = new[] { typeof(Solvanex.Correction.Vignetting.IVignettingCorrection).Assembly.GetType("Solvanex.Correction.Vignetting.VignettingCorrection", true),
+                                      typeof(Solvanex.Correction.Distortion.IDistortionCorrection).Assembly.GetType("Solvanex.Correction.Distortion.DistortionCorrection", true),
+                                      typeof(Solvanex.Correction.VolumeAnamorphosis.IVolumeAnamorphosisCorrection).Assembly.GetType("Solvanex.Correction.VolumeAnamorphosis.VolumeAnamorphosisCorrection", true) };
+            // The catalogue's data models (005): handlers and builders of sources and items.
+            var dataModels = typeof(DopProjectListHandler).Assembly;
+            var catalogue = new[] { "Handlers.DopFileSourceHandler", "Handlers.DopInputItemHandler", "Builders.DopFileSourceBuilder", "Builders.DopInputItemBuilder", "Metadata.ImageMemoryTable" }
+                .Select(n => dataModels.GetType("LandeZa.OpticsPro.DataModels." + n, true))
+                .Concat(new[] { typeof(TestSourceFactory), typeof(TestItemFactory), typeof(TestThumbnailService), typeof(TestVolumeService),
+                                typeof(TestItemSourceCheckingService), typeof(TestPresetManager), typeof(TestMetadataLoader), typeof(TestProfilesManager), typeof(TestProfilesDownloader), typeof(DopProductDescription) });
+            foreach (var type in new[] { typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestDatabaseService), typeof(UserVersionReader) }.Concat(corrections).Concat(catalogue))
             {
                 ServiceLocatorInitializer.Registry.RegisterType(type);
             }
@@ -281,6 +296,121 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
             Assert.Equal("module", File.ReadAllText(Path.Combine(cafs, "caf-1.caf")));
             startup.VerifyAdd(s => s.ApplicationStarted += It.IsAny<Action>());
         }
+
+        [Fact]
+        public void Version6CatalogueIsImportedIntoTheCatalogue()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "Import")).FullName;
+            // A JPEG by its first bytes. The data models reach it by a Windows path (backslashes):
+            // under Mono that needs MONO_IOMAP=all, as .ci/run sets.
+            var image = Path.Combine(folder, "photo.jpg");
+            File.WriteAllBytes(image, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 });
+            // The v6 catalogue: the tables and columns the importer reads. The image stands in
+            // "Trip" twice (the second time rated 2) and once in "Family".
+            var v6 = Path.Combine(folder, "Catalogue.opdb6");
+            Execute(v6, "CREATE TABLE Project (Id INTEGER PRIMARY KEY, Name TEXT, CreationDate DATETIME, LastModificationDate DATETIME);" +
+                        "CREATE TABLE OriginalImage (Id INTEGER PRIMARY KEY, URL TEXT, GUID TEXT);" +
+                        "CREATE TABLE ProjectItem (ID INTEGER PRIMARY KEY, ProjectId INTEGER, OriginalImageID INTEGER, AddedDate DATETIME, ItemYNMStatus INTEGER," +
+                        " Rank INTEGER, Rotation INTEGER, SidecarBlob TEXT, CafID TEXT);" +
+                        "INSERT INTO Project VALUES (1, 'Trip', '2012-01-01 10:00:00', '2012-02-01 10:00:00'), (2, 'Family', '2012-01-01 10:00:00', '2012-02-01 10:00:00');");
+            using (var connection = new SQLiteConnection(string.Format("data source=\"{0}\"", v6)))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand("INSERT INTO OriginalImage VALUES (1, @url, 'guid-1');" +
+                                                       "INSERT INTO ProjectItem VALUES (1, 1, 1, '2012-01-05 10:00:00', 0, 3, 0, @sidecar, NULL)," +
+                                                       " (2, 2, 1, '2012-01-05 10:00:00', 0, 3, 0, @sidecar, NULL), (3, 1, 1, '2012-01-06 10:00:00', 0, 2, 0, @sidecar, NULL);", connection))
+                {
+                    command.Parameters.AddWithValue("@url", Uri.EscapeDataString(image) + "%3FFileSystem");
+                    command.Parameters.AddWithValue("@sidecar", V6Settings);
+                    command.ExecuteNonQuery();
+                }
+            }
+            // A new catalogue (061's schema) that already has a project named "Trip".
+            var path = Path.Combine(folder, "OpticsProDB.opdb");
+            using (var reader = new StreamReader(typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql")))
+            {
+                Execute(path, reader.ReadToEnd());
+            }
+            Assert.True(DOPDB.Instance.OpenDatabase(path));
+            try
+            {
+                DopProjectListHandler.CreateProject("Trip", null);
+                var errors = new List<Exception>();
+                var progression = new Mock<IDbImporterProgression>();
+                progression.SetupGet(p => p.Errors).Returns(errors);
+                progression.Setup(p => p.AppendError(It.IsAny<Exception>())).Callback<Exception>(errors.Add);
+
+                var importer = Locator.GetModules<IDbImporter>().Single(i => i is V6.Database.DbImporter);
+                importer.Import(v6, progression.Object);
+
+                Assert.Empty(errors);
+                progression.Verify(p => p.SetMaximum(3));
+                // v6's "Trip" lands in "Trip (1)"; the same settings share one item across projects,
+                // the other rating makes a second one.
+                var trip = DopProjectListHandler.GetProjectByName("Trip (1)");
+                var family = DopProjectListHandler.GetProjectByName("Family");
+                Assert.Equal(new[] { 3, 2 }, trip.Items.Select(i => (int)i.Rating).OrderByDescending(r => r));
+                Assert.Same(family.Items.Single(), trip.Items.Single(i => i.Rating == Rating.Rating3));
+                // The item keeps the v6 settings, rewritten for an image without module (they are
+                // upgraded to the current version when read).
+                var settings = (CorrectionSettings)family.Items.Single().Settings;
+                Assert.Equal("Manual", settings["VignettingType"]);
+                Assert.Equal(30f, settings["VignettingIntensity"]);
+            }
+            finally
+            {
+                DOPDB.Instance.Terminate(false);
+            }
+        }
+
+        [Fact]
+        public void FileThatIsNotAVersion6CatalogueIsRefused()
+        {
+            var path = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "NotV6")).FullName, "Catalogue.opdb");
+            var errors = new List<Exception>();
+            var progression = new Mock<IDbImporterProgression>();
+            progression.Setup(p => p.AppendError(It.IsAny<Exception>())).Callback<Exception>(errors.Add);
+
+            Locator.GetModules<IDbImporter>().Single(i => i is V6.Database.DbImporter).Import(path, progression.Object);
+
+            Assert.Equal(V6.Properties.Resources.ImportCorruptedDatabase, errors.Single().Message);
+            progression.Verify(p => p.SetMaximum(It.IsAny<uint>()), Times.Never());
+        }
+
+        [Fact]
+        public void Version6SidecarReadsAsCurrentSettings()
+        {
+            var image = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "ImagesV6")).FullName, "photo.jpg");
+            File.WriteAllBytes(image, new byte[] { 1, 2, 3 });
+            File.WriteAllText(image + ".v6.landeza", V6Settings);
+            // A JPEG with no module installed.
+            var source = new Mock<IDopFileSource>();
+            source.SetupGet(s => s.FullPath).Returns(image);
+            source.SetupGet(s => s.Metadata).Returns(Mock.Of<IDOPMetadata>());
+
+            var sidecar = Locator.GetService<ISidecarService>().ReadFromFileSource(source.Object);
+
+            var settings = (CorrectionSettings)sidecar.FileSource.InputItems.Single().CorrectionSettings;
+            Assert.Equal(CurrentSettingsVersion, settings.Version);
+            Assert.Equal(true, settings["ExposureActive"]);
+            // Without a module: the v6 noise value for uncalibrated images is kept as a manual value,
+            // and automatic vignetting becomes its manual corner value.
+            Assert.Equal(false, settings["NoiseLuminanceAuto"]);
+            Assert.Equal("Manual", settings["VignettingType"]);
+            Assert.Equal(30f, settings["VignettingIntensity"]);
+        }
+
+        /// <summary>A v6 sidecar: exposure on, automatic noise and vignetting with the values kept for an image without module.</summary>
+        private const string V6Settings =
+            "<PresetDataObject><Property_Source>" +
+            "<Property Name=\"Exposure.Active\" Type=\"Boolean\">True</Property>" +
+            "<Property Name=\"Denoise.Active\" Type=\"Boolean\">True</Property>" +
+            "<Property Name=\"Denoise.LuminanceDenoiseIntensity.Auto\" Type=\"Boolean\">True</Property>" +
+            "<Property Name=\"Denoise.LuminanceDenoiseRGBNoCalib\" Type=\"Single\">40</Property>" +
+            "<Property Name=\"Vignetting.Active\" Type=\"Boolean\">True</Property>" +
+            "<Property Name=\"Vignetting.Type\" Type=\"UnsignedLong\">4294967295</Property>" +
+            "<Property Name=\"Vignetting.Corner\" Type=\"Single\">30</Property>" +
+            "</Property_Source></PresetDataObject>";
 
         private static object Execute(string path, string sql)
         {

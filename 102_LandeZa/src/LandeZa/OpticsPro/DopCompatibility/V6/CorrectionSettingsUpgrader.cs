@@ -8,7 +8,7 @@ using Solvanex.Correction.Crop;
 using Solvanex.Correction.Distortion;
 using Solvanex.Correction.Vignetting;
 
-using LandeZa.OpticsPro.DopCommon.Helpers;
+using LandeZa.OpticsPro.DopCommon;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 
@@ -103,18 +103,18 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6
 					// compare height and width to detect rotation
 					if (((IDopMetadataHolder)source).Metadata.Height > ((IDopMetadataHolder)source).Metadata.Width)
 					{
-						rot = ImageRotation._90Degres;
+						rot = ImageRotation.Clockwise90;
 					}
 				}
 
 				switch (rot)
 				{
 					case ImageRotation.None:
-					case ImageRotation._180Degres:
+					case ImageRotation.Clockwise180:
 						break;
 
-					case ImageRotation._90Degres:
-					case ImageRotation._270Degres:
+					case ImageRotation.Clockwise90:
+					case ImageRotation.Clockwise270:
 						expectedRectangle.Y = cropVal.Left;
 						expectedRectangle.X = Math.Max(0, 1 - cropVal.Top - cropVal.Height);
 						expectedRectangle.Width = cropVal.Height;
@@ -141,7 +141,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6
 
 				if (dic.ContainsKey("Converted_VignettingCorner"))
 				{
-					parameters.GetCorrectionParameter<IVignettingCorrection>(k => k.VignettingType).SetValue(VignettingType.Corner, true);
+					parameters.GetCorrectionParameter<IVignettingCorrection>(k => k.VignettingType).SetValue(VignettingType.Manual, true);
 					// The (float) cast unboxes, so a value boxed as double or int throws
 					// InvalidCastException.
 					parameters.GetCorrectionParameter<IVignettingCorrection>(k => k.VignettingIntensity).SetValue((float) dic["Converted_VignettingCorner"], true);

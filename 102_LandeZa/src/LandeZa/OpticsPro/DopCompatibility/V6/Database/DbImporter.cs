@@ -175,9 +175,9 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Database
                                         // with its settings.
                                         EFDOPInputItem dbitem = source.Items.ElementAt(0) as EFDOPInputItem;
                                         if (dbitem != null && !dbitem.ProjectItems.Any() && !dbitem.Settings.HasOverrides
-                                            && dbitem.Rotation == ConvertValue((4 - rotation % 4) % 4, ImageRotation.NoRotation)
-                                            && dbitem.Rating == ConvertValue(rank, Rating.None)
-                                            && dbitem.ShouldProcess == ConvertValue(ynmStatus, Interfaces.ShouldProcess.ShouldProcess))
+                                            && dbitem.Rotation == ConvertValue((4 - rotation % 4) % 4, ImageRotation.None)
+                                            && dbitem.Rating == ConvertValue(rank, Rating.Nothing)
+                                            && dbitem.ShouldProcess == ConvertValue(ynmStatus, Interfaces.ShouldProcess.Yes))
                                         {
                                             DOPDB.EDMContext.DeleteObject(dbitem);
                                             DOPDB.Instance.SaveChanges();
@@ -219,13 +219,13 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Database
                                     if (item == null) continue;
 
                                     // update rest of parameters except settings
-                                    item.Rating = ConvertValue(rank, Rating.None);
+                                    item.Rating = ConvertValue(rank, Rating.Nothing);
                                     // v6 rotation is taken mod 4 and reversed, so the direction is
                                     // the opposite. For example, 1 becomes 3, 3 becomes 1, and 0
                                     // or 4 become 0. A result that is not a defined enum value
                                     // falls back to NoRotation.
-                                    item.Rotation = ConvertValue((4 - rotation % 4) % 4, ImageRotation.NoRotation);
-                                    ((IDopInputItem)item).ShouldProcess = ConvertValue(ynmStatus, Interfaces.ShouldProcess.ShouldProcess);
+                                    item.Rotation = ConvertValue((4 - rotation % 4) % 4, ImageRotation.None);
+                                    ((IDopInputItem)item).ShouldProcess = ConvertValue(ynmStatus, Interfaces.ShouldProcess.Yes);
                                     ((EFDOPItem)item).CreationDate = DateTime.UtcNow;
                                     ((EFDOPItem)item).ModificationDate = addedDate;
 
@@ -307,9 +307,9 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Database
             foreach (var item in this.previousItems.Keys)
             {
                 if (AreSettingsEquals((Dictionary<string, object>)((CorrectionSettings)settingsToCompare).Base, this.previousItems[item])
-                    && item.Rotation == ConvertValue((4 - rotation % 4) % 4, ImageRotation.NoRotation)
-                    && item.Rating == ConvertValue(rating, Rating.None)
-                    && ((IDopInputItem)item).ShouldProcess == ConvertValue(ynmStatus, Interfaces.ShouldProcess.ShouldProcess))
+                    && item.Rotation == ConvertValue((4 - rotation % 4) % 4, ImageRotation.None)
+                    && item.Rating == ConvertValue(rating, Rating.Nothing)
+                    && ((IDopInputItem)item).ShouldProcess == ConvertValue(ynmStatus, Interfaces.ShouldProcess.Yes))
                 {
                     return item;
                 }
