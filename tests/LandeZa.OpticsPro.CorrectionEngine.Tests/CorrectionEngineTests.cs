@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.ComponentModel.Composition;
+using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using LandeZa.OpticsPro.CorrectionEngine.Settings.Validator;
 using LandeZa.OpticsPro.Interfaces;
+using Microsoft.Win32;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
@@ -56,19 +61,32 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
         }
     }
 
-    // The controller's shared Empty instance asks the locator for these two services.
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestActivationService : IActivationService
+    // The controller's shared Empty instance asks the locator for the activation service (085's,
+    // which the OpticsPro feature needs, over these paths) and the customize context service.
+    public class TestPaths : IApplicationPaths
     {
-        public string LicensesFolderPath => null;
-        public string LicenseExtension => null;
-        public bool IsInitialized => true;
-        public event Action Initialized { add { } remove { } }
-        public event Action Reloaded { add { } remove { } }
-        public void Reload() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "CorrectionEngineTests-" + Guid.NewGuid().ToString("N"));
+
+        public string CommonApplicationDataPathLandeZa => Root;
+        public string CommonApplicationDataPathDop => Root;
+        public string LocalApplicationDataPathLandeZa => Root;
+        public string LocalApplicationDataPathDop => Root;
+        public string RoamingApplicationDataPathLandeZa => Root;
+        public string RoamingApplicationDataPathDop => Root;
+        public string UpdatePath => Root;
+        public string ExecutablePath => Root;
+        public string CrashReportPath => Root;
+        public string LogPath => Root;
+        public string CafListPath => Root;
+        public string PreferencesPath => Root;
+        public string SamplesPath => Root;
+        public string PresetsPath => Root;
+        public string ExternalEditorsPath => Root;
+        public RegistryKey GetRegistryUserPathLandeZa() => throw new NotSupportedException();
+        public RegistryKey GetRegistryUserPathDopCurrentVersion() => throw new NotSupportedException();
+        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() => throw new NotSupportedException();
+        public RegistryKey GetRegistryMachinePathDop() => throw new NotSupportedException();
+        public RegistryKey GetRegistryMachinePathDopCurrentVersion() => throw new NotSupportedException();
     }
 
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -111,9 +129,15 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
             // As the program starts: the settings service (082) and this part's exports, found by MEF.
             ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
             ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(CorrectionSettings).Assembly);
-            foreach (var type in new[] { typeof(TestCorrection), typeof(PreviewMarkValidator), typeof(Upgrader100To110), typeof(TestActivationService), typeof(TestCustomizeContextService) })
+            foreach (var type in new[] { typeof(TestCorrection), typeof(PreviewMarkValidator), typeof(Upgrader100To110), typeof(TestPaths), typeof(LandeZa.OpticsPro.Activation.ActivationService), typeof(TestCustomizeContextService) })
             {
                 ServiceLocatorInitializer.Registry.RegisterType(type);
+            }
+            // The OpticsPro licence feature (085) that WMValidator imports, over the refusing
+            // licence stand-in; its classes are internal, so they are named.
+            foreach (var name in new[] { "OpticsProFeature", "OpticsProVPBundleFeature", "OpticsProAllFeature" })
+            {
+                ServiceLocatorInitializer.Registry.RegisterType(typeof(IOpticsProFeature).Assembly.GetType("LandeZa.OpticsPro.Activation.Feature." + name, true));
             }
             ServiceLocatorInitializer.Initialize();
             return Services.Helper.ServiceLocator();
@@ -211,6 +235,29 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
             Assert.False(upgraded.ContainsKey("OldAmount"));
 
             Assert.Null(CorrectionSettings.Deserialize("Settings = {", ImageType.Raw));
+        }
+
+        [Fact]
+        public void UnlicensedCopyGetsTheTrialWatermarkWhenProcessing()
+        {
+            // The licence stand-in refuses: the feature is expired with a valid clock.
+            var feature = Locator.GetModule<IOpticsProFeature>();
+            Assert.True(feature.IsExpired);
+            Assert.True(feature.IsClockValid);
+            Assert.Single(Locator.GetModules<ICorrectionSettingsValidator>().OfType<WMValidator>());
+
+            var settings = new CorrectionSettings();
+            var validated = new ValidatedSettings(null, settings, Service, ValidatorCompatibility.WhenBatchProcessingItem);
+            Assert.Equal(true, validated["WatermarkActive"]);
+            Assert.Equal(true, validated["WatermarkTrial"]);
+            foreach (var key in new[] { "WatermarkPNGTopLeft", "WatermarkPNGBottomRight" })
+            {
+                var png = (byte[])validated[key];
+                Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4).ToArray());
+            }
+
+            // The watermark goes into the validated copy only.
+            Assert.False(settings.ContainsKey("WatermarkActive"));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using PostSharp.Aspects;
 using PostSharp.Aspects.Dependencies;
 using PostSharp.Reflection;
@@ -14,7 +15,7 @@ namespace Solvanex.Analytics.Attributes
     [AspectTypeDependency(AspectDependencyAction.Order, AspectDependencyPosition.After, typeof(AnalyticsObjectAttribute), Target = AspectDependencyTarget.Type)]
     public class AnalyticsDynamicPayloadValueAttribute : LocationLevelAspect, IInstanceScopedAspect
     {
-        private readonly string key;
+        private string key;
 
         private readonly string path;
         private readonly Type converter;
@@ -36,6 +37,14 @@ namespace Solvanex.Analytics.Attributes
         }
 
         /// <summary>
+        /// The field's or property's own value, keyed by the name of that field or property
+        /// (known once RuntimeInitialize receives its location).
+        /// </summary>
+        public AnalyticsDynamicPayloadValueAttribute()
+        {
+        }
+
+        /// <summary>
         /// The field's or property's own value, keyed by the name of the AnalyticsPayloadType
         /// member numbered payloadType.
         /// </summary>
@@ -51,6 +60,28 @@ namespace Solvanex.Analytics.Attributes
             // Kept so each per-instance getter can read this field or property from its own
             // object.
             internalLocationInfo = locationInfo;
+            if (key == null && locationInfo != null)
+            {
+                key = LocationName(locationInfo);
+            }
+        }
+
+        /// <summary>
+        /// The name of the field or property a location stands for. PostSharp's LocationInfo gives
+        /// it as Name; the stand-in's has no such member, so the member it wraps is read here.
+        /// </summary>
+        private static string LocationName(LocationInfo locationInfo)
+        {
+            foreach (var field in typeof(LocationInfo).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                var member = field.GetValue(locationInfo) as MemberInfo;
+                if (member != null)
+                {
+                    return member.Name;
+                }
+            }
+
+            return null;
         }
 
         public object CreateInstance(AdviceArgs adviceArgs)

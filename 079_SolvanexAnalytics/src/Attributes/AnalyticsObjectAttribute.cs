@@ -41,6 +41,11 @@ namespace Solvanex.Analytics.Attributes
 
         public string Prefix { get; set; }
 
+        /// <summary>
+        /// The call that gives the object's ID in the analytics, e.g. "GetApplicationActionID()".
+        /// </summary>
+        public string CreateIDGetter { get; set; }
+
         public override object CreateInstance(AdviceArgs adviceArgs)
         {
             // A fresh aspect per target instance keeps payload dictionaries from being shared

@@ -63,10 +63,10 @@ namespace LandeZa.OpticsPro.Activation.Analytics
         {
           switch (segmentedFeature.Edition)
           {
-            case Edition.Essential:
+            case Interfaces.Edition.Essential:
               result |= AnalyticsFeatureEdition.Essential;
               break;
-            case Edition.Elite:
+            case Interfaces.Edition.Elite:
               result |= AnalyticsFeatureEdition.Elite;
               break;
           }
