@@ -91,7 +91,7 @@ namespace LandeZa.OpticsPro.Builtins
           {
             // An image that cannot be processed, or a preview error, disables the panel whatever
             // the preset is.
-            if (!dopMHolder.Metadata.CanProcess || newContext.HasPreviewError)
+            if ((dopMHolder.Metadata.CannotProcessReason ?? CannotProcessReason.Undefined) != CannotProcessReason.Undefined || newContext.HasPreviewError)
             {
               m_panelContainer.IsEnabled = false;
               return;

@@ -50,26 +50,26 @@ namespace LandeZa.OpticsPro.Controls
 
                   foreach (IDopItem lItem in lCurrentList.Items)
                   {
-                      sObjectByStar[(int)lItem.Rank]++;
+                      sObjectByStar[(int)lItem.Rating]++;
 
                       // Each item lands in exactly one of the rejected, computed, error or waiting
                       // counters; waiting counts only items not marked Ignore.
-                      if (lItem.ProcessingStatus == BatchStatus.NotToCompute)
+                      if (lItem.ProcessingStatus == BatchStatus.CannotProcess)
                       {
                           lRejectedNumber++;
 
                       }
-                      else if (lItem.ProcessingStatus == BatchStatus.OK)
+                      else if (lItem.ProcessingStatus == BatchStatus.ProcessDone)
                       {
                           lComputedNumber++;
                       }
-                      else if (lItem.ProcessingStatus == BatchStatus.Error)
+                      else if (lItem.ProcessingStatus == BatchStatus.ProcessError)
                       {
                           lErrorNumber++;
                       }
                       else
                       {
-                          if (((IDopInputItem)lItem).ShouldProcess != ShouldProcess.Ignore) // Waiting
+                          if (((IDopInputItem)lItem).ShouldProcess != ShouldProcess.No) // Waiting
                           {
                               leftToProcess++;
                           }
@@ -82,7 +82,7 @@ namespace LandeZa.OpticsPro.Controls
 
                       // Counted apart from the status chain above, so an Ignore item can also be
                       // counted as rejected, computed or in error.
-                      if (((IDopInputItem)lItem).ShouldProcess == ShouldProcess.Ignore) //non computable .dat files
+                      if (((IDopInputItem)lItem).ShouldProcess == ShouldProcess.No) //non computable .dat files
                       {
                           computableNumber++;
                       }

@@ -4,6 +4,8 @@ using System.Windows;
 
 namespace LandeZa.OpticsPro.Controls
 {
+    public delegate void RearrangeRoutedEventHandler(object sender, RearrangeRoutedEventArgs e);
+
     /// <summary>
     /// Routed event args for a rearrange, carrying the display areas to recalculate and the size
     /// they were rearranged to.

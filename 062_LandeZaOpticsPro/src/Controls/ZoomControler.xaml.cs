@@ -132,13 +132,13 @@ namespace LandeZa.OpticsPro.Controls
 
                                 // The preview tab is used when checked, otherwise the customize
                                 // tab; if neither is checked nothing changes.
-                                TabContent appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.TabPreview);
-                                if ((appCont == null) || (appCont.IsChecked != true))
-                                    appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.TabCustomize);
-                                if ((appCont != null) && (appCont.IsChecked == true))
+                                TabContent appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.Import);
+                                if ((appCont == null) || (appCont.IsVisible != true))
+                                    appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.Customize);
+                                if ((appCont != null) && (appCont.IsVisible == true))
                                 {
-                                    GpuFrameBase gpuFrame = appCont.m_ctrlPanel as GpuFrameBase;
-                                    if (gpuFrame != null && gpuFrame.Zoomer != null)
+                                    GpuFrameBase gpuFrame = appCont.GetControl() as GpuFrameBase;
+                                    if (gpuFrame != null && gpuFrame.ZoomManager != null)
                                     {
                                         gpuFrame.ZoomManager.ScaleFactor = (float)item.ZoomValue;
                                         SetZoomTextBinding();
@@ -217,13 +217,13 @@ namespace LandeZa.OpticsPro.Controls
 
                     if (val > 0)
                     {
-                        TabContent appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.TabPreview);
-                        if ((appCont == null) || (appCont.IsChecked != true))
-                            appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.TabCustomize);
-                        if ((appCont != null) && (appCont.IsChecked == true))
+                        TabContent appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.Import);
+                        if ((appCont == null) || (appCont.IsVisible != true))
+                            appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.Customize);
+                        if ((appCont != null) && (appCont.IsVisible == true))
                         {
-                            GpuFrameBase gpuFrame = appCont.m_ctrlPanel as GpuFrameBase;
-                            if (gpuFrame != null && gpuFrame.Zoomer != null)
+                            GpuFrameBase gpuFrame = appCont.GetControl() as GpuFrameBase;
+                            if (gpuFrame != null && gpuFrame.ZoomManager != null)
                                 gpuFrame.ZoomManager.ScaleFactor = (float)(val / 100);
                         }
                     }
@@ -248,16 +248,16 @@ namespace LandeZa.OpticsPro.Controls
         {
             m_Combo.IsEditable = false;
             m_Combo.IsEditable = true;
-            TabContent appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.TabPreview);
-            if ((appCont == null) || (appCont.IsChecked != true))
-                appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.TabCustomize);
-            if ((appCont != null) && (appCont.IsChecked == true))
+            TabContent appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.Import);
+            if ((appCont == null) || (appCont.IsVisible != true))
+                appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.Customize);
+            if ((appCont != null) && (appCont.IsVisible == true))
             {
-                GpuFrameBase gpuFrame = appCont.m_ctrlPanel as GpuFrameBase;
-                if (gpuFrame != null && gpuFrame.Zoomer != null)
+                GpuFrameBase gpuFrame = appCont.GetControl() as GpuFrameBase;
+                if (gpuFrame != null && gpuFrame.ZoomManager != null)
                 {
                     Binding bindingZoom = new Binding();
-                    bindingZoom.Source = gpuFrame.Zoomer;
+                    bindingZoom.Source = gpuFrame.ZoomManager;
                     bindingZoom.Path = new PropertyPath("ZoomValue");
                     bindingZoom.Mode = BindingMode.OneWay;
                     bindingZoom.Converter = new ZoomDoubleToStringPercentConverter();// return a string to display zoom  

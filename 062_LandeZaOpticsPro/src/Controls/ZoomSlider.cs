@@ -79,7 +79,7 @@ namespace LandeZa.OpticsPro.Controls
             // The previous flag is restored, not cleared, so nested calls keep suppression.
             bool lockEventFlagPrevState = this.lockEventFlag;
             lockEventFlag = true;
-            ZoomValue = new LANDEZATrackValue() { Status = TrackValueStatus.Running, Tracking = tracking, Value = value };
+            ZoomValue = new LANDEZATrackValue() { Status = TrackValueStatus.Valid, Tracking = tracking, Value = value };
             lockEventFlag = lockEventFlagPrevState;
         }
 

@@ -20,10 +20,10 @@ namespace LandeZa.OpticsPro.Converters
                 ImageRotation rotation = (ImageRotation)value;
                 switch (rotation)
                 {
-                    case ImageRotation.Degrees90: result = 90; break;
-                    case ImageRotation.Degrees180: result = 180; break;
-                    case ImageRotation.Degrees270: result = 270; break;
-                    case ImageRotation.Degrees0:
+                    case ImageRotation.Clockwise90: result = 90; break;
+                    case ImageRotation.Clockwise180: result = 180; break;
+                    case ImageRotation.Clockwise270: result = 270; break;
+                    case ImageRotation.Clockwise0:
                     default: result = 0; break;
                 }
             }
@@ -36,7 +36,7 @@ namespace LandeZa.OpticsPro.Converters
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            ImageRotation result = ImageRotation.Degrees0;
+            ImageRotation result = ImageRotation.Clockwise0;
             if (value is double)
             {
                 // Rounds to the nearest whole number first, so 89.6 becomes 90 and maps to
@@ -44,11 +44,11 @@ namespace LandeZa.OpticsPro.Converters
                 int intValue = System.Convert.ToInt16((double)value);
                 switch (intValue)
                 {
-                    case 90: result = ImageRotation.Degrees90; break;
-                    case 180: result = ImageRotation.Degrees180; break;
-                    case 270: result = ImageRotation.Degrees270; break;
+                    case 90: result = ImageRotation.Clockwise90; break;
+                    case 180: result = ImageRotation.Clockwise180; break;
+                    case 270: result = ImageRotation.Clockwise270; break;
                     case 0:
-                    default: result = ImageRotation.Degrees0; break;
+                    default: result = ImageRotation.Clockwise0; break;
                 }
             }
             return result;

@@ -186,7 +186,7 @@ namespace LandeZa.OpticsPro.Modules
                 case ApplicationNavigationTab.Import:
                     this.CurrentFrame = (mainWindow.ImportTab == null ? null : mainWindow.ImportTab.ImportTabFrame);
                     break;
-                case ApplicationNavigationTab.FineTune:
+                case ApplicationNavigationTab.Customize:
                     this.CurrentFrame = mainWindow.FineTuneCtrl;
                     break;
                 default:

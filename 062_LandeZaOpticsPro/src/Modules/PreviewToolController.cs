@@ -288,7 +288,7 @@ namespace LandeZa.OpticsPro.Modules
                 newContext.Controller != null &&
                 this.customizeContextService.Context != null &&
                 !this.customizeContextService.Context.HasPreviewError &&
-                !newContext.Controller.SourceItemState.HasFlag(SourceItemState.UnableToCorrect))
+                newContext.Controller.SourceItemState.HasFlag(SourceItemState.IsSupportedSourceItem))
             {
                 ChangeAllPreviewToolsAvailability(true);
             }
@@ -327,7 +327,7 @@ namespace LandeZa.OpticsPro.Modules
         {
             // Requires the current frame to implement IPreviewToolTarget; the cast throws
             // InvalidCastException otherwise.
-            return ((IPreviewToolTarget)this.currentFrameController.CurrentFrame).CurrentPreviewTool;
+            return ((PelveNex.UI.Interfaces.IPreviewToolTarget)this.currentFrameController.CurrentFrame).CurrentPreviewTool;
         }
         #endregion
 

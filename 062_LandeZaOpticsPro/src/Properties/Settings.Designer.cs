@@ -719,6 +719,15 @@ namespace LandeZa.OpticsPro.Properties {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool NoiseReductionLowScalePreviewEnabled {
+            get {
+                return ((bool)(this["NoiseReductionLowScalePreviewEnabled"]));
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
         public bool UseScreennailInQuickPreview {
             get {
                 return ((bool)(this["UseScreennailInQuickPreview"]));

@@ -17,11 +17,12 @@ namespace LandeZa.OpticsPro.Thumbnail
     using PelveNex.Logger.Extension;
     using IPreview = Solvanex.Preview.Interfaces.IPreview;
     using ITarget = Solvanex.Preview.Interfaces.ITarget;
+    using TargetProcessedHandler = Solvanex.Preview.Interfaces.TargetProcessedHandler;
 
     /// <summary>
     /// Thumbnail correction provider for parametrized image thumbnail.
     /// </summary>
-    internal class CorrectedPreviewProvider : ICorrectedPreviewProvider
+    internal class CorrectedPreviewProvider : ICorrectedPreviewProvider, IDisposable
     {
         /// <summary>
         /// Serialises processing and disposal, because the shared target and settings object are
@@ -88,7 +89,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             {
                 this.target.Dispose();
                 this.preview.Dispose();
-                this.previewSource.Dispose();
+                (this.previewSource as IDisposable)?.Dispose();
             }
         }
 

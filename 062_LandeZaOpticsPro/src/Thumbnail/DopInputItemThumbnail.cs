@@ -15,7 +15,7 @@ using PelveNex.CorrectionEngine.Interfaces.Image;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Logger;
 using PelveNex.Logger.Extension;
-using LandeZa.OpticsPro.DopCommon.Helpers;
+using LandeZa.OpticsPro.DopCommon;
 using PelveNex.CorrectionEngine;
 using System.Windows.Media;
 using LandeZa.OpticsPro.PresetManager;
@@ -326,7 +326,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                     // will ever end that state.
                     if (!dopInputItem.CannotProcessReason.HasValue)
                     {
-                        Status = ThumbnailStatus.Processing;
+                        Status = ThumbnailStatus.Loading;
                     }
                 }                
             }
@@ -335,9 +335,9 @@ namespace LandeZa.OpticsPro.Thumbnail
         // Avoid cross thread issue when reset states in constructor
         private void SetInitialStates()
         {
-            status = ThumbnailStatus.Nothing;
-            Rotation = ImageRotation.NoRotation;
-            Priority = ProcessingServicePriority.Minimum;
+            status = ThumbnailStatus.NotLoaded;
+            Rotation = ImageRotation.None;
+            Priority = ProcessingServicePriority.Lowest;
         }
 
         private void OnNewImageAvailable(ICustomizeContextSource contextSource, IImage image,
@@ -404,7 +404,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             //if the setings changed while the thumb was processing
             if (isProcessing && SettingsHash != hash)
             {
-                Status = ThumbnailStatus.Processing;
+                Status = ThumbnailStatus.Loading;
             }
             
             if (!isProcessing && UpdateBitmapStatus(ThumbnailBitmap, true))
@@ -426,11 +426,11 @@ namespace LandeZa.OpticsPro.Thumbnail
         {
             // A thumbnail that never loaded is left alone; others are redrawn so the new display
             // profile is applied.
-            if (Status != ThumbnailStatus.Nothing)
+            if (Status != ThumbnailStatus.NotLoaded)
             {
                 if (ThumbnailBitmap == null)
                 {
-                    Status = ThumbnailStatus.Nothing;
+                    Status = ThumbnailStatus.NotLoaded;
                 }
                 RaiseBitmapChanged();
             }
@@ -462,7 +462,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             var fileSource = newSource as IDopFileSource;
             // A source change while processing is ignored, so an in-flight render's events stay
             // attached to the source it is reading.
-            if (fileSource != null && Status != ThumbnailStatus.Processing)
+            if (fileSource != null && Status != ThumbnailStatus.Loading)
             {
                 // Handlers are moved from the old source to the new one before availability is
                 // checked, so no event of the old source can reach this thumbnail.
@@ -494,15 +494,15 @@ namespace LandeZa.OpticsPro.Thumbnail
         {
             if (!isAvailable)
             {
-                Status = ThumbnailStatus.Unavailable;
+                Status = ThumbnailStatus.Missing;
             }
             else
             {
                 // Only leaves Unavailable, so a Processing or Ready state is not overwritten when
                 // a file comes back.
-                if (Status == ThumbnailStatus.Unavailable && source.IsAvailable)
+                if (Status == ThumbnailStatus.Missing && source.IsAvailable)
                 {
-                    Status = ThumbnailStatus.Ready;
+                    Status = ThumbnailStatus.Loaded;
                 }
             }
         }
@@ -651,7 +651,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             {
                 // The field is reset without raising an event; the caller decides on the final
                 // status after the reload.
-                status = ThumbnailStatus.Nothing;
+                status = ThumbnailStatus.NotLoaded;
                 // Loading can fail and leave Bitmap null; the ICC step only runs when a corrected
                 // bitmap was really loaded and not yet converted.
                 cachedThumbnail.LoadBitmap();
@@ -675,21 +675,21 @@ namespace LandeZa.OpticsPro.Thumbnail
             {
                 // Only reports a change; raising the event is left to the caller, because the
                 // status field is written directly here.
-                changed = status != ThumbnailStatus.Unavailable;
-                status = ThumbnailStatus.Unavailable;
+                changed = status != ThumbnailStatus.Missing;
+                status = ThumbnailStatus.Missing;
             }
             else if (bitmap == null)
             {
-                changed = status != ThumbnailStatus.None;
-                status = ThumbnailStatus.None;
+                changed = status != ThumbnailStatus.NotLoaded;
+                status = ThumbnailStatus.NotLoaded;
             }
             else if (isLoadingCompleted)
             {
                 // The current settings hash is recorded when a bitmap becomes Ready, so later
                 // processing notifications compare against it.
                 SettingsHash = dopInputItem.Settings.ComputeHash();
-                changed = status != ThumbnailStatus.Ready;
-                status = ThumbnailStatus.Ready;
+                changed = status != ThumbnailStatus.Loaded;
+                status = ThumbnailStatus.Loaded;
             }
 
             return changed;
@@ -703,7 +703,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                 // LoadSmallImage try to decapsulate the thumbnail but when
                 // the image is a TIFF, ORF or RW, LoadSmallImage loads a second image so 
                 // the returned image can be large if the raw image is large
-                using (IImage image = ImageIO.Instance.LoadSmallImage(path, FileFormat.Unknown, LoadImageOptions.AllFalse))
+                using (IImage image = ImageIO.Instance.LoadSmallImage(path, FileFormat.FileFormatUnknown, LoadImageOptions.AllFalse))
                 {
                     BitmapSource bitmapSource;
                     // Images larger than the bounding box in either dimension are resized to fit
@@ -839,7 +839,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                     {
                         if (!dopInputItem.CannotProcessReason.HasValue)
                         {
-                            Status = ThumbnailStatus.Processing;
+                            Status = ThumbnailStatus.Loading;
                         }
                     }
 
@@ -856,7 +856,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                     Rotation = cachedThumbnail.Rotation;
                     // While processing, loading is not treated as complete, so the stale bitmap
                     // does not switch the status to Ready.
-                    if (UpdateBitmapStatus(cachedThumbnail.Bitmap, (Status != ThumbnailStatus.Processing)))
+                    if (UpdateBitmapStatus(cachedThumbnail.Bitmap, (Status != ThumbnailStatus.Loading)))
                     {
                         RaiseStatusChanged();
                     }
@@ -870,7 +870,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             {
                 if (!dopInputItem.CannotProcessReason.HasValue)
                 {
-                    Status = ThumbnailStatus.Processing;
+                    Status = ThumbnailStatus.Loading;
                 }
             }
             // Reached when the cache has no valid bitmap; the embedded preview is shown at once
@@ -910,19 +910,19 @@ namespace LandeZa.OpticsPro.Thumbnail
             }
 
             bool loadingCompleted;
-            var previewSource = previewSourceFactory.Create(source.FullPath, source.CafId, SourceMode.ReadOnly);
+            var previewSource = previewSourceFactory.Create(source.FullPath, source.CafId, SourceMode.Original);
             // Settings are cloned before validation so the background render cannot see edits made
             // to the item's live settings while it runs.
             using (
                 var validatedSettings = new ValidatedSettings(dopInputItem,
                                                                dopInputItem.Settings.Clone(),
                                                                correctionSettingsService,
-                                                               ValidatorCompatibility.ThumbnailCompatible))
+                                                               ValidatorCompatibility.WhenPreviewProcessingItem))
             {
                 ITargetRequest targetRequest = new ThumbnailTargetRequest(thumbnailBoundingSize, thumbnailMinimumScale);
                 BitmapSource bitmap;
                 using (var provider = new CorrectedPreviewProvider(previewService, previewSource,
-                                                                    TargetMode.Nothing,
+                                                                    TargetMode.Undefined,
                                                                     BackgroundProcessingPriority,
                                                                     thumbnailProvider.CorrectionFilter, targetRequest))
                 {

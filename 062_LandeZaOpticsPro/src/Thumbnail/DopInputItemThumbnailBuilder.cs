@@ -85,7 +85,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                 ComputeThumbnailSize,
                 null,
                 thumbnailProcessingPriority,
-                QualityMode.CorrectionOnly);
+                QualityMode.LowQuality);
 
             // Enabled immediately, so thumbnails created by this builder can receive images
             // without a later activation step.

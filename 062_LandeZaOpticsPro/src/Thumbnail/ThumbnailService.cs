@@ -82,7 +82,7 @@ namespace LandeZa.OpticsPro.Thumbnail
         {
             if (thumbnail != null)
             {
-                queue.AddWorkItem(thumbnail, thumbnail.Priority);
+                queue.AddWorkItem(thumbnail, (int)thumbnail.Priority);
             }
         }
 
@@ -93,7 +93,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                 // Any pending corrected request for this thumbnail is cancelled first, so repeated
                 // requests leave only the newest one queued.
                 lowPriorityQueue.Cancel(thumbnail);
-                lowPriorityQueue.AddWorkItem(thumbnail, thumbnail.Priority);
+                lowPriorityQueue.AddWorkItem(thumbnail, (int)thumbnail.Priority);
             }
         }
 

@@ -50,7 +50,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             this.RegisterEvents();
 
             // Viewer priority by default; callers can change it through the setter.
-            Priority = ProcessingServicePriority.Viewer;
+            Priority = ProcessingServicePriority.Highest;
         }
 
         public void Dispose()

@@ -91,7 +91,8 @@ namespace LandeZa.OpticsPro.Thumbnail
                             (ICorrectionFilter)viewerContext.IntermediatePreviewFilter.Clone(),
                             ComputeThumbnailSize,
                             null,
-                            processingPriority);
+                            processingPriority,
+                            QualityMode.Default);
                         contextThumbnailProvider.IsEnabled = true;
 
                         try

@@ -33,7 +33,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             metadata = ((IDopFileSource)source).Metadata;
             short? nullable = metadata.Rotation;
             // A missing EXIF rotation is read as 1 before conversion.
-            Rotation = LandeZa.OpticsPro.DopCommon.Helpers.ExifHelper.GetRotationFromExif(((short?)nullable ?? 1));
+            Rotation = LandeZa.OpticsPro.DopCommon.ExifHelper.GetRotationFromExif(((short?)nullable ?? 1));
         }
 
         #region IThumbnail Members
@@ -85,7 +85,7 @@ namespace LandeZa.OpticsPro.Thumbnail
 
         public void NotifyCorrectedThumbnailRequested(CancellationToken cancellationToken)
         {
-            Status = ThumbnailStatus.INPROGRESS;
+            Status = ThumbnailStatus.Loading;
 
             BitmapSource source = visualPreset.ProcessBitmap(PixelFormats.Rgb24);
 
@@ -97,12 +97,12 @@ namespace LandeZa.OpticsPro.Thumbnail
                 // ThumbnailBitmap is set before Status turns READY, so listeners on
                 // BitmapStatusChanged find the new bitmap already in place.
                 ThumbnailBitmap = source;
-                Status = ThumbnailStatus.READY;
+                Status = ThumbnailStatus.Loaded;
             }
             else
             {
                 ThumbnailBitmap = null;
-                Status = ThumbnailStatus.NONE;
+                Status = ThumbnailStatus.NotLoaded;
             }
         }
 

@@ -15,7 +15,7 @@ namespace LandeZa.OpticsPro.UI {
         /// <summary>
         /// Order of this array defines the cycling order of previous and next.
         /// </summary>
-        private static readonly ApplicationNavigationTab[] Tabs = { ApplicationNavigationTab.Default, ApplicationNavigationTab.Camera };
+        private static readonly ApplicationNavigationTab[] Tabs = { ApplicationNavigationTab.Import, ApplicationNavigationTab.Customize };
 
         private ApplicationNavigationTab currentTab;
 

@@ -26,6 +26,20 @@ namespace LandeZa.OpticsPro.UI
         /// </summary>
         private readonly IImportPluginsManager importPluginManager = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<IImportPluginsManager>();
         private readonly DisableAcceleratorKeyConverter acceleratorKeyConverter = new DisableAcceleratorKeyConverter();
+
+        /// <summary>
+        /// Templates and styles of the FilmPack menu entries (FilmPackMenuItemDataTemplateSelector,
+        /// FilmPackMenuItemStyleSelector), looked up in the application resources under the member's
+        /// name; where none is defined the selectors return null and WPF's default applies.
+        /// </summary>
+        public static System.Windows.DataTemplate UpgradeDataTemplate => System.Windows.Application.Current?.TryFindResource(nameof(UpgradeDataTemplate)) as System.Windows.DataTemplate;
+        public static System.Windows.DataTemplate SwitchDemoDataTemplate => System.Windows.Application.Current?.TryFindResource(nameof(SwitchDemoDataTemplate)) as System.Windows.DataTemplate;
+        public static System.Windows.DataTemplate LaunchDemoDataTemplate => System.Windows.Application.Current?.TryFindResource(nameof(LaunchDemoDataTemplate)) as System.Windows.DataTemplate;
+        public static System.Windows.DataTemplate ActivateDataTemplate => System.Windows.Application.Current?.TryFindResource(nameof(ActivateDataTemplate)) as System.Windows.DataTemplate;
+        public static System.Windows.Style UpgradeStyle => System.Windows.Application.Current?.TryFindResource(nameof(UpgradeStyle)) as System.Windows.Style;
+        public static System.Windows.Style SwitchDemoStyle => System.Windows.Application.Current?.TryFindResource(nameof(SwitchDemoStyle)) as System.Windows.Style;
+        public static System.Windows.Style LaunchDemoStyle => System.Windows.Application.Current?.TryFindResource(nameof(LaunchDemoStyle)) as System.Windows.Style;
+        public static System.Windows.Style ActivateStyle => System.Windows.Application.Current?.TryFindResource(nameof(ActivateStyle)) as System.Windows.Style;
         /// <summary>
         /// All these commands are static and resolved by name when the type is first used. The
         /// service locator must already hold each named module at that point, or the field ends up
@@ -184,7 +198,7 @@ namespace LandeZa.OpticsPro.UI
                 {
                     Header = exportCommand.Name,
                     Command = exportCommand.Command,
-                    CommandParameter = ExportMethod.TIFF,
+                    CommandParameter = ExportMethod.MainMenu,
                     InputGestureText = exportCommand.GestureText
                 };
 

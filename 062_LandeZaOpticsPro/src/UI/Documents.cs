@@ -25,13 +25,13 @@ namespace LandeZa.OpticsPro.UI
                 FilmPackMenuEntryType entryType = ((FilmPackFeatureViewModel)item).MenuEntryType;
                 switch (entryType)
                 {
-                    case FilmPackMenuEntryType.Upgrade:
+                    case FilmPackMenuEntryType.Upgradable:
                         return DOPMainMenu.UpgradeDataTemplate;
-                    case FilmPackMenuEntryType.SwitchDemo:
+                    case FilmPackMenuEntryType.DemoUpgradable:
                         return DOPMainMenu.SwitchDemoDataTemplate;
-                    case FilmPackMenuEntryType.LaunchDemo:
+                    case FilmPackMenuEntryType.Testable:
                         return DOPMainMenu.LaunchDemoDataTemplate;
-                    case FilmPackMenuEntryType.Activate:
+                    case FilmPackMenuEntryType.Activable:
                         return DOPMainMenu.ActivateDataTemplate;
 
                 }
@@ -53,13 +53,13 @@ namespace LandeZa.OpticsPro.UI
                 FilmPackMenuEntryType entryType = ((FilmPackFeatureViewModel)item).MenuEntryType;
                 switch (entryType)
                 {
-                    case FilmPackMenuEntryType.Upgrade:
+                    case FilmPackMenuEntryType.Upgradable:
                         return DOPMainMenu.UpgradeStyle;
-                    case FilmPackMenuEntryType.SwitchDemo:
+                    case FilmPackMenuEntryType.DemoUpgradable:
                         return DOPMainMenu.SwitchDemoStyle;
-                    case FilmPackMenuEntryType.LaunchDemo:
+                    case FilmPackMenuEntryType.Testable:
                         return DOPMainMenu.LaunchDemoStyle;
-                    case FilmPackMenuEntryType.Activate:
+                    case FilmPackMenuEntryType.Activable:
                         return DOPMainMenu.ActivateStyle;
                     default:
                         break;

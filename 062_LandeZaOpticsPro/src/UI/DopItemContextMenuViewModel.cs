@@ -58,7 +58,7 @@ namespace LandeZa.OpticsPro.UI
             // None and values outside the enum are rejected here because ResetSettingsOrigin
             // throws for any origin other than Filmstrip or Viewer.
             if (!Enum.IsDefined(typeof(DopItemContextMenuOrigin), origin) ||
-                origin == DopItemContextMenuOrigin.None)
+                origin == DopItemContextMenuOrigin.Undefined)
             {
                 throw new ArgumentException("Invalid origin parameter");
             }
@@ -270,7 +270,7 @@ namespace LandeZa.OpticsPro.UI
                 RaisePropertyChangedAsync(() => Rating);
             }
             else if (e.PropertyName == PropertyChangedExtension.GetPropertyNameFromExpression<IDopItem>(x => x.ProcessingStatus)
-                && ((IDopItem)sender).ProcessingStatus == BatchStatus.Done)
+                && ((IDopItem)sender).ProcessingStatus == BatchStatus.ProcessDone)
             {
                 UpdateOutputExternalEditorItems();
             }

@@ -5,10 +5,14 @@ using LandeZa.OpticsPro.Helpers;
 using LandeZa.OpticsPro.Interop;
 using LandeZa.OpticsPro.Properties;
 using PelveNex.CorrectionEngine.Settings;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
+using PelveNex.CorrectionEngine.Color;
+using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Logger;
 using PelveNex.UI;
+using Solvanex.UI.DialogBox;
 
 namespace LandeZa.OpticsPro.UI
 {
@@ -35,31 +39,31 @@ namespace LandeZa.OpticsPro.UI
 
         }
 
-        public void ApplyDisplayIcc(CorrectionsParameters correctionsParameters)
+        public void ApplyDisplayIcc(ICorrectionsParameters correctionsParameters)
         {
             var iccProfile = correctionsParameters.GetCorrectionParameter<Solvanex.Correction.ICC.IICCCorrection>(c => c.OutputICCProfile);
 
             // sRGB is set first so it stays in effect when the preference matches no case or the
             // monitor profile cannot be read.
             iccProfile.SetValue("sRGB", true);
-            switch ((ImageICCProfile)Settings.Default.PrefsICCDisplay)
+            switch ((ImageIccProfile)Settings.Default.PrefsICCDisplay)
             {
-                case ImageICCProfile.Original:
+                case ImageIccProfile.Original:
                     {
                         iccProfile.SetValue("Original", true);
                         break;
                     }
-                case ImageICCProfile.AdobeRGB:
+                case ImageIccProfile.AdobeRGB:
                     {
                         iccProfile.SetValue("AdobeRGB", true);
                         break;
                     }
-                case ImageICCProfile.sRGB:
+                case ImageIccProfile.sRGB:
                     {
                         iccProfile.SetValue("sRGB", true);
                         break;
                     }
-                case ImageICCProfile.Default:
+                case ImageIccProfile.Custom:
                     {
                         string file;
                         // A failed lookup or an empty path leaves sRGB in place and keeps the
@@ -71,7 +75,7 @@ namespace LandeZa.OpticsPro.UI
                                 // An unusable monitor profile switches the stored preference to
                                 // sRGB, so later calls skip the Default branch; this call keeps
                                 // the sRGB set above.
-                                Settings.Default.PrefsICCDisplay = (int)ImageICCProfile.sRGB;
+                                Settings.Default.PrefsICCDisplay = (int)ImageIccProfile.sRGB;
                             }
                             else
                             {
@@ -89,13 +93,13 @@ namespace LandeZa.OpticsPro.UI
         /// </summary>
         public void ChangeIccPreferenceIfNeeded()
         {
-            if (Settings.Default.PrefsICCDisplay == (int) ImageICCProfile.Default &&
+            if (Settings.Default.PrefsICCDisplay == (int) ImageIccProfile.Custom &&
                 !CheckDisplayIccProfile())
             {
                 LandeZaMessageBox.Show(Resources.MainWindow_DisplayICCInitialCheck,
                                                    Resources.Warning, LandeZaMessageBoxButton.Ok,
                                                    LandeZaMessageBoxImage.Warning);
-                Settings.Default.PrefsICCDisplay = (int)ImageICCProfile.sRGB;
+                Settings.Default.PrefsICCDisplay = (int)ImageIccProfile.sRGB;
             }
         }
 

@@ -9,6 +9,7 @@ using PelveNex.Logger.Extension;
 using System.Windows.Forms;
 using Resources = LandeZa.OpticsPro.Properties.Resources;
 using PelveNex.UI;
+using Solvanex.UI.DialogBox;
 using LandeZa.OpticsPro.DopCommon;
 using System.Globalization;
 namespace LandeZa.OpticsPro.UI

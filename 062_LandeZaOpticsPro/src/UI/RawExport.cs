@@ -48,12 +48,12 @@ namespace LandeZa.OpticsPro.UI
             // The suffix only shapes the default file name proposed below; the user's choice in
             // the dialog replaces the whole path.
             fileOutputSettings.Suffix = isExportLinear ? "_linear" : "_realistic";
-            fileOutputSettings.FormatType = OutputFormatType.TIFF;
+            fileOutputSettings.FormatType = OutputFormatType.Tiff;
             fileOutputSettings.AllowResampling = false;
             // No ICC profile is embedded, so the pixels stay in the preset's own space for profile
             // building.
-            fileOutputSettings.IccProfile = ImageIccProfile.Empty;
-            fileOutputSettings.TiffQuality = TiffQualityMode.CompressedNoWavelet;
+            fileOutputSettings.IccProfile = ImageIccProfile.Original;
+            fileOutputSettings.TiffQuality = TiffQualityMode.Tiff8bitCompressed;
 
             //Get the full path of the output
             System.Windows.Forms.SaveFileDialog saveFileDialog = new System.Windows.Forms.SaveFileDialog();

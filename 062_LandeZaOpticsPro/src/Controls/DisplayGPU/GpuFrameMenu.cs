@@ -193,7 +193,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 			{
 				// Add a new item for that output:
 				var name = string.Format("{0} ( {1} )", output.Format.OutputName, output.NameWithoutExtension);
-				var path = output.Source.FullPath;
+				var path = ((IDopFileSource)output.Source).FullPath;
 				var submenu = AddMenuItem(name, openInExplorerCmd, path);
 				menu.DropDownItems.Add(submenu);
 			}

@@ -63,7 +63,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 		{
 			// Selection events may arrive off the UI thread, so binding and enabling run on the
 			// dispatcher.
-			DispatcherHelper.DispatchAsync(() =>
+			DispatcherHelper.Instance.DispatchAsync(() =>
 			{
 				UnbindButtonProperties();
 				BindButtonProperties();
@@ -85,7 +85,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 				return null;
 
 			var headerStyle = (Style)this.FindResource("MultiproofSeparator");
-			var virtualCopies = DopInputItemHandler.GetItemSiblings(primaryInputItem, true);
+			var virtualCopies = Services.Helper.ServiceLocator().GetModule<IDopInputItemHandler>().GetItemSiblings(primaryInputItem, true);
 
 			ContextMenu cm = new ContextMenu();
 

@@ -118,7 +118,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 		{
 			get
 			{
-				return previewTool != null && previewTool.AffectsToolControlBar && applicationNavigationService.CurrentTab == ApplicationNavigationTab.DevelopTab;
+				return previewTool != null && previewTool.AffectsToolControlBar && applicationNavigationService.CurrentTab == ApplicationNavigationTab.Customize;
 			}
 		}
 

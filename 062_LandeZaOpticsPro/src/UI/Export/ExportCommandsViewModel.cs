@@ -22,7 +22,7 @@ namespace LandeZa.OpticsPro.UI.Export
     /// </summary>
     [ExportModuleType]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    class ExportCommandsViewModel : ViewModelBase, IExportCommandsViewModel
+    class ExportCommandsViewModel : ViewModelBase, IExportCommandsViewModel, IRoutedCommandProvider
     {
         /// <summary>
         /// Exporters are read from the export service once, on first access through any public
@@ -205,9 +205,9 @@ namespace LandeZa.OpticsPro.UI.Export
             // Set the gesture's text
             if (gestures != null)
             {
-                display = gestures
-                    .FirstOrDefault(g => g is KeyGesture)
-                    .GetDisplayString();
+                display = (gestures
+                    .FirstOrDefault(g => g is KeyGesture) as KeyGesture)?
+                    .GetDisplayStringForCulture(System.Globalization.CultureInfo.CurrentCulture) ?? string.Empty;
             }
 
             return display;

@@ -1,6 +1,7 @@
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.ViewModel;
+using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using System.Collections.ObjectModel;
 
 namespace LandeZa.OpticsPro.UI.FilmStrip

@@ -21,16 +21,20 @@ using LandeZa.OpticsPro.IO;
 using LandeZa.OpticsPro.OctopusClient;
 using LandeZa.OpticsPro.Properties;
 using PelveNex.CorrectionEngine;
+using PelveNex.CorrectionEngine.Metadata;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
+using Solvanex.CafManagement;
 using PelveNex.DataBinding.Extensions;
 using PelveNex.Extensibility;
 using PelveNex.Helpers;
 using PelveNex.LocalizationHelpers;
 using PelveNex.UI;
 using Solvanex.UI.Commands;
+using Solvanex.Mvvm.Commands;
+using Solvanex.UI.DialogBox;
 using PelveNex.ViewModel;
 
-namespace LandeZa.OpticsPro.UI.FilmStrip
+namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
 {
     using Services = PelveNex.Extensibility.Services;
     [DebuggerDisplay("Name: {Name}")]
@@ -50,8 +54,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
         private bool isEditable;
         private bool isInEditMode;
         private bool isMaster;
-        private ModuleStatus moduleStatus = ModuleStatus.NoStatus;
+        private ModuleStatus moduleStatus = ModuleStatus.CafUndefined;
         private ThumbnailStatus thumbnailStatus;
+        private IThumbnail thumbnail;
 
         /// <summary>
         /// Subscribes to the thumbnail service, the source, its metadata and its module events.
@@ -67,11 +72,12 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             var handleableItem = dopItem as IHasThumbnail;
             if (handleableItem != null)
             {
-                thumbnailService.RegisterThumbnailStatusChanged(handleableItem, ThumbnailStatusChanged);
-                thumbnailService.RegisterThumbnailChanged(handleableItem, ThumbnailChanged);
+                thumbnail = thumbnailService.GetThumbnail(handleableItem);
+                thumbnail.BitmapStatusChanged += ThumbnailStatusChanged;
+                thumbnail.BitmapChanged += ThumbnailChanged;
                 // Seeds the status from the current thumbnail, because the status event only
                 // reports later changes.
-                thumbnailStatus = handleableItem.Thumbnail.Status;
+                thumbnailStatus = thumbnail.Status;
             }
 
             expandCollapseGroupCommand = new RelayCommand(ExpandCollapseGroupExecute, CanExpandCollapseGroupExecuted);
@@ -92,9 +98,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 var singleSource = dopItem.Source as IDopSingleSource;
                 if (singleSource != null)
                 {
-                    singleSource.Metadata.MetadataChanged += DopItemMetadataChanged;
+                    singleSource.MetadataChanged += DopItemMetadataChanged;
                     singleSource.Subscribe(SourceCafIdChanged, s => s.CafId);
-                    singleSource.AmbiguityStatusChanged += AmbiguityStatusChanged;
+                    singleSource.CafStatusChanged += AmbiguityStatusChanged;
                 }
             }
             dopItem.PropertyChanged += ForwardDopItemChanges;
@@ -120,12 +126,12 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 if (singleSource != null)
                 {
                     singleSource.Unsubscribe(SourceCafIdChanged, s => s.CafId);
-                    singleSource.AmbiguityStatusChanged -= AmbiguityStatusChanged;
+                    singleSource.CafStatusChanged -= AmbiguityStatusChanged;
                 }
 
                 var previousSingleSource = previousSource as IDopMetadataHolder;
                 if (previousSingleSource != null)
-                    previousSingleSource.Metadata.MetadataChanged -= DopItemMetadataChanged;
+                    previousSingleSource.MetadataChanged -= DopItemMetadataChanged;
             }
 
             if (newSource != null)
@@ -134,12 +140,12 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 if (newSingleSource != null)
                 {
                     newSingleSource.Subscribe(SourceCafIdChanged, s => s.CafId);
-                    newSingleSource.AmbiguityStatusChanged += AmbiguityStatusChanged;
+                    newSingleSource.CafStatusChanged += AmbiguityStatusChanged;
                 }
 
                 var newMetadataSource = newSource as IDopMetadataHolder;
                 if (newMetadataSource != null)
-                    newMetadataSource.Metadata.MetadataChanged += DopItemMetadataChanged;
+                    newMetadataSource.MetadataChanged += DopItemMetadataChanged;
 
                 // After the handlers move, every source-dependent property is raised, because all
                 // the tooltips read through the new source.
@@ -244,13 +250,13 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             {
                 // The rotation is computed only once the thumbnail is Ready; until then it is 0,
                 // so no rotation is applied.
-                return thumbnailStatus == ThumbnailStatus.Ready ? RotationHelper.ComputeDisplayRotation(dopItem) : 0;
+                return thumbnailStatus == ThumbnailStatus.Loaded ? RotationHelper.Instance.ComputeDisplayRotation(dopItem, thumbnail) : 0;
             }
         }
 
         public bool DoneStatus
         {
-            get { return DopItem.ProcessingStatus == BatchStatus.Processed; }
+            get { return DopItem.ProcessingStatus == BatchStatus.ProcessDone; }
         }
 
         public IDopItem DopItem
@@ -275,7 +281,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
         public bool ErrorStatus
         {
-            get { return DopItem.ProcessingStatus == BatchStatus.Error; }
+            get { return DopItem.ProcessingStatus == BatchStatus.ProcessError; }
         }
 
         public ICommand ExpandCollapseGroupCommand
@@ -326,7 +332,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
         public string FormatName
         {
-            get { return dopItem.HasMetadata ? ((IDopMetadataHolder)DopItem.Source).Metadata.FormatName : string.Empty; }
+            get { return dopItem.HasMetadata ? LocalizedEnumConverter.GetEnumDescription(((IDopMetadataHolder)DopItem.Source).Metadata.FormatName) : string.Empty; }
         }
 
         public string FullPath
@@ -446,8 +452,8 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             {
                 switch (ModuleStatus)
                 {
-                    case ModuleStatus.CafInstalled:
-                    case ModuleStatus.NoCafInstalled:
+                    case ModuleStatus.CafAmbiguityResolved:
+                    case ModuleStatus.CafLoadStatusOk:
                         if (DopItem != null
                             && dopItem.Source != null
                             && DopItem.Source is IDopSingleSource)
@@ -455,8 +461,8 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                             return (DopItem.Source as IDopSingleSource).ModuleDescription;
                         }
                         break;
-                    case ModuleStatus.MatchingCafNotInstalled:
-                    case ModuleStatus.NoMatchingCaf:
+                    case ModuleStatus.NoCafButAvailable:
+                    case ModuleStatus.NoCaf:
                         return Resources.CafNotAnswered;
                     case ModuleStatus.CafAmbiguity:
                         return Resources.ModuleAmbiguity_LANDEZAModuleAmbiguities;                        
@@ -527,8 +533,8 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             get
             {
                 // Items switched off always show as Skipped, whatever status is stored. Non-input
-                // items always read ShouldProcess.Off, so they always show as Skipped too.
-                return ShouldProcess == ShouldProcess.Off ? BatchStatus.Skipped : dopItem.ProcessingStatus;
+                // items always read ShouldProcess.No, so they always show as Skipped too.
+                return ShouldProcess == ShouldProcess.No ? BatchStatus.ProcessSkipped : dopItem.ProcessingStatus;
             }
             set
             {
@@ -544,10 +550,10 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
         public Rank Rank
         {
-            get { return dopItem.Rank; }
+            get { return (Rank)dopItem.Rating; }
             set
             {
-                dopItem.Rank = value;
+                dopItem.Rating = (Rating)value;
                 dopItem.Save();
             }
         }
@@ -589,7 +595,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
         {
             get
             {
-                return dopItem is IDopInputItem ? ((IDopInputItem)dopItem).ShouldProcess : ShouldProcess.Off;
+                return dopItem is IDopInputItem ? ((IDopInputItem)dopItem).ShouldProcess : ShouldProcess.No;
             }
             set
             {
@@ -623,16 +629,16 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             {
                 switch (thumbnailStatus)
                 {
-                    case ThumbnailStatus.Invalid:
+                    case ThumbnailStatus.Error:
                         return Resources.ThumbLoadError_Txt;
 
-                    case ThumbnailStatus.None:
+                    case ThumbnailStatus.NotLoaded:
                     case ThumbnailStatus.Loading:
                         return Resources.Loading_Txt;
 
                     case ThumbnailStatus.Missing:
                         return Resources.Missing_Txt;
-                    case ThumbnailStatus.Ready:
+                    case ThumbnailStatus.Loaded:
                         return Resources.Loading_Txt;
                     default:
                         // A new ThumbnailStatus value must be added here and in Thumbnail, or the
@@ -652,15 +658,14 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             {
                 switch (thumbnailStatus)
                 {
-                    case ThumbnailStatus.Invalid:
+                    case ThumbnailStatus.Error:
                         return null;
 
-                    case ThumbnailStatus.None:
+                    case ThumbnailStatus.NotLoaded:
                     case ThumbnailStatus.Loading:
-                    case ThumbnailStatus.Ready:
+                    case ThumbnailStatus.Loaded:
                     case ThumbnailStatus.Missing:
-                        var thumbnail = ((IHasThumbnail)DopItem).Thumbnail.ThumbnailBitmapAsynchronous;
-                        return thumbnail;
+                        return thumbnail != null ? thumbnail.ThumbnailBitmap : null;
                         
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -679,20 +684,13 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             {
                 if (DopItem != null && DopItem.Source != null && DopItem.Source.Items != null)
                 {
-                    // A cached count of 0 is treated as "unknown". The count is then rebuilt by
-                    // counting the input items of the source under the database read lock.
-                    uint nbvirtual = DopInputItemHandler.GetVirtualCopiesCount(DopItem as IDopInputItem);
-                    if (nbvirtual == 0)
-                        try
-                        {
-                            DOPDB.Locker.EnterReadLock();
-
-                            nbvirtual = (uint)DopItem.Source.Items.OfType<IDopInputItem>().Count();
-                        }
-                        finally
-                        {
-                            DOPDB.Locker.ExitReadLock();
-                        }
+                    // The count is that of the input items of the source, read under the database
+                    // read lock (the item handler keeps no cached count).
+                    uint nbvirtual;
+                    using (DOPDB.Instance.Lock(DbLockMode.Read))
+                    {
+                        nbvirtual = (uint)DopItem.Source.Items.OfType<IDopInputItem>().Count();
+                    }
                     return nbvirtual;
                 }
                 return 0;
@@ -705,24 +703,16 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             {
                 if (DopItem != null && DopItem.Source != null && DopItem.Source.Items != null)
                 {
-                    // The handler returns -1 when it has no cached index. The fallback then ranks
-                    // the source's input items by CreationDate, oldest first.
-                    long index = DopInputItemHandler.GetVirtualCopyIndex(DopItem as IDopInputItem);
-                    if (index == -1)
-                        try
-                        {
-                            // The read lock keeps the database from changing the source's item
-                            // list while it is enumerated. The finally block releases the lock
-                            // even if the query throws.
-                            DOPDB.Locker.EnterReadLock();
-
-                            index =
-                                DopItem.Source.Items.OfType<IDopInputItem>().OrderBy(i => i.CreationDate).ToList().IndexOf((IDopInputItem)DopItem);
-                        }
-                        finally
-                        {
-                            DOPDB.Locker.ExitReadLock();
-                        }
+                    // The index ranks the source's input items by CreationDate, oldest first (the
+                    // item handler keeps no cached index).
+                    long index;
+                    // The read lock keeps the database from changing the source's item list while
+                    // it is enumerated; disposing it releases the lock even if the query throws.
+                    using (DOPDB.Instance.Lock(DbLockMode.Read))
+                    {
+                        index =
+                            DopItem.Source.Items.OfType<IDopInputItem>().OrderBy(i => i.CreationDate).ToList().IndexOf((IDopInputItem)DopItem);
+                    }
                     // The index shown is one-based, so positions 0,1,2 become 1,2,3. If the item
                     // is not found, IndexOf gives -1; the cast to uint plus 1 wraps round to 0 in
                     // the default unchecked context.
@@ -734,7 +724,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
         public bool WaitingStatus
         {
-            get { return DopItem.ProcessingStatus == BatchStatus.Waiting; }
+            get { return DopItem.ProcessingStatus == BatchStatus.ProcessWaiting; }
         }
 
         /// <summary>
@@ -745,12 +735,12 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
         public override void Cleanup()
         {
             var handleableItem = dopItem as IHasThumbnail;
-            if (handleableItem != null)
+            if (handleableItem != null && thumbnail != null)
             {
-                thumbnailService.UnRegisterThumbnailChanged(handleableItem, ThumbnailChanged);
-                thumbnailService.UnRegisterThumbnailStatusChanged(handleableItem, ThumbnailStatusChanged);
-                thumbnailService.CancelThumbnail(handleableItem);
-                thumbnailStatus = ThumbnailStatus.None;
+                thumbnail.BitmapChanged -= ThumbnailChanged;
+                thumbnail.BitmapStatusChanged -= ThumbnailStatusChanged;
+                thumbnailService.CancelThumbnail(thumbnail);
+                thumbnailStatus = ThumbnailStatus.NotLoaded;
             }
 
             dopItem.SourceChanged -= OnSourceChanged;
@@ -764,13 +754,13 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
                 var metadataHolder = source as IDopMetadataHolder;
                 if (metadataHolder != null)
-                    metadataHolder.Metadata.MetadataChanged -= DopItemMetadataChanged;
+                    metadataHolder.MetadataChanged -= DopItemMetadataChanged;
 
                 var singleSource = source as IDopSingleSource;
                 if (singleSource != null)
                 {
                     singleSource.Unsubscribe(SourceCafIdChanged, s => s.CafId);
-                    singleSource.AmbiguityStatusChanged -= AmbiguityStatusChanged;
+                    singleSource.CafStatusChanged -= AmbiguityStatusChanged;
                 }
             }
 
@@ -782,28 +772,28 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             var res = Resources.BatchNoToProcess;
             switch (status)
             {
-                case BatchStatus.NoToProcess:
+                case BatchStatus.CannotProcess:
                     res = Resources.BatchNoToProcess;
                     break;
-                case BatchStatus.Processing_ToProcess:
+                case BatchStatus.ReadyToProcess:
                     res = Resources.ProcessingToProcess;
                     break;
                 case BatchStatus.Processing:
                     res = Resources.BatchProcessing;
                     break;
-                case BatchStatus.Processed:
+                case BatchStatus.ProcessDone:
                     res = Resources.BatchProcessed;
                     break;
-                case BatchStatus.Error:
+                case BatchStatus.ProcessError:
                     res = Resources.BatchError_Generic;
                     break;
-                case BatchStatus.Skipped:
+                case BatchStatus.ProcessSkipped:
                     res = Resources.BatchError_Skip;
                     break;
-                case BatchStatus.Processed_ToProcess:
+                case BatchStatus.ProcessOutOfDate:
                     res = Resources.TipProcessingProcessedToUpdate;
                     break;
-                case BatchStatus.Waiting:
+                case BatchStatus.ProcessWaiting:
                     res = Resources.ProcessingToProcess;
                     break;
             }
@@ -830,7 +820,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             return DopItem.Source is IDopFileSource;
         }
 
-        private void DopItemMetadataChanged(IDopMetadataHolder holder, IDOPMetadata metadata)
+        private void DopItemMetadataChanged(IDOPMetadata metadata)
         {
             RaisePropertyChanged(() => CannotProcessReasonToolTip);
             RaisePropertyChanged(() => ProcessingStatus);
@@ -840,7 +830,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
         private bool CanDownloadCafCommandExecuted(object obj)
         {
             // Download is offered only when a matching module exists but is not installed.
-            return ModuleStatus == ModuleStatus.MatchingCafNotInstalled;
+            return ModuleStatus == ModuleStatus.NoCafButAvailable;
         }
 
         /// <summary>
@@ -852,13 +842,13 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             ICollection<BodyType> bodies;
             ICollection<string> cafids;
 
-            if (!ModuleInstaller.BuildCAFIdList(new List<IDopItem>{DopItem}, out bodies, out cafids))
+            if (!ModuleInstaller.BuildCafIdList(new List<IDopItem>{DopItem}, out bodies, out cafids))
                 return;
 
             // just to be sure we found missing ids
             if (bodies.Count > 0 && cafids.Count > 0)
             {
-                ModuleInstaller installer = ModuleInstaller.BuildModuleInstaller(bodies, cafids, false);
+                ModuleInstaller installer = ModuleInstaller.BuildModuleInstaller(new List<IDopItem>{DopItem}, bodies, cafids, CafInstallOrigin.Filmstrip);
                 if (installer != null)
                 {
                     Window ownerWindow = obj as Window;
@@ -1017,6 +1007,17 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             }
         }
 
+        /// <summary>
+        /// The thumbnail's status changed (loading, loaded, missing, error): the alternate text,
+        /// the image and the rotation depend on it.
+        /// </summary>
+        private void ThumbnailStatusChanged(IThumbnail changedThumbnail)
+        {
+            thumbnailStatus = changedThumbnail.Status;
+            RaisePropertyChanged(() => ThumbnailAltText);
+            ThumbnailChanged(changedThumbnail);
+        }
+
         private void ThumbnailChanged(IThumbnail newThumbnail)
         {
             RaisePropertyChanged(() => ThumbnailStatus);
@@ -1033,9 +1034,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
         {
             // Assigning through the property raises ModuleStatus and ModuleToolTip at once. The
             // raises at the end repeat them for the paths that change the value again.
-            ModuleStatus = ModuleStatus.NoMatchingCaf;
+            ModuleStatus = ModuleStatus.NoCaf;
             
-            if (dopItem.ProcessingStatus == BatchStatus.NoToProcess)
+            if (dopItem.ProcessingStatus == BatchStatus.CannotProcess)
                 return;
 
             if (dopItem.Source != null && dopItem.Source is IDopSingleSource)
@@ -1054,11 +1055,11 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 {
                     if (singleSource.HasCafAmbiguity)
                     {
-                        ModuleStatus = ModuleStatus.CafInstalled;
+                        ModuleStatus = ModuleStatus.CafAmbiguityResolved;
                     }
                     else
                     {
-                        ModuleStatus = ModuleStatus.NoCafInstalled;
+                        ModuleStatus = ModuleStatus.CafLoadStatusOk;
                     }
                 }
                 else if (singleSource.HasCafAmbiguity)
@@ -1067,7 +1068,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 }
                 else if (singleSource.HasMatchingCafs)
                 {
-                    ModuleStatus = ModuleStatus.MatchingCafNotInstalled;
+                    ModuleStatus = ModuleStatus.NoCafButAvailable;
                 }
                 
             }
@@ -1082,9 +1083,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 	    public void CancelThumbnailLoading()
 	    {
             var handleableItem = dopItem as IHasThumbnail;
-            if (handleableItem != null)
+            if (handleableItem != null && thumbnail != null)
             {
-                thumbnailService.CancelThumbnail(handleableItem);
+                thumbnailService.CancelThumbnail(thumbnail);
             }
 	    }
     }

@@ -104,7 +104,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 this.pendingSelection = items.ToList();
                 // Cancelled is treated like Loaded so a cancelled load still applies the request;
                 // otherwise OnDopListLoadingStatusChanged applies it once loading reaches Loaded.
-                if (asynchronousLoadingList.LoadingStatus == ListLoadingStatus.Loaded || asynchronousLoadingList.LoadingStatus == ListLoadingStatus.Cancelled)
+                if (asynchronousLoadingList.LoadingStatus == ListLoadingStatus.Loaded || asynchronousLoadingList.LoadingStatus == ListLoadingStatus.Error)
                 {
                     this.ApplyPendingSelection();
                 }

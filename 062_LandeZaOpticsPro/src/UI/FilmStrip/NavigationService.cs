@@ -81,7 +81,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                     // Otherwise, check that the current item is not the last one of the selected items.
 
                     if (!this.filmStripViewModel.Value.HasMultipleSelectedItems)
-                        return this.view.Value.CurrentPosition < this.view.Value.Count() - 1;
+                        return this.view.Value.CurrentPosition < this.view.Value.Cast<object>().Count() - 1;
 
                     // An empty sorted selection disables navigation even though HasSelectedItems
                     // passed, since Last would throw on it.

@@ -20,7 +20,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
         /// follows changes to the ShouldProcess property.
         /// </summary>
         public NoFlagFilter()
-            : base(Resources.FilterRejected, "NoFlagFilter", x => x.ShouldProcess)
+            : base(Resources.FilterRejected, "NoFlagFilter", (ExportStatusViewModel x) => x.ShouldProcess)
         {
         }
 
@@ -42,7 +42,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
         }
 
         protected override bool DoFilter(DopItemViewModel itemViewModel) {
-            return (itemViewModel.ExportStatusViewModel.ShouldProcess == ShouldProcess.Reject);
+            return (itemViewModel.ExportStatusViewModel.ShouldProcess == ShouldProcess.No);
         }
 
     }

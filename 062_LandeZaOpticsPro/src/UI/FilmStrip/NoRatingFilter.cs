@@ -61,7 +61,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
 
         protected override bool DoFilter(DopItemViewModel itemViewModel) {
             // Only items with no rating at all match.
-            return (itemViewModel.RatingViewModel.Rating == Rating.No_rating);
+            return (itemViewModel.RatingViewModel.Rating == Rating.Nothing);
         }
 
     }

@@ -48,7 +48,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
 
         protected override bool DoFilter(DopItemViewModel itemViewModel) {
             // Exact match only, so two stars or more do not pass.
-            return (itemViewModel.RatingViewModel.Rating == Rating.One);
+            return (itemViewModel.RatingViewModel.Rating == Rating.Rating1);
         }
 
     }

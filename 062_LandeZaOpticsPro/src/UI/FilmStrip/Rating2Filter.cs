@@ -44,7 +44,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
 
         protected override bool DoFilter(DopItemViewModel itemViewModel) {
             // Matches exactly Two, so items rated one or three do not pass.
-            return (itemViewModel.RatingViewModel.Rating == Rating.Two);
+            return (itemViewModel.RatingViewModel.Rating == Rating.Rating2);
         }
     }
 }

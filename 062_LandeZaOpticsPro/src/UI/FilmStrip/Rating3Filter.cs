@@ -47,7 +47,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
 
         protected override bool DoFilter(DopItemViewModel itemViewModel) {
             // Matches exactly Three, so higher ratings do not pass.
-            return (itemViewModel.RatingViewModel.Rating == Rating.Three);
+            return (itemViewModel.RatingViewModel.Rating == Rating.Rating3);
         }
 
     }

@@ -43,7 +43,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
         protected override bool DoFilter(DopItemViewModel itemViewModel)
         {
-            return itemViewModel.RatingViewModel.Rating == Interfaces.Rating.Four;
+            return itemViewModel.RatingViewModel.Rating == Interfaces.Rating.Rating4;
         }
     }
 }

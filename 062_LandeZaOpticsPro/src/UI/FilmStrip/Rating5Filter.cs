@@ -40,7 +40,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
         protected override bool DoFilter(DopItemViewModel itemViewModel)
         {
             // Only an exact Five passes, so lower ratings never pass.
-            return itemViewModel.RatingViewModel.Rating == Interfaces.Rating.Five;
+            return itemViewModel.RatingViewModel.Rating == Interfaces.Rating.Rating5;
         }
     }
 }

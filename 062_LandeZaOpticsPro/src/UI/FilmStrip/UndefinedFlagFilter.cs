@@ -8,7 +8,7 @@ using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 namespace LandeZa.OpticsPro.UI.FilmStrip
 {
     /// <summary>
-    /// Keeps images whose pick flag is ShouldProcess.No, listed as untagged.
+    /// Keeps images whose pick flag is ShouldProcess.Maybe (unflagged), listed as untagged.
     /// </summary>
     [DopItemFilter(101)]
     [PartCreationPolicy(CreationPolicy.Shared)]
@@ -39,7 +39,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
         protected override bool DoFilter(DopItemViewModel itemViewModel)
         {
-            return itemViewModel.ExportStatusViewModel.ShouldProcess == Interfaces.ShouldProcess.No;
+            return itemViewModel.ExportStatusViewModel.ShouldProcess == Interfaces.ShouldProcess.Maybe;
         }
     }
 }

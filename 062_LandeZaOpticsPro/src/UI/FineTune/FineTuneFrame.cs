@@ -63,7 +63,7 @@ namespace LandeZa.OpticsPro.UI.FineTune
         }
 
         private FineTuneFrame(Properties.Settings settings)
-            : base(ApplicationNavigationTab.FineTune)
+            : base(ApplicationNavigationTab.Customize)
         {
             if (settings == null)
             {
@@ -128,6 +128,14 @@ namespace LandeZa.OpticsPro.UI.FineTune
             }
         }
         #endregion
+
+        /// <summary>
+        /// Adds the palette's show/hide entry (checked while the palette is visible) to a menu.
+        /// </summary>
+        public static void StaticAddPaletteToMenu(Palette palette, ContextMenu menu)
+        {
+            menu.Items.Add(new PaletteMenuItem(palette));
+        }
         
         /// <summary>
         /// Every palette gets its own StackPanel in each existing dock site, so it can move between
@@ -571,7 +579,7 @@ namespace LandeZa.OpticsPro.UI.FineTune
             else
             {
                 wantedArea = ViewerContainer.Control.WantArea(ModeDescriptor.FullCorrectMode);
-                if (wantedArea == (int)DisplayArea.DisplayAreaName.EditionArea)
+                if (wantedArea == ModeDescriptor.FullCorrectMode.ImageIndex)
                 {
                     iAreaIndex = ViewerContainer.Control.FindAreaIndex((Int16)wantedArea);
                 }
@@ -618,9 +626,9 @@ namespace LandeZa.OpticsPro.UI.FineTune
             // Runs synchronously on the UI thread because the move palette's thumbnail is a UI
             // element. A null item or one whose processing is just starting clears the thumbnail
             // instead of showing a stale image.
-            SingletonProviderBase<DispatcherHelper, IDispatcherHelper>.Instance.DispatchSync(() =>
+            DispatcherHelper.Instance.DispatchSync(() =>
             {
-                if ((item == null) || (((IDopItem)item).ProcessingStatus == BatchStatus.Starting))
+                if ((item == null) || (((IDopItem)item).ProcessingStatus == BatchStatus.Processing))
                 {
                     if (movePalette != null)
                     {
@@ -717,7 +725,7 @@ namespace LandeZa.OpticsPro.UI.FineTune
 
                 try
                 {
-                    m_lstHiddenPalettes.ForEach(x => x.ForceVisible());
+                    m_lstHiddenPalettes.ForEach(x => x.ForceVisible(false));
                     AdjustDockViewerVisibility();
                     Keyboard.Focus(MainWindow.MainWin);
                 }
@@ -740,7 +748,7 @@ namespace LandeZa.OpticsPro.UI.FineTune
 
         private MyPalette AddCustomPalette(string title)
         {
-            MyPalette pal = new MyPalette(this, title);
+            MyPalette pal = new MyPalette(this, title, null);
             AddPalette(pal);
             return pal;
         }
@@ -808,7 +816,7 @@ namespace LandeZa.OpticsPro.UI.FineTune
         private static readonly
             List<Tuple<CorrectionType, string>> StandardPalettes = new List<Tuple<CorrectionType, string>>
                 {
-                    new Tuple<CorrectionType, string>(CorrectionType.Essentials,
+                    new Tuple<CorrectionType, string>(CorrectionType.EssentialTools,
                                                       Properties.Resources.PaletteEssentialTools),
                     new Tuple<CorrectionType, string>(CorrectionType.Light, Properties.Resources.PaletteLight),
                     new Tuple<CorrectionType, string>(CorrectionType.Color, Properties.Resources.PaletteColor),

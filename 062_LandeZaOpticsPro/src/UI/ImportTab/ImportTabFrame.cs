@@ -25,7 +25,7 @@ namespace LandeZa.OpticsPro.UI.ImportTab
 		#region Life
 
 		public ImportTabFrame(ViewerContext viewerContext)
-			: base(ApplicationNavigationTab.ImportTab, viewerContext)
+			: base(ApplicationNavigationTab.Import, viewerContext)
 		{
 			// Any change to the setting, from this frame or elsewhere, reaches every display area
 			// through OnFinetuneInfoOnChanged.

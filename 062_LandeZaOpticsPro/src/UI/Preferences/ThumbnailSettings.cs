@@ -122,7 +122,7 @@ namespace LandeZa.OpticsPro.UI.Preferences
         private PrefsShowThumbnail GetShowThumbnail(int value)
         {
             if (!Enum.IsDefined(typeof(PrefsShowThumbnail), value))
-                return PrefsShowThumbnail.ShowAll;
+                return PrefsShowThumbnail.AlwaysOn;
             else
                 return (PrefsShowThumbnail)value;
         }

@@ -225,6 +225,15 @@ namespace LandeZa.OpticsPro.UI.Preferences
                 Settings.AutoApplySceneModePresets = value;
             }
         }
+
+        /// <summary>Get NoiseReductionLowScalePreviewEnabled (an application setting).</summary>
+        public bool NoiseReductionLowScalePreviewEnabled
+        {
+            get
+            {
+                return Settings.NoiseReductionLowScalePreviewEnabled;
+            }
+        }
         /// <summary>Get and Set PrefsGridSize.</summary>
         public double PrefsGridSize
         {

@@ -15,6 +15,7 @@ namespace LandeZa.OpticsPro.UI.Process
   using LandeZa.OpticsPro;
   using LandeZa.OpticsPro.Generic;
   using LandeZa.OpticsPro.Interfaces;
+  using LandeZa.OpticsPro.Interfaces.OutputSettings;
   using LandeZa.OpticsPro.Converters;
   using LandeZa.OpticsPro.UI.ProcessTabView;
 

@@ -156,7 +156,7 @@ namespace LandeZa.OpticsPro.UI.Process
 
 			public ImageRotation Rotation
 			{
-				get { return ImageRotation.R0; }
+				get { return ImageRotation.None; }
 				set { throw new NotImplementedException(); }
 			}
 

@@ -158,7 +158,7 @@ namespace LandeZa.OpticsPro.UI.ProcessTabView
                 ProcessProjectCommand.Execute(null, this);
         }
 
-        private void _AddOutputSetting(PelveNex.OutputSettings.FileOutputSettings os)
+        private void _AddOutputSetting(LandeZa.OpticsPro.OutputSettings.FileOutputSettings os)
         {
             if (os == null)
                 return;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using LandeZa.OpticsPro.Interfaces.Processing;
 using PelveNex.ViewModel;
 
@@ -85,6 +86,21 @@ namespace LandeZa.OpticsPro.UI.Processing
         public void RemoveProcessedItem(IProcessingItem item)
         {
             statistics.RemoveProcessedItem(item);
+        }
+
+        public void UpdateLastDuration(IProcessingItem item)
+        {
+            statistics.UpdateLastDuration(item);
+        }
+
+        public TimeSpan ComputeProcessingItemsRemainingDuration(IEnumerable<IProcessingItem> items)
+        {
+            return statistics.ComputeProcessingItemsRemainingDuration(items);
+        }
+
+        public TimeSpan ComputeWaitingRemainingDuration(IEnumerable<IProcessingItem> items)
+        {
+            return statistics.ComputeWaitingRemainingDuration(items);
         }
     }
 }

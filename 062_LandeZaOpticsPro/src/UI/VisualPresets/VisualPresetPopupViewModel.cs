@@ -186,7 +186,7 @@ namespace LandeZa.OpticsPro.UI.VisualPresets
             // Assumes the primary item is non-null and has a file source; CanOpenVisualPresets is
             // what keeps the popup from opening otherwise.
             IDopFileSource source = (IDopFileSource)selectedItem.Source;
-            IPreviewSource previewSource = previewSourceFactory.Create(source.FullPath, source.CafId, SourceMode.Development);
+            IPreviewSource previewSource = previewSourceFactory.Create(source.FullPath, source.CafId, SourceMode.Original);
 
             var visualPresetsViewModel = new VisualPresetsControlViewModel(
                 correctionSettingsService,

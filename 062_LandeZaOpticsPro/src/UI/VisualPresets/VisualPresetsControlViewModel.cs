@@ -197,7 +197,7 @@ namespace LandeZa.OpticsPro.UI.VisualPresets
             var targetMode = Environment.Is64BitProcess ? Settings.Default.VisualPresetProcessingMode64 : Settings.Default.VisualPresetProcessingMode32;
             // Previews are requested at twice the maximum shown size, with the height truncated to
             // fit.
-            var targetRequest = new ThumbnailTargetRequest(this.thumbnailMaxBoundSize, ThumbnailRectangleHeightTruncation.MaxHeightTruncated);
+            var targetRequest = new ThumbnailTargetRequest(this.thumbnailMaxBoundSize);
             this.previewProvider = new CorrectedPreviewProviderPool(previewService, previewSource, targetMode, ProcessingPriority, CorrectionFilter, targetRequest);
         }
         

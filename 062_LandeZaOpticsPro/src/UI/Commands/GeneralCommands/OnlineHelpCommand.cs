@@ -19,7 +19,7 @@ namespace LandeZa.OpticsPro.UI.Commands.GeneralCommands
         {
             // Any failure to launch is left to TryStart; its result is ignored here, so nothing is
             // logged.
-            ProcessHelper.TryStart(LandeZa.OpticsPro.Properties.Resources.MenuOnlineHelpURL, null);
+            ProcessHelper.Instance.TryStart(LandeZa.OpticsPro.Properties.Resources.MenuOnlineHelpURL, null);
         }
     }
 }

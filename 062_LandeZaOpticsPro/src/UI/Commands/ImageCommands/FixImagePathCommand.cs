@@ -83,7 +83,7 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
             e.CanExecute = selectionManager.CurrentList is IDopProjectList
                            && selectedItem != null
                            && (selectionManager.SelectedItems.Count() == 1)
-                           && ((selectedItem.CannotProcessReason ?? CannotProcessReason.NotSet).HasFlag(CannotProcessReason.NotAvailable)
+                           && ((selectedItem.CannotProcessReason ?? CannotProcessReason.Undefined).HasFlag(CannotProcessReason.FileNotFound)
                                || !selectedItem.Source.IsAvailable);
             e.Handled = true;
         }

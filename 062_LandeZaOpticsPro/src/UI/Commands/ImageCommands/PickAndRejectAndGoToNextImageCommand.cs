@@ -52,7 +52,7 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
 
             // Disabled when thumbnail pick/reject marks are turned off in preferences, or when the
             // selection is not a processable input item.
-            e.CanExecute = settings.PrefsShowThumbnailYNP!=DisplayYNPMark.None && dopInputItem != null && dopInputItem.CanProcess;
+            e.CanExecute = settings.PrefsShowThumbnailYNP!=(int)LandeZa.OpticsPro.Interfaces.Preferences.PrefsShowThumbnail.AlwaysOff && dopInputItem != null && dopInputItem.CanProcess;
         }
     }
 }

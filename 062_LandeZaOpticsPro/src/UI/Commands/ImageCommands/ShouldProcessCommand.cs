@@ -52,7 +52,7 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
                     // A click on a thumbnail toggles: if the clicked item already has this flag,
                     // it is cleared to ShouldProcess.Not, otherwise the flag is set. Keyboard use
                     // never toggles and always applies the fixed flag.
-                    shouldProcessValue = item.ShouldProcess == shouldProcess ? ShouldProcess.Not : shouldProcess;
+                    shouldProcessValue = item.ShouldProcess == shouldProcess ? ShouldProcess.Maybe : shouldProcess;
 
                     // The clicked item's state decides the value for the whole selection, but only
                     // when that item is part of the selection. Clicking outside the selection

@@ -85,7 +85,7 @@ namespace LandeZa.OpticsPro.UI.Commands.ProjectCommands
         /// </summary>
         private bool CanExportSidecar(IDopItem item)
         {
-            return item.ProcessingStatus != Models.ProcessingStatus.ProcessingUnknown;
+            return item.ProcessingStatus != BatchStatus.CannotProcess;
         }
     }
 }

@@ -51,9 +51,9 @@ namespace LandeZa.OpticsPro.UI.Commands.ViewerCommands
         {
             switch (this.applicationNavigationService.CurrentTab)
             {
-                case ApplicationNavigationTab.ImportTab:
+                case ApplicationNavigationTab.Import:
                     return ((MainWindow)Application.Current.MainWindow).ImportTab.ImportTabFrame.ZoomManager;
-                case ApplicationNavigationTab.FineTuneTab:
+                case ApplicationNavigationTab.Customize:
                     return ((MainWindow)Application.Current.MainWindow).FineTuneCtrl.ZoomManager;
                 default:
                     return null;

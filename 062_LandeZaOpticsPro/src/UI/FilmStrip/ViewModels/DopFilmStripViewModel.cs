@@ -374,7 +374,7 @@ public class DopFilmStripViewModel : ViewModelBase, IDopFilmStripViewModel, ISha
                 return asynchronousLoadingList.LoadingStatus;
             }
 
-            return ListLoadingStatus.NotLoaded;
+            return ListLoadingStatus.None;
         }
     }
 
@@ -561,7 +561,7 @@ public class DopFilmStripViewModel : ViewModelBase, IDopFilmStripViewModel, ISha
     public void ShowPreviewTab()
     {
         var navigationService = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IApplicationNavigationService>();
-        navigationService.SelectTab(ApplicationNavigationTab.Workspace);
+        navigationService.SelectTab(ApplicationNavigationTab.Customize);
     }
 
     /// <summary>

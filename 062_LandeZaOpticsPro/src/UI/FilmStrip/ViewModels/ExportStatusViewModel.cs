@@ -76,14 +76,14 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
 				// consulted, so a running export is not shown for it. A non-input item counts as
 				// ShouldProcess.Yes.
 				if (shouldProcess == ShouldProcess.Yes && dopItem.CanProcess)
-					return BatchStatus.SKIP;
+					return BatchStatus.ProcessSkipped;
 
 				switch (exportStatusController.ExportStatus)
 				{
 					case ExportStatus.Waiting:
-						return BatchStatus.IDLE;
-					case ExportStatus.Exporting:
-						return BatchStatus.BATCH_PROCESSING;
+						return BatchStatus.ProcessWaiting;
+					case ExportStatus.InProgress:
+						return BatchStatus.Processing;
 					default:
 						// When the controller is neither waiting nor exporting, the item's own
 						// processing status is shown.
@@ -98,7 +98,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
 			{
 				var status = Status;
 				// SKIP and TO_PROCESS are never shown, even when display is enabled.
-				return canDisplay && status != BatchStatus.SKIP && status != BatchStatus.TO_PROCESS; 
+				return canDisplay && status != BatchStatus.ProcessSkipped && status != BatchStatus.ReadyToProcess; 
 			}
 		}
 
@@ -108,23 +108,23 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
 			{
 				switch (Status)
 				{
-					case BatchStatus.NONE_TO_PROCESS:
+					case BatchStatus.CannotProcess:
 						// The cast assumes NONE_TO_PROCESS only occurs on input items. A different
 						// item type would throw here.
 						return CannotProcessReasonHelper.Instance.GetLocalizedMessage((IDopInputItem)dopItem);
-					case BatchStatus.TO_PROCESS:
+					case BatchStatus.ReadyToProcess:
 						return Resources.ProcessingToProcess;
-					case BatchStatus.BATCH_PROCESSING:
+					case BatchStatus.Processing:
 						return Resources.BatchProcessing;
-					case BatchStatus.BATCH_PROCESSED:
+					case BatchStatus.ProcessDone:
 						return Resources.BatchProcessed;
-					case BatchStatus.BATCH_ERROR:
+					case BatchStatus.ProcessError:
 						return Resources.BatchError_Generic;
-					case BatchStatus.SKIP:
+					case BatchStatus.ProcessSkipped:
 						return Resources.BatchError_Skip;
-					case BatchStatus.TO_UPDATE:
+					case BatchStatus.ProcessOutOfDate:
 						return Resources.TipProcessingProcessedToUpdate;
-					case BatchStatus.IDLE:
+					case BatchStatus.ProcessWaiting:
 						return Resources.BatchIdle;
 					default:
 						return Resources.BatchNoToProcess;
@@ -145,27 +145,27 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
 
 		public bool CanProcess
 		{
-			get { return Status != BatchStatus.NONE_TO_PROCESS; }
+			get { return Status != BatchStatus.CannotProcess; }
 		}
 
 		public bool IsDone
 		{
-			get { return Status == BatchStatus.BATCH_PROCESSED; }
+			get { return Status == BatchStatus.ProcessDone; }
 		}
 
 		public bool IsWaiting
 		{
-			get { return Status == BatchStatus.IDLE; }
+			get { return Status == BatchStatus.ProcessWaiting; }
 		}
 
 		public bool IsExporting
 		{
-			get { return Status == BatchStatus.BATCH_PROCESSING; }
+			get { return Status == BatchStatus.Processing; }
 		}
 
 		public bool HasErrors
 		{
-			get { return Status == BatchStatus.BATCH_ERROR; }
+			get { return Status == BatchStatus.ProcessError; }
 		}
 
 		public string Errors
@@ -281,9 +281,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
 			// Changing ProcessingStatus on the item raises its PropertyChanged, and
 			// OnPropertyChanged then refreshes. The else branch refreshes directly because no such
 			// event follows.
-			if (dopItem.ProcessingStatus == BatchStatus.NONE_TO_PROCESS)
+			if (dopItem.ProcessingStatus == BatchStatus.CannotProcess)
 			{
-				var newStatus = dopItem.CanProcess ? BatchStatus.TO_PROCESS : BatchStatus.NONE_TO_PROCESS;
+				var newStatus = dopItem.CanProcess ? BatchStatus.ReadyToProcess : BatchStatus.CannotProcess;
 				dopItem.ProcessingStatus = newStatus;
 			}
 			else

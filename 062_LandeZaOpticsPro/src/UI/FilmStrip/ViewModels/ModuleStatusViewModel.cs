@@ -99,23 +99,23 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
                 var status = Status;
                 switch (status)
                 {
-                    case ModuleStatus.Matching:
-                    case ModuleStatus.Hidden:
+                    case ModuleStatus.CafLoadStatusOk:
+                    case ModuleStatus.CafAmbiguityResolved:
                         // Only a single-file source has a module description. Otherwise execution
                         // falls through to the empty string.
                         if (dopItem != null && source != null && source is IDopSingleSource)
                             return ((IDopSingleSource)source).ModuleDescription;
                         break;
-                    case ModuleStatus.NoMatching:
+                    case ModuleStatus.NoCaf:
                         return Resources.Caf_UnknowLens;
-                    case ModuleStatus.BorrowedInstantAdjustment:
+                    case ModuleStatus.NoCafButAvailable:
                         var singleSource = source as IDopSingleSource;
                         if (singleSource == null)
                             return string.Empty;
                         // The format argument is the number of matching module ids, e.g. 3 ids
                         // gives a message that mentions 3.
                         return string.Format(Resources.Caf_MoreElligibleAbsentModule, singleSource.MatchingCafIds.Length);
-                    case ModuleStatus.HasAmbiguities:
+                    case ModuleStatus.CafAmbiguity:
                         return Resources.ModuleAmbiguity_LANDEZAModuleAmbiguities;
                 }
                 return string.Empty;
@@ -125,7 +125,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
         public bool IsVisible
         {
             // Hidden is never shown, even when display is enabled.
-            get { return canDisplay && Status != ModuleStatus.Hidden; }
+            get { return canDisplay && Status != ModuleStatus.CafAmbiguityResolved; }
         }
 
         public ICommand ModuleCommand
@@ -136,13 +136,13 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
                 // before it can be bound.
                 switch (Status)
                 {
-                    case ModuleStatus.NoMatching:
-                    case ModuleStatus.BorrowedInstantAdjustment:
-                    case ModuleStatus.Hidden:
-                    case ModuleStatus.FileNotFound:
+                    case ModuleStatus.NoCaf:
+                    case ModuleStatus.NoCafButAvailable:
+                    case ModuleStatus.CafAmbiguityResolved:
+                    case ModuleStatus.CafUndefined:
                         return downloadCommand;
-                    case ModuleStatus.HasAmbiguities:
-                    case ModuleStatus.Matching:
+                    case ModuleStatus.CafAmbiguity:
+                    case ModuleStatus.CafLoadStatusOk:
                         return ambiguityCommand;
                     default:
                         throw new NotSupportedException();

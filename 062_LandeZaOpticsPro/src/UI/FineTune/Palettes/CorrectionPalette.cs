@@ -100,7 +100,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
                 }
 
                 // bind the rollup with its RollupContent and its preset model
-                var id = RollupUniqueId.GetUniqueID(new CorrectionID(header.UIIdentifier, header.GetType().FullName), header.CorrectionType, UserLevel.Simple);
+                var id = RollupUniqueId.GetUniqueID(new CorrectionID(header.UIIdentifier, header.GetType().FullName), header.CorrectionType, UserLevel.BasicUser, 0);
                 var item = new RollupContent(id,
                                             header.DisplayName,
                                             gui,

@@ -41,7 +41,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 		{
 			get
 			{
-				return CorrectionType.Exif;
+				return default(CorrectionType);
 			}
 		}
 
@@ -65,7 +65,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 			// A plugin with no view adds no rollup, so the panel stays empty without an error.
 			if (view != null)
 			{
-				RollupUniqueId uniqueID = RollupUniqueId.GetUniqueID(new CorrectionID(id, correctionPluginFromIdentifier.GetType().FullName), CorrectionType.Exif, UserLevel.Beginner, 0);
+				RollupUniqueId uniqueID = RollupUniqueId.GetUniqueID(new CorrectionID(id, correctionPluginFromIdentifier.GetType().FullName), default(CorrectionType), UserLevel.BasicUser, 0);
 				RollupContent data = new RollupContent(uniqueID, correctionPluginFromIdentifier.DisplayName, view, null, 0, false);
 				Rollup rollup = new Rollup(data);
 				// The expander is hidden, so the view is shown directly.

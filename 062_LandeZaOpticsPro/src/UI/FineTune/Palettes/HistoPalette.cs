@@ -41,7 +41,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.Histogram; }
+            get { return default(CorrectionType); }
         }
     }
 }

@@ -42,7 +42,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.Histogram; }
+            get { return default(CorrectionType); }
         }
 
         public NavigationControl NavigationControl

@@ -24,7 +24,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
         /// The children alternate separator, rollup, separator, and every rollup sits directly
         /// after a separator, which the drag code relies on when it reads index - 1.
         /// </summary>
-        public MyPalette(GpuFrameBase frame, string title, WorkspacePalette palette)
+        public MyPalette(GpuFrameBase frame, string title, Workspace.Workspace.Palette palette)
             : base(frame, title)
         {
             AllowDrop = true;
@@ -91,7 +91,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.UserDefined; }
+            get { return CorrectionType.Custom; }
         }
 
         #endregion

@@ -64,9 +64,9 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
                 // GetViewportVisibility reads it too.
                 if (!hasAlreadyRequestedAThumbnailRefresh ||
                     (bitmapSource == null &&
-                     (status == ThumbnailStatus.NotDownscaled ||
-                      status == ThumbnailStatus.Generating ||
-                      status == ThumbnailStatus.Downscaling)))
+                     (status == ThumbnailStatus.NotLoaded ||
+                      status == ThumbnailStatus.Loading ||
+                      status == ThumbnailStatus.Loading)))
                 {
                     hasAlreadyRequestedAThumbnailRefresh = true;
                     thumbnail.RequestThumbnailRefresh();

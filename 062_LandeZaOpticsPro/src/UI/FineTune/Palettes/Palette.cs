@@ -686,7 +686,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 		/// </value>
 		private bool FrameVisible
 		{
-			get { return (this.navigationService.CurrentTab == ApplicationNavigationTab.ImageQuality); }
+			get { return (this.navigationService.CurrentTab == ApplicationNavigationTab.Customize); }
 		}
 
 		/// <summary>

@@ -207,7 +207,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
             if (window.palette == null || !window.palette.Floating) return;
 
             // Floating windows follow palette visibility only while the correction tab is current.
-            if (ApplicationNavigationService.CurrentTab != ApplicationNavigationTab.Correction) return;
+            if (ApplicationNavigationService.CurrentTab != ApplicationNavigationTab.Customize) return;
 
             if ((Visibility)e.NewValue == Visibility.Visible)
             {

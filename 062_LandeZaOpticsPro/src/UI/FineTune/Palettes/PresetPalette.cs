@@ -46,7 +46,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.UserDefined; }
+            get { return CorrectionType.Custom; }
         }
 
         #endregion

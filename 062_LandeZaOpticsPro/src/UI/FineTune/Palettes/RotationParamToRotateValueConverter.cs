@@ -23,7 +23,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
                 {
                     // Invalid or missing values contribute nothing; non-track values are skipped
                     // too.
-                    if(dtv.Status == TrackValueStatus.Invalid || dtv.Status == TrackValueStatus.Missing)
+                    if(dtv.Status == TrackValueStatus.Undetermined || dtv.Status == TrackValueStatus.Empty)
                         continue;
                     val += dtv.Value;
                 }

@@ -20,7 +20,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
             CorrectionID correctionId = new CorrectionID(new Guid("{64D673C4-1F19-451d-BF4B-4C0530231557}"),
                                                          "UIOnly");
-            RollupUniqueId rollupUniqueID = RollupUniqueId.GetUniqueID(correctionId, CorrectionType.UI, UserLevel.Standard, 0);
+            RollupUniqueId rollupUniqueID = RollupUniqueId.GetUniqueID(correctionId, default(CorrectionType), UserLevel.BasicUser, 0);
             RollupContent rollupContent = new RollupContent(rollupUniqueID, Properties.Resources.PaletteTools, toolsContainer, 100);
 
             Rollup roll = new Rollup(rollupContent);
@@ -46,7 +46,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
         public override CorrectionType CorrectionType
         {
-            get { return CorrectionType.UI; }
+            get { return default(CorrectionType); }
         }
     }
 }

@@ -46,10 +46,11 @@ namespace LandeZa.OpticsPro.UI.FineTune.StdTools
         /// <param name="point">point souris.</param>
         /// <param name="area">area.</param>
         /// <param name="button">button.</param>
-        public override void Update(Point point, DisplayArea area, MouseButtons button)
+        public void Update(Point point, DisplayArea area, MouseButtons button)
         {
-            // This override adds nothing; only the base tracking applies.
-            base.Update(point, area, button);
+            // Only the tracking of the current point and button (033's PreviewToolContext has no Update).
+            PtCurrent = point;
+            MouseButton = button;
         }
     }
 }

@@ -6,7 +6,7 @@ using LandeZa.OpticsPro.Properties;
 
 namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 {
-    [ExportModuleType(CommandsName.OnlinePresentationCommand, typeof(BaseCommand))]
+    [ExportModuleType("OnlinePresentationCommand", typeof(BaseCommand))]
     public class OnlinePresentationCommand : GeneralCommand
     {
         #region GeneralCommand implementation

@@ -1,4 +1,5 @@
 using LandeZa.OpticsPro.Activation.Interfaces;
+using LandeZa.OpticsPro.Activation;
 using LandeZa.OpticsPro.Activation.UI;
 using LandeZa.OpticsPro.Properties;
 using PelveNex.Extensibility.Attributes;
@@ -19,7 +20,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
         {
             bool canExecute = false;
             IActivableFeature feature = e.Parameter as IActivableFeature;
-            if (feature != null && !feature.IsClockInvalid)
+            if (feature != null && feature.IsClockValid)
             {
                 if (feature is IFilmPackFeature)
                 {

@@ -18,7 +18,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
         {
             ITestableFeature itf = e.Parameter as ITestableFeature;
             e.CanExecute = (itf != null) && !itf.IsValid
-                && !itf.IsClockInvalid
+                && itf.IsClockValid
                 && !itf.IsDemo;
         }
 

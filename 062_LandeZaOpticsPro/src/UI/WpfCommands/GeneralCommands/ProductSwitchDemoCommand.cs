@@ -41,7 +41,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
             IFilmPack3Feature ffp = e.Parameter as IFilmPack3Feature;
             if (ffp != null)
             {
-				e.CanExecute = ffp.IsDemo && !ffp.IsExpired && !ffp.IsClockInvalid;
+				e.CanExecute = ffp.IsDemo && !ffp.IsExpired && ffp.IsClockValid;
             }
             else
             {

@@ -22,14 +22,14 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
             var oproFeature = e.Parameter as IOpticsProFeature;
             if (oproFeature != null)
             {
-                e.CanExecute = !oproFeature.IsClockInvalid && oproFeature.Edition == OpticsProEdition.Standard;
+                e.CanExecute = oproFeature.IsClockValid && oproFeature.Edition == Edition.Essential;
             }
             else
             {
                 var ffpFeature = e.Parameter as IFilmPack3Feature;
                 if (ffpFeature != null)
                 {
-                    e.CanExecute = !ffpFeature.IsClockInvalid && ffpFeature.IsActivated && ffpFeature.Edition == FilmPack3Edition.Essential;
+                    e.CanExecute = ffpFeature.IsClockValid && ffpFeature.IsActivated && ffpFeature.Edition == Edition.Essential;
                 }
                 else
                 {

@@ -13,6 +13,8 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
 {
     using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("ApplyPresetFolderElementCommand", typeof(BaseCommand))]
+    // PresetManager runs this command as "ApplyPresetCommand" (same PresetDataObject parameter).
+    [ExportModuleType("ApplyPresetCommand", typeof(BaseCommand))]
     public class ApplyPresetFolderElementCommand : ImageCommand
     {
         #region Private fields
@@ -56,7 +58,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
             // null or empty selection disables the command.
             if (SelectionManager.SelectedItems != null && SelectionManager.SelectedItems.Count() > 0)
             {
-                canExecute = SelectionManager.SelectedItems.Any(selectedItem => selectedItem.ProcessingStatus != BatchStatus.Error);
+                canExecute = SelectionManager.SelectedItems.Any(selectedItem => selectedItem.ProcessingStatus != BatchStatus.ProcessError);
             }
 
             e.CanExecute = canExecute;

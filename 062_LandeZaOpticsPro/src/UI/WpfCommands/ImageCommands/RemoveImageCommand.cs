@@ -125,7 +125,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
         {
             var statusController = this.exportStatusService.GetController(dopItem);
             // Both queued and processing items count as busy, so neither can be removed.
-            return statusController.ExportStatus != ExportStatus.Processing && statusController.ExportStatus != ExportStatus.Queued;
+            return statusController.ExportStatus != ExportStatus.InProgress && statusController.ExportStatus != ExportStatus.Waiting;
         }
 
         private bool RemoveItemsFromProject(IEditableDopList list, IEnumerable<IDopItem> items)
@@ -149,7 +149,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
 
             // After leaving the project, items whose root file is missing are passed on for
             // deletion if no project still holds them.
-            foreach (var item in items.OfType<IDopInputItem>().Where(i => i.CannotProcessReason == CannotProcessReason.RootFileNotFound))
+            foreach (var item in items.OfType<IDopInputItem>().Where(i => i.CannotProcessReason == CannotProcessReason.FileNotFound))
             {
                 this.dopInputItemHandler.DeleteIfNotInProject(item);
             }

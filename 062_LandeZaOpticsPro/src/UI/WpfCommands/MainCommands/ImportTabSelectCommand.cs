@@ -42,7 +42,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
           }
         }
       }
-      this.applicationNavigationService.SelectTab(ApplicationNavigationTab.Film);
+      this.applicationNavigationService.SelectTab(ApplicationNavigationTab.Import);
     }
 
     protected override void CanExecuteRoutedEvent(object sender, CanExecuteRoutedEventArgs e)

@@ -19,7 +19,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 
         protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
         {
-            MainWindow.MainWin.ActivatePlugin((int)ApplicationNavigationTab.ImageManagement);
+            MainWindow.MainWin.ActivatePlugin((int)ApplicationNavigationTab.Import);
         }
     }
 }

@@ -46,8 +46,8 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
             
             // The first Process opens the help file normally
             // The second Process is fall-back to a command which prompt a window to select an open program
-            if (!ProcessHelper.TryStart(helpFilePath, null)
-                && !ProcessHelper.TryStart("rundll32.exe", "shell32.dll, OpenAs_RunDLL " + helpFilePath))
+            if (!ProcessHelper.Instance.TryStart(helpFilePath, null)
+                && !ProcessHelper.Instance.TryStart("rundll32.exe", "shell32.dll, OpenAs_RunDLL " + helpFilePath))
             {
                 Log.Helper.IO().Error("Unable to open help file {0}", helpFilePath);
             }

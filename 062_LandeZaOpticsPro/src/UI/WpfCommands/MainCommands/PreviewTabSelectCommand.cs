@@ -21,7 +21,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 
     protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
     {
-      this.applicationNavigationService.SelectTab(ApplicationNavigationTab.Settings);
+      this.applicationNavigationService.SelectTab(ApplicationNavigationTab.Customize);
     }
 
     protected override void CanExecuteRoutedEvent(object sender, CanExecuteRoutedEventArgs e)

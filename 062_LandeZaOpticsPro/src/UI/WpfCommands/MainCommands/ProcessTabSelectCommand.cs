@@ -31,7 +31,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
                 }
             }
 
-            MainWindow.MainWin.SelectTab(ApplicationNavigationTab.ImageProcessing);
+            MainWindow.MainWin.SelectTab(ApplicationNavigationTab.Process);
         }
     }
 }

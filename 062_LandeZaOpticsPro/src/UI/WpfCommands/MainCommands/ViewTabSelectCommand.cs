@@ -16,7 +16,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 
         protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
         {
-            MainWindow.MainWin.SelectTab(ApplicationNavigationTab.Viewer);
+            MainWindow.MainWin.SelectTab(ApplicationNavigationTab.Customize);
         }
         
         /// <summary>

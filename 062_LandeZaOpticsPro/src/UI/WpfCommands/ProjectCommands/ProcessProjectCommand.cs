@@ -7,6 +7,7 @@ using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Processing;
 using LandeZa.OpticsPro.UI.FilmStrip;
+using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using LandeZa.OpticsPro.OutputSettings;
@@ -99,7 +100,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ProjectCommands
 
             // Needs at least one item that is neither in Error nor marked NeverProcess. The cast
             // assumes each item is an IDopInputItem, and an item that is not would throw here.
-            e.CanExecute = selectedItems.Any( i => i.ProcessingStatus != BatchStatus.Error && !((i as IDopInputItem).ShouldProcess == ShouldProcess.NeverProcess));
+            e.CanExecute = selectedItems.Any( i => i.ProcessingStatus != BatchStatus.ProcessError && !((i as IDopInputItem).ShouldProcess == ShouldProcess.No));
         }
 
         static void ProcessQueue( IWorkItem<Tuple<IList<IDopItem>, IEnumerable<FileOutputSettings>>> workItem )

@@ -30,9 +30,12 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.NeutralTool
         /// affecte la barre.
         /// </summary>
         /// <returns>true si affecte la barre.</returns>
-        public override bool AffectsToolControlBar()
+        public override bool AffectsToolControlBar
         {
-            return false;
+            get
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -41,12 +44,12 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.NeutralTool
         /// <param name="ctrlBar">ctrlBar out.</param>
         /// <param name="label">label out.</param>
         /// <param name="icon">icon out.</param>
-        public override void BuildToolControlBar(out FrameworkElement ctrlBar, out string label, out ImageSource icon)
+        public override FrameworkElement GetToolControlBar()
         {
-            icon = null;
-            ctrlBar = null;
-            label = null;
+            return null;
         }
+
+        public override PelveNex.UI.Interfaces.IPreviewToolCommandDescriptor CommandDescriptor { get; } = new PreviewToolCommandDescriptor();
 
         /// <summary>
         /// indique si l area est active pour la description.
@@ -101,12 +104,12 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.NeutralTool
         /// <param name="context">context.</param>
         /// <param name="gpuControl">le control de rendu graphique.</param>
         /// <returns>true si mouvement traité par area.</returns>
-        public override bool MouseUp(System.Windows.Forms.MouseButtons button, Point mousePoint, DisplayArea area, PreviewToolContext context, GpuControl gpuControl)
+        public override bool MouseUp(Point mousePoint, DisplayArea area, PreviewToolContext context, GpuControl gpuControl)
         {
             // AreaDown is read before the base call and the reset, since both may clear it and the
             // redraw depends on it.
             DisplayArea areaDown = context.AreaDown;
-            base.MouseUp(button, mousePoint, area, context, gpuControl);
+            base.MouseUp(mousePoint, area, context, gpuControl);
             context.AreaDown = null;
             // A redraw happens only if a press was recorded, bringing back the corrected picture.
             if (areaDown != null)

@@ -58,11 +58,13 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
         /// affecte la barre.
         /// </summary>
         /// <returns>true si affecté.</returns>
-        public override bool AffectsToolControlBar()
+        public override bool AffectsToolControlBar
         {
-            // The tool has no control bar, which is why BuildToolControlBar hands back nulls for
-            // all three outputs.
-            return false;
+            get
+            {
+                // The tool has no control bar, which is why GetToolControlBar returns null.
+                return false;
+            }
         }
 
         /// <summary>
@@ -71,12 +73,12 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
         /// <param name="ctrlBar">ctrlBar out.</param>
         /// <param name="label">label out.</param>
         /// <param name="icon">icone out.</param>
-        public override void BuildToolControlBar(out FrameworkElement ctrlBar, out string label, out ImageSource icon)
+        public override FrameworkElement GetToolControlBar()
         {
-            icon = null;
-            ctrlBar = null;
-            label = null;
+            return null;
         }
+
+        public override PelveNex.UI.Interfaces.IPreviewToolCommandDescriptor CommandDescriptor { get; } = new PreviewToolCommandDescriptor();
 
         /// <summary>
         /// create context.
@@ -113,7 +115,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
             }
             Point ptDownImage = new Point();
             // A press that does not map onto the image, for example outside it, starts no pan.
-            if (!area.ZoomManager.ScreenToImage(point, out ptDownImage))
+            if (!area.ZoomManager.ScreenToImage(point, ref ptDownImage))
             {
                 return false;
             }
@@ -132,7 +134,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
         /// <param name="mousePoint">point souris.</param>
         /// <param name="ctx">ctx.</param>
         /// <returns>curseur souris.</returns>
-        public override System.Windows.Forms.Cursor GetCursor(DisplayArea area, Point mousePoint, PreviewToolContext ctx)
+        public override System.Windows.Forms.Cursor GetCursor(GpuControl gpuControl, DisplayArea area, Point mousePoint, PreviewToolContext ctx)
         {
             return handCursor;
         }
@@ -205,7 +207,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
 
              // The current point of interest is turned into screen space so the mouse delta can be
              // applied in pixels.
-             ctxVPT.AreaDown.ZoomManager.ImageToScreen(ctxVPT.AreaDown.ZoomManager.PointOfInterest, out ptViewportScreen);
+             ctxVPT.AreaDown.ZoomManager.ImageToScreen(ctxVPT.AreaDown.ZoomManager.PointOfInterest, ref ptViewportScreen);
             //// dx dep suivant  souris
             double dx = mousePoint.X - this.PreviousPoint.X;
             double dy = mousePoint.Y - this.PreviousPoint.Y;
@@ -222,7 +224,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
                 Point ptImage = new Point();
                 // The shifted point goes back to image coordinates so the event carries a position
                 // that does not depend on zoom.
-                ctxVPT.AreaDown.ZoomManager.ScreenToImage(ptViewportScreen, out ptImage);               
+                ctxVPT.AreaDown.ZoomManager.ScreenToImage(ptViewportScreen, ref ptImage);               
                 gpuControl.Host.RaiseEvent(new ZoomViewportRoutedEventArgs(ZoomViewportUse.Viewport,  ctxVPT.AreaDown, ptImage, 0, true, ChangeViewportEvent, true));
                 // PreviousPoint is advanced only after an event has been raised, so each delta is
                 // relative to the last applied position.
@@ -240,11 +242,11 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
         /// <param name="ctx">context.</param>
         /// <param name="gpuControl">le control de rendu graphique.</param>
         /// <returns>true si traité.</returns>
-        public override bool MouseUp(System.Windows.Forms.MouseButtons button, Point mousePoint, DisplayArea area, PreviewToolContext ctx, GpuControl gpuControl)
+        public override bool MouseUp(Point mousePoint, DisplayArea area, PreviewToolContext ctx, GpuControl gpuControl)
         {
             // The base runs first; the AreaDown test below still relies on its value once the base
             // is done.
-            base.MouseUp(button, mousePoint, area, ctx, gpuControl);
+            base.MouseUp(mousePoint, area, ctx, gpuControl);
             ViewportToolContext ctxVPT = ctx as ViewportToolContext;
             if (ctxVPT == null || ctxVPT.AreaDown == null)
             {
@@ -254,9 +256,9 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
 
             // A round trip of the unchanged point of interest re-raises the final viewport,
             // without the extra flag passed during the drag, so listeners see the end of the pan.
-            ctxVPT.AreaDown.ZoomManager.ImageToScreen(ctxVPT.AreaDown.ZoomManager.PointOfInterest, out ptViewportScreen);
+            ctxVPT.AreaDown.ZoomManager.ImageToScreen(ctxVPT.AreaDown.ZoomManager.PointOfInterest, ref ptViewportScreen);
             Point ptImage = new Point();
-            ctxVPT.AreaDown.ZoomManager.ScreenToImage(ptViewportScreen, out ptImage);
+            ctxVPT.AreaDown.ZoomManager.ScreenToImage(ptViewportScreen, ref ptImage);
             gpuControl.Host.RaiseEvent(new ZoomViewportRoutedEventArgs(ZoomViewportUse.Viewport, ctxVPT.AreaDown, ptImage, 0, true, ChangeViewportEvent));
             this.PreviousPoint = mousePoint;
             return true;

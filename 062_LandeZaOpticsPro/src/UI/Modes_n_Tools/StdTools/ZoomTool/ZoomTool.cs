@@ -73,17 +73,20 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
 
         #region Public Methods
 
-        public override bool AffectsToolControlBar()
+        public override bool AffectsToolControlBar
         {
-            return false;
+            get
+            {
+                return false;
+            }
         }
 
-        public override void BuildToolControlBar(out FrameworkElement ctrlBar, out string label, out ImageSource icon)
+        public override FrameworkElement GetToolControlBar()
         {
-            icon = null;
-            ctrlBar = null;
-            label = null;
+            return null;
         }
+
+        public override PelveNex.UI.Interfaces.IPreviewToolCommandDescriptor CommandDescriptor { get; } = new PreviewToolCommandDescriptor();
 
         public override PreviewToolContext CreateContext(DisplayArea area)
         {
@@ -95,7 +98,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
         /// Shows a "no" cursor when the zoom is already at the limit in the current direction,
         /// because a click there would change nothing.
         /// </summary>
-        public override Cursor GetCursor(DisplayArea area, System.Windows.Point mousePoint, PreviewToolContext ctx)
+        public override Cursor GetCursor(GpuControl gpuControl, DisplayArea area, System.Windows.Point mousePoint, PreviewToolContext ctx)
         {
             var isZoomOut = IsZoomOut();
             if (isZoomOut && area.ZoomManager.ScaleFactor == area.ZoomManager.ZoomMin)
@@ -186,7 +189,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
             mousePoint.Y -= area.DisplayRect.Y;
 
             // Convert mouse point to image point
-            if (!area.ZoomManager.ScreenToImage(mousePoint, out ctx.m_ptDownImage))
+            if (!area.ZoomManager.ScreenToImage(mousePoint, ref ctx.m_ptDownImage))
             {
                 return false;
             }
@@ -224,7 +227,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
             GetClippedMouse(ctx.AreaDown, mousePoint, ref ctx.m_ptMousePtClipped);
             ctx.m_ptMousePtClipped.X -= ctx.AreaDown.DisplayRect.X;
             ctx.m_ptMousePtClipped.Y -= ctx.AreaDown.DisplayRect.Y;
-            if (!ctx.AreaDown.ZoomManager.ScreenToImage(ctx.m_ptMousePtClipped, out ctx.m_ptCurrentImage))
+            if (!ctx.AreaDown.ZoomManager.ScreenToImage(ctx.m_ptMousePtClipped, ref ctx.m_ptCurrentImage))
             {
                 return false;
             }
@@ -243,7 +246,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
         /// and zooms by one step. A larger movement counts as a drag and fits the rectangle to the
         /// view.
         /// </summary>
-        public override bool MouseUp(MouseButtons button, Point mousePoint, DisplayArea area, PreviewToolContext ctx, GpuControl gpuControl)
+        public override bool MouseUp(Point mousePoint, DisplayArea area, PreviewToolContext ctx, GpuControl gpuControl)
         {
             if (ctx.MouseButton != MouseButtons.Left)
             {
@@ -288,7 +291,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
                 var imgSize = context.AreaDown.GetItemSize();
                 // The clicked point in image coordinates becomes the zoom centre, so that spot
                 // stays under the cursor.
-                context.AreaDown.ZoomManager.ScreenToImage(context.AreaDown.DisplayRect.Size, imgSize, mousePoint, out tempPoint);
+                context.AreaDown.ZoomManager.ScreenToImage(context.AreaDown.DisplayRect.Size, imgSize, mousePoint, ref tempPoint);
 
                 gpuControl.Host.RaiseEvent(new ZoomViewportRoutedEventArgs(ZoomViewportUse.ZoomAndViewport, context.AreaDown, tempPoint, dFactor, false, /*fRelativeCoefficient*/ ChangeZoomEvent));
                 gpuControl.Invalidate();
@@ -297,8 +300,9 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
             else
             {
                 // Zoom on area with size from mouse coordinat - perfom the display change
-                Viewing.Fetching.Folder.ImageReferenceSize referenceSize;
-                if (!context.AreaDown.GetReferenceSizeAndRotation(out referenceSize))
+                System.Windows.Size referenceSize;
+                LandeZa.OpticsPro.Interfaces.ImageRotation referenceRotation;
+                if (!context.AreaDown.GetReferenceSizeAndRotation(out referenceSize, out referenceRotation))
                 {
                     return false;
                 }
@@ -308,7 +312,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
                 // An odd orientation means a quarter-turn rotation. The image X and Y then run
                 // along screen Y and X, so the extents are swapped before they are compared with
                 // the display width and height.
-                if (referenceSize.m_orientation % 2 != 0)
+                if ((int)referenceRotation % 2 != 0)
                 {
                     double temp = tempVector.X;
                     tempVector.X = tempVector.Y;
@@ -370,7 +374,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
                         // Corners are converted from image to screen space and then shifted by the
                         // display origin, so the rectangle follows the current zoom and pan on
                         // every render.
-                        area.ZoomManager.ImageToScreen(tempTab[i], out tempTransTab[i]);
+                        area.ZoomManager.ImageToScreen(tempTab[i], ref tempTransTab[i]);
                         tempTransTab[i].x += (float)area.DisplayRect.X;
                         tempTransTab[i].y += (float)area.DisplayRect.Y;
                     }

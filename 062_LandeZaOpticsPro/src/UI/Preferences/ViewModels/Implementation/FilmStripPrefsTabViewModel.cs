@@ -50,9 +50,9 @@ namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Implementation
 				iccHeader = Properties.Resources.Preferences_General_ICC_Profile;
 
 			// Display comes first, followed by sRGB and ARGB; the list is fixed once built.
-			this.iccs.Add(new DopIccProfile(ImageIccProfile.Display, iccHeader));
-			this.iccs.Add(new DopIccProfile(ImageIccProfile.SRGB, Properties.Resources.Preferences_General_ICC_sRGB));
-			this.iccs.Add(new DopIccProfile(ImageIccProfile.ARGB, Properties.Resources.Preferences_General_ICC_ARGB));
+			this.iccs.Add(new DopIccProfile(ImageIccProfile.Custom, iccHeader));
+			this.iccs.Add(new DopIccProfile(ImageIccProfile.sRGB, Properties.Resources.Preferences_General_ICC_sRGB));
+			this.iccs.Add(new DopIccProfile(ImageIccProfile.AdobeRGB, Properties.Resources.Preferences_General_ICC_ARGB));
 		}
 
 		/// <summary>

@@ -1,0 +1,308 @@
+// Written for the build: GpuFrameBase and IGpuFrameBase are named by the frames (FineTuneFrame,
+// ImportTabFrame), the palettes, the tool bar and the current-frame controller, and defined nowhere.
+// Only the members those callers use, with the behaviour their code and comments show.
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using LandeZa.OpticsPro.Interfaces;
+using PelveNex.Extensibility;
+using PelveNex.UI.Interfaces;
+using PelveNex.UI.UI.Viewing;
+using PelveNex.UI.UI.Viewing.Display;
+using PelveNex.UI.UI.Viewing.Modes;
+using PelveNex.UI.UI.Viewing.Tools;
+using PelveNex.UI.UI.ZoomManager;
+using PelveNex.UI.Viewing.Modes;
+using PelveNex.UI.Viewing.Tools;
+using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools;
+
+namespace LandeZa.OpticsPro.Controls.DisplayGPU
+{
+    /// <summary>
+    /// What the current-frame controller, the main tool bar and the commands see of a preview frame.
+    /// </summary>
+    public interface IGpuFrameBase : PelveNex.UI.Interfaces.IPreviewToolTarget
+    {
+        /// <summary>Raised once ExternalInit has built the viewer container.</summary>
+        event Action Initialized;
+
+        event EventHandler<ModeChangedEventArgs> ModeChangedEvent;
+
+        GpuViewerContainer ViewerContainer { get; }
+
+        ViewerContext ViewerContext { get; }
+
+        ZoomManager ZoomManager { get; }
+
+        void ChangePreviewMode(PreviewMode mode);
+
+        void SetReferenceFile(IDopItem item, bool withCrop);
+    }
+
+    /// <summary>
+    /// A preview frame: dock sites on its four sides around the GPU viewer, the display areas of the
+    /// current preview mode, and the tool target the viewer and the tool commands work on.
+    /// </summary>
+    public abstract class GpuFrameBase : UserControl, IGpuFrameBase, PelveNex.UI.Viewing.Tools.IPreviewToolTarget
+    {
+        private readonly Dictionary<Dock, DockSiteViewer> dockSites = new Dictionary<Dock, DockSiteViewer>();
+        private PreviewMode currentMode;
+        private Action initialized;
+
+        /// <summary>
+        /// A frame with a viewer context of its own, built from the services as the main window
+        /// builds the import tab's.
+        /// </summary>
+        protected GpuFrameBase(ApplicationNavigationTab tab)
+            : this(tab, CreateViewerContext())
+        {
+        }
+
+        protected GpuFrameBase(ApplicationNavigationTab tab, ViewerContext viewerContext)
+        {
+            Tab = tab;
+            ViewerContext = viewerContext;
+            ZoomManager = new ZoomManager();
+            ContainerFrame = new DockPanel { LastChildFill = true };
+            Content = ContainerFrame;
+
+            // PreviewMode.Execute sends its mode to the target through this routed command.
+            CommandBindings.Add(new CommandBinding(PreviewMode.ChangePreviewModeRoutedCommand, (sender, e) => ChangePreviewMode(e.Parameter as PreviewMode)));
+        }
+
+        private static ViewerContext CreateViewerContext()
+        {
+            var locator = PelveNex.Extensibility.Services.Helper.ServiceLocator();
+            return new ViewerContext(locator.GetService<PelveNex.CorrectionEngine.Settings.Interfaces.ICorrectionSettingsService>(),
+                                     locator.GetService<LandeZa.OpticsPro.Interfaces.Thumbnail.IThumbnailService>(),
+                                     locator.GetModule<LandeZa.OpticsPro.Modules.ICurrentFrameController>());
+        }
+
+        #region Events
+
+        event Action IGpuFrameBase.Initialized
+        {
+            add { initialized += value; }
+            remove { initialized -= value; }
+        }
+
+        public event EventHandler<ModeChangedEventArgs> ModeChangedEvent;
+
+        /// <summary>
+        /// The viewer container's RearrangedEvent, raised after each arrange of the display areas.
+        /// </summary>
+        public event RearrangeRoutedEventHandler ContainerRearranged
+        {
+            add { AddHandler(GpuViewerContainer.RearrangedEvent, value); }
+            remove { RemoveHandler(GpuViewerContainer.RearrangedEvent, value); }
+        }
+
+        #endregion
+
+        #region Properties
+
+        public ApplicationNavigationTab Tab { get; private set; }
+
+        /// <summary>
+        /// The frame's layout: the dock sites (top, bottom, left, right), then the viewer container,
+        /// which fills the rest.
+        /// </summary>
+        public DockPanel ContainerFrame { get; private set; }
+
+        public GpuViewerContainer ViewerContainer { get; private set; }
+
+        public ViewerContext ViewerContext { get; protected set; }
+
+        public ZoomManager ZoomManager { get; private set; }
+
+        public IEnumerable<DockSiteViewer> DocksArray
+        {
+            get { return dockSites.Values; }
+        }
+
+        public PreviewMode CurrentMode
+        {
+            get { return currentMode; }
+        }
+
+        public PreviewToolContext CurrentContext
+        {
+            get { return ViewerContainer == null || ViewerContainer.Control == null ? null : ViewerContainer.Control.GetCurrentContext(); }
+        }
+
+        public IPreviewTool CurrentPreviewTool
+        {
+            get { return ViewerContainer == null || ViewerContainer.Control == null ? null : ViewerContainer.Control.GetCurrentTool(); }
+        }
+
+        public PreviewTool CurrentTool
+        {
+            get { return CurrentPreviewTool as PreviewTool; }
+        }
+
+        /// <summary>
+        /// The selectors of the frame's own tools (zoom, pan, neutral view), which have no selector
+        /// of their own in a palette; filled by BuildPreviewToolSelectors.
+        /// </summary>
+        public List<PreviewToolSelector> NonStandardTools { get; private set; }
+
+        #endregion
+
+        #region Methods
+
+        public void BuildPreviewToolSelectors()
+        {
+            if (NonStandardTools != null)
+            {
+                return;
+            }
+
+            NonStandardTools = new List<PreviewToolSelector>
+            {
+                new NoControlToolSelector(new UI.Modes_n_Tools.StdTools.ZoomTool.ZoomTool()),
+                new NoControlToolSelector(new UI.Modes_n_Tools.StdTools.ViewportTool.ViewportTool()),
+                new NoControlToolSelector(new UI.Modes_n_Tools.StdTools.NeutralTool.NeutralTool())
+            };
+        }
+
+        /// <summary>
+        /// Builds the dock sites and the viewer container. Called once, after construction, by the
+        /// owner of the frame.
+        /// </summary>
+        protected void ExternalInit(string stringId)
+        {
+            foreach (Dock dock in new[] { Dock.Top, Dock.Bottom, Dock.Left, Dock.Right })
+            {
+                DockSiteViewer site = new DockSiteViewer();
+                DockPanel.SetDock(site, dock);
+                dockSites[dock] = site;
+                ContainerFrame.Children.Add(site);
+            }
+
+            ViewerContainer = new GpuViewerContainer(this, stringId);
+            ViewerContainer.Control = new GpuViewer(ViewerContainer, this);
+            ContainerFrame.Children.Add(ViewerContainer);
+
+            if (initialized != null)
+            {
+                initialized();
+            }
+        }
+
+        public DockSiteViewer FindDockSite(Dock dock)
+        {
+            DockSiteViewer site;
+            return dockSites.TryGetValue(dock, out site) ? site : null;
+        }
+
+        public virtual void AdjustDockViewerVisibility()
+        {
+        }
+
+        /// <summary>
+        /// Builds the display areas of the mode and hands them to the viewer.
+        /// </summary>
+        public void ChangePreviewMode(PreviewMode mode)
+        {
+            if (mode == null || ReferenceEquals(mode, currentMode))
+            {
+                return;
+            }
+
+            currentMode = mode;
+            List<DisplayArea> areas = TranslateModeDescriptor(mode.ModeDescription);
+
+            if (ViewerContainer != null && ViewerContainer.Control != null && areas != null)
+            {
+                ViewerContainer.ChangingMode = true;
+                ViewerContainer.Control.DisplayAreasList = areas;
+                ViewerContainer.InvalidateMeasure();
+            }
+
+            if (ModeChangedEvent != null)
+            {
+                ModeChangedEvent(this, new ModeChangedEventArgs(areas));
+            }
+        }
+
+        public void SetReferenceFile(IDopItem item, bool withCrop)
+        {
+            if (ViewerContext != null)
+            {
+                ViewerContext.ChangeReferencePreviewItem(item, withCrop);
+                RefreshViewer();
+            }
+        }
+
+        /// <summary>
+        /// Tells the frame that the item shown in its corrected area changed (the corrected
+        /// preview item of the viewer context, or none).
+        /// </summary>
+        protected void DisplayedItemChanged()
+        {
+            IDopItem item = ViewerContext == null || ViewerContext.CorrectedItem == null ? null : ViewerContext.CorrectedItem.Item;
+            SpecificItemChanged(item as IDopInputItem);
+        }
+
+        public void RefreshViewer()
+        {
+            if (ViewerContainer != null && ViewerContainer.Control != null)
+            {
+                ViewerContainer.Control.Invalidate();
+            }
+        }
+
+        /// <summary>
+        /// One display area per element of the descriptor; null without a viewer context.
+        /// </summary>
+        protected virtual List<DisplayArea> TranslateModeDescriptor(ModeDescriptor modeDescriptor)
+        {
+            if (modeDescriptor == null || ViewerContext == null)
+            {
+                return null;
+            }
+
+            List<DisplayArea> areas = new List<DisplayArea>();
+            bool multiAreaMode = modeDescriptor.Count > 1;
+            foreach (ModeDescriptorElement element in modeDescriptor)
+            {
+                areas.Add(CreateArea(element, ViewerContext, multiAreaMode));
+            }
+
+            return areas;
+        }
+
+        /// <summary>
+        /// The tag drawn over a corrected area: which preview it shows (intermediate or final);
+        /// other areas have none.
+        /// </summary>
+        protected static string ConvertModeToFullCorrectedInfoString(ModeDescriptorElement modeDescriptorElement, bool hasIntermediatePreview)
+        {
+            if (modeDescriptorElement == null || !modeDescriptorElement.IsCorrected)
+            {
+                return null;
+            }
+
+            return hasIntermediatePreview ? "Intermediate" : null;
+        }
+
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            if (e.Property == IsVisibleProperty)
+            {
+                SpecificVisibleChanged((bool)e.NewValue);
+            }
+        }
+
+        protected abstract DisplayArea CreateArea(ModeDescriptorElement modeDescriptorElement, ViewerContext viewerContext, bool multiAreaMode);
+
+        protected abstract void SpecificItemChanged(IDopInputItem item);
+
+        protected abstract void SpecificVisibleChanged(bool visible);
+
+        #endregion
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using LandeZa.OpticsPro;
+using PelveNex.Extensibility;
+using Xunit;
+
+namespace GartaRix.Tests
+{
+    /// <summary>
+    /// What the start registers before the services start (job A1): the program itself, the parts
+    /// it loads by file from its folder, and its plug-in folders.
+    /// </summary>
+    public class RegistrationTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "GartaRixRegistration-" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>Records the registrations instead of loading the files.</summary>
+        private class RecordingRegistry : IServiceLocatorInitializerRegistry
+        {
+            public readonly List<Assembly> Assemblies = new List<Assembly>();
+            public readonly List<string> Files = new List<string>();
+            public readonly List<string> Folders = new List<string>();
+
+            public bool UseCachedCatalog { get; set; }
+            public int ExtensionCount => 0;
+            public bool RegisterAssembly(string assemblyPath) { Files.Add(assemblyPath); return true; }
+            public bool RegisterAssembly(Assembly assembly) { Assemblies.Add(assembly); return true; }
+            public bool RegisterType(Type type) { throw new NotSupportedException(); }
+            public bool RegisterFolder(string directoryPath, string fileNamePattern) { Folders.Add(directoryPath + "|" + fileNamePattern); return true; }
+        }
+
+        public RegistrationTests()
+        {
+            Directory.CreateDirectory(Path.Combine(folder, "Plug-ins", "Export"));
+            File.WriteAllText(Path.Combine(folder, "Dop.Analytics.dll"), "");
+            File.WriteAllText(Path.Combine(folder, "LandeZa.OpticsPro.DopCompatibility.V11.dll"), "");
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void TheProgramThePartsBesideItAndItsPlugInFoldersAreRegistered()
+        {
+            var registry = new RecordingRegistry();
+
+            new AppStartup(new string[0], folder, registry).Register();
+
+            Assert.Equal(new[] { typeof(AppStartup).Assembly }, registry.Assemblies);
+            // Parts missing from the folder are left out.
+            Assert.Equal(new[] { Path.Combine(folder, "Dop.Analytics.dll"), Path.Combine(folder, "LandeZa.OpticsPro.DopCompatibility.V11.dll") }, registry.Files);
+            // Only the plug-in folders that exist (here Export), each for all its assemblies.
+            Assert.Equal(new[] { Path.Combine(folder, "Plug-ins/Export") + "|*.dll" }, registry.Folders);
+        }
+    }
+}

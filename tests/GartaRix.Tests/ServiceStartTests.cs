@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using DopCorrectionEngine.Settings.IO.Services;
+using LandeZa.OpticsPro;
+using LandeZa.OpticsPro.CorrectionEngine.Settings;
+using LandeZa.OpticsPro.Database;
+using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.CommandLine;
+using LandeZa.OpticsPro.Interfaces.Presets;
+using LandeZa.OpticsPro.Interfaces.Sidecars;
+using LandeZa.OpticsPro.Interfaces.Thumbnail;
+using LandeZa.OpticsPro.Services;
+using Microsoft.Win32;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
+using PelveNex.CorrectionEngine.Settings.Interfaces;
+using PelveNex.Extensibility;
+using Xunit;
+
+namespace GartaRix.Tests
+{
+    /// <summary>The program's folders, under a temporary root.</summary>
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestApplicationPaths : IApplicationPaths
+    {
+        public static readonly string Root = Path.Combine(Path.GetTempPath(), "GartaRixStart-" + Guid.NewGuid().ToString("N"));
+        public string CommonApplicationDataPathLandeZa => Root;
+        public string CommonApplicationDataPathDop => Root;
+        public string LocalApplicationDataPathLandeZa => Root;
+        public string LocalApplicationDataPathDop => Root;
+        public string RoamingApplicationDataPathLandeZa => Root;
+        public string RoamingApplicationDataPathDop => Root;
+        public string UpdatePath => Root;
+        public string ExecutablePath => Path.Combine(Root, "Program");
+        public string CrashReportPath => Root;
+        public string LogPath => Root;
+        public string CafListPath => Root;
+        public string PreferencesPath => Root;
+        public string SamplesPath => Root;
+        public string PresetsPath => Path.Combine(Root, "Presets");
+        public string ExternalEditorsPath => Root;
+        public RegistryKey GetRegistryUserPathLandeZa() => null;
+        public RegistryKey GetRegistryUserPathDopCurrentVersion() => null;
+        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() => null;
+        public RegistryKey GetRegistryMachinePathDop() => null;
+        public RegistryKey GetRegistryMachinePathDopCurrentVersion() => null;
+    }
+
+    /// <summary>The licences (085 in the program): initialised, no licence.</summary>
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestActivationService : IActivationService
+    {
+        public string LicensesFolderPath => null;
+        public string LicenseExtension => null;
+        public bool IsInitialized => true;
+        public event Action Initialized { add { } remove { } }
+        public event Action Reloaded { add { } remove { } }
+        public void Reload() { }
+        public void InitService() { }
+        public bool CanCloseService() => true;
+        public void CloseService() { }
+    }
+
+    /// <summary>The sidecar service (062 in the program), with sidecars switched off.</summary>
+    public class TestSidecarService : ISidecarService
+    {
+        public bool Enabled { get; set; }
+        public bool AutoLoadSidecars { get; set; }
+        public bool AutoSaveSidecars { get; set; }
+        public IEnumerable<string> SupportedExtensions { get { return new string[0]; } }
+        public void AddUsedGuid(Guid guid) { }
+        public void RemoveUsedGuid(Guid guid) { }
+        public bool IsGuidUsed(Guid guid) { return false; }
+        public ISidecar ReadFromFileSource(IDopFileSource fileSource) { return null; }
+        public SidecarSaveStatus SaveForFileSource(IDopFileSource fileSource, ref bool promptForOverwrite) { throw new NotSupportedException(); }
+        public void Export(IEnumerable<IDopItem> items) { }
+        public void ExportInteractive(IEnumerable<IDopItem> dopList) { }
+        public void ImportInteractive(IEnumerable<IDopItem> dopList, bool overwriteDatabase = false) { }
+        public bool SourceHasSidecar(IDopFileSource fileSource) { return false; }
+        public void DeleteForFileSource(string sourcePath) { }
+        public void InitService() { }
+        public bool CanCloseService() { return true; }
+        public void CloseService() { }
+    }
+
+    /// <summary>The thumbnail service (062 in the program, WPF-bound): no thumbnails.</summary>
+    public class TestThumbnailService : IThumbnailService
+    {
+        public IThumbnail GetThumbnail(IHasThumbnail hasThumbnailObject) { return null; }
+        public void CancelThumbnail(IThumbnail hasThumbnailObject) { }
+        public void RequestThumbnailRefresh(IThumbnail thumbnail) { }
+        public void RequestCorrectedThumbnail(IThumbnail thumbnail) { }
+        public void InitService() { }
+        public bool CanCloseService() { return true; }
+        public void CloseService() { }
+    }
+
+    /// <summary>A command-line launcher for the "test" mode, which records what it launched.</summary>
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class TestModeLauncher : ICommandLineLauncher
+    {
+        public readonly List<ICommandLineLauncherOptions> Launched = new List<ICommandLineLauncherOptions>();
+        public bool CanLaunch(ICommandLineLauncherOptions options) => options.Mode == "test" && options.Files.Any();
+        public void Launch(ICommandLineLauncherOptions options) { Launched.Add(options); }
+        public string GetStartupMethodAnalytics(ICommandLineLauncherOptions options) => "test mode";
+    }
+
+    /// <summary>
+    /// The start's service init order (job A1) with the real services that load without WPF: the
+    /// settings upgrader service and the start-up service (062), the database service (062, which
+    /// writes a new catalogue from the program's resource) and the preset service (029).
+    /// </summary>
+    public class ServiceStartTests
+    {
+        [Fact]
+        public void ServicesStartInTheirOrderAndTheCommandLineGoesToItsLauncher()
+        {
+            var target = new MemoryTarget { Layout = "${message}" };
+            var configuration = LogManager.Configuration ?? new LoggingConfiguration();
+            configuration.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, target, "ServiceLocator");
+            LogManager.Configuration = configuration;
+
+            Directory.CreateDirectory(TestApplicationPaths.Root);
+            var image = Path.Combine(TestApplicationPaths.Root, "image.nef");
+            File.WriteAllText(image, "");
+
+            var registry = ServiceLocatorInitializer.Registry;
+            foreach (var assembly in new[] { typeof(ICorrectionSettingsService).Assembly, typeof(CorrectionSettings).Assembly, typeof(PresetService).Assembly })
+            {
+                Assert.True(registry.RegisterAssembly(assembly));
+            }
+            foreach (var type in new[]
+            {
+                typeof(UpgraderService), typeof(AppStartupService), typeof(DatabaseService), typeof(DbVersionReader),
+                typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestSidecarService), typeof(TestThumbnailService), typeof(TestModeLauncher),
+            })
+            {
+                Assert.True(registry.RegisterType(type));
+            }
+
+            var startup = new AppStartup(new[] { "-m", "test", image }, TestApplicationPaths.Root, registry);
+            startup.Initialize();
+            try
+            {
+                var started = target.Logs.Where(l => l.StartsWith("Initializing service")).ToList();
+                Func<string, int> position = name => started.FindIndex(l => l.StartsWith("Initializing service '" + name + "'"));
+                Assert.True(position("UpgraderService") >= 0);
+                Assert.True(position("UpgraderService") < position("AppStartupService"));
+                Assert.True(position("AppStartupService") < position("DatabaseService"));
+                Assert.True(position("DatabaseService") < position("PresetService"));
+
+                // The database service wrote a new catalogue from the program's resource, at the
+                // version it expects, and opened it.
+                var locator = PelveNex.Extensibility.Services.Helper.ServiceLocator();
+                var database = (DatabaseService)locator.GetService<IDopDatabaseService>();
+                Assert.True(database.IsDatabaseOpened);
+                using (var connection = new SQLiteConnection("data source=\"" + database.DatabaseFullPath + "\""))
+                {
+                    connection.Open();
+                    using (var command = new SQLiteCommand("pragma user_version", connection))
+                    {
+                        Assert.Equal(DatabaseService.CurrentVersion, (long)command.ExecuteScalar());
+                    }
+                }
+                Assert.NotNull(locator.GetService<IPresetService>().NoCorrection);
+
+                // Once started, the command line goes to the launcher of its mode.
+                var launcher = (TestModeLauncher)startup.Started();
+                Assert.Equal(new[] { image }, launcher.Launched.Single().Files);
+            }
+            finally
+            {
+                Assert.True(startup.UnInitialize());
+            }
+        }
+    }
+}
