@@ -11,7 +11,6 @@ using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.CommandLine;
 using LandeZa.OpticsPro.Interfaces.Presets;
-using LandeZa.OpticsPro.Interfaces.Sidecars;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using LandeZa.OpticsPro.Services;
 using Microsoft.Win32;
@@ -66,28 +65,6 @@ namespace GartaRix.Tests
         public void CloseService() { }
     }
 
-    /// <summary>The sidecar service (062 in the program), with sidecars switched off.</summary>
-    public class TestSidecarService : ISidecarService
-    {
-        public bool Enabled { get; set; }
-        public bool AutoLoadSidecars { get; set; }
-        public bool AutoSaveSidecars { get; set; }
-        public IEnumerable<string> SupportedExtensions { get { return new string[0]; } }
-        public void AddUsedGuid(Guid guid) { }
-        public void RemoveUsedGuid(Guid guid) { }
-        public bool IsGuidUsed(Guid guid) { return false; }
-        public ISidecar ReadFromFileSource(IDopFileSource fileSource) { return null; }
-        public SidecarSaveStatus SaveForFileSource(IDopFileSource fileSource, ref bool promptForOverwrite) { throw new NotSupportedException(); }
-        public void Export(IEnumerable<IDopItem> items) { }
-        public void ExportInteractive(IEnumerable<IDopItem> dopList) { }
-        public void ImportInteractive(IEnumerable<IDopItem> dopList, bool overwriteDatabase = false) { }
-        public bool SourceHasSidecar(IDopFileSource fileSource) { return false; }
-        public void DeleteForFileSource(string sourcePath) { }
-        public void InitService() { }
-        public bool CanCloseService() { return true; }
-        public void CloseService() { }
-    }
-
     /// <summary>The thumbnail service (062 in the program, WPF-bound): no thumbnails.</summary>
     public class TestThumbnailService : IThumbnailService
     {
@@ -137,7 +114,7 @@ namespace GartaRix.Tests
             foreach (var type in new[]
             {
                 typeof(UpgraderService), typeof(AppStartupService), typeof(DatabaseService), typeof(DbVersionReader),
-                typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestSidecarService), typeof(TestThumbnailService), typeof(TestModeLauncher),
+                typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestThumbnailService), typeof(TestModeLauncher),
             })
             {
                 Assert.True(registry.RegisterType(type));
@@ -145,38 +122,35 @@ namespace GartaRix.Tests
 
             var startup = new AppStartup(new[] { "-m", "test", image }, TestApplicationPaths.Root, registry);
             startup.Initialize();
-            try
-            {
-                var started = target.Logs.Where(l => l.StartsWith("Initializing service")).ToList();
-                Func<string, int> position = name => started.FindIndex(l => l.StartsWith("Initializing service '" + name + "'"));
-                Assert.True(position("UpgraderService") >= 0);
-                Assert.True(position("UpgraderService") < position("AppStartupService"));
-                Assert.True(position("AppStartupService") < position("DatabaseService"));
-                Assert.True(position("DatabaseService") < position("PresetService"));
 
-                // The database service wrote a new catalogue from the program's resource, at the
-                // version it expects, and opened it.
-                var locator = PelveNex.Extensibility.Services.Helper.ServiceLocator();
-                var database = (DatabaseService)locator.GetService<IDopDatabaseService>();
-                Assert.True(database.IsDatabaseOpened);
-                using (var connection = new SQLiteConnection("data source=\"" + database.DatabaseFullPath + "\""))
+            var started = target.Logs.Where(l => l.StartsWith("Initializing service")).ToList();
+            Func<string, int> position = name => started.FindIndex(l => l.StartsWith("Initializing service '" + name + "'"));
+            Assert.True(position("UpgraderService") >= 0);
+            Assert.True(position("UpgraderService") < position("AppStartupService"));
+            Assert.True(position("AppStartupService") < position("DatabaseService"));
+            Assert.True(position("DatabaseService") < position("PresetService"));
+
+            // The database service wrote a new catalogue from the program's resource, at the
+            // version it expects, and opened it.
+            var locator = PelveNex.Extensibility.Services.Helper.ServiceLocator();
+            var database = (DatabaseService)locator.GetService<IDopDatabaseService>();
+            Assert.True(database.IsDatabaseOpened);
+            using (var connection = new SQLiteConnection("data source=\"" + database.DatabaseFullPath + "\""))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand("pragma user_version", connection))
                 {
-                    connection.Open();
-                    using (var command = new SQLiteCommand("pragma user_version", connection))
-                    {
-                        Assert.Equal(DatabaseService.CurrentVersion, (long)command.ExecuteScalar());
-                    }
+                    Assert.Equal(DatabaseService.CurrentVersion, (long)command.ExecuteScalar());
                 }
-                Assert.NotNull(locator.GetService<IPresetService>().NoCorrection);
+            }
+            Assert.NotNull(locator.GetService<IPresetService>().NoCorrection);
 
-                // Once started, the command line goes to the launcher of its mode.
-                var launcher = (TestModeLauncher)startup.Started();
-                Assert.Equal(new[] { image }, launcher.Launched.Single().Files);
-            }
-            finally
-            {
-                Assert.True(startup.UnInitialize());
-            }
+            // Once started, the command line goes to the launcher of its mode.
+            var launcher = (TestModeLauncher)startup.Started();
+            Assert.Equal(new[] { image }, launcher.Launched.Single().Files);
+
+            // The services stay up: on close the database service saves the program's settings,
+            // and Mono's WindowsBase can't write their Rect setting (FSWindowRect).
         }
     }
 }
