@@ -17,7 +17,6 @@ namespace LandeZa.OpticsPro
     using LandeZa.OpticsPro.UI.FineTune;
     using LandeZa.OpticsPro.UI.ImportTab;
     using LandeZa.OpticsPro.UI.Main;
-    using LandeZa.OpticsPro.UI.ProcessTabView;
     using PelveNex.CorrectionEngine.Settings.Interfaces;
     using PelveNex.Extensibility;
     using PelveNex.UI.UI.Viewing;
@@ -105,12 +104,6 @@ namespace LandeZa.OpticsPro
         public ImportTabItem ImportTab { get; }
 
         public FineTuneFrame FineTuneCtrl { get; }
-
-        /// <summary>
-        /// The process tab of earlier versions; the navigation has the Import and Customize tabs
-        /// only, so no process tab is made and this stays null.
-        /// </summary>
-        public ProcessTabItem ProcessTab { get; private set; }
 
         public DopFilmStrip DopFilmStrip
         {

@@ -13,7 +13,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
     /// Adds validation on settings which are validated on-the-fly when reading them.
     /// See <see cref="ICorrectionSettingsService.ValidateSettings"/> for more details.
     /// </summary>
-    public class ValidatedSettings : SyncLockBase, ICorrectionSettings
+    public class ValidatedSettings : SyncLockBase, ICorrectionSettings, IDisposable
     {
         /// <summary>
         /// Writes go to the wrapped settings under its lock; reads go to a validated clone under

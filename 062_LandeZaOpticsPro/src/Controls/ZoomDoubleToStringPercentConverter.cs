@@ -16,7 +16,7 @@ namespace LandeZa.OpticsPro.Controls
         /// Read once when the type is first used, so the fit label keeps the resource culture
         /// active at that moment.
         /// </summary>
-        private static readonly string StringFit = Resources.Prepare_Zoom_Fit;
+        private static readonly string StringFit = Resources.Fit;
 
         /// <summary>
         /// Negative zoom means fit: shown as the fit label without a parameter, empty with one.

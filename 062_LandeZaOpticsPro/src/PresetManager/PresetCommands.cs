@@ -172,6 +172,23 @@ namespace LandeZa.OpticsPro.PresetManager
         }
 
         /// <summary>
+        /// Adds one menu item per element: a folder becomes a submenu of its own elements, a preset
+        /// item carries the element in its Tag and calls the handler when clicked.
+        /// </summary>
+        public static void BuildSubMenu(System.Windows.Forms.ToolStripMenuItem i_menu, IEnumerable<FolderElement> i_elements, EventHandler i_handler)
+        {
+            foreach (FolderElement vElt in i_elements)
+            {
+                var vItem = new System.Windows.Forms.ToolStripMenuItem { Text = vElt.DisplayName, Font = i_menu.Font, Tag = vElt };
+                if (vElt.SubFolders != null)
+                    BuildSubMenu(vItem, vElt.SubFolders, i_handler);
+                else
+                    vItem.Click += i_handler;
+                i_menu.DropDownItems.Add(vItem);
+            }
+        }
+
+        /// <summary>
         /// Clean The FolderElement tree recursively
         /// </summary>
         public static void CleanRecurse(FolderElement io_elt)

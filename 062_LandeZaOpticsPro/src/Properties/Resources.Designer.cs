@@ -5500,5 +5500,202 @@ namespace LandeZa.OpticsPro.Properties {
                 return ResourceManager.GetString("YesToAll", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} module(s) ambigu(s).
+        /// </summary>
+        public static string BoxLandeZaModuleFormatForAmbiguous {
+            get {
+                return ResourceManager.GetString("BoxLandeZaModuleFormatForAmbiguous", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} module(s) à télécharger.
+        /// </summary>
+        public static string BoxLandeZaModuleFormatForMissing {
+            get {
+                return ResourceManager.GetString("BoxLandeZaModuleFormatForMissing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Fichiers déjà existants.
+        /// </summary>
+        public static string CheckAlreadyExistingFiles {
+            get {
+                return ResourceManager.GetString("CheckAlreadyExistingFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Réglages de sortie.
+        /// </summary>
+        public static string CheckOutputSettings {
+            get {
+                return ResourceManager.GetString("CheckOutputSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Vous utilisez la version d'essai {0}. Passer à l'édition Essential ?.
+        /// </summary>
+        public static string ConfirmProductSwitchDemoEssential {
+            get {
+                return ResourceManager.GetString("ConfirmProductSwitchDemoEssential", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Vous utilisez la version d'essai {0}. Passer à l'édition Expert ?.
+        /// </summary>
+        public static string ConfirmProductSwitchDemoExpert {
+            get {
+                return ResourceManager.GetString("ConfirmProductSwitchDemoExpert", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Masquer les détails.
+        /// </summary>
+        public static string DetailsHide {
+            get {
+                return ResourceManager.GetString("DetailsHide", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Afficher les détails.
+        /// </summary>
+        public static string DetailsShow {
+            get {
+                return ResourceManager.GetString("DetailsShow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Le nom du format de sortie ne peut pas être vide..
+        /// </summary>
+        public static string EmptyOutputSettingName {
+            get {
+                return ResourceManager.GetString("EmptyOutputSettingName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à fr.
+        /// </summary>
+        public static string FirstSteps_BaseLangDir {
+            get {
+                return ResourceManager.GetString("FirstSteps_BaseLangDir", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Le suffixe contient un caractère non valide..
+        /// </summary>
+        public static string OutputSettingsErrorInvalidCharInSuffix {
+            get {
+                return ResourceManager.GetString("OutputSettingsErrorInvalidCharInSuffix", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Chemin ou nom de fichier non valide..
+        /// </summary>
+        public static string OutputSettingsErrorInvalidPathOrFileName {
+            get {
+                return ResourceManager.GetString("OutputSettingsErrorInvalidPathOrFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à http://127.0.0.1/presentation.
+        /// </summary>
+        public static string Presentation_Url {
+            get {
+                return ResourceManager.GetString("Presentation_Url", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Lancer le traitement.
+        /// </summary>
+        public static string ProcessingStartMenu {
+            get {
+                return ResourceManager.GetString("ProcessingStartMenu", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Le traitement est suspendu. {0} l'arrête, {1} le reprend..
+        /// </summary>
+        public static string ProcessingStopHeader {
+            get {
+                return ResourceManager.GetString("ProcessingStopHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Reprendre.
+        /// </summary>
+        public static string Resume {
+            get {
+                return ResourceManager.GetString("Resume", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Bienvenue dans {0}.
+        /// </summary>
+        public static string WelcomeScreen_WindowTitleFmt {
+            get {
+                return ResourceManager.GetString("WelcomeScreen_WindowTitleFmt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   La chaîne localisée semblable à Annuler l'export {0} ?, formatée avec arg0.
+        /// </summary>
+        public static string ExportCancelFormat(object arg0) {
+            return string.Format(resourceCulture, ResourceManager.GetString("ExportCancelFormat", resourceCulture), arg0);
+        }
+        
+        /// <summary>
+        ///   La chaîne localisée semblable à Exporter avec {0}, formatée avec arg0.
+        /// </summary>
+        public static string ExportWithFormat(object arg0) {
+            return string.Format(resourceCulture, ResourceManager.GetString("ExportWithFormat", resourceCulture), arg0);
+        }
+        
+        /// <summary>
+        ///   Recherche une image de type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap ico_zoom_less {
+            get {
+                object obj = ResourceManager.GetObject("ico_zoom_less", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une image de type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap ico_zoom_more {
+            get {
+                object obj = ResourceManager.GetObject("ico_zoom_more", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une image de type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap main_curseur {
+            get {
+                object obj = ResourceManager.GetObject("main_curseur", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

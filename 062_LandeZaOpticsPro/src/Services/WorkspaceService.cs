@@ -304,6 +304,17 @@ namespace LandeZa.OpticsPro.Services
     }
 
     /// <summary>
+    /// The model of the workspace popup menu: the available workspaces, system ones and user ones.
+    /// </summary>
+    public LandeZa.OpticsPro.UI.WorkspacePopupMenu.ViewModel BuildWorkspaceMenu()
+    {
+      var menu = new LandeZa.OpticsPro.UI.WorkspacePopupMenu.ViewModel();
+      foreach (LandeZa.OpticsPro.UI.Workspace.Workspace workspace in this.AvailableWorkspaces)
+        (workspace.IsSystem ? menu.SystemWorkspaces : menu.UserWorkspaces).Add(new LandeZa.OpticsPro.UI.ViewModelItem(workspace));
+      return menu;
+    }
+
+    /// <summary>
     /// Saves the current workspace to disk
     /// </summary>
     /// <param name="workspaceName">Name of the workspace.</param><param name="isSystem">Indicates if its a user or system workspace</param>

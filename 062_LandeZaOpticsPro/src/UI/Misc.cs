@@ -74,6 +74,14 @@ namespace LandeZa.OpticsPro.UI
             }
         }
 
+        /// <summary>
+        /// The icon named i_icon among the program's UI/Resources images.
+        /// </summary>
+        public static System.Windows.Media.ImageSource GetImage(string i_icon)
+        {
+            return new System.Windows.Media.Imaging.BitmapImage(new Uri("pack://application:,,,/GartaRix;component/UI/Resources/" + i_icon));
+        }
+
         public static void DiplayErrorMessage(string msg)
         {
             LandeZaMessageBox.Show(msg, MainWindowServiceExtension.MainWindow(Services.Helper).Title, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.Cancel, LandeZaMessageBoxResult.Ok, false);

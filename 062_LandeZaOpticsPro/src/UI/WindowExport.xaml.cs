@@ -50,7 +50,7 @@ namespace LandeZa.OpticsPro.UI
                 bool lastBlocking = this.Blocking;
                 this.Blocking = true;
                 res = LandeZaMessageBox.Show(
-                          Resources.ExportCancelFormat(this.Exporter.Name),
+                          Properties.Resources.ExportCancelFormat(this.Exporter.Name),
                           this.Exporter.Name,
                           LandeZaMessageBoxButton.YesNo,
                           LandeZaMessageBoxImage.Question,
@@ -67,7 +67,7 @@ namespace LandeZa.OpticsPro.UI
         public void SetExporter(IExporter exporter)
         {
             this.xHost.Exporter = exporter;
-            this.Title = Resources.ExportWithFormat(exporter.Name);
+            this.Title = Properties.Resources.ExportWithFormat(exporter.Name);
             this.Icon = exporter.Icon;
         }
 

@@ -34,6 +34,7 @@ namespace LandeZa.OpticsPro.Interfaces.Metadata {
         /// <summary>
         /// The only reason without a localized message.
         /// </summary>
-        BlackListed = 0x100
+        BlackListed = 0x100,
+        IncompatibleRootType = 0x200
     }
 }

@@ -36,6 +36,13 @@ namespace PelveNex.GPU
             return new Lock(this.gpuLock);
         }
 
+        /// <summary>
+        /// Fills the whole frame with color.
+        /// </summary>
+        public void Clear(Color color)
+        {
+        }
+
         public bool StartFrame()
         {
             return false;

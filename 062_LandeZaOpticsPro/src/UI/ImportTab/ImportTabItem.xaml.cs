@@ -117,7 +117,7 @@ namespace LandeZa.OpticsPro.UI.ImportTab
 		/// </summary>
 		private void OnPreviewKeyDown(object sender, KeyEventArgs e)
 		{
-			ScrollViewer sv = this.ListOfImportPlugins.FindChild<ScrollViewer>();
+			ScrollViewer sv = UIHelper.FindChild<ScrollViewer>(this.ListOfImportPlugins, null);
 			if ((sv != null) && !(e.OriginalSource is TextBox))
 			{
 				e.Handled = true;

@@ -242,13 +242,11 @@ namespace LandeZa.OpticsPro.UI.Main
                 {
                     switch (ModuleStatusViewModel.Status)
                     {
-                        case ModuleStatus.Disabled:
-                        case ModuleStatus.List:
-                        case ModuleStatus.NotMounted:
-                        case ModuleStatus.NotReady:
+                        case ModuleStatus.NoCaf:
+                        case ModuleStatus.NoCafButAvailable:
                             return Properties.Resources.MenuProject_DownloadCAF;
-                        case ModuleStatus.Ambiguities:
-                        case ModuleStatus.Warning:
+                        case ModuleStatus.CafAmbiguity:
+                        case ModuleStatus.CafAmbiguityResolved:
                             return Properties.Resources.MenuProject_Ambiguities;
                         default:
                             throw new ArgumentOutOfRangeException();
@@ -273,13 +271,13 @@ namespace LandeZa.OpticsPro.UI.Main
         /// <summary>
         /// Falls back to Undecided when nothing is selected.
         /// </summary>
-        public ShouldProcess SelectedItemShouldProcess => SelectedItem == null ? ShouldProcess.Undecided : SelectedItem.ExportStatusViewModel.ShouldProcess;
+        public ShouldProcess SelectedItemShouldProcess => SelectedItem == null ? ShouldProcess.Maybe : SelectedItem.ExportStatusViewModel.ShouldProcess;
 
         /// <summary>
         /// True when at least one selected item is not disabled for processing; false for an empty
         /// selection.
         /// </summary>
-        public bool CanApplyPreset => selectionManager.SelectedItems.Any(item => item.ProcessingStatus != ProcessingStatus.Disabled);
+        public bool CanApplyPreset => selectionManager.SelectedItems.Any(item => item.ProcessingStatus != BatchStatus.CannotProcess);
 
         public string DeleteShortcutLabel => new KeyGesture(Key.Delete).GetDisplayStringForCulture(Resources.Culture);
 
@@ -486,7 +484,7 @@ namespace LandeZa.OpticsPro.UI.Main
         {
             if (e.PropertyName == PropertyChangedExtension.GetPropertyNameFromExpression<ExportStatusViewModel>(x => x.Status))
             {
-                if (((ExportStatusViewModel)sender).Status == BatchStatus.Completed)
+                if (((ExportStatusViewModel)sender).Status == BatchStatus.ProcessDone)
                 {
                     RaisePropertyChanged(() => OutputExternalEditorItems);
                 }

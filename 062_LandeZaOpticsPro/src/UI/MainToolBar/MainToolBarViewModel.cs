@@ -30,7 +30,7 @@ namespace LandeZa.OpticsPro.UI.MainToolBar
     /// ViewModel of the main tool bar.
     /// </summary>
     [ExportModuleType]
-    public class MainToolBarViewModel : ViewModelBase
+    public class MainToolBarViewModel : ViewModelBase, PelveNex.Extensibility.IModuleBase
     {
         #region Fields
 

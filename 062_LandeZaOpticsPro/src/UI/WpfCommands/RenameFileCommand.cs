@@ -68,7 +68,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands
             bool canExecute = false;
 
             var primary = selectionManager.PrimarySelectedItem;
-            if (primary != null && selectionManager.SelectedItems.Count() == 1 && primary.ProcessingStatus != BatchStatus.Running)
+            if (primary != null && selectionManager.SelectedItems.Count() == 1 && primary.ProcessingStatus != BatchStatus.Processing)
             {
                 canExecute = true;
             }

@@ -326,6 +326,47 @@ namespace PelveNex.UI.UI.Viewing.Display
             return itemIdealSize;
         }
 
+        /// <summary>
+        /// Draws the area: the error message when processing failed; otherwise each image the mode
+        /// picks, scaled onto the draw rectangle and clipped to DisplayRect (TargetImageRendered
+        /// per scale, then ImageRendered), and the as-shot or info tag. With nothing to draw the
+        /// area is void.
+        /// </summary>
+        public void RenderInContext(System.Windows.Media.Color backgroundColor, Connection gpuConnection)
+        {
+            if (IsError)
+            {
+                PaintError(gpuConnection);
+                return;
+            }
+
+            var picker = IsReadyToDraw ? GetImageToDraw() : null;
+            var images = picker == null ? new List<Tuple<uint, ITargetImage>>() : picker.Images.ToList();
+            IsVoid = images.Count == 0;
+            if (IsVoid)
+                return;
+
+            Rect2D drawRect = GetDrawRectangle();
+            Rect2D clip = new Rect2D((float)DisplayRect.X, (float)DisplayRect.Y, (float)DisplayRect.Width, (float)DisplayRect.Height);
+            foreach (var scaled in images)
+            {
+                using (var texture = new Texture((int)scaled.Item2.Width, (int)scaled.Item2.Height, scaled.Item2.ToWrappedBitmapSource()))
+                {
+                    var transform = new Transform2D().Scale(drawRect.Width / scaled.Item2.Width).Offset(drawRect.Position);
+                    gpuConnection.DrawSpriteClipped(texture, transform, clip);
+                }
+                RaiseTargetImageRendered(scaled.Item1, scaled.Item2);
+            }
+            RaiseImageRendered();
+
+            if (blinkAsShot)
+                PaintAsShotTag(gpuConnection);
+            else if (IsInfoOn)
+                PaintInfoTag(gpuConnection);
+            if (!string.IsNullOrEmpty(fullCorrectedInfoTag))
+                PaintFullCorrectedInfoTag(gpuConnection);
+        }
+
         public virtual void PostRenderInContext(System.Windows.Media.Color backgroundColor, Connection gpuConnection)
         {
 

@@ -128,7 +128,7 @@ namespace LandeZa.OpticsPro.UI.Commands.GeneralCommands
             {
                 // UI updates go through the dispatcher because this method may run on a background
                 // thread.
-                DispatcherHelper.Instance.DispatchAsync(() => filmStripViewModel.Value.SetLoadingStatusOverride(Interfaces.Lists.ListLoadingStatus.LoadingProductInformation));
+                DispatcherHelper.Instance.DispatchAsync(() => filmStripViewModel.Value.SetLoadingStatusOverride(Interfaces.Lists.ListLoadingStatus.Loading));
                 // The URI and item count are captured before Drop so they can be compared
                 // afterwards.
                 IDopUri initialListUri = selectionManager.CurrentList.DopListUri;

@@ -57,7 +57,7 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
                 // The command is enabled only when the item is shown in the film strip and its
                 // module status is NonInstalled.
                 e.CanExecute = itemViewModel != null
-                               && itemViewModel.ModuleStatusViewModel.Status == ModuleStatus.NonInstalled;
+                               && itemViewModel.ModuleStatusViewModel.Status == ModuleStatus.NoCafButAvailable;
             }
             else
             {

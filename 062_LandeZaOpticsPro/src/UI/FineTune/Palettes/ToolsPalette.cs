@@ -10,7 +10,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 {
     class ToolsPalette : Palette
     {
-        public ToolsPalette(FineTuneFrame frame): base(frame, Properties.Resources.PaletteTools)
+        public ToolsPalette(FineTuneFrame frame): base(frame, Properties.Resources.PaletteEssentialTools)
         {
             // construct image tools
             frame.BuildPreviewToolSelectors();
@@ -21,7 +21,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
             CorrectionID correctionId = new CorrectionID(new Guid("{64D673C4-1F19-451d-BF4B-4C0530231557}"),
                                                          "UIOnly");
             RollupUniqueId rollupUniqueID = RollupUniqueId.GetUniqueID(correctionId, default(CorrectionType), UserLevel.BasicUser, 0);
-            RollupContent rollupContent = new RollupContent(rollupUniqueID, Properties.Resources.PaletteTools, toolsContainer, 100);
+            RollupContent rollupContent = new RollupContent(rollupUniqueID, Properties.Resources.PaletteEssentialTools, toolsContainer, 100);
 
             Rollup roll = new Rollup(rollupContent);
             roll.InnerInitialization();

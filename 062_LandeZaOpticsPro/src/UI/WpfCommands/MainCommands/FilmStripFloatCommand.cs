@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Composition;
 using System.Windows.Input;
-using LandeZa.OpticsPro.UI.FilmStrip;
+using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using PelveNex.Extensibility.Attributes;
 using Solvanex.UI.Commands;
 
