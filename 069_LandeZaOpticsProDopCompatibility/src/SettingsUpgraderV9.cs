@@ -14,11 +14,12 @@ using PelveNex.Profiles;
 using PelveNex.Profiles.Interfaces;
 using DopCafManagement = Solvanex.CafManagement;
 using Log = PelveNex.Logger.Extension.Log;
-using Analytics = Solvanex.Analytics.Interfaces;
 using Solvanex.Analytics.Converters;
 
 namespace LandeZa.OpticsPro.DopCompatibility.V9
 {
+    using Analytics = Solvanex.Analytics.Interfaces;
+
     /// <summary>
     /// Shared part, so the upgraded module ids kept in this instance are the ones the startup
     /// handler later reads.

@@ -26,10 +26,14 @@ namespace LandeZa
 
         public Exif Exif { get; set; }
 
-        /// <summary>Decodes a file with System.Drawing and reads its EXIF.</summary>
+        /// <summary>
+        /// Decodes a file with System.Drawing and reads its EXIF. The file is opened as a stream,
+        /// as ReadSize does, so the path is resolved as every other file access resolves it.
+        /// </summary>
         public static Image Load(string path, bool loadExif)
         {
-            using (var bitmap = new Bitmap(path))
+            using (var stream = System.IO.File.OpenRead(path))
+            using (var bitmap = new Bitmap(stream))
             {
                 int w = bitmap.Width, h = bitmap.Height;
                 var rgb = new byte[w * h * 3];

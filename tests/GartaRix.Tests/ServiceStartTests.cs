@@ -65,10 +65,10 @@ namespace GartaRix.Tests
         public void CloseService() { }
     }
 
-    /// <summary>The thumbnail service (062 in the program, WPF-bound): no thumbnails.</summary>
+    /// <summary>The thumbnail service (062 in the program, WPF-bound): thumbnails with no bitmap.</summary>
     public class TestThumbnailService : IThumbnailService
     {
-        public IThumbnail GetThumbnail(IHasThumbnail hasThumbnailObject) { return null; }
+        public IThumbnail GetThumbnail(IHasThumbnail hasThumbnailObject) { return new Moq.Mock<IThumbnail>().Object; }
         public void CancelThumbnail(IThumbnail hasThumbnailObject) { }
         public void RequestThumbnailRefresh(IThumbnail thumbnail) { }
         public void RequestCorrectedThumbnail(IThumbnail thumbnail) { }
@@ -88,23 +88,26 @@ namespace GartaRix.Tests
     }
 
     /// <summary>
-    /// The start's service init order (job A1) with the real services that load without WPF: the
-    /// settings upgrader service and the start-up service (062), the database service (062, which
-    /// writes a new catalogue from the program's resource) and the preset service (029).
+    /// The program started once for all tests (the service locator is one per process), with the
+    /// real services that load without WPF: the settings upgrader service and the start-up service
+    /// (062), the database service (062, which writes a new catalogue from the program's resource)
+    /// and the preset service (029). Tests needing other parts register them after the start.
     /// </summary>
-    public class ServiceStartTests
+    public static class TestProgram
     {
-        [Fact]
-        public void ServicesStartInTheirOrderAndTheCommandLineGoesToItsLauncher()
+        public static readonly string Image = Path.Combine(TestApplicationPaths.Root, "image.nef");
+
+        /// <summary>The locator's log of the start (the services' init messages).</summary>
+        public static readonly MemoryTarget StartLog = new MemoryTarget { Layout = "${message}" };
+
+        private static readonly Lazy<AppStartup> Startup = new Lazy<AppStartup>(() =>
         {
-            var target = new MemoryTarget { Layout = "${message}" };
             var configuration = LogManager.Configuration ?? new LoggingConfiguration();
-            configuration.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, target, "ServiceLocator");
+            configuration.AddRule(NLog.LogLevel.Info, NLog.LogLevel.Fatal, StartLog, "ServiceLocator");
             LogManager.Configuration = configuration;
 
             Directory.CreateDirectory(TestApplicationPaths.Root);
-            var image = Path.Combine(TestApplicationPaths.Root, "image.nef");
-            File.WriteAllText(image, "");
+            File.WriteAllText(Image, "");
 
             var registry = ServiceLocatorInitializer.Registry;
             foreach (var assembly in new[] { typeof(ICorrectionSettingsService).Assembly, typeof(CorrectionSettings).Assembly, typeof(PresetService).Assembly })
@@ -120,10 +123,40 @@ namespace GartaRix.Tests
                 Assert.True(registry.RegisterType(type));
             }
 
-            var startup = new AppStartup(new[] { "-m", "test", image }, TestApplicationPaths.Root, registry);
-            startup.Initialize();
+            // Under Mono the program's settings can't be saved with the film strip window's place
+            // (WindowsBase's RectConverter throws): that one setting is left out here.
+            LandeZa.OpticsPro.Properties.Settings.Default.PropertyValues.Remove("FSWindowRect");
+            LandeZa.OpticsPro.Properties.Settings.Default.Properties.Remove("FSWindowRect");
 
-            var started = target.Logs.Where(l => l.StartsWith("Initializing service")).ToList();
+            var startup = new AppStartup(new[] { "-m", "test", Image }, TestApplicationPaths.Root, registry);
+            startup.Initialize();
+            return startup;
+        });
+
+        public static AppStartup Start()
+        {
+            return Startup.Value;
+        }
+
+        public static IServiceLocator Locator
+        {
+            get
+            {
+                Start();
+                return PelveNex.Extensibility.Services.Helper.ServiceLocator();
+            }
+        }
+    }
+
+    /// <summary>The start's service init order (job A1).</summary>
+    public class ServiceStartTests
+    {
+        [Fact]
+        public void ServicesStartInTheirOrderAndTheCommandLineGoesToItsLauncher()
+        {
+            var startup = TestProgram.Start();
+
+            var started = TestProgram.StartLog.Logs.Where(l => l.StartsWith("Initializing service")).ToList();
             Func<string, int> position = name => started.FindIndex(l => l.StartsWith("Initializing service '" + name + "'"));
             Assert.True(position("UpgraderService") >= 0);
             Assert.True(position("UpgraderService") < position("AppStartupService"));
@@ -132,7 +165,7 @@ namespace GartaRix.Tests
 
             // The database service wrote a new catalogue from the program's resource, at the
             // version it expects, and opened it.
-            var locator = PelveNex.Extensibility.Services.Helper.ServiceLocator();
+            var locator = TestProgram.Locator;
             var database = (DatabaseService)locator.GetService<IDopDatabaseService>();
             Assert.True(database.IsDatabaseOpened);
             using (var connection = new SQLiteConnection("data source=\"" + database.DatabaseFullPath + "\""))
@@ -147,10 +180,9 @@ namespace GartaRix.Tests
 
             // Once started, the command line goes to the launcher of its mode.
             var launcher = (TestModeLauncher)startup.Started();
-            Assert.Equal(new[] { image }, launcher.Launched.Single().Files);
+            Assert.Equal(new[] { TestProgram.Image }, launcher.Launched.Single().Files);
 
-            // The services stay up: on close the database service saves the program's settings,
-            // and Mono's WindowsBase can't write their Rect setting (FSWindowRect).
+            // The services stay up for the other tests.
         }
     }
 }

@@ -149,7 +149,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
                 ServiceLocatorInitializer.Registry.RegisterType(type);
             }
             ServiceLocatorInitializer.Initialize();
-            return Services.Helper.ServiceLocator();
+            return PelveNex.Extensibility.Services.Helper.ServiceLocator();
         }
 
         /// <summary>The version correction settings reach: the target of the last upgrade step found.</summary>

@@ -30,7 +30,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
     {
         public IEnumerable<IDopSource> CreateDopSources(IDopUri sourceUri)
         {
-            return Services.Helper.ServiceLocator().GetModules<IDopSourceBuilder>().Where(b => b.Prefix == sourceUri.Scheme)
+            return PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModules<IDopSourceBuilder>().Where(b => b.Prefix == sourceUri.Scheme)
                            .Select(b => b.BuildDopSources(sourceUri)).FirstOrDefault(s => s != null);
         }
     }
@@ -40,7 +40,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
     {
         public IEnumerable<IDopItem> CreateDopItems(IDopUri sourceUri)
         {
-            return Services.Helper.ServiceLocator().GetModules<IDopItemBuilder>().Where(b => b.Prefix == sourceUri.Scheme)
+            return PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModules<IDopItemBuilder>().Where(b => b.Prefix == sourceUri.Scheme)
                            .Select(b => b.BuildItems(sourceUri)).FirstOrDefault(i => i != null);
         }
         public IEnumerable<string> GetSupportedImageFiles(IDropCommandData commandData) { return new string[0]; }

@@ -4,9 +4,14 @@ namespace Solvanex.Preview.Tests
     using System.Collections.Generic;
     using System.ComponentModel.Composition.Hosting;
     using System.Drawing;
+    using System.Drawing.Imaging;
+    using System.IO;
     using System.Threading;
+    using LandeZa.OpticsPro.CorrectionEngine.Settings;
     using LandeZa.OpticsPro.Interfaces.Preview;
     using PelveNex.CorrectionEngine.Interfaces.Agent;
+    using PelveNex.CorrectionEngine.Interfaces.Exceptions;
+    using PelveNex.UI.UI.Viewing;
     using PelveNex.Uri;
     using Solvanex.Preview.Interfaces;
     using Solvanex.Preview.Interfaces.Caches;
@@ -18,10 +23,54 @@ namespace Solvanex.Preview.Tests
     using ITarget = Solvanex.Preview.Interfaces.ITarget;
     using TargetProcessedHandler = Solvanex.Preview.Interfaces.TargetProcessedHandler;
 
-    // Engine images (IImage names WPF's BitmapSource) can't load under Mono, so the scheduler is
-    // driven with targets that record the calls it makes; the engine-side agent is not reached.
+    // The scheduler's rules are driven with targets that record the calls it makes; the preview
+    // of a real file reaches the engine stand-in (its IImage loads under Mono with the test facade
+    // of PresentationCore, see the csproj).
     public class PreviewTests
     {
+        [Fact]
+        public void A_preview_of_a_file_is_rendered_by_the_engine_at_the_scale_its_request_asks()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "preview-" + Guid.NewGuid().ToString("N") + ".jpg");
+            using (var bitmap = new Bitmap(64, 48))
+            {
+                bitmap.Save(file, ImageFormat.Jpeg);
+            }
+
+            try
+            {
+                using (var container = new CompositionContainer(new AssemblyCatalog(typeof(ProcessingScheduler).Assembly)))
+                using (var done = new ManualResetEventSlim(false))
+                {
+                    // As the viewer's corrected image asks: a scheduled preview, a Preview target.
+                    var service = container.GetExportedValue<IPreviewService>();
+                    var uri = new DopUri(container.GetExportedValue<IPreviewImagesCache>().Scheme, file, new DopUriQuery("mode", "Original"));
+                    var scheduler = new ProcessingScheduler();
+                    var settings = new CorrectionSettings(null, new LandeZa.OpticsPro.Interfaces.ICorrectionSettingsUpgrader[0]);
+                    ImageChangedEventArgs result = null;
+                    EngineException error = null;
+                    using (IScheduledPreview preview = service.GetPreview(new Source(uri), scheduler))
+                    using (IScheduledTarget target = preview.CreateTarget(settings, TargetMode.Preview, 0, new ThumbnailTargetRequest(new Size(16, 12)), new EmptyCorrectionFilter("Test")))
+                    {
+                        target.EnqueueProcess((args, exception) => { result = args; error = exception; done.Set(); }, ProcessingPriority.High);
+                        Assert.True(done.Wait(10000));
+                    }
+
+                    scheduler.Dispose();
+
+                    // 48 px halved twice is 12 px: the request asks scale 2, a quarter of each side.
+                    Assert.Null(error);
+                    Assert.Equal(2u, result.RequestedScale);
+                    Assert.Equal(new Size(16, 12), new Size((int)result.Image.Width, (int)result.Image.Height));
+                    Assert.Equal(4.0, result.DisplayScaleX);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         [Fact]
         public void The_scheduler_runs_the_most_urgent_request_first_and_drops_a_superseded_process()
         {

@@ -850,7 +850,7 @@ namespace LandeZa.OpticsPro.Properties {
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://activation.landeza.example/CheckForUpdates/CheckForUpdates.asmx")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/CheckForUpdates/CheckForUpdates.asmx")]
         public string WSCheckForUpdatesUrl {
             get {
                 return ((string)(this["WSCheckForUpdatesUrl"]));
@@ -859,7 +859,7 @@ namespace LandeZa.OpticsPro.Properties {
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("http://stat.landeza.example/Stat/Stat.asmx")]
+        [global::System.Configuration.DefaultSettingValueAttribute("http://127.0.0.1/Stat/Stat.asmx")]
         public string WSStatisticsUrl {
             get {
                 return ((string)(this["WSStatisticsUrl"]));

@@ -25,11 +25,17 @@ namespace LandeZa.OpticsPro.DopCommon.Comparers
             }
 
             // Looked up on each item's own type, so a property that only a derived type holds is
-            // found too; an item without it sorts as a null value.
+            // found too; an item without it sorts as a null value. A dotted path (the sorters of
+            // an item's child view model, e.g. "RatingViewModel.Rating") is followed step by step.
             valueSelector = item =>
             {
-                var property = item == null ? null : item.GetType().GetProperty(propertyName);
-                return property == null ? null : property.GetValue(item, null);
+                object value = item;
+                foreach (var name in propertyName.Split('.'))
+                {
+                    var property = value == null ? null : value.GetType().GetProperty(name);
+                    value = property == null ? null : property.GetValue(value, null);
+                }
+                return value;
             };
             this.direction = direction;
         }

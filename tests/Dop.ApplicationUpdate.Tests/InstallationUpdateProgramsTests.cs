@@ -1,17 +1,14 @@
 using System;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using LandeZa.OpticsPro;
 using LandeZa.OpticsPro.Interfaces.Helpers;
-using LandeZa.OpticsPro.Paths;
 using Microsoft.Win32;
 using PelveNex.UI.Serialization;
 using Solvanex.ApplicationUpdate;
 using Solvanex.ApplicationUpdate.Interfaces;
-using Solvanex.ApplicationUpdate.PresetFoldersUpdate;
 using Solvanex.ApplicationUpdate.RegistryUpdate;
 using Solvanex.ApplicationUpdate.Settings;
 using Xunit;
@@ -19,22 +16,23 @@ using Xunit;
 namespace Dop.ApplicationUpdate.Tests
 {
     /// <summary>
-    /// The handlers of the update programs 050, 059 and 076, built from the types their Main
-    /// registers, on a folder the test makes. Under Mono the machine registry is kept in the folder
-    /// MONO_REGISTRY_PATH names (read at the first registry access of the process).
+    /// The update programs that change the installation: 050's handler, built from the types its
+    /// Main registers, and 059 and 076 run from their start on a folder the test makes. Under Mono
+    /// the machine registry is kept in the folder MONO_REGISTRY_PATH names (read at the first
+    /// registry access of the process; the programs started here inherit it).
     /// </summary>
-    public class WaitingUpdateProgramsTests : IDisposable
+    public class InstallationUpdateProgramsTests : IDisposable
     {
         private static readonly string RegistryFolder = Path.Combine(Path.GetTempPath(), "Dop.ApplicationUpdate.Tests.registry");
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "Dop.ApplicationUpdate.Tests", Guid.NewGuid().ToString("N"));
 
-        static WaitingUpdateProgramsTests()
+        static InstallationUpdateProgramsTests()
         {
             Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", RegistryFolder);
         }
 
-        public WaitingUpdateProgramsTests()
+        public InstallationUpdateProgramsTests()
         {
             Directory.CreateDirectory(this.folder);
         }
@@ -59,18 +57,16 @@ namespace Dop.ApplicationUpdate.Tests
         [Fact]
         public void RegistryUpdateWritesTheNewVersionIntoTheUninstallKey()
         {
-            var product = new DopProductDescription();
-            using (var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{0D6B4F8E-TEST}"))
+            using (var machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var key = machine.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{0D6B4F8E-TEST}"))
             {
-                key.SetValue("DisplayName", product.ProductNameAndMajorVersion);
+                key.SetValue("DisplayName", new DopProductDescription().ProductNameAndMajorVersion);
                 key.SetValue("DisplayVersion", "11.0.1");
             }
 
-            var registry = new DopUninstallRegistryHandler(product);
+            this.RunFromItsStart("Solvanex.ApplicationUpdate.RegistryUpdate.exe", Path.Combine(this.folder, "app-11.0.2"), "--squirrel-updated 11.0.2.7");
 
-            Assert.True(new RegistryUpdateHandler(registry).HandleEvents(new[] { "--squirrel-updated", "11.0.2.7" }));
-
-            using (var key = registry.GetDopUninstallRegistryKey())
+            using (var key = new DopUninstallRegistryHandler(new DopProductDescription()).GetDopUninstallRegistryKey())
             {
                 Assert.Equal("11.0.2", key.GetValue("DisplayVersion"));
             }
@@ -92,7 +88,8 @@ namespace Dop.ApplicationUpdate.Tests
         public void PresetFoldersUpdateFixesSpacesAndRenamesThePresetFoldersToTheInstalledLanguage()
         {
             var product = new DopProductDescription();
-            using (var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64).CreateSubKey(@"SOFTWARE\" + product.CompanyNameRegistry + @"\" + product.ProductNameAndMajorVersion))
+            using (var machine = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (var key = machine.CreateSubKey(@"SOFTWARE\" + product.CompanyNameRegistry + @"\" + product.ProductNameAndMajorVersion))
             {
                 key.SetValue("LangID", "1036");
             }
@@ -101,21 +98,48 @@ namespace Dop.ApplicationUpdate.Tests
             Directory.CreateDirectory(Path.Combine(install, "Presets", "Atmospheres"));
             Directory.CreateDirectory(Path.Combine(install, "Doc%20Files"));
             File.WriteAllText(Path.Combine(install, "Doc%20Files", "read%20me.txt"), "x");
-            var culture = CultureInfo.DefaultThreadCurrentUICulture;
-            try
-            {
-                var handler = new PresetFoldersUpdateHandler(new InstallProcessHelper(null, Path.Combine(install, "LandeZaOpticsPro.exe")), new ApplicationPaths(product));
 
-                Assert.True(handler.HandleEvents(new[] { "--squirrel-updated", "11.0.2" }));
-            }
-            finally
-            {
-                CultureInfo.DefaultThreadCurrentUICulture = culture;
-            }
+            this.RunFromItsStart("Solvanex.ApplicationUpdate.PresetFoldersUpdate.exe", install, "--squirrel-updated 11.0.2");
 
             Assert.True(Directory.Exists(Path.Combine(install, "Presets", "Ambiances")));
             Assert.False(Directory.Exists(Path.Combine(install, "Presets", "Atmospheres")));
             Assert.True(File.Exists(Path.Combine(install, "Doc Files", "read me.txt")));
+            Assert.False(Directory.Exists(Path.Combine(install, "Doc%20Files")));
+        }
+
+        /// <summary>
+        /// Installs the program in <paramref name="install"/> (this test's output holds it and what it
+        /// loads, with the test facade of PresentationCore, without which Mono can't load the main
+        /// program's settings) and runs it as the update does, by its full path.
+        /// </summary>
+        private void RunFromItsStart(string program, string install, string arguments)
+        {
+            CopyFolder(AppDomain.CurrentDomain.BaseDirectory, install);
+            string exe = Path.Combine(install, program);
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            var start = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : string.Empty) + arguments) { UseShellExecute = false };
+            start.EnvironmentVariables["MONO_REGISTRY_PATH"] = RegistryFolder;
+            // The user registry of Mono (where the program keeps its user id) is under HOME.
+            start.EnvironmentVariables["HOME"] = this.folder;
+            using (var process = Process.Start(start))
+            {
+                Assert.True(process.WaitForExit(120000));
+                Assert.Equal(0, process.ExitCode);
+            }
+        }
+
+        private static void CopyFolder(string source, string destination)
+        {
+            Directory.CreateDirectory(destination);
+            foreach (var file in Directory.GetFiles(source))
+            {
+                File.Copy(file, Path.Combine(destination, Path.GetFileName(file)));
+            }
+
+            foreach (var subfolder in Directory.GetDirectories(source))
+            {
+                CopyFolder(subfolder, Path.Combine(destination, Path.GetFileName(subfolder)));
+            }
         }
 
         private string WriteConfig(string version, string updatesPath)
