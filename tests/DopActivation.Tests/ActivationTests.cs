@@ -74,6 +74,16 @@ namespace DopActivation.Tests
         }
 
         [Fact]
+        public void PalettesOfUnlicensedAddOnsAreUnavailable()
+        {
+            // As the palette menu and the fine-tune frame ask it.
+            var checker = Program.Locator.GetModule<ICorrectionTypeAvailabilityChecker>();
+            Assert.False(checker.IsAvailable(CorrectionType.FilmPack));
+            Assert.False(checker.IsAvailable(CorrectionType.ViewPoint));
+            Assert.True(checker.IsAvailable(CorrectionType.Light));
+        }
+
+        [Fact]
         public void SplashOfAnUnlicensedCopyShowsAnInvalidProductAndNoOtherLine()
         {
             // As the splash screen reads them.

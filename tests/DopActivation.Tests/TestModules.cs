@@ -68,6 +68,7 @@ namespace DopActivation.Tests
                 typeof(FilmPack5Feature), typeof(FilmPackAllFeature), typeof(OpticsProFeature), typeof(OpticsProVPBundleFeature),
                 typeof(OpticsProAllFeature), typeof(ViewPoint1Feature), typeof(ViewPoint2Feature), typeof(ViewPointAllFeature),
                 typeof(LandeZa.OpticsPro.Activation.Restricions.OpticsProEliteFeature), typeof(PresetRestriction),
+                typeof(CorrectionTypeAvailabilityChecker),
                 typeof(OpticsProFeatureSplashContent), typeof(FilmPackFeaturesSplashContent), typeof(FilmPackDemoFeaturesSplashContent),
                 typeof(FilmPack1FeatureSplashContent), typeof(FilmPack2FeatureSplashContent), typeof(FilmPack3FeatureSplashContent),
                 typeof(ViewPointFeaturesSplashContent), typeof(ViewPointDemoFeaturesSplashContent)

@@ -86,34 +86,6 @@ namespace LandeZa.OpticsPro.DataModels.Tests
         public void CloseService() { }
     }
 
-    /// <summary>The program's volume service (062 in the program): local fixed drives only.</summary>
-    public class TestVolumeService : IDopVolumeService
-    {
-        private readonly ConcurrentDictionary<string, IList<string>> volumeCache = new ConcurrentDictionary<string, IList<string>>();
-        public ConcurrentDictionary<string, IList<string>> VolumeCacheForOldIds { get { return volumeCache; } }
-        public Guid? GetVolumeGuid(string volumeName) { return null; }
-        public string ReplaceVolumeWithSerial(string path) { return path; }
-        public bool ValidateVolume(IDopFileSource fileSource) { return true; }
-        public bool ValidateVolume(IDopFolder folder) { return true; }
-        public bool IsRemovableDrive(string driveName) { return false; }
-        public bool IsNetworkDrive(string driveName) { return false; }
-        public void Suspend() { }
-        public bool TryGetVolumeLetter(string guid, out string driveLetter) { driveLetter = null; return false; }
-        public void InitService() { }
-        public bool CanCloseService() { return true; }
-        public void CloseService() { }
-    }
-
-    /// <summary>The program's availability checks (062 in the program): none.</summary>
-    public class TestItemSourceCheckingService : IItemSourceCheckingService
-    {
-        public void RequestSourceAvailabilityCheck(IDopSource source) { }
-        public void CancelSourceAvailabilityCheck(IDopSource source) { }
-        public void InitService() { }
-        public bool CanCloseService() { return true; }
-        public void CloseService() { }
-    }
-
     /// <summary>The program's presets (062 in the program): the default preset has no correction.</summary>
     public class TestPresetManager : IPresetManager
     {
@@ -148,8 +120,8 @@ namespace LandeZa.OpticsPro.DataModels.Tests
 
     /// <summary>
     /// Starts the service locator once, as the program does: the correction settings service
-    /// (082), the correction settings (074), the data models' handlers (005) and the program's own
-    /// services above.
+    /// (082), the correction settings (074), the data models' handlers, volume service and source
+    /// checks (005) and the program's own services above.
     /// </summary>
     public static class Program
     {
@@ -162,7 +134,7 @@ namespace LandeZa.OpticsPro.DataModels.Tests
             {
                 typeof(DopFileSourceHandler), dataModels.GetType("LandeZa.OpticsPro.DataModels.Handlers.DopInputItemHandler", true),
                 typeof(TestDatabaseService), typeof(TestSidecarService), typeof(TestThumbnailService),
-                typeof(TestItemSourceCheckingService), typeof(TestVolumeService), typeof(TestPresetManager), typeof(TestMetadataLoader), typeof(TestItemFactory)
+                typeof(ItemSourceCheckingService), typeof(DopVolumeHandler), typeof(TestPresetManager), typeof(TestMetadataLoader), typeof(TestItemFactory)
             })
             {
                 if (!ServiceLocatorInitializer.Registry.RegisterType(type))

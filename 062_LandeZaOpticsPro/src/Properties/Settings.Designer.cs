@@ -63,6 +63,19 @@ namespace LandeZa.OpticsPro.Properties {
             }
         }
 
+        /// <summary>The cache folder the user chose (empty: the program's default, see CacheService).</summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string CacheLocationPath {
+            get {
+                return ((string)(this["CacheLocationPath"]));
+            }
+            set {
+                this["CacheLocationPath"] = value;
+            }
+        }
+
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("10")]
@@ -78,6 +91,19 @@ namespace LandeZa.OpticsPro.Properties {
         public int CachePreviewItemsInMemory64 {
             get {
                 return ((int)(this["CachePreviewItemsInMemory64"]));
+            }
+        }
+
+        /// <summary>The cache size in bytes (1 GiB by default).</summary>
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("1073741824")]
+        public ulong CacheSize {
+            get {
+                return ((ulong)(this["CacheSize"]));
+            }
+            set {
+                this["CacheSize"] = value;
             }
         }
 

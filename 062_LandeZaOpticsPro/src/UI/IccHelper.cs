@@ -1,7 +1,11 @@
 using System;
+using System.ComponentModel.Composition;
 using System.IO;
 using System.Text;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using LandeZa.OpticsPro.Helpers;
+using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interop;
 using LandeZa.OpticsPro.Properties;
 using PelveNex.CorrectionEngine.Settings;
@@ -11,6 +15,7 @@ using LandeZa.OpticsPro.Interfaces.OutputSettings;
 using PelveNex.Extensibility;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.Logger;
+using PelveNex.Logger.Extension;
 using PelveNex.UI;
 using Solvanex.UI.DialogBox;
 
@@ -18,9 +23,12 @@ namespace LandeZa.OpticsPro.UI
 {
     /// <summary>
     /// Chooses the preview output color profile from the user's display preference and caches the
-    /// result of the last display-profile validation.
+    /// result of the last display-profile validation. The program's display profile service
+    /// (IIccHelperService): the previews, thumbnails and caches ask it for the display profile.
     /// </summary>
-    public class IccHelper
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    [Export(typeof(IService))]
+    public class IccHelper : IIccHelperService
     {
         private object locker = new object();
         private string lastCheckedProfilePath;
@@ -37,6 +45,36 @@ namespace LandeZa.OpticsPro.UI
         public IccHelper()
         {
 
+        }
+
+        /// <summary>
+        /// Raised with the previous and the new profile when the display preference changes.
+        /// </summary>
+        public event Action<ImageIccProfile, ImageIccProfile> DisplayIccChanged;
+
+        /// <summary>
+        /// The user's display preference (Settings.PrefsICCDisplay); saved with the program's
+        /// settings.
+        /// </summary>
+        public ImageIccProfile CurrentDisplayIcc
+        {
+            get { return (ImageIccProfile)Settings.Default.PrefsICCDisplay; }
+            set
+            {
+                var previous = CurrentDisplayIcc;
+                if (previous == value)
+                {
+                    return;
+                }
+
+                Settings.Default.PrefsICCDisplay = (int)value;
+                DisplayIccChanged?.Invoke(previous, value);
+            }
+        }
+
+        public bool HasValidDisplayIccProfile
+        {
+            get { return CheckDisplayIccProfile(); }
         }
 
         public void ApplyDisplayIcc(ICorrectionsParameters correctionsParameters)
@@ -75,7 +113,7 @@ namespace LandeZa.OpticsPro.UI
                                 // An unusable monitor profile switches the stored preference to
                                 // sRGB, so later calls skip the Default branch; this call keeps
                                 // the sRGB set above.
-                                Settings.Default.PrefsICCDisplay = (int)ImageIccProfile.sRGB;
+                                CurrentDisplayIcc = ImageIccProfile.sRGB;
                             }
                             else
                             {
@@ -99,7 +137,7 @@ namespace LandeZa.OpticsPro.UI
                 LandeZaMessageBox.Show(Resources.MainWindow_DisplayICCInitialCheck,
                                                    Resources.Warning, LandeZaMessageBoxButton.Ok,
                                                    LandeZaMessageBoxImage.Warning);
-                Settings.Default.PrefsICCDisplay = (int)ImageIccProfile.sRGB;
+                CurrentDisplayIcc = ImageIccProfile.sRGB;
             }
         }
 
@@ -134,6 +172,67 @@ namespace LandeZa.OpticsPro.UI
 
                 return lastCheckedProfileIsValid;
             }
+        }
+
+        /// <summary>
+        /// Converts an image from its colour context (the caches store sRGB images) to the display
+        /// profile: the monitor's profile file for Custom, the system's Adobe RGB (1998) profile
+        /// for AdobeRGB. For sRGB and Original, with no usable profile file, or when the conversion
+        /// fails, the image is returned as it is.
+        /// </summary>
+        public BitmapSource ApplyDisplayIccToBitmap(BitmapSource bitmap, ColorContext sourceColorContext)
+        {
+            if (bitmap == null || sourceColorContext == null)
+            {
+                return bitmap;
+            }
+
+            string file = null;
+            switch (CurrentDisplayIcc)
+            {
+                case ImageIccProfile.AdobeRGB:
+                    file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.System), @"spool\drivers\color\AdobeRGB1998.icc");
+                    break;
+                case ImageIccProfile.Custom:
+                    if (!GetDisplayIccProfileFile(out file) || string.IsNullOrEmpty(file) || !IsDisplayProfileValid(file))
+                    {
+                        file = null;
+                    }
+                    break;
+            }
+
+            if (file == null || !File.Exists(file))
+            {
+                return bitmap;
+            }
+
+            try
+            {
+                var converted = new ColorConvertedBitmap(bitmap, sourceColorContext, new ColorContext(new System.Uri(file)), bitmap.Format);
+                converted.Freeze();
+                return converted;
+            }
+            catch (Exception ex)
+            {
+                Log.Helper.OpticsPro().Warn(ex, "Unable to apply the display profile '{0}' to an image", file);
+                return bitmap;
+            }
+        }
+
+        /// <summary>
+        /// The profile is read when asked for; nothing to start or stop.
+        /// </summary>
+        public void InitService()
+        {
+        }
+
+        public bool CanCloseService()
+        {
+            return true;
+        }
+
+        public void CloseService()
+        {
         }
 
         private bool GetDisplayIccProfileFile(out string iccFile)

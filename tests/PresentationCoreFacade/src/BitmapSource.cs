@@ -5,5 +5,6 @@ namespace System.Windows.Media.Imaging
 {
     public abstract class BitmapSource : ImageSource
     {
+        public virtual PixelFormat Format { get { return default(PixelFormat); } }
     }
 }

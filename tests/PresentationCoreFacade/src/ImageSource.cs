@@ -3,5 +3,9 @@ namespace System.Windows.Media
 {
     public abstract class ImageSource
     {
+        // The cached thumbnails' memory size is read from these (no image here: 0).
+        public virtual double Width { get { return 0; } }
+
+        public virtual double Height { get { return 0; } }
     }
 }

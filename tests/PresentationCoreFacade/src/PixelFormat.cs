@@ -4,5 +4,6 @@ namespace System.Windows.Media
 {
     public struct PixelFormat
     {
+        public int BitsPerPixel { get { return 0; } }
     }
 }
