@@ -250,6 +250,9 @@ namespace LandeZa.OpticsPro
 
             SelectTab(ApplicationNavigationTab.Import);
             OnApplicationNavigationTabChanged(navigationService.CurrentTab);
+
+            // The display profile chosen in the preferences is checked once the window shows.
+            ((IccHelper)PelveNex.Extensibility.Services.Helper.ServiceLocator().GetService<IIccHelperService>()).ChangeIccPreferenceIfNeeded();
         }
 
         private void OnClosing(object sender, CancelEventArgs e)

@@ -15,7 +15,7 @@ namespace LandeZa.OpticsPro.Caching
 
     [ExportModuleType("ThumbnailCache", typeof(ICacheModule))]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    public class ThumbnailCache : ICache<Guid, CachedThumbnail>
+    public class ThumbnailCache : ICache<Guid, CachedThumbnail>, ICacheModule
     {
         private readonly ICache<Guid, CachedThumbnail> cache;
         private ItemsSizeMonitor<Guid, CachedThumbnail> diskSizeMonitor;
