@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using LandeZa.OpticsPro;
 using PelveNex.Extensibility;
@@ -55,6 +56,27 @@ namespace GartaRix.Tests
             Assert.Equal(new[] { Path.Combine(folder, "Dop.Analytics.dll"), Path.Combine(folder, "LandeZa.OpticsPro.DopCompatibility.V11.dll") }, registry.Files);
             // Only the plug-in folders that exist (here Export), each for all its assemblies.
             Assert.Equal(new[] { Path.Combine(folder, "Plug-ins/Export") + "|*.dll" }, registry.Folders);
+        }
+
+        [Fact]
+        public void TheBuiltProgramHasItsPartsBesideItAndItsPlugInsWhereItsStartLooks()
+        {
+            var program = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(RegistrationTests).Assembly.Location), "../../../../062_LandeZaOpticsPro/bin/Debug"));
+            var registry = new RecordingRegistry();
+
+            new AppStartup(new string[0], program, registry).Register();
+
+            Assert.Equal(AppStartup.PartAssemblies.Length, registry.Files.Count);
+            var plugIns = registry.Folders.SelectMany(f => Directory.GetFiles(f.Split('|')[0], "*.dll")).Select(f => Path.GetFileName(Path.GetDirectoryName(f)) + "/" + Path.GetFileName(f)).ToList();
+            foreach (var plugIn in new[]
+            {
+                "Import/FileSystemImportPlugin.dll", "Import/LandeZa.OpticsPro.ImportPlugins.DopProjects.dll", "Import/ExternalSelectionsImportPlugin.dll", "Import/LandeZa.OpticsPro.ImportPlugins.Search.dll",
+                "Export/FileExport.dll", "Export/FlickrExport.dll", "Export/FacebookExport.dll", "Export/LightroomExport.dll", "Export/LandeZa.OpticsPro.Export.OpenWith.dll",
+                "Palettes/Dop.Correction.Lighting.dll", "Palettes/Solvanex.Correction.Crop.dll",
+            })
+            {
+                Assert.Contains(plugIn, plugIns);
+            }
         }
     }
 }
