@@ -142,8 +142,8 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
             var dataModels = typeof(DopProjectListHandler).Assembly;
             var catalogue = new[] { "Handlers.DopFileSourceHandler", "Handlers.DopInputItemHandler", "Builders.DopFileSourceBuilder", "Builders.DopInputItemBuilder", "Metadata.ImageMemoryTable" }
                 .Select(n => dataModels.GetType("LandeZa.OpticsPro.DataModels." + n, true))
-                .Concat(new[] { typeof(TestSourceFactory), typeof(TestItemFactory), typeof(TestThumbnailService), typeof(TestVolumeService),
-                                typeof(TestItemSourceCheckingService), typeof(TestPresetManager), typeof(TestMetadataLoader), typeof(TestProfilesManager), typeof(TestProfilesDownloader), typeof(DopProductDescription) });
+                .Concat(new[] { typeof(TestSourceFactory), typeof(TestItemFactory), typeof(CatalogueTestSupport.TestThumbnailService), typeof(LandeZa.OpticsPro.DataModels.Handlers.DopVolumeHandler),
+                                typeof(LandeZa.OpticsPro.DataModels.ItemSourceCheckingService), typeof(TestPresetManager), typeof(TestMetadataLoader), typeof(TestProfilesManager), typeof(TestProfilesDownloader), typeof(DopProductDescription) });
             foreach (var type in new[] { typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestDatabaseService), typeof(UserVersionReader) }.Concat(corrections).Concat(catalogue))
             {
                 ServiceLocatorInitializer.Registry.RegisterType(type);

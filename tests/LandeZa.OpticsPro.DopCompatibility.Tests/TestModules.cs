@@ -1,15 +1,12 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Commands;
 using LandeZa.OpticsPro.Interfaces.Metadata;
-using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using Moq;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
-using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Uri;
 using PelveNex.CorrectionEngine.Interfaces.Calibration;
@@ -17,6 +14,7 @@ using PelveNex.CorrectionEngine.Metadata;
 using PelveNex.Interfaces;
 using PelveNex.Profiles;
 using PelveNex.Profiles.Interfaces;
+using CatalogueTestSupport;
 
 namespace LandeZa.OpticsPro.DopCompatibility.Tests
 {
@@ -46,43 +44,6 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
         public IEnumerable<string> GetSupportedImageFiles(IDropCommandData commandData) { return new string[0]; }
         public IEnumerable<string> GetSupportedImageFiles(IDropData dropData) { return new string[0]; }
         public bool AreFilesFromSameFolder(IEnumerable<string> files) { return false; }
-    }
-
-    public class TestThumbnailService : IThumbnailService
-    {
-        public IThumbnail GetThumbnail(IHasThumbnail hasThumbnailObject) { return null; }
-        public void CancelThumbnail(IThumbnail hasThumbnailObject) { }
-        public void RequestThumbnailRefresh(IThumbnail thumbnail) { }
-        public void RequestCorrectedThumbnail(IThumbnail thumbnail) { }
-        public void InitService() { }
-        public bool CanCloseService() { return true; }
-        public void CloseService() { }
-    }
-
-    public class TestVolumeService : IDopVolumeService
-    {
-        private readonly ConcurrentDictionary<string, IList<string>> volumeCache = new ConcurrentDictionary<string, IList<string>>();
-        public ConcurrentDictionary<string, IList<string>> VolumeCacheForOldIds { get { return volumeCache; } }
-        public Guid? GetVolumeGuid(string volumeName) { return null; }
-        public string ReplaceVolumeWithSerial(string path) { return path; }
-        public bool ValidateVolume(IDopFileSource fileSource) { return true; }
-        public bool ValidateVolume(IDopFolder folder) { return true; }
-        public bool IsRemovableDrive(string driveName) { return false; }
-        public bool IsNetworkDrive(string driveName) { return false; }
-        public void Suspend() { }
-        public bool TryGetVolumeLetter(string guid, out string driveLetter) { driveLetter = null; return false; }
-        public void InitService() { }
-        public bool CanCloseService() { return true; }
-        public void CloseService() { }
-    }
-
-    public class TestItemSourceCheckingService : IItemSourceCheckingService
-    {
-        public void RequestSourceAvailabilityCheck(IDopSource source) { }
-        public void CancelSourceAvailabilityCheck(IDopSource source) { }
-        public void InitService() { }
-        public bool CanCloseService() { return true; }
-        public void CloseService() { }
     }
 
     /// <summary>A new item starts from a default preset that corrects nothing.</summary>
