@@ -1,25 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using Facebook;
 using FacebookExport;
 using FacebookExport.Exceptions;
 using FacebookExport.Models;
 using FacebookExport.Session;
 using FacebookExport.Upload;
-using LandeZa.OpticsPro.Interfaces.Helpers;
-using LandeZa.OpticsPro.Interfaces.Processing;
 using LandeZa.OpticsPro.Interfaces.Progression;
 using Moq;
 using Solvanex.Export.Common.Exception;
 using Solvanex.Export.Common.Interfaces.Upload;
-using Solvanex.Export.Common.Tasks;
-using Solvanex.Export.Interfaces.ExportStatus;
+using UploadTestSupport;
 using Xunit;
 
 namespace FacebookExport.Tests
@@ -33,8 +25,8 @@ namespace FacebookExport.Tests
         private const string Granted = "{\"data\":[{\"permission\":\"public_profile\",\"status\":\"granted\"},{\"permission\":\"user_photos\",\"status\":\"granted\"},{\"permission\":\"publish_actions\",\"status\":\"granted\"}]}";
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "FacebookExportTests-" + Guid.NewGuid().ToString("N"));
-        private readonly HttpListener server = new HttpListener();
-        private readonly List<string> requests = new List<string>();
+        private readonly UploadTestHost server = new UploadTestHost("graph", false);
+        private readonly List<string> requests;
         private readonly string photo;
 
         public FacebookUploadTests()
@@ -43,19 +35,14 @@ namespace FacebookExport.Tests
             photo = Path.Combine(folder, "photo.jpg");
             File.WriteAllText(photo, "JPEG-BYTES");
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var url = string.Format("http://127.0.0.1:{0}/graph/", ((IPEndPoint)probe.LocalEndpoint).Port);
-            probe.Stop();
-            server.Prefixes.Add(url);
-            server.Start();
-            FacebookSettings.Default["GraphUrl"] = url;
+            requests = server.Requests;
+            FacebookSettings.Default["GraphUrl"] = server.Url;
             FacebookExport.Properties.Settings.Default["AccessToken"] = "saved-token";
         }
 
         public void Dispose()
         {
-            server.Close();
+            server.Dispose();
             Directory.Delete(folder, true);
         }
 
@@ -91,63 +78,12 @@ namespace FacebookExport.Tests
         /// <summary>Runs an upload of the photo to album 555 while the server answers each request (status, body).</summary>
         private IProgression Upload(Func<string, Tuple<int, string>> answer)
         {
-            var serving = new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var context = server.GetContext();
-                        string request;
-                        using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                        {
-                            request = context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + "\n" + reader.ReadToEnd();
-                        }
-
-                        lock (requests)
-                        {
-                            requests.Add(request);
-                        }
-
-                        var reply = answer(request);
-                        var bytes = Encoding.UTF8.GetBytes(reply.Item2);
-                        context.Response.StatusCode = reply.Item1;
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (HttpListenerException)
-                {
-                }
-                catch (ObjectDisposedException)
-                {
-                }
-            }) { IsBackground = true };
-            serving.Start();
-
             var item = new Mock<IPhotoUploadExportItem>();
             item.SetupGet(x => x.Name).Returns("photo.jpg");
             item.SetupGet(x => x.SourcePath).Returns(photo);
             var session = new FacebookExportSession(new[] { item.Object }) { ExportOriginalImages = true, Album = new FacebookAlbum("555", "Trip") };
 
-            IProgression uploadProgression = null;
-            var controller = new Mock<IExportStatusController>();
-            controller.Setup(x => x.RegisterExportProgression(It.IsAny<IProgression>())).Callback<IProgression>(p => uploadProgression = p);
-            var status = new Mock<IExportStatusService>();
-            status.Setup(x => x.GetController(It.IsAny<Solvanex.Export.Interfaces.ExportItem.IExportItem>())).Returns(controller.Object);
-            var network = new Mock<INetworkConnectionHelper>();
-            network.SetupGet(x => x.IsConnectedToInternet).Returns(true);
-
-            var factory = new PhotoUploadTaskFactory(
-                status.Object,
-                new Mock<IProcessingService>().Object,
-                new Mock<INoiseCorrectionHelper>().Object,
-                new FacebookClientFactory(network.Object),
-                new FacebookPhotoUploadInfosFactory());
-            var task = factory.Create(session);
-            task.Execute();
-            task.WaitForCompletion();
-            return uploadProgression;
+            return server.Upload(session, new FacebookClientFactory(UploadTestHost.Online()), new FacebookPhotoUploadInfosFactory(), answer);
         }
     }
 }

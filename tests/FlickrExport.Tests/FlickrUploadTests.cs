@@ -2,24 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using FlickrExport;
 using FlickrExport.Exceptions;
 using FlickrExport.Interfaces;
 using FlickrExport.Session;
 using FlickrExport.Upload;
 using FlickrNet;
-using LandeZa.OpticsPro.Interfaces.Helpers;
-using LandeZa.OpticsPro.Interfaces.Processing;
 using LandeZa.OpticsPro.Interfaces.Progression;
 using Moq;
 using Solvanex.Export.Common.Exception;
 using Solvanex.Export.Common.Interfaces.Upload;
-using Solvanex.Export.Common.Tasks;
-using Solvanex.Export.Interfaces.ExportStatus;
+using UploadTestSupport;
 using Xunit;
 
 namespace FlickrExport.Tests
@@ -31,8 +24,8 @@ namespace FlickrExport.Tests
     public class FlickrUploadTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "FlickrExportTests-" + Guid.NewGuid().ToString("N"));
-        private readonly HttpListener server = new HttpListener();
-        private readonly List<string> requests = new List<string>();
+        private readonly UploadTestHost server = new UploadTestHost("services", true);
+        private readonly List<string> requests;
         private readonly string photo;
 
         public FlickrUploadTests()
@@ -41,20 +34,15 @@ namespace FlickrExport.Tests
             photo = Path.Combine(folder, "photo.jpg");
             File.WriteAllText(photo, "JPEG-BYTES");
 
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var url = string.Format("http://127.0.0.1:{0}/services/", ((IPEndPoint)probe.LocalEndpoint).Port);
-            probe.Stop();
-            server.Prefixes.Add(url);
-            server.Start();
-            FlickrSettings.Default["ApiUrl"] = url;
+            requests = server.Requests;
+            FlickrSettings.Default["ApiUrl"] = server.Url;
             FlickrExport.Properties.Settings.Default["AccessToken"] = "saved-token";
             FlickrExport.Properties.Settings.Default["AccessTokenSecret"] = "saved-secret";
         }
 
         public void Dispose()
         {
-            server.Close();
+            server.Dispose();
             Directory.Delete(folder, true);
         }
 
@@ -120,59 +108,10 @@ namespace FlickrExport.Tests
             return new FlickrExportSession(new[] { item.Object }) { ExportOriginalImages = true };
         }
 
-        /// <summary>Runs the session's upload task while the server answers each request with <paramref name="answer"/> of its body.</summary>
+        /// <summary>Runs the session's upload task while the server answers each request with <paramref name="answer"/> of it.</summary>
         private IProgression Upload(FlickrExportSession session, Func<string, string> answer)
         {
-            var serving = new Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var context = server.GetContext();
-                        string body;
-                        using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                        {
-                            body = Uri.UnescapeDataString(reader.ReadToEnd());
-                        }
-
-                        lock (requests)
-                        {
-                            requests.Add(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + "\n" + body);
-                        }
-
-                        var bytes = Encoding.UTF8.GetBytes(answer(body));
-                        context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                        context.Response.Close();
-                    }
-                }
-                catch (HttpListenerException)
-                {
-                }
-                catch (ObjectDisposedException)
-                {
-                }
-            }) { IsBackground = true };
-            serving.Start();
-
-            IProgression uploadProgression = null;
-            var controller = new Mock<IExportStatusController>();
-            controller.Setup(x => x.RegisterExportProgression(It.IsAny<IProgression>())).Callback<IProgression>(p => uploadProgression = p);
-            var status = new Mock<IExportStatusService>();
-            status.Setup(x => x.GetController(It.IsAny<Solvanex.Export.Interfaces.ExportItem.IExportItem>())).Returns(controller.Object);
-            var network = new Mock<INetworkConnectionHelper>();
-            network.SetupGet(x => x.IsConnectedToInternet).Returns(true);
-
-            var factory = new PhotoUploadTaskFactory(
-                status.Object,
-                new Mock<IProcessingService>().Object,
-                new Mock<INoiseCorrectionHelper>().Object,
-                new FlickrClientFactory(network.Object),
-                new FlickrPhotoUploadInfosFactory());
-            var task = factory.Create(session);
-            task.Execute();
-            task.WaitForCompletion();
-            return uploadProgression;
+            return server.Upload(session, new FlickrClientFactory(UploadTestHost.Online()), new FlickrPhotoUploadInfosFactory(), request => Tuple.Create(200, answer(request)));
         }
     }
 }
