@@ -2,44 +2,31 @@ using System;
 using System.Runtime.InteropServices;
 
 // Native halves of the Native*Base wrappers (their Dispose halves are the first-commit files): each
-// keeps, like NativeObjectBase, an 8-byte block holding the address of its engine object.
+// keeps, like NativeObjectBase, an 8-byte block holding the address of its engine object; what they
+// share is NativeHolder<TBlock>.
 namespace PelveNex.CorrectionEngine.Base
 {
     /// <summary>
-    /// Marks a wrapper that holds a native colour space object.
+    /// The block of type TBlock a wrapper keeps, holding the address of its engine object, and what
+    /// the wrapper reads through it.
     /// </summary>
-    public interface INativeColorSpaceResource
+    public abstract class NativeHolder<TBlock> where TBlock : unmanaged
     {
-    }
+        protected unsafe TBlock* m_nativePtr;
+        protected UInt64 m_estimatedUnmanagedSizeBytes;
+        protected bool m_disposed;
 
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeColorSpaceBlock
-    {
-        private long nativeData;
-    }
-
-    public abstract partial class NativeResourceBase
-    {
-        private unsafe NativeColorSpaceBlock* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeResourceBase(object nativeObject)
+        protected unsafe NativeHolder(object nativeObject)
         {
             if (nativeObject != null)
             {
-                m_nativePtr = (NativeColorSpaceBlock*)NativeMethods.New(8);
+                m_nativePtr = (TBlock*)NativeMethods.New(8);
                 *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
             }
         }
 
-        protected NativeResourceBase()
+        protected NativeHolder()
         {
-        }
-
-        ~NativeResourceBase()
-        {
-            Dispose(false);
         }
 
         protected unsafe object NativeObject
@@ -50,6 +37,43 @@ namespace PelveNex.CorrectionEngine.Base
         public unsafe bool NativePtrValid
         {
             get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
+        }
+
+        /// <summary>
+        /// The address of the engine filter, as the agent takes it; zero once released.
+        /// </summary>
+        public unsafe IntPtr NativeFilter
+        {
+            get { return NativePtrValid ? new IntPtr((long)*((UInt64*)m_nativePtr)) : IntPtr.Zero; }
+        }
+    }
+
+    /// <summary>
+    /// Marks a wrapper that holds a native colour space object.
+    /// </summary>
+    public interface INativeColorSpaceResource
+    {
+    }
+
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    public struct NativeColorSpaceBlock
+    {
+        private long nativeData;
+    }
+
+    public abstract partial class NativeResourceBase : NativeHolder<NativeColorSpaceBlock>
+    {
+        protected NativeResourceBase(object nativeObject) : base(nativeObject)
+        {
+        }
+
+        protected NativeResourceBase()
+        {
+        }
+
+        ~NativeResourceBase()
+        {
+            Dispose(false);
         }
 
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
@@ -66,24 +90,15 @@ namespace PelveNex.CorrectionEngine.Base
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeFilterBlock
+    public struct NativeFilterBlock
     {
         private long nativeData;
     }
 
-    public abstract partial class NativeHandleBase
+    public abstract partial class NativeHandleBase : NativeHolder<NativeFilterBlock>
     {
-        private unsafe NativeFilterBlock* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeHandleBase(object nativeObject)
+        protected NativeHandleBase(object nativeObject) : base(nativeObject)
         {
-            if (nativeObject != null)
-            {
-                m_nativePtr = (NativeFilterBlock*)NativeMethods.New(8);
-                *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
-            }
         }
 
         protected NativeHandleBase()
@@ -93,24 +108,6 @@ namespace PelveNex.CorrectionEngine.Base
         ~NativeHandleBase()
         {
             Dispose(false);
-        }
-
-        protected unsafe object NativeObject
-        {
-            get { return NativePtrValid ? NativeMethods.GetObject(*((UInt64*)m_nativePtr)) : null; }
-        }
-
-        public unsafe bool NativePtrValid
-        {
-            get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
-        }
-
-        /// <summary>
-        /// The address of the engine filter, as the agent takes it; zero once released.
-        /// </summary>
-        public unsafe IntPtr NativeFilter
-        {
-            get { return NativePtrValid ? new IntPtr((long)*((UInt64*)m_nativePtr)) : IntPtr.Zero; }
         }
 
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
@@ -127,24 +124,15 @@ namespace PelveNex.CorrectionEngine.Base
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeHandle
+    public struct NativeHandle
     {
         private long nativeData;
     }
 
-    public abstract partial class NativeSpanBase
+    public abstract partial class NativeSpanBase : NativeHolder<NativeHandle>
     {
-        private unsafe NativeHandle* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeSpanBase(object nativeObject)
+        protected NativeSpanBase(object nativeObject) : base(nativeObject)
         {
-            if (nativeObject != null)
-            {
-                m_nativePtr = (NativeHandle*)NativeMethods.New(8);
-                *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
-            }
         }
 
         protected NativeSpanBase()
@@ -154,24 +142,6 @@ namespace PelveNex.CorrectionEngine.Base
         ~NativeSpanBase()
         {
             Dispose(false);
-        }
-
-        protected unsafe object NativeObject
-        {
-            get { return NativePtrValid ? NativeMethods.GetObject(*((UInt64*)m_nativePtr)) : null; }
-        }
-
-        public unsafe bool NativePtrValid
-        {
-            get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
-        }
-
-        /// <summary>
-        /// The address of the engine filter, as the agent takes it; zero once released.
-        /// </summary>
-        public unsafe IntPtr NativeFilter
-        {
-            get { return NativePtrValid ? new IntPtr((long)*((UInt64*)m_nativePtr)) : IntPtr.Zero; }
         }
 
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
@@ -188,24 +158,15 @@ namespace PelveNex.CorrectionEngine.Base
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeEffectBlock
+    public struct NativeEffectBlock
     {
         private long nativeData;
     }
 
-    public abstract partial class NativeBufferBase
+    public abstract partial class NativeBufferBase : NativeHolder<NativeEffectBlock>
     {
-        private unsafe NativeEffectBlock* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeBufferBase(object nativeObject)
+        protected NativeBufferBase(object nativeObject) : base(nativeObject)
         {
-            if (nativeObject != null)
-            {
-                m_nativePtr = (NativeEffectBlock*)NativeMethods.New(8);
-                *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
-            }
         }
 
         protected NativeBufferBase()
@@ -215,24 +176,6 @@ namespace PelveNex.CorrectionEngine.Base
         ~NativeBufferBase()
         {
             Dispose(false);
-        }
-
-        protected unsafe object NativeObject
-        {
-            get { return NativePtrValid ? NativeMethods.GetObject(*((UInt64*)m_nativePtr)) : null; }
-        }
-
-        public unsafe bool NativePtrValid
-        {
-            get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
-        }
-
-        /// <summary>
-        /// The address of the engine filter, as the agent takes it; zero once released.
-        /// </summary>
-        public unsafe IntPtr NativeFilter
-        {
-            get { return NativePtrValid ? new IntPtr((long)*((UInt64*)m_nativePtr)) : IntPtr.Zero; }
         }
 
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
@@ -249,24 +192,15 @@ namespace PelveNex.CorrectionEngine.Base
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeCropBlock
+    public struct NativeCropBlock
     {
         private long nativeData;
     }
 
-    public abstract partial class NativeMemoryBase
+    public abstract partial class NativeMemoryBase : NativeHolder<NativeCropBlock>
     {
-        private unsafe NativeCropBlock* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeMemoryBase(object nativeObject)
+        protected NativeMemoryBase(object nativeObject) : base(nativeObject)
         {
-            if (nativeObject != null)
-            {
-                m_nativePtr = (NativeCropBlock*)NativeMethods.New(8);
-                *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
-            }
         }
 
         protected NativeMemoryBase()
@@ -276,24 +210,6 @@ namespace PelveNex.CorrectionEngine.Base
         ~NativeMemoryBase()
         {
             Dispose(false);
-        }
-
-        protected unsafe object NativeObject
-        {
-            get { return NativePtrValid ? NativeMethods.GetObject(*((UInt64*)m_nativePtr)) : null; }
-        }
-
-        public unsafe bool NativePtrValid
-        {
-            get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
-        }
-
-        /// <summary>
-        /// The address of the engine filter, as the agent takes it; zero once released.
-        /// </summary>
-        public unsafe IntPtr NativeFilter
-        {
-            get { return NativePtrValid ? new IntPtr((long)*((UInt64*)m_nativePtr)) : IntPtr.Zero; }
         }
 
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
@@ -310,24 +226,15 @@ namespace PelveNex.CorrectionEngine.Base
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeCurveBlock
+    public struct NativeCurveBlock
     {
         private long nativeData;
     }
 
-    public abstract partial class NativeTextureBase
+    public abstract partial class NativeTextureBase : NativeHolder<NativeCurveBlock>
     {
-        private unsafe NativeCurveBlock* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeTextureBase(object nativeObject)
+        protected NativeTextureBase(object nativeObject) : base(nativeObject)
         {
-            if (nativeObject != null)
-            {
-                m_nativePtr = (NativeCurveBlock*)NativeMethods.New(8);
-                *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
-            }
         }
 
         protected NativeTextureBase()
@@ -337,24 +244,6 @@ namespace PelveNex.CorrectionEngine.Base
         ~NativeTextureBase()
         {
             Dispose(false);
-        }
-
-        protected unsafe object NativeObject
-        {
-            get { return NativePtrValid ? NativeMethods.GetObject(*((UInt64*)m_nativePtr)) : null; }
-        }
-
-        public unsafe bool NativePtrValid
-        {
-            get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
-        }
-
-        /// <summary>
-        /// The address of the engine filter, as the agent takes it; zero once released.
-        /// </summary>
-        public unsafe IntPtr NativeFilter
-        {
-            get { return NativePtrValid ? new IntPtr((long)*((UInt64*)m_nativePtr)) : IntPtr.Zero; }
         }
 
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
@@ -371,24 +260,15 @@ namespace PelveNex.CorrectionEngine.Base
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeDenoiseBlock
+    public struct NativeDenoiseBlock
     {
         private long nativeData;
     }
 
-    public abstract partial class NativeStreamBase
+    public abstract partial class NativeStreamBase : NativeHolder<NativeDenoiseBlock>
     {
-        private unsafe NativeDenoiseBlock* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeStreamBase(object nativeObject)
+        protected NativeStreamBase(object nativeObject) : base(nativeObject)
         {
-            if (nativeObject != null)
-            {
-                m_nativePtr = (NativeDenoiseBlock*)NativeMethods.New(8);
-                *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
-            }
         }
 
         protected NativeStreamBase()
@@ -398,16 +278,6 @@ namespace PelveNex.CorrectionEngine.Base
         ~NativeStreamBase()
         {
             Dispose(false);
-        }
-
-        protected unsafe object NativeObject
-        {
-            get { return NativePtrValid ? NativeMethods.GetObject(*((UInt64*)m_nativePtr)) : null; }
-        }
-
-        public unsafe bool NativePtrValid
-        {
-            get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
         }
 
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
@@ -424,24 +294,15 @@ namespace PelveNex.CorrectionEngine.Base
     }
 
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct NativeSharpenBlock
+    public struct NativeSharpenBlock
     {
         private long nativeData;
     }
 
-    public abstract partial class NativeSurfaceBase
+    public abstract partial class NativeSurfaceBase : NativeHolder<NativeSharpenBlock>
     {
-        private unsafe NativeSharpenBlock* m_nativePtr;
-        private UInt64 m_estimatedUnmanagedSizeBytes;
-        private bool m_disposed;
-
-        protected unsafe NativeSurfaceBase(object nativeObject)
+        protected NativeSurfaceBase(object nativeObject) : base(nativeObject)
         {
-            if (nativeObject != null)
-            {
-                m_nativePtr = (NativeSharpenBlock*)NativeMethods.New(8);
-                *((UInt64*)m_nativePtr) = NativeMethods.AddObject(nativeObject);
-            }
         }
 
         protected NativeSurfaceBase()
@@ -453,20 +314,9 @@ namespace PelveNex.CorrectionEngine.Base
             Dispose(false);
         }
 
-        protected unsafe object NativeObject
-        {
-            get { return NativePtrValid ? NativeMethods.GetObject(*((UInt64*)m_nativePtr)) : null; }
-        }
-
-        public unsafe bool NativePtrValid
-        {
-            get { return m_nativePtr != null && *((UInt64*)m_nativePtr) != 0; }
-        }
-
         int PelveNex.CorrectionEngine.Interfaces.Base.INativeObject.NativePtrRefCount
         {
             get { return NativePtrRefCount; }
         }
     }
-
 }
