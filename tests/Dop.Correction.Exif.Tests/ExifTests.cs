@@ -8,6 +8,7 @@ using LandeZa.OpticsPro.Interfaces.Metadata;
 using Moq;
 using PaletteTestSupport;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
+using ProgramTestSupport;
 using Solvanex.Correction.Common.ViewModel;
 using Solvanex.Correction.Exif;
 using Solvanex.Correction.Exif.Helpers;

@@ -5,9 +5,9 @@ using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Helpers;
-using Microsoft.Win32;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Solvanex.Correction.Noise;
 using Solvanex.Correction.Noise.Feature;
 using Solvanex.Correction.Noise.Helper;
@@ -15,34 +15,6 @@ using Xunit;
 
 namespace Dop.Correction.Noise.Tests
 {
-    /// <summary>The program's paths (039 in the program), under a temporary folder.</summary>
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestPaths : IApplicationPaths
-    {
-        private static readonly string Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "NoiseTests-" + Guid.NewGuid().ToString("N"));
-
-        public string CommonApplicationDataPathLandeZa { get { return Root; } }
-        public string CommonApplicationDataPathDop { get { return Root; } }
-        public string LocalApplicationDataPathLandeZa { get { return Root; } }
-        public string LocalApplicationDataPathDop { get { return Root; } }
-        public string RoamingApplicationDataPathLandeZa { get { return Root; } }
-        public string RoamingApplicationDataPathDop { get { return Root; } }
-        public string UpdatePath { get { return Root; } }
-        public string ExecutablePath { get { return Root; } }
-        public string CrashReportPath { get { return Root; } }
-        public string LogPath { get { return Root; } }
-        public string CafListPath { get { return Root; } }
-        public string PreferencesPath { get { return Root; } }
-        public string SamplesPath { get { return Root; } }
-        public string PresetsPath { get { return Root; } }
-        public string ExternalEditorsPath { get { return Root; } }
-        public RegistryKey GetRegistryUserPathLandeZa() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryUserPathDopCurrentVersion() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryMachinePathDop() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryMachinePathDopCurrentVersion() { throw new NotSupportedException(); }
-    }
-
     public class NoiseTests
     {
         private static readonly IServiceLocator Locator = InitLocator();
@@ -56,7 +28,7 @@ namespace Dop.Correction.Noise.Tests
             var noise = typeof(INoiseCorrection).Assembly;
             foreach (var type in new[]
             {
-                typeof(TestPaths), typeof(ActivationService), Activation("OpticsProFeature"), Activation("OpticsProVPBundleFeature"), Activation("OpticsProAllFeature"),
+                typeof(TestApplicationPaths), typeof(ActivationService), Activation("OpticsProFeature"), Activation("OpticsProVPBundleFeature"), Activation("OpticsProAllFeature"),
                 typeof(PrimeFeature), typeof(NoiseCorrectionHelper), noise.GetType("Solvanex.Correction.Noise.NoiseCorrection"),
                 noise.GetType("Solvanex.Correction.Noise.Validator.PrimeActivationValidator")
             })

@@ -5,38 +5,11 @@ using LandeZa.OpticsPro.Activation.Feature;
 using LandeZa.OpticsPro.Activation.FeatureSplashContents;
 using LandeZa.OpticsPro.Activation.Restrictions;
 using LandeZa.OpticsPro.Interfaces;
-using Microsoft.Win32;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 
 namespace DopActivation.Tests
 {
-    /// <summary>The program's paths (039 in the program), all under a temporary folder.</summary>
-    public class TestPaths : IApplicationPaths
-    {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "DopActivationTests-" + Guid.NewGuid().ToString("N"));
-
-        public string CommonApplicationDataPathLandeZa { get { return Root; } }
-        public string CommonApplicationDataPathDop { get { return Root; } }
-        public string LocalApplicationDataPathLandeZa { get { return Root; } }
-        public string LocalApplicationDataPathDop { get { return Root; } }
-        public string RoamingApplicationDataPathLandeZa { get { return Root; } }
-        public string RoamingApplicationDataPathDop { get { return Root; } }
-        public string UpdatePath { get { return Root; } }
-        public string ExecutablePath { get { return Root; } }
-        public string CrashReportPath { get { return Root; } }
-        public string LogPath { get { return Root; } }
-        public string CafListPath { get { return Root; } }
-        public string PreferencesPath { get { return Root; } }
-        public string SamplesPath { get { return Root; } }
-        public string PresetsPath { get { return Root; } }
-        public string ExternalEditorsPath { get { return Root; } }
-        public RegistryKey GetRegistryUserPathLandeZa() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryUserPathDopCurrentVersion() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryMachinePathDop() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryMachinePathDopCurrentVersion() { throw new NotSupportedException(); }
-    }
-
     /// <summary>The program's product description (062 in the program): version 9.</summary>
     public class TestProductDescription : IDopProductDescription
     {
@@ -63,7 +36,7 @@ namespace DopActivation.Tests
         {
             foreach (var type in new[]
             {
-                typeof(TestPaths), typeof(TestProductDescription), typeof(ActivationService),
+                typeof(TestApplicationPaths), typeof(TestProductDescription), typeof(ActivationService),
                 typeof(FilmPack1Feature), typeof(FilmPack2Feature), typeof(FilmPack3Feature), typeof(FilmPack4Feature),
                 typeof(FilmPack5Feature), typeof(FilmPackAllFeature), typeof(OpticsProFeature), typeof(OpticsProVPBundleFeature),
                 typeof(OpticsProAllFeature), typeof(ViewPoint1Feature), typeof(ViewPoint2Feature), typeof(ViewPointAllFeature),

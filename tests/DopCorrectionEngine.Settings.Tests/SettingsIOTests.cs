@@ -10,54 +10,14 @@ using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.Interfaces.Sidecars;
 using LandeZaActivation;
-using Microsoft.Win32;
 using Moq;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Xunit;
 
 namespace DopCorrectionEngine.Settings.Tests
 {
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestApplicationPaths : IApplicationPaths
-    {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "dop-settings-io-" + Guid.NewGuid().ToString("N"));
-        public string CommonApplicationDataPathLandeZa => Root;
-        public string CommonApplicationDataPathDop => Root;
-        public string LocalApplicationDataPathLandeZa => Root;
-        public string LocalApplicationDataPathDop => Root;
-        public string RoamingApplicationDataPathLandeZa => Root;
-        public string RoamingApplicationDataPathDop => Root;
-        public string UpdatePath => Root;
-        public string ExecutablePath => Path.Combine(Root, "Program");
-        public string CrashReportPath => Root;
-        public string LogPath => Root;
-        public string CafListPath => Root;
-        public string PreferencesPath => Root;
-        public string SamplesPath => Root;
-        public string PresetsPath => Path.Combine(Root, "Presets");
-        public string ExternalEditorsPath => Root;
-        public RegistryKey GetRegistryUserPathLandeZa() => null;
-        public RegistryKey GetRegistryUserPathDopCurrentVersion() => null;
-        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() => null;
-        public RegistryKey GetRegistryMachinePathDop() => null;
-        public RegistryKey GetRegistryMachinePathDopCurrentVersion() => null;
-    }
-
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestActivationService : IActivationService
-    {
-        public string LicensesFolderPath => null;
-        public string LicenseExtension => null;
-        public bool IsInitialized => true;
-        public event Action Initialized { add { } remove { } }
-        public event Action Reloaded { add { } remove { } }
-        public void Reload() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
-    }
-
     /// <summary>The 11.0 sidecar reader as 081 declares it (081 builds apart from this part).</summary>
     public class SidecarReader11 : LuaSidecarReaderBase
     {

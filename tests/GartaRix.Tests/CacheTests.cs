@@ -9,6 +9,7 @@ using LandeZa.OpticsPro.UI;
 using LandeZa.OpticsPro.UI.Preferences.ViewModels.Implementation;
 using Moq;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Xunit;
 
 namespace GartaRix.Tests

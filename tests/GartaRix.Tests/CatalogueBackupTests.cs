@@ -4,6 +4,7 @@ using System.Data.SQLite;
 using System.IO;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Services;
+using ProgramTestSupport;
 using Xunit;
 
 namespace GartaRix.Tests

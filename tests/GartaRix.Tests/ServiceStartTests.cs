@@ -13,58 +13,16 @@ using LandeZa.OpticsPro.Interfaces.CommandLine;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using LandeZa.OpticsPro.Services;
-using Microsoft.Win32;
 using NLog;
 using NLog.Config;
 using NLog.Targets;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Xunit;
 
 namespace GartaRix.Tests
 {
-    /// <summary>The program's folders, under a temporary root.</summary>
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestApplicationPaths : IApplicationPaths
-    {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "GartaRixStart-" + Guid.NewGuid().ToString("N"));
-        public string CommonApplicationDataPathLandeZa => Root;
-        public string CommonApplicationDataPathDop => Root;
-        public string LocalApplicationDataPathLandeZa => Root;
-        public string LocalApplicationDataPathDop => Root;
-        public string RoamingApplicationDataPathLandeZa => Root;
-        public string RoamingApplicationDataPathDop => Root;
-        public string UpdatePath => Root;
-        public string ExecutablePath => Path.Combine(Root, "Program");
-        public string CrashReportPath => Root;
-        public string LogPath => Root;
-        public string CafListPath => Root;
-        public string PreferencesPath => Root;
-        public string SamplesPath => Root;
-        public string PresetsPath => Path.Combine(Root, "Presets");
-        public string ExternalEditorsPath => Root;
-        public RegistryKey GetRegistryUserPathLandeZa() => null;
-        public RegistryKey GetRegistryUserPathDopCurrentVersion() => null;
-        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() => null;
-        public RegistryKey GetRegistryMachinePathDop() => null;
-        public RegistryKey GetRegistryMachinePathDopCurrentVersion() => null;
-    }
-
-    /// <summary>The licences (085 in the program): initialised, no licence.</summary>
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestActivationService : IActivationService
-    {
-        public string LicensesFolderPath => null;
-        public string LicenseExtension => null;
-        public bool IsInitialized => true;
-        public event Action Initialized { add { } remove { } }
-        public event Action Reloaded { add { } remove { } }
-        public void Reload() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
-    }
-
     /// <summary>The thumbnail service (062 in the program, WPF-bound): thumbnails with no bitmap.</summary>
     public class TestThumbnailService : IThumbnailService
     {

@@ -8,6 +8,7 @@ using LandeZa.OpticsPro.Services;
 using LandeZa.OpticsPro.UI.Commands.WorkspaceCommands;
 using LandeZa.OpticsPro.UI.FineTune.Palettes;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Solvanex.UI.Commands;
 using Xunit;
 using Workspace = LandeZa.OpticsPro.UI.Workspace.Workspace;

@@ -7,10 +7,11 @@ using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.CorrectionEngine.Settings.Validator;
 using LandeZa.OpticsPro.Interfaces;
-using Microsoft.Win32;
+using PaletteTestSupport;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Xunit;
 
 namespace LandeZa.OpticsPro.CorrectionEngine.Tests
@@ -61,86 +62,20 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
         }
     }
 
-    // The controller's shared Empty instance asks the locator for the activation service (085's,
-    // which the OpticsPro feature needs, over these paths) and the customize context service.
-    public class TestPaths : IApplicationPaths
-    {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "CorrectionEngineTests-" + Guid.NewGuid().ToString("N"));
-
-        public string CommonApplicationDataPathLandeZa => Root;
-        public string CommonApplicationDataPathDop => Root;
-        public string LocalApplicationDataPathLandeZa => Root;
-        public string LocalApplicationDataPathDop => Root;
-        public string RoamingApplicationDataPathLandeZa => Root;
-        public string RoamingApplicationDataPathDop => Root;
-        public string UpdatePath => Root;
-        public string ExecutablePath => Root;
-        public string CrashReportPath => Root;
-        public string LogPath => Root;
-        public string CafListPath => Root;
-        public string PreferencesPath => Root;
-        public string SamplesPath => Root;
-        public string PresetsPath => Root;
-        public string ExternalEditorsPath => Root;
-        public RegistryKey GetRegistryUserPathLandeZa() => throw new NotSupportedException();
-        public RegistryKey GetRegistryUserPathDopCurrentVersion() => throw new NotSupportedException();
-        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() => throw new NotSupportedException();
-        public RegistryKey GetRegistryMachinePathDop() => throw new NotSupportedException();
-        public RegistryKey GetRegistryMachinePathDopCurrentVersion() => throw new NotSupportedException();
-    }
-
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestCustomizeContextService : ICustomizeContextService
-    {
-        public event CustomizeContextChangedHandler CustomizeContextChanged { add { } remove { } }
-        public bool CanUndo => false;
-        public bool CanRedo => false;
-        public ICustomizeContext Context => null;
-        public bool IsContextChangedEventEnabled { get; set; }
-        public ICustomizeContext GetContext(ICustomizeContextSource source) => throw new NotSupportedException();
-        public ICustomizeContextSource GetDopItemSource(IDopItem item) => throw new NotSupportedException();
-        public IEnumerable<ICustomizeContext> GetSelectedItemsContexts() => new ICustomizeContext[0];
-        public void ApplySettingsToContext(IPreset preset) { }
-        public void ApplySettingsToContext(ICustomizeContext appliedContext, IPreset preset) { }
-        public void UpdateContext(ICustomizeContextSource newSource) { }
-        public void SetEmptyContext() { }
-        public void ReloadContext() { }
-        public void Undo() { }
-        public void Redo() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
-    }
-
-    public class SettingsSource : ICustomizeContextSource
-    {
-        public SettingsSource(ICorrectionSettings settings) { SourceSettings = settings; }
-        public event Action RotationChanged { add { } remove { } }
-        public IDopItem AssociatedItem => null;
-        public ICorrectionSettings SourceSettings { get; }
-    }
-
     public class CorrectionEngineTests
     {
         private static readonly IServiceLocator Locator = InitLocator();
 
         private static IServiceLocator InitLocator()
         {
-            // As the program starts: the settings service (082) and this part's exports, found by MEF.
-            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
-            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(CorrectionSettings).Assembly);
-            foreach (var type in new[] { typeof(TestCorrection), typeof(PreviewMarkValidator), typeof(Upgrader100To110), typeof(TestPaths), typeof(LandeZa.OpticsPro.Activation.ActivationService), typeof(TestCustomizeContextService) })
-            {
-                ServiceLocatorInitializer.Registry.RegisterType(type);
-            }
-            // The OpticsPro licence feature (085) that WMValidator imports, over the refusing
-            // licence stand-in; its classes are internal, so they are named.
-            foreach (var name in new[] { "OpticsProFeature", "OpticsProVPBundleFeature", "OpticsProAllFeature" })
-            {
-                ServiceLocatorInitializer.Registry.RegisterType(typeof(IOpticsProFeature).Assembly.GetType("LandeZa.OpticsPro.Activation.Feature." + name, true));
-            }
-            ServiceLocatorInitializer.Initialize();
-            return Services.Helper.ServiceLocator();
+            // As the program starts: the settings service (082), this part's exports found by MEF,
+            // the activation (085's, over the test paths) and the OpticsPro licence feature that
+            // WMValidator imports, over the refusing licence stand-in; its classes are internal, so
+            // they are named.
+            var features = new[] { "OpticsProFeature", "OpticsProVPBundleFeature", "OpticsProAllFeature" }
+                .Select(name => typeof(IOpticsProFeature).Assembly.GetType("LandeZa.OpticsPro.Activation.Feature." + name, true));
+            return PaletteTestHost.Init(new[] { typeof(TestCorrection), typeof(PreviewMarkValidator), typeof(Upgrader100To110), typeof(TestApplicationPaths), typeof(LandeZa.OpticsPro.Activation.ActivationService) }
+                .Concat(features).ToArray());
         }
 
         private static ICorrectionSettingsService Service => Locator.GetService<ICorrectionSettingsService>();
@@ -190,7 +125,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
             var settings = new CorrectionSettings();
             var hashes = new List<long>();
             settings.EndSettingsChanged += (sender, oldHash, newHash) => hashes.Add(newHash);
-            var controller = new CorrectionSettingsController(new SettingsSource(settings), Locator.GetService<ICustomizeContextService>(), Service, Locator.GetService<IActivationService>());
+            var controller = PaletteTestHost.NewController(settings);
 
             // Setting a value also switches its correction on, in the same undo step.
             controller.SetValue<ITestCorrection>(c => c.Amount, 80f);

@@ -16,58 +16,18 @@ using LandeZa.OpticsPro.Interfaces.DbImporter;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.Interfaces.Sidecars;
-using Microsoft.Win32;
 using Moq;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Interfaces;
 using PelveNex.Profiles;
 using PelveNex.Profiles.Interfaces;
+using ProgramTestSupport;
 using Solvanex.Analytics.Interfaces;
 using Xunit;
 
 namespace LandeZa.OpticsPro.DopCompatibility.Tests
 {
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestApplicationPaths : IApplicationPaths
-    {
-        public static readonly string Root = Path.Combine(Path.GetTempPath(), "dop-compatibility-" + Guid.NewGuid().ToString("N"));
-        public string CommonApplicationDataPathLandeZa => Root;
-        public string CommonApplicationDataPathDop => Root;
-        public string LocalApplicationDataPathLandeZa => Root;
-        public string LocalApplicationDataPathDop => Root;
-        public string RoamingApplicationDataPathLandeZa => Root;
-        public string RoamingApplicationDataPathDop => Root;
-        public string UpdatePath => Root;
-        public string ExecutablePath => Root;
-        public string CrashReportPath => Root;
-        public string LogPath => Root;
-        public string CafListPath => Root;
-        public string PreferencesPath => Root;
-        public string SamplesPath => Root;
-        public string PresetsPath => Path.Combine(Root, "Presets");
-        public string ExternalEditorsPath => Root;
-        public RegistryKey GetRegistryUserPathLandeZa() => null;
-        public RegistryKey GetRegistryUserPathDopCurrentVersion() => null;
-        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() => null;
-        public RegistryKey GetRegistryMachinePathDop() => null;
-        public RegistryKey GetRegistryMachinePathDopCurrentVersion() => null;
-    }
-
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestActivationService : IActivationService
-    {
-        public string LicensesFolderPath => null;
-        public string LicenseExtension => null;
-        public bool IsInitialized => true;
-        public event Action Initialized { add { } remove { } }
-        public event Action Reloaded { add { } remove { } }
-        public void Reload() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
-    }
-
     /// <summary>The catalogue service as far as the upgrade steps reach it (062's is not built here).</summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class TestDatabaseService : IDopDatabaseService

@@ -11,6 +11,7 @@ using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 
 namespace PaletteTestSupport
 {
@@ -72,21 +73,8 @@ namespace PaletteTestSupport
         }
     }
 
-    // The controller's shared Empty instance asks the locator for these two services.
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestActivationService : IActivationService
-    {
-        public string LicensesFolderPath => null;
-        public string LicenseExtension => null;
-        public bool IsInitialized => true;
-        public event Action Initialized { add { } remove { } }
-        public event Action Reloaded { add { } remove { } }
-        public void Reload() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
-    }
-
+    // The controller's shared Empty instance asks the locator for this service and the activation
+    // service (../ProgramTestSupport).
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class TestCustomizeContextService : ICustomizeContextService
     {

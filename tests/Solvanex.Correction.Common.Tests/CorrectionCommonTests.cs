@@ -8,6 +8,7 @@ using PelveNex.CorrectionEngine.Interfaces.Metadata;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Solvanex.Correction.Common;
 using Solvanex.Correction.Common.Analytics;
 using Solvanex.Correction.Common.ScaleRestriction;
@@ -87,21 +88,8 @@ namespace Solvanex.Correction.Common.Tests
         }
     }
 
-    // The controller's shared Empty instance asks the locator for these two services.
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestActivationService : IActivationService
-    {
-        public string LicensesFolderPath => null;
-        public string LicenseExtension => null;
-        public bool IsInitialized => true;
-        public event Action Initialized { add { } remove { } }
-        public event Action Reloaded { add { } remove { } }
-        public void Reload() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
-    }
-
+    // The controller's shared Empty instance asks the locator for this service and the activation
+    // service (../ProgramTestSupport).
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class TestCustomizeContextService : ICustomizeContextService
     {

@@ -5,6 +5,7 @@ using LandeZa.OpticsPro.Interfaces;
 using PaletteTestSupport;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Solvanex.Correction.Common.ViewModel;
 using Solvanex.Correction.Contrast;
 using Solvanex.Correction.Contrast.Feature;
@@ -13,33 +14,6 @@ using Xunit;
 
 namespace Solvanex.Correction.Contrast.Tests
 {
-    /// <summary>The program's paths (039 in the program), for the activation service.</summary>
-    public class TestPaths : IApplicationPaths
-    {
-        public static readonly string Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ContrastTests-" + Guid.NewGuid().ToString("N"));
-
-        public string CommonApplicationDataPathLandeZa => Root;
-        public string CommonApplicationDataPathDop => Root;
-        public string LocalApplicationDataPathLandeZa => Root;
-        public string LocalApplicationDataPathDop => Root;
-        public string RoamingApplicationDataPathLandeZa => Root;
-        public string RoamingApplicationDataPathDop => Root;
-        public string UpdatePath => Root;
-        public string ExecutablePath => Root;
-        public string CrashReportPath => Root;
-        public string LogPath => Root;
-        public string CafListPath => Root;
-        public string PreferencesPath => Root;
-        public string SamplesPath => Root;
-        public string PresetsPath => Root;
-        public string ExternalEditorsPath => Root;
-        public Microsoft.Win32.RegistryKey GetRegistryUserPathLandeZa() => throw new NotSupportedException();
-        public Microsoft.Win32.RegistryKey GetRegistryUserPathDopCurrentVersion() => throw new NotSupportedException();
-        public Microsoft.Win32.RegistryKey GetRegistryUserPathDopCurrentVersionFull() => throw new NotSupportedException();
-        public Microsoft.Win32.RegistryKey GetRegistryMachinePathDop() => throw new NotSupportedException();
-        public Microsoft.Win32.RegistryKey GetRegistryMachinePathDopCurrentVersion() => throw new NotSupportedException();
-    }
-
     public class ContrastTests
     {
         private static readonly Type Part = typeof(ISolvanexContrastCorrection);
@@ -55,7 +29,7 @@ namespace Solvanex.Correction.Contrast.Tests
                 typeof(FpContrastValidator),
                 typeof(IFilmPack5Feature).Assembly.GetType("LandeZa.OpticsPro.Activation.Feature.FilmPack5Feature"),
                 typeof(LandeZa.OpticsPro.Activation.ActivationService),
-                typeof(TestPaths));
+                typeof(TestApplicationPaths));
         }
 
         private static object Get(object o, string name) => o.GetType().GetProperty(name).GetValue(o);

@@ -4,9 +4,9 @@ using LandeZa.OpticsPro.Activation;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
-using Microsoft.Win32;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using ProgramTestSupport;
 using Solvanex.Correction.Moire;
 using Solvanex.Correction.Moire.Feature;
 using Solvanex.Correction.Moire.Validators;
@@ -14,34 +14,6 @@ using Xunit;
 
 namespace Solvanex.Correction.Moire.Tests
 {
-    /// <summary>The program's paths (039 in the program), under a temporary folder.</summary>
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestPaths : IApplicationPaths
-    {
-        private static readonly string Root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "MoireTests-" + Guid.NewGuid().ToString("N"));
-
-        public string CommonApplicationDataPathLandeZa { get { return Root; } }
-        public string CommonApplicationDataPathDop { get { return Root; } }
-        public string LocalApplicationDataPathLandeZa { get { return Root; } }
-        public string LocalApplicationDataPathDop { get { return Root; } }
-        public string RoamingApplicationDataPathLandeZa { get { return Root; } }
-        public string RoamingApplicationDataPathDop { get { return Root; } }
-        public string UpdatePath { get { return Root; } }
-        public string ExecutablePath { get { return Root; } }
-        public string CrashReportPath { get { return Root; } }
-        public string LogPath { get { return Root; } }
-        public string CafListPath { get { return Root; } }
-        public string PreferencesPath { get { return Root; } }
-        public string SamplesPath { get { return Root; } }
-        public string PresetsPath { get { return Root; } }
-        public string ExternalEditorsPath { get { return Root; } }
-        public RegistryKey GetRegistryUserPathLandeZa() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryUserPathDopCurrentVersion() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryUserPathDopCurrentVersionFull() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryMachinePathDop() { throw new NotSupportedException(); }
-        public RegistryKey GetRegistryMachinePathDopCurrentVersion() { throw new NotSupportedException(); }
-    }
-
     public class MoireTests
     {
         private static readonly IServiceLocator Locator = InitLocator();
@@ -54,7 +26,7 @@ namespace Solvanex.Correction.Moire.Tests
             ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
             foreach (var type in new[]
             {
-                typeof(TestPaths), typeof(ActivationService), Activation("OpticsProFeature"), Activation("OpticsProVPBundleFeature"), Activation("OpticsProAllFeature"),
+                typeof(TestApplicationPaths), typeof(ActivationService), Activation("OpticsProFeature"), Activation("OpticsProVPBundleFeature"), Activation("OpticsProAllFeature"),
                 typeof(MoireFeature), typeof(IMoireCorrection).Assembly.GetType("Solvanex.Correction.Moire.MoireCorrection"), typeof(MoireValidator)
             })
             {
