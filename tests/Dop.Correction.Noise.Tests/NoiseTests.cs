@@ -1,10 +1,10 @@
 using System;
-using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.Activation;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Helpers;
+using PaletteTestSupport;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using ProgramTestSupport;
@@ -21,26 +21,14 @@ namespace Dop.Correction.Noise.Tests
 
         private static IServiceLocator InitLocator()
         {
-            // As the program starts: the settings service (082), the activation (085, with the
-            // refusing licence stand-in) and this part's modules. Both parts hold WPF types, so
-            // their modules are given one by one.
-            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
+            // As the program starts: the settings service (082) and the controller's part (074),
+            // the activation (085, with the refusing licence stand-in) and this part's modules.
+            // Both parts hold WPF types, so their modules are given one by one.
             var noise = typeof(INoiseCorrection).Assembly;
-            foreach (var type in new[]
-            {
+            return PaletteTestHost.Init(
                 typeof(TestApplicationPaths), typeof(ActivationService), Activation("OpticsProFeature"), Activation("OpticsProVPBundleFeature"), Activation("OpticsProAllFeature"),
                 typeof(PrimeFeature), typeof(NoiseCorrectionHelper), noise.GetType("Solvanex.Correction.Noise.NoiseCorrection"),
-                noise.GetType("Solvanex.Correction.Noise.Validator.PrimeActivationValidator")
-            })
-            {
-                if (!ServiceLocatorInitializer.Registry.RegisterType(type))
-                {
-                    throw new InvalidOperationException("Can't register " + type);
-                }
-            }
-
-            ServiceLocatorInitializer.Initialize();
-            return Services.Helper.ServiceLocator();
+                noise.GetType("Solvanex.Correction.Noise.Validator.PrimeActivationValidator"));
         }
 
         private static Type Activation(string feature)

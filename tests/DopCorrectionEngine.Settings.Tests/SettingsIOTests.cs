@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
 using DopCorrectionEngine.Settings.IO.Presets.Readers;

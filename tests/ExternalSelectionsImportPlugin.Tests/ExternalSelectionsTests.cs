@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -10,6 +9,7 @@ using System.Threading.Tasks;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
+using CatalogueTestSupport;
 using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.DataModels.Interfaces;
 using LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Interfaces;
@@ -43,19 +43,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Tests
             Assert.NotNull(Program.Locator);
 
             // A new catalogue, as a new installation creates it from 061's schema.
-            var path = Path.Combine(folder, "OpticsProDB.opdb");
-            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
-            using (var reader = new StreamReader(stream))
-            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
-            {
-                connection.Open();
-                using (var command = new SQLiteCommand(reader.ReadToEnd(), connection))
-                {
-                    command.ExecuteNonQuery();
-                }
-            }
-
-            Assert.True(DOPDB.Instance.OpenDatabase(path));
+            Assert.True(DOPDB.Instance.OpenDatabase(TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"))));
 
             // The history of an earlier test names the selections of its own catalogue.
             Properties.Settings.Default.History = null;

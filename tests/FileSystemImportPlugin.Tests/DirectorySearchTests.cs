@@ -1,9 +1,9 @@
 using System;
 using System.ComponentModel.Composition.Hosting;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using CatalogueTestSupport;
 using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.ImportPlugins.FileSystem.Search.Database;
 using LandeZa.OpticsPro.ImportPlugins.FileSystem.Search.WindowsSearch;
@@ -45,24 +45,14 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Tests
             // A new catalogue, as a new installation creates it from 061's schema: a memory card
             // (removable, not plugged in) and a local disk, each with folders; a root folder
             // named like the search is not a result.
-            var path = Path.Combine(folder, "OpticsProDB.opdb");
-            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
-            using (var reader = new StreamReader(stream))
-            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
-            {
-                connection.Open();
-                using (var command = new SQLiteCommand(reader.ReadToEnd() + @"
+            var path = TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"), @"
                     INSERT INTO Folders (Id, ModificationDate, Name, ParentFolderId, FolderTypeDiscriminator, Type, UniqueId) VALUES
                         (1, '2020-01-01', 'E:', NULL, 'EFDOPVolume', 'Removable', 'card'),
                         (2, '2020-01-01', 'C:', NULL, 'EFDOPVolume', 'Local', 'disk'),
                         (3, '2020-01-01', 'Trip card', 1, 'EFDOPFolder', NULL, NULL),
                         (4, '2020-01-01', 'Other', 2, 'EFDOPFolder', NULL, NULL),
                         (5, '2020-01-01', 'Summer TRIP', 2, 'EFDOPFolder', NULL, NULL),
-                        (6, '2020-01-01', 'Trips', NULL, 'EFDOPFolder', NULL, NULL);", connection))
-                {
-                    command.ExecuteNonQuery();
-                }
-            }
+                        (6, '2020-01-01', 'Trips', NULL, 'EFDOPFolder', NULL, NULL);");
             Assert.True(DOPDB.Instance.OpenDatabase(path));
 
             // The search service (058) imports every exported search provider.

@@ -1,8 +1,8 @@
 using System;
 using System.Data;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using CatalogueTestSupport;
 using LandeZa.OpticsPro.DataModels.Handlers;
 using LandeZa.OpticsPro.Database;
 using Xunit;
@@ -24,18 +24,7 @@ namespace LandeZa.OpticsPro.DataModels.Tests
             Assert.NotNull(Program.Locator);
 
             // A new catalogue, as a new installation creates it from 061's schema.
-            path = Path.Combine(folder, "OpticsProDB.opdb");
-            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
-            using (var reader = new StreamReader(stream))
-            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
-            {
-                connection.Open();
-                using (var command = new SQLiteCommand(reader.ReadToEnd(), connection))
-                {
-                    command.ExecuteNonQuery();
-                }
-            }
-
+            path = TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"));
             Assert.True(DOPDB.Instance.OpenDatabase(path));
         }
 

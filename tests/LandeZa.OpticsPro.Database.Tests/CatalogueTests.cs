@@ -2,6 +2,7 @@ using System;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using CatalogueTestSupport;
 using LandeZa.OpticsPro.Database.EF;
 using LandeZa.OpticsPro.Database.Functions;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
@@ -40,24 +41,7 @@ namespace LandeZa.OpticsPro.Database.Tests
         /// <summary>A new catalogue, as a new installation creates it from the part's schema.</summary>
         private string CreateCatalogue()
         {
-            var path = Path.Combine(folder, "OpticsProDB.opdb");
-            string schema;
-            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
-            using (var reader = new StreamReader(stream))
-            {
-                schema = reader.ReadToEnd();
-            }
-
-            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
-            {
-                connection.Open();
-                using (var command = new SQLiteCommand(schema, connection))
-                {
-                    command.ExecuteNonQuery();
-                }
-            }
-
-            return path;
+            return TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"));
         }
 
         private static EFDOPInputItem NewItem(long id, string name)

@@ -286,11 +286,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
                 }
             }
             // A new catalogue (061's schema) that already has a project named "Trip".
-            var path = Path.Combine(folder, "OpticsProDB.opdb");
-            using (var reader = new StreamReader(typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql")))
-            {
-                Execute(path, reader.ReadToEnd());
-            }
+            var path = CatalogueTestSupport.TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"));
             Assert.True(DOPDB.Instance.OpenDatabase(path));
             try
             {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Windows;
+using CatalogueTestSupport;
 using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.Database.EF;
 using LandeZa.OpticsPro.ImportPlugins.DopProjects.Interfaces;
@@ -29,19 +29,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Tests
             Assert.NotNull(Program.Locator);
 
             // A new catalogue, as a new installation creates it from 061's schema.
-            var path = Path.Combine(folder, "OpticsProDB.opdb");
-            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
-            using (var reader = new StreamReader(stream))
-            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
-            {
-                connection.Open();
-                using (var command = new SQLiteCommand(reader.ReadToEnd(), connection))
-                {
-                    command.ExecuteNonQuery();
-                }
-            }
-
-            Assert.True(DOPDB.Instance.OpenDatabase(path));
+            Assert.True(DOPDB.Instance.OpenDatabase(TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"))));
         }
 
         public void Dispose()

@@ -78,11 +78,19 @@ namespace PaletteTestSupport
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class TestCustomizeContextService : ICustomizeContextService
     {
-        public event CustomizeContextChangedHandler CustomizeContextChanged { add { } remove { } }
+        private ICustomizeContext context;
+        public event CustomizeContextChangedHandler CustomizeContextChanged;
         public bool CanUndo => false;
         public bool CanRedo => false;
-        public ICustomizeContext Context => null;
+        public ICustomizeContext Context => context;
         public bool IsContextChangedEventEnabled { get; set; }
+        /// <summary>The current image changes, as the program's service reports it.</summary>
+        public void Switch(ICustomizeContext newContext)
+        {
+            var old = context;
+            context = newContext;
+            CustomizeContextChanged?.Invoke(old, newContext);
+        }
         public ICustomizeContext GetContext(ICustomizeContextSource source) => throw new NotSupportedException();
         public ICustomizeContextSource GetDopItemSource(IDopItem item) => throw new NotSupportedException();
         public IEnumerable<ICustomizeContext> GetSelectedItemsContexts() => new ICustomizeContext[0];

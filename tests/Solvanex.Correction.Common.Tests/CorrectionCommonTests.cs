@@ -4,11 +4,11 @@ using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.Helpers;
+using PaletteTestSupport;
 using PelveNex.CorrectionEngine.Interfaces.Metadata;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
-using ProgramTestSupport;
 using Solvanex.Correction.Common;
 using Solvanex.Correction.Common.Analytics;
 using Solvanex.Correction.Common.ScaleRestriction;
@@ -88,46 +88,6 @@ namespace Solvanex.Correction.Common.Tests
         }
     }
 
-    // The controller's shared Empty instance asks the locator for this service and the activation
-    // service (../ProgramTestSupport).
-    [PartCreationPolicy(CreationPolicy.Shared)]
-    public class TestCustomizeContextService : ICustomizeContextService
-    {
-        private ICustomizeContext context;
-        public event CustomizeContextChangedHandler CustomizeContextChanged;
-        public bool CanUndo => false;
-        public bool CanRedo => false;
-        public ICustomizeContext Context => context;
-        public bool IsContextChangedEventEnabled { get; set; }
-        public void Switch(ICustomizeContext newContext)
-        {
-            var old = context;
-            context = newContext;
-            CustomizeContextChanged?.Invoke(old, newContext);
-        }
-        public ICustomizeContext GetContext(ICustomizeContextSource source) => throw new NotSupportedException();
-        public ICustomizeContextSource GetDopItemSource(IDopItem item) => throw new NotSupportedException();
-        public IEnumerable<ICustomizeContext> GetSelectedItemsContexts() => new ICustomizeContext[0];
-        public void ApplySettingsToContext(IPreset preset) { }
-        public void ApplySettingsToContext(ICustomizeContext appliedContext, IPreset preset) { }
-        public void UpdateContext(ICustomizeContextSource newSource) { }
-        public void SetEmptyContext() { }
-        public void ReloadContext() { }
-        public void Undo() { }
-        public void Redo() { }
-        public void InitService() { }
-        public bool CanCloseService() => true;
-        public void CloseService() { }
-    }
-
-    public class SettingsSource : ICustomizeContextSource
-    {
-        public SettingsSource(ICorrectionSettings settings) { SourceSettings = settings; }
-        public event Action RotationChanged { add { } remove { } }
-        public IDopItem AssociatedItem => null;
-        public ICorrectionSettings SourceSettings { get; }
-    }
-
     public class TestContext : ICustomizeContext
     {
         public TestContext(ICorrectionSettingsController controller) { Controller = controller; }
@@ -149,31 +109,17 @@ namespace Solvanex.Correction.Common.Tests
             // As the program starts: the settings service (082), the controller's part (074) and
             // this part's exports. The part holds WPF types, so its exports are given one by one
             // (an assembly catalog over it fails under Mono).
-            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
-            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(CorrectionSettings).Assembly);
             var part = typeof(ScaleRestrictionNotifier).Assembly;
-            foreach (var type in new[] { typeof(ScaleRestrictionNotifier), typeof(Solvanex.Correction.Common.Projection.CoordinatesCorrection), part.GetType("Solvanex.Correction.Common.Analytics.CorrectionsAnalyticsHelper"), typeof(TestCorrection), typeof(TestActivationService), typeof(TestCustomizeContextService) })
-            {
-                ServiceLocatorInitializer.Registry.RegisterType(type);
-            }
-            ServiceLocatorInitializer.Initialize();
-            return Services.Helper.ServiceLocator();
+            return PaletteTestHost.Init(typeof(ScaleRestrictionNotifier), typeof(Solvanex.Correction.Common.Projection.CoordinatesCorrection), part.GetType("Solvanex.Correction.Common.Analytics.CorrectionsAnalyticsHelper"), typeof(TestCorrection));
         }
-
-        private static ICorrectionSettingsService Service => Locator.GetService<ICorrectionSettingsService>();
 
         private static TestCustomizeContextService ContextService => (TestCustomizeContextService)Locator.GetService<ICustomizeContextService>();
-
-        private static CorrectionSettingsController NewController(CorrectionSettings settings)
-        {
-            return new CorrectionSettingsController(new SettingsSource(settings), ContextService, Service, Locator.GetService<IActivationService>());
-        }
 
         [Fact]
         public void PaletteSliderDragAndResetAreOneUndoStepEach()
         {
             var settings = new CorrectionSettings();
-            var controller = NewController(settings);
+            var controller = PaletteTestHost.NewController(settings);
             var palette = new TestPaletteViewModel();
             palette.InitializeController(controller);
             Assert.True(palette.IsEditable);
@@ -222,8 +168,8 @@ namespace Solvanex.Correction.Common.Tests
             notifier.UpdateScale(4);
             Assert.Equal(new uint[] { 4, 4 }, scales);
 
-            var first = NewController(new CorrectionSettings());
-            var second = NewController(new CorrectionSettings());
+            var first = PaletteTestHost.NewController(new CorrectionSettings());
+            var second = PaletteTestHost.NewController(new CorrectionSettings());
             ContextService.Switch(new TestContext(first));
             var provider = new TestScaleRestrictionMessageProvider();
 

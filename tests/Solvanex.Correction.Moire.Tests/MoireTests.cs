@@ -1,9 +1,9 @@
 using System;
-using System.ComponentModel.Composition;
 using LandeZa.OpticsPro.Activation;
 using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Interfaces;
+using PaletteTestSupport;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using ProgramTestSupport;
@@ -20,24 +20,12 @@ namespace Solvanex.Correction.Moire.Tests
 
         private static IServiceLocator InitLocator()
         {
-            // As the program starts: the settings service (082), the activation (085, with the
-            // refusing licence stand-in) and this part's modules. Both parts hold WPF types, so
-            // their modules are given one by one.
-            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
-            foreach (var type in new[]
-            {
+            // As the program starts: the settings service (082) and the controller's part (074),
+            // the activation (085, with the refusing licence stand-in) and this part's modules.
+            // Both parts hold WPF types, so their modules are given one by one.
+            return PaletteTestHost.Init(
                 typeof(TestApplicationPaths), typeof(ActivationService), Activation("OpticsProFeature"), Activation("OpticsProVPBundleFeature"), Activation("OpticsProAllFeature"),
-                typeof(MoireFeature), typeof(IMoireCorrection).Assembly.GetType("Solvanex.Correction.Moire.MoireCorrection"), typeof(MoireValidator)
-            })
-            {
-                if (!ServiceLocatorInitializer.Registry.RegisterType(type))
-                {
-                    throw new InvalidOperationException("Can't register " + type);
-                }
-            }
-
-            ServiceLocatorInitializer.Initialize();
-            return Services.Helper.ServiceLocator();
+                typeof(MoireFeature), typeof(IMoireCorrection).Assembly.GetType("Solvanex.Correction.Moire.MoireCorrection"), typeof(MoireValidator));
         }
 
         private static Type Activation(string feature)

@@ -1,0 +1,29 @@
+using System.Data.SQLite;
+using System.IO;
+using LandeZa.OpticsPro.Database;
+
+namespace CatalogueTestSupport
+{
+    public static class TestCatalogue
+    {
+        /// <summary>
+        /// A new catalogue at the path, as a new installation creates it from 061's schema, and the
+        /// test's own rows.
+        /// </summary>
+        public static string Create(string path, string rows = "")
+        {
+            using (var stream = typeof(DOPDB).Assembly.GetManifestResourceStream("EF.DOPDBSchema.sql"))
+            using (var reader = new StreamReader(stream))
+            using (var connection = new SQLiteConnection("data source=\"" + path + "\""))
+            {
+                connection.Open();
+                using (var command = new SQLiteCommand(reader.ReadToEnd() + rows, connection))
+                {
+                    command.ExecuteNonQuery();
+                }
+            }
+
+            return path;
+        }
+    }
+}
