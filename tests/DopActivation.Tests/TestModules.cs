@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using LandeZa.OpticsPro.Activation;
 using LandeZa.OpticsPro.Activation.Feature;
 using LandeZa.OpticsPro.Activation.FeatureSplashContents;
