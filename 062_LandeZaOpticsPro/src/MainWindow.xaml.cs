@@ -20,6 +20,9 @@ namespace LandeZa.OpticsPro
     using PelveNex.CorrectionEngine.Settings.Interfaces;
     using PelveNex.Extensibility;
     using PelveNex.UI.UI.Viewing;
+    using GalaSoft.MvvmLight.Messaging;
+    using Solvanex.Mvvm.DialogBox;
+    using Solvanex.UI.DialogBox;
     using FormsMouseButtons = System.Windows.Forms.MouseButtons;
     using FormsMouseEventArgs = System.Windows.Forms.MouseEventArgs;
 
@@ -71,6 +74,9 @@ namespace LandeZa.OpticsPro
             FilmStripRow.Height = new GridLength(LandeZa.OpticsPro.Properties.Settings.Default.UserDefaultFilmStripHeight);
 
             messageHook.OnExternMouseWheel += OnExternMouseWheel;
+            // The questions that view models ask with no window of their own (cancel an export...).
+            Messenger.Default.Register<LandeZaDialogMessage>(this, message => message.ProcessCallback(LandeZaMessageBox.Show(this, message.Content, message.Caption, message.Button,
+                message.Icon, message.DefaultResult, message.CancelResult, false, message.OverriddenButtonCaptions)));
             navigationService.ApplicationNavigationTabChanged += OnApplicationNavigationTabChanged;
         }
 

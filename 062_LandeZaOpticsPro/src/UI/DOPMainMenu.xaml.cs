@@ -164,6 +164,10 @@ namespace LandeZa.OpticsPro.UI
                     ProcessHelper.Instance.TryStart((string)e.Parameter);
                 }));
 
+            // Rename and the full-screen viewer derive from BaseCommand directly, so the main
+            // window service doesn't bind them; the menu binds them for its own items.
+            ((BaseCommand)RenameCommand).Bind(this);
+            ToggleFullscreenViewerCommand.Bind(this);
         }
 
         /// <summary>

@@ -56,5 +56,13 @@ namespace LandeZa.OpticsPro.UI
         {
             get { return workspace.Name; }
         }
+
+        /// <summary>
+        /// Gets the item as the workspace apply command takes it for its parameter.
+        /// </summary>
+        public WorkspaceMenuItemViewModel WorkspaceMenuItem
+        {
+            get { return new WorkspaceMenuItemViewModel(workspace, IsChecked); }
+        }
     }
 }

@@ -376,6 +376,7 @@ namespace Solvanex.Processing.UI
                     outputSettings.IccProfile = value;
                     RaisePropertyChanged(() => SelectedIccProfile);
                     RaisePropertyChanged(() => CanBrowseCustomIccProfile);
+                    ((RelayCommand)ChooseCustomIccProfileCommand).RaiseCanExecuteChanged();
 
                     // Same idea as for the destination: choosing Custom with no file opens the
                     // profile browser immediately.

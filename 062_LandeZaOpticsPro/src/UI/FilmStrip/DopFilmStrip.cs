@@ -1,9 +1,12 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using System.Windows.Interactivity;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Properties;
+using LandeZa.OpticsPro.UI.Process;
 using PelveNex.Extensibility;
 using Solvanex.UI.Commands;
 using Solvanex.UI.Controls;
@@ -13,9 +16,11 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
     using Services = PelveNex.Extensibility.Services;
 
     /// <summary>
-    /// The film strip: a toolbar (with the export/process button) above the list of the current
-    /// list's items. Its DataContext is the exported IDopFilmStripViewModel (MainWindow sets it);
-    /// FilmStripVisualController docks it in the main window or in the floating FilmStripFrame.
+    /// The film strip: a toolbar (with the export/process button and the filter and sort menus)
+    /// above the list of the current list's items, shown through the templates of
+    /// DopFilmStripTemplates.xaml. Its DataContext is the exported IDopFilmStripViewModel
+    /// (MainWindow sets it); FilmStripVisualController docks it in the main window or in the
+    /// floating FilmStripFrame.
     /// </summary>
     public class DopFilmStrip : UserControl
     {
@@ -27,12 +32,23 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
         public DopFilmStrip()
         {
+            Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("pack://application:,,,/GartaRix;component/src/UI/FilmStrip/DopFilmStripTemplates.xaml") });
             FilmstripToolbarPanel = new HorizontalDockPanel();
-            ProcessingButton = new Button { Name = "ProcessingButton" };
+            ProcessingButton = new ExportProcessButton { Name = "ProcessingButton" };
+            ProcessingButton.SetBinding(DataContextProperty, new Binding("ExportProcessButtonViewModel"));
             FilmstripToolbarPanel.Children.Add(ProcessingButton);
+            // The filter and sort menus, over this DataContext (the film strip view model).
+            var toolbar = new ContentControl { ContentTemplate = (DataTemplate)Resources["FilmStripToolbarTemplate"] };
+            toolbar.SetBinding(ContentControl.ContentProperty, new Binding());
+            FilmstripToolbarPanel.Children.Add(toolbar);
             FilmstripToolbarBorder = new Border { Child = FilmstripToolbarPanel };
-            FilmStripListView = new ListView { SelectionMode = SelectionMode.Extended };
+            FilmStripListView = new ListView { SelectionMode = SelectionMode.Extended, IsSynchronizedWithCurrentItem = true, ItemTemplate = (DataTemplate)Resources["DopItemTemplate"] };
             FilmStripListView.SetBinding(ItemsControl.ItemsSourceProperty, new Binding("View"));
+            // The list's selection and the selection manager's follow each other.
+            var selection = new SynchronizedSelectionBehavior();
+            BindingOperations.SetBinding(selection, SynchronizedSelectionBehavior.ViewProperty, new Binding("View"));
+            BindingOperations.SetBinding(selection, SynchronizedSelectionBehavior.SelectionManagerProperty, new Binding("SelectionManager"));
+            Interaction.GetBehaviors(FilmStripListView).Add(selection);
 
             var root = new DockPanel();
             DockPanel.SetDock(FilmstripToolbarBorder, Dock.Top);
@@ -47,7 +63,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             CommandBindings.Add(new CommandBinding(DownKeyCommand, (s, e) => Navigate(NavigationDirection.Next), (s, e) => e.CanExecute = CanNavigate(NavigationDirection.Next)));
         }
 
-        public Button ProcessingButton { get; }
+        public ExportProcessButton ProcessingButton { get; }
 
         public HorizontalDockPanel FilmstripToolbarPanel { get; }
 
