@@ -102,6 +102,14 @@ namespace PelveNex.CorrectionEngine.Settings
                             var settings = new Collection.Dictionary();
                             foreach (var correctionsSettingsProperty in correctionsSettingsProperties)
                             {
+                                // Corrections may share an engine key (e.g. ColorModeStyle, of the
+                                // color mode and the toning): the first descriptor that gives it a
+                                // value writes it.
+                                if (settings.ContainsKey(correctionsSettingsProperty.Key))
+                                {
+                                    continue;
+                                }
+
                                 // The no-correction value wins over the default value; a property
                                 // with neither is left out, so its key is absent.
                                 if (correctionsSettingsProperty.NoCorrectionValue != null)
@@ -111,8 +119,6 @@ namespace PelveNex.CorrectionEngine.Settings
                                     // properties.
                                     object settingsValue = correctionsSettingsProperty.ConvertToAppKitDictionary(settings,
                                         correctionsSettingsProperty.NoCorrectionValue.Value);
-                                    // Add throws on a duplicate key, so two descriptors sharing
-                                    // one key would break this property for every caller.
                                     settings.Add(correctionsSettingsProperty.Key, settingsValue);
                                 }
                                 else if (correctionsSettingsProperty.DefaultValue != null)
@@ -251,6 +257,9 @@ namespace PelveNex.CorrectionEngine.Settings
             IEnumerator<ICorrectionParameter> sourceEnumerator = correctionSettings.GetCorrection().GetEnumerator();
             IEnumerator<ICorrectionParameter> defaultEnumerator =
                 GetParameters(CloneSettings(NoCorrectionSettings)).GetCorrection().GetEnumerator();
+            // A key that several corrections share is applied once, by the first of their
+            // parameters that applies it without error.
+            var appliedKeys = new HashSet<string>();
             // The loop stops at the shortest of the three sequences.
             while (targetEnumerator.MoveNext() &&
                    sourceEnumerator.MoveNext() &&
@@ -259,6 +268,10 @@ namespace PelveNex.CorrectionEngine.Settings
                 var targetParameter = targetEnumerator.Current;
                 var targetSettingsParameter = sourceEnumerator.Current;
                 var defaultSettingsParameter = defaultEnumerator.Current;
+                if (appliedKeys.Contains(targetParameter.AppKitKey))
+                {
+                    continue;
+                }
 
                 try
                 {
@@ -282,6 +295,8 @@ namespace PelveNex.CorrectionEngine.Settings
                         // Or copy the default one if we want a global modification
                         targetParameter.SetValue(defaultSettingsParameter.GetValue(), true);
                     }
+
+                    appliedKeys.Add(targetParameter.AppKitKey);
                 }
                 catch (Exception exception)
                 {

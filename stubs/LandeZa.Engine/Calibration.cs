@@ -1,11 +1,13 @@
 // Stand-in for the native LandeZa image engine's calibration modules (CAF files) and their catalogue
 // (the CAF list database). The native engine decodes both; this stand-in knows a module only by its
 // file (id = file name without extension, as the program names installed modules), reads no body,
-// lens, revision or calibration data, and so matches no image to a module.
+// lens, revision or calibration data, and so matches no image to a module. Of the catalogue (an
+// SQLite database) it reads the version, from its Info table.
 namespace LandeZa
 {
     using System;
     using System.Collections.Generic;
+    using System.Data.SQLite;
     using System.IO;
     using System.Linq;
 
@@ -50,10 +52,27 @@ namespace LandeZa
 
         public string DatabasePath { get; private set; }
 
-        /// <summary>The catalogue's version: the stand-in cannot read it (null).</summary>
+        /// <summary>The catalogue's version (its Info table's Version): null when it can't be read.</summary>
         public Version Version
         {
-            get { return null; }
+            get
+            {
+                try
+                {
+                    using (var connection = new SQLiteConnection(string.Format("data source=\"{0}\";read only=True", DatabasePath)))
+                    {
+                        connection.Open();
+                        using (var command = new SQLiteCommand("select Version from Info", connection))
+                        {
+                            return new Version((string)command.ExecuteScalar());
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+            }
         }
 
         /// <summary>

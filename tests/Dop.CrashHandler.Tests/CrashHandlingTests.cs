@@ -8,6 +8,7 @@ using Microsoft.Win32;
 using NLog;
 using NLog.Config;
 using NLog.Targets;
+using PelveNex.Logger;
 using Solvanex.CrashHandler;
 using Solvanex.CrashHandler.Interfaces;
 using Solvanex.CrashHandler.Properties;
@@ -82,6 +83,23 @@ namespace Dop.CrashHandler.Tests
             var termination = this.analytics.Values.Single(v => v.Key == "Abnormal termination").Value;
             Assert.Equal("Crash OpticsPro", termination["Reason"]);
             Assert.Equal(1, this.crashStats.OpticsProCrashCount);
+        }
+
+        [Fact]
+        public void AMessageLoggedWithTheProgramsShippedConfigurationIsInTheLogsTheReportCollects()
+        {
+            // The configuration beside the built GartaRix.exe; its log folder is relative, and the
+            // program runs from its folder (here the test's folder stands in for it).
+            var folder = AppDomain.CurrentDomain.BaseDirectory;
+            LogManager.Configuration = new XmlLoggingConfiguration(Path.Combine(folder, "../../../../062_LandeZaOpticsPro/bin/Debug/GartaRix.exe.nlog"));
+            Environment.CurrentDirectory = folder;
+            var message = "shipped configuration " + Guid.NewGuid();
+
+            LoggerManager.Instance.Info("Program", message);
+            LogManager.Flush();
+
+            var logs = ((IFileZippable)new CrashLogContentFactory().CreateReport(null)).Files.Keys;
+            Assert.Contains(message, File.ReadAllText(logs.Single(f => Path.GetFileName(f) == "LandeZaOpticsPro.txt")));
         }
 
         [Fact]

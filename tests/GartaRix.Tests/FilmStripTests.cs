@@ -48,8 +48,7 @@ namespace GartaRix.Tests
             }
             // By name first: some classes beside them name WPF controls, which Mono can't load.
             foreach (var type in types.Where(t => t.Namespace == typeof(NameSorter).Namespace && (t.Name.EndsWith("Sorter") || t.Name.EndsWith("Filter"))
-                && !t.IsAbstract && (typeof(IDopItemSorter).IsAssignableFrom(t) || typeof(IDopItemFilter).IsAssignableFrom(t)))
-                .Concat(new[] { typeof(TestSelectionManagerExport) }))
+                && !t.IsAbstract && (typeof(IDopItemSorter).IsAssignableFrom(t) || typeof(IDopItemFilter).IsAssignableFrom(t))))
             {
                 Assert.True(ServiceLocatorInitializer.Registry.RegisterType(type));
             }

@@ -77,6 +77,17 @@ namespace GartaRix.Tests
             {
                 Assert.Contains(plugIn, plugIns);
             }
+            // Not 041's older keystoning palette: the program loads 042's and 024's.
+            Assert.DoesNotContain("Palettes/Dop.Correction.Keystoning.dll", plugIns);
+            // The CAF list it ships, which its start copies to the user's CAF folder.
+            Assert.True(File.Exists(Path.Combine(program, "CAFList110.db")));
+            // Beside it: SQLite's native library, the log configurations, the RAW export presets.
+            foreach (var file in new[] { "SQLite.Interop.dll", "GartaRix.exe.nlog", "DopCor.exe.nlog", "ExportLinear.preset", "ExportFidelity.preset" })
+            {
+                Assert.True(File.Exists(Path.Combine(program, file)), file);
+            }
+            // The product's version (DopProductDescription reads the entry assembly's).
+            Assert.Equal(11, AssemblyName.GetAssemblyName(Path.Combine(program, "GartaRix.exe")).Version.Major);
         }
     }
 }

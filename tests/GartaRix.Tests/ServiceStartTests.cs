@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using DopCorrectionEngine.Settings.IO.Services;
 using LandeZa.OpticsPro;
+using LandeZa.OpticsPro.Activation.Interfaces;
 using LandeZa.OpticsPro.CorrectionEngine.Settings;
 using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.Interfaces;
@@ -35,6 +36,16 @@ namespace GartaRix.Tests
         public void CloseService() { }
     }
 
+    /// <summary>
+    /// The OpticsPro licence feature (085's OpticsProAllFeature in the program, which needs 085's own
+    /// activation service): not activated.
+    /// </summary>
+    public class TestOpticsProFeatureExport
+    {
+        [Export(typeof(IOpticsProFeature))]
+        public IOpticsProFeature Feature { get; } = new Moq.Mock<IOpticsProFeature>().Object;
+    }
+
     /// <summary>A command-line launcher for the "test" mode, which records what it launched.</summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
     public class TestModeLauncher : ICommandLineLauncher
@@ -49,7 +60,9 @@ namespace GartaRix.Tests
     /// The program started once for all tests (the service locator is one per process), with the
     /// real services that load without WPF: the settings upgrader service and the start-up service
     /// (062), the database service (062, which writes a new catalogue from the program's resource)
-    /// and the preset service (029). Tests needing other parts register them after the start.
+    /// and the preset service (029). Tests needing other parts register them after the start; the
+    /// stand-ins of the licence feature (which 074's watermark validator, composed at the start,
+    /// imports) and of the selection service (one for all tests) are registered with it.
     /// </summary>
     public static class TestProgram
     {
@@ -76,6 +89,7 @@ namespace GartaRix.Tests
             {
                 typeof(UpgraderService), typeof(AppStartupService), typeof(DatabaseService), typeof(DbVersionReader),
                 typeof(TestApplicationPaths), typeof(TestActivationService), typeof(TestThumbnailService), typeof(TestModeLauncher),
+                typeof(TestOpticsProFeatureExport), typeof(TestSelectionManagerExport),
             })
             {
                 Assert.True(registry.RegisterType(type));

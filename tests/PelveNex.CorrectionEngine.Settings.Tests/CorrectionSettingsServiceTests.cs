@@ -1,12 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.Linq;
 using PelveNex.CorrectionEngine.Collection;
 using PelveNex.CorrectionEngine.Settings.Attributes;
 using PelveNex.CorrectionEngine.Settings.Converters;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
+using Solvanex.Correction.ColorMode;
+using Solvanex.Correction.Filter;
+using Solvanex.Correction.Toning;
 using Xunit;
 
 namespace PelveNex.CorrectionEngine.Settings.Tests
@@ -64,11 +69,11 @@ namespace PelveNex.CorrectionEngine.Settings.Tests
 
     public class CorrectionSettingsServiceTests
     {
-        private static ICorrectionSettingsService CreateService()
+        private static ICorrectionSettingsService CreateService(params Type[] parts)
         {
             var catalog = new AggregateCatalog(
                 new AssemblyCatalog(typeof(ICorrectionSettingsService).Assembly),
-                new TypeCatalog(typeof(TestCorrection), typeof(PresetOnlyValidator)));
+                new TypeCatalog(parts));
             var container = new CompositionContainer(catalog);
             var service = (ICorrectionSettingsService)container.GetExportedValue<IService>();
             service.InitService();
@@ -78,7 +83,7 @@ namespace PelveNex.CorrectionEngine.Settings.Tests
         [Fact]
         public void DefaultsAreWrittenValidatedAndReset()
         {
-            var service = CreateService();
+            var service = CreateService(typeof(TestCorrection), typeof(PresetOnlyValidator));
 
             // The no-correction value wins over the default; enums are stored as AppKit strings.
             var noCorrection = service.NoCorrectionSettings;
@@ -112,7 +117,7 @@ namespace PelveNex.CorrectionEngine.Settings.Tests
         [Fact]
         public void ValidatorsRunOnlyForMatchingCompatibilityFlags()
         {
-            var service = CreateService();
+            var service = CreateService(typeof(TestCorrection), typeof(PresetOnlyValidator));
             var parameters = service.GetParameters(new Dictionary());
             PresetOnlyValidator.Runs = 0;
 
@@ -121,6 +126,39 @@ namespace PelveNex.CorrectionEngine.Settings.Tests
 
             service.ValidateSettings(parameters, null, ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenBatchProcessingItem);
             Assert.Equal(1, PresetOnlyValidator.Runs);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CorrectionsSharingKeysGiveOneNoCorrectionValueEachAndPasteAcrossThem(bool colorModeFirst)
+        {
+            // The color mode, filter and toning corrections (as the program's folder lists them)
+            // share ColorModeStyle, ColorModeFilter and their intensities.
+            var parts = new[]
+            {
+                typeof(IColorModeCorrection).Assembly.GetType("Solvanex.Correction.ColorMode.ColorModeCorrection"),
+                typeof(IFilterCorrection).Assembly.GetType("Solvanex.Correction.Filter.FilterCorrection"),
+                typeof(IToningCorrection).Assembly.GetType("Solvanex.Correction.Toning.ToningCorrection"),
+            };
+            var service = CreateService(colorModeFirst ? parts : Enumerable.Reverse(parts).ToArray());
+
+            // The first correction that gives a key a value writes it.
+            var noCorrection = service.NoCorrectionSettings;
+            Assert.Equal(colorModeFirst ? "Original" : "BlackAndWhite", noCorrection["ColorModeStyle"]);
+            Assert.Equal(colorModeFirst ? "Original" : "CoolTone", noCorrection["ColorModeFilter"]);
+            Assert.Equal(false, noCorrection["ColorModeActive"]);
+
+            // Each key is pasted once; the color mode's "Original" is no toning, so the color mode's
+            // own parameter pastes it.
+            var source = new Dictionary { ["ColorModeActive"] = true, ["ColorModeStyle"] = "Original", ["ColorModeFilter"] = "Blue" };
+            var target = new Dictionary { ["ToningActive"] = true, ["ColorModeStyle"] = "Sepia" };
+            service.ApplyCorrectionSettings(source, target, true);
+            Assert.Equal("Original", target["ColorModeStyle"]);
+            Assert.Equal("Blue", target["ColorModeFilter"]);
+            Assert.Equal(100f, target["ColorModeStyleIntensity"]);
+            Assert.Equal(false, target["ToningActive"]);
+            Assert.Equal(true, target["ColorModeActive"]);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Solvanex.CafManagement.Tests
     /// <summary>
     /// Both tests start the program's modules through the shared service locator, so they run
     /// one after the other (one class). With the stand-in engine the catalogue's modules are the
-    /// .caf files beside the database, and its version can't be read.
+    /// .caf files beside the database, and its version is its Info table's.
     /// </summary>
     public class CafManagementTests : IDisposable
     {
@@ -108,11 +108,10 @@ namespace Solvanex.CafManagement.Tests
         }
 
         [Fact]
-        public void CafListUpdaterDownloadsTheNewerListAndKeepsTheCurrentOneWhenItsVersionCantBeRead()
+        public void CafListUpdaterDownloadsTheNewerListAndReplacesTheCurrentOne()
         {
             var database = Path.Combine(root, "CAFList110.db");
             WriteCatalogue(database, "1.0.0.0");
-            var current = File.ReadAllBytes(database);
             var newer = Path.Combine(root, "newer.db");
             WriteCatalogue(newer, "1.1.0.0");
             served["/lists/CAFList110.db"] = File.ReadAllBytes(newer);
@@ -129,18 +128,17 @@ namespace Solvanex.CafManagement.Tests
             updater.UpdateAsync();
 
             Assert.True(updated.Wait(20000));
-            // The current version can't be read, so the updater asks with the fallback one.
-            Assert.Equal(new[] { "CAFList110 0.0.0.0" }, webService.Requests);
+            // The updater asks with the current list's version.
+            Assert.Equal(new[] { "CAFList110 1.0.0.0" }, webService.Requests);
             Assert.Equal(new[] { "/lists/CAFList110.db" }, requested);
-            // The download passes the integrity check and replaces the list; reading the new
-            // list's version fails, so the manager puts the current list back.
+            // The download passes the integrity check, its version reads, so it replaces the list.
             lock (profilesLog)
             {
-                Assert.DoesNotContain(profilesLog, x => x.Contains("integrity check failed"));
-                Assert.Contains(profilesLog, x => x.Contains("Error while Updating CafList.db"));
+                Assert.DoesNotContain(profilesLog, x => x.Contains("integrity check failed") || x.Contains("Error while Updating CafList.db"));
             }
-            Assert.Equal(new[] { false }, results);
-            Assert.Equal(current, File.ReadAllBytes(database));
+            Assert.Equal(new[] { true }, results);
+            Assert.Equal(new Version(1, 1, 0, 0), locator.GetModule<IProfilesManager>().ProfilesListVersion);
+            Assert.Equal(served["/lists/CAFList110.db"], File.ReadAllBytes(database));
             Assert.False(File.Exists(database + ".old"));
         }
 

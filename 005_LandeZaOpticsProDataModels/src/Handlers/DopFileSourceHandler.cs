@@ -780,7 +780,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
             bool isSupported2 = ImageIO.Instance.IsSupportedFile(filePath);
             return isSupported1 && isSupported2;
          }
-         catch (SEHException ex)
+         catch (Exception ex)
          {
             logger.Warn(ex, "IsSupportedFile failed for image '{0}'", filePath);
             return false;

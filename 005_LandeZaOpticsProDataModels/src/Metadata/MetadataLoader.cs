@@ -364,9 +364,9 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 
 		private void LoadMetadataIfNeeded(IDopFileSource fileSource)
 		{
-			// The whole check-and-load step runs under the read lock; each write below takes the
-			// write lock on its own while this one is still held.
-			using (DOPDB.Instance.Lock(DbLockMode.Read))
+			// The whole check-and-load step runs under the upgradable read lock, so each write below
+			// can take the write lock on its own while this one is still held.
+			using (DOPDB.Instance.Lock(DbLockMode.UpgradableRead))
 			{
 				if (!this.HasMetadataChanged(fileSource))
 				{

@@ -18,7 +18,7 @@ namespace LandeZa.OpticsPro.Database.EF
     [EdmEntityType(NamespaceName = "OpticsProDBModel", Name = "EFDOPExternalSelection")]
     [DataContract(IsReference = true)]
     [AnalyticsPayload("ListType", "ExternalSelection")]
-    public class EFDOPExternalSelection : EFDOPProjectList, IExternalSelection, IEditableDopList, IDopList
+    public class EFDOPExternalSelection : EFDOPProjectList, IExternalSelection, IEditableDopList, IMonitorableDopList
     {
         #region Properties
 

@@ -442,6 +442,7 @@ namespace LandeZa.OpticsPro.Services
                 if (!File.Exists(filePath))
                 {
                     importerProgression.AppendError(new FileNotFoundException(Properties.Resources.ImportDatabaseNotFound, filePath));
+                    OnImportDatabaseChanged(ImportDatabaseFinished, importerProgression);
                     return;
                 }
 

@@ -18,10 +18,16 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
         {
         }
         /// <summary>
-        /// Intentionally empty: the gesture stays reserved but executing it changes nothing.
+        /// Lowers every logging rule to Trace, as DopCor's --debug switch lowers them to Debug.
         /// </summary>
         protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
         {
+            // Without a log configuration beside the program there is no rule to lower.
+            if (NLog.LogManager.Configuration == null)
+                return;
+            foreach (var rule in NLog.LogManager.Configuration.LoggingRules)
+                rule.EnableLoggingForLevels(NLog.LogLevel.Trace, NLog.LogLevel.Fatal);
+            NLog.LogManager.ReconfigExistingLoggers();
         }
     }
 }
