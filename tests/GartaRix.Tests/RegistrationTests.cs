@@ -77,8 +77,9 @@ namespace GartaRix.Tests
             {
                 Assert.Contains(plugIn, plugIns);
             }
-            // Not 041's older keystoning palette: the program loads 042's and 024's.
+            // Not the older keystoning (041) and colour mode (088) palettes: their keys are other palettes'.
             Assert.DoesNotContain("Palettes/Dop.Correction.Keystoning.dll", plugIns);
+            Assert.DoesNotContain("Palettes/Solvanex.Correction.ColorMode.dll", plugIns);
             // The CAF list it ships, which its start copies to the user's CAF folder.
             Assert.True(File.Exists(Path.Combine(program, "CAFList110.db")));
             // Beside it: SQLite's native library, the log configurations, the RAW export presets.
