@@ -1,3 +1,4 @@
+using System;
 using System.Data.SQLite;
 using System.IO;
 using LandeZa.OpticsPro.Database;
@@ -24,6 +25,33 @@ namespace CatalogueTestSupport
             }
 
             return path;
+        }
+    }
+
+    /// <summary>
+    /// A test's own temporary folder, where it makes its catalogue; after the test the catalogue is
+    /// closed and the folder removed.
+    /// </summary>
+    public abstract class CatalogueFolderTest : IDisposable
+    {
+        protected readonly string folder;
+
+        protected CatalogueFolderTest()
+        {
+            folder = Path.Combine(Path.GetTempPath(), GetType().Name + "-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            DOPDB.Instance.Terminate(false);
+            try
+            {
+                Directory.Delete(folder, true);
+            }
+            catch (IOException)
+            {
+            }
         }
     }
 }

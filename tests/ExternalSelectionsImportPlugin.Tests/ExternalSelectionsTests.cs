@@ -30,16 +30,14 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Tests
     /// selection of the catalogue (005/061 on a catalogue the test makes), listed, and followed:
     /// its images count, its place in the history and its deletion.
     /// </summary>
-    public class ExternalSelectionsTests : IDisposable
+    public class ExternalSelectionsTests : CatalogueFolderTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "ExternalSelectionsTests-" + Guid.NewGuid().ToString("N"));
         private readonly IExternalSelectionHandler handler;
         private readonly TestSelectionsList list;
         private readonly ExternalSelectionsPlugin plugin;
 
         public ExternalSelectionsTests()
         {
-            Directory.CreateDirectory(folder);
             Assert.NotNull(Program.Locator);
 
             // A new catalogue, as a new installation creates it from 061's schema.
@@ -51,18 +49,6 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Tests
             list = new TestSelectionsList(handler);
             plugin = new ExternalSelectionsPlugin(new SortCommand(), handler, new TestDopListFactory(handler), list,
                 Program.Locator.GetModule<IDopItemFactory>(), new ImmediateTaskFactory(), new TestProduct(), new ImmediateDispatcher());
-        }
-
-        public void Dispose()
-        {
-            DOPDB.Instance.Terminate(false);
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         [Fact]

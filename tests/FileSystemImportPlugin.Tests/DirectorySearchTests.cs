@@ -17,26 +17,11 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Tests
     /// name, those of a volume that isn't connected last; Windows Search, absent here, gives no
     /// query and offers to enable it.
     /// </summary>
-    public class DirectorySearchTests : IDisposable
+    public class DirectorySearchTests : CatalogueFolderTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "DirectorySearchTests-" + Guid.NewGuid().ToString("N"));
-
         public DirectorySearchTests()
         {
-            Directory.CreateDirectory(folder);
             Assert.NotNull(Program.Locator);
-        }
-
-        public void Dispose()
-        {
-            DOPDB.Instance.Terminate(false);
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         [Fact]

@@ -9,27 +9,12 @@ using Xunit;
 namespace LandeZa.OpticsPro.DataModels.Tests
 {
     /// <summary>The sources of a folder's files (job B6), as DopFileSourceHandler reads them for its list.</summary>
-    public class FolderSourcesTests : IDisposable
+    public class FolderSourcesTests : CatalogueFolderTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "FolderSourcesTests-" + Guid.NewGuid().ToString("N"));
-
         public FolderSourcesTests()
         {
-            Directory.CreateDirectory(folder);
             Assert.NotNull(Program.Locator);
             Assert.True(DOPDB.Instance.OpenDatabase(TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"))));
-        }
-
-        public void Dispose()
-        {
-            DOPDB.Instance.Terminate(false);
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         [Fact]

@@ -13,31 +13,17 @@ namespace LandeZa.OpticsPro.DataModels.Tests
     /// Projects in the catalogue (job B2's data side): DopProjectListHandler creates, renames and
     /// deletes the project lists stored by 061's catalogue.
     /// </summary>
-    public class ProjectListTests : IDisposable
+    public class ProjectListTests : CatalogueFolderTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "ProjectListTests-" + Guid.NewGuid().ToString("N"));
         private readonly string path;
 
         public ProjectListTests()
         {
-            Directory.CreateDirectory(folder);
             Assert.NotNull(Program.Locator);
 
             // A new catalogue, as a new installation creates it from 061's schema.
             path = TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"));
             Assert.True(DOPDB.Instance.OpenDatabase(path));
-        }
-
-        public void Dispose()
-        {
-            DOPDB.Instance.Terminate(false);
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         [Fact]

@@ -16,26 +16,11 @@ namespace LandeZa.OpticsPro.Database.Tests
     /// DOPDB is one instance per process, so these tests run one after the other.
     /// </summary>
     [Collection("DOPDB")]
-    public class CatalogueTests : IDisposable
+    public class CatalogueTests : CatalogueFolderTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "CatalogueTests-" + Guid.NewGuid().ToString("N"));
-
         public CatalogueTests()
         {
-            Directory.CreateDirectory(folder);
             Assert.NotNull(Program.Locator);
-        }
-
-        public void Dispose()
-        {
-            DOPDB.Instance.Terminate(false);
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         /// <summary>A new catalogue, as a new installation creates it from the part's schema.</summary>

@@ -19,29 +19,14 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Tests
     /// images dropped on it, renames it (telling the import plug-ins manager and its history) and
     /// deletes it, on a catalogue the test makes (061/005 on SQLite).
     /// </summary>
-    public class ProjectsTests : IDisposable
+    public class ProjectsTests : CatalogueFolderTest
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "ProjectsTests-" + Guid.NewGuid().ToString("N"));
-
         public ProjectsTests()
         {
-            Directory.CreateDirectory(folder);
             Assert.NotNull(Program.Locator);
 
             // A new catalogue, as a new installation creates it from 061's schema.
             Assert.True(DOPDB.Instance.OpenDatabase(TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"))));
-        }
-
-        public void Dispose()
-        {
-            DOPDB.Instance.Terminate(false);
-            try
-            {
-                Directory.Delete(folder, true);
-            }
-            catch (IOException)
-            {
-            }
         }
 
         [Fact]
