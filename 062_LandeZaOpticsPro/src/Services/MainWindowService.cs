@@ -221,6 +221,8 @@ namespace LandeZa.OpticsPro.Services
             CommandBinder.BindCommands<BaseZoomCommand>(MainWindow);
             CommandBinder.BindCommands<BaseCommand>(MainWindow, "ToggleShadowClippingCommand");
             CommandBinder.BindCommands<BaseCommand>(MainWindow, "ToggleHighlightClippingCommand");
+            CommandBinder.BindCommands<BaseCommand>(MainWindow, "ToggleFullscreenViewerVisibilityCommand");
+            CommandBinder.BindCommands<BaseCommand>(MainWindow, "RenameFileCommand");
             CommandBinder.BindCommandsFromProvider<ExportCommandsViewModel>(MainWindow);
         }
 
@@ -242,6 +244,8 @@ namespace LandeZa.OpticsPro.Services
             CommandBinder.UnbindCommands<BaseZoomCommand>(MainWindow);
             CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "ToggleShadowClippingCommand");
             CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "ToggleHighlightClippingCommand");
+            CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "ToggleFullscreenViewerVisibilityCommand");
+            CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "RenameFileCommand");
             CommandBinder.UnbindCommandsFromProvider<ExportCommandsViewModel>(MainWindow);
         }
         

@@ -86,7 +86,6 @@ namespace LandeZa.OpticsPro.UI
         public static readonly BaseCommand ExportSidecarsCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("ExportSidecarsCommand");
 
         public static readonly BaseCommand NewProjectCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("CreateProjectCommand");
-        public static readonly BaseCommand CreateFolderCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("CreateFolderCommand");
 
         public static readonly BaseCommand ImagePropertiesCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("ImagePropertiesCommand");
         public static readonly BaseCommand CopySettingsCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("CopySettingsCommand");
@@ -163,11 +162,6 @@ namespace LandeZa.OpticsPro.UI
                 {
                     ProcessHelper.Instance.TryStart((string)e.Parameter);
                 }));
-
-            // Rename and the full-screen viewer derive from BaseCommand directly, so the main
-            // window service doesn't bind them; the menu binds them for its own items.
-            ((BaseCommand)RenameCommand).Bind(this);
-            ToggleFullscreenViewerCommand.Bind(this);
         }
 
         /// <summary>

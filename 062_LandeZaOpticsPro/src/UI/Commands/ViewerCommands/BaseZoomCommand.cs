@@ -5,12 +5,14 @@ using LandeZa.OpticsPro.Interfaces;
 using PelveNex.UI.UI.ZoomManager;
 using LandeZa.OpticsPro.UI;
 using System.Windows;
+using PelveNex.Extensibility.Attributes;
 
 namespace LandeZa.OpticsPro.UI.Commands.ViewerCommands
 {
     /// <summary>
     /// Zooms the viewer of the current tab by a fixed wheel delta; the sign decides the direction.
     /// </summary>
+    [ExportModuleType]
     public abstract class BaseZoomCommand : ViewerCommand
     {
     protected readonly IApplicationNavigationService applicationNavigationService;

@@ -33,7 +33,7 @@ namespace LandeZa.OpticsPro.UI.RawFusion.Control
         public static readonly DependencyProperty MaxZoomValueProperty =
             DependencyProperty.Register("MaxZoomValue",
                 typeof(double),
-                typeof(RawFusionZoomControl), new PropertyMetadata(0.10));
+                typeof(RawFusionZoomControl), new PropertyMetadata(16.0));
 
         public static readonly DependencyProperty ShowSliderProperty =
             DependencyProperty.Register("ShowSlider",

@@ -13,7 +13,7 @@ using Solvanex.UI.Commands;
 namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
 {
   [ExportModuleType("SingleDualViewCommand", typeof (BaseCommand)), PartCreationPolicy(CreationPolicy.Shared)]
-  public class SingleDualViewCommand : BaseCommand
+  public class SingleDualViewCommand : MainCommand
   {
     private readonly ICurrentFrameController currentFrame;
     /// <summary>

@@ -176,6 +176,11 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes.Rollups
 			{
 				base.DataContext = paletteContainer.DataContext;
 			}
+			else
+			{
+				// Help and Reset work only through a palette container's view model.
+				HelpButton.Visibility = ResetButton.Visibility = Visibility.Collapsed;
+			}
 			// Hidden by default; only a correction palette rebinds it to its preset-edition flag.
 			PresetBorder.Visibility = Visibility.Collapsed;
 			if (paletteContainer != null)
