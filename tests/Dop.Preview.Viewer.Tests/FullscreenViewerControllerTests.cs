@@ -1,6 +1,7 @@
 namespace Dop.Preview.Viewer.Tests
 {
     using System.Collections.Generic;
+    using System.Configuration;
     using LandeZa.OpticsPro.Interfaces;
     using LandeZa.OpticsPro.Interfaces.Cache;
     using LandeZa.OpticsPro.Interfaces.Commands;
@@ -21,12 +22,15 @@ namespace Dop.Preview.Viewer.Tests
     public class FullscreenViewerControllerTests
     {
         [Fact]
-        public void The_viewer_follows_the_primary_selection_and_shows_only_a_processable_item_when_enabled_and_no_dialog_is_open()
+        public void The_viewer_follows_the_primary_selection_and_shows_a_processable_item_with_the_programs_configuration_when_no_dialog_is_open()
         {
             var selection = new Mock<IDopSelectionManager>();
             var dialogs = new Mock<IDialogHelper>();
+            // 011's settings from the program's App.config (this test's configuration), loaded as the
+            // settings provider does: under Mono the provider reads only the entry program's .config.
             var settings = new Settings();
-            settings["ExternalViewerEnabled"] = true;
+            foreach (SettingElement e in ((ClientSettingsSection)ConfigurationManager.GetSection("applicationSettings/" + typeof(Settings).FullName)).Settings)
+                settings[e.Name] = new SettingsPropertyValue(settings.Properties[e.Name]) { SerializedValue = e.Value.ValueXml.InnerText }.PropertyValue;
             var controller = new FullscreenViewerController(
                 Mock.Of<IMainWindowService>(), selection.Object, Mock.Of<ICustomizeContextService>(), Mock.Of<IPreviewService>(),
                 Mock.Of<ICorrectedImageFactory>(), Mock.Of<ICorrectedImageFactory>(), Mock.Of<ISourceImageProvider>(), Mock.Of<IViewportController>(),
