@@ -308,13 +308,21 @@ namespace Solvanex.Preview.Viewer.Viewer
                 previewWindow.Owner = mainWindowService.MainWindow;
                 // The view model starts with the current source, because selection changes before
                 // this point were not forwarded to any window.
-                previewWindow.DataContext = CreatePreviewWindowViewModel();
+                var viewModel = CreatePreviewWindowViewModel();
+                previewWindow.DataContext = viewModel;
+                // The layers' keys (zoom, ratings, pick/reject/untag, info, help) act on the whole window.
+                foreach (var binding in viewModel.InputBindings) previewWindow.InputBindings.Add(binding);
                 // This resets the state when the user closes the window directly.
                 previewWindow.Closed += OnPreviewWindowClosed;
 
                 dialogHelper.TryShow(() => previewWindow);
 
                 previewWindow.WindowState = WindowState.Maximized;
+            }
+            else
+            {
+                // Leaving the review (F12, the toolbar's close) closes its window; OnPreviewWindowClosed cleans up.
+                previewWindow?.Close();
             }
 
 			// Raised for both showing and hiding.
