@@ -10,7 +10,7 @@ namespace Solvanex.Correction.Common.Controls
     {
         #region Constructors
         /// <summary>
-        /// Only loads the XAML, which declares no content of its own.
+        /// Only loads the XAML, which shows the view model's preview.
         /// </summary>
         public LoupeControl()
         {
