@@ -4,6 +4,7 @@ namespace LandeZa.OpticsPro.Database.EF
     using LandeZa.OpticsPro.Interfaces;
     using LandeZa.OpticsPro.Interfaces.Metadata;
     using LandeZa.OpticsPro.Interfaces.Sidecars;
+    using LandeZa.OpticsPro.Interfaces.Sidecars.Editable;
     using LandeZa.OpticsPro.Interfaces.Thumbnail;
     using PelveNex.CorrectionEngine.Interfaces.Metadata;
     using PelveNex.CorrectionEngine.Settings.Interfaces;
@@ -229,6 +230,9 @@ namespace LandeZa.OpticsPro.Database.EF
             }
 
             var pairedItems = new List<IInputItem>();
+            // The service may have upgraded the sidecar: its version as read tells a v6 one.
+            var editable = sidecar as IEditableSidecar;
+            bool isV6 = (editable != null ? editable.OriginalVersion : sidecar.Version) == "6.0";
 
             // Holds the database write lock for the whole merge, so that pairing, creating items
             // and saving the sidecar see the same set of items.
@@ -256,7 +260,7 @@ namespace LandeZa.OpticsPro.Database.EF
 
                     // Version 6.0 sidecars contained item data for all items
                     // In this case as existing item data has priority we never create new ones.
-                    if (sidecar.Version == "6.0" && !overwriteDatabase && StoreItems.OfType<EFDOPInputItem>().Any())
+                    if (isV6 && !overwriteDatabase && StoreItems.OfType<EFDOPInputItem>().Any())
                     {
                         newItemsCreatedFromSidecar = true;
                         // Returning here still runs the finally block. The flag is set first so
@@ -330,7 +334,7 @@ namespace LandeZa.OpticsPro.Database.EF
                     // version 6.0 and exceptions. It rewrites a version 6.0 sidecar in the current
                     // format unless a save already happened or existing database items took
                     // priority.
-                    if (sidecar.Version == "6.0" && !newItemsCreatedFromSidecar)
+                    if (isV6 && !newItemsCreatedFromSidecar)
                     {
                         sidecarService.SaveForFileSource(this, ref uuidGenerated);
                     }

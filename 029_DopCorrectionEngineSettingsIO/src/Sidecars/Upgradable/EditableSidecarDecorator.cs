@@ -96,5 +96,10 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Upgradable
                 modifiedVersion = value;
             }
         }
+
+        public string OriginalVersion
+        {
+            get { return decoratedSidecar.Version; }
+        }
     }
 }

@@ -78,6 +78,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
                 // Seeds the status from the current thumbnail, because the status event only
                 // reports later changes.
                 thumbnailStatus = thumbnail.Status;
+                // The thumbnail only reads its cache: a thumbnail not loaded yet is asked for.
+                if (thumbnailStatus == ThumbnailStatus.NotLoaded)
+                    thumbnail.RequestThumbnailRefresh();
             }
 
             expandCollapseGroupCommand = new RelayCommand(ExpandCollapseGroupExecute, CanExpandCollapseGroupExecuted);

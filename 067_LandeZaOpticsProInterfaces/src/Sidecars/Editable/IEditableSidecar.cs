@@ -29,6 +29,11 @@ namespace LandeZa.OpticsPro.Interfaces.Sidecars.Editable
         new string Version { get; set; }
 
         /// <summary>
+        /// Gets the version the sidecar was read with, before any upgrade.
+        /// </summary>
+        string OriginalVersion { get; }
+
+        /// <summary>
         /// Gets the editable FileSource instance  
         /// </summary>
         IEditableSource EditableFileSource { get; }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.IO;
 using System.Linq;
@@ -21,7 +22,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
 
     /// <summary>
     /// Imports the catalog of an older version into the current database: the user picks a file of
-    /// one of the registered importers (one filter entry per importer, opening where the importer
+    /// one of the registered importers (one filter per importer, opening where the importer
     /// expects its catalog), and the database service runs that importer on a worker thread while
     /// its progress dialog is up; then the program restarts, as after a restore.
     /// </summary>
@@ -46,11 +47,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
                 return;
 
             var openFileDialog = new OpenFileDialog();
-            openFileDialog.Filter = string.Join("|", importers.Select(d =>
-            {
-                string patterns = string.Join(";", d.SupportedExtensions.Select(ext => "*." + ext));
-                return string.Format("{0} ({1})|{1}", d.Name, patterns);
-            }));
+            openFileDialog.Filter = Filter(importers);
             string hint = importers[0].HintFilePath;
             if (!string.IsNullOrEmpty(hint) && Directory.Exists(Path.GetDirectoryName(hint)))
             {
@@ -64,10 +61,18 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
             if (openFileDialog.ShowDialog() != DialogResult.OK || string.IsNullOrEmpty(openFileDialog.FileName))
                 return;
 
-            // FilterIndex is 1-based and follows the order of the importers.
-            IDbImporterDescriptor importer = importers[System.Math.Max(0, System.Math.Min(importers.Length - 1, openFileDialog.FilterIndex - 1))];
+            // FilterIndex is 1-based over the entries, which follow the order of the importers
+            // (each importer's Name holds one or more).
+            int entry = openFileDialog.FilterIndex;
+            IDbImporterDescriptor importer = importers.FirstOrDefault(d => (entry -= d.Name.Split('|').Length / 2) <= 0) ?? importers.Last();
             string fileName = openFileDialog.FileName;
             Task.Factory.StartNew(() => dopDatabaseService.ImportDatabase(fileName, importer));
+        }
+
+        /// <summary>The dialog's filter: each importer's Name is a whole filter of its own.</summary>
+        public static string Filter(IEnumerable<IDbImporterDescriptor> importers)
+        {
+            return string.Join("|", importers.Select(d => d.Name));
         }
 
         protected override void CanExecuteRoutedEvent(object sender, CanExecuteRoutedEventArgs e)

@@ -13,7 +13,8 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
 {
     using Services = PelveNex.Extensibility.Services;
     [ExportModuleType("ApplyPresetFolderElementCommand", typeof(BaseCommand))]
-    // PresetManager runs this command as "ApplyPresetCommand" (same PresetDataObject parameter).
+    // PresetManager runs this command as "ApplyPresetCommand" (a PresetDataObject), the visual presets
+    // with an IPreset.
     [ExportModuleType("ApplyPresetCommand", typeof(BaseCommand))]
     public class ApplyPresetFolderElementCommand : ImageCommand
     {
@@ -33,20 +34,22 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
 
         protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
         {
-            // Does nothing unless the parameter is a PresetDataObject.
+            // Takes a preset (the visual presets send one) or a PresetDataObject (the preset
+            // palette); does nothing for anything else.
             var presetDataObject = e.Parameter as PresetDataObject;
+            var preset = presetDataObject != null ? presetDataObject.Preset : e.Parameter as IPreset;
 
-            if (presetDataObject == null)
+            if (preset == null)
                 return;
 
             ICustomizeContextService customizeManager = Services.Helper.ServiceLocator().GetModule<ICustomizeContextService>();
             // The preset is applied to the current context first, and then to every selected
             // item's context.
-            customizeManager.ApplySettingsToContext(presetDataObject.Preset);
+            customizeManager.ApplySettingsToContext(preset);
             //Apply preset to selected ImageAdjustmentContexts
             foreach (ICustomizeContext context in customizeManager.GetSelectedItemsContexts())
             {
-                customizeManager.ApplySettingsToContext(context, presetDataObject.Preset);
+                customizeManager.ApplySettingsToContext(context, preset);
             }
         }
 
