@@ -29,6 +29,10 @@ namespace GartaRix.Tests
             Assert.True(ServiceLocatorInitializer.Registry.RegisterType(typeof(DbImporter)));
             var database = (DatabaseService)locator.GetService<IDopDatabaseService>();
             var importer = database.ImportersDescriptors.Single();
+            // The file dialog's filter: the importer's Name (a whole filter), names and patterns in pairs.
+            var filter = LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands.ImportDataBaseCommand.Filter(database.ImportersDescriptors);
+            Assert.Equal(importer.Name, filter);
+            Assert.Equal(0, filter.Split('|').Length % 2);
             var catalogue = database.DatabaseFullPath;
 
             // A v6 catalogue: one image (not on disk, so it converts to nothing: the conversion is

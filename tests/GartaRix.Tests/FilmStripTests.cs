@@ -10,6 +10,7 @@ using LandeZa.OpticsPro.Interfaces.Filtering;
 using LandeZa.OpticsPro.Interfaces.Helpers;
 using LandeZa.OpticsPro.Interfaces.Lists;
 using LandeZa.OpticsPro.Interfaces.Metadata;
+using LandeZa.OpticsPro.Interfaces.Thumbnail;
 using LandeZa.OpticsPro.UI.FilmStrip;
 using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using Moq;
@@ -108,6 +109,18 @@ namespace GartaRix.Tests
             Assert.Equal(new[] { "IMG_10.NEF", "img_3.jpg", "IMG_2.NEF" }, sort(sorter, ListSortDirection.Descending));
             // A sorter on a value of the item's rating view model ("RatingViewModel.Rating").
             Assert.Equal(new[] { "img_3.jpg", "IMG_10.NEF", "IMG_2.NEF" }, sort(sorters.Single(s => s.Metadata.Order == 10).Value, ListSortDirection.Ascending));
+        }
+
+        [Fact]
+        public void AnItemsThumbnailIsAskedForWhenItsViewModelIsMade()
+        {
+            var service = (TestThumbnailService)Locator.Value.GetService<IThumbnailService>();
+            var item = new Mock<IDopItem>();
+            item.As<IHasThumbnail>();
+
+            var viewModel = new DopItemViewModel(item.Object);
+
+            Assert.Contains((IThumbnail)typeof(DopItemViewModel).GetField("thumbnail", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(viewModel), service.Refreshed);
         }
 
         [Fact]

@@ -24,12 +24,21 @@ using Xunit;
 
 namespace GartaRix.Tests
 {
-    /// <summary>The thumbnail service (062 in the program, WPF-bound): thumbnails with no bitmap.</summary>
+    /// <summary>
+    /// The thumbnail service (062 in the program, WPF-bound): thumbnails with no bitmap, which ask
+    /// the service for their refresh as 062's do; the requests are kept.
+    /// </summary>
     public class TestThumbnailService : IThumbnailService
     {
-        public IThumbnail GetThumbnail(IHasThumbnail hasThumbnailObject) { return new Moq.Mock<IThumbnail>().Object; }
+        public readonly System.Collections.Concurrent.ConcurrentBag<IThumbnail> Refreshed = new System.Collections.Concurrent.ConcurrentBag<IThumbnail>();
+        public IThumbnail GetThumbnail(IHasThumbnail hasThumbnailObject)
+        {
+            var thumbnail = new Moq.Mock<IThumbnail>();
+            thumbnail.Setup(t => t.RequestThumbnailRefresh()).Callback(() => RequestThumbnailRefresh(thumbnail.Object));
+            return thumbnail.Object;
+        }
         public void CancelThumbnail(IThumbnail hasThumbnailObject) { }
-        public void RequestThumbnailRefresh(IThumbnail thumbnail) { }
+        public void RequestThumbnailRefresh(IThumbnail thumbnail) { Refreshed.Add(thumbnail); }
         public void RequestCorrectedThumbnail(IThumbnail thumbnail) { }
         public void InitService() { }
         public bool CanCloseService() { return true; }

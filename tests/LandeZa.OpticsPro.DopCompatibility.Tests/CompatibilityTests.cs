@@ -356,6 +356,32 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
             Assert.Equal(30f, settings["VignettingIntensity"]);
         }
 
+        [Fact]
+        public void Version6SidecarReadTwiceThroughItsFileSourceLeavesOneItem()
+        {
+            // A JPEG (by its first bytes) with its v6 sidecar, its source in a new catalogue.
+            var folder = Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "SidecarV6")).FullName;
+            var image = Path.Combine(folder, "a.jpg");
+            File.WriteAllBytes(image, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0 });
+            File.WriteAllText(image + ".v6.landeza", V6Settings);
+            Assert.True(DOPDB.Instance.OpenDatabase(CatalogueTestSupport.TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"))));
+            try
+            {
+                var source = (IDopFileSource)Locator.GetModule<IDopSourceFactory>().CreateDopSources(new PelveNex.Uri.DopUri("dopfilesource", image, new PelveNex.Uri.DopUriQuery("mode", "file"))).Single();
+
+                // Each read of the v6 sidecar (upgraded by the sidecar service) gives its item a
+                // new id: the item made at the first read is kept.
+                source.SyncSidecar();
+                source.SyncSidecar();
+
+                Assert.Single(source.Items);
+            }
+            finally
+            {
+                DOPDB.Instance.Terminate(false);
+            }
+        }
+
         /// <summary>A v6 sidecar: exposure on, automatic noise and vignetting with the values kept for an image without module.</summary>
         private const string V6Settings =
             "<PresetDataObject><Property_Source>" +

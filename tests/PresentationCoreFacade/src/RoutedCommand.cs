@@ -19,6 +19,8 @@ namespace System.Windows.Input
 
     public sealed class ExecutedRoutedEventArgs : RoutedEventArgs
     {
+        // The command's parameter (set by the tests, as the command's route sets it).
+        public object Parameter { get; set; }
     }
 
     public sealed class CanExecuteRoutedEventArgs : RoutedEventArgs
