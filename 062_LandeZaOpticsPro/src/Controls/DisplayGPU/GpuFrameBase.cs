@@ -3,11 +3,19 @@
 // Only the members those callers use, with the behaviour their code and comments show.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
+using LandeZa.OpticsPro.Interfaces.MainWindow;
+using LandeZa.OpticsPro.UI.FineTune.StdModes;
+using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools;
+using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.DefaultTool;
+using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool;
+using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool;
 using PelveNex.Extensibility;
+using PelveNex.UI;
 using PelveNex.UI.Interfaces;
 using PelveNex.UI.UI.Viewing;
 using PelveNex.UI.UI.Viewing.Display;
@@ -70,6 +78,43 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 
             // PreviewMode.Execute sends its mode to the target through this routed command.
             CommandBindings.Add(new CommandBinding(PreviewMode.ChangePreviewModeRoutedCommand, (sender, e) => ChangePreviewMode(e.Parameter as PreviewMode)));
+
+            // The tool controller, the tool selectors and the viewer hand a tool to the viewer
+            // through ChangeToolCommand; the tool bar and the keys send the current tool and its
+            // context (PreviewToolCommandParameters) to the tool's own methods.
+            CommandBindings.Add(new CommandBinding(PreviewTool.ChangeToolCommand, (sender, e) => ChangeTool(e.Parameter as IPreviewTool)));
+            BindToolCommand(PreviewTool.PreviewChangesCommand, (t, c, v) => t.PreviewChanges(c, v), (t, c) => t.CanPreviewChanges(c));
+            BindToolCommand(PreviewTool.RevertChangesCommand, (t, c, v) => t.RevertChanges(c, v), (t, c) => t.CanRevertChanges(c));
+            BindToolCommand(PreviewTool.CloseToolCommand, (t, c, v) => t.CloseTool(c, v), (t, c) => t.CanCloseTool(c));
+            BindToolCommand(PreviewTool.ApplyToolCommand, (t, c, v) => t.ApplyTool(c, v), (t, c) => t.CanApplyTool(c));
+
+            // Pan and zoom requests of the default, viewport and zoom tools, the wheel, the
+            // navigation palette and the zoom controls move the zoom manager; any change redraws.
+            AddHandler(DefaultTool.ChangeViewportEvent, new DefaultTool.ChangeViewportEventHandler(OnChangeZoomViewport));
+            AddHandler(DefaultTool.ChangeZoomEvent, new DefaultTool.ZoomViewportRoutedEventHandler(OnChangeZoomViewport));
+            AddHandler(ViewportTool.ChangeViewportEvent, new ViewportTool.ChangeViewportEventHandler(OnChangeZoomViewport));
+            AddHandler(ZoomTool.ChangeZoomEvent, new ZoomTool.ZoomViewPortRoutedEventHandler(OnChangeZoomViewport));
+            ZoomManager.Changed += manager => RefreshViewer();
+
+            // The zoom manager is sized when the viewer's areas are arranged and when the shown
+            // preview's size is known; the navigation palette follows the shown item.
+            ContainerRearranged += (sender, e) => SizeZoomManager();
+            if (viewerContext != null)
+            {
+                viewerContext.CorrectedItem.PreviewSizeChanged += (oldSize, newSize) => Dispatcher.BeginInvoke(new Action(SizeZoomManager));
+                viewerContext.CorrectedItem.PreviewItemChanged += (oldItem, newItem) => DisplayedItemChanged();
+            }
+        }
+
+        private void BindToolCommand(RoutedCommand command, Func<IPreviewTool, PreviewToolContext, GpuViewer, bool> execute, Func<IPreviewTool, PreviewToolContext, bool> canExecute)
+        {
+            CommandBindings.Add(new CommandBinding(command,
+                (sender, e) => execute(((PreviewToolCommandParameters)e.Parameter).Tool, ((PreviewToolCommandParameters)e.Parameter).Context, ViewerContainer.Control),
+                (sender, e) =>
+                {
+                    PreviewToolCommandParameters parameters = e.Parameter as PreviewToolCommandParameters;
+                    e.CanExecute = parameters != null && parameters.Tool != null && ViewerContainer != null && canExecute(parameters.Tool, parameters.Context);
+                }));
         }
 
         private static ViewerContext CreateViewerContext()
@@ -185,6 +230,15 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             ViewerContainer.Control = new GpuViewer(ViewerContainer, this);
             ContainerFrame.Children.Add(ViewerContainer);
 
+            // The tool bar's "before" button activates the before tool, which acts as the viewer's
+            // override tool; held over the viewer, F8 does the same (the code names no key of its
+            // own, and an override tool needs one). The frame starts in the single corrected view.
+            ViewerContainer.Control.AddOverrideTool(Key.F8, ModifierKeys.None, StandardTools.ToolBefore);
+            ChangePreviewMode(StandardModes.ModeAfter);
+
+            // Wheel messages the main window receives over the viewer zoom it.
+            PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IMainWindowService>().ExternMouseWheel += (args, e) => e.Handled = e.Handled || ViewerContainer.OnMainWinMouseWheel(args);
+
             if (initialized != null)
             {
                 initialized();
@@ -219,11 +273,78 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
                 ViewerContainer.ChangingMode = true;
                 ViewerContainer.Control.DisplayAreasList = areas;
                 ViewerContainer.InvalidateMeasure();
+
+                // The tool gets a context on the new areas; with none, the default tool (pan,
+                // fit, middle-click before) has the mouse.
+                ViewerContainer.Control.SetCurrentTool(ViewerContainer.Control.GetCurrentTool() ?? StandardTools.DefaultTool, null, true);
             }
 
             if (ModeChangedEvent != null)
             {
                 ModeChangedEvent(this, new ModeChangedEventArgs(areas));
+            }
+        }
+
+        /// <summary>
+        /// Makes the tool the viewer's current tool, in the tool's mode when the current one doesn't
+        /// suit it. A null tool, or the current tool again, closes it: the default tool takes the
+        /// mouse back.
+        /// </summary>
+        private void ChangeTool(IPreviewTool tool)
+        {
+            GpuViewer viewer = ViewerContainer == null ? null : ViewerContainer.Control;
+            if (viewer == null)
+            {
+                return;
+            }
+
+            if (tool == null || (tool == viewer.GetCurrentTool() && tool != StandardTools.DefaultTool))
+            {
+                if (tool != null)
+                {
+                    tool.IsActive = false;
+                }
+
+                tool = StandardTools.DefaultTool;
+            }
+            else
+            {
+                if (tool.RequiredMode != null && !tool.IsModeCompatible(currentMode))
+                {
+                    ChangePreviewMode(tool.RequiredMode);
+                }
+
+                // The tool controller hears it (tool bar, other tools closed).
+                tool.IsActive = true;
+            }
+
+            viewer.SetCurrentTool(tool, null, true);
+        }
+
+        private void OnChangeZoomViewport(object sender, ZoomViewportRoutedEventArgs e)
+        {
+            e.Handled = e.ApplyTo(ZoomManager);
+        }
+
+        /// <summary>
+        /// The first area's rectangle is the viewport and its item's preview the image; a fitted
+        /// view fits again.
+        /// </summary>
+        private void SizeZoomManager()
+        {
+            DisplayArea area = ViewerContainer == null || ViewerContainer.Control == null ? null : ViewerContainer.Control.DisplayAreasList.FirstOrDefault();
+            Size size;
+            ImageRotation rotation;
+            if (area == null || !area.GetReferenceSizeAndRotation(out size, out rotation))
+            {
+                return;
+            }
+
+            ZoomManager.SetViewportSize(area.DisplayRect.Size);
+            ZoomManager.SetImageSize(size, RotationHelper.Instance.ConvertRotationToDegrees(rotation));
+            if (ZoomManager.IsFit)
+            {
+                ZoomManager.FitToScreen(true);
             }
         }
 

@@ -264,7 +264,9 @@ namespace LandeZa.OpticsPro.UI.FineTune
         public void ExternalInit()
         {
             ExternalInit("FineTune");
-            ToolControlbarContainer toolControlbarContainer = new ToolControlbarContainer();
+            // The tool bar shows the current preview tool's bar and its Preview, Reset, Close and
+            // Apply buttons.
+            ToolControlbarContainer toolControlbarContainer = new ToolControlbarContainer { DataContext = new ToolControlBarViewModel() };
             toolControlbarContainer.SetValue(DockPanel.DockProperty, Dock.Bottom);
             // Index 2 requires ContainerFrame to already hold at least two children; otherwise
             // Insert throws ArgumentOutOfRangeException.

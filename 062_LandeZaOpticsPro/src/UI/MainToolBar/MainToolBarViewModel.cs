@@ -376,8 +376,8 @@ namespace LandeZa.OpticsPro.UI.MainToolBar
             // Only one of the two as-shot entries can be marked, and only when the frame's
             // reference item is the selected item itself. The crop comparison setting decides
             // which one. For example, with the setting on, only the "with crop" entry is marked.
-            referenceItems.Add(this.GetAsShotReferenceItem(!isCropComparisonActive && isAsShotSelected));
-            referenceItems.Add(this.GetAsShotWithCropReferenceItem(isCropComparisonActive && isAsShotSelected));
+            referenceItems.Add(this.GetAsShotReferenceItem(selectedItem, !isCropComparisonActive && isAsShotSelected));
+            referenceItems.Add(this.GetAsShotWithCropReferenceItem(selectedItem, isCropComparisonActive && isAsShotSelected));
             referenceItems.AddRange(this.GetOutputReferenceItems(selectedItem, addedPaths));
             referenceItems.AddRange(this.GetVirtualCopyReferenceItems(selectedItem, addedPaths));
             return referenceItems;
@@ -474,14 +474,17 @@ namespace LandeZa.OpticsPro.UI.MainToolBar
             return referenceItems;
         }
 
-        private ReferenceItemViewModel GetAsShotReferenceItem(bool isCropComparisonActive)
+        /// <summary>
+        /// As shot is the selected item itself, compared without its crop.
+        /// </summary>
+        private ReferenceItemViewModel GetAsShotReferenceItem(IDopInputItem selectedItem, bool isCropComparisonActive)
         {
-            return new ReferenceItemViewModel(PelveNex.UI.Properties.Resources.AsShot, isCropComparisonActive);
+            return new ReferenceItemViewModel(PelveNex.UI.Properties.Resources.AsShot, isCropComparisonActive, selectedItem);
         }
 
-        private ReferenceItemViewModel GetAsShotWithCropReferenceItem(bool isCropComparisonActive)
+        private ReferenceItemViewModel GetAsShotWithCropReferenceItem(IDopInputItem selectedItem, bool isCropComparisonActive)
         {
-            return new ReferenceItemViewModel(PelveNex.UI.Properties.Resources.AsShotWithCrop, isCropComparisonActive, null, true);
+            return new ReferenceItemViewModel(PelveNex.UI.Properties.Resources.AsShotWithCrop, isCropComparisonActive, selectedItem, true);
         }
 
         /// <summary>

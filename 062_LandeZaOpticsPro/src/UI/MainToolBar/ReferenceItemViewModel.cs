@@ -20,7 +20,7 @@ namespace LandeZa.OpticsPro.UI.MainToolBar
             this.IsCategory = true;
         }
 
-        public ReferenceItemViewModel(string header, bool isChecked, IDopOutputItem inputItem = null, bool withCrop = false, bool isEnabled = true)
+        public ReferenceItemViewModel(string header, bool isChecked, IDopItem inputItem = null, bool withCrop = false, bool isEnabled = true)
         {
             this.Header = header;
             this.IsChecked = isChecked;

@@ -64,7 +64,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
             // The original event stops here and a copy with the same use, area, point, zoom and
             // cursor flag is raised on the frame, so the main view applies it.
             e.Handled = true;
-            gpuFrameBase.RaiseEvent(new ZoomViewportRoutedEventArgs(e.Use, e.Area, e.ImagePoint, e.Zoom, e.ResetCursor));
+            gpuFrameBase.RaiseEvent(new ZoomViewportRoutedEventArgs(e.Use, e.Area, e.ImagePoint, e.Zoom, e.ResetCursor, e.RoutedEvent));
         }
 
         public void ResetThumbnail()

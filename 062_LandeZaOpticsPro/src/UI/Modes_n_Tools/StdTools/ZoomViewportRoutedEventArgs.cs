@@ -1,6 +1,7 @@
 using System.Windows;
 
 using PelveNex.UI.UI.Viewing.Display;
+using PelveNex.UI.UI.ZoomManager;
 
 namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools
 {
@@ -72,6 +73,28 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools
 		public double Zoom { get; private set; }
 
 		public bool MouseMove { get; private set; }
+
+		/// <summary>
+		/// Moves the zoom manager as asked (the frame's handler): a fit, the point of interest, the
+		/// zoom, or both at once. False when the manager refuses (no image or viewport yet).
+		/// </summary>
+		public bool ApplyTo(ZoomManager zoomManager)
+		{
+			if (this.Fit)
+			{
+				return zoomManager.FitToScreen(true);
+			}
+
+			switch (this.Use)
+			{
+				case ZoomViewportUse.Viewport:
+					return zoomManager.SetPointOfInterest(this.ImagePoint);
+				case ZoomViewportUse.Zoom:
+					return zoomManager.SetZoom(this.Zoom, true);
+				default:
+					return zoomManager.ViewAt(this.ImagePoint, this.Zoom, true);
+			}
+		}
 
 		private void Init(
 			ZoomViewportUse usage,
