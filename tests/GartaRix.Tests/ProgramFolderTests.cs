@@ -1,7 +1,12 @@
 using System;
+using System.Collections;
+using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Resources;
 using System.Runtime.Serialization;
+using LandeZa.OpticsPro;
 using LandeZa.OpticsPro.Database;
 using LandeZa.OpticsPro.Interfaces.Presets;
 using LandeZa.OpticsPro.Services;
@@ -48,6 +53,25 @@ namespace GartaRix.Tests
             finally
             {
                 AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void TheImagesThatGartaRixAnd043And085LoadByPackUriAreInGartaRix()
+        {
+            var images = "de en fr ja".Split(' ').Select(l => "ui/splash/splash-" + l + ".png")
+                .Concat("labelgreen labeloff labelred processdone processerror processrunning processwaiting processwarning staron staroff loader_image_128 information error exclamation interrogation".Split(' ').Select(n => "ui/resources/" + n + ".png"))
+                .Concat("preset_folder preset_preset ico_interrogation".Split(' ').Select(n => "dictionaries/resources/" + n + ".png"))
+                .Concat(new[] { "resources/splashscreen.png", "dop256.ico" });
+            using (var reader = new ResourceReader(typeof(AppStartup).Assembly.GetManifestResourceStream("GartaRix.g.resources")))
+            {
+                var resources = reader.Cast<DictionaryEntry>().ToDictionary(e => (string)e.Key, e => e.Value);
+                Assert.Empty(images.Where(i => !resources.ContainsKey(i)));
+                // 043's sample images folder reads its 16x16 icon with System.Drawing.
+                using (var icon = new Icon((Stream)resources["dop256.ico"], 16, 16))
+                {
+                    Assert.Equal(16, icon.Width);
+                }
             }
         }
 

@@ -1,0 +1,8 @@
+// Test-only facade of WPF's IInputElement (see PresentationCore.csproj): a type name for Mono (098's
+// palette views, IPaletteBase, extend it).
+namespace System.Windows
+{
+    public interface IInputElement
+    {
+    }
+}
