@@ -9,7 +9,7 @@ using PelveNex.UI.UI.Viewing.Tools;
 namespace Solvanex.Correction.Dust.PreviewTools
 {
     [ExportModuleType]
-    internal class DustPreviewToolSelector : SimplePreviewToolToggler
+    internal class DustPreviewToolSelector : SimplePreviewToolToggler, PelveNex.UI.Viewing.Tools.IPreviewToolSelector
     {
         /// <summary>
         /// Passes an empty gesture list, so the toggle has no keyboard shortcut; the icon is loaded

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using LandeZa.OpticsPro.Controls.DisplayGPU;
@@ -14,7 +15,8 @@ namespace LandeZa.OpticsPro.Builtins
   {
     #region Constructor
     /// <summary>
-    /// Builds the tool-button bar from the frame's non-standard tools. It keeps the bar's enabled
+    /// Builds the tool-button bar from the frame's non-standard tools and the tool selectors the
+    /// correction parts export (crop, white balance picker, dust). It keeps the bar's enabled
     /// state in step with the customize context.
     /// </summary>
     public ToolsContainerBasic(GpuFrameBase i_frame)
@@ -40,6 +42,12 @@ namespace LandeZa.OpticsPro.Builtins
             if (uiControl != null)
               AddToPanel(uiControl);
           }
+        foreach (PreviewToolSelector selector in ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModules<IPreviewToolSelector>().OfType<PreviewToolSelector>())
+        {
+          var uiControl = selector.BuildUIElement(i_frame) as Control;
+          if (uiControl != null)
+            AddToPanel(uiControl);
+        }
       }
 
       var customContext = ServiceLocatorHelperExtension.ServiceLocator(PelveNex.Extensibility.Services.Helper).GetModule<ICustomizeContextService>();

@@ -16,7 +16,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
     /// </summary>
     [ExportModuleType]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    class WhiteBalancePreviewToolSelector : SimplePreviewToolToggler
+    class WhiteBalancePreviewToolSelector : SimplePreviewToolToggler, PelveNex.UI.Viewing.Tools.IPreviewToolSelector
     {
         /// <summary>
         /// The toggle has an empty gesture list, so no keyboard shortcut turns it on; only the
