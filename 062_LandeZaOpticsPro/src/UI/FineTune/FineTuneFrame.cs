@@ -803,6 +803,8 @@ namespace LandeZa.OpticsPro.UI.FineTune
             PresetPalette presetPalette = new PresetPalette(this, Properties.Resources.PalettePresets);
             AddPalette(presetPalette);
 
+            // The Essential tools bar: the viewer's standard tools and the palettes' tool selectors.
+            AddPalette(new ToolsPalette(this));
 
             // The order of StandardPalettes is the stacking order in the right-side docker,
             // because AddPalette appends each palette. ShouldDisplay is read from the visibility
