@@ -223,6 +223,8 @@ namespace LandeZa.OpticsPro.Services
             CommandBinder.BindCommands<BaseCommand>(MainWindow, "ToggleHighlightClippingCommand");
             CommandBinder.BindCommands<BaseCommand>(MainWindow, "ToggleFullscreenViewerVisibilityCommand");
             CommandBinder.BindCommands<BaseCommand>(MainWindow, "RenameFileCommand");
+            CommandBinder.BindCommands<BaseCommand>(MainWindow, "ApplyToolCommand");
+            CommandBinder.BindCommands<BaseCommand>(MainWindow, "CloseToolCommand");
             CommandBinder.BindCommandsFromProvider<ExportCommandsViewModel>(MainWindow);
         }
 
@@ -246,6 +248,8 @@ namespace LandeZa.OpticsPro.Services
             CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "ToggleHighlightClippingCommand");
             CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "ToggleFullscreenViewerVisibilityCommand");
             CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "RenameFileCommand");
+            CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "ApplyToolCommand");
+            CommandBinder.UnbindCommands<BaseCommand>(MainWindow, "CloseToolCommand");
             CommandBinder.UnbindCommandsFromProvider<ExportCommandsViewModel>(MainWindow);
         }
         
