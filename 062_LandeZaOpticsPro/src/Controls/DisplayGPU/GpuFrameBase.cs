@@ -89,12 +89,14 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             BindToolCommand(PreviewTool.ApplyToolCommand, (t, c, v) => t.ApplyTool(c, v), (t, c) => t.CanApplyTool(c));
 
             // Pan and zoom requests of the default, viewport and zoom tools, the wheel, the
-            // navigation palette and the zoom controls move the zoom manager; any change redraws.
+            // navigation palette and the zoom controls move the zoom manager; any change redraws
+            // and, once the change is over (sizing changes it in steps), asks for the previews at
+            // the new scale and region.
             AddHandler(DefaultTool.ChangeViewportEvent, new DefaultTool.ChangeViewportEventHandler(OnChangeZoomViewport));
             AddHandler(DefaultTool.ChangeZoomEvent, new DefaultTool.ZoomViewportRoutedEventHandler(OnChangeZoomViewport));
             AddHandler(ViewportTool.ChangeViewportEvent, new ViewportTool.ChangeViewportEventHandler(OnChangeZoomViewport));
             AddHandler(ZoomTool.ChangeZoomEvent, new ZoomTool.ZoomViewPortRoutedEventHandler(OnChangeZoomViewport));
-            ZoomManager.Changed += manager => RefreshViewer();
+            ZoomManager.Changed += manager => { RefreshViewer(); Dispatcher.BeginInvoke(new Action(RequestPreviewScales)); };
 
             // The zoom manager is sized when the viewer's areas are arranged and when the shown
             // preview's size is known; the navigation palette follows the shown item.
@@ -236,6 +238,12 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             ViewerContainer.Control.AddOverrideTool(Key.F8, ModifierKeys.None, StandardTools.ToolBefore);
             ChangePreviewMode(StandardModes.ModeAfter);
 
+            // Keys over the frame reach the viewer: the tools' keys (Backspace reverts) and the
+            // override tools' gestures.
+            PreviewKeyDown += (sender, e) => ViewerContainer.Control?.GpuDisplayBasePreviewKeyDown(e);
+            KeyDown += (sender, e) => ViewerContainer.Control?.GpuDisplayBaseKeyDown(e);
+            PreviewKeyUp += (sender, e) => ViewerContainer.Control?.GpuDisplayBasePreviewKeyUp(e);
+
             // Wheel messages the main window receives over the viewer zoom it.
             PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IMainWindowService>().ExternMouseWheel += (args, e) => e.Handled = e.Handled || ViewerContainer.OnMainWinMouseWheel(args);
 
@@ -346,6 +354,41 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             {
                 ZoomManager.FitToScreen(true);
             }
+
+            // A new item or mode of the same size changes nothing in the zoom manager.
+            RequestPreviewScales();
+        }
+
+        /// <summary>
+        /// Once the zoom manager is sized, asks the viewer context for the preview each area shows
+        /// (corrected, or reference where the mode shows it) at the zoom's processing scale, over
+        /// the viewport's region of that preview, then starts processing. A hidden frame asks
+        /// nothing (the previews are shared with the shown one) until it is shown again.
+        /// </summary>
+        private void RequestPreviewScales()
+        {
+            if (ViewerContext == null || ViewerContainer == null || ViewerContainer.Control == null || !IsVisible || !ZoomManager.IsImageValid() || !ZoomManager.IsViewportValid())
+            {
+                return;
+            }
+
+            foreach (DisplayArea area in ViewerContainer.Control.DisplayAreasList)
+            {
+                Size size;
+                ImageRotation rotation;
+                area.GetReferenceSizeAndRotation(out size, out rotation);
+                Rect region = ZoomManager.GetViewportRegionOfInterest(size, RotationHelper.Instance.ConvertRotationToDegrees(rotation), true);
+                if (area.IsCorrectedItem)
+                {
+                    ViewerContext.AddCorrectedPreviewScale(ZoomManager.ComputeProcessingScale(), region);
+                }
+                else
+                {
+                    ViewerContext.AddReferencePreviewScale(ZoomManager.ComputeProcessingScale(), region);
+                }
+            }
+
+            ViewerContext.StartProcessing();
         }
 
         public void SetReferenceFile(IDopItem item, bool withCrop)
@@ -415,6 +458,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             if (e.Property == IsVisibleProperty)
             {
                 SpecificVisibleChanged((bool)e.NewValue);
+                RequestPreviewScales();
             }
         }
 
