@@ -10,7 +10,6 @@ using System.Windows.Input;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.MainWindow;
 using LandeZa.OpticsPro.UI.FineTune.StdModes;
-using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools;
 using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.DefaultTool;
 using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool;
 using LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool;
