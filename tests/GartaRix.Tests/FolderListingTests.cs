@@ -45,7 +45,7 @@ namespace GartaRix.Tests
     /// </summary>
     public class TestPresetManager : IPresetManager
     {
-        private static IPreset NoCorrection => TestProgram.Locator.GetService<IPresetService>().NoCorrection;
+        private static IPreset NoCorrection => PelveNex.Extensibility.Services.Helper.ServiceLocator().GetService<IPresetService>().NoCorrection;
         public IPreset DefaultPreset => NoCorrection;
         public IPreset NoCorrectionPreset => NoCorrection;
         public IPreset DefaultPresetForRawImages => NoCorrection;

@@ -310,8 +310,12 @@ namespace Solvanex.Preview.Viewer.Viewer
                 // this point were not forwarded to any window.
                 var viewModel = CreatePreviewWindowViewModel();
                 previewWindow.DataContext = viewModel;
-                // The layers' keys (zoom, ratings, pick/reject/untag, info, help) act on the whole window.
-                foreach (var binding in viewModel.InputBindings) previewWindow.InputBindings.Add(binding);
+                // The layers' keys (zoom, ratings, pick/reject/untag, info, help) act on the whole
+                // window.
+                foreach (var binding in viewModel.InputBindings)
+                {
+                    previewWindow.InputBindings.Add(binding);
+                }
                 // This resets the state when the user closes the window directly.
                 previewWindow.Closed += OnPreviewWindowClosed;
 
@@ -321,8 +325,9 @@ namespace Solvanex.Preview.Viewer.Viewer
             }
             else
             {
-                // Leaving the review (F12, the toolbar's close) closes its window; OnPreviewWindowClosed cleans up.
-                previewWindow?.Close();
+                // Leaving the review (F12, the toolbar's close) closes its window;
+                // OnPreviewWindowClosed cleans up.
+                previewWindow.Close();
             }
 
 			// Raised for both showing and hiding.

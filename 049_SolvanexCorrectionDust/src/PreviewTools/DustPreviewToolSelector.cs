@@ -5,11 +5,12 @@ using System.Windows.Media.Imaging;
 using PelveNex.Extensibility.Attributes;
 using PelveNex.UI.Controls;
 using PelveNex.UI.UI.Viewing.Tools;
+using PelveNex.UI.Viewing.Tools;
 
 namespace Solvanex.Correction.Dust.PreviewTools
 {
     [ExportModuleType]
-    internal class DustPreviewToolSelector : SimplePreviewToolToggler, PelveNex.UI.Viewing.Tools.IPreviewToolSelector
+    internal class DustPreviewToolSelector : SimplePreviewToolToggler, IPreviewToolSelector
     {
         /// <summary>
         /// Passes an empty gesture list, so the toggle has no keyboard shortcut; the icon is loaded

@@ -305,7 +305,7 @@ namespace LandeZa.OpticsPro.CustomizationContext
                     // Setup current preview
                     this.currentPreview = this.previewService.GetPreview(
                         item, 
-                        PreviewPriority.BelowNormal);
+                        PreviewPriority.Normal);
                     this.correctionGroup = this.currentPreview.AddCorrectionGroup(
                         this.currentContextSource.SourceSettings,
                         this.correctionFilter,

@@ -21,13 +21,18 @@ namespace LandeZa.OpticsPro.Preview {
         private readonly Dictionary<OutputMode, MultiscaleOutput> outputs = new Dictionary<OutputMode, MultiscaleOutput>();
 
         /// <summary>
-        /// Only outputs for these modes are handed to the agent runner. Outputs created for any
-        /// other mode are never scheduled by SetupAgentRunner.
+        /// The modes whose outputs are handed to the agent runner: each mode the program asks a
+        /// group for (the viewer's Color, the customize context's Feedback, the thumbnails' Cache
+        /// and Thumbnail).
         /// </summary>
         private static readonly OutputMode[] OutputModesToSetup =
             {
                 OutputMode.Rgb,
-                OutputMode.Luminance
+                OutputMode.Luminance,
+                OutputMode.Color,
+                OutputMode.Feedback,
+                OutputMode.Cache,
+                OutputMode.Thumbnail
             };
 
         internal CorrectionGroup(Preview preview, ICorrectionSettings correctionSettings, ICorrectionFilter filter, QualityMode qualityMode) {

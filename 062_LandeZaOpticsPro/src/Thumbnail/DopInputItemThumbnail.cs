@@ -922,7 +922,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                 ITargetRequest targetRequest = new ThumbnailTargetRequest(thumbnailBoundingSize, thumbnailMinimumScale);
                 BitmapSource bitmap;
                 using (var provider = new CorrectedPreviewProvider(previewService, previewSource,
-                                                                    TargetMode.Undefined,
+                                                                    TargetMode.Preview,
                                                                     BackgroundProcessingPriority,
                                                                     thumbnailProvider.CorrectionFilter, targetRequest))
                 {

@@ -86,6 +86,7 @@ namespace LandeZa.OpticsPro.UI
         public static readonly BaseCommand ExportSidecarsCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("ExportSidecarsCommand");
 
         public static readonly BaseCommand NewProjectCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("CreateProjectCommand");
+        public static readonly BaseCommand CreateFolderCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("CreateFolderCommand");
 
         public static readonly BaseCommand ImagePropertiesCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("ImagePropertiesCommand");
         public static readonly BaseCommand CopySettingsCommand = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<BaseCommand>("CopySettingsCommand");

@@ -1,6 +1,7 @@
 using PelveNex.Extensibility.Attributes;
 using PelveNex.UI.Controls;
 using PelveNex.UI.UI.Viewing.Tools;
+using PelveNex.UI.Viewing.Tools;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -16,7 +17,7 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
     /// </summary>
     [ExportModuleType]
     [PartCreationPolicy(CreationPolicy.Shared)]
-    class WhiteBalancePreviewToolSelector : SimplePreviewToolToggler, PelveNex.UI.Viewing.Tools.IPreviewToolSelector
+    class WhiteBalancePreviewToolSelector : SimplePreviewToolToggler, IPreviewToolSelector
     {
         /// <summary>
         /// The toggle has an empty gesture list, so no keyboard shortcut turns it on; only the

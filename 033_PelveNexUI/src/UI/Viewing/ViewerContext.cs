@@ -29,7 +29,7 @@ namespace PelveNex.UI.UI.Viewing
 
         #region Constants
 
-        private const          int                         LowScaleMinSize                     = 300;
+        public const           int                         LowScaleMinSize                     = 300;
         private const          int                         IntermediatePreviewProcessingPriority = 1;
         private const          int                         CorrectedPreviewProcessingPriority  = 0;
         private const          int                         ReferencePreviewProcessingPriority  = -25;
@@ -218,6 +218,7 @@ namespace PelveNex.UI.UI.Viewing
                 throw new InvalidOperationException("Can't change reference preview item before corrected preview item is set");
 
             SetReferencePreviewItem(item, withCrop);
+            needProcessing = true;
         }
 
         public void SetReferenceAndCorrectedPreviewItem(IDopItem referenceItem, IDopItem correctedItem, ICorrectionSettings correctionSettings)
@@ -254,7 +255,7 @@ namespace PelveNex.UI.UI.Viewing
             {
                 CancelProcessingItemPreview(ReferenceItem);
                 ReleasePreviewItem(ReferenceItem, OutputMode.Color, ReferenceFilter);
-                CleanupLowScalePreview(ReferenceItem);
+                CleanupLowScalePreview(ReferenceItem, LowScaleReferenceFilter);
             }
         }
 

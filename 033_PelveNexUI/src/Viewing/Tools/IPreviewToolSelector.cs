@@ -1,5 +1,6 @@
 namespace PelveNex.UI.Viewing.Tools
 {
+    using PelveNex.Extensibility;
     using PelveNex.Extensibility.Attributes;
 
     /// <summary>
@@ -8,7 +9,7 @@ namespace PelveNex.UI.Viewing.Tools
     /// locator's GetModules, hence a module).
     /// </summary>
     [ExportModuleType]
-    public interface IPreviewToolSelector : PelveNex.Extensibility.IModuleBase
+    public interface IPreviewToolSelector : IModuleBase
     {
     }
 }

@@ -326,6 +326,12 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             }
 
             viewer.SetCurrentTool(tool, null, true);
+
+            // The Essential tools bar's selectors show the viewer's new tool.
+            foreach (PreviewToolSelector selector in PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModules<IPreviewToolSelector>().OfType<PreviewToolSelector>())
+            {
+                selector.ChangedTool(tool as PreviewTool, this);
+            }
         }
 
         private void OnChangeZoomViewport(object sender, ZoomViewportRoutedEventArgs e)
@@ -396,6 +402,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             {
                 ViewerContext.ChangeReferencePreviewItem(item, withCrop);
                 RefreshViewer();
+                RequestPreviewScales();
             }
         }
 

@@ -11,6 +11,8 @@ using LandeZa.OpticsPro.Preview;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using PelveNex.CorrectionEngine.Settings.Interfaces;
+using PelveNex.CorrectionEngine.Engine;
+using PelveNex.Helpers;
 
 namespace LandeZa.OpticsPro.CorrectionEngine.Settings
 {
@@ -203,7 +205,12 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
                         var correctionGroup = preview.AddCorrectionGroup(source.SourceSettings, LowScalePreviewFilter,
                             QualityMode.Commit);
 
+                        // The feedback values come with the engine's pass over a scale of the
+                        // output, which needs its region: the low-scale preview's scale.
                         var feedback = correctionGroup[OutputMode.Feedback];
+                        var scale = EngineScalesHelper.Instance.GetOptimalScale(feedback.OutputSize, 0, ViewerContext.LowScaleMinSize);
+                        correctionGroup.AddOutput(OutputMode.Feedback, scale);
+                        feedback.SetRoi(scale, Region.FullRoi);
                         feedback.FeedbackValuesUpdated += SettingsUpdated;
                         InitProcessingTimer();
                     }

@@ -36,7 +36,7 @@ namespace LandeZa.OpticsPro.Preview.Validators
     /// Shared holder of the rendering type that the validator sets.
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    class LegacyFilmpackColorHandlingCorrection : ILegacyFilmpackColorHandlingCorrection
+    class LegacyFilmpackColorHandlingCorrection : ILegacyFilmpackColorHandlingCorrection, ICorrectionDescriptor<ILegacyFilmpackColorHandlingCorrection>
     {
         public FilmPackRenderingType FilmPackRenderingType { get; set; }
     }

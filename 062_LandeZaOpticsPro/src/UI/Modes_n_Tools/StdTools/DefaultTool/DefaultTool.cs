@@ -134,13 +134,13 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.DefaultTool
 				{
 					this.lastDragPosition = mousePoint;
 
-					// Sends the release point with zoom 0.0 and mouseMove false to mark the end of
-					// the pan.
+					// Sends the unchanged point of interest with zoom 0.0 and mouseMove false to
+					// mark the end of the pan.
 					control.Host.RaiseEvent(
 						new ZoomViewportRoutedEventArgs(
 							 ZoomViewportUse.Viewport,
 							 context.AreaDown,
-							 mousePoint,
+							 zoomManager.PointOfInterest,
 							 0.0,
 							 true,
 							 ChangeViewportEvent,
