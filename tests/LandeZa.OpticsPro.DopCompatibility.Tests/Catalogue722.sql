@@ -34,8 +34,8 @@ CREATE INDEX [idx_DOPItem_Name] ON [DOPItem] ([Name]);
 CREATE INDEX [idx_DOPSource_Name] ON [DOPSource] ([Name]);
 CREATE INDEX [idx_DOPFolder_Name] ON [DOPFolder] ([Name]);
 
--- A volume and a folder on it.
-INSERT INTO [DOPFolder] VALUES (1, '2014-05-01 10:00:00', 'C:', NULL), (3, '2014-05-02 10:00:00', 'Photos', 1);
+-- A volume and a folder on it, and the same folder in other case with a lower Id and no files.
+INSERT INTO [DOPFolder] VALUES (1, '2014-05-01 10:00:00', 'C:', NULL), (2, '2014-05-01 10:00:00', 'PHOTOS', 1), (3, '2014-05-02 10:00:00', 'Photos', 1);
 INSERT INTO [DOPFolder_DOPVolume] VALUES (1, 'C:\', 'Fixed', 'volume-1');
 INSERT INTO [DOPCafAmbiguity] VALUES (1, 'caf-1;caf-2');
 -- A file source in the folder, and a source that no file source row refers to.

@@ -141,8 +141,8 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
             Execute(fresh, File.ReadAllText("DOPDBSchema.sql"));
             Assert.Equal(Columns(fresh), Columns(path));
 
-            // The volume and its folder stay; the file source stays, the source no file refers to
-            // goes (830).
+            // The volume and its folder stay, the folder's lower-Id twin in other case goes; the file
+            // source stays, the source no file refers to goes (830).
             Assert.Equal("1 EFDOPVolume C:\\ | 3 EFDOPFolder 1", Rows(path, "SELECT Id, FolderTypeDiscriminator, IFNULL(MountPoint, ParentFolderId) FROM Folders ORDER BY Id"));
             Assert.Equal("1 IMG_0001.jpg 3 caf-1 1", Rows(path, "SELECT Id, Name, FolderId, CafId, CafAmbiguityId FROM Sources"));
             // Rotation -1 becomes 3 (750); an item left in processing is queued again (910).

@@ -157,7 +157,7 @@ DELETE from DOPFolder where DOPFolder.Id in
     )
     AND DOPFolder.id not in 
     (
-        SELECT Id
+        SELECT max(Id)
         From  DOPFolder
         GROUP BY ParentFolderId, upper(name)
         having count(*) > 1
@@ -221,7 +221,7 @@ DELETE from DOPSource where DOPSource.Id in
     )
     And DOPSource.Id not in
     (
-        Select DOPSource.Id
+        Select max(DOPSource.Id)
         from DOPSource_DOPFileSource, DOPSource
         Where DOPSource_DOPFileSource.Id = DOPSource.Id
         Group by upper(DOPSource.Name), DOPSource_DOPFileSource.ParentFolderId
