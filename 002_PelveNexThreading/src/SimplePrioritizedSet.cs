@@ -27,7 +27,7 @@ namespace PelveNex.Threading
             //the set, which is already contained in the set
 
             //if item is same, return 0
-            if (a.WorkItem.GetHashCode().CompareTo(b.WorkItem.GetHashCode()) == 0)
+            if (EqualityComparer<TItem>.Default.Equals(a.WorkItem, b.WorkItem))
             {
                 return 0;
             }
@@ -58,7 +58,7 @@ namespace PelveNex.Threading
 
                 var itemHashCode = item.Value.GetHashCode();
 
-                var itemExists = internalCollection.FirstOrDefault(i => i.WorkItem.GetHashCode() == itemHashCode);
+                var itemExists = internalCollection.FirstOrDefault(i => i.WorkItem.GetHashCode() == itemHashCode && EqualityComparer<TItem>.Default.Equals(i.WorkItem, item.Value));
 
                 // Only a lower (more urgent) priority replaces the entry. Example: queued at 5 and
                 // added at 2, it moves to 2; added at 7 instead, it stays at 5.
