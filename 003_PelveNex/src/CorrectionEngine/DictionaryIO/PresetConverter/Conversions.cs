@@ -1310,7 +1310,7 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
                 return;
             }
 
-            Object[] v6Points = (Object[])v6Target;
+            Object[] v6Points = v6Target as Object[];
 
             if (v6Points != null)
             {
@@ -1380,9 +1380,9 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
 
             Object[] v6Points = (Object[])((Dictionary<string, Object>)presetV6["MultiPointColorBalance"])["Points"];
 
-            // This writes v5 slots 0 to 3 from the first four v6 points, so the v6 array needs at
-            // least four entries.
-            for (int i = 0; i < 4; i++)
+            // This writes v5 slots 0 to 3 from the first four v6 points, or from as many points as
+            // the v6 array holds.
+            for (int i = 0; i < 4 && i < v6Points.Length; i++)
             {
                 MPCBString = "MPCB." + i + ".PickedAsShot";
                 MPCBString1 = "MPCB." + i + ".CibleAsShot";
@@ -1445,6 +1445,9 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
         {
 
             if (!presetV6.ContainsKey("WhiteBalanceRGB"))
+                return;
+
+            if (!((Dictionary<string, Object>)presetV6["WhiteBalanceRGB"]).ContainsKey("Temperature"))
                 return;
 
             // This is the inverse of the v5-to-v6 scale. For example, 6400 K gives (6400 - 5200) /

@@ -727,7 +727,9 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
                         val = ConvertValue(string.Empty, val, rule.ConversiontypeV6toV5);
 
                         var valueV5PropertyType = GetV5Type(val);
-                        v5PropertySource.Create(nameV5, valueV5PropertyType).Value = new PropertyValue(val);
+                        // The empty Dust targets table that the v5-to-v6 side writes is no PropertyValue;
+                        // DustTargetsV6toV5Conversion below writes its v5 value.
+                        v5PropertySource.Create(nameV5, valueV5PropertyType).Value = val is Dictionary<string, object> ? PropertyValue.Empty : new PropertyValue(val);
                     }
                 }
             }
