@@ -802,19 +802,19 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
                     outValue = convertedArray;
                     break;
                 case RangeConversionType.BaseFloatArrayTo255:
-                    // BaseFloatArrayTo255 casts the input to object[], so only an object array is
-                    // accepted here; a typed float[] or double[] makes the cast throw. Element 0
-                    // is skipped as in the forward direction, so the output is one element shorter
-                    // than the input.
-                    var lengthF = ((Array)inValue).Length - 1;
-                    int[] convertedArray2 = new int[lengthF];
+                    // BaseFloatArrayTo255 reads the elements of any array, typed or object. The
+                    // element count that the forward direction skips is put back as element 0, so
+                    // the output is one element longer than the input.
+                    var lengthF = ((Array)inValue).Length;
+                    int[] convertedArray2 = new int[lengthF + 1];
+                    convertedArray2[0] = lengthF;
 
                     for (int i = 0; i < lengthF; i++)
                     {
                         // Scaling back multiplies by 255 and rounds through Convert.ToInt32, which
                         // rounds half to even. For example 0.2 becomes 51 and 0.5 becomes 128
                         // (127.5 rounds to the even 128).
-                        convertedArray2[i] = Convert.ToInt32(Convert.ToSingle(((object[])inValue)[i + 1]) * 255);
+                        convertedArray2[i + 1] = Convert.ToInt32(Convert.ToSingle(((Array)inValue).GetValue(i)) * 255);
                     }
 
                     outValue = convertedArray2;
@@ -839,11 +839,9 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
                 case RangeConversionType.UTF8toUTF16:
                     if (inValue is string) //C++ bytes string utf16
                     {
-                        // This path reads UTF-8 bytes as UTF-16 (Encoding.Unicode), pairing every
-                        // two bytes into one character. For example "ab" (bytes 0x61 0x62) becomes
-                        // the single character U+6261. An odd byte count leaves a trailing byte
-                        // that the decoder does not pair.
-                        outValue = Encoding.Unicode.GetString(Encoding.UTF8.GetBytes((string)inValue));
+                        // The string is encoded to UTF-8 and decoded again as UTF-8, so a
+                        // well-formed .NET string comes back with the same characters.
+                        outValue = Encoding.UTF8.GetString(Encoding.UTF8.GetBytes((string)inValue));
                     }
 
                     break;
