@@ -68,9 +68,9 @@ namespace LandeZa.OpticsPro.DataModels.Builders
                     lastFolderId = floder.Id;
                     parentId = floder.Id;
                 }
-                // Recorded even when no folder was created, so a repeat of that path returns the
-                // stale lastFolderId instead of -1.
-                lastFolderPath = volumeService.ReplaceVolumeWithSerial(Path.GetDirectoryName(fullPath));
+                // Recorded only when a folder was created, so a repeat of that path looks the
+                // folder up again.
+                lastFolderPath = floder != null ? volumeService.ReplaceVolumeWithSerial(Path.GetDirectoryName(fullPath)) : null;
             }
             return parentId;
         }
