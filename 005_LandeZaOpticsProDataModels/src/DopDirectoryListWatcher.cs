@@ -310,7 +310,7 @@ namespace LandeZa.OpticsPro.DataModels
 
         /// <summary>
         /// Returns false as soon as the file is missing or can be opened exclusively. Returns true
-        /// only after more than maxDelay / 50 lock failures.
+        /// only after more than maxDelay / 50 failures to open it.
         /// </summary>
         static bool CheckFileIsUsed(string filePath, uint maxDelay)
         {
@@ -328,24 +328,15 @@ namespace LandeZa.OpticsPro.DataModels
                     using (File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.None))
                         return false;
                 }
-                catch (IOException ex)
+                catch (IOException)
                 {
-                    // Only sharing and lock violations count toward the retry limit.
-                    if (IsFileLocked(ex))
-                        if (++loopIndex > loopMaxIndex)
-                            return true;
+                    // Sharing and lock violations, and any other IO failure, count toward the retry limit.
+                    if (++loopIndex > loopMaxIndex)
+                        return true;
                 }
 
                 Thread.Sleep(50);
             }
-        }
-
-        static bool IsFileLocked(IOException exception)
-        {
-            // The low 16 bits of the HRESULT hold the Win32 code. 32 is a sharing violation and 33
-            // a lock violation.
-            int errorCode = Marshal.GetHRForException(exception) & ((1 << 16) - 1);
-            return errorCode == 32 || errorCode == 33;
         }
     }
 }
