@@ -121,14 +121,15 @@ namespace LandeZa.OpticsPro.DataModels
         /// </summary>
         public void RemoveItems(IEnumerable<IDopItem> itemsToRemove)
         {
-            foreach (IDopItem item in itemsToRemove)
+            IDopItem[] toRemove = itemsToRemove.ToArray();
+            foreach (IDopItem item in toRemove)
             {
                 RemoveItem(item);
             }
 
             if (CollectionChanged != null)
             {
-                CollectionChanged(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, itemsToRemove.ToList()));
+                CollectionChanged(this, new System.Collections.Specialized.NotifyCollectionChangedEventArgs(System.Collections.Specialized.NotifyCollectionChangedAction.Remove, toRemove.ToList()));
             }
         }
 
