@@ -600,6 +600,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
          if (source != null && destinationFolder != null)
          {
             source.ParentFolder = destinationFolder;
+            source.Name = Path.GetFileName(destinationFilePath);
 
             EFDOPFileSource outFs;
             // The cache key must follow the path. The old key is removed and the new one is added
