@@ -113,13 +113,15 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
                             foreach (var fileSource in files)
                             {
                                 EFDOPFileSource cachedFileSource;
-                                DopFileSourceHandler.FileCache.TryRemove(Path.Combine(sourceFilepath, fileSource.Name), out cachedFileSource);
+                                DopFileSourceHandler.FileCache.TryRemove(Path.Combine(destinationFilepath, fileSource.Name), out cachedFileSource);
                             }
                         }
 
-                        // The folder stays cached under the source path even though its name has
-                        // changed.
-                        FolderCache[sourceFilepath] = foundFolder;
+                        // The folder is now cached under its new path; the source path entry is
+                        // dropped.
+                        EFDOPFolder staleFolder;
+                        FolderCache.TryRemove(sourceFilepath, out staleFolder);
+                        FolderCache[destinationFilepath] = foundFolder;
                         updateStatus = true;
                     }
                 }
@@ -510,15 +512,18 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
 
             if (parentFolderId >= 0)
             {
-                folder = new EFDOPFolder
+                using (DOPDB.Instance.Lock(DbLockMode.Write))
                 {
-                    Id = folderSequenceIdHelper.Value.GetNext(),
-                    Name = folderName,
-                    ParentFolderId = parentFolderId,
-                    ModificationDate = DateTime.UtcNow
-                };
-                DOPDB.EDMContext.Folders.AddObject(folder);
-                databaseService.SaveDatabase();
+                    folder = new EFDOPFolder
+                    {
+                        Id = folderSequenceIdHelper.Value.GetNext(),
+                        Name = folderName,
+                        ParentFolderId = parentFolderId,
+                        ModificationDate = DateTime.UtcNow
+                    };
+                    DOPDB.EDMContext.Folders.AddObject(folder);
+                    databaseService.SaveDatabase();
+                }
             }
             else
             {
