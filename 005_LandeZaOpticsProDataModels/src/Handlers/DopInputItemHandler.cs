@@ -172,15 +172,15 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
             {
                 using (DOPDB.Instance.Lock())
                 {
-                    // The query is deferred, so it runs when the caller enumerates it, after the
-                    // lock has been released. Siblings are those with the same StoreSource id,
-                    // oldest first, and the item itself is left out when excludeItem is true.
+                    // The query is run while the lock is held. Siblings are those with the same
+                    // StoreSource id, oldest first, and the item itself is left out when
+                    // excludeItem is true.
                     return
-                        from inputItem in DOPDB.EDMContext.Items.OfType<EFDOPInputItem>()
+                        (from inputItem in DOPDB.EDMContext.Items.OfType<EFDOPInputItem>()
                         where inputItem.StoreSource.Id == ((EFDOPInputItem)item).StoreSource.Id &&
                               (excludeItem == false || inputItem.Id != ((EFDOPInputItem)item).Id)
                         orderby inputItem.CreationDate
-                        select inputItem;
+                        select inputItem).ToList();
                 }
             }
             // A null item gives null, not an empty sequence.
