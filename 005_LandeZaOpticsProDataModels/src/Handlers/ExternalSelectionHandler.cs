@@ -129,13 +129,16 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
 				throw new ArgumentNullException("dopListDescriptionFactory");
 			}
 			IEnumerable<IExternalSelection> result;
-			// Reads without taking the database lock, unlike the other lookups.
-			List<EFDOPExternalSelection> selections = DOPDB.EDMContext.Projects.OfType<EFDOPExternalSelection>().ToList();
-			selections.ForEach(delegate(EFDOPExternalSelection x)
+			// Reads under the database lock, like the other lookups.
+			using (DOPDB.Instance.Lock(DbLockMode.Read))
 			{
-				x.Description = dopListDescriptionFactory.Create(x);
-			});
-			result = selections;
+				List<EFDOPExternalSelection> selections = DOPDB.EDMContext.Projects.OfType<EFDOPExternalSelection>().ToList();
+				selections.ForEach(delegate(EFDOPExternalSelection x)
+				{
+					x.Description = dopListDescriptionFactory.Create(x);
+				});
+				result = selections;
+			}
 			return result;
 		}
 
