@@ -120,7 +120,7 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
 
         private int? ReadRating( IXmpMetadata xmp )
         {
-            int? rating = TryGetInt( xmp, "xmp", "Rating" );
+            int? rating = TryGetInt( xmp, "http://ns.adobe.com/xap/1.0/", "Rating" );
 
             // -1 is for rejected
             if ( !rating.HasValue || rating.Value < 0 ) {
