@@ -221,11 +221,11 @@ namespace FlickrExport
         /// </returns>
         public bool TryAuthenticateAsync()
         {
-            // Without tokens listeners get null at once, yet the login test below still runs and
-            // raises the event a second time.
+            // Without tokens listeners get null at once and no login test is started.
             if (string.IsNullOrEmpty(this.accessToken) || string.IsNullOrEmpty(this.accessTokenSecret))
             {
                 this.RaiseUserLoggedInEvent(null);
+                return false;
             }
 
             CreateFlickrInstance().TestLoginAsync(this.OnFlickerUserLoggedIn);
