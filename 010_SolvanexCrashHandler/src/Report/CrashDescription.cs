@@ -136,7 +136,7 @@ namespace Solvanex.CrashHandler.Report
             {
                 // The Error field holds the exception type and the number of line breaks in the
                 // full description. For example, a description with 3 newlines gives "Type-3".
-                return String.Format("Date={0}\nUserId={1}\nError={2}-{3}\nPattern={4}\nArchitecture={5}", DateTime.UtcNow.ToString("G"), UserId, crashInfo.RaisedException.GetType(), (ExceptionDescription.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length) - 1, ExceptionPattern, Environment.Is64BitProcess ? "x64" : "x86");
+                return String.Format("Date={0}\nUserId={1}\nError={2}-{3}\nPattern={4}\nArchitecture={5}", DateTime.UtcNow.ToString("G"), UserId, crashInfo.RaisedException != null ? crashInfo.RaisedException.GetType().ToString() : "Unknown type", (ExceptionDescription.Split(new[] { Environment.NewLine }, StringSplitOptions.None).Length) - 1, ExceptionPattern, Environment.Is64BitProcess ? "x64" : "x86");
             }
         }
 
