@@ -83,7 +83,7 @@ namespace Solvanex.CrashHandler.Report
                         string directory = Path.GetDirectoryName(this.Filename);
                         // Writing to a disk path needs the folder to exist first; with an output
                         // stream no folder is touched.
-                        if (!Directory.Exists(directory))
+                        if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))
                         {
                             Directory.CreateDirectory(directory);
                         }
