@@ -311,7 +311,7 @@ namespace Solvanex.Preview.Viewer
             }
 
             // Propagate callback
-            if (processedRegion != null && processedImage != null)
+            if ((processedRegion != null && processedImage != null) || exception != null)
             {
                 request.RaiseImageChanged(processedScale, processedRegion, processedImage, null, exception);
             }

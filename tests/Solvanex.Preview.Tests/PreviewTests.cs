@@ -100,6 +100,22 @@ namespace Solvanex.Preview.Tests
         }
 
         [Fact]
+        public void An_engine_error_that_comes_with_no_image_reaches_the_requester()
+        {
+            using (var done = new ManualResetEventSlim(false))
+            {
+                var scheduler = new ProcessingScheduler();
+                EngineException error = null;
+                var failing = new RecordingTarget("failing", new List<string>(), error: new PelveNex.CorrectionEngine.Engine.AgentException(EngineStatusCode.UnsupportedImageFormatError, "no image", null));
+                scheduler.EnqueueProcess(failing, (args, exception) => { error = exception; done.Set(); }, ProcessingPriority.High);
+
+                Assert.True(done.Wait(5000));
+                Assert.Equal("no image", error.Message);
+                scheduler.Dispose();
+            }
+        }
+
+        [Fact]
         public void The_preview_parts_found_by_MEF_share_one_image_cache_that_counts_its_users()
         {
             using (var container = new CompositionContainer(new AssemblyCatalog(typeof(ProcessingScheduler).Assembly)))
@@ -161,13 +177,15 @@ namespace Solvanex.Preview.Tests
             private readonly List<string> calls;
             private readonly ManualResetEventSlim gate;
             private readonly ManualResetEventSlim done;
+            private readonly EngineException error;
 
-            public RecordingTarget(string name, List<string> calls, ManualResetEventSlim gate = null, ManualResetEventSlim done = null)
+            public RecordingTarget(string name, List<string> calls, ManualResetEventSlim gate = null, ManualResetEventSlim done = null, EngineException error = null)
             {
                 this.name = name;
                 this.calls = calls;
                 this.gate = gate;
                 this.done = done;
+                this.error = error;
             }
 
             public event FeedbackValuesUpdatedHandler FeedbackValuesChanged;
@@ -186,6 +204,10 @@ namespace Solvanex.Preview.Tests
             public void RequestProcess(CancellationToken cancellationToken)
             {
                 Record("process");
+                if (error != null)
+                {
+                    TargetProcessed?.Invoke(0, null, null, error);
+                }
             }
 
             public void Dispose()

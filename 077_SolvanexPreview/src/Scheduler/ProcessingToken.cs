@@ -72,14 +72,14 @@ namespace Solvanex.Preview.Scheduler
                 target.TargetProcessed -= processedHandler;
             }
 
-            // Results of a cancelled run are dropped. Otherwise processedImage must have been set,
-            // or the next lines throw.
+            // Results of a cancelled run are dropped. An engine error may come with no image; the
+            // handler then gets the error, with scales of 0.
             if (!cancellationToken.IsCancellationRequested)
             {
                 // Ratio of full image size to processed image size. Example: a 6000-wide image
                 // rendered at 1500 gives 4.
-                var scaleX = (double)imageSize.Width / processedImage.Width;
-                var scaleY = (double)imageSize.Height / processedImage.Height;
+                var scaleX = processedImage == null ? 0 : (double)imageSize.Width / processedImage.Width;
+                var scaleY = processedImage == null ? 0 : (double)imageSize.Height / processedImage.Height;
                 imageChangedHandler(new ImageChangedEventArgs(processedImage, processedScale, scaleX, scaleY, processedRegion), exception);
             }
         }
