@@ -327,7 +327,7 @@ namespace Solvanex.Preview.Viewer.Viewer
             {
                 // Leaving the review (F12, the toolbar's close) closes its window;
                 // OnPreviewWindowClosed cleans up.
-                previewWindow.Close();
+                previewWindow?.Close();
             }
 
 			// Raised for both showing and hiding.
@@ -335,8 +335,8 @@ namespace Solvanex.Preview.Viewer.Viewer
 		}
 
         /// <summary>
-        /// This writes the field rather than the property, so ToggleVisibility does not run here
-        /// and VisibilityChanged is not raised from this path.
+        /// This writes the property, so ToggleVisibility runs and VisibilityChanged is raised only
+        /// when the viewer was still marked visible.
         /// </summary>
         private void OnPreviewWindowClosed(object sender, System.EventArgs e)
         {
@@ -352,7 +352,7 @@ namespace Solvanex.Preview.Viewer.Viewer
             // With no window, UpdateDisplayedImageIfNeeded returns at once until the window is
             // shown again.
             previewWindow = null;
-            isVisible = false;
+            IsVisible = false;
         }
 
         private void UpdateDisplayedImageIfNeeded()
