@@ -17,6 +17,15 @@ namespace Solvanex.Viewer.Control
             // changes after leaving the tree.
             Unloaded += OnUnloaded;
             SizeChanged += OnSizeChanged;
+            Loaded += OnLoaded;
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            Unloaded -= OnUnloaded;
+            Unloaded += OnUnloaded;
+            SizeChanged -= OnSizeChanged;
+            SizeChanged += OnSizeChanged;
         }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
