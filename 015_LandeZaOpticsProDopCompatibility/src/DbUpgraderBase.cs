@@ -85,7 +85,14 @@ namespace LandeZa.OpticsPro.DopCompatibility.Common
             if (returnValue)
             {
                 Logger.Info("Upgrading database from version {0} to version {1}", FromVersion, ToVersion);
-                UpgradeVersion(path);
+                try
+                {
+                    UpgradeVersion(path);
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
                 databaseService.CommitWAL();
             }
 
@@ -167,6 +174,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.Common
             catch (Exception e)
             {
                 Logger.Error(e, "Unable to upgrade database");
+                throw;
             }
         }
 
