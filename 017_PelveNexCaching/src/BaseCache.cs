@@ -96,13 +96,10 @@ namespace PelveNex.Caching
             bool getItemResult;
             // The item is read first so that the Removed event can carry it, and so the persistent
             // store can delete its value data.
-            using (lockHelper.ReadLock())
-            {
-                getItemResult = TryGetCacheItem(key, out cacheItem);
-            }
             bool removeItemResult;
             using (lockHelper.WriteLock())
             {
+                getItemResult = TryGetCacheItem(key, out cacheItem);
                 removeItemResult = RemoveCacheItem(key, cacheItem);
             }
 
