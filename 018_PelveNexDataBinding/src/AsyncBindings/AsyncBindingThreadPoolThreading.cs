@@ -53,13 +53,14 @@ namespace PelveNex.DataBinding.AsyncBindings
 
         public void Submit(BindingLoadingJob job)
         {
-            _jobs[_affinityName].Add(job);
+            SafeList<BindingLoadingJob> jobs = _jobs[_affinityName];
+            jobs.Add(job);
             // Each job holds a thread-pool thread until it has been idle for its keepalive period,
             // and then it removes itself from the list.
             ThreadPool.QueueUserWorkItem(delegate (Object data)
             {
                 job.Process();
-                _jobs[_affinityName].Remove(job);
+                jobs.Remove(job);
             });
         }
     }
