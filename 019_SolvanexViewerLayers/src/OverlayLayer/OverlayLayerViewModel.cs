@@ -93,7 +93,7 @@ namespace Solvanex.Viewer.Layers.OverlayLayer
         {
             get
             {
-                return this.GetExifValueOrDefault(ExifKey.Aperture, -1);
+                return this.GetExifValueOrDefault(ExifKey.Aperture, -1d);
             }
         }
 
