@@ -15,7 +15,6 @@ namespace PelveNex.Logger.Aspects
         private readonly string loggerName;
         private readonly LogLevel level;
         private string profilingMessage;
-        private DateTime startTime;
         #endregion
 
         #region constructor
@@ -63,7 +62,7 @@ namespace PelveNex.Logger.Aspects
         public override void OnEntry(MethodExecutionArgs args)
         {
             // The start time is wall-clock time from DateTime.Now.
-            this.startTime = DateTime.Now;
+            args.MethodExecutionTag = DateTime.Now;
         }
 
         /// <summary>
@@ -77,7 +76,8 @@ namespace PelveNex.Logger.Aspects
             DateTime endTime = DateTime.Now;
             // The format has no decimal part, so milliseconds are rounded to a whole number and
             // grouped by spaces. For example, 1234567.8 becomes "1 234 568 ms".
-            LoggerManager.Instance.Log(this.loggerName, this.level, () => $"{this.profilingMessage} {(endTime - this.startTime).TotalMilliseconds:### ### ##0 ms}");
+            DateTime entryTime = (DateTime)args.MethodExecutionTag;
+            LoggerManager.Instance.Log(this.loggerName, this.level, () => $"{this.profilingMessage} {(endTime - entryTime).TotalMilliseconds:### ### ##0 ms}");
         }
 
         /// <summary>
@@ -90,7 +90,8 @@ namespace PelveNex.Logger.Aspects
             DateTime endTime = DateTime.Now;
             // On exception this line is logged first, and OnExit then logs a second timing without
             // the exception text.
-            LoggerManager.Instance.Log(this.loggerName, this.level, () => $"{this.profilingMessage} {(endTime - this.startTime).TotalMilliseconds:### ### ##0 ms} with exception: {args.Exception.Message} ({args.Exception})");
+            DateTime entryTime = (DateTime)args.MethodExecutionTag;
+            LoggerManager.Instance.Log(this.loggerName, this.level, () => $"{this.profilingMessage} {(endTime - entryTime).TotalMilliseconds:### ### ##0 ms} with exception: {args.Exception.Message} ({args.Exception})");
         }
         #endregion
     }

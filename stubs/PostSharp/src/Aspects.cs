@@ -114,6 +114,8 @@ namespace PostSharp.Aspects
         public object ReturnValue { get; set; }
 
         public Exception Exception { get; set; }
+
+        public object MethodExecutionTag { get; set; }
     }
 
     /// <summary>Arguments of the event interception advices; the weaver supplies the implementation.</summary>
