@@ -92,7 +92,7 @@ namespace PelveNex.Logger
 
                 if (endWithNewLine)
                 {
-                    base.Write(buffer, index, count - 2);           // remove last newline characters
+                    base.Write(buffer, index, count - this.NewLine.Length);           // remove last newline characters
                     // The logged text is the whole buffer, including earlier writes that had no
                     // newline. Clearing the buffer starts the next line empty.
                     message = this.GetStringBuilder().ToString();
