@@ -227,9 +227,14 @@ namespace LandeZa.OpticsPro.Export.Lightroom
         public ExportResult ExportFile(ExportedFile fileInfo)
         {
             WshShell shell = new WshShellClass();
-            // The shortcut takes the exported file's name plus ".lnk". Two exported files with the
-            // same Name land on the same shortcut path, so the later one replaces the earlier one.
+            // The shortcut takes the exported file's name plus ".lnk". When that shortcut already
+            // exists, a number is added to the name so each exported file keeps its own shortcut.
             string shortcutFileName = Path.Combine(tempItemsPath, fileInfo.Name + ".lnk");
+            int suffix = 1;
+            while (File.Exists(shortcutFileName))
+            {
+                shortcutFileName = Path.Combine(tempItemsPath, string.Format("{0} ({1}).lnk", fileInfo.Name, suffix++));
+            }
 
             IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(shortcutFileName);
             // Style 1 opens the target in a normal window.
