@@ -141,8 +141,8 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Service
                 if (installedLightrooms != null)
                 {
                     // Expects lines like 6.0: "Name", "C:\path.exe". The version has one to four
-                    // numeric parts so that Version.Parse accepts it; lines that do not match are
-                    // skipped.
+                    // numeric parts, a single part being read as major.0; lines that do not match
+                    // are skipped.
                     var regex = new Regex(@"(?<version>[\d]+(\.[\d]+){0,3}): \""(?<displayname>[^\""]+)\"", \""(?<filepath>[^\""]+)\""");
                     this.discoveredLightroomVersions = regex.Matches(installedLightrooms).Cast<Match>()
                                                             .Select(x => x.Groups)
@@ -163,7 +163,7 @@ namespace LandeZa.OpticsPro.Export.Lightroom.Service
 
         private IApplication CreateApplication(string version, string displayname, string filepath)
         {
-            return new Application(filepath, displayname, Version.Parse(version));
+            return new Application(filepath, displayname, Version.Parse(version.IndexOf('.') < 0 ? version + ".0" : version));
         }
 
         private ProcessStartInfo CreateStartInfo()
