@@ -60,8 +60,8 @@ namespace Solvanex.Correction.Horizon.Context
             [NotNull] ToolColor lineToolColor)
             : base(displayArea)
         {
-            // With no customize context, the controller stays null. Events are then skipped, but
-            // PreviewHorizon and ResetHorizon would still use it.
+            // With no customize context, the controller stays null. Events are then skipped, and
+            // PreviewHorizon and ResetHorizon do nothing.
             if (customizeContextService.Context != null)
             {
                 correctionSettingsController = (CorrectionSettingsController)customizeContextService.Context.Controller;
@@ -214,7 +214,7 @@ namespace Solvanex.Correction.Horizon.Context
         {
             // Ignores the request until the projection context has caught up with the last horizon
             // change, because the handle geometry would still reflect the old rotation.
-            if (!isProjectionContextValid)
+            if (!isProjectionContextValid || correctionSettingsController == null)
             {
                 return;
             }
@@ -259,7 +259,7 @@ namespace Solvanex.Correction.Horizon.Context
 
         public void ResetHorizon()
         {
-            if (!isProjectionContextValid)
+            if (!isProjectionContextValid || correctionSettingsController == null)
             {
                 return;
             }

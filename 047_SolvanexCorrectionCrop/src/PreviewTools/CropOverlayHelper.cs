@@ -112,7 +112,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
 		{
 			// A different controller means another image or context, and GetCropViewModel rebuilds
 			// the view model for it.
-			var correctionSettingsController = (CorrectionSettingsController)customizeContextService.Context.Controller;
+			var correctionSettingsController = (CorrectionSettingsController)customizeContextService.Context?.Controller;
 			if (correctionSettingsController == null)
 			{
 				return false;
