@@ -70,7 +70,7 @@ namespace Solvanex.Correction.Horizon.PreviewTools
         private readonly ToolColor line1ToolColor = new HorizonLineToolColor(0xE7, 0xA1, 0x22);
 
         private PreviewToolCommandDescriptor commandDescriptor;
-        private Rect validArea;
+        private Rect validArea = new Rect(0, 0, 1, 1);
 
         #endregion
 

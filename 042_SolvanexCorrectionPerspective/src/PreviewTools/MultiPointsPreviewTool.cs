@@ -50,7 +50,7 @@ namespace Solvanex.Correction.Perspective.PreviewTools
         /// <summary>
         /// The valid area in image relative cordinates. (x = 0, y = 0) is the top left point of the image.
         /// </summary>
-        private Rect validArea;
+        private Rect validArea = new Rect(0, 0, 1, 1);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="MultiPointsPreviewTool"/> class.
@@ -337,8 +337,6 @@ namespace Solvanex.Correction.Perspective.PreviewTools
             Point relativePoint = absolutePoint - new Vector(context.AreaDown.DisplayRect.X, context.AreaDown.DisplayRect.Y);
             Point imagePoint = default(Point);
             context.AreaDown.ZoomManager.ScreenToImageRelative(relativePoint, ref imagePoint);
-            // validArea is never set here, so it keeps its default empty Rect unless set
-            // elsewhere, and Contains on an empty Rect is false.
             return validArea.Contains(imagePoint);
         }
 
