@@ -76,6 +76,29 @@ namespace DopCorrectionEngine.Settings.Tests
         }
 
         [Fact]
+        public void ImportKeepsAnExistingPresetOfTheSameBaseName()
+        {
+            var service = Locator.GetService<IPresetService>();
+            var folder = Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "Imported")).FullName;
+            var existing = Path.Combine(folder, "Cool.preset");
+            File.WriteAllText(existing, "ExposureAmount = 0.5\n");
+            var source = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "Downloads")).FullName, "Cool.txt");
+            File.WriteAllText(source, "ExposureAmount = 0.75\n");
+
+            service.InitService();
+            try
+            {
+                // The imported file would be written as Cool.preset: the user's preset stays.
+                Assert.Empty(service.ImportPresets(new[] { source }, folder));
+                Assert.Equal("ExposureAmount = 0.5\n", File.ReadAllText(existing));
+            }
+            finally
+            {
+                service.CloseService();
+            }
+        }
+
+        [Fact]
         public void RestrictedPresetIsWithheldUnlessTheLicenceAllowsOneRequiredProduct()
         {
             var file = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "Restricted")).FullName, "Film.preset");

@@ -196,7 +196,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
                         {
                             // Existing destination files are never overwritten; those sources are
                             // silently skipped and not returned.
-                            if (!File.Exists(destinationFilePath))
+                            if (!File.Exists(destinationFilePath) && !File.Exists(Path.ChangeExtension(destinationFilePath, "preset")))
                             {
                                 try
                                 {
@@ -408,7 +408,14 @@ namespace DopCorrectionEngine.Settings.IO.Services
 
          private void OnWatcherChanged(object sender, FileSystemEventArgs e)
         {
-            this.ReloadPresets();
+            try
+            {
+                this.ReloadPresets();
+            }
+            catch (Exception ex)
+            {
+                Log.Helper.Preset().Warn(ex, "Cannot reload presets after change of {0}.", e.FullPath);
+            }
         }
 
         private void LoadPresets()
