@@ -198,9 +198,10 @@ namespace DopCorrectionEngine.Settings.IO.Services
           }
           catch (SidecarUpgradeException upgradeException)
           {
-            // The sidecar variable still holds the failed result here, so if this was the last
-            // reader that value is returned.
+            // The failed result is discarded here, so if this was the last reader null is
+            // returned.
             Log.Helper.Sidecar().Error(upgradeException, "Error while upgrading sidecar");
+            sidecar = null;
           }
         }
       }
@@ -241,7 +242,7 @@ namespace DopCorrectionEngine.Settings.IO.Services
     {
       int exportedSidecarNumber;
       // A false result reports zero files even if some were written before the failure.
-      if (Export(items, false, out exportedSidecarNumber))
+      if (Export(items, false, out exportedSidecarNumber) && exportedSidecarNumber > 0)
       {
         string message = exportedSidecarNumber > 1
                            ? string.Format(
