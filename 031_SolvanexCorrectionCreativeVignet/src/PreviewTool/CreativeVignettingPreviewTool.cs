@@ -114,9 +114,12 @@ namespace Solvanex.Correction.CreativeVignetting.PreviewTool
 
         private void ToolContextOnCenterChanged()
         {
-            // Redraws when the centre changes elsewhere, such as undo or palette edits. Only safe
-            // after a render has stored gpuControl.
-            gpuControl.Invalidate();
+            // Redraws when the centre changes elsewhere, such as undo or palette edits. Skipped
+            // until a render has stored gpuControl.
+            if (gpuControl != null)
+            {
+                gpuControl.Invalidate();
+            }
         }
 
         public override bool HandleRoutedEvent(PreviewToolContext context, bool tracking)
