@@ -48,6 +48,11 @@ namespace PelveNex.DopCor.OutputSettings
 		{
 			get
 			{
+				if (this.statusCode == default(SaveImageStatusCode))
+				{
+					return base.Message;
+				}
+
 				return GetLocalizedMessage(this.statusCode, this.parameter);
 			}
 		}
