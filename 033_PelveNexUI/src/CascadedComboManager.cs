@@ -164,7 +164,10 @@ namespace PelveNex.UI
                         ObjectHierarchy(m_root, NN.ObjectValue, out ckSelHrchy);
                         IDXOCascadingComboBoxItem itemDenied;
                         // Requires at least one combo in the chain, because index 0 is read.
-                        RecurseChainDown(m_lstCbxChain[0], m_root, ckSelHrchy, out itemDenied);
+                        if (m_lstCbxChain.Count > 0)
+                        {
+                            RecurseChainDown(m_lstCbxChain[0], m_root, ckSelHrchy, out itemDenied);
+                        }
                     }
                     break;
             }
