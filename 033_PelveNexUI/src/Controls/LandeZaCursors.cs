@@ -37,8 +37,8 @@ namespace PelveNex.UI.Controls
         {
             IntPtr hCursor = i_bmp.GetHicon();
             s_lstHIcons.Add(hCursor);
-            // With true passed here, the handle object treats the icon handle as its own to close.
-            MSA handle = new MSA(hCursor, true);
+            // With false passed here, the handle object leaves the icon handle to DestroyAllHICons.
+            MSA handle = new MSA(hCursor, false);
             System.Windows.Input.Cursor cur = System.Windows.Interop.CursorInteropHelper.Create(handle);
             return cur;
         }
