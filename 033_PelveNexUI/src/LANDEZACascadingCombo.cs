@@ -152,7 +152,7 @@ namespace PelveNex.UI
                     IDXOCascadingComboBoxItem newItem = null;
                     if (i_lstRemoved != null && i_lstRemoved.Count > 0)
                     {
-                        object val = i_lstAdded[0];
+                        object val = i_lstRemoved[0];
                         newItem = val as IDXOCascadingComboBoxItem;
                         if (newItem == null)
                         {
