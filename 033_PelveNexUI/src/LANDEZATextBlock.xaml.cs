@@ -52,9 +52,9 @@ namespace PelveNex.UI
 			string convertValue = string.Empty;
 			bool enabled = true;
 
-			// TrackValue must be non-null here. Clearing the property to null raises the change
-			// callback, which calls this method.
-			switch (TrackValue.Status)
+			// TrackValue may be null here: clearing the property raises the change callback, and
+			// null matches no case, so the text is cleared.
+			switch (TrackValue?.Status)
 			{
 				case TrackValueStatus.Undetermined:
 
