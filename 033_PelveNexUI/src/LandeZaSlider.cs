@@ -335,9 +335,9 @@ namespace PelveNex.UI
 
 		protected override void OnMouseWheel(MouseWheelEventArgs e)
 		{
-			// A standard wheel notch is 120. Integer division drops partial deltas from
-			// high-resolution wheels, so these do not move the slider.
-			var dleta = e.Delta / 120;
+			// A standard wheel notch is 120; a partial delta from a high-resolution wheel moves
+			// the slider by the same part of a large step.
+			var dleta = e.Delta / 120.0;
 			var delta2 = LargeChange * dleta;
 
 			// Clamps to the track so that a wheel step never overshoots Minimum or Maximum.

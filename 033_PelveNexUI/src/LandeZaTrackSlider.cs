@@ -180,7 +180,7 @@ namespace PelveNex.UI
 			// event stays unhandled so a parent can scroll. This needs thumb to be found already.
 			if (IsFocused || thumb.IsFocused)
 			{
-				var delta = e.Delta / 120;
+				var delta = e.Delta / 120.0;
 				var delta2 = LargeChange * delta;
 
 				if (Value + delta2 < Minimum)

@@ -95,9 +95,8 @@ namespace Solvanex.UI.Behaviors
                 // and OnMouseLeave tie to mouse hover.
                 if (slider.IsKeyboardFocused || track.Thumb.IsKeyboardFocused)
                 {
-                    // One notch is 120. Integer division drops partial deltas, so a delta of 60
-                    // moves nothing and 240 moves two large steps.
-                    var delta = e.Delta / 120;
+                    // One notch is 120: a delta of 60 moves half a large step and 240 moves two.
+                    var delta = e.Delta / 120.0;
                     var change = slider.LargeChange * delta;
                     // Clamps to the range. For example, value 9, LargeChange 5 and Maximum 10 give
                     // 10 rather than 14.
