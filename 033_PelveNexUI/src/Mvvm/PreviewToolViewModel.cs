@@ -62,7 +62,7 @@ namespace PelveNex.UI.Mvvm
         {
             get
             {
-                return this.previewTool.CommandDescriptor.IsVisibleInToolbar;
+                return this.previewTool.CommandDescriptor?.IsVisibleInToolbar ?? false;
             }
         }
 
@@ -70,7 +70,7 @@ namespace PelveNex.UI.Mvvm
         {
             get
             {
-                return this.previewTool.CommandDescriptor.Order;
+                return this.previewTool.CommandDescriptor?.Order ?? 0;
             }
         }
 
@@ -78,7 +78,7 @@ namespace PelveNex.UI.Mvvm
         {
             get
             {
-                return this.previewTool.CommandDescriptor.Icon;
+                return this.previewTool.CommandDescriptor?.Icon;
             }
         }
 
@@ -86,7 +86,7 @@ namespace PelveNex.UI.Mvvm
         {
             get
             {
-                return this.previewTool.CommandDescriptor.Name;
+                return this.previewTool.CommandDescriptor?.Name;
             }
         }
         
@@ -94,18 +94,22 @@ namespace PelveNex.UI.Mvvm
         {
             get
             {
-                return this.previewTool.CommandDescriptor.ToolTip;
+                return this.previewTool.CommandDescriptor?.ToolTip;
             }
         }
 
         /// <summary>
-        /// Detaches from the tool's IsActiveChanged so the tool no longer calls back into this view
-        /// model.
+        /// Detaches from the tool's IsActiveChanged and the descriptor's IsVisibleInToolbarChanged so
+        /// neither calls back into this view model.
         /// </summary>
         public override void Cleanup()
         {
             base.Cleanup();
             this.previewTool.IsActiveChanged -= this.OnIsActiveChanged;
+            if (this.previewTool.CommandDescriptor != null)
+            {
+                this.previewTool.CommandDescriptor.IsVisibleInToolbarChanged -= this.OnIsVisibleInToolbarChanged;
+            }
         }
 
         private void OnIsActiveChanged(IPreviewTool tool)
