@@ -209,9 +209,13 @@ namespace PelveNex.UI
             // 314, then 3.14, and -3.149 becomes -3.14.
             double tmVal = Math.Pow(10.0, DigitAfterDecimalPoint);
             double tmTrunkDigit = (double)value * tmVal;
-            // The cast to int limits the scaled value to the int range, so large bounds with many
-            // digits cannot be represented here.
-            int tmTrunk = (int)tmTrunkDigit;
+            // A value that already has the display precision is kept as it is; any other value is
+            // truncated.
+            double tmTrunk = Math.Round(tmTrunkDigit);
+            if (tmTrunk / tmVal != value)
+            {
+                tmTrunk = Math.Truncate(tmTrunkDigit);
+            }
 
             return tmTrunk / tmVal;
         }
