@@ -75,7 +75,7 @@ namespace PelveNex.UI
         /// </summary>
         public bool ComparesTo(RollupUniqueId obj)
         {
-            if (!obj.idAlgo.Equals(this.idAlgo)) return false;
+            if (!object.Equals(obj.idAlgo, this.idAlgo)) return false;
             if (obj.idPalette != this.idPalette) return false;
             if (obj.partPalette != this.partPalette) return false;
             if (obj.index != this.index) return false;
