@@ -88,6 +88,11 @@ namespace PelveNex.UI.UI.GPU
 		/// </summary>
 		private void Renderer()
 		{
+			// The connection is dropped with the handle (GpuViewer.Destroy) and not made again, so a
+			// paint after that draws nothing.
+			if (this.GpuConnection == null)
+				return;
+
 			if (!this.GpuConnection.CheckDevice())
 			{
 				Log.Helper.UI().Warn("Check Device failed");
