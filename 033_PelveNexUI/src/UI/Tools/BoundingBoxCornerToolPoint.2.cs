@@ -89,6 +89,7 @@ namespace PelveNex.UI.UI.Tools
             if (this.cornerIndex == 0)
             {
                 topLeftPoint = this;
+                this.topLeftPointInSource = new NormalizedPoint(this.GetInSourceCoordinates().X, this.GetInSourceCoordinates().Y);
                 topRightPoint = (ToolPoint)this.corners[3];
                 bottomRightPoint = (ToolPoint)this.corners[2];
                 bottomLeftPoint = (ToolPoint)this.corners[1];
@@ -99,18 +100,23 @@ namespace PelveNex.UI.UI.Tools
                 topRightPoint = (ToolPoint)this.corners[3];
                 bottomRightPoint = (ToolPoint)this.corners[2];
                 bottomLeftPoint = this;
+                this.topLeftPointInSource = new NormalizedPoint(this.GetInSourceCoordinates().X, this.topLeftPointInSource.Y);
+                this.bottomRightPointInSource = new NormalizedPoint(this.bottomRightPointInSource.X, this.GetInSourceCoordinates().Y);
             }
             else if (this.cornerIndex == 2)
             {
                 topLeftPoint = (ToolPoint)this.corners[0];
                 topRightPoint = (ToolPoint)this.corners[3];
                 bottomRightPoint = this;
+                this.bottomRightPointInSource = new NormalizedPoint(this.GetInSourceCoordinates().X, this.GetInSourceCoordinates().Y);
                 bottomLeftPoint = (ToolPoint)this.corners[1];
             }
             else
             {
                 topLeftPoint = (ToolPoint)this.corners[0];
                 topRightPoint = this;
+                this.topLeftPointInSource = new NormalizedPoint(this.topLeftPointInSource.X, this.GetInSourceCoordinates().Y);
+                this.bottomRightPointInSource = new NormalizedPoint(this.GetInSourceCoordinates().X, this.bottomRightPointInSource.Y);
                 bottomRightPoint = (ToolPoint)this.corners[2];
                 bottomLeftPoint = (ToolPoint)this.corners[1];
             }
