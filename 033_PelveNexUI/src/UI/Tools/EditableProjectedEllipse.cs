@@ -102,10 +102,10 @@ namespace PelveNex.UI.UI.Tools
                 var requestedOuterRadiusA = innerRadiusA * OuterEllipseFactor;
                 var requestedOuterRadiusB = innerRadiusB * OuterEllipseFactor;
 
-                // For example, inner 10 and gap 40: max(17.5 - 10, 10 + 40) = 50, so the factor is
+                // For example, inner 10 and gap 40: max(17.5, 10 + 40) = 50, so the factor is
                 // 5.
-                requestedOuterRadiusA = Math.Max(requestedOuterRadiusA - innerRadiusA, innerRadiusA + minAbsoluteRadius);
-                requestedOuterRadiusB = Math.Max(requestedOuterRadiusB - innerRadiusB, innerRadiusB + minAbsoluteRadius);
+                requestedOuterRadiusA = Math.Max(requestedOuterRadiusA, innerRadiusA + minAbsoluteRadius);
+                requestedOuterRadiusB = Math.Max(requestedOuterRadiusB, innerRadiusB + minAbsoluteRadius);
 
                 RadiusAFactor = requestedOuterRadiusA / innerRadiusA;
                 RadiusBFactor = requestedOuterRadiusB / innerRadiusB;
