@@ -179,8 +179,12 @@ namespace PelveNex.UI.UI.Tools
                 // 0.25) on a 400x200 image puts A at (200, 50).
                 INormalizedEllipse etalonNormalized = context.CoordinatesConverter.GetNormalizedFromCoordinates(finalOutputAbsoluteEllipse);
 
+                double angleRadians = (etalonNormalized.Angle * Math.PI) / 180;
+                double pointBX = (etalonNormalized.Center.X + (etalonNormalized.MaxRadius * Math.Sin(angleRadians))) * context.InputImageSize.Width;
+                double pointBY = (etalonNormalized.Center.Y - (etalonNormalized.MinRadius * Math.Cos(angleRadians))) * context.InputImageSize.Height;
+
                 return this.PointA.TrySetFromOutputAbsoluteCoordinates(new System.Windows.Point(etalonNormalized.Center.X * context.InputImageSize.Width, etalonNormalized.Center.Y * context.InputImageSize.Height), context) &&
-                  this.PointB.TrySetFromOutputAbsoluteCoordinates(new System.Windows.Point(etalonNormalized.Center.X * context.InputImageSize.Width + etalonNormalized.MaxRadius, etalonNormalized.Center.Y * context.InputImageSize.Height + etalonNormalized.MinRadius), context);
+                  this.PointB.TrySetFromOutputAbsoluteCoordinates(new System.Windows.Point(pointBX, pointBY), context);
             }
 
             return false;
