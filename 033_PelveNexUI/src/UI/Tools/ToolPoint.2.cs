@@ -58,6 +58,7 @@ namespace PelveNex.UI.UI.Tools
         public void SetFromSourceCoordinates(NormalizedPoint sourcePoint)
         {
             this.SourcePoint = sourcePoint;
+            this.Changed?.Invoke();
         }
 
         /// <summary>
