@@ -184,8 +184,8 @@ namespace PelveNex.UI.UI.Viewing.Tools
                     this.Visual,
                     ref this.toolTipTexture)))
             {
-                // The position and size are adjusted only when the texture was created in this
-                // call; otherwise the whole display rectangle of the area is returned.
+                // The position and size are adjusted when the texture already exists or was created
+                // in this call; only when it can't be made is the whole display rectangle returned.
                 rect.X += margin.Left;
                 rect.Y += margin.Top;
                 rect.Width = this.Visual.ActualWidth;
