@@ -500,8 +500,8 @@ namespace PelveNex.UI.UI.ZoomManager
                 return false;
             }
 
-            screenPoint.X = screenPoint.X / ImageSize.Width;
-            screenPoint.Y = screenPoint.Y / ImageSize.Height;
+            screenPoint.X = screenPoint.X / ViewportSize.Width;
+            screenPoint.Y = screenPoint.Y / ViewportSize.Height;
 
             return true;
         }
@@ -561,7 +561,7 @@ namespace PelveNex.UI.UI.ZoomManager
         {
             // panY is subtracted while panX is added, so the two axes move in opposite senses.
             // Returns false while the image size is invalid.
-            return this.SetPointOfInterest(new Point((this.PointOfInterest.X + panX) / this.Zoom, (this.PointOfInterest.Y - panY) / this.Zoom));
+            return this.SetPointOfInterest(new Point(this.PointOfInterest.X + (panX / this.Zoom), this.PointOfInterest.Y - (panY / this.Zoom)));
         }
 
         /// <summary>
