@@ -32,5 +32,12 @@ namespace PelveNex.UI.Tests
             // The engine scale that previews at this zoom: 1 / (0.1 + 0.26), truncated.
             Assert.Equal(2u, new PelveNex.UI.UI.ZoomManager.ZoomManager(0.01, 16, 0.1).ComputeProcessingScale());
         }
+
+        [Fact]
+        public void ZoomingOutAtAFitBelowEveryStepKeepsTheZoom()
+        {
+            // A large image fits at 0.005, below the smallest fixed step, so there is nothing lower.
+            Assert.Equal(0.005, PelveNex.UI.UI.ZoomManager.ZoomManagerUtils.MatchNextZoomValue(0.005, -1, 0.005));
+        }
     }
 }

@@ -303,14 +303,14 @@ namespace PelveNex.UI.UI.ZoomManager
 
             // Zooming out is skipped at 0.01, the smallest fixed step; a fit value below it can
             // still be reached from any other value.
-            if ((steps < 0) && (zoomFactor != standardZoomValues[1])) // we scroll UP (zoom out)
+            if ((steps < 0) && (zoomFactor != standardZoomValues[1]) && standardZoomValues.Any(z => z < zoomFactor)) // we scroll UP (zoom out)
             {
                 // A fit value equal to a standard value appears twice, so one step can land on the
                 // same zoom.
                 var lowerThanCurrentValues = standardZoomValues.Where(z => z < zoomFactor).OrderByDescending(z => z);
 
                 // If there are fewer lower values than steps, the list wraps to the nearest lower
-                // value. First() throws when no value is lower than zoomFactor.
+                // value. The guard above ensures at least one value is lower than zoomFactor.
                 if ((lowerThanCurrentValues.Count() <= (-steps - 1)))
                 {
                     return lowerThanCurrentValues.First();
@@ -318,7 +318,7 @@ namespace PelveNex.UI.UI.ZoomManager
                 return lowerThanCurrentValues.ElementAt((int) Math.Max(-steps, 1) - 1);
             }
 
-            if ((steps > 0) && (zoomFactor != standardZoomValues[standardZoomValues.Count() - 1])) // we scroll DOWN (zoom in)
+            if ((steps > 0) && (zoomFactor != standardZoomValues[standardZoomValues.Count() - 1]) && standardZoomValues.Any(z => z > zoomFactor)) // we scroll DOWN (zoom in)
             {
                 var higherThanCurrentValues = standardZoomValues.Where(z => z > zoomFactor).OrderBy(z => z);
                 if ((higherThanCurrentValues.Count() <= (steps - 1)))
