@@ -162,7 +162,7 @@ namespace PelveNex.UI
 
             // Turning keystoning off also turns crop off and, if automatic crop was on, restores
             // the crop rectangle from the keystoning rectangle.
-            if(m_idValue == "Keystoning.Active" && (bool)prop.Value == false)
+            if(m_idValue == "Keystoning.Active" && value == false)
             {
                 // need to check currently AutoCrop and update things accordingly
                 m_mapper.PushPropertyValue(this, "Crop.Active", PropertyType.TypeBool, (PropertyValue)false, i_bTracking, i_bTracking && m_bSoloOnTrack);
