@@ -66,7 +66,11 @@ namespace PelveNex.UI
                     if (prop == null)
                         throw;
                     string strVal = prop.ToString();
-                    val.Value = Double.Parse(strVal);
+                    double parsed;
+                    if (Double.TryParse(strVal, out parsed))
+                        val.Value = parsed;
+                    else
+                        val.Status = TrackValueStatus.Undetermined;
                 }
                 catch (Exception e)
                 {
