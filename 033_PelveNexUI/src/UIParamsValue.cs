@@ -194,7 +194,7 @@ namespace PelveNex.UI
             {
                 IProperty activeprop = i_src[prmactive.m_idValue];
 
-                if (imgprop != null && imgprop != Property.Empty)
+                if (activeprop != null && activeprop != Property.Empty)
                 {
                     //optionnal
                     o_dest.Set(activeprop);
