@@ -94,7 +94,7 @@ namespace PelveNex.UI
             }
             set
             {
-                // Only a non-null value counts as switching to auto; null writes Undetermined
+                // Only a true value counts as switching to auto; null writes Undetermined
                 // without touching the value property.
                 bool bValueAuto = false;
                 Property pProp = new Property(m_idAuto, PropertyType.BOOL);
@@ -104,10 +104,9 @@ namespace PelveNex.UI
                 }
                 else
                 {
-                    // Writing false also counts here, so the auto value is pushed even when Auto
-                    // is being turned off.
+                    // Only true pushes the auto value; turning Auto off keeps the manual value.
                     pProp.Value = (PropertyValue)((bool)value);
-                    bValueAuto = true;
+                    bValueAuto = (bool)value;
                 }
                 // This push opens the outer cycle, and every push below nests inside it, so the
                 // mapper runs one update and one cycle end for the whole change.
