@@ -171,7 +171,8 @@ namespace PelveNex.UI
                     return;
 
                 // Acts on the captured window. The sender is only checked to be a Window.
-                actionHide(window);
+                if (getState(window))
+                    actionHide(window);
                 window.Loaded -= loadedHandler;
             };
 
