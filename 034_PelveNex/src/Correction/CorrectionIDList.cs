@@ -102,7 +102,7 @@ namespace PelveNex.Correction
 					return false;
 				}
 				// Order matters here, so the same ids in another order are not equal.
-				if (l_e1.Current != l_e2.Current)
+				if (!object.Equals(l_e1.Current, l_e2.Current))
 				{
 					return false;
 				}
