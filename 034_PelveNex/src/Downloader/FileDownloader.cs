@@ -14,6 +14,8 @@ namespace PelveNex.Downloader
     {
         Uri[] downloadUris;
 
+        private readonly object downloadLock = new object();
+
         /// <summary>
         /// NoCacheNoStore forces every file to be fetched fresh and nothing to be cached.
         /// </summary>
@@ -30,18 +32,22 @@ namespace PelveNex.Downloader
 
             // Copied so later changes to the caller's collection don't affect this run. A null
             // single Uri is caught by the null check below.
-            downloadUris = uris.ToArray();
-            if (downloadUris.IsEmpty())
+            Uri[] requestedUris = uris.ToArray();
+            if (requestedUris.IsEmpty())
             {
                 throw new ArgumentException("The collection of links to download cannot be empty.", "uris");
             }
 
-            if (downloadUris.Any(x => x == null))
+            if (requestedUris.Any(x => x == null))
             {
                 throw new ArgumentException("The collection of links cannot contain null values.", "uris");
             }
 
-            downloadStatus = Download();
+            lock (downloadLock)
+            {
+                downloadUris = requestedUris;
+                downloadStatus = Download();
+            }
 
             return downloadStatus;
         }
