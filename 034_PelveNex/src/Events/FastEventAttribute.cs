@@ -19,6 +19,11 @@ namespace PelveNex.Events
         /// </summary>
         readonly Dictionary<WeakReference, Dictionary<int, EventData>> delegates = new Dictionary<WeakReference, Dictionary<int, EventData>>(new WeakReferenceComparer());
 
+        /// <summary>
+        /// The handler that subscribed the real event for each owner instance.
+        /// </summary>
+        readonly Dictionary<WeakReference, Delegate> subscribedHandlers = new Dictionary<WeakReference, Delegate>(new WeakReferenceComparer());
+
         [DebuggerDisplay(
             "Handler={Handler,nq} / Count={InvocationCount,nq}",
             Name = "EventData")]
@@ -84,9 +89,11 @@ namespace PelveNex.Events
                     // Only the first listener of an instance subscribes the real event. Later
                     // listeners are served from the table when it fires.
                     args.AddHandler(args.Handler);
+                    subscribedHandlers[instance] = args.Handler;
                 }
 
                 EventData data;
+                hash = FindKey(listeners, args.Handler, hash);
 
                 if (!listeners.TryGetValue(hash, out data))
                 {
@@ -109,6 +116,7 @@ namespace PelveNex.Events
                 if (delegates.TryGetValue(instance, out listeners))
                 {
                     EventData data;
+                    hash = FindKey(listeners, args.Handler, hash);
                     if (listeners.TryGetValue(hash, out data))
                     {
                         // The last removal drops the entry. The real event is unsubscribed only
@@ -125,7 +133,8 @@ namespace PelveNex.Events
                         if (listeners.Count == 0)
                         {
                             delegates.Remove(instance);
-                            args.RemoveHandler(args.Handler);
+                            args.RemoveHandler(subscribedHandlers[instance]);
+                            subscribedHandlers.Remove(instance);
                         }
                     }
                 }
@@ -162,6 +171,24 @@ namespace PelveNex.Events
             }
         }
 
+
+        private static int FindKey(Dictionary<int, EventData> listeners, Delegate handler, int hash)
+        {
+            foreach (KeyValuePair<int, EventData> pair in listeners)
+            {
+                if (pair.Value.Handler.Equals(handler))
+                {
+                    return pair.Key;
+                }
+            }
+
+            while (listeners.ContainsKey(hash))
+            {
+                hash = unchecked(hash + 1);
+            }
+
+            return hash;
+        }
 
         private int GenerateHashCode(Delegate handler)
         {
