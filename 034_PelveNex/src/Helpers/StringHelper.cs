@@ -20,6 +20,11 @@ namespace PelveNex.Helpers
 
                 if (iChar < 128)
                 {
+                    // Callers double backslashes themselves, after truncating the text.
+                    if (character == '{' || character == '}')
+                    {
+                        rtfBuilder.Append('\\');
+                    }
                     rtfBuilder.Append(character);
                 }
                 else
