@@ -29,7 +29,7 @@ namespace PelveNex.IO {
 			// first missing source. The method returns true only if none failed.
 			foreach (var operation in Operations) {
 				try {
-					if (!File.Exists(operation.SourceFilepath)) {
+					if (!File.Exists(operation.SourceFilepath) && !Directory.Exists(operation.SourceFilepath)) {
 						operation.UpdateStatus(new FileNotFoundException());
 						hasError = true;
 					}
