@@ -494,10 +494,13 @@ namespace PelveNex.LocalizationHelpers
                                     ResourceManager resourcesManager = new ResourceManager(resourceFullManifestPath, satellitesAssembly);
                                     description = resourcesManager.GetString(key);
                                     dictionaryForThisEnumType[satellitesAssembly.GetName().CultureInfo.Name] = description;
-                                    // Only the first satellite that has a matching resource is
-                                    // queried. If its key is missing, later satellites, such as
-                                    // the parent culture, are not tried.
-                                    break;
+                                    // The first satellite whose resource holds the key wins. If
+                                    // its key is missing, later satellites, such as the parent
+                                    // culture, are tried.
+                                    if (description != null)
+                                    {
+                                        break;
+                                    }
                                 }
                                 else
                                 {
