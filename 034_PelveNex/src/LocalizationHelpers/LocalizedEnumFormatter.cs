@@ -20,8 +20,12 @@ namespace PelveNex.LocalizationHelpers
             {
                 return LocalizedEnumConverter.GetEnumDescription((Enum)arg, ", ");
             }
-            // A non-enum argument is rendered as an empty string instead of its usual text.
-            return string.Empty;
+            // A non-enum argument is rendered with its usual formatting.
+            if (arg is IFormattable)
+            {
+                return ((IFormattable)arg).ToString(format, null);
+            }
+            return arg != null ? arg.ToString() : string.Empty;
         }
 
         /// <summary>
