@@ -397,7 +397,7 @@ namespace PelveNex.PropertySources
 
         public static PropertyId EvBias
         {
-            get { return MetadataPropertyId.FromExifPath("0:34665:33439"); }
+            get { return MetadataPropertyId.FromExifPath("0:34665:37380"); }
         }
 
         public static PropertyId IsoSpeedRating
