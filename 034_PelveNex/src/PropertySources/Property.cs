@@ -169,6 +169,10 @@ namespace PelveNex.PropertySources
 				if (data == (object)PropertyValue.Empty
 					|| data == (object)PropertyValue.Undetermined)
 				{
+					_id = id;
+					_name = name;
+					_type = PropertyType.Undefined;
+					_value = (PropertyValue)data;
 					return;
 				}
 				// Unwraps the payload so its CLR type can choose the PropertyType. A null payload
@@ -334,7 +338,7 @@ namespace PelveNex.PropertySources
                                 Value = new PropertyValue(tmpDbLArr[0]);
                             break;
                         case PropertyType.SignedChar:
-                            Value = new PropertyValue(Convert.ToByte(value, ci));
+                            Value = new PropertyValue(Convert.ToSByte(value, ci));
                             break;
                         case PropertyType.SignedLong:
                             Value = new PropertyValue(Convert.ToInt32(value, ci));
