@@ -522,9 +522,9 @@ namespace PelveNex.PropertySources
         /// <returns>The signed byte.</returns>
         public static explicit operator sbyte(PropertyValue v)
         {
-            // Unlike the other scalar casts, this is a plain unboxing cast. It succeeds only when
-            // the stored value is exactly an sbyte; an int 5 throws InvalidCastException.
-            return (sbyte)v._inner;
+            // Like the other scalar casts, this goes through Convert, so a stored int 5 reads back
+            // as 5.
+            return Convert.ToSByte(v._inner);
         }
 
         /// <summary>
@@ -902,9 +902,8 @@ namespace PelveNex.PropertySources
                 return _inner != null ? 1 : 0;
             }
             if (_inner == null) {
-                // An empty value compared with a non-null value also returns 1. Ordering is
-                // therefore not antisymmetric around null.
-                return 1;
+                // An empty value sorts below a non-null value, mirroring the case above.
+                return -1;
             }
 
             var atype = _inner.GetType();
