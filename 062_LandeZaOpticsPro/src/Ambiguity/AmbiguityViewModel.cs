@@ -77,10 +77,11 @@ namespace LandeZa.OpticsPro.Ambiguity
 
         if (pDownloader.AvailableCafs != null)
         {
-          // Each installed id maps to the first catalogue entry with that id. First has no
-          // fallback, so every installed id must be in the catalogue.
+          // Each installed id maps to the first catalogue entry with that id; an id that is not
+          // in the catalogue is left out.
           listOfAvailableModules.AddRange(
             installedCafIds.Select(cafId => pDownloader.AvailableCafs.Where(e => e.CafId == cafId))
+              .Where(cafInfo => cafInfo.Any())
               .Select(cafInfo => new AmbiguityItemViewModel(cafInfo.First()))
             );
         }

@@ -128,6 +128,7 @@ namespace LandeZa.OpticsPro.Ambiguity
           uniqueModulesCaf.AddRange(
               installedCafIds.
               Select(cafId => profilesDownloader.AvailableCafs.Where(e => e.CafId == cafId)).
+              Where(cafInfo => cafInfo.Any()).
               Select(cafInfo => new AmbiguityItemViewModel(cafInfo.First())));
         }
 
