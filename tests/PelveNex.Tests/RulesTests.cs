@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using PelveNex.Helpers;
 using PelveNex.PropertySources;
+using PelveNex.Uri;
 using Xunit;
 
 namespace PelveNex.Tests
@@ -28,6 +29,19 @@ namespace PelveNex.Tests
             intensity.ValueString = "0.5";
             intensity.ValueString = "half";
             Assert.Equal(0.5, (double)intensity.Value);
+
+            var offset = new Property("Offset", PropertyType.SignedChar);
+            offset.ValueString = "-3";
+            Assert.Equal((sbyte)-3, (sbyte)offset.Value);
+        }
+
+        [Fact]
+        public void DopUri_KeepsEveryQueryItemAndItsText()
+        {
+            var uri = new DopUri("dopmemorylist", "/photos/a.jpg", new[] { new DopUriQuery("TreePath", "C++/100%"), new DopUriQuery("mode", "file") });
+
+            Assert.Equal("C++/100%", uri.GetQueryValue("TreePath"));
+            Assert.Equal("file", uri.GetQueryValue("mode"));
         }
 
         [Fact]

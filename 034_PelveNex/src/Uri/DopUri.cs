@@ -139,10 +139,9 @@ namespace PelveNex.Uri
             string squery = null;
             if (query != null)
             {
-                // Each query item's ToString is concatenated with no '&' between items, so several
-                // items join into one string; a null seed makes a single item give just its own
-                // text.
-                squery = query.Aggregate((string)null, (current, t) => current + t);
+                // Each query item's ToString is joined with '&' between items, so a single item
+                // gives just its own text.
+                squery = string.Join("&", query);
             }
 
             // The host stays "localhost" for non-UNC names, which is what IsLocal and ToString
