@@ -42,9 +42,8 @@ namespace PelveNex.Uri
         {
             get
             {
-                // Decoding happens on every read, on top of the decoding FromString already did,
-                // so a literal "%41" in stored text reads back as "A".
-                return System.Web.HttpUtility.UrlDecode(key);
+                // The key is stored already decoded and is returned as is.
+                return key;
             }
         }
 
@@ -55,7 +54,7 @@ namespace PelveNex.Uri
         {
             get
             {
-                return System.Web.HttpUtility.UrlDecode(value);
+                return value;
             }
         }
 
@@ -94,8 +93,8 @@ namespace PelveNex.Uri
                 throw new ArgumentOutOfRangeException("keyvalue don't match key/value pattern");
             }
 
-            // Parts are decoded before being stored, and the Key and Value getters decode again on
-            // read.
+            // Parts are decoded before being stored, and the Key and Value getters return them as
+            // is.
             var ures = new DopUriQuery(HttpUtility.UrlDecode(s[0]), HttpUtility.UrlDecode(s[1]));
 
             return ures;
