@@ -70,7 +70,7 @@ namespace LandeZa.OpticsPro.DopCommon.Extensions
                 }
 
                 // Does the edge cross the ray from the point ?
-                if ((ptemp.X < point.X) == (point.X <= prev.X) && ((point.Y - (long)p1.Y) * (p2.X - p1.X) < (p2.Y - (long)p1.Y) * (point.X - p1.X)))
+                if ((ptemp.X < point.X) == (point.X <= prev.X) && ((point.Y - p1.Y) * (p2.X - p1.X) < (p2.Y - p1.Y) * (point.X - p1.X)))
                 {
                     oddNodes = !oddNodes;   
                 }
