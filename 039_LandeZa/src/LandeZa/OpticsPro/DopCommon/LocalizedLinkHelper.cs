@@ -30,6 +30,16 @@ namespace LandeZa.OpticsPro.DopCommon
                                             { "de", "Germany" },
                                             { "ja", "Japan" }
                                         };
+
+        /// <summary>
+        /// Gets the current UI language if it is mapped, otherwise "en".
+        /// </summary>
+        /// <returns>A language key present in the mappings</returns>
+        private static string MappedLanguage()
+        {
+            string lang = Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
+            return langIdMapping.ContainsKey(lang) && longNameMapping.ContainsKey(lang) ? lang : "en";
+        }
         
         
         /// <summary>
@@ -52,11 +62,11 @@ namespace LandeZa.OpticsPro.DopCommon
                     // link text also becomes "jp".
                     return string.Format(link, Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName).Replace("ja", "jp");
                 case LangFormat.LangId:
-                    // Only de, fr, en and ja are mapped; any other UI language throws
-                    // KeyNotFoundException here and in LongName.
-                    return string.Format(link, langIdMapping[Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName]);
+                    // Only de, fr, en and ja are mapped; any other UI language uses
+                    // the en value here and in LongName.
+                    return string.Format(link, langIdMapping[MappedLanguage()]);
                 case LangFormat.LongName:
-                    return string.Format(link, longNameMapping[Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName]);
+                    return string.Format(link, longNameMapping[MappedLanguage()]);
                 default:
                     throw new ArgumentOutOfRangeException("format");
             }
