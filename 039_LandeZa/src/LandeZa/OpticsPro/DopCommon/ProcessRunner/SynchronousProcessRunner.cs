@@ -20,9 +20,11 @@ namespace LandeZa.OpticsPro.DopCommon.ProcessRunner {
 		    }
             Log.Helper.DopCommon().Debug("Started SynchronousProcessRunner '{0}' with arguments '{1}'", startInfo.FileName, startInfo.Arguments);
 			// Process.Start can return null when the shell reuses an already running process,
-			// which would fail at WaitForExit.
+			// in which case there is nothing to wait for.
 			using (var process = Process.Start(startInfo)) {
-                process.WaitForExit();                
+                if (process != null) {
+                    process.WaitForExit();
+                }
 			}
 		}
 	}
