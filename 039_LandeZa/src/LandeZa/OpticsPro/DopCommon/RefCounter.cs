@@ -46,10 +46,12 @@ namespace LandeZa.OpticsPro.DopCommon
 
         public bool Decrement()
         {
+            bool released;
             lock (this.locker)
             {
                 // Decrementing past zero throws instead of disposing the object again.
                 var newCount = Interlocked.Decrement(ref this.refCount);
+                released = newCount == 0L;
                 if (newCount == 0L)
                 {
                     this.isDisposed = true;
@@ -61,9 +63,9 @@ namespace LandeZa.OpticsPro.DopCommon
                 }
             }
 
-            // True once the object has been disposed, which tells the caller it released the last
+            // True when this call disposed the object, which tells the caller it released the last
             // reference.
-            return this.isDisposed;
+            return released;
         }
     }
 }
