@@ -116,6 +116,7 @@ namespace LandeZa.OpticsPro.OutputSettings
             this.UseRawOrRgbSuffix = copyFrom.UseRawOrRgbSuffix;
             this.OverwriteOutputFile = copyFrom.OverwriteOutputFile;
             this.UseUniqueNaming = copyFrom.UseUniqueNaming;
+            this.UseVirtualCopySuffix = copyFrom.UseVirtualCopySuffix;
             this.Id = copyFrom.Id;
             this.Sharpness = copyFrom.Sharpness;
             // The watermark gets its own instance, so editing the clone's watermark does not touch
