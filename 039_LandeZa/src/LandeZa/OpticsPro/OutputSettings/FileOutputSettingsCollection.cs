@@ -51,9 +51,9 @@ namespace LandeZa.OpticsPro.OutputSettings
             xmlOptions = xmlOptions.Replace("ArrayOfOutputSettingV6", "ArrayOfFileOutputSettings");
             xmlOptions = xmlOptions.Replace("OutputSettingV6", "FileOutputSettings");
 
-            // The text is turned back into bytes with the system default code page. The original
-            // encoding of the reader is not used.
-            using (Stream outPutV7Stream = new MemoryStream(System.Text.Encoding.Default.GetBytes(xmlOptions)))
+            // The text is turned back into bytes as UTF-8, the encoding the XML reader assumes
+            // for the declared or default encoding. The original encoding of the reader is not used.
+            using (Stream outPutV7Stream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xmlOptions)))
             {
                 return FromXmlv6(outPutV7Stream);
             }
