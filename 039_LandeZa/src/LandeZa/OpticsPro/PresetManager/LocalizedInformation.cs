@@ -72,8 +72,8 @@ namespace LandeZa.OpticsPro.PresetManager
             foreach (XmlNode node in i_xmlLocalizedInformation)
             {
                 // Children without a Lang attribute are skipped; a non-element child such as a
-                // comment has null Attributes and would throw here.
-                var currAttribute = node.Attributes["Lang"];
+                // comment has null Attributes and is skipped as well.
+                var currAttribute = node.Attributes == null ? null : node.Attributes["Lang"];
                 if (currAttribute != null)
                 {
                     string sTmpLangName = currAttribute.Value;
