@@ -34,6 +34,11 @@ namespace PelveNex.DopCor.OutputSettings
         {
             get
             {
+                if (statusCode == default(SaveImageStatusCode))
+                {
+                    return base.Message;
+                }
+
                 return GetLocalizedMessage(statusCode, parameter);
             }
         }
