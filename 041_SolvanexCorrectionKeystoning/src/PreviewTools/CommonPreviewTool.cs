@@ -122,7 +122,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
             KeystoningToolContext keystoningContext = toolContext as KeystoningToolContext;
             // The hand cursor shows only when the pointer is over a handle or edge of an existing
             // outline.
-            if (keystoningContext != null && keystoningContext.PointsCount != 0 && KeystoningToolContext.GetObjectOnPt(keystoningContext, displayArea, mousePoint) != 0)
+            if (keystoningContext != null && keystoningContext.PointsCount != 0 && KeystoningToolContext.GetObjectOnPt(keystoningContext, displayArea, mousePoint - new Vector(displayArea.DisplayRect.Left, displayArea.DisplayRect.Top)) != 0)
             {
                 return Cursors.Hand;
             }
@@ -276,6 +276,8 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
             if (keystoningContext != null && keystoningContext.AreaDown != null)
             {
                 _GetClippedMouse(keystoningContext.AreaDown, mousePoint, ref pointMouseClipped);
+                // Display-local, as at mouse-down.
+                pointMouseClipped.Offset(-keystoningContext.AreaDown.DisplayRect.Left, -keystoningContext.AreaDown.DisplayRect.Top);
                 if (!keystoningContext.AreaDown.ZoomManager.ScreenToImageRelative(pointMouseClipped, ref pointAtMouseMoveInImageCoord))
                 {
                     return false;
@@ -335,6 +337,9 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
                         return false;
                     }
                 }
+                // Display-local, as at mouse-down; the drag-size test above compares with PtDown in
+                // control coordinates.
+                pointMouseClipped.Offset(-keystoningContext.AreaDown.DisplayRect.Left, -keystoningContext.AreaDown.DisplayRect.Top);
                 if (!keystoningContext.AreaDown.ZoomManager.ScreenToImageRelative(pointMouseClipped, ref pointAtMouseMoveInImageCoord))
                 {
                     return false;
