@@ -58,7 +58,7 @@ namespace Solvanex.Correction.Perspective.Context
             }
 
             // Without a context the controller stays null, so the event subscription and the reads
-            // in SetupHandles are skipped, but Preview and Reset dereference it unconditionally.
+            // in SetupHandles are skipped, and Preview and Reset leave the settings untouched.
             if (customizeContextService.Context != null)
             {
                 this.correctionSettingsController = (CorrectionSettingsController)customizeContextService.Context.Controller;
@@ -200,7 +200,7 @@ namespace Solvanex.Correction.Perspective.Context
         {
             // The validator may be null, which counts as invalid, so nothing is written until the
             // handles form an accepted shape.
-            if (!this.ArePointsValid)
+            if (!this.ArePointsValid || this.correctionSettingsController == null)
             {
                 return;
             }
@@ -243,7 +243,7 @@ namespace Solvanex.Correction.Perspective.Context
         {
             // Without a stored default the settings are left unchanged, but the handles are still
             // rebuilt from scratch on the next initialization.
-            if (this.correctionSettingsController.HasDefaultValue<IPerspectiveCorrection>(k => k.Points))
+            if (this.correctionSettingsController != null && this.correctionSettingsController.HasDefaultValue<IPerspectiveCorrection>(k => k.Points))
             {
                 var multiPoints = (MultiPoints)this.correctionSettingsController.GetDefaultValue<IPerspectiveCorrection>(k => k.Points);
                 // The default is tagged with this tool's mode so the stored points are read back
