@@ -77,7 +77,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Commands
 
             // Relies on CanExecute having checked that a file source exists and that all items
             // share a folder.
-            var parentFolderPath = Path.GetDirectoryName(((IDopFileSource)itemsToSelect.First().Source).FullPath);
+            var parentFolderPath = Path.GetDirectoryName(itemsToSelect.Select(item => item.Source).OfType<IDopFileSource>().First().FullPath);
 
             var uri = fileSystemImportPlugin.BuildUri(parentFolderPath);
             importPluginsManager.SetList(fileSystemImportPlugin, uri);
