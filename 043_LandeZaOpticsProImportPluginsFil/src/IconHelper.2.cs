@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
 using QuickZip.IO.PIDL;
 using PostSharp.Patterns.Contracts;
@@ -12,6 +13,8 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem
     /// </summary>
     public static class IconHelper
     {
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         public static Bitmap GetBitmapFromIconReference([NotNull] Microsoft.WindowsAPICodePack.Shell.IconReference iconReference)
         {
@@ -24,7 +27,16 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem
                 throw new ArgumentException("Cannot retrieve an icon for the ShellLibrary.");
 
             // Only the small icon handle is turned into a bitmap.
-            return System.Drawing.Icon.FromHandle(smallIconHandle).ToBitmap();
+            try
+            {
+                using (System.Drawing.Icon smallIcon = System.Drawing.Icon.FromHandle(smallIconHandle))
+                    return smallIcon.ToBitmap();
+            }
+            finally
+            {
+                DestroyIcon(smallIconHandle);
+                DestroyIcon(largeIconHandle);
+            }
         }
 
         public static Bitmap GetBitmapFromCLSID(Guid clsid)
@@ -36,7 +48,16 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem
             {
                 IntPtr smallIconHandle, largeIconHandle;
                 QuickZip.IO.PIDL.Icon.Extract(iconReferences[0], out smallIconHandle, out largeIconHandle, 16,16);
-                return System.Drawing.Icon.FromHandle(smallIconHandle).ToBitmap();
+                try
+                {
+                    using (System.Drawing.Icon smallIcon = System.Drawing.Icon.FromHandle(smallIconHandle))
+                        return smallIcon.ToBitmap();
+                }
+                finally
+                {
+                    DestroyIcon(smallIconHandle);
+                    DestroyIcon(largeIconHandle);
+                }
             }
             // Callers get null when the shell reports no icon for the class id, so an icon
             // property set from this may be null.
