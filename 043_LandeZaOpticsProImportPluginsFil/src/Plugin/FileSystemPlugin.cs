@@ -127,9 +127,9 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Plugin
         {
             FSImportPluginLogExtension.FSImportPlugin(Log.Helper).Trace(() => "Build current dop list");
             // This reads the field directly and does not go through
-            // FileSystemPluginViewController, so it throws if the view has never been built; the
-            // catch below does not cover this line.
-            var currentDirectory = this.viewController.GetCurrentDirectory();
+            // FileSystemPluginViewController, so if the view has never been built there is no
+            // current directory and null is returned below.
+            var currentDirectory = this.viewController?.GetCurrentDirectory();
             if (currentDirectory == null)
             {
                 FSImportPluginLogExtension.FSImportPlugin(Log.Helper).Error(() => "Building current dop list failed - current directory model is null");
