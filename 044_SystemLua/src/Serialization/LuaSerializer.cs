@@ -116,7 +116,7 @@ namespace System.Lua.Serialization
 			writer.WriteStartTable();
 			foreach (var propertyInfo in targetType.GetProperties().OrderBy((propertyInfo) => { return propertyInfo.Name; }))
 			{
-				if (propertyInfo.GetCustomAttributes(typeof(LuaIgnoreAttribute), true).Any())
+				if (propertyInfo.GetCustomAttributes(typeof(LuaIgnoreAttribute), true).Any() || propertyInfo.GetIndexParameters().Length > 0)
 				{
 					continue;
 				}
@@ -311,7 +311,7 @@ namespace System.Lua.Serialization
 
 		private static Array GetTypedArray(object[] objectsArray)
 		{
-			if (objectsArray == null || objectsArray.Length == 0)
+			if (objectsArray == null || objectsArray.Length == 0 || objectsArray.Any(item => item == null || item.GetType() != objectsArray[0].GetType()))
 			{
 				return objectsArray;
 			}
