@@ -220,9 +220,12 @@ namespace Solvanex.Export.Common.ProcessingChecker
                         exportItem.Description.OutputFolder ?? string.Empty,
                         outputFolder ?? string.Empty,
                         Path.GetFileNameWithoutExtension(exportItem.InputName) ?? string.Empty);
-                    // An item is renamed only when its description folder, output folder and input
-                    // base name combine to exactly the original file name.
-                    if (outputFilePrefix == originalFileName)
+                    // An item is renamed only when its input base name matches the base name of
+                    // the original file.
+                    if (outputFilePrefix == Path.Combine(
+                        exportItem.Description.OutputFolder ?? string.Empty,
+                        outputFolder ?? string.Empty,
+                        Path.GetFileNameWithoutExtension(originalFileName) ?? string.Empty))
                     {
                         result.Add(new Tuple<IExportItem, string>(exportItem, newFileName));
                     }
