@@ -116,7 +116,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
         private string GetOutputImagePathPattern(IFileOutputSettings settings, IExportItem exportItem)
         {
             var pathPattern = new System.Text.StringBuilder();
-            pathPattern.Append(settings.DestinationIsOriginalFolder ? Path.GetFullPath(exportItem.SourcePath) : settings.DestinationFolder);
+            pathPattern.Append(settings.DestinationIsOriginalFolder ? Path.GetDirectoryName(Path.GetFullPath(exportItem.SourcePath)) : settings.DestinationFolder);
             pathPattern.Append(settings.Suffix);
             pathPattern.Append(settings.FormatType);
             // The key is lowercased so grouping ignores case, in line with the case-insensitive
