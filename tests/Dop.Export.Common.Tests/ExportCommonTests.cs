@@ -13,6 +13,7 @@ using LandeZa.OpticsPro.Interfaces.Progression;
 using LandeZa.OpticsPro.OutputSettings;
 using Moq;
 using PelveNex.UI;
+using Solvanex.Export.Common.Interfaces.Upload;
 using Solvanex.Export.Common.Tasks;
 using Solvanex.Export.Interfaces;
 using Solvanex.Export.Interfaces.ExportItem;
@@ -65,6 +66,19 @@ namespace Dop.Export.Common.Tests
         }
 
         [Fact]
+        public void AnUploadCancelledBeforeItRunsSendsNothing()
+        {
+            var client = new Mock<IPhotoUploadClient>();
+            var task = new PhotoUploadTask(this.Item("a.jpg"), client.Object, Mock.Of<IPhotoUploadParameters>());
+
+            task.Cancel();
+            task.Execute();
+
+            client.Verify(c => c.UploadPhotoAsync(It.IsAny<IPhotoUploadParameters>()), Times.Never());
+            Assert.Equal(ProgressionStatus.Cancelled, task.Progression.Status);
+        }
+
+        [Fact]
         public void ResolveConflictsAsksForAnExistingOutputAndDropsAnOutputThatWouldOverwriteAnInput()
         {
             // "a.tif" would be written to "a_b.jpg", which is another item's source; "c.tif" to
@@ -100,6 +114,18 @@ namespace Dop.Export.Common.Tests
 
             Assert.False(this.CreateChecker(notification.Object).ValidateOutputPath(new[] { settings }, items));
             notification.Verify(n => n.ShowMessage(It.IsAny<string>(), It.IsAny<string>(), LandeZaMessageBoxButton.YesNo, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.No), Times.Once());
+        }
+
+        [Fact]
+        public void ValidateOutputPathAsksBeforeTwoSourcesOfOneFolderWriteOneFile()
+        {
+            var items = new[] { this.Item("p.tif"), this.Item("p.png") };
+            var settings = new FileOutputSettings { FormatType = OutputFormatType.Jpeg, DestinationIsOriginalFolder = true };
+            var notification = new Mock<IProcessingNotificationService>();
+            notification.Setup(n => n.ShowMessage(It.IsAny<string>(), It.IsAny<string>(), LandeZaMessageBoxButton.YesNo, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.No))
+                        .Returns(LandeZaMessageBoxResult.No);
+
+            Assert.False(this.CreateChecker(notification.Object).ValidateOutputPath(new[] { settings }, items));
         }
 
         /// <summary>

@@ -119,7 +119,7 @@ namespace Solvanex.Export.Common.Tasks
       public void Execute()
       {
          // Attend d'abord le bon déroulement de la tâche parente.
-         if (!this.WaitForParentCompletion())
+         if (!this.WaitForParentCompletion() || this.progression.Status == ProgressionStatus.Cancelled)
          {
             return;
          }
