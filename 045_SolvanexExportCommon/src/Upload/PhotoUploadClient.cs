@@ -79,10 +79,10 @@ namespace Solvanex.Export.Common.Upload
 			// object exists.
 			UploadProgressChangedHandler progressEventHandler = e => { };
 			PhotoUploadResult photoUploadResult = new PhotoUploadResult(
-				Task.Factory.StartNew(() => this.photoUploadConnector.UploadPhoto(photoUploadParameters, cancellationTokenSource.Token, progressEventHandler), cancellationTokenSource.Token),
+				Task.Factory.StartNew(() => this.photoUploadConnector.UploadPhoto(photoUploadParameters, cancellationTokenSource.Token, e => progressEventHandler(e)), cancellationTokenSource.Token),
 				cancellationTokenSource);
-			// Replaces the placeholder after creation. The lambda captures the variable, not its
-			// value, so it sees this handler only if the task reads it after this line; progress
+			// Replaces the placeholder after creation. The connector gets a wrapper that reads the
+			// variable on each report, so it uses this handler from this line on; progress
 			// reported before then is lost.
 			progressEventHandler = photoUploadResult.RaiseUploadProgressChanged;
 
