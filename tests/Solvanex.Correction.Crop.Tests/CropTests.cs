@@ -12,6 +12,7 @@ using PelveNex.Extensibility;
 using Solvanex.Correction.Common.ViewModel;
 using Solvanex.Correction.Crop;
 using Solvanex.Correction.Crop.Interfaces;
+using Solvanex.Correction.Crop.PreviewTools;
 using Solvanex.Correction.Crop.Validator;
 using Solvanex.Correction.Crop.ViewModel;
 using Xunit;
@@ -131,6 +132,21 @@ namespace Solvanex.Correction.Crop.Tests
             Assert.Equal(1.5f, settings["CropRatio"]);
             new CropRatioValidator().ValidateSettings(PaletteTestHost.Service.GetParameters(settings), Image(4000, 6000));
             Assert.Equal(1f / 1.5f, (float)settings["CropRatio"], 5);
+        }
+
+        [Fact]
+        public void DraggedFrameStaysAtTheBorderAndKeepsItsFixedCorner()
+        {
+            // The whole frame dragged far past the right edge sits flush with it.
+            var moved = CropHelper.BuildRect(new System.Windows.Rect(0.2, 0.2, 0.3, 0.3), 0, 1000, 1000, new System.Windows.Vector(1.5, 0), CropToolContext.CropHandle.InsideRect);
+            Assert.Equal(0.7, moved.X, 9);
+            Assert.Equal(0.2, moved.Y, 9);
+
+            // A 2:1 frame's top-right corner dragged up into a portrait shape that no longer fits
+            // on the right: the bottom-left corner stays where it was.
+            var turned = CropHelper.BuildRect(new System.Windows.Rect(0.8, 0.7, 0.2, 0.1), 2, 1000, 1000, new System.Windows.Vector(0, -0.6), CropToolContext.CropHandle.HandleTopRight);
+            Assert.Equal(0.8, turned.Left, 9);
+            Assert.Equal(0.8, turned.Bottom, 9);
         }
     }
 }

@@ -152,7 +152,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
         public static Rect ValidateRectanglePos(Rect rect)
         {
             // Works on a copy and only moves the rectangle; its size never changes. Each offset is
-            // computed from the input rect, not from the copy already moved.
+            // computed from the copy as moved so far.
             var validate = new Rect(rect.Location, rect.Size);
             // first part of the func, fix negative values
 
@@ -166,8 +166,8 @@ namespace Solvanex.Correction.Crop.PreviewTools
             validate.Offset(xOffset, yOffset);
             // third part of the func, avoid the result rect to go out the image
 
-            var tmpX = 1 - rect.X - rect.Width;
-            var tmpY = 1 - rect.Y - rect.Height;
+            var tmpX = 1 - validate.X - validate.Width;
+            var tmpY = 1 - validate.Y - validate.Height;
 
             xOffset = tmpX < 0 ? tmpX : 0;
             yOffset = tmpY < 0 ? tmpY : 0;
@@ -370,8 +370,10 @@ namespace Solvanex.Correction.Crop.PreviewTools
                 if (rect.X + width > 1)
                 {
                     double tmpLeft = rect.Left;
+                    double bottom = rect.Bottom;
                     rect.Width = Math.Max(0, 1 - tmpLeft);
                     rect.Height = GetHeightFromRatio(rect, ratio, imageRatio);
+                    rect.Y = bottom - rect.Height;
                 }
                 else
                     rect.Width = width;
