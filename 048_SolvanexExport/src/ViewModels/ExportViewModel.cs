@@ -291,14 +291,17 @@ namespace Solvanex.Export.ViewModels
                 // The collection is bound to the view, so new entries are added through the
                 // dispatcher rather than on the thread that raised the refresh.
                 this.dispatcherHelper.DispatchAsync(
-                    () => newExportExceptions.ForEach(x => this.exportErrors.Add(new ExportErrorViewModel(x))),
+                    () =>
+                    {
+                        newExportExceptions.ForEach(x => this.exportErrors.Add(new ExportErrorViewModel(x)));
+
+                        this.RaisePropertiesChanged(
+                            () => this.HasExportError,
+                            () => this.ExportErrors,
+                            () => this.ShowHideErrorsMessage);
+                    },
                     DispatcherPriority.Normal,
                     false);
-
-                this.RaisePropertiesChanged(
-                    () => this.HasExportError,
-                    () => this.ExportErrors,
-                    () => this.ShowHideErrorsMessage);
             }
         }
 
