@@ -286,7 +286,10 @@ namespace Solvanex.Correction.Dust.PreviewTools
 			{
 				// Stores the targets in dictionary order; the two trailing flags are passed as the
 				// controller expects.
-				correctionSettingsController.SetValue<IDustCorrection>(c => c.Targets, targets.Keys.ToList(), true, true);
+				if (correctionSettingsController != null)
+				{
+					correctionSettingsController.SetValue<IDustCorrection>(c => c.Targets, targets.Keys.ToList(), true, true);
+				}
 			}
 		}
 
