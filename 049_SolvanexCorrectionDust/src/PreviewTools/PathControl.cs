@@ -206,7 +206,7 @@ namespace Solvanex.Correction.Dust.PreviewTools
 
 			var outputPoint = (Point)outputPointFromSource.GetInSourceCoordinates(false);
 			var v = outputPoint - inputImageNormalizedPosition;
-			return Math.Max(v.X * correctedImageProjectionContext.InputImageSize.Width, v.Y * correctedImageProjectionContext.InputImageSize.Height);
+			return Math.Max(Math.Abs(v.X * correctedImageProjectionContext.InputImageSize.Width), Math.Abs(v.Y * correctedImageProjectionContext.InputImageSize.Height));
 		}
 
 		/// <summary>
@@ -392,7 +392,7 @@ namespace Solvanex.Correction.Dust.PreviewTools
 					imagePointsToDraw.Add(null);
 				}
 			}
-			allImagePointsCache = imagePointsToDraw;
+			allImagePointsCache = imagePointsToDraw.Take(dustTarget.Points.Count).ToList();
 			return imagePointsToDraw;
 		}
 
