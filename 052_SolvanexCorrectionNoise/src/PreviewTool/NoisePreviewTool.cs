@@ -280,7 +280,7 @@ namespace Solvanex.Correction.Noise.PreviewTool
                 }
                 if (!sprite.Value.IsValid)
                 {
-                    CreateSprite();
+                    sprite = new Lazy<Texture>(CreateSprite);
                 }
 
                 System.Windows.Size imageSize;
@@ -494,7 +494,7 @@ namespace Solvanex.Correction.Noise.PreviewTool
         private readonly Lazy<PreviewToolCommandDescriptor> commandDescriptor;
 
         private readonly Lazy<BitmapImage> icon;
-        private readonly Lazy<Texture> sprite;
+        private Lazy<Texture> sprite;
 
         private readonly ILoupeCenterController loupeCenterController;
         private readonly ICursorsHelper cursorsHelper;
