@@ -150,8 +150,8 @@ namespace Solvanex.Correction.CreativeBlur.PreviewTool
         private void ToolContextOnCenterChanged()
         {
             // gpuControl is only set in PostRenderAreaInContext. A controller change that arrives
-            // before the first render would throw here.
-            gpuControl.Invalidate();
+            // before the first render has nothing to invalidate yet.
+            if (gpuControl != null) gpuControl.Invalidate();
         }
 
         public override bool HandleRoutedEvent(PreviewToolContext context, bool tracking)
