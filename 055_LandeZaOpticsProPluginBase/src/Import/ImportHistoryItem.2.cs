@@ -56,7 +56,7 @@ namespace LandeZa.OpticsPro.PluginBase.Import
             ImportHistoryItem item = obj as ImportHistoryItem;
             // Items are equal when their URIs match, whatever the plugin, label or deletion date,
             // so duplicates in the history are found by URI alone.
-            return item!=null && this.Uri == item.Uri;
+            return item!=null && object.Equals(this.Uri, item.Uri);
         }
         
         /// <summary>
