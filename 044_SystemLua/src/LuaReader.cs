@@ -10,6 +10,7 @@ namespace System.Lua
 	public sealed class LuaReader : IDisposable
 	{
 		private LuaInterface.Lua luaRuntime;
+		private int builtInCount;
 
 		/// <summary>
 		/// Initializes a new instance of the <see cref="System.Lua.LuaReader"/> class with a chunk.
@@ -25,6 +26,7 @@ namespace System.Lua
 			}
 
 			this.luaRuntime = new LuaInterface.Lua();
+			this.builtInCount = luaRuntime.GetTable("_G").Keys.Count;
 			try
 			{
 				luaRuntime.DoString(chunk);
@@ -72,7 +74,7 @@ namespace System.Lua
 		{
 			get
 			{
-				return luaRuntime.GetTable("_G").Keys.Count - 1;
+				return luaRuntime.GetTable("_G").Keys.Count - builtInCount;
 			}
 		}
 

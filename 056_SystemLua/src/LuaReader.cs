@@ -8,12 +8,14 @@ namespace System.Lua
     public sealed class LuaReader : IDisposable
     {
         private LuaInterface.Lua luaRuntime;
+        private int builtInCount;
 
         private LuaReader(string chunk)
         {
             if (chunk == null) { throw new ArgumentNullException("chunk"); }
 
             luaRuntime = new LuaInterface.Lua();
+            builtInCount = luaRuntime.GetTable("_G").Keys.Count;
             try
             {
                 luaRuntime.DoString(chunk);
@@ -43,7 +45,7 @@ namespace System.Lua
 
         public int VariableCount
         {
-            get { return luaRuntime.GetTable("_G").Keys.Count - 1; }
+            get { return luaRuntime.GetTable("_G").Keys.Count - builtInCount; }
         }
 
         public object this[string fullPath]
