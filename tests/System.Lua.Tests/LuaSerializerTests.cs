@@ -76,6 +76,14 @@ namespace System.Lua.Tests
 		}
 
 		[Fact]
+		public void ArrayOfMixedValuesIsReadAsObjectArray()
+		{
+			var preset = Read("Preset = { Settings = { Values = { 1, \"a\" } } }\n");
+
+			Assert.Equal(new object[] { 1.0, "a" }, preset.Settings["Values"]);
+		}
+
+		[Fact]
 		public void MalformedLuaThrowsCouldNotInterpret()
 		{
 			var ex = Assert.Throws<CouldNotInterpretException>(() => LuaReader.Create("Preset = { Name = \"x\", "));

@@ -290,7 +290,16 @@ namespace System.Lua.Serialization
                 return objectsArray;
             }
 
+            if (objectsArray.Any(item => item == null))
+            {
+                return objectsArray;
+            }
+
             var arrayElementType = objectsArray[0].GetType();
+            if (objectsArray.Any(item => item.GetType() != arrayElementType))
+            {
+                return objectsArray;
+            }
 
             var tArray = Array.CreateInstance(arrayElementType,
                                               objectsArray.Length);
