@@ -166,7 +166,7 @@ namespace LandeZa.OpticsPro.Database
         public bool IsEmpty
         {
             // Throws a NullReferenceException when no database is open.
-            get { return edmContext.Projects.Any(); }
+            get { return !edmContext.Projects.Any(); }
         }
 
         /// <summary>
@@ -258,7 +258,10 @@ namespace LandeZa.OpticsPro.Database
             // current one. In practice this only switches files after Terminate.
             try
             {
-                OpenDatabase(newPath);
+                if (!OpenDatabase(newPath))
+                {
+                    throw new InvalidOperationException("DOPDB.CopyDatabase: copied database could not be opened");
+                }
                 hasValidFile = true;
             }
             catch
@@ -446,7 +449,7 @@ namespace LandeZa.OpticsPro.Database
                         Log.Helper.Database().Error(e, "OptimisticConcurrencyException");
                         // ClientWins overwrites the stored values with the in-memory ones, then
                         // saves again. A second failure here is not caught.
-                        edmContext.Refresh(RefreshMode.ClientWins, edmContext);
+                        edmContext.Refresh(RefreshMode.ClientWins, e.StateEntries.Where(s => !s.IsRelationship && s.Entity != null).Select(s => s.Entity));
                         edmContext.SaveChanges(SaveOptions.None);
                     }
                     catch (Exception ex)
@@ -488,6 +491,10 @@ namespace LandeZa.OpticsPro.Database
                     // Set SQLite pragmas for performances
                     edmContext.ExecuteStoreCommand(performances);
                 }
+                else
+                {
+                    return false;
+                }
                 initialized = true;
             }
             catch (EntityException ee)
@@ -507,8 +514,8 @@ namespace LandeZa.OpticsPro.Database
                 initialized = false;
             }
 
-            // Set even when initialization failed, so the path can point to a file that is not
-            // open.
+            // Set even when reading the opened file failed, so the path can point to a file that
+            // is not open.
             DatabaseFilePath = filePath;
 
             return initialized;
@@ -563,6 +570,11 @@ namespace LandeZa.OpticsPro.Database
                         }
                         catch (Exception ex)
                         {
+                            if (edmContext != null)
+                            {
+                                edmContext.Dispose();
+                                edmContext = null;
+                            }
                             string exMsg = ex.Message;
                             Log.Helper.Database().Error("Error initializing EDM: {0}", exMsg);
                             ok = false;
@@ -572,13 +584,20 @@ namespace LandeZa.OpticsPro.Database
                     }
                 }
             }
-            // Also reports true when another thread created the context first, even if this call's
-            // own attempt failed.
-            if (edmContext != null)
+            // Also reports true when a context on the same file already exists, for example one
+            // created first by another thread.
+            if (edmContext != null && IsOpenOn(filePath))
             {
                 ok = true;
             }
             return ok;
+        }
+
+        private bool IsOpenOn(string filePath)
+        {
+            var csb = new EntityConnectionStringBuilder(edmConnectionString.ConnectionString);
+            var sqliteBuilder = new SQLiteConnectionStringBuilder(csb.ProviderConnectionString);
+            return string.Equals(Path.GetFullPath(sqliteBuilder.DataSource), Path.GetFullPath(filePath), StringComparison.OrdinalIgnoreCase);
         }
 
         void ObjectStateManager_ObjectStateManagerChanged(object sender, CollectionChangeEventArgs e)

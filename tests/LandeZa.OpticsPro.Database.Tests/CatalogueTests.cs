@@ -77,6 +77,17 @@ namespace LandeZa.OpticsPro.Database.Tests
         }
 
         [Fact]
+        public void SecondCatalogueIsNotReportedOpenWhileTheFirstStaysOpen()
+        {
+            var first = CreateCatalogue();
+            var second = TestCatalogue.Create(Path.Combine(folder, "Second.opdb"));
+            Assert.True(DOPDB.Instance.OpenDatabase(first));
+
+            Assert.False(DOPDB.Instance.OpenDatabase(second));
+            Assert.Equal(first, DOPDB.Instance.DatabaseFilePath);
+        }
+
+        [Fact]
         public void FileThatIsNoCatalogueIsRefused()
         {
             var path = Path.Combine(folder, "OpticsProDB.opdb");
