@@ -507,7 +507,9 @@ namespace LandeZa.OpticsPro.Database.EF
         {
             get
             {
-                if (!this.AmbiguityReference.IsLoaded)
+                if (this.EntityState != EntityState.Added &&
+                    this.EntityState != EntityState.Detached &&
+                    !this.AmbiguityReference.IsLoaded)
                     this.AmbiguityReference.Load();
                 return this.Ambiguity;
             }
