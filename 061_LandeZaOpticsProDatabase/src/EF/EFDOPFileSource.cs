@@ -274,6 +274,7 @@ namespace LandeZa.OpticsPro.Database.EF
                     List<IInputItem> notFoundInDatabase = sidecar.FileSource.InputItems.Where(ii => !Items.Any(dbi => dbi.Guid == ii.Uuid)).ToList();
 
                     List<IDopInputItem> itemsCreated = new List<IDopInputItem>();
+                    bool newGuidGenerated = false;
                     foreach (IInputItem source in notFoundInDatabase)
                     {
                         Guid uuid = source.Uuid;
@@ -286,6 +287,7 @@ namespace LandeZa.OpticsPro.Database.EF
                         {
                             Guid originalId = uuid;
                             uuid = Guid.NewGuid();
+                            newGuidGenerated = true;
                             Log.Helper.Database().Trace("Generated new Guid for item {0}, previous Guid: {1}, new Guid: {2}", Name, originalId.ToString(), uuid.ToString());
                         }
 
@@ -321,7 +323,7 @@ namespace LandeZa.OpticsPro.Database.EF
                     bool uuidGenerated = false;
 
                     // Finally, append items that only exist in the database
-                    if (Items.OfType<IDopInputItem>().Except(items.Select(e => e.itemDb)).Except(itemsCreated).Any())
+                    if (newGuidGenerated || Items.OfType<IDopInputItem>().Except(items.Select(e => e.itemDb)).Except(itemsCreated).Any())
                     {
                         sidecarService.SaveForFileSource(this, ref uuidGenerated);
                         newItemsCreatedFromSidecar = true;
