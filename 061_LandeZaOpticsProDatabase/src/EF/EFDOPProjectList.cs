@@ -419,8 +419,10 @@ namespace LandeZa.OpticsPro.Database.EF
                             p.ItemReference.Load(MergeOption.PreserveChanges);
                         }
 
-                        // Assumes the Item reference loaded just above is not null; a project row
-                        // with no item would throw here.
+                        // A project row with no item has no store source to load, so it is skipped.
+                        if (p.Item == null)
+                            continue;
+
                         if (!p.Item.StoreSourceReference.IsLoaded)
                         {
                             p.Item.StoreSourceReference.Load(MergeOption.PreserveChanges);
