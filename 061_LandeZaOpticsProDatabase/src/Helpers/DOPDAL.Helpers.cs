@@ -90,9 +90,8 @@ namespace LandeZa.OpticsPro.Database.Helpers
                 MemoryStream blobMS = new MemoryStream();
                 xmlDoc.Save(blobMS);
                 blobMS.Position = 0;
-                // GetBuffer returns the stream's internal array, which can be longer than the
-                // bytes written. The extra bytes are zero.
-                blob = blobMS.GetBuffer();
+                // ToArray returns a copy holding only the bytes written.
+                blob = blobMS.ToArray();
                 if (blob != null)
                     isSaveOk = true;
                 blobMS.Close();
