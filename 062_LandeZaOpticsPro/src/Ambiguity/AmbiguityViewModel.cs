@@ -136,7 +136,7 @@ namespace LandeZa.OpticsPro.Ambiguity
         if (potentialHolder != null)
         {
           var metadata = potentialHolder.Metadata;
-          if (metadata.BodyId == referenceMetadata.BodyId && metadata.LensId == referenceMetadata.LensId)
+          if (metadata != null && metadata.BodyId == referenceMetadata.BodyId && metadata.LensId == referenceMetadata.LensId)
           {
             SetCafIdOnDopItem(item, cafId);
           }
