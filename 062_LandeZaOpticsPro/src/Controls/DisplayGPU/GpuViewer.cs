@@ -562,7 +562,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             AutoScaleMode = AutoScaleMode.Dpi;
 
             // dpi increased size
-            System.Drawing.SizeF increasedDpiSize = AutoScaleDimensions;
+            System.Drawing.SizeF increasedDpiSize = CurrentAutoScaleDimensions;
 
             // compute the scale factor (ScaleFactor is PresentationSource.GetDpiX(window))
             return new System.Drawing.SizeF(increasedDpiSize.Width / 96f, increasedDpiSize.Height / 96f);
@@ -938,6 +938,7 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
             if (oldToolContext != null && oldToolContext != newToolContext)
             {
                 oldToolContext.Dispose();
+                toolContext = newToolContext;
             }
 
             if (newToolContext != null)
@@ -1109,11 +1110,12 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
                 }
             }
 
+            IPreviewTool releasedTool = capturedTool;
             cursorTool = null;
             capturedTool = null;
 
             // We always free the capture here, regardless of whether a tool caught it or not.
-            if (capturedTool == overrideTool && !IsToolGestureActive(overrideTool))
+            if (releasedTool == overrideTool && !IsToolGestureActive(overrideTool))
             {
                 if (overrideTool != null)
                 {
