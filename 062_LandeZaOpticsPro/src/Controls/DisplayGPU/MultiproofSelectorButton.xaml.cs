@@ -212,12 +212,13 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 			};
 			dropDown.SetBinding(IsEnabledProperty, bd);
 
-			MultiBinding mb = new MultiBinding();
 			bd = new Binding("CurrentItem")
 			{
-				Source = frame
+				Source = frame,
+				Converter = LabelConverter
 			};
-			mb.Bindings.Add(bd);
+			dropDown.m_tbLabel.SetBinding(System.Windows.Controls.TextBlock.TextProperty, bd);
+			dropDown.SetBinding(System.Windows.FrameworkElement.ToolTipProperty, bd);
 		}
 	}
 }
