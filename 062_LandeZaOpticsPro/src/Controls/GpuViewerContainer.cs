@@ -39,7 +39,7 @@ namespace LandeZa.OpticsPro.Controls
 
         ~GpuViewerContainer()
         {
-            Dispose();
+            Dispose(false);
         }
 
         public bool ChangingMode
@@ -442,7 +442,7 @@ namespace LandeZa.OpticsPro.Controls
 
         protected override void Dispose(bool disposing)
         {
-            if (gpuControl is not null)
+            if (disposing && gpuControl is not null)
             {
                 gpuControl.Destroy();
                 gpuControl = null;
@@ -466,10 +466,11 @@ namespace LandeZa.OpticsPro.Controls
             {
                 if (!rectsEnumeration.MoveNext())
                     break;
-                // The containment check compares a pixel rectangle with a DIP rectangle.
-                if (!areasEnumeration.Current.DisplayRect.Contains(rectsEnumeration.Current))
+                // The containment check compares two pixel rectangles.
+                var pxlRect = gpuControl.DipToPxl(rectsEnumeration.Current);
+                if (!areasEnumeration.Current.DisplayRect.Contains(pxlRect))
                     rearrangedAreasList.Add(areasEnumeration.Current);
-                areasEnumeration.Current.DisplayRect = gpuControl.DipToPxl(rectsEnumeration.Current);
+                areasEnumeration.Current.DisplayRect = pxlRect;
             }
             return rearrangedAreasList;
         }
