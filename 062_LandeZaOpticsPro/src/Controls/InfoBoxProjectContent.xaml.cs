@@ -94,9 +94,9 @@ namespace LandeZa.OpticsPro.Controls
 
               tbImageCountComputed.Text = lComputedNumber.ToString();
               tbImageCountWaiting.Text = leftToProcess.ToString();
-              // The NotToCompute field shows the Ignore count, while tbImageCountNonComputable
-              // below shows the NotToCompute status count.
-              tbImageCountNotToCompute.Text = computableNumber.ToString();
+              // The NotToCompute field shows the CannotProcess status count, while
+              // tbImageCountNonComputable below shows the ShouldProcess.No count.
+              tbImageCountNotToCompute.Text = lRejectedNumber.ToString();
               tbImageCountInError.Text = lErrorNumber.ToString();
 
 
@@ -107,7 +107,7 @@ namespace LandeZa.OpticsPro.Controls
               tbImageCountStar4.Text = sObjectByStar[4].ToString();
               tbImageCountStar5.Text = sObjectByStar[5].ToString();
 
-              tbImageCountNonComputable.Text = lRejectedNumber.ToString();
+              tbImageCountNonComputable.Text = computableNumber.ToString();
 
               // A preference value of 1 hides both the star labels and the star counts; any other
               // value leaves them visible.
