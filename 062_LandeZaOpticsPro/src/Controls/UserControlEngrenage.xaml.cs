@@ -27,7 +27,7 @@ namespace LandeZa.OpticsPro.Controls
             object lTemp = FindResource(resourceName) as object;
             Storyboard sb = lTemp as Storyboard;
             sb.SetValue(Timeline.DesiredFrameRateProperty, 1);
-            grid.BeginStoryboard(sb);
+            grid.BeginStoryboard(sb, HandoffBehavior.SnapshotAndReplace, true);
             return sb;
         }
 
@@ -56,12 +56,12 @@ namespace LandeZa.OpticsPro.Controls
         {
             if (_sb != null)
             {
-                _sb.Stop();
+                _sb.Stop(myTarget);
                 _sb = null;
             }
             if (_sb2 != null)
             {
-                _sb2.Stop();
+                _sb2.Stop(myTarget2);
                 _sb2 = null;
             }
         }
