@@ -18,12 +18,12 @@ namespace LandeZa.OpticsPro.Controls
         #region Private Members
 
         /// <summary>
-        /// Last preset zoom applied from the combo, so reselecting the same preset does nothing.
+        /// Last preset zoom applied from the combo.
         /// </summary>
         double _OldValue;
         /// <summary>
-        /// Characters typed since the last commit; the combo text is built from this, not from the
-        /// ComboBox's own editing.
+        /// Characters typed since the last commit; once typing has begun it is read back from the
+        /// combo text, so the ComboBox's own editing (Backspace) counts too.
         /// </summary>
         string previewTextInput = "";
 
@@ -126,7 +126,6 @@ namespace LandeZa.OpticsPro.Controls
                     {
                         try
                         {
-                            if (_OldValue != item.ZoomValue)
                             {
                                 _OldValue = item.ZoomValue;
 
@@ -173,6 +172,8 @@ namespace LandeZa.OpticsPro.Controls
         {
             e.Handled = true;
             // Text accumulates across keystrokes until Return or focus loss commits it.
+            if (previewTextInput.Length > 0)
+                previewTextInput = m_Combo.Text ?? "";
             previewTextInput += e.Text;
             m_Combo.Text = previewTextInput;
         }
@@ -209,6 +210,8 @@ namespace LandeZa.OpticsPro.Controls
         {
             try
             {
+                if (previewTextInput != null && previewTextInput.Length > 0)
+                    previewTextInput = m_Combo.Text ?? "";
                 if (previewTextInput != null && previewTextInput.Length > 0)
                 {
                     // Parsed with the current culture, so the decimal separator follows user
