@@ -21,9 +21,9 @@ namespace LandeZa.OpticsPro.Converters
                         color.G,
                         color.B);
 
-                    // The greedy pattern spans from the first colour table to the last ";}" it can
-                    // reach, so any text in between is replaced as well.
-                    value2 = Regex.Replace(value2, @"\{\\colortbl.*;\}", newColorTable);
+                    // The lazy pattern spans from a colour table to the first ";}" after it,
+                    // which closes that table.
+                    value2 = Regex.Replace(value2, @"\{\\colortbl.*?;\}", newColorTable);
 
                     // Without an existing table, one is inserted before the first "}\loch"; if
                     // that marker is missing or at index 0, nothing is inserted.
