@@ -68,12 +68,14 @@ namespace LandeZa.OpticsPro.CorrectionFilters
         }
 
         /// <summary>
-        /// The clone is built from Name alone, so it holds the base overrides without any
-        /// OutputICCProfile entry.
+        /// The clone is built from Name and any OutputICCProfile entry, so it holds the same
+        /// overrides as this instance.
         /// </summary>
         public object Clone()
         {
-            return new ThumbnailCorrectionFilter(Name);
+            object overrideICCProfile;
+            filters.TryGetValue("OutputICCProfile", out overrideICCProfile);
+            return new ThumbnailCorrectionFilter(Name, overrideICCProfile as string);
         }
     }
 }
