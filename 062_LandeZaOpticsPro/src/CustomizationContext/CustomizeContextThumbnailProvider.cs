@@ -334,15 +334,15 @@ namespace LandeZa.OpticsPro.CustomizationContext
         /// </summary>
         private void UnhookFromContext()
         {
+            IDopInputItem item = this.currentContextSource == null ? null : this.currentContextSource.AssociatedItem as IDopInputItem;
+            if (item != null)
+            {
+                item.PropertyChanged -= this.OnCurrentItemPropertyChanged;
+            }
+
             if (this.IsHooked)
             {
                 // Cleanup output
-                IDopInputItem item = this.currentContextSource.AssociatedItem as IDopInputItem;
-                if (item != null)
-                {
-                    item.PropertyChanged -= this.OnCurrentItemPropertyChanged;
-                }
-
                 this.CleanupTarget();
 
                 // Remove correction group
