@@ -297,7 +297,9 @@ namespace LandeZa.OpticsPro.ExportHost
               {
                 // The output item source is cast to IDopFileSource for its path; a source of
                 // another type makes this cast yield null.
-                Exporter.Session.Files.Add(new ExportedFile((oi.Source as IDopFileSource).FullPath, Exporter));
+                IDopFileSource fileSource = oi.Source as IDopFileSource;
+                if (fileSource == null) continue;
+                Exporter.Session.Files.Add(new ExportedFile(fileSource.FullPath, Exporter));
                 break;
               }
           }
@@ -359,6 +361,7 @@ namespace LandeZa.OpticsPro.ExportHost
 
         // Finishing is allowed only when at least one file matched the selected format.
         currentExporter.WizardController.NextButtonEnabled = currentExporter.Session.Files.Count > 0;
+        currentExporter.WizardController.PreviousButtonEnabled = wizard.CurrentPosition > 0;
       }
       else
       {
@@ -397,6 +400,7 @@ namespace LandeZa.OpticsPro.ExportHost
         {
           ctrl.FormatSelectionChanged();
         }
+        UpdateNextPreviousButtons();
       }
     }
 
@@ -405,8 +409,10 @@ namespace LandeZa.OpticsPro.ExportHost
       // Assumes exactly one page is in the grid: the one currently shown.
       UserControl ctrl = pluginGrid.Children[0] as UserControl;
       if (ctrl != finishPage)
+      {
         pluginGrid.Children.Remove(ctrl);
-      pluginGrid.Children.Add(finishPage);
+        pluginGrid.Children.Add(finishPage);
+      }
     }
     #endregion
     #endregion
