@@ -69,9 +69,9 @@ namespace LandeZa.OpticsPro
                 BitmapEncoder enc = new BmpBitmapEncoder();
                 enc.Frames.Add(BitmapFrame.Create(bitmapsource));
                 enc.Save(outStream);
-                // This Bitmap is built from a stream that the using block disposes; GDI+ needs a
-                // stream-based Bitmap's stream kept alive for the Bitmap's lifetime.
-                bitmap = new System.Drawing.Bitmap(outStream);
+                // GDI+ needs a stream-based Bitmap's stream kept alive for the Bitmap's lifetime,
+                // so the Bitmap is built on its own copy of the data, which the using block leaves open.
+                bitmap = new System.Drawing.Bitmap(new MemoryStream(outStream.ToArray()));
             }
 
             return bitmap;
@@ -223,10 +223,11 @@ namespace LandeZa.OpticsPro
 		{
 			try
 			{
-				// Another extension still creates or truncates the file, writes nothing and
-				// returns true.
-				FileStream fs = new FileStream(i_path, FileMode.Create);
+				// Another extension returns false without creating or truncating the file.
 				string strExtension = Path.GetExtension(i_path);
+				if (string.Compare(strExtension, ".jpg", true) != 0 && string.Compare(strExtension, ".png", true) != 0 && string.Compare(strExtension, ".bmp", true) != 0)
+					return false;
+				FileStream fs = new FileStream(i_path, FileMode.Create);
 
 				if (string.Compare(strExtension, ".jpg", true) == 0)
 				{
@@ -284,7 +285,10 @@ namespace LandeZa.OpticsPro
 			// The height keeps the aspect ratio, rounded to nearest: source 1000x750 at width 400
 			// gives 400*750/1000 + 0.5 = 300.5, so 300.
 			int nNewHeight = (int)((((double)i_requiredWidth) * i_bmpSrc.PixelHeight / i_bmpSrc.PixelWidth) + 0.5);
-			System.Drawing.Bitmap bmpDest = new System.Drawing.Bitmap(i_requiredWidth, nNewHeight, pixelFormat == System.Drawing.Imaging.PixelFormat.Undefined ? pBmp.PixelFormat : pixelFormat);
+			System.Drawing.Imaging.PixelFormat destFormat = pixelFormat == System.Drawing.Imaging.PixelFormat.Undefined ? pBmp.PixelFormat : pixelFormat;
+			if ((destFormat & System.Drawing.Imaging.PixelFormat.Indexed) != 0)
+				destFormat = System.Drawing.Imaging.PixelFormat.Format32bppArgb;
+			System.Drawing.Bitmap bmpDest = new System.Drawing.Bitmap(i_requiredWidth, nNewHeight, destFormat);
 
 			System.Drawing.Graphics graph = System.Drawing.Graphics.FromImage(bmpDest);
 			bool bUseResample = false;
