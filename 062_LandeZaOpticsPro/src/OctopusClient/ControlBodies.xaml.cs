@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -51,9 +52,8 @@ namespace LandeZa.OpticsPro.OctopusClient
 
         ~ControlBodies()
         {
-            // Clears the static s_Current whenever any instance is finalized, even if a newer
-            // instance has already set it.
-            s_Current = null;
+            // Clears the static s_Current only if it still refers to this instance.
+            Interlocked.CompareExchange(ref s_Current, null, this);
         }
 
         private void _GoToNextPage()
