@@ -528,7 +528,7 @@ namespace LandeZa.OpticsPro.PresetManager
             // This scans the whole subtree on disk on every call. Path.GetExtension includes the
             // dot, so supportedExtensions must use the ".ext" form.
             var entries = Directory.GetFileSystemEntries(FullPath, "*", SearchOption.AllDirectories);
-            return !entries.Any(x => supportedExtensions.Contains(Path.GetExtension(x))) || SubFolders.Any();
+            return entries.Any(x => supportedExtensions.Contains(Path.GetExtension(x))) || SubFolders.Any();
         }
 
         /// <summary>
@@ -1005,6 +1005,9 @@ namespace LandeZa.OpticsPro.PresetManager
             // Both old paths must be captured before the name and parent change below, because
             // FullPath and GetFilePath are rebuilt from them on each call.
             string sOldFilePath = GetFilePath();
+            FolderElement vOldParent = m_parentFolderElement;
+            string sOldStorageName = m_strStoragePath;
+            int vOldIndex = vOldParent.m_subFolders != null ? vOldParent.m_subFolders.IndexOf(this) : -1;
 
             // remove from old parent
             if (!m_parentFolderElement.RemoveElement(this))
@@ -1034,11 +1037,13 @@ namespace LandeZa.OpticsPro.PresetManager
                 // check new file does not already exist
                 if (File.Exists(sNewFilePath))
                 {
+                    RestoreLocation(vOldParent, sOldStorageName, vOldIndex);
                     return false;
                 }
                 // check old file doesn't exist
                 if (!File.Exists(sOldFilePath))
                 {
+                    RestoreLocation(vOldParent, sOldStorageName, vOldIndex);
                     return false;
                 }
 
@@ -1054,6 +1059,7 @@ namespace LandeZa.OpticsPro.PresetManager
                 catch
                 {
                     // finally keeps old name
+                    RestoreLocation(vOldParent, sOldStorageName, vOldIndex);
                     return false;
                 }
             }
@@ -1066,11 +1072,13 @@ namespace LandeZa.OpticsPro.PresetManager
                 // check new dir does not already exist
                 if (Directory.Exists(sNewStoragePath))
                 {
+                    RestoreLocation(vOldParent, sOldStorageName, vOldIndex);
                     return false;
                 }
                 // check old dir exists
                 if (!Directory.Exists(sOldStoragePath))
                 {
+                    RestoreLocation(vOldParent, sOldStorageName, vOldIndex);
                     return false;
                 }
 
@@ -1080,10 +1088,29 @@ namespace LandeZa.OpticsPro.PresetManager
                 }
                 catch
                 {
+                    RestoreLocation(vOldParent, sOldStorageName, vOldIndex);
                     return false;
                 }
             }
             return true;
+        }
+
+        /// <summary>
+        /// puts the element back under its previous parent with its previous name
+        /// </summary>
+        private void RestoreLocation(FolderElement i_eltOldParent, string i_strOldStorage, int i_oldIndex)
+        {
+            m_parentFolderElement.RemoveElement(this);
+            StorageName = i_strOldStorage;
+            m_parentFolderElement = i_eltOldParent;
+            if (i_eltOldParent.m_subFolders != null && i_oldIndex >= 0 && i_oldIndex <= i_eltOldParent.m_subFolders.Count)
+            {
+                i_eltOldParent.m_subFolders.Insert(i_oldIndex, this);
+            }
+            else
+            {
+                i_eltOldParent.AddElement(this);
+            }
         }
         public override string ToString()
         {
