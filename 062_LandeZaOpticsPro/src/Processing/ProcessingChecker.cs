@@ -158,9 +158,9 @@ namespace LandeZa.OpticsPro.Processing
                 // not all.
                 bool handleDNGresult = HandleDNG(selection, settings);
 
-                // The IDs of every DNG setting, enabled or not, are recorded here. The per-item
-                // toggling further down finds those settings through this list.
-                foreach (var s in settings.Where(s => s.FormatType == PelveNex.Output.OutputFormatType.Dng))
+                // The IDs of the DNG settings enabled now are recorded here. The per-item toggling
+                // further down finds those settings through this list.
+                foreach (var s in settings.Where(s => s.Enabled && s.FormatType == PelveNex.Output.OutputFormatType.Dng))
                 {
                     settingsToRestore.Add(s.ID);
                 }
