@@ -365,6 +365,11 @@ namespace LandeZa.OpticsPro.Processing
                     // right away.
                     processFinished.Wait();
                 }
+                else
+                {
+                    unit.DopCor.ProcessStarted -= DopCorProcessStarted;
+                    unit.DopCor.ProcessFinished -= DopCorProcessFinished;
+                }
 
                 return processed;
             }
