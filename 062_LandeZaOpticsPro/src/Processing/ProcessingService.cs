@@ -346,7 +346,7 @@ namespace LandeZa.OpticsPro.Processing
             }
 
             // A cancelled work item or a service that is no longer Started still took a unit
-            // above, and that unit is not released here.
+            // above, and that unit is returned to the pool here.
             if (!workItem.IsCancelled && service.Status == ProcessingServiceStatus.Started)
             {
                 // Subscribe before the item enters itemsInProcess and before it runs, so its final
@@ -360,6 +360,10 @@ namespace LandeZa.OpticsPro.Processing
                 // Processing runs on a separate pool thread, so the queue, which has a single
                 // worker, moves on while units are busy.
                 ThreadPool.QueueUserWorkItem(item => itemToProcess.Process(unit));
+            }
+            else
+            {
+                service.processingUnitPool.ReleaseUnit(unit, false, itemToProcess);
             }
         }
 
