@@ -43,6 +43,16 @@ namespace Dop.Processing.Tests
         }
 
         [Fact]
+        public void Without_a_duration_history_an_item_is_expected_to_take_the_default_time()
+        {
+            // No catalogue is open, so the history fails to load: a raw image of 24 Mpx takes the
+            // default 30 s.
+            var statistics = new ProcessingServiceStatistics();
+
+            Assert.Equal(TimeSpan.FromSeconds(30), statistics.ComputeExpectedDuration(new Item(new Source("a.jpg"))));
+        }
+
+        [Fact]
         public void A_queued_batch_is_announced_counted_and_an_item_removed_once_is_cancelled()
         {
             var service = new ProcessingService();

@@ -32,8 +32,8 @@ namespace LandeZa.OpticsPro.Processing
         private readonly System.Timers.Timer elapsedTimer;
         private readonly object lockList = new object();
         private readonly IProcessingService processingService;
-        private Queue<Tuple<TimeSpan, long>> rgbLastDurations;
-        private Queue<Tuple<TimeSpan, long>> rawLastDurations;
+        private Queue<Tuple<TimeSpan, long>> rgbLastDurations = new Queue<Tuple<TimeSpan, long>>();
+        private Queue<Tuple<TimeSpan, long>> rawLastDurations = new Queue<Tuple<TimeSpan, long>>();
         private ManualResetEventSlim initDurationsEvent = new ManualResetEventSlim(false);
 
         #region Properties fields
@@ -205,8 +205,15 @@ namespace LandeZa.OpticsPro.Processing
                     break;
 
                 case NotifyCollectionChangedAction.Reset:
-                    lock(lockList) { items.Clear(); }
-                    // A reset zeroes all counters; the status handlers stay attached to items that
+                    lock(lockList)
+                    {
+                        foreach (var resetItem in items)
+                        {
+                            resetItem.ProcessingItemStatusChanged -= ItemProcessingItemStatusChanged;
+                        }
+                        items.Clear();
+                    }
+                    // A reset zeroes all counters and detaches the status handlers from items that
                     // had not finished.
                     ItemsCount = 0;
                     ItemsProcessedCount = 0;
@@ -375,10 +382,14 @@ namespace LandeZa.OpticsPro.Processing
                     rawLastDurations = queueRaw;
                 }
             }
+            catch (Exception)
+            {
+                // Without history the default durations apply.
+            }
             finally
             {
                 // Set in finally, so waiting readers are released even when loading throws; the
-                // queues may then stay null.
+                // queues may then stay empty.
                 initDurationsEvent.Set();
             }
         }

@@ -39,8 +39,8 @@ namespace Solvanex.Processing.Statistics
 		private readonly ManualResetEventSlim initDurationsEvent = new ManualResetEventSlim(false);
 
 		//QUeues of last durations for Raw and RGB
-        private Queue<Tuple<TimeSpan, long>> rgbLastDurations;
-        private Queue<Tuple<TimeSpan, long>> rawLastDurations;
+        private Queue<Tuple<TimeSpan, long>> rgbLastDurations = new Queue<Tuple<TimeSpan, long>>();
+        private Queue<Tuple<TimeSpan, long>> rawLastDurations = new Queue<Tuple<TimeSpan, long>>();
 
         #endregion
 
@@ -55,7 +55,7 @@ namespace Solvanex.Processing.Statistics
         }
 
 		/// <summary>
-		/// Both getters block until the first load completes. The fields stay null if the load
+		/// Both getters block until the first load completes. The fields stay empty if the load
 		/// returned null for them or threw.
 		/// </summary>
 		private Queue<Tuple<TimeSpan, long>> RgbLastDurations 
@@ -148,6 +148,10 @@ namespace Solvanex.Processing.Statistics
 					rawLastDurations = rawDurations;
 				}
 			}
+			catch (Exception)
+			{
+				// Without history the default durations apply.
+			}
 			finally 
 			{
 				// Set runs in finally so waiters are released even if the load throws.
@@ -163,8 +167,7 @@ namespace Solvanex.Processing.Statistics
         {
 			initDurationsEvent.Wait();
             var queue = item.ImageFormat.IsRaw ? RawLastDurations : RgbLastDurations;
-            // Locking on the queue itself serialises enqueue and average on the same history. A
-            // null queue makes lock throw.
+            // Locking on the queue itself serialises enqueue and average on the same history.
             lock (queue)
             {
                 queue.Enqueue(new Tuple<TimeSpan, long>(item.Durations.ElapsedDuration, item.ImageFormat.Dimensions));
