@@ -179,7 +179,14 @@ namespace LandeZa.OpticsPro.Processing
         {
             // Set windows progression bar
             var maxValue = (int)(current / maximum * 100);
-            TaskbarManager.Instance.SetProgressValue(maxValue, 100);
+            try
+            {
+                TaskbarManager.Instance.SetProgressValue(maxValue, 100);
+            }
+            catch (InvalidOperationException ex)
+            {
+                Log.Helper.Processing().Warn(ex, "Failed to show progress bar");
+            }
         }
         #endregion
     }
