@@ -439,11 +439,13 @@ namespace LandeZa.OpticsPro.Services
     private string ValidateNewWorkspaceName(string newName)
     {
       string str = (string) null;
-      // Trim throws if newName is null. Only empty or whitespace-only names are rejected; an error
-      // is shown and null is returned.
+      // Trim throws if newName is null. Empty or whitespace-only names, and names with characters
+      // not allowed in a file name, are rejected; an error is shown and null is returned.
       newName = newName.Trim();
       if (string.IsNullOrEmpty(newName))
         str = LandeZa.OpticsPro.Properties.Resources.Workspace_EmptyNameError;
+      else if (newName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+        str = LandeZa.OpticsPro.Properties.Resources.EditingError_RenameInvalidCharacters;
       if (!string.IsNullOrEmpty(str))
       {
         LandeZaMessageBox.Show(str, LandeZa.OpticsPro.Properties.Resources.Workspace_SaveTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, false);
