@@ -351,10 +351,6 @@ namespace LandeZa.OpticsPro
             }
 
             //else      no handler => delete by itself normal task
-            if (OnTaskToDelete != null)
-            {
-                OnTaskToDelete(this, new TaskEventArgs(task, m_cookie));
-            }
             if (m_fTrace)
                 Log.Helper.Threading().Debug("#{0:x8} <_ProcessTask(out)>",Thread.CurrentThread.ManagedThreadId);
             return true;
