@@ -149,13 +149,22 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
                         // thread, so the UI stays responsive during the project update.
                         Task.Factory.StartNew(() =>
                         {
-                            progressionWindowService.ShowProgessionDialog(
-                                progression,
-                                null,
-                                fixImagePathOptions,
-                                fixImagePathFormatter);
+                            try
+                            {
+                                progressionWindowService.ShowProgessionDialog(
+                                    progression,
+                                    null,
+                                    fixImagePathOptions,
+                                    fixImagePathFormatter);
 
-                            FixImagePath(selectedItem, newFilePath, currentProject, progression);
+                                FixImagePath(selectedItem, newFilePath, currentProject, progression);
+                            }
+                            catch (Exception ex)
+                            {
+                                // An error lets the user close the progress window.
+                                progression.Error = ex;
+                                DispatcherHelper.Instance.DispatchAsync(() => { MessageBox.Show(ex.Message, Resources.FixImagePathLabel); });
+                            }
                         });
                     }
                 }
@@ -173,16 +182,22 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
             // changes.
             customizeContextService.SetEmptyContext();
             selectionManager.RemoveItemFromSelection(selectedItem);
-            var items = this.dopInputItemHandler.FixItemPath(selectedItem, newFilePath, currentProject, progression);
-            foreach (var item in items)
+            try
             {
-                // EFDOPItem instances are skipped when source-change notifications are raised.
-                if (!(item is LandeZa.OpticsPro.Database.EF.EFDOPItem))
-                    item.RaiseSourceChanged();
+                var items = this.dopInputItemHandler.FixItemPath(selectedItem, newFilePath, currentProject, progression);
+                foreach (var item in items)
+                {
+                    // EFDOPItem instances are skipped when source-change notifications are raised.
+                    if (!(item is LandeZa.OpticsPro.Database.EF.EFDOPItem))
+                        item.RaiseSourceChanged();
+                }
             }
-            // The item is added back to the selection through the dispatcher, because this method
-            // runs on a background task.
-            DispatcherHelper.Instance.DispatchAsync(() => selectionManager.AddItemToSelection(selectedItem));
+            finally
+            {
+                // The item is added back to the selection through the dispatcher, because this method
+                // runs on a background task.
+                DispatcherHelper.Instance.DispatchAsync(() => selectionManager.AddItemToSelection(selectedItem));
+            }
         }
     }
 }
