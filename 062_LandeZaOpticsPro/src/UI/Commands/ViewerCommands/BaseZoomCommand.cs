@@ -40,9 +40,12 @@ namespace LandeZa.OpticsPro.UI.Commands.ViewerCommands
         protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
         {
             ZoomManager zoomManager = this.GetZoomManager();
-            // On tabs other than import and fine-tune, the zoom manager is null and is still
-            // passed on.
-            this.scaleHelper.SetWheelDelta(zoomManager, zoomFactorStep);
+            // On tabs other than import and fine-tune, the zoom manager is null and nothing is
+            // zoomed.
+            if (zoomManager != null)
+            {
+                this.scaleHelper.SetWheelDelta(zoomManager, zoomFactorStep);
+            }
         }
 
         /// <summary>

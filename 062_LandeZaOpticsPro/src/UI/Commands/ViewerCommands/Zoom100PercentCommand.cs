@@ -42,7 +42,10 @@ namespace LandeZa.OpticsPro.UI.Commands.ViewerCommands
             // A scale of 1 is 100%, one image pixel to one screen pixel. F4 triggers it with no
             // modifier, and the second argument is passed as true, as for fit.
             ZoomManager zoomManager = GetZoomManager();
-            zoomManager.SetZoom(1d, true);
+            if (zoomManager != null)
+            {
+                zoomManager.SetZoom(1d, true);
+            }
         }
 
         #endregion
