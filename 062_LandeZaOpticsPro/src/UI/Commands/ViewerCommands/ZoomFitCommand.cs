@@ -40,7 +40,10 @@ namespace LandeZa.OpticsPro.UI.Commands.ViewerCommands
             // Fits the whole image into the viewer. F3 triggers it with no modifier; the true
             // argument matches the one the 100% zoom passes to SetZoom.
             ZoomManager zoomManager = GetZoomManager();
-            zoomManager.FitToScreen(true);
+            if (zoomManager != null)
+            {
+                zoomManager.FitToScreen(true);
+            }
         }
 
         #endregion
