@@ -137,6 +137,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
                     if (control1!=null)
                     {
                         control1.isSizingOrMoving = true;
+                        control1.isInsideFilmstripZone = false;
                     }
                     break;
                 case WM.WM_EXITSIZEMOVE:
@@ -177,8 +178,11 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
             {
                 return;
             }
-            var mouseX = System.Windows.Forms.Cursor.Position.X;
-            var mouseY = System.Windows.Forms.Cursor.Position.Y;
+            var dpiSource = PresentationSource.FromVisual(this);
+            var toDip = dpiSource != null && dpiSource.CompositionTarget != null ? dpiSource.CompositionTarget.TransformFromDevice : System.Windows.Media.Matrix.Identity;
+            var mouse = toDip.Transform(new Point(System.Windows.Forms.Cursor.Position.X, System.Windows.Forms.Cursor.Position.Y));
+            var mouseX = mouse.X;
+            var mouseY = mouse.Y;
 
             // The dock zone is a band along the bottom of the main window, as tall as the user's
             // default strip height. For example, with a window top of 100, a height of 800 and a
@@ -191,7 +195,8 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
             {
                 var screenPoint = new System.Drawing.Point((int)(parent.RestoreBounds.Left + parent.RestoreBounds.Width / 2), (int)(parent.Top + parent.RestoreBounds.Height / 2));
                 var parentScreen = System.Windows.Forms.Screen.GetWorkingArea(screenPoint);
-                mainWindowRect = new Rect(parentScreen.Left, parentScreen.Top + parentScreen.Height - Settings.Default.UserDefaultFilmStripHeight, parentScreen.Width, Settings.Default.UserDefaultFilmStripHeight);
+                var workArea = Rect.Transform(new Rect(parentScreen.Left, parentScreen.Top, parentScreen.Width, parentScreen.Height), toDip);
+                mainWindowRect = new Rect(workArea.Left, workArea.Top + workArea.Height - Settings.Default.UserDefaultFilmStripHeight, workArea.Width, Settings.Default.UserDefaultFilmStripHeight);
             }
             else
             {
