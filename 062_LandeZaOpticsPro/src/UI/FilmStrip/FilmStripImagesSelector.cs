@@ -226,14 +226,13 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                     {
                         this.dopFilmStripViewModel.BringToView(this.selectionManager.PrimarySelectedItem);
                     }
-
-                    // After a pending selection is applied, live review is not registered here.
-                    this.RegisterLiveReviewEvents();
                 }
                 else
                 {
                     this.ApplyPendingSelection();
                 }
+
+                this.RegisterLiveReviewEvents();
             }
         }
 
@@ -271,6 +270,8 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                     this.selectionManager.ClearSelectedItems();
                     this.selectionManager.AddItemsToSelection(this.pendingSelection);
                 }
+
+                this.ClearPendingSelection();
             }
         }
 
