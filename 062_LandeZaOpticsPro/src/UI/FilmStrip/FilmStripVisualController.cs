@@ -103,7 +103,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 // The rectangle starts at the splitter's top-left, so its height is splitter plus
                 // filmstrip.
                 var p0 = mainWindow.FilmStripSplitter.TransformToAncestor(mainWindow).Transform(new Point(0, 0));
-                var p1 = ScreenHelper.Instance.PointToScreenForCurrentDpi(mainWindow, mainWindow.PointToScreen(p0));
+                var p1 = ScreenHelper.Instance.PointToScreenForCurrentDpi(mainWindow, p0);
                 return new Rect(p1.X, p1.Y, filmStrip.ActualWidth, mainWindow.FilmStripSplitter.ActualHeight + filmStrip.ActualHeight);
             }
         }
