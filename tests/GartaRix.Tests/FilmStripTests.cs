@@ -11,11 +11,13 @@ using LandeZa.OpticsPro.Interfaces.Helpers;
 using LandeZa.OpticsPro.Interfaces.Lists;
 using LandeZa.OpticsPro.Interfaces.Metadata;
 using LandeZa.OpticsPro.Interfaces.Thumbnail;
+using LandeZa.OpticsPro.Interfaces.UI.FilmStrip;
 using LandeZa.OpticsPro.UI.FilmStrip;
 using LandeZa.OpticsPro.UI.FilmStrip.ViewModels;
 using Moq;
 using PelveNex.Interfaces;
 using PelveNex.Extensibility;
+using Solvanex.Export.Interfaces.ExportStatus;
 using Xunit;
 
 namespace GartaRix.Tests
@@ -158,6 +160,43 @@ namespace GartaRix.Tests
                 raw.Enabled = true;
             }
             Assert.False(rgb.Filter("IMG_2.jpg"));
+        }
+
+        [Fact]
+        public void APickedOrUnflaggedItemShowsItsRunningExport()
+        {
+            // Only a rejected item shows as skipped; a picked or unflagged one shows its export.
+            foreach (var shouldProcess in new[] { ShouldProcess.Yes, ShouldProcess.Maybe })
+            {
+                var item = new Mock<IDopInputItem>();
+                item.Setup(i => i.ShouldProcess).Returns(shouldProcess);
+                item.Setup(i => i.CanProcess).Returns(true);
+                var controller = new Mock<IExportStatusController>();
+                controller.Setup(c => c.ExportStatus).Returns(ExportStatus.InProgress);
+                var exportStatusService = new Mock<IExportStatusService>();
+                exportStatusService.Setup(s => s.GetController(item.Object)).Returns(controller.Object);
+
+                var viewModel = new ExportStatusViewModel(item.Object, exportStatusService.Object, new Mock<IDispatcherHelper>().Object);
+
+                Assert.Equal(BatchStatus.Processing, viewModel.Status);
+            }
+        }
+
+        [Fact]
+        public void ARequestedSelectionIsAppliedOnceAndNotAgainWhenTheListReloads()
+        {
+            var list = new Mock<IDopList>();
+            var loading = list.As<IAsynchronousLoadingList>();
+            loading.Setup(l => l.LoadingStatus).Returns(ListLoadingStatus.Loaded);
+            var selectionManager = new Mock<IDopSelectionManager>();
+            selectionManager.Setup(s => s.CurrentList).Returns(list.Object);
+            var selector = new FilmStripImagesSelector(new Mock<IDopFilmStripViewModel>().Object, selectionManager.Object, new Mock<ISortedItemsProvider>().Object);
+            selectionManager.Raise(s => s.CurrentListChanged += null, selectionManager.Object, new CurrentListChangedEventArgs(null, list.Object));
+
+            selector.SelectItems(new[] { new Mock<IDopItem>().Object });
+            loading.Raise(l => l.LoadingStatusChanged += null, loading.Object);
+
+            selectionManager.Verify(s => s.AddItemsToSelection(It.IsAny<IEnumerable<IDopItem>>()), Times.Once());
         }
     }
 }

@@ -72,10 +72,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip.ViewModels
 				var shouldProcess = dopInputItem == null
 					? ShouldProcess.Yes
 					: dopInputItem.ShouldProcess;
-				// An item set to process that can process reports SKIP before the export state is
-				// consulted, so a running export is not shown for it. A non-input item counts as
-				// ShouldProcess.Yes.
-				if (shouldProcess == ShouldProcess.Yes && dopItem.CanProcess)
+				// A rejected item that can process reports SKIP before the export state is
+				// consulted. A non-input item counts as ShouldProcess.Yes.
+				if (shouldProcess == ShouldProcess.No && dopItem.CanProcess)
 					return BatchStatus.ProcessSkipped;
 
 				switch (exportStatusController.ExportStatus)
