@@ -175,8 +175,17 @@ namespace LandeZa.OpticsPro.UI
             // even if MainWindow is maximized. So we should take into account the current location of MainWindow 
             // when the filmstrip window's location is changed.
             bool cursorIsInMainWin = false;
-            int mouseX = System.Windows.Forms.Cursor.Position.X;
-            int mouseY = System.Windows.Forms.Cursor.Position.Y;
+            var cursorPos = new System.Windows.Point(
+                System.Windows.Forms.Cursor.Position.X,
+                System.Windows.Forms.Cursor.Position.Y);
+            // Convert physical cursor pixels to device-independent units used by window bounds.
+            PresentationSource source = PresentationSource.FromVisual(this);
+            if (source != null && source.CompositionTarget != null)
+            {
+                cursorPos = source.CompositionTarget.TransformFromDevice.Transform(cursorPos);
+            }
+            double mouseX = cursorPos.X;
+            double mouseY = cursorPos.Y;
             // Screen cursor position is compared to the main window bounds; the drop zone is shown
             // only while the cursor is over the main window.
             cursorIsInMainWin = (mouseX > MainWindow.MainWin.Left && mouseX < MainWindow.MainWin.Left + MainWindow.MainWin.ActualWidth
