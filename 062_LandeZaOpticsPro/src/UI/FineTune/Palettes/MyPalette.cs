@@ -467,12 +467,12 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
             // Must not be self
             var data = arguments.Data.GetData(typeof(Rollup)) as Rollup;
             Rollup rollup = null;
-            // Any rollup whose unique id is already here ends the handler, so duplicates are not
-            // added through this path.
+            // Any other rollup whose unique id is already here ends the handler, so duplicates are
+            // not added through this path.
             foreach (var child in Rollups.Children)
             {
                 rollup = child as Rollup;
-                if (rollup != null && data.UniqueId.ComparesTo(rollup.UniqueId))
+                if (rollup != null && rollup != data && data.UniqueId.ComparesTo(rollup.UniqueId))
                     return;
             }
             if (data == null) return;
