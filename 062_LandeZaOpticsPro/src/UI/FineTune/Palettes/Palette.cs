@@ -191,7 +191,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 				this.Floating = true;
 				// Reparenting the palette into the floating window drops the capture, which sets
 				// m_bCaptured to false through LostMouseCapture, so capture is taken again here.
-				this.Title.CaptureMouse();
+				m_bCaptured = this.Title.CaptureMouse();
 			}
 
 			// m_ptDown is not updated: the offset is measured from the title, which moves with the
