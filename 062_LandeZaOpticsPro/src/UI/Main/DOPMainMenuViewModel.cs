@@ -36,6 +36,7 @@ namespace LandeZa.OpticsPro.UI.Main
     public class DOPMainMenuViewModel : ViewModelBase
     {
         private readonly IDopSelectionManager selectionManager;
+        private readonly IApplicationNavigationService applicationNavigationService;
         private readonly FilmPackAllFeature filmPackAllFeature;
         private readonly ViewPointAllFeature viewPointAllFeature;
         private readonly DopFilmStripViewModel dopFilmStripViewModel;
@@ -102,6 +103,7 @@ namespace LandeZa.OpticsPro.UI.Main
             [NotNull] IBaseCommand shouldProcessMaybeCommand)
         {
             this.selectionManager = selectionManager;
+            this.applicationNavigationService = applicationNavigationService;
             this.filmPackAllFeature = filmPackAllFeature;
             this.viewPointAllFeature = viewPointAllFeature;
             this.dopFilmStripViewModel = dopFilmStripViewModel;
@@ -334,6 +336,9 @@ namespace LandeZa.OpticsPro.UI.Main
         {
             activationService.Reloaded -= OnActivationServiceReloaded;
             filmStripImagesSelector.LiveReviewChanged -= OnLiveReviewChanged;
+            selectionManager.PrimarySelectedItemChanged -= PrimarySelectedItemChanged;
+            selectionManager.SelectedItemsChanged -= FilmStripSelectionChanged;
+            applicationNavigationService.ApplicationNavigationTabChanged -= ApplicationNavigationTabChanged;
             dopFilmStripViewModel.Unsubscribe(RaiseIsFloatingChanged, x => x.IsFloating);
             Settings.Default.Unsubscribe(RaiseInfoVisibleChanged, x => x.FinetuneInfoOn);
 
