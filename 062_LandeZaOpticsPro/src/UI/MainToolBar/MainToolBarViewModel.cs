@@ -51,7 +51,7 @@ namespace LandeZa.OpticsPro.UI.MainToolBar
         private readonly IDopInputItemHandler dopInputItemHandler;
 
         /// <summary>
-        /// This is set only from CurrentFrameChanged and is null before the first notification.
+        /// This is taken from the controller at construction and then updated from CurrentFrameChanged.
         /// </summary>
         private IGpuFrameBase currentFrame;
 
@@ -104,6 +104,7 @@ namespace LandeZa.OpticsPro.UI.MainToolBar
             this.applicationNavigationService = applicationNavigationService;
             this.applicationStartupService = applicationStartupService;
             this.currentFrameController = currentFrameController;
+            this.currentFrame = currentFrameController.CurrentFrame;
             this.selectionManager = selectionManager;
             this.fullScreenViewerController = fullScreenViewerController;
             this.ChangeReferenceImageCommand = referenceImageSelectionCommand;
@@ -330,8 +331,8 @@ namespace LandeZa.OpticsPro.UI.MainToolBar
         /// </param>
         private void ChangePreviewMode(PreviewMode mode)
         {
-            // This relies on currentFrame having been set by CurrentFrameChanged. The field is
-            // null until that event fires.
+            // This relies on currentFrame, which is taken from the controller at construction and
+            // kept current by CurrentFrameChanged.
             this.currentFrame.ChangePreviewMode(mode);
             this.RefreshDualViewButton();
         }
