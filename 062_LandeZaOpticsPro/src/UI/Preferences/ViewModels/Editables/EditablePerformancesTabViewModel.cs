@@ -90,7 +90,7 @@ namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Editables
             (this.ProcessingOptimizer as IEditableObject)?.CancelEdit();
             (this.AccelerationSettings as IEditableObject)?.CancelEdit();
 
-            base.EndEditTemplateMethod();
+            base.CancelEditTemplateMethod();
         }
 
         #endregion EditableViewModel<IPerformancesTabViewModel>
