@@ -18,10 +18,6 @@ namespace LandeZa.OpticsPro.Controls
         #region Private Members
 
         /// <summary>
-        /// Last preset zoom applied from the combo.
-        /// </summary>
-        double _OldValue;
-        /// <summary>
         /// Characters typed since the last commit; once typing has begun it is read back from the
         /// combo text, so the ComboBox's own editing (Backspace) counts too.
         /// </summary>
@@ -127,8 +123,6 @@ namespace LandeZa.OpticsPro.Controls
                         try
                         {
                             {
-                                _OldValue = item.ZoomValue;
-
                                 // The preview tab is used when checked, otherwise the customize
                                 // tab; if neither is checked nothing changes.
                                 TabContent appCont = MainWindow.MainWin.GetTabContent(ApplicationNavigationTab.Import);
