@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using System.Runtime.InteropServices;
+using PelveNex.Interop;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
 using QuickZip.IO.PIDL;
 using PostSharp.Patterns.Contracts;
@@ -13,9 +13,6 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem
     /// </summary>
     public static class IconHelper
     {
-        [DllImport("user32.dll", SetLastError = true)]
-        private static extern bool DestroyIcon(IntPtr hIcon);
-
         public static Bitmap GetBitmapFromIconReference([NotNull] Microsoft.WindowsAPICodePack.Shell.IconReference iconReference)
         {
             IntPtr smallIconHandle, largeIconHandle;
@@ -27,16 +24,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem
                 throw new ArgumentException("Cannot retrieve an icon for the ShellLibrary.");
 
             // Only the small icon handle is turned into a bitmap.
-            try
-            {
-                using (System.Drawing.Icon smallIcon = System.Drawing.Icon.FromHandle(smallIconHandle))
-                    return smallIcon.ToBitmap();
-            }
-            finally
-            {
-                DestroyIcon(smallIconHandle);
-                DestroyIcon(largeIconHandle);
-            }
+            return ToBitmap(smallIconHandle, largeIconHandle);
         }
 
         public static Bitmap GetBitmapFromCLSID(Guid clsid)
@@ -48,20 +36,26 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem
             {
                 IntPtr smallIconHandle, largeIconHandle;
                 QuickZip.IO.PIDL.Icon.Extract(iconReferences[0], out smallIconHandle, out largeIconHandle, 16,16);
-                try
-                {
-                    using (System.Drawing.Icon smallIcon = System.Drawing.Icon.FromHandle(smallIconHandle))
-                        return smallIcon.ToBitmap();
-                }
-                finally
-                {
-                    DestroyIcon(smallIconHandle);
-                    DestroyIcon(largeIconHandle);
-                }
+                return ToBitmap(smallIconHandle, largeIconHandle);
             }
             // Callers get null when the shell reports no icon for the class id, so an icon
             // property set from this may be null.
             return null;
+        }
+
+        // The bitmap is a copy of the small icon: both extracted handles are released.
+        private static Bitmap ToBitmap(IntPtr smallIconHandle, IntPtr largeIconHandle)
+        {
+            try
+            {
+                using (System.Drawing.Icon smallIcon = System.Drawing.Icon.FromHandle(smallIconHandle))
+                    return smallIcon.ToBitmap();
+            }
+            finally
+            {
+                User32.DestroyIcon(smallIconHandle);
+                User32.DestroyIcon(largeIconHandle);
+            }
         }
 
         public static Bitmap GetBitmap(DirectoryInfoEx directory)
