@@ -15,7 +15,7 @@ namespace LandeZa.OpticsPro.UI.Process
 
             // The XAML binds Header and Message to this window, so they must be set before the
             // dialog is shown; their setters raise no change notification.
-            DataContext = this;
+            Loaded += (s, e) => DataContext = this;
         }
 
         public String Message { get; set; }
