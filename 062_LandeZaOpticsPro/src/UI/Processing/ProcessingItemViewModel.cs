@@ -129,7 +129,7 @@ namespace LandeZa.OpticsPro.UI.Processing
                             return LocalizedEnumConverter.GetEnumDescription(metadata.CannotProcessReason.Value, ", ");
                         }
                 }
-                else if(!File.Exists(((object)item.DopItem as IDopFileSource).FullPath))
+                else if(!File.Exists(((object)item.DopItem.Source as IDopFileSource).FullPath))
                 {
                     return LocalizedEnumConverter.GetEnumDescription(CannotProcessReason.FILE_NOT_FOUND, ", ");
                 }       
