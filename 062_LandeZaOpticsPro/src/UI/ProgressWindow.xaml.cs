@@ -61,7 +61,7 @@ namespace LandeZa.OpticsPro.UI
                     dir = SelectDownloadFolder();
                     if (dir == null)
                     {
-                        if (LandeZaMessageBoxResult.Cancel == LandeZaMessageBox.Show(Properties.Resources.CancelDownloadConfirmation,
+                        if (LandeZaMessageBoxResult.Yes == LandeZaMessageBox.Show(Properties.Resources.CancelDownloadConfirmation,
                                           Properties.Resources.CancelDownloadConfirmation_Title,
                                           LandeZaMessageBoxButton.YesNo, LandeZaMessageBoxImage.Warning, LandeZaMessageBoxResult.No))
                         {
