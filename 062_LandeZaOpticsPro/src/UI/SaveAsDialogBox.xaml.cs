@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows;
@@ -10,8 +11,14 @@ namespace LandeZa.OpticsPro.UI
     /// <summary>
     /// Save As DialogBox
     /// </summary>
-    public partial class SaveAsDialogBox
+    public partial class SaveAsDialogBox : INotifyPropertyChanged
     {
+        /// <summary>
+        /// Raised when a bound property value changes
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        private bool isInvalid;
         /// <summary>
         /// DialogBox construciton
         /// </summary>
@@ -55,8 +62,16 @@ namespace LandeZa.OpticsPro.UI
         /// </summary>
         public bool IsInvalid
         {
-            get;
-            private set;
+            get { return isInvalid; }
+            private set
+            {
+                if (isInvalid == value)
+                    return;
+                isInvalid = value;
+                PropertyChangedEventHandler handler = PropertyChanged;
+                if (handler != null)
+                    handler(this, new PropertyChangedEventArgs("IsInvalid"));
+            }
         }
 
         private bool IsTextInvalid(string name)

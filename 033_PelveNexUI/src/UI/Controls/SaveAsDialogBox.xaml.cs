@@ -1,6 +1,7 @@
 namespace PelveNex.UI.UI.Controls
 {
 	using System.Collections.Generic;
+	using System.Linq;
 	using System.Windows;
 	using System.Windows.Controls;
 	using Solvanex.UI.Controls;
@@ -11,8 +12,8 @@ namespace PelveNex.UI.UI.Controls
 	public partial class SaveAsDialogBox : DopWindow
 	{
 		/// <summary>
-		/// ForbiddenValues is only stored here. IsValid drives the accept button's IsEnabled and
-		/// starts true.
+		/// IsValid drives the accept button's IsEnabled and starts true; it turns false while the
+		/// name equals one of ForbiddenValues.
 		/// </summary>
 		public static readonly DependencyProperty ForbiddenValuesProperty = DependencyProperty.Register("ForbiddenValues", typeof(IEnumerable<string>), typeof(SaveAsDialogBox), new PropertyMetadata(null));
 
@@ -31,6 +32,7 @@ namespace PelveNex.UI.UI.Controls
 
 			this.SaveAsName = name;
 			this.NameTextBox.Loaded += this.OnNameTextBoxLoaded;
+			this.NameTextBox.TextChanged += (s, e) => this.IsValid = this.ForbiddenValues == null || !this.ForbiddenValues.Contains(this.NameTextBox.Text);
 		}
 
 		public IEnumerable<string> ForbiddenValues
