@@ -13,8 +13,8 @@ namespace LandeZa.OpticsPro.UI.Splash
         public SplashScreen()
         {
             InitializeComponent();
-            // The handle is created here, before OnInitialized runs, so that the extended style
-            // can be set on a real window before it is first shown.
+            // The handle is stored here; OnInitialized already created it so that the extended
+            // style can be set on a real window before it is first shown.
             Handle = new WindowInteropHelper(this).EnsureHandle();
         }
 
@@ -43,8 +43,9 @@ namespace LandeZa.OpticsPro.UI.Splash
         protected override void OnInitialized(EventArgs e)
         {
             // Do not activate the splash screen when it is shown.
-            int currentStyle = PelveNex.Interop.User32.GetWindowLong(Handle, GWL_EXSTYLE);
-            PelveNex.Interop.User32.SetWindowLong(Handle, GWL_EXSTYLE, currentStyle | WS_EX_NOACTIVATE);
+            IntPtr handle = new WindowInteropHelper(this).EnsureHandle();
+            int currentStyle = PelveNex.Interop.User32.GetWindowLong(handle, GWL_EXSTYLE);
+            PelveNex.Interop.User32.SetWindowLong(handle, GWL_EXSTYLE, currentStyle | WS_EX_NOACTIVATE);
 
             base.OnInitialized(e);
 
