@@ -131,8 +131,8 @@ namespace LandeZa.OpticsPro.UI.Commands.GeneralCommands
                 DispatcherHelper.Instance.DispatchAsync(() => filmStripViewModel.Value.SetLoadingStatusOverride(Interfaces.Lists.ListLoadingStatus.Loading));
                 // The URI and item count are captured before Drop so they can be compared
                 // afterwards.
-                IDopUri initialListUri = selectionManager.CurrentList.DopListUri;
-                int initialListItemsCount = selectionManager.CurrentList.ItemsCount;
+                IDopUri initialListUri = list.DopListUri;
+                int initialListItemsCount = list.ItemsCount;
                 list.Drop(data);
                 //If the current list has changed, return immediately
                 if (selectionManager.CurrentList == null || selectionManager.CurrentList.DopListUri != initialListUri)

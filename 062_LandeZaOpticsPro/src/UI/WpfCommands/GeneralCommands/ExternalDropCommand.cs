@@ -136,10 +136,10 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.GeneralCommands
             try
             {
                 DispatcherHelper.DispatchAsync(() => MainWindow.MainWin.FilmStripModel.SetLoadingStatusOverride(ListLoadingStatus.LoadingFiles));
-                // This uses CurrentList rather than the list argument. It throws if the current
-                // list has become null since the caller checked it.
-                var currListUri = this.selectionManager.CurrentList.DopListUri;
-                var itemsCount = this.selectionManager.CurrentList.ItemsCount;
+                // This uses the list argument rather than CurrentList, which may have become null
+                // since the caller checked it.
+                var currListUri = list.DopListUri;
+                var itemsCount = list.ItemsCount;
                 list.Drop(data);
                 // The modules download window is offered only if the same list is still current
                 // and its item count changed.
