@@ -108,9 +108,10 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
                 IDopFileSource selectedFileSource = selectedItem.Source as IDopFileSource;
                 string previousFilePath = selectedFileSource.FullPath;
 
-                // Only unavailable sources are relinked. An available file does nothing here, even
-                // if CanExecute allowed the command through the NotAvailable flag.
-                if (!(selectedFileSource as IDopSource).IsAvailable)
+                // As in CanExecute, an item flagged FileNotFound is relinked even if its source
+                // still reports itself available.
+                if ((selectedItem.CannotProcessReason ?? CannotProcessReason.Undefined).HasFlag(CannotProcessReason.FileNotFound)
+                    || !(selectedFileSource as IDopSource).IsAvailable)
                 {
                     string directory = Path.GetDirectoryName(previousFilePath);
                     string fileName = Path.GetFileName(previousFilePath);

@@ -75,9 +75,10 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
             {
                 IDopFileSource fileSource = selectedItem.Source as IDopFileSource;
                 string filePath = fileSource.FullPath;
-                // The dialog only opens when the volume check fails; a file reported missing on a
-                // valid volume passes the enable check but does nothing here.
-                if (!DopFileSourceHandler.ValidateVolume(fileSource))
+                // The dialog opens when the file is reported missing or the volume check fails,
+                // matching the enable check.
+                if (selectedItem.CannotProcessReason == CannotProcessReason.FileNotFound
+                    || !DopFileSourceHandler.ValidateVolume(fileSource))
                 {
                     string directory = Path.GetDirectoryName(filePath);
                     string oldFileName = Path.GetFileName(filePath);
@@ -110,12 +111,11 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
                         // Multiselect is on, but only the first chosen file is used.
                         string selectedFileName = openFile.FileName;
                         IGenericProgression progression = new GenericProgression(Resources.FixImagePathLabel, string.Empty, false);
-                        // Work starts before the dialog exists; the dialog subscribes to start and
-                        // finish events, so it relies on the task not raising them before
-                        // construction.
-                        FixImagePath(selectedItem, selectedFileName, list, progression);
+                        // The dialog is built before work starts, so it is subscribed to the start
+                        // and finish events before the task can raise them.
                         ProgressionViewModel viewModel = new ProgressionViewModel(progression);
                         progressionDialog = new ProgressDialog(viewModel, System.Windows.Application.Current.MainWindow);
+                        FixImagePath(selectedItem, selectedFileName, list, progression);
                     }
                 }
             }
