@@ -39,13 +39,17 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.PaletteCommands
             }
             else if (e.Parameter is UIElement)
             {
-                // Hides one element and marks it not to display; the cast assumes any UIElement
-                // parameter is a Palette.
+                // Hides one element and, when the parameter is a Palette, marks it not to
+                // display.
                 var mySender = e.Parameter as UIElement;
                 if (mySender != null)
                 {
                     mySender.Visibility = Visibility.Hidden;
-                    (e.Parameter as Palette).ShouldDisplay = false;
+                    var paletteParameter = e.Parameter as Palette;
+                    if (paletteParameter != null)
+                    {
+                        paletteParameter.ShouldDisplay = false;
+                    }
                 }
             }
         }
