@@ -92,7 +92,7 @@ namespace LandeZa.OpticsPro
 
 			foreach (XmlNode item in nodeFrom)
 			{
-				if (item.Attributes[AttributeName] != null && item.Attributes[AttributeName].InnerText == itemID)
+				if (item.Attributes != null && item.Attributes[AttributeName] != null && item.Attributes[AttributeName].InnerText == itemID)
 				{
 					return item;
 				}
@@ -110,7 +110,7 @@ namespace LandeZa.OpticsPro
 			if (!File.Exists(i_path)) return null;
 
 			// An open failure, such as a locked file, throws here, outside the try block.
-			Stream s = new FileStream(i_path, FileMode.Open);
+			Stream s = new FileStream(i_path, FileMode.Open, FileAccess.Read);
 			if (s == null) return null;
 
 			XmlDocument xmldoc = null;
