@@ -197,6 +197,22 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 					                         	});
 				}
 			}
+			catch (Exception ex)
+			{
+				// Keeps a delayed dialog from opening and closes one already shown.
+				showDialog = false;
+				DispatcherHelper.Instance.DispatchAsync(() =>
+				                               	{
+				                               		if (dialog.IsVisible)
+				                               		{
+				                               			dialog.DialogResult = false;
+				                               			dialog.Close();
+				                               			vm.Cleanup();
+				                               		}
+				                               	});
+				PelveNex.Logger.Extension.Log.Helper.DopProjectsImportPlugin().Error(ex, "CreateItems failed");
+				throw;
+			}
 			finally
 			{
 				// Cleared on every exit, including exceptions from the item factory, so later
