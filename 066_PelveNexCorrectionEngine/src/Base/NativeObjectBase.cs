@@ -90,15 +90,14 @@ namespace PelveNex.CorrectionEngine.Base
         }
 
         /// <summary>
-        /// This throws only if the object was already disposed. Otherwise it releases the native
-        /// pointer and marks the object as disposed, so a second Dispose() throws
-        /// ObjectDisposedException.
+        /// This returns at once if the object was already disposed. Otherwise it releases the native
+        /// pointer and marks the object as disposed, so a second Dispose() does nothing.
         /// </summary>
         private void ThrowIfDisposed()
         {
             if (m_disposed)
             {
-                throw new ObjectDisposedException("Object already disposed");
+                return;
             }
 
             DisposeNativePtr();
