@@ -79,14 +79,14 @@ namespace PelveNex.CorrectionEngine.Base
         }
 
         /// <summary>
-        /// This throws if the object was already disposed. Otherwise it releases the native pointer
-        /// and sets m_disposed, so a repeated Dispose() throws.
+        /// This returns if the object was already disposed. Otherwise it releases the native pointer
+        /// and sets m_disposed, so a repeated Dispose() does nothing.
         /// </summary>
         private void ThrowIfDisposed()
         {
             if (m_disposed)
             {
-                throw new ObjectDisposedException("Object already disposed");
+                return;
             }
 
             DisposeNativePtr();
