@@ -31,9 +31,9 @@ namespace PelveNex.CorrectionEngine.Engine
         {
             if (m_Disposed)
             {
-                // Calling Dispose a second time throws here rather than freeing the native
+                // Calling Dispose a second time returns here rather than freeing the native
                 // converter twice.
-                throw new ObjectDisposedException("Object already disposed");
+                return;
             }
 
             Services.DisposeSafe((LandeZa.Object*)m_coordinateConverter);
