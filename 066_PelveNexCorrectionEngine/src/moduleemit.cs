@@ -522,7 +522,7 @@ internal partial class Module
 	internal static unsafe bool DeviceListEquals(DeviceListHandle* left, DeviceListHandle* right)
 	{
 		// Compares only the stored 8-byte position values of the two handles.
-		if (*(long*)left != *(long*)right)
+		if (*(long*)left == *(long*)right)
 		{
 			return true;
 		}
@@ -569,7 +569,7 @@ internal partial class Module
 	internal static unsafe bool DeviceListNotEquals(DeviceListHandle* left, DeviceListHandle* right)
 	{
 		// Compares only the stored 8-byte position values of the two handles.
-		return *(long*)left == *(long*)right;
+		return *(long*)left != *(long*)right;
 	}
 
 	internal static unsafe DeviceListHandle* AdvanceDeviceList(DeviceListHandle* handle)
