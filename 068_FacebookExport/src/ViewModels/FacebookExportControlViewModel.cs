@@ -268,14 +268,23 @@ namespace FacebookExport.ViewModels
         }
 
         /// <summary>
-        /// This blocks the caller until sign-out completes. After that, the album list and output
+        /// The caller is not blocked while sign-out runs. After it completes, the album list and output
         /// settings are reset to defaults for the next user.
         /// </summary>
-        private void StartSignOutTask()
+        private async void StartSignOutTask()
         {
             LoginStatus = LoginStatus.Connecting;
             ResetToken(ref signOutCancellationToken);
-            facebookClient.SignOutAsync(signOutCancellationToken.Token).Wait();
+            try
+            {
+                await facebookClient.SignOutAsync(signOutCancellationToken.Token);
+            }
+            catch (Exception exception)
+            {
+                this.HandleFacebookError(exception, exception.Message);
+                this.LoginStatus = LoginStatus.Authorized;
+                return;
+            }
             UserName = null;
              
             // A new settings view model drops the previous user's albums. The old instance is not
