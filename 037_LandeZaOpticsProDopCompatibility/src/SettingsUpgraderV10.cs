@@ -103,12 +103,15 @@ namespace LandeZa.OpticsPro.DopCompatibility.V10
             var defaultV11Path = Path.Combine(databaseService.Value.DefaultDatabaseFolderPath,
                 databaseService.Value.DefaultDatabaseFileName);
             // Copying and repointing happen only when the current database is somewhere other than
-            // the default location; the service is pointed at the new path even if the copy was
-            // skipped or failed.
+            // the default location; the service is pointed at the new path only if a database is
+            // there or there was none to copy.
             if (currentPath != defaultV11Path)
             {
                 CopyV10DatabaseToV11Folder(currentPath, defaultV11Path);
-                databaseService.Value.SetDatabaseFullPath(defaultV11Path);
+                if (File.Exists(defaultV11Path) || !File.Exists(currentPath))
+                {
+                    databaseService.Value.SetDatabaseFullPath(defaultV11Path);
+                }
             }
         }
 

@@ -113,7 +113,10 @@ namespace LandeZa.OpticsPro.DopCompatibility.V9
             if (dbPath != v10DbPath)
             {
                 this.CopyV9DatabaseToV10Folder(dbPath, v10DbPath);
-                this.databaseService.Value.SetDatabaseFullPath(v10DbPath);
+                if (File.Exists(v10DbPath) || !File.Exists(dbPath))
+                {
+                    this.databaseService.Value.SetDatabaseFullPath(v10DbPath);
+                }
             }
         }
 

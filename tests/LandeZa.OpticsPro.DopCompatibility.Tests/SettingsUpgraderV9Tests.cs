@@ -43,5 +43,32 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
             Assert.Equal("FileSystemImportPlugin", pluginBaseSettings["CurrentImportPlugin"]);
             deploy.Verify(d => d.Deploy(), Times.Once);
         }
+
+        [Fact]
+        public void Version9CatalogueStaysInUseWhenItCannotBeCopiedToTheDefaultFolder()
+        {
+            var root = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "v9-db-" + Guid.NewGuid().ToString("N"))).FullName;
+            File.WriteAllText(Path.Combine(root, "OpticsProDB.opdb"), "v9 catalogue");
+            // A file stands where the default folder should be made, so the copy fails.
+            File.WriteAllText(Path.Combine(root, "Default"), "");
+            var database = new Mock<IDopDatabaseService>();
+            database.SetupGet(d => d.DatabaseFolderPath).Returns(root);
+            database.SetupGet(d => d.DatabaseFileName).Returns("OpticsProDB.opdb");
+            database.SetupGet(d => d.DefaultDatabaseFolderPath).Returns(Path.Combine(root, "Default", "Catalogue"));
+            database.SetupGet(d => d.DefaultDatabaseFileName).Returns("OpticsProDB.opdb");
+            var container = new CompositionContainer(new TypeCatalog(typeof(V9.Database.DbUpgrader900).Assembly.GetType("LandeZa.OpticsPro.DopCompatibility.V9.SettingsUpgraderV9")));
+            container.ComposeExportedValue(database.Object);
+            container.ComposeExportedValue(Mock.Of<IApplicationPaths>(p => p.LocalApplicationDataPathLandeZa == root && p.LocalApplicationDataPathDop == root));
+            container.ComposeExportedValue(Mock.Of<LandeZa.OpticsPro.Interfaces.Presets.IPresetService>());
+            container.ComposeExportedValue(Mock.Of<PelveNex.Profiles.IProfilesConfig>());
+            container.ComposeExportedValue(Mock.Of<Solvanex.Analytics.Interfaces.IAnalyticsService>());
+            container.ComposeExportedValue(Mock.Of<PelveNex.Profiles.Interfaces.IProfilesDownloader>());
+            container.ComposeExportedValue(Mock.Of<IAppStartupService>());
+            container.ComposeExportedValue(Mock.Of<PelveNex.Interfaces.ITaskFactoryHelper>());
+
+            container.GetExportedValue<ISettingsUpgrader>().UpgradeSettings(new Version(9, 5), new Version(10, 0));
+
+            database.Verify(d => d.SetDatabaseFullPath(It.IsAny<string>()), Times.Never);
+        }
     }
 }
