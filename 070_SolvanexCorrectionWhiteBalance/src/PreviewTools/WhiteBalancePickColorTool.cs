@@ -290,8 +290,9 @@ namespace Solvanex.Correction.WhiteBalance.PreviewTools
                 return false;
             }
 
-            // Unlike DownContext, the move point is stored without subtracting the display
-            // rectangle offset.
+            // As in DownContext, the move point is stored relative to the display
+            // rectangle.
+            mousePoint.Offset(-area.DisplayRect.X, -area.DisplayRect.Y);
             context.OutputImagePoint = mousePoint;
 
             var eventArg = new PreviewToolRoutedEventArgs(context, true, this, PreviewToolRoutedEvent);
