@@ -73,7 +73,11 @@ namespace Solvanex.UI.Behaviors
 
          // The template must be applied before FindName can locate ExpandSite.
          AssociatedObject.ApplyTemplate();
-         GetExpandSite().Visibility = Visibility.Collapsed;
+         var site = GetExpandSite();
+         if (site != null)
+         {
+            site.Visibility = Visibility.Collapsed;
+         }
       }
 
 
