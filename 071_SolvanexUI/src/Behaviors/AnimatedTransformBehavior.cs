@@ -38,6 +38,15 @@ namespace Solvanex.UI.Behaviors
          set;
       }
 
+      protected override void OnAttached()
+      {
+         base.OnAttached();
+         if (AnimatedRenderTransform != null)
+         {
+            AssociatedObject.RenderTransform = AnimatedRenderTransform;
+         }
+      }
+
       private static void PropertyChangedCallback(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
       {
          var animatedTransformBehavior = dependencyObject as AnimatedTransformBehavior;
@@ -55,6 +64,10 @@ namespace Solvanex.UI.Behaviors
          if (AssociatedObject == null
              || fromTransformGroup == null || toTransformGroup == null)
          {
+            if (AssociatedObject != null && toTransformGroup != null)
+            {
+               AssociatedObject.RenderTransform = toTransformGroup;
+            }
             return;
          }
 
@@ -77,7 +90,7 @@ namespace Solvanex.UI.Behaviors
          var animationTransformGroup = new TransformGroup();
          // Fresh transforms are animated so the source groups are left untouched; parts that are
          // not animated reuse the target transform.
-         var animationRotateTransform = rotationAnimation ? new RotateTransform() : toRotateTransform;
+         var animationRotateTransform = rotationAnimation ? new RotateTransform { CenterX = toRotateTransform.CenterX, CenterY = toRotateTransform.CenterY } : toRotateTransform;
          // The scale transform keeps the target centre so a later scale animation pivots
          // correctly.
          var animationScaleTransform = scaleAnimation ? new ScaleTransform { CenterX = toScaleTransform.CenterX, CenterY = toScaleTransform.CenterY }
