@@ -181,8 +181,8 @@ namespace Solvanex.UI.Behaviors
             }
 
             /// <summary>
-            /// Unhooks the events so the closed window's sliders no longer react. The holder itself
-            /// stays in SlidersDictionary.
+            /// Unhooks the events so the closed window's sliders no longer react, and removes the
+            /// holder from SlidersDictionary.
             /// </summary>
             private void OnSliderParentWindowClosed(object sender, EventArgs e)
             {
@@ -190,6 +190,7 @@ namespace Solvanex.UI.Behaviors
                 slider.IsVisibleChanged -= OnSliderVisibilityChanged;
 
                 slider.ValueChanged -= OnSliderValueChanged;
+                SlidersDictionary.Remove(slider);
             }
 
             #endregion
@@ -231,7 +232,7 @@ namespace Solvanex.UI.Behaviors
         
         /// <summary>
         /// One holder per slider, created the first time Converter or DefaultValue is set. Sliders
-        /// are never removed from it.
+        /// are removed from it when their parent window closes.
         /// </summary>
         private static readonly Dictionary<Slider, DopSliderHolder> SlidersDictionary = new Dictionary<Slider, DopSliderHolder>();
 
