@@ -50,6 +50,10 @@ namespace Solvanex.UI.Behaviors
                     draggableWindow = new DraggableWindow(window, (FrameworkElement)args.NewValue);
                     DraggableWindows[window] = draggableWindow;
                 }
+                else
+                {
+                    DraggableWindows.Remove(window);
+                }
             }
         }
 
@@ -96,6 +100,13 @@ namespace Solvanex.UI.Behaviors
                 this.window.PreviewMouseDoubleClick += OnPreviewMouseDoubleClick;
                 this.window.PreviewMouseDown += OnPreviewMouseDown;
                 this.window.PreviewMouseUp += OnPreviewMouseUp;
+                this.window.Closed += OnWindowClosed;
+            }
+
+            private void OnWindowClosed(object sender, EventArgs e)
+            {
+                this.Dispose();
+                DraggableWindows.Remove(this.window);
             }
 
             private void UnregisterWindowEvents()
@@ -104,6 +115,7 @@ namespace Solvanex.UI.Behaviors
                 this.window.PreviewMouseDoubleClick -= OnPreviewMouseDoubleClick;
                 this.window.PreviewMouseDown -= OnPreviewMouseDown;
                 this.window.PreviewMouseUp -= OnPreviewMouseUp;
+                this.window.Closed -= OnWindowClosed;
             }
 
             private void OnPreviewMouseDown(object sender, MouseButtonEventArgs e)
