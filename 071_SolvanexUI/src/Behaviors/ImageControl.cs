@@ -74,8 +74,7 @@ namespace Solvanex.UI.Behaviors
         }
         
         /// <summary>
-        /// Stores a Visibility. Values given to SetVisibility must therefore be Visibility values,
-        /// or the property system rejects them.
+        /// Stores a Visibility.
         /// </summary>
         public static readonly DependencyProperty VisibilityProperty =
             DependencyProperty.RegisterAttached("Visibility",
@@ -87,7 +86,7 @@ namespace Solvanex.UI.Behaviors
             return (Visibility)obj.GetValue(VisibilityProperty);
         }
 
-        public static void SetVisibility(DependencyObject obj, ICommand value)
+        public static void SetVisibility(DependencyObject obj, Visibility value)
         {
             obj.SetValue(VisibilityProperty, value);
         }
