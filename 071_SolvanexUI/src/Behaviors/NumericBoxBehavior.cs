@@ -151,10 +151,9 @@ namespace Solvanex.UI.Behaviors
                 }
                 else
                 {
-                    // Removal matches the stored binding instances. These new instances only take
-                    // effect if InputBindingCollection matches by equality rather than by
-                    // reference.
-                    listBinding.ForEach(ib => ctrl.InputBindings.Remove(ib));
+                    // Removal finds the stored bindings by command and gesture, since
+                    // InputBindingCollection matches by reference.
+                    ctrl.InputBindings.OfType<InputBinding>().Where(ib => ib.Command == ApplicationCommands.NotACommand && ib.Gesture is KeyGesture kg && kg.Modifiers == ModifierKeys.Control && (kg.Key == Key.Y || kg.Key == Key.Z)).ToList().ForEach(ib => ctrl.InputBindings.Remove(ib));
                 }
             }
         }
