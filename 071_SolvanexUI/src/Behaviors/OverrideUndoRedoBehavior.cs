@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -15,10 +16,10 @@ namespace Solvanex.UI.Behaviors
     public static class OverrideUndoRedoBehavior
     {
         /// <summary>
-        /// Holders are created once per text box and never removed, so each text box stays
-        /// referenced here for the rest of the process.
+        /// Holders are created once per text box and are held weakly, so each entry goes away
+        /// together with its text box.
         /// </summary>
-        private static readonly Dictionary<TextBox, TextBoxHolder> TextBoxHolderDictionary = new Dictionary<TextBox, TextBoxHolder>();
+        private static readonly ConditionalWeakTable<TextBox, TextBoxHolder> TextBoxHolderDictionary = new ConditionalWeakTable<TextBox, TextBoxHolder>();
         /// <summary>
         /// Resolved lazily on first enable, so the service locator only has to be ready by the time
         /// a text box turns the behaviour on.
@@ -130,7 +131,7 @@ namespace Solvanex.UI.Behaviors
                 if (!TextBoxHolderDictionary.TryGetValue(textBox, out TextBoxHolder textBoxHolder))
                 {
                     textBoxHolder = new TextBoxHolder(textBox, UndoCommand.Value, RedoCommand.Value);
-                    TextBoxHolderDictionary[textBox] = textBoxHolder;
+                    TextBoxHolderDictionary.Add(textBox, textBoxHolder);
                 }
 
                 textBoxHolder.Enable((bool)e.NewValue);
