@@ -88,16 +88,24 @@ namespace Solvanex.UI.Behaviors
                     // The popup is both sender and key, and the handler removes itself so the
                     // context is released only once.
                     T t = (T)sender;
-                    dict[t].Release();
-                    dict.Remove(t);
+                    U current;
+                    if (dict.TryGetValue(t, out current) && ReferenceEquals(current, context))
+                    {
+                        current.Release();
+                        dict.Remove(t);
+                    }
                     control.Unloaded -= onUnloaded;
                 };
                 control.Unloaded += onUnloaded;
             }
             else if (!newValue && oldValue)
             {
-                dict[control].Release();
-                dict.Remove(control);
+                U existing;
+                if (dict.TryGetValue(control, out existing))
+                {
+                    existing.Release();
+                    dict.Remove(control);
+                }
             }
         }
 
@@ -218,7 +226,7 @@ namespace Solvanex.UI.Behaviors
 
         /// <summary>
         /// On unload, removes the RightBottom callback and unhooks itself so the static callback
-        /// keeps no unloaded popup attached.
+        /// keeps no unloaded popup attached; OnPopupLoaded hooks both again on the next load.
         /// </summary>
         static void OnPopupUnloaded(object sender, RoutedEventArgs e)
         {
@@ -226,6 +234,21 @@ namespace Solvanex.UI.Behaviors
             if (GetPlacement(popup) == PlacementModeEx.RightBottom)
                 popup.CustomPopupPlacementCallback -= RightBottomCustomPopupPlacementCallback;
             popup.Unloaded -= OnPopupUnloaded;
+            popup.Loaded -= OnPopupLoaded;
+            popup.Loaded += OnPopupLoaded;
+        }
+
+        static void OnPopupLoaded(object sender, RoutedEventArgs e)
+        {
+            var popup = ((Popup)sender);
+            popup.Loaded -= OnPopupLoaded;
+            if (GetPlacement(popup) == PlacementModeEx.RightBottom)
+            {
+                popup.CustomPopupPlacementCallback -= RightBottomCustomPopupPlacementCallback;
+                popup.CustomPopupPlacementCallback += RightBottomCustomPopupPlacementCallback;
+                popup.Unloaded -= OnPopupUnloaded;
+                popup.Unloaded += OnPopupUnloaded;
+            }
         }
     }
 }
