@@ -37,8 +37,9 @@ namespace Solvanex.UI.Behaviors
                 if (handle != IntPtr.Zero && User32.GetWindowRect(handle, ref position))
                 {
                     // Keeps the window's current position and sizes it to the popup's actual size,
-                    // cast to whole pixels.
-                    User32.SetWindowPos(handle, new IntPtr((int)User32.SpecialWindowHandles.HWND_TOPMOST), position.Left, position.Top, (int)this.AssociatedObject.ActualWidth, (int)this.AssociatedObject.ActualHeight, User32.SetWindowPosFlags.Default);                  
+                    // converted to device pixels.
+                    var size = source.CompositionTarget.TransformToDevice.Transform(new Vector(this.AssociatedObject.ActualWidth, this.AssociatedObject.ActualHeight));
+                    User32.SetWindowPos(handle, new IntPtr((int)User32.SpecialWindowHandles.HWND_TOPMOST), position.Left, position.Top, (int)size.X, (int)size.Y, User32.SetWindowPosFlags.Default);                  
                 }
             }
         }
