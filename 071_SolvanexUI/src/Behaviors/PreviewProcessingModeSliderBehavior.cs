@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -26,10 +27,10 @@ namespace Solvanex.UI.Behaviors
         private static readonly IPreviewQualityController PreviewQualityController = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<IPreviewQualityController>();
 
         /// <summary>
-        /// Entries are never removed, so each slider that used the property stays referenced for
-        /// the life of the application.
+        /// Entries are held weakly, so a slider that used the property can still be collected
+        /// once nothing else references it.
         /// </summary>
-        private static readonly Dictionary<Slider, SliderHolder> SliderHolderDictionary = new Dictionary<Slider, SliderHolder>();
+        private static readonly ConditionalWeakTable<Slider, SliderHolder> SliderHolderDictionary = new ConditionalWeakTable<Slider, SliderHolder>();
 
         public static bool GetIsEnabled(Control control)
         {
@@ -51,7 +52,7 @@ namespace Solvanex.UI.Behaviors
                 if (!SliderHolderDictionary.TryGetValue(slider, out sliderHolder))
                 {
                     sliderHolder = new SliderHolder(slider);
-                    SliderHolderDictionary[slider] = sliderHolder;
+                    SliderHolderDictionary.Add(slider, sliderHolder);
                 }
                 sliderHolder.IsEnabled = (bool)e.NewValue;
             }
