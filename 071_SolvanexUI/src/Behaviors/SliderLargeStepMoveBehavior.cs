@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -13,7 +14,7 @@ namespace Solvanex.UI.Behaviors
     /// </summary>
     public class SliderLargeStepMoveBehavior
     {
-        private static readonly Dictionary<Slider, SliderHolder> SliderHolders = new Dictionary<Slider, SliderHolder>();
+        private static readonly ConditionalWeakTable<Slider, SliderHolder> SliderHolders = new ConditionalWeakTable<Slider, SliderHolder>();
 
         public static readonly DependencyProperty IsEnabledProperty = DependencyProperty
             .RegisterAttached("IsEnabled", typeof(bool), typeof(SliderLargeStepMoveBehavior), new UIPropertyMetadata(false, OnIsEnableChanged));
@@ -38,7 +39,7 @@ namespace Solvanex.UI.Behaviors
                 if (!SliderHolders.TryGetValue(slider, out sliderHolder))
                 {
                     sliderHolder = new SliderHolder(slider);
-                    SliderHolders[slider] = sliderHolder;
+                    SliderHolders.Add(slider, sliderHolder);
                 }
                 sliderHolder.IsEnabled = (bool)e.NewValue;
             }
