@@ -60,6 +60,7 @@ namespace Solvanex.UI.Behaviors
                     throw new ArgumentNullException("slider");
                 }
                 this.slider = slider;
+                slider.Unloaded += OnUnloaded;
             }
 
             public bool IsEnabled
@@ -119,9 +120,12 @@ namespace Solvanex.UI.Behaviors
             private void OnMouseLeave(object sender, MouseEventArgs e)
             {
                 slider.Focusable = false;
-                // Focus is cleared when the mouse leaves, so the wheel stops moving a slider that
-                // is not under the pointer.
-                Keyboard.Focus(null);
+                // Focus held by the slider is cleared when the mouse leaves, so the wheel stops
+                // moving a slider that is not under the pointer.
+                if (slider.IsKeyboardFocusWithin)
+                {
+                    Keyboard.Focus(null);
+                }
             }
 
             private void OnMouseEnter(object sender, MouseEventArgs e)
@@ -142,7 +146,22 @@ namespace Solvanex.UI.Behaviors
             private void OnLoaded(object sender, RoutedEventArgs e)
             {
                 slider.Loaded -= OnLoaded;
+                SliderHolder current;
+                if (SliderHolderDictionary.TryGetValue(slider, out current) && current != this)
+                {
+                    slider.Unloaded -= OnUnloaded;
+                    return;
+                }
+                SliderHolderDictionary[slider] = this;
                 RegisterEvents();
+            }
+
+            private void OnUnloaded(object sender, RoutedEventArgs e)
+            {
+                UnregisterEvents();
+                SliderHolderDictionary.Remove(slider);
+                slider.Loaded -= OnLoaded;
+                slider.Loaded += OnLoaded;
             }
 
             private void RegisterEvents()
