@@ -2,6 +2,7 @@ namespace Solvanex.UI.Behaviors
 {
     using System;
     using System.Collections.Generic;
+    using System.Runtime.CompilerServices;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
@@ -16,10 +17,9 @@ namespace Solvanex.UI.Behaviors
         #region Fields
 
         /// <summary>
-        /// Holders are keyed by slider and never removed, so each slider that ever had the property
-        /// set stays referenced for the life of the process.
+        /// Holders are keyed weakly by slider, so a holder lives only as long as its slider.
         /// </summary>
-        private static readonly Dictionary<Slider, SliderHolder> SliderHolderDictionary = new Dictionary<Slider, SliderHolder>();
+        private static readonly ConditionalWeakTable<Slider, SliderHolder> SliderHolderDictionary = new ConditionalWeakTable<Slider, SliderHolder>();
 
         public static readonly DependencyProperty IsEnabledProperty = DependencyProperty.RegisterAttached(
             "IsEnabled", typeof(bool), typeof(SliderMoveToPointBehavior), new UIPropertyMetadata(false, OnIsEnableChanged));
@@ -57,7 +57,7 @@ namespace Solvanex.UI.Behaviors
                 if (!SliderHolderDictionary.TryGetValue(slider, out sliderHolder))
                 {
                     sliderHolder = new SliderHolder(slider);
-                    SliderHolderDictionary[slider] = sliderHolder;
+                    SliderHolderDictionary.Add(slider, sliderHolder);
                 }
 
                 sliderHolder.IsEnabled = (bool)e.NewValue;
