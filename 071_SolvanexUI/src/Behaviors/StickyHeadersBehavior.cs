@@ -31,7 +31,7 @@ namespace Solvanex.UI.Behaviors
 
         /// <summary>
         /// This default collection instance is shared by every control that never sets its own, so
-        /// their header lists would overwrite each other.
+        /// an enabled control without its own collection is given a fresh one.
         /// </summary>
         public static readonly DependencyProperty BottomDataItemsProperty = DependencyProperty.RegisterAttached(
             "BottomDataItems", typeof(ObservableCollection<object>), typeof(StickyHeadersBehavior), new PropertyMetadata(new ObservableCollection<object>()));
@@ -117,9 +117,19 @@ namespace Solvanex.UI.Behaviors
                 {
                     itemsControlHolder = new ItemsControlHolder(itemsControl);
                     ItemsControlsHolder[itemsControl] = itemsControlHolder;
+                    EnsureOwnCollection(itemsControl, TopDataItemsProperty);
+                    EnsureOwnCollection(itemsControl, BottomDataItemsProperty);
                 }
 
                 itemsControlHolder.IsEnabled = (bool)e.NewValue;
+            }
+        }
+
+        private static void EnsureOwnCollection(DependencyObject element, DependencyProperty property)
+        {
+            if (DependencyPropertyHelper.GetValueSource(element, property).BaseValueSource == BaseValueSource.Default)
+            {
+                element.SetCurrentValue(property, new ObservableCollection<object>());
             }
         }
 
