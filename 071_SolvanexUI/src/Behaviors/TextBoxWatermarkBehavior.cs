@@ -7,19 +7,15 @@ namespace Solvanex.UI.Behaviors
     {
         #region Fields
 
-        /// <summary>
-        /// The property is typed string, but GetWatermark casts the value to bool, so reading it
-        /// through that getter throws an InvalidCastException.
-        /// </summary>
         public static readonly DependencyProperty WatermarkProperty = DependencyProperty.RegisterAttached(
             "Watermark", typeof(string), typeof(TextBoxWatermarkBehavior), new PropertyMetadata(string.Empty));
         #endregion
 
         #region Other Methods
 
-        public static bool GetWatermark(DependencyObject element)
+        public static string GetWatermark(DependencyObject element)
         {
-            return (bool)element.GetValue(WatermarkProperty);
+            return (string)element.GetValue(WatermarkProperty);
         }
 
         public static void SetWatermark(DependencyObject element, string value)
