@@ -18,7 +18,7 @@ namespace Solvanex.UI.Behaviors
 
         /// <summary>
         /// Tracks, for each enabled button, whether its popup is currently considered open; buttons
-        /// stay in it until both properties are cleared.
+        /// stay in it until both properties are cleared or the button is unloaded.
         /// </summary>
         private static readonly IDictionary<ToggleButton, bool> PopupOpenStates = new Dictionary<ToggleButton, bool>();
 
@@ -78,6 +78,7 @@ namespace Solvanex.UI.Behaviors
             }
             else
             {
+                toggleButton.Loaded -= ToggleButtonOnLoaded;
                 if (PopupOpenStates.ContainsKey(toggleButton))
                 {
                     PopupOpenStates.Remove(toggleButton);
@@ -91,6 +92,7 @@ namespace Solvanex.UI.Behaviors
             toggleButton.PreviewMouseLeftButtonDown += ToggleButtonOnPreviewMouseLeftButtonDown;
             toggleButton.PreviewMouseLeftButtonUp += ToggleButtonOnPreviewMouseLeftButtonUp;
             toggleButton.PreviewMouseRightButtonUp += ToggleButtonOnPreviewMouseRightButtonUp;
+            toggleButton.Unloaded += ToggleButtonOnUnloaded;
         }
 
         private static void UnregisterToggleButtonEvents(ToggleButton toggleButton)
@@ -98,6 +100,7 @@ namespace Solvanex.UI.Behaviors
             toggleButton.PreviewMouseLeftButtonDown -= ToggleButtonOnPreviewMouseLeftButtonDown;
             toggleButton.PreviewMouseLeftButtonUp -= ToggleButtonOnPreviewMouseLeftButtonUp;
             toggleButton.PreviewMouseRightButtonUp -= ToggleButtonOnPreviewMouseRightButtonUp;
+            toggleButton.Unloaded -= ToggleButtonOnUnloaded;
         }
 
         private static void ToggleButtonOnPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -156,6 +159,27 @@ namespace Solvanex.UI.Behaviors
 
             // Suppresses the usual right-click menu, so the menu opens from the left button only.
             e.Handled = true;
+        }
+
+        private static void ToggleButtonOnUnloaded(object sender, RoutedEventArgs e)
+        {
+            var toggleButton = (ToggleButton)sender;
+            if (PopupOpenStates.Remove(toggleButton))
+            {
+                UnregisterToggleButtonEvents(toggleButton);
+                toggleButton.Loaded += ToggleButtonOnLoaded;
+            }
+        }
+
+        private static void ToggleButtonOnLoaded(object sender, RoutedEventArgs e)
+        {
+            var toggleButton = (ToggleButton)sender;
+            toggleButton.Loaded -= ToggleButtonOnLoaded;
+            if (!PopupOpenStates.ContainsKey(toggleButton))
+            {
+                PopupOpenStates.Add(toggleButton, false);
+                RegisterToggleButtonEvents(toggleButton);
+            }
         }
         #endregion
     }
