@@ -50,15 +50,18 @@ namespace Solvanex.UI.Behaviors
          {
             return;
          }
-         AssociatedObject.Unloaded -= OnUnloaded;
-         // Unloading detaches the behavior, so it does not come back if the checkbox is loaded
-         // again.
-         Detach();
+         // Unloading releases the buttons and clears both flags; Loaded hooks the buttons up
+         // again if the checkbox is loaded again.
+         UnregisterEvents();
+         AssociatedObject.ClearValue(IsYesButtonCheckedProperty);
+         AssociatedObject.ClearValue(IsNoButtonCheckedProperty);
+         AssociatedObject.Loaded += OnLoaded;
       }
 
       protected override void OnDetaching()
       {
          base.OnDetaching();
+         AssociatedObject.Loaded -= OnLoaded;
          UnregisterEvents();
       }
 
