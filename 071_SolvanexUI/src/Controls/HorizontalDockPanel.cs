@@ -126,8 +126,9 @@ namespace Solvanex.UI.Controls
         
         /// <summary>
         /// Steps run in order: reset separators, measure, shift children to or from overflow by
-        /// width, hide doubled separators, update HasOverflow, then restore overflow order. Always
-        /// returns the full constraint, so the panel takes all space offered.
+        /// width, hide doubled separators, update HasOverflow, then restore overflow order. Returns
+        /// the full constraint, so the panel takes all space offered; an infinite dimension is
+        /// replaced by the space the children occupy.
         /// </summary>
         protected override Size MeasureOverride(Size constraint)
         {
@@ -148,7 +149,9 @@ namespace Solvanex.UI.Controls
             this.UpdateOverflowVisibility();
             this.ReorderOverflow();
 
-            return constraint;
+            return new Size(
+                double.IsInfinity(constraint.Width) ? this.CalculateOccupiedSpace() : constraint.Width,
+                double.IsInfinity(constraint.Height) ? this.GetInternalElements().Select(x => x.DesiredSize.Height).DefaultIfEmpty(0).Max() : constraint.Height);
         }
 
         protected override Size ArrangeOverride(Size arrangeSize)
@@ -377,9 +380,9 @@ namespace Solvanex.UI.Controls
 
         private void MoveChildToOverflow(FrameworkElement child)
         {
-            // Index snapshot taken only once, before the first removal, so it records positions in
-            // the full child list. Later lookups in RemoveChildFromOverflow depend on every child
-            // being in this dictionary.
+            // Index snapshot taken before the first removal, so it records positions in the full
+            // child list; children added later are appended to it. Later lookups in
+            // RemoveChildFromOverflow depend on every child being in this dictionary.
             this.SaveChildrenIndex();
             this.InternalChildren.Remove(child);
             this.overflowPanel.Children.Add(child);
@@ -387,6 +390,7 @@ namespace Solvanex.UI.Controls
 
         private void RemoveChildFromOverflow(FrameworkElement child)
         {
+            this.SaveChildrenIndex();
             var overflowIndex = this.overflowElementIndex[child];
             this.overflowPanel.Children.Remove(child);
 
@@ -502,6 +506,10 @@ namespace Solvanex.UI.Controls
             if (this.overflowElementIndex == null)
             {
                 this.overflowElementIndex = this.GetInternalElements().ToDictionary(x => x, x => this.InternalChildren.IndexOf(x));
+            }
+            else
+            {
+                this.GetInternalElements().Where(x => !this.overflowElementIndex.ContainsKey(x)).ToArray().ForEach(x => this.overflowElementIndex.Add(x, this.overflowElementIndex.Count));
             }
         }
 
