@@ -88,10 +88,15 @@ namespace Solvanex.UI.Controls
             Size compactPathSize;
             do
             {
+                if (pathWithoutRoot.Length <= 1)
+                {
+                    break;
+                }
+
                 var buffer = new StringBuilder(pathWithoutRoot.Length);
                 // Each pass asks for at most Length-1 characters, so the text shrinks on each loop
-                // until the root plus the rest fits. The buffer capacity equals the current
-                // length.
+                // until the root plus the rest fits or too little is left to shorten. The buffer
+                // capacity equals the current length.
                 Shlwapi.PathCompactPathEx(buffer, pathWithoutRoot, pathWithoutRoot.Length - 1, 0);
                 pathWithoutRoot = buffer.ToString();
                 compactPathSize = this.MeasureString(pathWithoutRoot);
