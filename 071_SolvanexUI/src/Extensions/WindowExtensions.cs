@@ -25,9 +25,10 @@ namespace Solvanex.UI.Extensions
             // fails and nothing moves.
             if (User32.GetWindowRect(new WindowInteropHelper(window).Handle, ref windowRect) && User32.GetWindowRect(owner, ref ownerRect))
             {
-                // Converts pixels to WPF units, for example Width 400 over 600 pixels gives 0.667.
-                double widthRatio = window.Width / (windowRect.Right - windowRect.Left);
-                double heightRatio = window.Height / (windowRect.Bottom - windowRect.Top);
+                // Converts pixels to WPF units, for example ActualWidth 400 over 600 pixels gives
+                // 0.667.
+                double widthRatio = window.ActualWidth / (windowRect.Right - windowRect.Left);
+                double heightRatio = window.ActualHeight / (windowRect.Bottom - windowRect.Top);
 
                 // For an owner at left 100 and 1000 wide, and a window 600 wide: 100 + 500 - 300 =
                 // 300 pixels, which is 200 units.
@@ -43,11 +44,14 @@ namespace Solvanex.UI.Extensions
         {
             // SWP_NOACTIVATE keeps focus where it is, and the move and size flags leave the
             // position untouched.
-            User32.SetWindowPos(new WindowInteropHelper(window).Handle, (IntPtr)User32.HwndFlags.HWND_TOPMOST, 
+            User32.SetWindowPos(new WindowInteropHelper(window).EnsureHandle(), (IntPtr)User32.HwndFlags.HWND_TOPMOST, 
                 0, 0, 0, 0, User32.SetWindowPosFlags.SWP_NOMOVE | User32.SetWindowPosFlags.SWP_NOSIZE |
                             User32.SetWindowPosFlags.SWP_NOZORDER |
                             User32.SetWindowPosFlags.SWP_NOACTIVATE | User32.SetWindowPosFlags.SWP_SHOWWINDOW);
+            bool showActivated = window.ShowActivated;
+            window.ShowActivated = false;
             window.Show();
+            window.ShowActivated = showActivated;
         }
     }
 }
