@@ -35,10 +35,10 @@ namespace Solvanex.UI.Helpers
             // If either bounds read fails, the window keeps its current position.
             if (windowRectGetted && ownerRectGetted)
             {
-                // Ratio of display units to pixels, e.g. Width 400 over a 500-pixel-wide rect
+                // Ratio of display units to pixels, e.g. ActualWidth 400 over a 500-pixel-wide rect
                 // gives 0.8.
-                var horizontalRatio = window.Width / (windowRect.Right - windowRect.Left);
-                var verticalRatio = window.Height / (windowRect.Bottom - windowRect.Top);
+                var horizontalRatio = window.ActualWidth / (windowRect.Right - windowRect.Left);
+                var verticalRatio = window.ActualHeight / (windowRect.Bottom - windowRect.Top);
                 
                 // Integer halves in pixels: owner 100..900 and window 500 wide give
                 // 100+400-250=250 pixels, then times 0.8 gives Left 200.
