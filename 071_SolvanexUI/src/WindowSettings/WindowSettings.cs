@@ -113,18 +113,16 @@ namespace Solvanex.UI.WindowSettings
         internal void SaveWindowSettings()
         {
             RECT rect = default(RECT);
+            var placement = new WINDOWPLACEMENT { Length = (uint)Marshal.SizeOf(typeof(WINDOWPLACEMENT)) };
             Rect? bounds = null;
-            // A minimized window's rectangle is not its normal placement, so its RestoreBounds are
-            // stored instead.
-            if (window.WindowState == WindowState.Minimized)
+            // The normal placement comes in the workspace device pixels that SetWindowPlacement
+            // takes back, also while the window is minimized or maximized.
+            if (GetWindowPlacement(new WindowInteropHelper(window).Handle, ref placement))
             {
-                bounds = window.RestoreBounds;
-            }
-            else if (User32.GetWindowRect(new WindowInteropHelper(window).Handle, ref rect))
-            {
+                rect = placement.RcNormalPosition;
                 bounds = new Rect(rect.Left, rect.Top, rect.Right - rect.Left, rect.Bottom - rect.Top);
             }
-            // If GetWindowRect fails, bounds stays null and the stored bounds are cleared, so the
+            // If GetWindowPlacement fails, bounds stays null and the stored bounds are cleared, so the
             // next restore skips placement.
             settings.WindowBounds = bounds;
             var test = window.RestoreBounds;
@@ -164,6 +162,10 @@ namespace Solvanex.UI.WindowSettings
             UnregisterEvents();
             SaveWindowSettings();
         }
+
+        [DllImport("user32.dll", SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool GetWindowPlacement(IntPtr hWnd, ref WINDOWPLACEMENT lpwndpl);
 
         private double? GetCurrentDpiScale()
         {
