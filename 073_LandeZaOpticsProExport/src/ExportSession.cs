@@ -210,7 +210,8 @@ namespace LandeZa.OpticsPro.Export
             var h = this.OnExportFinished;
             if (h != null)
             {
-                h(this, EventArgs.Empty);
+                // The completion args carry any error raised on the worker thread.
+                h(this, e);
             }
         }
 
@@ -291,6 +292,8 @@ namespace LandeZa.OpticsPro.Export
             exporter.FileExportProgressChanged += singleFileExportProgressHandler;
 
             // Export the files one by one
+            try
+            {
             foreach (ExportedFile exportedFile in this.Files)
             {
                 // Reset first so a file whose length cannot be read reports a total size of 0.
@@ -350,6 +353,9 @@ namespace LandeZa.OpticsPro.Export
                 }
             }
 
+            }
+            finally
+            {
             // Unsubscribed before the session ends so no byte progress is reported after the loop.
             this.exporter.FileExportProgressChanged -= singleFileExportProgressHandler;
 
@@ -361,6 +367,7 @@ namespace LandeZa.OpticsPro.Export
 
             // Set status to finished
             this.Status = ExportStatus.Finished;
+            }
         }
 
         /// <summary>
