@@ -453,23 +453,23 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
             {
                 using (SyncLock.ReadLock())
                 {
-                    // Values from base that are not overridden come first, in base order, followed
-                    // by all overrides. This differs from GetEnumerator, which puts overridden
-                    // values in their base position.
+                    // Values follow the order of Keys: base keys come first, in base order, with
+                    // overridden values in their base position, followed by overrides not in base.
                     var listOrdered = new List<object>();
                     //A foreach is required to maintain the order of the dictionary
                     //Add from base 
                     foreach (string baseKey in this.baseParameters.Keys)
                     {
-                        if (!this.overridedParameters.ContainsKey(baseKey))
-                        {
-                            listOrdered.Add(this.baseParameters[baseKey]);
-                        }
+                        object overrideValue;
+                        listOrdered.Add(this.overridedParameters.TryGetValue(baseKey, out overrideValue) ? overrideValue : this.baseParameters[baseKey]);
                     }
                     //Add from overrides
                     foreach (string overidedKey in this.overridedParameters.Keys)
                     {
-                        listOrdered.Add(this.overridedParameters[overidedKey]);
+                        if (!this.baseParameters.ContainsKey(overidedKey))
+                        {
+                            listOrdered.Add(this.overridedParameters[overidedKey]);
+                        }
                     }
 
                     return listOrdered;
@@ -523,11 +523,19 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         /// </summary>
         public void Clear()
         {
-            // DoClear mutates the overrides under a read lock, not a write lock.
-            using (SyncLock.ReadLock())
+            // DoClear mutates the overrides under the write lock, taken with the same spin as Remove.
+            bool checkclear = false;
+            do
             {
-                DoClear();
+                using (this.SyncLock.TryWriteLock(0, out checkclear))
+                {
+                    if (checkclear)
+                    {
+                        DoClear();
+                    }
+                }
             }
+            while (checkclear == false);
 
             // The notification is raised after the lock is released and always fires, even if the
             // overrides were already empty.
@@ -557,7 +565,12 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         {
             using (SyncLock.ReadLock())
             {
-                ((ICollection<KeyValuePair<string, object>>)this.overridedParameters).CopyTo(array, arrayIndex);
+                Dictionary<string, object> mergedParameters = new Dictionary<string, object>(this.baseParameters);
+                foreach (string key in overridedParameters.Keys)
+                {
+                    mergedParameters[key] = this.overridedParameters[key];
+                }
+                ((ICollection<KeyValuePair<string, object>>)mergedParameters).CopyTo(array, arrayIndex);
             }
         }
 

@@ -99,6 +99,21 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
         }
 
         [Fact]
+        public void ValuesAndCopiedPairsFollowTheMergedKeys()
+        {
+            var settings = new CorrectionSettings(new Dictionary<string, object> { { "a", 1 }, { "b", 2 }, { "c", 3 } }, new Dictionary<string, object> { { "a", 9 }, { "d", 4 } });
+
+            // Keys and Values read together pair each key with its merged value.
+            Assert.Equal(new[] { "a", "b", "c", "d" }, settings.Keys);
+            Assert.Equal(new object[] { 9, 2, 3, 4 }, settings.Values);
+
+            // A list built from the settings holds every merged pair.
+            var pairs = settings.ToArray();
+            Assert.Equal(4, pairs.Length);
+            Assert.Equal(settings.OrderBy(p => p.Key), pairs.OrderBy(p => p.Key));
+        }
+
+        [Fact]
         public void ValidatedSettingsValidateACopyWhenReadAfterAChange()
         {
             var settings = new CorrectionSettings();
