@@ -228,8 +228,8 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
             get
             {
                 // Reset needs both overrides to undo and an item that can process; a preset source
-                // with no associated item is not handled here and would fail on the null item.
-                return this.Source.SourceSettings.HasOverrides && this.Source.AssociatedItem.CanProcess;
+                // with no associated item cannot be reset.
+                return this.Source.SourceSettings.HasOverrides && this.Source.AssociatedItem != null && this.Source.AssociatedItem.CanProcess;
             }
         }
 
