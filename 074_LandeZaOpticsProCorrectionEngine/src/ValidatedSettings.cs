@@ -201,10 +201,12 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
 
         public void CopyTo(KeyValuePair<string, object>[] array, int arrayIndex)
         {
-            // Copies the unvalidated settings, unlike the other reads.
-            using (settings.SyncLock.ReadLock())
+            // Copies the validated settings, like the other reads.
+            ValidateSettingsIfNeeded();
+
+            using (SyncLock.ReadLock())
             {
-                settings.CopyTo(array, arrayIndex);
+                validatedSettings.CopyTo(array, arrayIndex);
             }
         }
 
@@ -271,14 +273,14 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         {
             ValidateSettingsIfNeeded();
 
+            long settingsHash;
+            using (settings.SyncLock.ReadLock())
+            {
+                settingsHash = settings.ComputeHash(keysToHash);
+            }
+
             using (SyncLock.ReadLock())
             {
-                long settingsHash;
-                using (settings.SyncLock.ReadLock())
-                {
-                    settingsHash = settings.ComputeHash(keysToHash);
-                }
-
                 // Combines both hashes, so a change to either the raw settings or the validator
                 // results, such as a rotation or expiry, changes the id.
                 return validatedSettings.ComputeHash(keysToHash) * settingsHash;
@@ -344,6 +346,9 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
 
         private void ValidateSettingsIfNeeded()
         {
+            // The wrapped lock is taken first, in the order a write that raises SettingsChanged
+            // takes the two locks.
+            using (settings.SyncLock.ReadLock())
             using (SyncLock.WriteLock())
             {
                 if (needsToValidate)

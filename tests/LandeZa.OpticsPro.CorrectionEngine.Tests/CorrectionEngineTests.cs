@@ -114,6 +114,19 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
         }
 
         [Fact]
+        public void ValidatedSettingsCopyTheValidatedPairs()
+        {
+            var settings = new CorrectionSettings();
+            settings["TestAmount"] = 20f;
+            var validated = new ValidatedSettings(null, settings, Service, ValidatorCompatibility.WhenPreviewProcessingItem);
+
+            var pairs = validated.ToArray();
+            Assert.Equal(validated.Count, pairs.Length);
+            Assert.Contains(new KeyValuePair<string, object>("PreviewMark", true), pairs);
+            Assert.Contains(new KeyValuePair<string, object>("TestAmount", 20f), pairs);
+        }
+
+        [Fact]
         public void ValidatedSettingsValidateACopyWhenReadAfterAChange()
         {
             var settings = new CorrectionSettings();
