@@ -30,6 +30,10 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.UI
         /// </summary>
         private object selectedItem;
 
+        private INotifyCollectionChanged subscribedSelections;
+
+        private ScrollViewer subscribedScrollViewer;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="ExternalSelectionsListView"/> class.
         /// </summary>
@@ -50,6 +54,17 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.UI
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
             Messenger.Default.Unregister(this, this.DataContext, new Action<Solvanex.Mvvm.DialogBox.ShowDialogMessage<DeletionConfirmationDialog, bool>>(this.ShowDeletionConfirmationDialog));
+            if (this.subscribedSelections != null)
+            {
+                this.subscribedSelections.CollectionChanged -= this.OnExternalSelectionsCollectionChanged;
+                this.subscribedSelections = null;
+            }
+
+            if (this.subscribedScrollViewer != null)
+            {
+                this.subscribedScrollViewer.ScrollChanged -= this.OnScrollChanged;
+                this.subscribedScrollViewer = null;
+            }
         }
 
         private void ShowDeletionConfirmationDialog(Solvanex.Mvvm.DialogBox.ShowDialogMessage<DeletionConfirmationDialog, bool> obj)
@@ -115,8 +130,10 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.UI
             if (viewModel != null)
             {
                 viewModel.ExternalSelections.CollectionChanged += this.OnExternalSelectionsCollectionChanged;
+                this.subscribedSelections = viewModel.ExternalSelections;
                 // This requires the control to sit inside a ScrollViewer.
-                UIHelper.FindParent<ScrollViewer>(this).ScrollChanged += this.OnScrollChanged;
+                this.subscribedScrollViewer = UIHelper.FindParent<ScrollViewer>(this);
+                this.subscribedScrollViewer.ScrollChanged += this.OnScrollChanged;
             }
         }
 
