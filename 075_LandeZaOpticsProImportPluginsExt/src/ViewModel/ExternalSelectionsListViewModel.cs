@@ -206,6 +206,13 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.ViewModel
 
                 this.externalSelections.Add(newExternalSelectionViewModel);
 
+                // The old item's flag is cleared so only the new one shows as selected; the list box
+                // then makes the new one current through SelectedExternalSelection.
+                if (this.selectedExternalSelection != null)
+                {
+                    this.selectedExternalSelection.IsSelected = false;
+                }
+
                 newExternalSelectionViewModel.IsSelected = true;
             }
             finally
