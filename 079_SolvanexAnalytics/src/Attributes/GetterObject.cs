@@ -50,10 +50,15 @@ namespace Solvanex.Analytics.Attributes
 
         /// <summary>
         /// Lookup order is public field, then public property, then the object's own analytics
-        /// payload; a null target throws.
+        /// payload; a null target yields null.
         /// </summary>
         private object InternalGetValue(object target)
         {
+            if (target == null)
+            {
+                return null;
+            }
+
             var type = target.GetType();
 
             var fieldInfo = type.GetField(path);
