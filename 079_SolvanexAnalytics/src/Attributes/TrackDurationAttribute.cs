@@ -13,7 +13,6 @@ namespace Solvanex.Analytics.Attributes
     public class TrackDurationAttribute : OnMethodBoundaryAspect
     {
         private readonly string metricName;
-        private IAnalyticsStopWatch analyticsStopWatch;
 
         private static readonly Lazy<IAnalyticsService> AnalyticsService = new Lazy<IAnalyticsService>(() => PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IAnalyticsService>());
 
@@ -32,7 +31,7 @@ namespace Solvanex.Analytics.Attributes
         public override void OnEntry(MethodExecutionArgs args)
         {
             base.OnEntry(args);
-            analyticsStopWatch = AnalyticsService.Value.TrackDuration(metricName);
+            args.MethodExecutionTag = AnalyticsService.Value.TrackDuration(metricName);
         }
 
         public override void OnException(MethodExecutionArgs args)
@@ -42,14 +41,14 @@ namespace Solvanex.Analytics.Attributes
             {
                 // Cancel comes before the Dispose in OnExit; what each does is left to the
                 // returned stopwatch.
-                analyticsStopWatch.Cancel();
+                ((IAnalyticsStopWatch)args.MethodExecutionTag).Cancel();
             }
         }
 
         public override void OnExit(MethodExecutionArgs args)
         {
             base.OnExit(args);
-            analyticsStopWatch.Dispose();
+            ((IAnalyticsStopWatch)args.MethodExecutionTag).Dispose();
         }
     }
 }
