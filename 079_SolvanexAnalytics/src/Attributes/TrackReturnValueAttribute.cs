@@ -14,8 +14,6 @@ namespace Solvanex.Analytics.Attributes
     {
         private readonly string metricName;
 
-        private bool exceptionRaised;
-
         private static readonly Lazy<IAnalyticsService> AnalyticsService = new Lazy<IAnalyticsService>(() => PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<IAnalyticsService>());
 
         public TrackReturnValueAttribute(string metricName)
@@ -34,8 +32,8 @@ namespace Solvanex.Analytics.Attributes
         public override void OnException(MethodExecutionArgs args)
         {
             base.OnException(args);
-            // Reset in OnExit, which runs after OnException, so the flag covers just one call.
-            exceptionRaised = true;
+            // Kept in the per-call MethodExecutionTag, so the flag covers just one call.
+            args.MethodExecutionTag = true;
         }
 
         public override void OnExit(MethodExecutionArgs args)
@@ -44,12 +42,10 @@ namespace Solvanex.Analytics.Attributes
 
             // After an exception ReturnValue is normally the default, so it is sent only when
             // TackValueOnException is set.
-            if (!exceptionRaised || TackValueOnException)
+            if (!Equals(args.MethodExecutionTag, true) || TackValueOnException)
             {
                 AnalyticsService.Value.TrackValue(metricName, args.ReturnValue);
             }
-
-            exceptionRaised = false;
         }
     }
 }
