@@ -125,8 +125,8 @@ namespace PelveNex.CorrectionEngine.Settings
             }
 
             value = this.propertyDescriptor.ConvertFromAppKitDictionary(this.correctionSettings, value);
-            var valueType = value.GetType();
-            if (valueType != this.PropertyType && !this.PropertyType.IsAssignableFrom(valueType))
+            var valueType = value?.GetType();
+            if (valueType != null && valueType != this.PropertyType && !this.PropertyType.IsAssignableFrom(valueType))
             {
                 value = Convert.ChangeType(value, this.PropertyType);
             }
@@ -155,8 +155,8 @@ namespace PelveNex.CorrectionEngine.Settings
 
 
             value = this.propertyDescriptor.ConvertFromAppKitDictionary(this.correctionSettings, value);
-            var valueType = value.GetType();
-            if (valueType != this.PropertyType && !this.PropertyType.IsAssignableFrom(valueType))
+            var valueType = value?.GetType();
+            if (valueType != null && valueType != this.PropertyType && !this.PropertyType.IsAssignableFrom(valueType))
             {
                 value = Convert.ChangeType(value, this.PropertyType);
             }
@@ -236,7 +236,7 @@ namespace PelveNex.CorrectionEngine.Settings
                         }
                     }
 
-                    if (oldValue != null && oldValue.GetType() != this.PropertyType)
+                    if (oldValue != null && oldValue.GetType() != this.PropertyType && !this.PropertyType.IsAssignableFrom(oldValue.GetType()))
                     {
                         oldValue = Convert.ChangeType(oldValue, this.PropertyType);
                     }
@@ -271,7 +271,7 @@ namespace PelveNex.CorrectionEngine.Settings
         {
             if (this.HasDefaultValue)
             {
-                this.SetValue(this.propertyDescriptor.DefaultValue.Value);
+                this.SetValue(this.GetDefaultValue());
                 return true;
             }
 
@@ -310,7 +310,7 @@ namespace PelveNex.CorrectionEngine.Settings
                 if (oldValue != null)
                 {
                     oldValue = this.propertyDescriptor.ConvertFromAppKitDictionary(this.correctionSettings, oldValue);
-                    if (oldValue.GetType() != this.PropertyType)
+                    if (oldValue != null && oldValue.GetType() != this.PropertyType && !this.PropertyType.IsAssignableFrom(oldValue.GetType()))
                     {
                         oldValue = Convert.ChangeType(oldValue, this.PropertyType);
                     }

@@ -53,6 +53,18 @@ namespace PelveNex.CorrectionEngine.Settings.Tests
         public float AmountFeedback { get; set; }
     }
 
+    public interface INamedCorrection : IBaseCorrection
+    {
+        [AppKitKey("TestName")]
+        string Name { get; set; }
+    }
+
+    [PartCreationPolicy(CreationPolicy.Shared)]
+    public class NamedCorrection : INamedCorrection, ICorrectionDescriptor<INamedCorrection>
+    {
+        public string Name { get; set; }
+    }
+
     // Exported through the [ExportModuleType] on ICorrectionSettingsValidator; an extra
     // [Export(typeof(ICorrectionSettingsValidator))] would export it twice.
     public class PresetOnlyValidator : ICorrectionSettingsValidator
@@ -126,6 +138,22 @@ namespace PelveNex.CorrectionEngine.Settings.Tests
 
             service.ValidateSettings(parameters, null, ValidatorCompatibility.WhenApplyingPreset | ValidatorCompatibility.WhenBatchProcessingItem);
             Assert.Equal(1, PresetOnlyValidator.Runs);
+        }
+
+        [Fact]
+        public void AReferenceParameterSetToNullReadsBackAsNullAndCanBeSetAgain()
+        {
+            var service = CreateService(typeof(NamedCorrection));
+            var name = service.GetParameters(new Dictionary()).GetCorrectionParameter<INamedCorrection>(c => c.Name);
+
+            Assert.True(name.SetValue("a"));
+            Assert.True(name.SetValue(null));
+            Assert.Null(name.GetValue());
+            object value;
+            Assert.True(name.TryGetValue(out value));
+            Assert.Null(value);
+            Assert.True(name.SetValue("b"));
+            Assert.Equal("b", name.GetValue());
         }
 
         [Theory]

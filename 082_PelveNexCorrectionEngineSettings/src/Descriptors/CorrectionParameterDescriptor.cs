@@ -95,7 +95,7 @@ namespace PelveNex.CorrectionEngine.Settings.Descriptors
         }
 
         /// <summary>
-        /// A null value throws at value.GetType(), so callers must not pass null.
+        /// A null value is returned as it is.
         /// </summary>
         internal virtual object ConvertFromAppKitDictionary(IDictionary<string, object> settings, object value)
         {
@@ -103,7 +103,7 @@ namespace PelveNex.CorrectionEngine.Settings.Descriptors
 
             // Convert content to raw data when the type converter supports it
             if (
-                this.propertyDescriptor.Converter != null &&
+                this.propertyDescriptor.Converter != null && value != null &&
                 this.propertyDescriptor.Converter.CanConvertFrom(context, value.GetType()))
             {
                 value = this.propertyDescriptor.Converter.ConvertFrom(context, CultureInfo.InvariantCulture, value);
