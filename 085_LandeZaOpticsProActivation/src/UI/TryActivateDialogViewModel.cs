@@ -182,7 +182,7 @@ namespace LandeZa.OpticsPro.Activation.UI
             if (add) {
                 DisplayOptions = DisplayOptions | value;
             } else {
-                DisplayOptions = DisplayOptions ^ value;
+                DisplayOptions = DisplayOptions & ~value;
             }
         }
 
