@@ -182,8 +182,11 @@ namespace LandeZa.OpticsPro.ImportPlugins.Search.ViewModels
         {
             // Blocks until the previous search has finished its finally block, so two searches
             // never change Results at once.
-            isSearchingEvent.Wait();
-            isSearchingEvent.Reset();
+            lock (isSearchingEvent)
+            {
+                isSearchingEvent.Wait();
+                isSearchingEvent.Reset();
+            }
             var cancellationToken = (CancellationToken)state;
 
             try
