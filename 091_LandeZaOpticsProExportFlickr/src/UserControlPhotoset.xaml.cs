@@ -51,7 +51,7 @@ namespace LandeZa.OpticsPro.Export.Flickr
 			bool goodToGo = true;
 			try
 			{
-				// Any failure here or below is swallowed by the catch, leaving the page without a
+				// Any failure here or below is reported by the catch, leaving the page without a
 				// preselected destination.
 				Photoset[] sets = FlickExporter.Flickr.PhotosetsGetList().PhotosetCollection;
 				PhotosetList.ItemsSource = sets;
@@ -68,9 +68,15 @@ namespace LandeZa.OpticsPro.Export.Flickr
 				exporter.WizardController.NextButtonEnabled = (Exporter.Session.Files.Count > 0);
 				exporter.WizardController.PreviousButtonEnabled = false;
 			}
-			catch
+			catch (System.Exception ex)
 			{
 				goodToGo = false;
+				MessageBox.Show(ex.Message);
+				if (exporter != null)
+				{
+					exporter.WizardController.NextButtonEnabled = (exporter.Session.Files.Count > 0);
+					exporter.WizardController.PreviousButtonEnabled = false;
+				}
 			}
 
 			feedback.Close();
