@@ -94,6 +94,8 @@ namespace LandeZa.OpticsPro.Export.Flickr
 			Button button = sender as Button;
 			ExportedFile img = button.DataContext as ExportedFile;
 			img.Remove();
+
+			RefreshList();
 		}
 
 		void ValidateInfo(object sender, RoutedEventArgs e)
