@@ -80,10 +80,10 @@ namespace PelveNex.Extensibility.Attributes
 
             var ignoredFailedAssemblyNames = failedAssemblyNames.Intersect(ignoredAssemblies, StringComparer.InvariantCultureIgnoreCase);
             
-            // Partly loaded types are kept only if at least one failed dependency is in the
-            // ignored list. Otherwise the cache is empty, and CachedCatalog will still use it
-            // rather than scan.
-            if (ignoredFailedAssemblyNames.Any())
+            // Partly loaded types are kept only if every failed dependency is in the
+            // ignored list. Otherwise the load error is raised and the build fails.
+            if (ignoredFailedAssemblyNames.Any() &&
+                !failedAssemblyNames.Except(ignoredAssemblies, StringComparer.InvariantCultureIgnoreCase).Any())
             {
                 // ex.Types holds null for types that failed to load; IsExportedModule rejects
                 // nulls.
@@ -92,7 +92,7 @@ namespace PelveNex.Extensibility.Attributes
                        select type;
             }
 
-            return Enumerable.Empty<Type>();
+            throw new InvalidOperationException("Exported types could not be cached because dependencies of the assembly failed to load.", ex);
         }
 
         private IEnumerable<string> GetIgnoredAssemblies(IPostSharpEnvironment postSharpEnvironment)
