@@ -120,7 +120,7 @@ namespace PelveNex.Extensibility
         }
 
         /// <summary>
-        /// A null pattern is passed on unchanged to Directory.GetFiles.
+        /// A null pattern lists every file in the folder.
         /// </summary>
         [LogTiming]
         public bool RegisterFolder(string directoryPath, [Optional] string fileNamePattern)
@@ -130,7 +130,7 @@ namespace PelveNex.Extensibility
                 // Each file goes through RegisterAssembly, which catches its own errors, so one
                 // bad file neither stops the loop nor makes this method return false. Only
                 // failures listing the folder reach the handlers below.
-                foreach (string file in Directory.GetFiles(Path.GetFullPath(directoryPath), fileNamePattern))
+                foreach (string file in Directory.GetFiles(Path.GetFullPath(directoryPath), fileNamePattern ?? "*"))
                 {
                     this.RegisterAssembly(file);
                 }
