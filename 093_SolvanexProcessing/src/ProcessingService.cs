@@ -349,8 +349,26 @@ namespace Solvanex.Processing
                         // finds its entry in itemsInProcess and returns the unit to the pool.
                         ThreadPool.QueueUserWorkItem(_ =>
                             {
-                                itemToProcess.Process(unit, this);
-                                itemToProcess.Dispose();
+                                try
+                                {
+                                    itemToProcess.Process(unit, this);
+                                }
+                                catch (Exception ex)
+                                {
+                                    Log.Helper.Processing().Error(ex, "ProcessItem worker failed");
+                                    try
+                                    {
+                                        itemToProcess.SetErrorStatus(ex);
+                                    }
+                                    catch (Exception statusEx)
+                                    {
+                                        Log.Helper.Processing().Error(statusEx, "SetErrorStatus failed");
+                                    }
+                                }
+                                finally
+                                {
+                                    itemToProcess.Dispose();
+                                }
                             });
                     }
                     finally

@@ -359,7 +359,18 @@ namespace LandeZa.OpticsPro.Processing
 
                 // Processing runs on a separate pool thread, so the queue, which has a single
                 // worker, moves on while units are busy.
-                ThreadPool.QueueUserWorkItem(item => itemToProcess.Process(unit));
+                ThreadPool.QueueUserWorkItem(item =>
+                {
+                    try
+                    {
+                        itemToProcess.Process(unit);
+                    }
+                    catch (Exception ex)
+                    {
+                        Log.Helper.Processing().Error(ex, "ProcessQueue worker failed");
+                        itemToProcess.SetErrorStatus();
+                    }
+                });
             }
             else
             {
