@@ -29,8 +29,8 @@ namespace Solvanex.Processing
         private readonly ushort processId;
         private readonly IProcessingOptimizer processingOptimizer;
         /// <summary>
-        /// Set only while GetUnit is blocked in Take. It tells ReleaseUnit to start a replacement
-        /// after stopping a unit, so the waiting caller is not left blocked.
+        /// Set from when GetUnit finds no free unit until its Take returns. It tells ReleaseUnit to
+        /// start a replacement after stopping a unit, so the waiting caller is not left blocked.
         /// </summary>
         private bool isWaitingUnit;
         private volatile bool isDestroyingUnits;
@@ -134,6 +134,13 @@ namespace Solvanex.Processing
                                         throw new ConnexionOpenException("Unable to open connection");
                                     }
                                 }
+                            }
+
+                            // Set under createUnitLock so a unit stopped by ReleaseUnit before Take
+                            // is replaced for this caller.
+                            if (dopCor == null)
+                            {
+                                isWaitingUnit = true;
                             }
                         }
                     }

@@ -109,6 +109,11 @@ namespace LandeZa.OpticsPro.Processing
                                     CreateNewUnit(itemToProcess);
                                 }                                
                             }
+
+                            // Set under createUnitLock, so a unit that ReleaseUnit stops before the
+                            // Take below is replaced for this caller.
+                            if (unit == null)
+                                isWaitingUnit = true;
                         }
                     }
 
