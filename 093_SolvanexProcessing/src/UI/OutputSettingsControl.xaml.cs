@@ -61,20 +61,27 @@ namespace Solvanex.Processing.UI
         #region Overridden base control methods
 
         /// <summary>
-        /// The folder-picker message is subscribed here and unsubscribed on Unloaded. While loaded,
+        /// The folder-picker message is subscribed on Loaded and unsubscribed on Unloaded. While loaded,
         /// every FolderBrowserDialogMessage sent opens the dialog from this control.
         /// </summary>
         protected override void OnInitialized(EventArgs e)
         {
             base.OnInitialized(e);
 
-            Unloaded += OnUnloaded;
-            Messenger.Default.Register<FolderBrowserDialogMessage>(this, BrowseFolder);
+            Loaded += OnLoaded;
         }
 
         #endregion //Overridden base control methods
 
         #region Event handlers
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            Unloaded -= OnUnloaded;
+            Unloaded += OnUnloaded;
+            Messenger.Default.Unregister<FolderBrowserDialogMessage>(this, BrowseFolder);
+            Messenger.Default.Register<FolderBrowserDialogMessage>(this, BrowseFolder);
+        }
 
         private void OnUnloaded(object sender, RoutedEventArgs e)
         {
