@@ -15,8 +15,8 @@ namespace Solvanex.Correction.Common.Behaviors
     {
         public static readonly DependencyProperty CommandsProperty = DependencyProperty.RegisterAttached("Commands", typeof(ITransactionCommands), typeof(SliderTransactionCommandBehavior), new UIPropertyMetadata(null, OnTransactionCommandsChanged));
         /// <summary>
-        /// Maps each hooked slider to whether its transaction is open. Entries are never removed,
-        /// so a slider is hooked at most once, even after it is unloaded.
+        /// Maps each hooked slider to whether its transaction is open. Entries are removed on
+        /// unload and added again when the slider is loaded again.
         /// </summary>
         private static readonly Dictionary<Slider, bool> RegisteredSliders = new Dictionary<Slider, bool>();
 
@@ -64,14 +64,31 @@ namespace Solvanex.Correction.Common.Behaviors
         }
 
         /// <summary>
-        /// After unload the slider stays in the map, so setting Commands again will not re-attach
-        /// its handlers.
+        /// After unload the slider leaves the map; its handlers are re-attached when it is loaded
+        /// again.
         /// </summary>
         private static void OnSliderUnloaded(object sender, RoutedEventArgs e)
         {
             Slider slider = sender as Slider;
             if (slider != null)
+            {
                 UnregisterSliderEvents(slider);
+                RegisteredSliders.Remove(slider);
+                slider.Loaded -= OnSliderLoaded;
+                slider.Loaded += OnSliderLoaded;
+            }
+        }
+
+        private static void OnSliderLoaded(object sender, RoutedEventArgs e)
+        {
+            Slider slider = sender as Slider;
+            if (slider == null)
+                return;
+            slider.Loaded -= OnSliderLoaded;
+            if (RegisteredSliders.ContainsKey(slider))
+                return;
+            RegisteredSliders.Add(slider, false);
+            RegisterSliderEvents(slider);
         }
 
         private static void OnPreviewMouseDown(object sender, MouseButtonEventArgs e)
