@@ -334,6 +334,38 @@ namespace LandeZa.OpticsPro.DopCompatibility.Tests
         }
 
         [Fact]
+        public void Version6CatalogueWhoseImageIsGoneIsImportedPastTheReloadEvery10000Rows()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "ImageGone")).FullName;
+            // The image was moved away since v6: no source is made for its 10 000 rows, the 10 000th
+            // of which is where the importer reloads the catalogue.
+            var v6 = Path.Combine(folder, "Catalogue.opdb6");
+            Execute(v6, "CREATE TABLE Project (Id INTEGER PRIMARY KEY, Name TEXT, CreationDate DATETIME, LastModificationDate DATETIME);" +
+                        "CREATE TABLE OriginalImage (Id INTEGER PRIMARY KEY, URL TEXT, GUID TEXT);" +
+                        "CREATE TABLE ProjectItem (ID INTEGER PRIMARY KEY, ProjectId INTEGER, OriginalImageID INTEGER, AddedDate DATETIME, ItemYNMStatus INTEGER," +
+                        " Rank INTEGER, Rotation INTEGER, SidecarBlob TEXT, CafID TEXT);" +
+                        "INSERT INTO Project VALUES (1, 'Trip', '2012-01-01 10:00:00', '2012-02-01 10:00:00');" +
+                        "INSERT INTO OriginalImage VALUES (1, '" + Uri.EscapeDataString(Path.Combine(folder, "gone.jpg")) + "%3FFileSystem', 'guid-1');" +
+                        "WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 10000)" +
+                        " INSERT INTO ProjectItem SELECT i, 1, 1, '2012-01-05 10:00:00', 0, 3, 0, '', NULL FROM n;");
+            Assert.True(DOPDB.Instance.OpenDatabase(CatalogueTestSupport.TestCatalogue.Create(Path.Combine(folder, "OpticsProDB.opdb"))));
+            try
+            {
+                var errors = new List<Exception>();
+                var progression = new Mock<IDbImporterProgression>();
+                progression.SetupGet(p => p.Errors).Returns(errors);
+
+                Locator.GetModules<IDbImporter>().Single(i => i is V6.Database.DbImporter).Import(v6, progression.Object);
+
+                progression.Verify(p => p.Increment(), Times.Exactly(10000));
+            }
+            finally
+            {
+                DOPDB.Instance.Terminate(false);
+            }
+        }
+
+        [Fact]
         public void Version6SidecarReadsAsCurrentSettings()
         {
             var image = Path.Combine(Directory.CreateDirectory(Path.Combine(TestApplicationPaths.Root, "ImagesV6")).FullName, "photo.jpg");

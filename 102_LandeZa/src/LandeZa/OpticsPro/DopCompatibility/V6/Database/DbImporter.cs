@@ -263,12 +263,12 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Database
                             DOPDB.Instance.SaveChanges();
 
                             // reload database episodically (each 10 000 items) to be sure to not use to many memory
-                            if ((done++ % 10000) == 0)
+                            if ((done++ % 10000) == 0 && project != null)
                             {
                                 Log.Helper.DopCompatibilityV6().Info("Reload database");
                                 DatabaseService.ReloadDatabase();
-                                // The reload happens only after the row is processed, so project
-                                // is non-null whenever the source was found.
+                                // The reload happens only after the row is processed; a row whose
+                                // source was not found leaves project null and skips it.
                                 this.lastProject = DopProjectListHandler.GetProjectByName(project.Name);
                                 string tmpUri = this.lastUri;
                                 // Clearing lastUri forces GetOrCreateSource to fetch again instead
