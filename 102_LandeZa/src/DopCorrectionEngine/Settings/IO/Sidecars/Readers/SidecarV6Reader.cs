@@ -50,10 +50,10 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Readers
                     return null;
                 }
 
-                // The image's last write time is preferred; the current UTC time is kept only as
+                // The sidecar's last write time is preferred; the current UTC time is kept only as
                 // an initial value.
                 System.DateTime value = System.DateTime.UtcNow;
-                FileInfo fileInfo = new System.IO.FileInfo(str);                
+                FileInfo fileInfo = new System.IO.FileInfo(str + SidecarV6Reader.Suffix);                
                 if (fileInfo != null)
                 {
                     value = fileInfo.LastWriteTimeUtc;

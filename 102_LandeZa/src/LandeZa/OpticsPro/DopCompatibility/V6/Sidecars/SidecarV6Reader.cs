@@ -56,7 +56,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Sidecars
 					return null;
 				}
 
-				FileInfo fInfo = new FileInfo(path);
+				FileInfo fInfo = new FileInfo(path + SupportedExtension);
 				DateTime sidecarDate = fInfo.LastWriteTimeUtc;
 
 				Dictionary<string, object> parameters = presetConverter.Loadv6Sidecar(path + SupportedExtension);
