@@ -44,6 +44,38 @@ namespace Solvanex.Correction.Distortion.Tests
         }
 
         [Fact]
+        public void MovingTheSliderOfALegacyAutoDistortionKeepsItAuto()
+        {
+            // The slider was moved on the image shown before.
+            var palette = new DistortionViewModel();
+            palette.InitializeController(PaletteTestHost.NewController(new CorrectionSettings()));
+            palette.Intensity = 40f;
+            // Then an image that has its optics module, its settings with the legacy auto flag (a
+            // manual type stored beside it): the palette shows Auto.
+            var settings = new CorrectionSettings();
+            settings["DistortionTypeAuto"] = true;
+            settings["DistortionType"] = "Barrel";
+            palette.InitializeController(new ModuleImageController(settings));
+            Assert.Equal(DistortionViewModel.SwitchDistortionType.Auto, palette.CurrentSwitchDistortionType);
+
+            palette.Intensity = 60f;
+
+            Assert.Equal("Auto", settings["DistortionType"]);
+            Assert.Equal(0.6f, (float)settings["DistortionIntensity"], 4);
+        }
+
+        /// <summary>A controller over the settings of an image whose optics module is installed.</summary>
+        private class ModuleImageController : CorrectionSettingsController
+        {
+            public ModuleImageController(CorrectionSettings settings)
+                : base(new SettingsSource(settings), Locator.GetService<ICustomizeContextService>(), PaletteTestHost.Service, Locator.GetService<IActivationService>())
+            {
+            }
+
+            public override SourceItemState SourceItemState => SourceItemState.HasSourceItem | SourceItemState.HasCaf;
+        }
+
+        [Fact]
         public void AutoDistortionNeedsTheOpticsModuleOfTheImage()
         {
             var source = new Mock<IDopSingleSource>();

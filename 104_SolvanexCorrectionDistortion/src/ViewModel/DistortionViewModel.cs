@@ -226,11 +226,12 @@ namespace Solvanex.Correction.Distortion.ViewModel
                 {
                     using (Controller.OpenTransaction())
                     {
+                        var shownType = (this.CurrentSwitchDistortionType == SwitchDistortionType.Auto) ? DistortionType.Auto : this.CurrentManualDistortionType;
                         this.intensityAuto = false;
                         Controller.SetValue<IDistortionCorrection>(c => c.DistortionTypeAuto, false, true, true);
                         // The type shown is written together with the intensity so that clearing
                         // the legacy flag does not change the mode the user sees.
-                        Controller.SetValue<IDistortionCorrection>(c => c.DistortionType, (this.CurrentSwitchDistortionType == SwitchDistortionType.Auto) ? DistortionType.Auto : this.CurrentManualDistortionType, true, true);
+                        Controller.SetValue<IDistortionCorrection>(c => c.DistortionType, shownType, true, true);
                         Controller.SetValue<IDistortionCorrection>(c => c.Intensity, value * 0.01f, true, true);
                     }
                     this.RefreshSettings();
