@@ -162,7 +162,7 @@ namespace Solvanex.ApplicationUpdate
 
         private void OnAutoUpdateChanged(bool autoUpdateEnabled)
         {
-            if (autoUpdateEnabled)
+            if (autoUpdateEnabled && this.enableAutoUpdate)
             {
                 this.EnableAutoUpdate();
             }
