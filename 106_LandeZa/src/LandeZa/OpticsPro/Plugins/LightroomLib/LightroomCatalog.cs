@@ -591,6 +591,10 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 				}
 				o_pathOriginal = text;
 			}
+			catch (SQLiteException ex) when (ex.ResultCode == SQLiteErrorCode.Busy || ex.ResultCode == SQLiteErrorCode.Locked)
+			{
+				throw;
+			}
 			catch
 			{
 				result = false;
