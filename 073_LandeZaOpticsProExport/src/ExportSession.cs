@@ -294,79 +294,78 @@ namespace LandeZa.OpticsPro.Export
             // Export the files one by one
             try
             {
-            foreach (ExportedFile exportedFile in this.Files)
-            {
-                // Reset first so a file whose length cannot be read reports a total size of 0.
-                this.currentFileSize = 0;
+                foreach (ExportedFile exportedFile in this.Files)
+                {
+                    // Reset first so a file whose length cannot be read reports a total size of 0.
+                    this.currentFileSize = 0;
 
-                try
-                {
-                    FileInfo fileInfo = new FileInfo(exportedFile.Path);
-                    this.currentFileSize = fileInfo.Length;
-                }
-                catch (IOException)
-                {
-                    // Display no error
-                }
-
-                // Check for cancellation
-                if (this.backgroundWorker.CancellationPending)
-                {
-                    this.Cancelled = true;
-                    break;
-                }
-                else
-                {
-                    // Prepare for the export
-                    var prepareSuccess = this.exporter.PrepareFileExport(exportedFile);
-
-                    // A file that fails preparation is neither exported nor counted, so the
-                    // percentage can stay below 100.
-                    if (prepareSuccess)
+                    try
                     {
-                        this.backgroundWorker.ReportProgress(-1, exportedFile);
+                        FileInfo fileInfo = new FileInfo(exportedFile.Path);
+                        this.currentFileSize = fileInfo.Length;
+                    }
+                    catch (IOException)
+                    {
+                        // Display no error
+                    }
 
-                        // Export the file
-                        exportedFile.ExportResult = this.exporter.ExportFile(exportedFile);
+                    // Check for cancellation
+                    if (this.backgroundWorker.CancellationPending)
+                    {
+                        this.Cancelled = true;
+                        break;
+                    }
+                    else
+                    {
+                        // Prepare for the export
+                        var prepareSuccess = this.exporter.PrepareFileExport(exportedFile);
 
-                        // See whether file export succeeded or not
-                        if (exportedFile.ExportResult == ExportResult.Abort || this.backgroundWorker.CancellationPending)
+                        // A file that fails preparation is neither exported nor counted, so the
+                        // percentage can stay below 100.
+                        if (prepareSuccess)
                         {
-                            this.Cancelled = true;
-                            break;
-                        }
-                        else
-                        {
-                            // Finish the single file export
-                            this.exporter.FinishFileExport(exportedFile);
-                        }
+                            this.backgroundWorker.ReportProgress(-1, exportedFile);
 
-                        // Update the progress status bar
-                        this.exportedCount++;
-                        // Integer percent; for example 2 of 3 files gives 66. The loop never runs
-                        // on an empty list, so there is no division by zero.
-                        int progressPercentage = (this.exportedCount * 100) / numberOfFilesToBeExported;
+                            // Export the file
+                            exportedFile.ExportResult = this.exporter.ExportFile(exportedFile);
 
-                        // Update the status message and progress bar
-                        this.backgroundWorker.ReportProgress(progressPercentage);
+                            // See whether file export succeeded or not
+                            if (exportedFile.ExportResult == ExportResult.Abort || this.backgroundWorker.CancellationPending)
+                            {
+                                this.Cancelled = true;
+                                break;
+                            }
+                            else
+                            {
+                                // Finish the single file export
+                                this.exporter.FinishFileExport(exportedFile);
+                            }
+
+                            // Update the progress status bar
+                            this.exportedCount++;
+                            // Integer percent; for example 2 of 3 files gives 66. The loop never runs
+                            // on an empty list, so there is no division by zero.
+                            int progressPercentage = (this.exportedCount * 100) / numberOfFilesToBeExported;
+
+                            // Update the status message and progress bar
+                            this.backgroundWorker.ReportProgress(progressPercentage);
+                        }
                     }
                 }
             }
-
-            }
             finally
             {
-            // Unsubscribed before the session ends so no byte progress is reported after the loop.
-            this.exporter.FileExportProgressChanged -= singleFileExportProgressHandler;
+                // Unsubscribed before the session ends so no byte progress is reported after the loop.
+                this.exporter.FileExportProgressChanged -= singleFileExportProgressHandler;
 
-            // End exporter session
-            this.exporter.EndExportSession();
+                // End exporter session
+                this.exporter.EndExportSession();
 
-            // Cleanup exporter
-            this.exporter.Cleanup();
+                // Cleanup exporter
+                this.exporter.Cleanup();
 
-            // Set status to finished
-            this.Status = ExportStatus.Finished;
+                // Set status to finished
+                this.Status = ExportStatus.Finished;
             }
         }
 

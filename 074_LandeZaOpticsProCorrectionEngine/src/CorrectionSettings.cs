@@ -523,7 +523,8 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         /// </summary>
         public void Clear()
         {
-            // DoClear mutates the overrides under the write lock, taken with the same spin as Remove.
+            // DoClear mutates the overrides under the write lock, taken with the same spin as
+            // Remove.
             bool checkclear = false;
             do
             {

@@ -164,18 +164,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 				// Must be cleared before dispatching the close, so a delayed dialog that has not
 				// opened yet never opens.
 				showDialog = false;
-				DispatcherHelper.Instance.DispatchAsync(() =>
-				                               	{
-				                               		// Setting DialogResult before Close is required; the
-				                               		// dialog's Closing handler cancels any close while
-				                               		// DialogResult is null.
-				                               		if (dialog.IsVisible)
-				                               		{
-				                               			dialog.DialogResult = true;
-				                               			dialog.Close();
-				                               			vm.Cleanup();
-				                               		}
-				                               	});
+				CloseDialog(dialog, vm, true);
 
 				//Create the associated project and add the items in the list, if no project creation cancel
 				if (!projectCreationCancelled && createdItems.Count > 0)
@@ -201,15 +190,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 			{
 				// Keeps a delayed dialog from opening and closes one already shown.
 				showDialog = false;
-				DispatcherHelper.Instance.DispatchAsync(() =>
-				                               	{
-				                               		if (dialog.IsVisible)
-				                               		{
-				                               			dialog.DialogResult = false;
-				                               			dialog.Close();
-				                               			vm.Cleanup();
-				                               		}
-				                               	});
+				CloseDialog(dialog, vm, false);
 				PelveNex.Logger.Extension.Log.Helper.DopProjectsImportPlugin().Error(ex, "CreateItems failed");
 				throw;
 			}
@@ -219,6 +200,21 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.Commands
 				// drops are not blocked.
 				isDropping = false;
 			}
+		}
+
+		private static void CloseDialog(CreateProjectDialog dialog, CreateProjectViewModel vm, bool dialogResult)
+		{
+			DispatcherHelper.Instance.DispatchAsync(() =>
+			{
+				// Setting DialogResult before Close is required; the dialog's Closing handler
+				// cancels any close while DialogResult is null.
+				if (dialog.IsVisible)
+				{
+					dialog.DialogResult = dialogResult;
+					dialog.Close();
+					vm.Cleanup();
+				}
+			});
 		}
 
 		private string[] GetDroppedFiles(IDataObject dataObject)

@@ -79,8 +79,8 @@ namespace PelveNex.CorrectionEngine.Base
         }
 
         /// <summary>
-        /// This returns at once if the object was already disposed. Otherwise it releases the native pointer
-        /// and sets m_disposed, so a repeated Dispose() does nothing.
+        /// This returns at once if the object was already disposed. Otherwise it releases the native
+        /// pointer and sets m_disposed, so a repeated Dispose() does nothing.
         /// </summary>
         private void ThrowIfDisposed()
         {

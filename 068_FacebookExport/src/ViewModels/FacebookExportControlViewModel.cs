@@ -268,8 +268,8 @@ namespace FacebookExport.ViewModels
         }
 
         /// <summary>
-        /// The caller is not blocked while sign-out runs. After it completes, the album list and output
-        /// settings are reset to defaults for the next user.
+        /// The caller is not blocked while sign-out runs. After it completes, the album list and
+        /// output settings are reset to defaults for the next user.
         /// </summary>
         private async void StartSignOutTask()
         {

@@ -153,7 +153,10 @@ namespace Solvanex.UI.Behaviors
                 {
                     // Removal finds the stored bindings by command and gesture, since
                     // InputBindingCollection matches by reference.
-                    ctrl.InputBindings.OfType<InputBinding>().Where(ib => ib.Command == ApplicationCommands.NotACommand && ib.Gesture is KeyGesture kg && kg.Modifiers == ModifierKeys.Control && (kg.Key == Key.Y || kg.Key == Key.Z)).ToList().ForEach(ib => ctrl.InputBindings.Remove(ib));
+                    ctrl.InputBindings.OfType<InputBinding>()
+                        .Where(ib => ib.Command == ApplicationCommands.NotACommand && ib.Gesture is KeyGesture kg
+                                     && kg.Modifiers == ModifierKeys.Control && (kg.Key == Key.Y || kg.Key == Key.Z))
+                        .ToList().ForEach(ib => ctrl.InputBindings.Remove(ib));
                 }
             }
         }

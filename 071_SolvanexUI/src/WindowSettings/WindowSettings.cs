@@ -122,8 +122,8 @@ namespace Solvanex.UI.WindowSettings
                 rect = placement.RcNormalPosition;
                 bounds = new Rect(rect.Left, rect.Top, rect.Right - rect.Left, rect.Bottom - rect.Top);
             }
-            // If GetWindowPlacement fails, bounds stays null and the stored bounds are cleared, so the
-            // next restore skips placement.
+            // If GetWindowPlacement fails, bounds stays null and the stored bounds are cleared, so
+            // the next restore skips placement.
             settings.WindowBounds = bounds;
             var test = window.RestoreBounds;
             if (test != Rect.Empty)
