@@ -1,5 +1,5 @@
-// Written for the build: the palette menu item (Palette.2.cs) binds its check mark to the palette's
-// Visibility through this converter, which no file defines.
+// Written for the build: the palette menu item (PaletteMenuItem.cs) binds its check mark to the
+// palette's Visibility through this converter, which no file defines.
 using System;
 using System.Globalization;
 using System.Windows;
