@@ -10,7 +10,7 @@ using Xunit;
 namespace GartaRix.Tests
 {
     /// <summary>
-    /// Backup and restore of the catalogue (issue 8), as the program's commands run them on the
+    /// Backup and restore of the catalogue, as the program's commands run them on the
     /// started database service (the file dialogs and message boxes of ExportDataBaseCommand and
     /// RestoreDataBaseCommand aside).
     /// </summary>

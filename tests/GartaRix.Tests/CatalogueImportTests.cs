@@ -15,7 +15,7 @@ using Xunit;
 namespace GartaRix.Tests
 {
     /// <summary>
-    /// The import of a v6 catalogue (issue 26) as ImportDataBaseCommand runs it on the started
+    /// The import of a v6 catalogue as ImportDataBaseCommand runs it on the started
     /// database service (its file dialog, progress dialog and restart aside).
     /// </summary>
     public class CatalogueImportTests

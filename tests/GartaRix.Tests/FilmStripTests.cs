@@ -30,7 +30,7 @@ namespace GartaRix.Tests
     }
 
     /// <summary>
-    /// The film strip's sorters and filters (issue 12): the film strip view model (WPF-bound) asks
+    /// The film strip's sorters and filters: the film strip view model (WPF-bound) asks
     /// the service locator for every IDopItemSorter / IDopItemFilter export with its metadata, as
     /// here; the classes of UI/FilmStrip are registered one by one (the program registers its whole
     /// assembly, which holds WPF types Mono can't load).

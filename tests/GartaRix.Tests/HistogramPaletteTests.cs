@@ -13,7 +13,7 @@ using Xunit;
 
 namespace GartaRix.Tests
 {
-    /// <summary>The customize tab's histogram palette (issue 36): its plug-in and what it counts.</summary>
+    /// <summary>The customize tab's histogram palette: its plug-in and what it counts.</summary>
     public class HistogramPaletteTests
     {
         /// <summary>

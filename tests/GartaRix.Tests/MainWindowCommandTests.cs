@@ -12,7 +12,7 @@ using Xunit;
 namespace GartaRix.Tests
 {
     /// <summary>
-    /// The main window's keys (issue 38): MainWindowService.BindCommands binds, through
+    /// The main window's keys: MainWindowService.BindCommands binds, through
     /// CommandBinder.BindCommands&lt;T&gt;, every command the locator gives under T's contract. The
     /// commands need WPF to be made, so the test asks the program's viewer and main commands, as MEF
     /// parts, which of them that lookup finds.

@@ -31,7 +31,7 @@ using ProcessingSettings = Solvanex.Processing.Properties.Settings;
 namespace GartaRix.Tests
 {
     /// <summary>
-    /// The preview pipeline (issue 42) as the program composes it, over a 512x256 JPEG whose left
+    /// The preview pipeline as the program composes it, over a 512x256 JPEG whose left
     /// half is red and right half blue, selected as the customize tab's item; the customize tab's
     /// viewer context is made as its frame (GpuFrameBase) makes it.
     /// </summary>

@@ -20,7 +20,7 @@ using Xunit;
 
 namespace GartaRix.Tests
 {
-    /// <summary>What the built program's folder ships for its jobs (issue 25), and the verbose log key.</summary>
+    /// <summary>What the built program's folder ships for its jobs, and the verbose log key.</summary>
     public class ProgramFolderTests
     {
         private static readonly string Program = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(typeof(ProgramFolderTests).Assembly.Location), "../../../../062_LandeZaOpticsPro/bin/Debug"));

@@ -16,7 +16,7 @@ using Workspace = LandeZa.OpticsPro.UI.Workspace.Workspace;
 namespace GartaRix.Tests
 {
     /// <summary>
-    /// The palettes' workspaces (issue 12): the workspace service and its commands from the
+    /// The palettes' workspaces: the workspace service and its commands from the
     /// locator; the test plays the palette frame (FineTuneFrame, WPF-bound), which fills a
     /// workspace being saved and lays the palettes out from the workspace applied.
     /// </summary>
