@@ -271,17 +271,17 @@ namespace PelveNex.Threading
             // replace the entry for the same key.
             using (lockHelper.WriteLock())
             {
-                IWorkItem<TItem> workItem2;
-                if (items.TryGetValue(workItem.Item, out workItem2))
+                IWorkItem<TItem> storedWorkItem;
+                if (items.TryGetValue(workItem.Item, out storedWorkItem))
                 {
                     //only remove item if the workitem that was passed in is the same as the workitem (could have changed)
-                    if (workItem2 == workItem)
+                    if (storedWorkItem == workItem)
                     {
                         //remove item
-                        if (items.TryRemove(workItem.Item, out workItem2))
+                        if (items.TryRemove(workItem.Item, out storedWorkItem))
                         {
                             //dispose
-                            (workItem2 as IDisposable)?.Dispose();
+                            (storedWorkItem as IDisposable)?.Dispose();
                         }
                     }
                 }
