@@ -614,7 +614,7 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
 
             // The v5-to-v6 direction clamps unknown values. The reverse returns null for a value
             // outside 0..3.
-            return convertV5toV6?(int?)dict[CheckDictionaryOutOfBoundsIntKey("Rotation", dict, inValue)]
+            return convertV5toV6?dict[CheckDictionaryOutOfBoundsIntKey("Rotation", dict, inValue)]
                 : FindKeyByIntValue(dict, Convert.ToInt32(inValue));
         }
 
@@ -781,7 +781,7 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
                 vignettingType = tmpString.ToString();
 
 
-            float intensity = (float)0;
+            float intensity = 0;
             // Manual vignetting takes its intensity from the corner value. All other types take it
             // from the strength value.
             if (vignettingType == "Manual")
@@ -1224,7 +1224,7 @@ namespace PelveNex.CorrectionEngine.DictionaryIO.PresetConverter
             float ratio = Convert.ToSingle(((Dictionary<string, Object>)presetV6["Crop"])["Ratio"]);
             // -1 is the sentinel for a crop ratio that is not fixed. It matches the value written
             // by CropRatioFixedV5toV6Conversion.
-            if (ratio == (float)(-1))
+            if (ratio == -1)
                 // we must have crop ratio is not fixed floating not signaled 8:7
                 myTempPropertySource["Crop.CropRatioFixed"].Value = false;
             else
