@@ -238,7 +238,7 @@ namespace LandeZa.OpticsPro.DataModels
 
         public void AddItem(IDopItem item)
         {
-            bool flag = false;
+            bool itemAdded = false;
             using (this.items.SyncLock.ReadUpgradableLock())
             {
                 if (!this.items.Contains(item))
@@ -249,12 +249,12 @@ namespace LandeZa.OpticsPro.DataModels
                     using (this.items.SyncLock.WriteLock())
                     {
                         this.items.Add(item);
-                        flag = true;
+                        itemAdded = true;
                     }
                 }
             }
             // Raised after the locks are released, so handlers never run under the list lock.
-            if (flag)
+            if (itemAdded)
             {
                 RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item));
             }
@@ -263,14 +263,13 @@ namespace LandeZa.OpticsPro.DataModels
         public int AddItems(IEnumerable<IDopItem> items)
         {
             // Enumerates the caller's sequence once, before any lock is taken.
-            IEnumerable<IDopItem> enumerable = items.ToArray();
-            IDopItem[] array;
+            IEnumerable<IDopItem> requestedItems = items.ToArray();
+            IDopItem[] newItems;
             using (this.items.SyncLock.ReadUpgradableLock())
             {
-                array = enumerable.Where((IDopItem item) => !this.items.Contains(item)).ToArray();
+                newItems = requestedItems.Where((IDopItem item) => !this.items.Contains(item)).ToArray();
                 using (this.items.SyncLock.WriteLock())
                 {
-                    IDopItem[] newItems = array;
                     foreach (IDopItem item in newItems)
                     {
                         this.items.Add(item);
@@ -278,11 +277,11 @@ namespace LandeZa.OpticsPro.DataModels
                 }
             }
             // No event and a return value of 0 when every item was already present.
-            if (array.Length != 0)
+            if (newItems.Length != 0)
             {
-                RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, array));
+                RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, newItems));
             }
-            return array.Length;
+            return newItems.Length;
         }
 
         public bool CanRemove()
@@ -301,23 +300,22 @@ namespace LandeZa.OpticsPro.DataModels
 
         public void RemoveItems(IEnumerable<IDopItem> items)
         {
-            IEnumerable<IDopItem> enumerable = items.ToArray();
-            IDopItem[] array;
+            IEnumerable<IDopItem> requestedItems = items.ToArray();
+            IDopItem[] removedItems;
             using (this.items.SyncLock.ReadUpgradableLock())
             {
-                array = enumerable.Where((IDopItem item) => this.items.Contains(item)).ToArray();
+                removedItems = requestedItems.Where((IDopItem item) => this.items.Contains(item)).ToArray();
                 using (this.items.SyncLock.WriteLock())
                 {
-                    IDopItem[] removedItems = array;
                     foreach (IDopItem item in removedItems)
                     {
                         this.items.Remove(item);
                     }
                 }
             }
-            if (array.Length != 0)
+            if (removedItems.Length != 0)
             {
-                RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, array));
+                RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removedItems));
             }
         }
 
@@ -359,21 +357,21 @@ namespace LandeZa.OpticsPro.DataModels
         public void DeleteFileSources(IEnumerable<IDopItem> dopItems)
         {
             // Only input items that have a source take part.
-            IEnumerable<IDopItem> enumerable = dopItems.Where((IDopItem dopItem) => dopItem is IDopInputItem && dopItem.Source != null);
-            List<IDopFileSource> list = new List<IDopFileSource>();
+            IEnumerable<IDopItem> inputItems = dopItems.Where((IDopItem dopItem) => dopItem is IDopInputItem && dopItem.Source != null);
+            List<IDopFileSource> sourcesToDelete = new List<IDopFileSource>();
             using (DOPDB.Instance.Lock(DbLockMode.Write))
             {
-                foreach (IDopItem item in enumerable)
+                foreach (IDopItem item in inputItems)
                 {
                     // Items sharing a source trigger one deletion. If a handler cancels, a later
                     // item with the same source raises ItemDeleting again.
-                    if (!list.Contains(item.Source))
+                    if (!sourcesToDelete.Contains(item.Source))
                     {
                         CancelEventArgs cancelEventArgs = new CancelEventArgs();
                         item.RaiseItemDeleting(cancelEventArgs);
                         if (!cancelEventArgs.Cancel)
                         {
-                            list.Add(item.Source as IDopFileSource);
+                            sourcesToDelete.Add(item.Source as IDopFileSource);
                         }
                     }
                 }
@@ -383,7 +381,7 @@ namespace LandeZa.OpticsPro.DataModels
             // call.
             editingService.EditingServiceStarted += StopMonitoring;
             editingService.EditingServiceFinished += StartMonitoring;
-            editingService.DeleteSources(list);
+            editingService.DeleteSources(sourcesToDelete);
         }
 
         /// <summary>
@@ -411,12 +409,12 @@ namespace LandeZa.OpticsPro.DataModels
                 {
                     using (selectionManager.BeginTransaction())
                     {
-                        List<IDopSource> list = new List<IDopSource>();
+                        List<IDopSource> affectedSources = new List<IDopSource>();
                         foreach (IDopItem inputItem in from dopItem in itemsToDelete
                                                        where dopItem is IDopInputItem && dopItem.Source != null
                                                        select dopItem)
                         {
-                            list.Add(inputItem.Source);
+                            affectedSources.Add(inputItem.Source);
                             // Each item leaves this list and the EF context before the single save
                             // below.
                             RemoveItem(inputItem);
@@ -424,15 +422,15 @@ namespace LandeZa.OpticsPro.DataModels
                         }
                         if (sidecarService.AutoSaveSidecars)
                         {
-                            bool value = false;
-                            foreach (IDopSource source in list)
+                            bool promptForOverwrite = false;
+                            foreach (IDopSource source in affectedSources)
                             {
                                 // Sidecars are written only for file sources that still list at
                                 // least one EFDOPInputItem. The same flag is passed by reference
                                 // to every call.
                                 if (source is IDopFileSource && source.Items.OfType<EFDOPInputItem>().Any())
                                 {
-                                    sidecarService.SaveForFileSource((IDopFileSource)source, ref value);
+                                    sidecarService.SaveForFileSource((IDopFileSource)source, ref promptForOverwrite);
                                 }
                             }
                         }

@@ -140,7 +140,7 @@ namespace LandeZa.OpticsPro.DataModels
         /// </summary>
         public bool Equals(IDopList other)
         {
-            return (other != null) && ((object)other == (object)this || other.DopListUri.Equals(DopListUri));
+            return (other != null) && (other == this || other.DopListUri.Equals(DopListUri));
         }
     }
 }

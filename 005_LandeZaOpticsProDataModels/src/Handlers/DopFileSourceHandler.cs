@@ -162,7 +162,7 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
                   // Items are deleted before the source itself. The loop below still reads
                   // source.Items to collect Uuids, so it relies on the deleted items staying in
                   // that collection until SaveChanges.
-                  DOPDB.EDMContext.DeleteObjects((IEnumerable<IDopItem>)source.Items);
+                  DOPDB.EDMContext.DeleteObjects(source.Items);
 
                   // Delete the used guid
                   foreach (var guid in source.Items.OfType<EFDOPInputItem>().Select(i => new Guid(i.Uuid)))
@@ -777,9 +777,9 @@ namespace LandeZa.OpticsPro.DataModels.Handlers
       {
          try
          {
-            bool isSupported1 = IsSupportedFileFromExtension(filePath);
-            bool isSupported2 = ImageIO.Instance.IsSupportedFile(filePath);
-            return isSupported1 && isSupported2;
+            bool hasSupportedExtension = IsSupportedFileFromExtension(filePath);
+            bool isSupportedByImageIO = ImageIO.Instance.IsSupportedFile(filePath);
+            return hasSupportedExtension && isSupportedByImageIO;
          }
          catch (Exception ex)
          {

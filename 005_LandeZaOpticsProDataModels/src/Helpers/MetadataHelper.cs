@@ -51,9 +51,9 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
                 double dbl;
                 // Apertures are rounded to one decimal, e.g. 5.657 becomes 5.7; exposure, focal
                 // and distance values are stored unrounded.
-                metadata.Aperture = exif.TryGetValue( ExifKey.Aperture, out dbl ) ? Math.Round( dbl, 1 ) : (double?)null;
-                metadata.MaxAperture = exif.TryGetValue( ExifKey.MaxAperture, out dbl ) ? Math.Round( dbl, 1 ) : (double?)null;
-                metadata.MaxApertureAlternate = exif.TryGetValue( ExifKey.MaxApertureAlternate, out dbl ) ? Math.Round( dbl, 1 ) : (double?)null;
+                metadata.Aperture = exif.TryGetValue( ExifKey.Aperture, out dbl ) ? Math.Round( dbl, 1 ) : null;
+                metadata.MaxAperture = exif.TryGetValue( ExifKey.MaxAperture, out dbl ) ? Math.Round( dbl, 1 ) : null;
+                metadata.MaxApertureAlternate = exif.TryGetValue( ExifKey.MaxApertureAlternate, out dbl ) ? Math.Round( dbl, 1 ) : null;
 
                 string str;
                 metadata.Author = exif.TryGetValue( ExifKey.Author, out str ) ? str.Trim() : null;
@@ -64,12 +64,12 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
 
                 // Each field is overwritten on every load: a missing tag sets it to null, so
                 // values from an earlier load are not kept.
-                metadata.BodyId = exif.TryGetValue( ExifKey.LandeZaBodyType, out number ) ? number : (long?)null;
+                metadata.BodyId = exif.TryGetValue( ExifKey.LandeZaBodyType, out number ) ? number : null;
 
                 metadata.Copyright = exif.TryGetValue( ExifKey.Copyright, out str ) ? str.Trim() : null;
-                metadata.ExposureBias = exif.TryGetValue( ExifKey.ExposureBias, out dbl ) ? dbl : (double?)null;
-                metadata.ExposureTime = exif.TryGetValue( ExifKey.ExposureTime, out dbl ) ? dbl : (double?)null;
-                metadata.FlashMode = exif.TryGetValue( ExifKey.Flash, out number ) ? number : (double?)null;
+                metadata.ExposureBias = exif.TryGetValue( ExifKey.ExposureBias, out dbl ) ? dbl : null;
+                metadata.ExposureTime = exif.TryGetValue( ExifKey.ExposureTime, out dbl ) ? dbl : null;
+                metadata.FlashMode = exif.TryGetValue( ExifKey.Flash, out number ) ? number : null;
 
 
                 // The cast keeps only the low 16 bits of the value before comparing with 3.
@@ -79,12 +79,12 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
                 }
                 else {
                     // A missing exposure program is stored as 0, not null.
-                    metadata.ExposureProgram = exif.TryGetValue( ExifKey.ExposureProgram, out number ) ? number : (int?)0;
+                    metadata.ExposureProgram = exif.TryGetValue( ExifKey.ExposureProgram, out number ) ? number : 0;
                 }
 
-                metadata.FocalLength = exif.TryGetValue( ExifKey.FocalLength, out dbl ) ? dbl : (double?)null;
-                metadata.FocusingDistance = exif.TryGetValue( ExifKey.LandeZaSubjectDistance, out dbl ) ? dbl : (double?)null;
-                metadata.ISO = exif.TryGetValue( ExifKey.IsoSpeedRating, out number ) ? number : (int?)null;
+                metadata.FocalLength = exif.TryGetValue( ExifKey.FocalLength, out dbl ) ? dbl : null;
+                metadata.FocusingDistance = exif.TryGetValue( ExifKey.LandeZaSubjectDistance, out dbl ) ? dbl : null;
+                metadata.ISO = exif.TryGetValue( ExifKey.IsoSpeedRating, out number ) ? number : null;
                 // False both when the tag is missing and when it holds anything other than 1.
                 metadata.IsRaw = exif.TryGetValue( ExifKey.LandeZaIsRaw, out number ) && number == 1;
                 metadata.Lens = exif.TryGetDescription( ExifKey.LandeZaLensInfo, out str ) ? str.Trim() : null;
@@ -101,7 +101,7 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
                     metadata.LensInfo = fractions;
                 }
 
-                metadata.MeteringMode = exif.TryGetValue( ExifKey.MeteringMode, out number ) ? number : (int?)null;
+                metadata.MeteringMode = exif.TryGetValue( ExifKey.MeteringMode, out number ) ? number : null;
                 metadata.Rotation = exif.TryGetValue( ExifKey.Orientation, out number ) ? (short?)number : null;
                 metadata.LensId = exif.TryGetValue( ExifKey.LensID, out str ) ? str.Trim() : null;
                 metadata.LensName = exif.TryGetValue( ExifKey.LensName, out str ) ? str.Trim() : null;
@@ -124,11 +124,11 @@ namespace LandeZa.OpticsPro.DataModels.Helpers {
                     }
                 }
 
-                metadata.Rating = exif.TryGetValue( ExifKey.Rating, out number ) ? number : (int?)null;
+                metadata.Rating = exif.TryGetValue( ExifKey.Rating, out number ) ? number : null;
                 metadata.Software = exif.TryGetValue( ExifKey.Software, out str ) ? str : null;
 
-                metadata.GPSAltitude = exif.TryGetValue( ExifKey.GPSAltitude, out dbl ) ? dbl : (double?)null;
-                metadata.GPSAltitudeRef = exif.TryGetValue( ExifKey.GPSAltitudeRef, out number ) ? number : (int?)null;
+                metadata.GPSAltitude = exif.TryGetValue( ExifKey.GPSAltitude, out dbl ) ? dbl : null;
+                metadata.GPSAltitudeRef = exif.TryGetValue( ExifKey.GPSAltitudeRef, out number ) ? number : null;
 
                 metadata.GPSLatitude = (exif.TryGetValue( ExifKey.GPSLatitude, out values ) ? values : null);
                 metadata.GPSLatitudeRef = (exif.TryGetValue( ExifKey.GPSLatitudeRef, out str ) ? str : null);

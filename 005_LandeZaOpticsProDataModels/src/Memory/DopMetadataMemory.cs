@@ -79,11 +79,11 @@ namespace LandeZa.OpticsPro.DataModels.Memory
 
         /// <summary>
         /// Worked out on each read from the current field values by the shared EFDOPMetadata
-        /// helper. The cast selects its IDOPMetadata overload.
+        /// helper.
         /// </summary>
         public bool IsCreatedByLandeZa
         {
-            get { return LandeZa.OpticsPro.Database.EF.EFDOPMetadata.GetIsCreatedByLandeza((IDOPMetadata)this); }
+            get { return LandeZa.OpticsPro.Database.EF.EFDOPMetadata.GetIsCreatedByLandeza(this); }
         }
 
         public bool IsRaw { get; private set; }

@@ -113,7 +113,7 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 			}
 			// Optional values that are absent become null and are skipped when copied into the
 			// exif, so those keys are left unset rather than being stored as empty values.
-			List<Tuple<ExifKey, object>> list = new List<Tuple<ExifKey, object>>
+			List<Tuple<ExifKey, object>> exifValues = new List<Tuple<ExifKey, object>>
 			{
 				new Tuple<ExifKey, object>(ExifKey.LandeZaBodyType, (int)metadata.BodyId.Value),
 				new Tuple<ExifKey, object>(ExifKey.FocalLength, metadata.FocalLength.Value),
@@ -126,17 +126,17 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 				new Tuple<ExifKey, object>(ExifKey.LandeZaIsRaw, metadata.IsRaw)
 			};
 			// LensInfo is added only when present; an empty array is still added.
-			double[] array = new double[(metadata.LensInfo != null) ? metadata.LensInfo.Length : 0];
+			double[] lensInfoValues = new double[(metadata.LensInfo != null) ? metadata.LensInfo.Length : 0];
 			if (metadata.LensInfo != null)
 			{
 				for (int i = 0; i < metadata.LensInfo.Length; i++)
 				{
-					array[i] = metadata.LensInfo[i].ToDouble();
+					lensInfoValues[i] = metadata.LensInfo[i].ToDouble();
 				}
-				list.Add(new Tuple<ExifKey, object>(ExifKey.LandeZaLensInfo, array));
+				exifValues.Add(new Tuple<ExifKey, object>(ExifKey.LandeZaLensInfo, lensInfoValues));
 			}
 			IExif exif = Exif.CreateEmpty();
-			foreach (Tuple<ExifKey, object> tuple in from e in list
+			foreach (Tuple<ExifKey, object> tuple in from e in exifValues
 			where e.Item2 != null
 			select e)
 			{
@@ -170,8 +170,7 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 
 		private void AddLoadedSource(IDopFileSource fileSource)
 		{
-			object obj = this.loadedSourcesLock;
-			lock (obj)
+			lock (this.loadedSourcesLock)
 			{
 				// The first reference registered for a Guid is kept; a later source object with
 				// the same Guid is not tracked.
@@ -418,9 +417,9 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 							fileSource.FullPath
 						});
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
-						Log.Helper.Metadata().Warn(ex2, "Unable to load exif data for file: '{0}'", new object[]
+						Log.Helper.Metadata().Warn(ex, "Unable to load exif data for file: '{0}'", new object[]
 						{
 							fileSource.FullPath
 						});
@@ -504,13 +503,12 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 		/// </summary>
 		private void RefreshLoadedSources()
 		{
-			IList<IDOPMetadataSetter> list = new List<IDOPMetadataSetter>();
+			IList<IDOPMetadataSetter> changedMetadata = new List<IDOPMetadataSetter>();
 			using (DOPDB.Instance.Lock(DbLockMode.Read))
 			{
-				object obj = this.loadedSourcesLock;
-				lock (obj)
+				lock (this.loadedSourcesLock)
 				{
-					List<Guid> list2 = new List<Guid>();
+					List<Guid> keysToRemove = new List<Guid>();
 					// Entries are handled grouped by lens id, and the dead entries (null key) sort
 					// first.
 					using (IEnumerator<KeyValuePair<Guid, WeakReference>> enumerator = (from e in this.loadedSources
@@ -529,7 +527,7 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 									{
 										if (exif != null && this.LoadMetadataFromProfile(fileSource, exif))
 										{
-											list.Add((IDOPMetadataSetter)fileSource.Metadata);
+											changedMetadata.Add((IDOPMetadataSetter)fileSource.Metadata);
 											continue;
 										}
 									}
@@ -539,16 +537,16 @@ namespace LandeZa.OpticsPro.DataModels.Metadata
 							// because the dictionary cannot be changed while it is being
 							// enumerated. A source whose profile reload fails is also dropped from
 							// tracking.
-							list2.Add(entry.Key);
+							keysToRemove.Add(entry.Key);
 						}
 					}
-					foreach (Guid key in list2)
+					foreach (Guid key in keysToRemove)
 					{
 						this.loadedSources.Remove(key);
 					}
 				}
 			}
-			foreach (IDOPMetadataSetter metadataSetter in list)
+			foreach (IDOPMetadataSetter metadataSetter in changedMetadata)
 			{
 				metadataSetter.RaiseMetadataChanged();
 			}
