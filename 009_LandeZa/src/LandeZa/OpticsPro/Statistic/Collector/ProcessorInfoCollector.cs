@@ -65,7 +65,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
         {
             try
             {
-                return (long)processor.MaxClockSpeed;
+                return processor.MaxClockSpeed;
             }
             catch (Exception e)
             {

@@ -99,7 +99,7 @@ namespace LandeZa.OpticsPro.Statistic.Collector
             {
                 // Converts bytes to megabytes with integer division, so any remainder is dropped:
                 // 2147483648 bytes / 1048576 = 2048 MB, and anything under 1 MB gives 0.
-                return (uint)(videoCard.AdapterRAM / (1024 * 1024));
+                return videoCard.AdapterRAM / (1024 * 1024);
             }
             catch (Exception e)
             {
