@@ -111,7 +111,7 @@ namespace Solvanex.CrashHandler.Report
                         // The thread id and the exception pointers must describe the same thread.
                         // ClientPointers is false because the pointers live in this process, not
                         // in the dumped one.
-                        exceptionInfoPointer.ThreadId = (uint)Kernel32.GetCurrentThreadId();
+                        exceptionInfoPointer.ThreadId = Kernel32.GetCurrentThreadId();
                         exceptionInfoPointer.ClientPointers = false;
                         exceptionInfoPointer.ExceptionPointers = Marshal.GetExceptionPointers();
                     }
