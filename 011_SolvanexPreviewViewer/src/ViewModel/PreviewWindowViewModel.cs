@@ -186,7 +186,7 @@ namespace Solvanex.Preview.Viewer.ViewModel
 
     public Color? BackgroundColor
     {
-      get { return this.uiSettings.IsDefaultViewerBackgroundColor ? null : (Color?)this.uiSettings.ViewerBackgroundColor; }
+      get { return this.uiSettings.IsDefaultViewerBackgroundColor ? null : this.uiSettings.ViewerBackgroundColor; }
     }
 
     /// <summary>
