@@ -64,7 +64,7 @@ namespace Solvanex.Viewer.TileGrid
 				scaledRegionRect.Width / scaling,
 				scaledRegionRect.Height / scaling);
 
-			using (var imagePatchGrid = new ImagePatchGrid(image, scaledRegion, 256))
+			using (var imagePatchGrid = new ImagePatchGrid(image, scaledRegion, TileConstants.DefaultTileSideSize))
 			{
 				// Patches with ContentId -1 or that are not valid are dropped.
 				var imagePatches = imagePatchGrid.Patches.Where(p => p.ContentId != -1 && p.IsValid).ToArray();

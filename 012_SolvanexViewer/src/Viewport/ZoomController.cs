@@ -112,7 +112,7 @@ namespace Solvanex.Viewer.Viewport
             {
                 TrackFit = false;
                 ZoomChanged?.Invoke();
-                viewportTransformationController.Zoom = MathHelper.Clamp(zoomSteps[zoomIndex], 0.01f, 16d);
+                viewportTransformationController.Zoom = MathHelper.Clamp(zoomSteps[zoomIndex], ViewportConsts.MinScale, ViewportConsts.MaxScale);
             }
         }
 
