@@ -39,12 +39,12 @@ namespace LandeZa.OpticsPro.Export.OpenWith.Views
             }
         }
 
-        private void ShowOpenDialog(ShowDialogMessage<OpenFileDialog> obj)
+        private void ShowOpenDialog(ShowDialogMessage<OpenFileDialog> message)
         {
             // A null dialog result counts as accepted.
-            if (obj.Instance.ShowDialog(UIHelper.FindParent<Window>(this)).GetValueOrDefault(true))
+            if (message.Instance.ShowDialog(UIHelper.FindParent<Window>(this)).GetValueOrDefault(true))
             {
-                obj.Execute(obj.Instance.FileName);
+                message.Execute(message.Instance.FileName);
             }
         }
     }
