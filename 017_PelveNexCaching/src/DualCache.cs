@@ -33,12 +33,12 @@ namespace PelveNex.Caching
                 {
                     using (lockHelper.WriteLock())
                     {
-                        TV value2;
+                        TV level1Value;
                         // Level 1 is checked again under the write lock; if another writer has
                         // filled it already, its value is returned and left as it is.
-                        if (level1Cache.TryGetItem(key, out value2))
+                        if (level1Cache.TryGetItem(key, out level1Value))
                         {
-                            value = value2;
+                            value = level1Value;
                         }
                         else
                         {

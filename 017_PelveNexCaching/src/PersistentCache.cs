@@ -131,7 +131,7 @@ namespace PelveNex.Caching
         /// </summary>
         private void ValidateCacheIntegrity(BPlusTree<TK, ICacheItem<TK, TV>>.Options options)
         {
-            var validated = false;
+            var openFailed = false;
             var validationFailed = false;
             try
             {
@@ -140,9 +140,9 @@ namespace PelveNex.Caching
             }
             catch
             {
-                validated = true;
+                openFailed = true;
             }
-            if (validated)
+            if (openFailed)
             {
                 try
                 {
