@@ -13,7 +13,7 @@ namespace PelveNex.DataBinding.Base
         protected SyncLockBase(LockType lockType)
         {
             _syncLock = lockType == LockType.Null
-                ? (ILockHelper)new NullLockHelper()
+                ? new NullLockHelper()
                 : new ReaderWriterLockSlimHelper();
         }
 
