@@ -46,7 +46,7 @@ namespace Solvanex.Viewer.Layers.Mask
 					return;
 				}
 				angle = value;
-				((ObservableObject)this).RaisePropertyChanged<double>((System.Linq.Expressions.Expression<Func<double>>)(() => Angle));
+				RaisePropertyChanged<double>(() => Angle);
 			}
 		}
 
@@ -59,7 +59,7 @@ namespace Solvanex.Viewer.Layers.Mask
 			set
 			{
 				isVisible = value;
-				((ObservableObject)this).RaisePropertyChanged<bool>((System.Linq.Expressions.Expression<Func<bool>>)(() => IsVisible));
+				RaisePropertyChanged<bool>(() => IsVisible);
 			}
 		}
 
@@ -96,10 +96,10 @@ namespace Solvanex.Viewer.Layers.Mask
 		protected MaskHandleViewModelBase([NotNull] IMouseCaptureService mouseCaptureService)
 		{
 			this.mouseCaptureService = mouseCaptureService;
-			MouseDownCommand = new RelayCommand<MouseButtonEventArgs>((Action<MouseButtonEventArgs>)OnMouseDown);
-			MouseMoveCommand = new RelayCommand<MouseEventArgs>((Action<MouseEventArgs>)OnMouseMove, (Func<MouseEventArgs, bool>)CanMouseMove);
-			MouseUpCommand = new RelayCommand<MouseButtonEventArgs>((Action<MouseButtonEventArgs>)OnMouseUp);
-			MouseDoubleClickCommand = new RelayCommand((Action)OnMouseLeftDoubleClick);
+			MouseDownCommand = new RelayCommand<MouseButtonEventArgs>(OnMouseDown);
+			MouseMoveCommand = new RelayCommand<MouseEventArgs>(OnMouseMove, CanMouseMove);
+			MouseUpCommand = new RelayCommand<MouseButtonEventArgs>(OnMouseUp);
+			MouseDoubleClickCommand = new RelayCommand(OnMouseLeftDoubleClick);
 		}
 
 		protected virtual void OnPositionChanged(IMaskHandle handle)
@@ -121,7 +121,7 @@ namespace Solvanex.Viewer.Layers.Mask
 		{
 			// Positions are always taken against the same null reference rather than the handle,
 			// so deltas stay consistent while the handle itself moves.
-			startMousePosition = e.GetPosition((IInputElement)null);
+			startMousePosition = e.GetPosition(null);
 			mouseCapture = mouseCaptureService.GetMouseCapture(e);
 			// Losing capture is treated as a mouse up, so a drag cannot get stuck.
 			mouseCapture.MouseCaptureStateChanged += OnMouseCaptureStateChanged;
@@ -134,21 +134,21 @@ namespace Solvanex.Viewer.Layers.Mask
 			{
 				return;
 			}
-			Point val = e.GetPosition((IInputElement)null);
+			Point mousePosition = e.GetPosition(null);
 			// The delta is measured from the last accepted position, not from where the drag
 			// began.
-			PositionChangingEventArgs val2 = new PositionChangingEventArgs(val - startMousePosition.Value, startMousePosition.Value);
-			OnPositionChanging(val2);
-			if (!val2.Canceled)
+			PositionChangingEventArgs args = new PositionChangingEventArgs(mousePosition - startMousePosition.Value, startMousePosition.Value);
+			OnPositionChanging(args);
+			if (!args.Canceled)
 			{
-				Offset(val2.Delta);
-				startMousePosition = val;
+				Offset(args.Delta);
+				startMousePosition = mousePosition;
 			}
 			else
 			{
 				// On cancel the handler may have moved StartPosition, so the next delta is
 				// measured from there.
-				startMousePosition = val2.StartPosition;
+				startMousePosition = args.StartPosition;
 			}
 		}
 
@@ -180,7 +180,7 @@ namespace Solvanex.Viewer.Layers.Mask
 			if (!hasCapture)
 			{
 				// OnMouseUp ignores its argument, so null is acceptable here.
-				MouseUpCommand.Execute((object)null);
+				MouseUpCommand.Execute(null);
 			}
 		}
 	}

@@ -31,7 +31,7 @@ namespace Solvanex.Viewer.Layers.Mask
 				{
 					position = value;
 					RaisePositionChanged();
-					((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged("IsVisible");
+					RaisePropertyChanged("IsVisible");
 				}
 			}
 		}
@@ -92,9 +92,9 @@ namespace Solvanex.Viewer.Layers.Mask
 
 		private void RaisePositionChanged()
 		{
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<Point>((System.Linq.Expressions.Expression<Func<Point>>)(() => Position));
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<double>((System.Linq.Expressions.Expression<Func<double>>)(() => X));
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<double>((System.Linq.Expressions.Expression<Func<double>>)(() => Y));
+			RaisePropertyChanged<Point>(() => Position);
+			RaisePropertyChanged<double>(() => X);
+			RaisePropertyChanged<double>(() => Y);
 		}
 
 		private void RegisterEvents()

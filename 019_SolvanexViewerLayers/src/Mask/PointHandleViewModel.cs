@@ -62,9 +62,9 @@ namespace Solvanex.Viewer.Layers.Mask
 		{
 			// PositionChanged fires before the property notifications.
 			OnPositionChanged(this);
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<Point>((System.Linq.Expressions.Expression<Func<Point>>)(() => Position));
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<double>((System.Linq.Expressions.Expression<Func<double>>)(() => X));
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<double>((System.Linq.Expressions.Expression<Func<double>>)(() => Y));
+			RaisePropertyChanged<Point>(() => Position);
+			RaisePropertyChanged<double>(() => X);
+			RaisePropertyChanged<double>(() => Y);
 		}
 	}
 }

@@ -76,21 +76,21 @@ namespace Solvanex.Viewer.Layers.Mask
 		{
 			lock (locker)
 			{
-				PathGeometry val = new PathGeometry();
+				PathGeometry geometry = new PathGeometry();
 				// An empty rect leaves a path with no figures, so Shape becomes empty.
 				if (!newRect.IsEmpty)
 				{
-					PathFigure val2 = new PathFigure();
-					val2.IsClosed = true;
-					val2.Segments.Add(new LineSegment(newRect.TopLeft, false));
-					val2.Segments.Add(new LineSegment(newRect.TopRight, false));
-					val2.Segments.Add(new LineSegment(newRect.BottomRight, false));
-					val2.Segments.Add(new LineSegment(newRect.BottomLeft, false));
-					val.Figures.Add(val2);
+					PathFigure figure = new PathFigure();
+					figure.IsClosed = true;
+					figure.Segments.Add(new LineSegment(newRect.TopLeft, false));
+					figure.Segments.Add(new LineSegment(newRect.TopRight, false));
+					figure.Segments.Add(new LineSegment(newRect.BottomRight, false));
+					figure.Segments.Add(new LineSegment(newRect.BottomLeft, false));
+					geometry.Figures.Add(figure);
 				}
 				// Frozen before publishing so Bounds and Shape readers see an immutable geometry.
-				val.Freeze();
-				path = val;
+				geometry.Freeze();
+				path = geometry;
 				UpdateGeometry();
 			}
 		}
@@ -102,9 +102,9 @@ namespace Solvanex.Viewer.Layers.Mask
 
 		private void UpdateGeometry()
 		{
-			System.Windows.Media.CombinedGeometry val = new System.Windows.Media.CombinedGeometry(GeometryCombineMode.Exclude, path, excludeGeometry);
-			val.Freeze();
-			combinedGeometry = val;
+			System.Windows.Media.CombinedGeometry geometry = new System.Windows.Media.CombinedGeometry(GeometryCombineMode.Exclude, path, excludeGeometry);
+			geometry.Freeze();
+			combinedGeometry = geometry;
 			// Changed is raised while the lock is held, on the caller's thread.
 			RaiseChanged();
 		}

@@ -12,13 +12,12 @@ namespace Solvanex.Viewer.Layers.Mask
 
 		public RectangleMaskTemplateSelector()
 		{
-			ResourceDictionary val = new ResourceDictionary();
+			ResourceDictionary resources = new ResourceDictionary();
 			// Loaded once per selector. Templates are keyed by view model type, and a missing key
 			// yields null through the as cast.
-			val.Source = new Uri("pack://application:,,,/Dop.Viewer.Layers;component/ComparisonLayer/RectangleMaskResources.xaml");
-			ResourceDictionary val2 = val;
-			lineDataTemplate = val2[(object)typeof(LineHandleViewModel)] as DataTemplate;
-			middlePointDataTemplate = val2[(object)typeof(MiddlePointHandleViewModel)] as DataTemplate;
+			resources.Source = new Uri("pack://application:,,,/Dop.Viewer.Layers;component/ComparisonLayer/RectangleMaskResources.xaml");
+			lineDataTemplate = resources[typeof(LineHandleViewModel)] as DataTemplate;
+			middlePointDataTemplate = resources[typeof(MiddlePointHandleViewModel)] as DataTemplate;
 		}
 
 		public override DataTemplate SelectTemplate(object item, DependencyObject container)

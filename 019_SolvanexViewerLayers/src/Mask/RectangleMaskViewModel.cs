@@ -102,7 +102,7 @@ namespace Solvanex.Viewer.Layers.Mask
 			isVerticalSplitter = true;
 			line = new LineHandleViewModel(point1, point2, mouseCaptureService)
 			{
-				Thickness = 2.0
+				Thickness = SplitterThickness
 			};
 			middlePoint = new MiddlePointHandleViewModel(line, mouseCaptureService);
 			Handles = new IMaskHandle[2] { line, middlePoint };
@@ -120,9 +120,9 @@ namespace Solvanex.Viewer.Layers.Mask
 		{
 			// Maps 0..1 coordinates to viewport pixels, e.g. an 800x600 viewport maps (0.5,1) to
 			// (400,600).
-			System.Windows.Media.ScaleTransform val = new System.Windows.Media.ScaleTransform(viewportTransformationController.ViewportSize.Width, viewportTransformationController.ViewportSize.Height);
-			val.Freeze();
-			scaleTransform = val;
+			System.Windows.Media.ScaleTransform transform = new System.Windows.Media.ScaleTransform(viewportTransformationController.ViewportSize.Width, viewportTransformationController.ViewportSize.Height);
+			transform.Freeze();
+			scaleTransform = transform;
 		}
 
 		private Point RelativeToViewportCoordinates(Point point)
@@ -148,23 +148,23 @@ namespace Solvanex.Viewer.Layers.Mask
 			{
 				return;
 			}
-			Point val = middlePointHandleViewModel.Position;
-			Point val2 = ViewportToRelativeCoordinates(val);
+			Point position = middlePointHandleViewModel.Position;
+			Point relativePosition = ViewportToRelativeCoordinates(position);
 			Rect bounds = mask.Bounds;
 			// Only the axis across the splitter follows the handle, and the other keeps the mask's
 			// current extent.
 			if (isVerticalSplitter)
 			{
-				val2.Y = bounds.Height;
+				relativePosition.Y = bounds.Height;
 			}
 			else
 			{
-				val2.X = bounds.Width;
+				relativePosition.X = bounds.Width;
 			}
 			// Size rejects negative values, so a handle left of or above the origin is clamped to
 			// zero.
-			Rect val3 = new Rect(bounds.Location, new Size(Math.Max(0.0, val2.X), Math.Max(0.0, val2.Y)));
-			mask.Update(val3);
+			Rect newBounds = new Rect(bounds.Location, new Size(Math.Max(0.0, relativePosition.X), Math.Max(0.0, relativePosition.Y)));
+			mask.Update(newBounds);
 			UpdateVisibility();
 		}
 
@@ -178,10 +178,10 @@ namespace Solvanex.Viewer.Layers.Mask
 			// Drags are limited to the axis across the line, so a vertical splitter moves only
 			// horizontally.
 			args.Delta = (isVerticalSplitter ? new Vector(args.Delta.X, 0.0) : new Vector(0.0, args.Delta.Y));
-			Point val = middlePoint.Position + args.Delta;
+			Point newPosition = middlePoint.Position + args.Delta;
 			// Moves that stay inside the snap band are refused. The next delta is then measured
 			// from the middle handle's position, so leaving the band takes a move that crosses it.
-			if (IsPointSnappedToViewportBorder(middlePoint.Position) && IsPointSnappedToViewportBorder(val))
+			if (IsPointSnappedToViewportBorder(middlePoint.Position) && IsPointSnappedToViewportBorder(newPosition))
 			{
 				args.StartPosition = middlePoint.Position;
 				args.Canceled = true;
@@ -192,19 +192,19 @@ namespace Solvanex.Viewer.Layers.Mask
 		{
 			LineHandleViewModel lineHandleViewModel = handle as LineHandleViewModel;
 			// Point1 lies on the mask's edge in both orientations.
-			Point val = ((lineHandleViewModel != null) ? lineHandleViewModel.Point1 : ((PointHandleViewModel)handle).Position);
-			Point val2 = ViewportToRelativeCoordinates(val);
+			Point position = ((lineHandleViewModel != null) ? lineHandleViewModel.Point1 : ((PointHandleViewModel)handle).Position);
+			Point relativePosition = ViewportToRelativeCoordinates(position);
 			Rect bounds = mask.Bounds;
 			if (isVerticalSplitter)
 			{
-				val2.Y = bounds.Height;
+				relativePosition.Y = bounds.Height;
 			}
 			else
 			{
-				val2.X = bounds.Width;
+				relativePosition.X = bounds.Width;
 			}
-			Rect val3 = new Rect(bounds.Location, new Size(Math.Max(0.0, val2.X), Math.Max(0.0, val2.Y)));
-			mask.Update(val3);
+			Rect newBounds = new Rect(bounds.Location, new Size(Math.Max(0.0, relativePosition.X), Math.Max(0.0, relativePosition.Y)));
+			mask.Update(newBounds);
 			UpdateVisibility();
 		}
 
@@ -218,7 +218,7 @@ namespace Solvanex.Viewer.Layers.Mask
 			InitializeScaleTransform();
 			// Set after the scale is rebuilt and before UpdateHandles, which needs its size.
 			ViewportBoundingBox = new Rect(default(Point), viewportTransformationController.ViewportSize);
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<Rect>((System.Linq.Expressions.Expression<Func<Rect>>)(() => ViewportBoundingBox));
+			RaisePropertyChanged<Rect>(() => ViewportBoundingBox);
 			UpdateHandles();
 		}
 
@@ -226,9 +226,9 @@ namespace Solvanex.Viewer.Layers.Mask
 		{
 			// True within 50 px of any viewport edge, e.g. for a width of 800 when x < 50 or x >
 			// 750.
-			if (!(point.X < 50.0) && !(point.X > ViewportBoundingBox.Width - 50.0) && !(point.Y < 50.0))
+			if (!(point.X < SnapSplitterThreshold) && !(point.X > ViewportBoundingBox.Width - SnapSplitterThreshold) && !(point.Y < SnapSplitterThreshold))
 			{
-				return point.Y > ViewportBoundingBox.Height - 50.0;
+				return point.Y > ViewportBoundingBox.Height - SnapSplitterThreshold;
 			}
 			return true;
 		}
@@ -251,26 +251,26 @@ namespace Solvanex.Viewer.Layers.Mask
 					// Skipped until an image with a positive output size exists.
 					if (outputSize.Width > 0.0 && outputSize.Height > 0.0)
 					{
-						Point val = viewportTransformationController.Transform.Transform(default(Point));
-						Point val2 = viewportTransformationController.Transform.Transform(new Point(outputSize.Width, outputSize.Height));
-						Rect val3 = new Rect(val, val2);
+						Point topLeft = viewportTransformationController.Transform.Transform(default(Point));
+						Point bottomRight = viewportTransformationController.Transform.Transform(new Point(outputSize.Width, outputSize.Height));
+						Rect imageBounds = new Rect(topLeft, bottomRight);
 						// Grows each side by the splitter thickness, so the width gains 4 px.
-						val3.Inflate(new Size(2.0, 2.0));
-						ImageBoundingBox = val3;
-						Point[] array = GetLineClosestCornerPoints(mask.Bounds).ToArray();
+						imageBounds.Inflate(new Size(SplitterThickness, SplitterThickness));
+						ImageBoundingBox = imageBounds;
+						Point[] cornerPoints = GetLineClosestCornerPoints(mask.Bounds).ToArray();
 						// ViewportBoundingBox stays zero until the first TransformChanged, so
 						// handles are not placed before then.
 						if (ViewportBoundingBox.Width > 0.0 && ViewportBoundingBox.Height > 0.0)
 						{
-							Point point = RelativeToViewportCoordinates(array[0]);
-							Point point2 = RelativeToViewportCoordinates(array[1]);
-							line.MoveTo(point, point2);
+							Point lineStart = RelativeToViewportCoordinates(cornerPoints[0]);
+							Point lineEnd = RelativeToViewportCoordinates(cornerPoints[1]);
+							line.MoveTo(lineStart, lineEnd);
 							UpdateVisibility();
 						}
 					}
 				}
 			}
-			((GalaSoft.MvvmLight.ObservableObject)this).RaisePropertyChanged<Rect>((System.Linq.Expressions.Expression<Func<Rect>>)(() => ImageBoundingBox));
+			RaisePropertyChanged<Rect>(() => ImageBoundingBox);
 		}
 
 		private void UpdateVisibility()
@@ -293,13 +293,13 @@ namespace Solvanex.Viewer.Layers.Mask
 			if (IsVertical)
 			{
 				// Being near the edge with either the middle handle or Point1 is enough to snap.
-				if (middlePoint.X < 50.0 || line.Point1.X < 50.0)
+				if (middlePoint.X < SnapSplitterThreshold || line.Point1.X < SnapSplitterThreshold)
 				{
 					line.MoveTo(new Point(0.0, line.Point1.Y), new Point(0.0, line.Point2.Y));
 				}
 				else
 				{
-					if (!(middlePoint.X > ViewportBoundingBox.Width - 50.0) && !(line.Point1.X > ViewportBoundingBox.Width - 50.0))
+					if (!(middlePoint.X > ViewportBoundingBox.Width - SnapSplitterThreshold) && !(line.Point1.X > ViewportBoundingBox.Width - SnapSplitterThreshold))
 					{
 						return false;
 					}
@@ -307,13 +307,13 @@ namespace Solvanex.Viewer.Layers.Mask
 				}
 				return true;
 			}
-			if (middlePoint.Y < 50.0 || line.Point1.Y < 50.0)
+			if (middlePoint.Y < SnapSplitterThreshold || line.Point1.Y < SnapSplitterThreshold)
 			{
 				line.MoveTo(new Point(line.Point1.X, 0.0), new Point(line.Point2.X, 0.0));
 			}
 			else
 			{
-				if (!(middlePoint.Y > ViewportBoundingBox.Height - 50.0) && !(line.Point1.Y > ViewportBoundingBox.Height - 50.0))
+				if (!(middlePoint.Y > ViewportBoundingBox.Height - SnapSplitterThreshold) && !(line.Point1.Y > ViewportBoundingBox.Height - SnapSplitterThreshold))
 				{
 					return false;
 				}
@@ -333,21 +333,21 @@ namespace Solvanex.Viewer.Layers.Mask
 			{
 				// Resets to a half split, with the line on the mask's far edge, e.g. from (400,0)
 				// to (400,600) in an 800x600 viewport.
-				Point val = new Point(0.0, 0.0);
-				Point val2 = new Point(0.5, 1.0);
-				mask.Update(new Rect(val, val2));
-				Point val3 = new Point(mask.Bounds.Width, 0.0);
-				Point val4 = new Point(mask.Bounds.Width, 1.0);
-				line.MoveTo(RelativeToViewportCoordinates(val3), RelativeToViewportCoordinates(val4));
+				Point maskTopLeft = new Point(0.0, 0.0);
+				Point maskBottomRight = new Point(0.5, 1.0);
+				mask.Update(new Rect(maskTopLeft, maskBottomRight));
+				Point lineStart = new Point(mask.Bounds.Width, 0.0);
+				Point lineEnd = new Point(mask.Bounds.Width, 1.0);
+				line.MoveTo(RelativeToViewportCoordinates(lineStart), RelativeToViewportCoordinates(lineEnd));
 			}
 			else
 			{
-				Point val5 = new Point(0.0, 0.0);
-				Point val6 = new Point(1.0, 0.5);
-				mask.Update(new Rect(val5, val6));
-				Point val7 = new Point(0.0, mask.Bounds.Height);
-				Point val8 = new Point(1.0, mask.Bounds.Height);
-				line.MoveTo(RelativeToViewportCoordinates(val7), RelativeToViewportCoordinates(val8));
+				Point maskTopLeft = new Point(0.0, 0.0);
+				Point maskBottomRight = new Point(1.0, 0.5);
+				mask.Update(new Rect(maskTopLeft, maskBottomRight));
+				Point lineStart = new Point(0.0, mask.Bounds.Height);
+				Point lineEnd = new Point(1.0, mask.Bounds.Height);
+				line.MoveTo(RelativeToViewportCoordinates(lineStart), RelativeToViewportCoordinates(lineEnd));
 			}
 		}
 

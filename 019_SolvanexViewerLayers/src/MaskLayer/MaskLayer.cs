@@ -25,15 +25,15 @@ namespace Solvanex.Viewer.Layers.MaskLayer
 
 		[System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
 		public MaskLayer(IViewerLayer layer, IViewportTransformationController viewportTransformationController, IMask mask)
-			: this(layer, (ICleanup)new MaskLayerViewModel(layer, viewportTransformationController, mask))
+			: this(layer, new MaskLayerViewModel(layer, viewportTransformationController, mask))
 		{
 		}
 
 		internal MaskLayer([NotNull] IViewerLayer layer, ICleanup viewModel)
-			: base((System.Windows.FrameworkElement)new MaskLayerControl
+			: base(new MaskLayerControl
 			{
 				// Dispose casts DataContext back to ICleanup, so it must stay one.
-				DataContext = (object)viewModel
+				DataContext = viewModel
 			})
 		{
 			decoratedLayer = layer;
@@ -67,7 +67,7 @@ namespace Solvanex.Viewer.Layers.MaskLayer
 			decoratedLayer.VisibilityChanged -= OnLayerVisibilityChanged;
 		}
 
-		private void OnLayerVisibilityChanged(IViewerLayer obj)
+		private void OnLayerVisibilityChanged(IViewerLayer layer)
 		{
 			UpdateVisibility();
 		}

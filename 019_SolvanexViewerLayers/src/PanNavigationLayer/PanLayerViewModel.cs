@@ -85,7 +85,7 @@ namespace Solvanex.Viewer.Layers.PanNavigationLayer
             lastPosition = e.GetPosition(null);
         }
 
-        private void OnMouseUp(MouseButtonEventArgs obj)
+        private void OnMouseUp(MouseButtonEventArgs e)
         {
             lastPosition = null;
         }
