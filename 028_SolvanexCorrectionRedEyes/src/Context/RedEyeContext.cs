@@ -509,8 +509,8 @@ namespace Solvanex.Correction.RedEyes.Context
         {
             var projectedPoint = new ProjectedPoint(null, null);
 
-            var bac = new ToolPoint(projectedPoint);
-            if (bac.TrySetFromScreenCoordinates(AreaDown, ProjectionContext, screenPoint, false))
+            var toolPoint = new ToolPoint(projectedPoint);
+            if (toolPoint.TrySetFromScreenCoordinates(AreaDown, ProjectionContext, screenPoint, false))
             {
                 point = projectedPoint.GetInSourceCoordinates(false);
                 return true;

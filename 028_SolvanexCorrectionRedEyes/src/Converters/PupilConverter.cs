@@ -41,11 +41,11 @@ namespace Solvanex.Correction.RedEyes.Converters
       // An empty or unparsable ellipse result yields an empty list, not null.
       List<INormalizedEllipse> listOfEllipse = this.ellipseConverter.ConvertFrom(context, culture, value) as List<INormalizedEllipse>;
       if (listOfEllipse == null || listOfEllipse.IsEmpty())
-        return (object) new List<IPupil>();
+        return new List<IPupil>();
       // From here on, value must be an object[] of IDictionary<string, object>.
-      object[] objArray = (object[]) value;
+      object[] records = (object[]) value;
       // Records and ellipses are paired by position. Zip stops at the shorter sequence.
-      return Enumerable.Zip<IDictionary<string, object>, INormalizedEllipse, IPupil>(Enumerable.Cast<IDictionary<string, object>>((IEnumerable) objArray), (IEnumerable<INormalizedEllipse>) listOfEllipse, new Func<IDictionary<string, object>, INormalizedEllipse, IPupil>(this.ToPupil)).ToList<IPupil>();
+      return Enumerable.Zip<IDictionary<string, object>, INormalizedEllipse, IPupil>(Enumerable.Cast<IDictionary<string, object>>(records), listOfEllipse, new Func<IDictionary<string, object>, INormalizedEllipse, IPupil>(this.ToPupil)).ToList<IPupil>();
     }
 
     public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
@@ -62,43 +62,43 @@ namespace Solvanex.Correction.RedEyes.Converters
     public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
     {
       List<IPupil> list = (List<IPupil>) value;
-      if (Enumerable.Any<IPupil>((IEnumerable<IPupil>) list))
-        return (object) Enumerable.ToArray<IDictionary<string, object>>(Enumerable.Select<IPupil, IDictionary<string, object>>((IEnumerable<IPupil>) list, new Func<IPupil, IDictionary<string, object>>(this.FromPupil)));
-      return (object) new object[0];
+      if (Enumerable.Any<IPupil>(list))
+        return Enumerable.ToArray<IDictionary<string, object>>(Enumerable.Select<IPupil, IDictionary<string, object>>(list, new Func<IPupil, IDictionary<string, object>>(this.FromPupil)));
+      return new object[0];
     }
 
     private IDictionary<string, object> FromPupil(IPupil pupil)
     {
       // These keys are the saved format. ToPupil reads Identifier and Darkness back.
-      return (IDictionary<string, object>) new Dictionary<string, object>()
+      return new Dictionary<string, object>()
       {
         {
           "AngleA",
-          (object) ((IEllipse) pupil).Angle
+          pupil.Angle
         },
         {
           "CenterX",
-          (object) ((IEllipse) pupil).Center.X
+          pupil.Center.X
         },
         {
           "CenterY",
-          (object) ((IEllipse) pupil).Center.Y
+          pupil.Center.Y
         },
         {
           "RadiusA",
-          (object) ((IEllipse) pupil).RadiusA
+          pupil.RadiusA
         },
         {
           "RadiusB",
-          (object) ((IEllipse) pupil).RadiusB
+          pupil.RadiusB
         },
         {
           "Identifier",
-          (object) ((IRedEyeShape) pupil).Id
+          pupil.Id
         },
         {
           "Darkness",
-          (object) pupil.Darkness
+          pupil.Darkness
         }
       };
     }
@@ -110,10 +110,10 @@ namespace Solvanex.Correction.RedEyes.Converters
     private IPupil ToPupil(IDictionary<string, object> dictionary, INormalizedEllipse ellipse)
     {
       string identifier = Convert.ToString(dictionary["Identifier"]);
-      IPupil pupil = (IPupil) new Pupil(identifier, ellipse);
-      object obj;
-      if (dictionary.TryGetValue("Darkness", out obj))
-        pupil.Darkness = Convert.ToDouble(obj);
+      IPupil pupil = new Pupil(identifier, ellipse);
+      object darkness;
+      if (dictionary.TryGetValue("Darkness", out darkness))
+        pupil.Darkness = Convert.ToDouble(darkness);
       return pupil;
     }
   }

@@ -25,10 +25,10 @@ namespace Solvanex.Correction.RedEyes.Converters
     {
       // Any non-array input, including a single dictionary that CanConvertFrom accepts, gives an
       // empty list.
-      object[] objArray = value as object[];
-      if (objArray == null)
-        return (object) new List<IRedEyeRegion>();
-      return Enumerable.Select<IDictionary<string, object>, IRedEyeRegion>(Enumerable.Cast<IDictionary<string, object>>((IEnumerable) objArray), new Func<IDictionary<string, object>, IRedEyeRegion>(this.DictionaryToRedEyeQuadrangle)).ToList<IRedEyeRegion>();
+      object[] records = value as object[];
+      if (records == null)
+        return new List<IRedEyeRegion>();
+      return Enumerable.Select<IDictionary<string, object>, IRedEyeRegion>(Enumerable.Cast<IDictionary<string, object>>(records), new Func<IDictionary<string, object>, IRedEyeRegion>(this.DictionaryToRedEyeQuadrangle)).ToList<IRedEyeRegion>();
     }
 
     public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
@@ -44,9 +44,9 @@ namespace Solvanex.Correction.RedEyes.Converters
     public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
     {
       List<IRedEyeRegion> list = (List<IRedEyeRegion>) value;
-      if (Enumerable.Any<IRedEyeRegion>((IEnumerable<IRedEyeRegion>) list))
-        return (object) Enumerable.ToArray<IDictionary<string, object>>(Enumerable.Select<IRedEyeRegion, IDictionary<string, object>>((IEnumerable<IRedEyeRegion>) list, new Func<IRedEyeRegion, IDictionary<string, object>>(this.RedEyeQuadrangleToDictionary)));
-      return (object) new object[0];
+      if (Enumerable.Any<IRedEyeRegion>(list))
+        return Enumerable.ToArray<IDictionary<string, object>>(Enumerable.Select<IRedEyeRegion, IDictionary<string, object>>(list, new Func<IRedEyeRegion, IDictionary<string, object>>(this.RedEyeQuadrangleToDictionary)));
+      return new object[0];
     }
 
     /// <summary>
@@ -54,27 +54,27 @@ namespace Solvanex.Correction.RedEyes.Converters
     /// </summary>
     private IDictionary<string, object> RedEyeQuadrangleToDictionary(IRedEyeRegion region)
     {
-      return (IDictionary<string, object>) new Dictionary<string, object>()
+      return new Dictionary<string, object>()
       {
         {
           "Identifier",
-          (object) region.Id
+          region.Id
         },
         {
           "P1",
-          (object) this.GetPointDictionaryFromPoint(region.Points[0])
+          this.GetPointDictionaryFromPoint(region.Points[0])
         },
         {
           "P2",
-          (object) this.GetPointDictionaryFromPoint(region.Points[1])
+          this.GetPointDictionaryFromPoint(region.Points[1])
         },
         {
           "P3",
-          (object) this.GetPointDictionaryFromPoint(region.Points[2])
+          this.GetPointDictionaryFromPoint(region.Points[2])
         },
         {
           "P4",
-          (object) this.GetPointDictionaryFromPoint(region.Points[3])
+          this.GetPointDictionaryFromPoint(region.Points[3])
         }
       };
     }
@@ -92,7 +92,7 @@ namespace Solvanex.Correction.RedEyes.Converters
         this.GetPointFromPointDictionary(dictionary["P3"]),
         this.GetPointFromPointDictionary(dictionary["P4"])
       };
-      return (IRedEyeRegion) new RedEyeRegion((string) dictionary["Identifier"], points);
+      return new RedEyeRegion((string) dictionary["Identifier"], points);
     }
 
     private Point GetPointFromPointDictionary(object pointDictionaryObject)
@@ -104,15 +104,15 @@ namespace Solvanex.Correction.RedEyes.Converters
 
     private IDictionary<string, object> GetPointDictionaryFromPoint(Point point)
     {
-      return (IDictionary<string, object>) new Dictionary<string, object>()
+      return new Dictionary<string, object>()
       {
         {
           "x",
-          (object) point.X
+          point.X
         },
         {
           "y",
-          (object) point.Y
+          point.Y
         }
       };
     }

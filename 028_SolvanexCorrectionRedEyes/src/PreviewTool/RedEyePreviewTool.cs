@@ -69,7 +69,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
     /// </summary>
     [ImportingConstructor]
     public RedEyePreviewTool(ICustomizeContextService customizeContextService, ICursorsHelper cursorsHelper, IAppStartupService appStartupService, IMainWindowService mainWindowService)
-      : this(customizeContextService, cursorsHelper, appStartupService, mainWindowService, (IRedEyesPreferencesController) new RedEyesPreferencesController())
+      : this(customizeContextService, cursorsHelper, appStartupService, mainWindowService, new RedEyesPreferencesController())
     {
     }
 
@@ -127,12 +127,12 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
 
     public override PreviewToolContext CreateContext(DisplayArea displayArea)
     {
-      return (PreviewToolContext) new RedEyeContext(this, this.customizeContextService, displayArea, new Action(base.InvalidateGpuControl), this.redEyesPreferencesController);
+      return new RedEyeContext(this, this.customizeContextService, displayArea, new Action(base.InvalidateGpuControl), this.redEyesPreferencesController);
     }
 
     public override FrameworkElement GetToolControlBar()
     {
-      return (FrameworkElement) new RedEyesControlBar(this.redEyesPreferencesController);
+      return new RedEyesControlBar(this.redEyesPreferencesController);
     }
 
     /// <summary>
@@ -148,7 +148,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
         if (redEyeContext.DraggingMode != DragMode.None)
           return this.currentCursor;
         redEyeContext.UpdateMouseOver(mousePoint);
-        RedEye redEye = redEyeContext.RedEyes.FirstOrDefault<RedEye>((Func<RedEye, bool>) (x => x.IsMouseOver));
+        RedEye redEye = redEyeContext.RedEyes.FirstOrDefault<RedEye>(x => x.IsMouseOver);
         Position position = redEye != null ? redEye.GetMouseOverPosition() : Position.Undefined;
         switch (position)
         {
@@ -220,7 +220,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
       if (base.PreviewKeyDown(toolContext, key, control))
         return true;
       RedEyeContext redEyeContext = toolContext as RedEyeContext;
-      if (redEyeContext == null || !((Control) control).Focused)
+      if (redEyeContext == null || !control.Focused)
         return false;
       switch (key)
       {
@@ -267,7 +267,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
           if (smallestMouseOverRedEye == null)
             redEyeContext.UpdateMouseOver(screenMousePoint);
           IToolHandle handle;
-          // With no region hit, ElementResize is a pending state. MouseMove turns it into a new
+          // With no region hit, BeginFreeDraw is a pending state. MouseMove turns it into a new
           // region once the drag threshold is passed.
           if (smallestMouseOverRedEye == null)
             redEyeContext.DraggingMode = this.CanAddRegion(redEyeContext, screenMousePoint, displayArea) ? DragMode.BeginFreeDraw : DragMode.None;
@@ -289,7 +289,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
         else
         {
           // Any button other than the left one drops the current selection and drag.
-          redEyeContext.EditingControl = (RedEye) null;
+          redEyeContext.EditingControl = null;
           redEyeContext.DraggingMode = DragMode.None;
         }
         control.Invalidate();
@@ -341,7 +341,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
       {
         case DragMode.BeginFreeDraw:
           // Nothing happens until the threshold is passed. After that, an empty selection starts a
-          // new region at the current point. Both cases continue as ElementCreate.
+          // new region at the current point. Both cases continue as FreeDraw.
           if ((screenMousePoint - redEyeContext.MouseDownPoint).Length > RedEyePreviewTool.FreeDrawThreshold)
           {
             if (redEyeContext.Mode == RedEyeLocateMode.DetectedEyes)
@@ -361,7 +361,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
             redEyeContext.SwitchToManualMode();
           redEyeContext.EditSelectedRedEye(screenMousePoint);
           break;
-        // Reached for ElementMove.
+        // Reached for Normal.
         default:
           redEyeContext.MoveSelectedRedEye(screenMousePoint);
           if (redEyeContext.Mode == RedEyeLocateMode.DetectedEyes)
@@ -415,13 +415,13 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
         // Makes the point relative to the display rectangle of AreaDown before converting it to
         // image coordinates.
         Point point = screenMousePoint - new Vector((double) context.AreaDown.DisplayRect.X, (double) context.AreaDown.DisplayRect.Y);
-        Point screenPoint = default(Point);
-        displayArea.ZoomManager.ScreenToImage(point, ref screenPoint);
-        if (!new Rect(displayArea.ZoomManager.ImageSize).Contains(screenPoint))
+        Point imagePoint = default(Point);
+        displayArea.ZoomManager.ScreenToImage(point, ref imagePoint);
+        if (!new Rect(displayArea.ZoomManager.ImageSize).Contains(imagePoint))
           return false;
         IProjectionContext projectionContext = context.ProjectionContext;
         Point target;
-        if (projectionContext.TryProject(projectionContext.OutputImageId, screenPoint, projectionContext.InputImageId, out target))
+        if (projectionContext.TryProject(projectionContext.OutputImageId, imagePoint, projectionContext.InputImageId, out target))
         {
           Point normalized;
           projectionContext.TryConvertToNormalizedCoordinates(projectionContext.InputImageId, target, out normalized);
@@ -433,7 +433,7 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
 
     private IPreviewToolCommandDescriptor CreateCommandDescriptor()
     {
-      return (IPreviewToolCommandDescriptor) new PreviewToolCommandDescriptor((ImageSource) new BitmapImage(new Uri("pack://application:,,,/Dop.Correction.RedEyes;Component/Resources/redeye-tool.png")), Resources.RedEyesDescription, Resources.RedEyesDescription, true, 0, (IEnumerable<InputGesture>) null);
+      return new PreviewToolCommandDescriptor(new BitmapImage(new Uri("pack://application:,,,/Dop.Correction.RedEyes;Component/Resources/redeye-tool.png")), Resources.RedEyesDescription, Resources.RedEyesDescription, true, 0, null);
     }
 
     private bool TryGetMouseOverHandle(RedEye redEye, out IToolHandle handle)
@@ -447,10 +447,10 @@ namespace Solvanex.Correction.RedEyes.PreviewTool
     /// </summary>
     private void OnPreviewMouseMove(object sender, MouseEventArgs e)
     {
-      bool flag = this.IsMouseOverControl();
-      if (this.isMouseOverViewer == flag)
+      bool isMouseOver = this.IsMouseOverControl();
+      if (this.isMouseOverViewer == isMouseOver)
         return;
-      this.isMouseOverViewer = flag;
+      this.isMouseOverViewer = isMouseOver;
       this.InvalidateGpuControl();
     }
   }
