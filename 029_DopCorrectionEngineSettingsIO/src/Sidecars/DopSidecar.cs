@@ -392,10 +392,10 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars
                 {
                     // Items that are not IDopInputItem are dropped from the sidecar without
                     // notice.
-                    var ii = dopItem as IDopInputItem;
-                    if (ii != null)
+                    var inputItem = dopItem as IDopInputItem;
+                    if (inputItem != null)
                     {
-                        list.Add(new DopSidecarInputItem(ii));
+                        list.Add(new DopSidecarInputItem(inputItem));
                     }
                 }
                 return list.ToArray();

@@ -159,8 +159,7 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Readers
 
         private static string GetSidecarFilePath(string imagePath)
         {
-            string sidecarFilePath = imagePath + ".dop";
-            return sidecarFilePath;
+            return imagePath + ".dop";
         }
     }
 
