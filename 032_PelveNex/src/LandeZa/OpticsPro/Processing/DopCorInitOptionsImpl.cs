@@ -39,7 +39,7 @@ namespace LandeZa.OpticsPro.Processing
             if (dopProcessCount > 0)
             {
                 //Distribute evenly the threads available between process
-                threadCount = (ushort)Math.Ceiling((double)threadCount / (double)dopProcessCount);
+                threadCount = (ushort)Math.Ceiling((double)threadCount / dopProcessCount);
             }
             MaxProcessingThreads = threadCount;
         }

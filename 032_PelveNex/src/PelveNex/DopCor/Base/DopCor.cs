@@ -122,7 +122,7 @@ namespace PelveNex.DopCor.Base
                     options.MaxProcessingThreads, options.UseTileManager, options.TileMemoryPoolSize, options.AlgoMemoryPoolSize, options.UseGpuAcceleration, options.UseOpenCLAcceleration);
                 // Pool sizes and thread count come in as unsigned values; resource paths are
                 // resolved next to this assembly, not the working directory.
-                var engineSettings = new CorrectionEngineSettings((uint)options.MaxProcessingThreads, (uint)options.TileMemoryPoolSize, (uint)options.AlgoMemoryPoolSize,
+                var engineSettings = new CorrectionEngineSettings(options.MaxProcessingThreads, options.TileMemoryPoolSize, options.AlgoMemoryPoolSize,
                         Path.Combine(dataDirectory, "Plug-ins/dop.gpa"),
                         Path.Combine(dataDirectory, "Resources/fspred.dat"),
                         Path.Combine(dataDirectory, "Resources/Textures.lua"),
@@ -456,10 +456,10 @@ namespace PelveNex.DopCor.Base
         {
             // The handler is copied to a local first, so an unsubscribe between the null check and
             // the call cannot raise a null reference.
-            var pn = ProcessStarted;
-            if ( pn != null )
+            var handler = ProcessStarted;
+            if ( handler != null )
             {
-                pn(this, pi);
+                handler(this, pi);
             }
         }
 
@@ -468,10 +468,10 @@ namespace PelveNex.DopCor.Base
         /// </summary>
         protected virtual void RaiseProcessFinished(Interfaces.IProcessInfo pi)
         {
-            var pn = ProcessFinished;
-            if ( pn != null )
+            var handler = ProcessFinished;
+            if ( handler != null )
             {
-                pn(this, pi);
+                handler(this, pi);
             }
         }
 
