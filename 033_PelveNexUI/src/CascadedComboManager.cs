@@ -138,15 +138,15 @@ namespace PelveNex.UI
         /// <param name="i_value">the value</param>
         public void ForceMasterValue(LANDEZATrackObject i_value)
         {
-            LANDEZATrackObject NN = i_value;
+            LANDEZATrackObject masterValue = i_value;
 
             // Null is treated as an empty status, which resets and disables every combo.
-            if (NN == null)
+            if (masterValue == null)
             {
-                NN = new LANDEZATrackObject(null, false, TrackValueStatus.Empty);
+                masterValue = new LANDEZATrackObject(null, false, TrackValueStatus.Empty);
             }
 
-            switch (NN.Status)
+            switch (masterValue.Status)
             {
                 case TrackValueStatus.Undetermined:
                     UndeterminedAll();
@@ -158,15 +158,15 @@ namespace PelveNex.UI
                     break;
                 default:
                     {
-                        Stack<IDXOCascadingComboBoxItem> ckSelHrchy;
+                        Stack<IDXOCascadingComboBoxItem> hierarchy;
                         // Builds the path from the child of the root down to the value, then fills
                         // the chain from its first combo.
-                        ObjectHierarchy(m_root, NN.ObjectValue, out ckSelHrchy);
+                        ObjectHierarchy(m_root, masterValue.ObjectValue, out hierarchy);
                         IDXOCascadingComboBoxItem itemDenied;
                         // Requires at least one combo in the chain, because index 0 is read.
                         if (m_lstCbxChain.Count > 0)
                         {
-                            RecurseChainDown(m_lstCbxChain[0], m_root, ckSelHrchy, out itemDenied);
+                            RecurseChainDown(m_lstCbxChain[0], m_root, hierarchy, out itemDenied);
                         }
                     }
                     break;
@@ -280,25 +280,25 @@ namespace PelveNex.UI
                 return true;
             }
 
-            List<IDXOCascadingComboBoxItem> MyList = new List<IDXOCascadingComboBoxItem>();
+            List<IDXOCascadingComboBoxItem> defaultPath = new List<IDXOCascadingComboBoxItem>();
             IDXOCascadingComboBoxItem tmp;
 
             // Follows the default or first child at each level, building the path the combos below
             // will select.
             for (tmp = GetNextDefault(i_item); tmp != null; tmp = GetNextDefault(tmp))
             {
-                MyList.Insert(0, tmp);
+                defaultPath.Insert(0, tmp);
             }
             // Moving the list into a stack puts the item nearest i_item on top for
             // RecurseChainDown.
-            Stack<IDXOCascadingComboBoxItem> mystack = new Stack<IDXOCascadingComboBoxItem>();
-            foreach (IDXOCascadingComboBoxItem it in MyList)
+            Stack<IDXOCascadingComboBoxItem> pathStack = new Stack<IDXOCascadingComboBoxItem>();
+            foreach (IDXOCascadingComboBoxItem it in defaultPath)
             {
-                mystack.Push(it);
+                pathStack.Push(it);
             }
-            MyList.Clear();
-            MyList = null;
-            return RecurseChainDown(Next(io_cbx), i_item, mystack, out o_itemDeniedSelected);
+            defaultPath.Clear();
+            defaultPath = null;
+            return RecurseChainDown(Next(io_cbx), i_item, pathStack, out o_itemDeniedSelected);
         }
 
         /// <summary>
@@ -344,8 +344,8 @@ namespace PelveNex.UI
                 return;
             }
 
-            LANDEZATrackObject NN = e.NewValue as LANDEZATrackObject;
-            CCM.ForceMasterValue(NN);
+            LANDEZATrackObject masterValue = e.NewValue as LANDEZATrackObject;
+            CCM.ForceMasterValue(masterValue);
         }
 
         /// <summary>

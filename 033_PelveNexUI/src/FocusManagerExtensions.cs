@@ -13,7 +13,7 @@ namespace PelveNex.UI
     public static bool? GetIsFocused(DependencyObject element)
     {
       // A null element gives null instead of throwing.
-      return element == null ? (bool?) null : (bool?) element.GetValue(IsFocusedProperty);
+      return element == null ? null : (bool?) element.GetValue(IsFocusedProperty);
     }
 
     public static void SetIsFocused(DependencyObject element, bool? value)

@@ -149,11 +149,11 @@ namespace PelveNex.UI {
         /// with no check.
         /// </summary>
         public void SelectItem(int i_index) {
-            bool b = m_bGuard;
+            bool bGuard = m_bGuard;
             m_bGuard = true;
 
             SpecializedSelection(i_index, false);
-            m_bGuard = b;
+            m_bGuard = bGuard;
         }
 
         /// <summary>
@@ -161,12 +161,12 @@ namespace PelveNex.UI {
         /// does not write back to CurrentValue.
         /// </summary>
         public virtual void SetGuardedObjectSource(List<object> pList) {
-            bool b = m_bGuard;
+            bool bGuard = m_bGuard;
             m_bGuard = true;
 
             
             SetValue(ObjectSourceProperty, pList);
-            m_bGuard = b;
+            m_bGuard = bGuard;
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace PelveNex.UI
         /// </summary>
         public object ObjectValue
         {
-            get { return (object)this.GetValue(LANDEZATrackObject.ObjectValueProperty); }
+            get { return this.GetValue(LANDEZATrackObject.ObjectValueProperty); }
             set { this.SetValue(LANDEZATrackObject.ObjectValueProperty, value); }
         }
 

@@ -220,27 +220,27 @@ namespace PelveNex.UI
 			// With Minimum below 1, the lower half of the track covers shown values from Minimum
 			// to 1. Example: with Minimum 0 and Maximum 10, the midpoint is 5, so shown 0.5 gives
 			// slider 2.5. With Minimum 1 or more there is no linear part.
-			double meanValue2 = (minimum < 1.0 ? (minimum + maximum) / 2.0 : minimum);
+			double midPoint = (minimum < 1.0 ? (minimum + maximum) / 2.0 : minimum);
 
 			double temp;
 
 			if (editValue <= minimum)
 				temp = minimum;
-			else if (meanValue2 != minimum && editValue < 1.0)
-				temp = minimum + (editValue - minimum) / (1.0 - minimum) * (meanValue2 - minimum);
+			else if (midPoint != minimum && editValue < 1.0)
+				temp = minimum + (editValue - minimum) / (1.0 - minimum) * (midPoint - minimum);
 			else if (editValue < maximum)
 			{
-				double logMin2;
+				double logMinimum;
 
 				if (minimum >= 1.0)
-					logMin2 = minimum;
+					logMinimum = minimum;
 				else
-					logMin2 = 1.0;
+					logMinimum = 1.0;
 
 				// Scales the exponential result so shown values from 1 to Maximum fill the track
 				// from the midpoint to Maximum rather than from 1 to Maximum.
-				double ratio2 = (maximum - meanValue2) / (maximum - logMin2);
-				temp = meanValue2 + ExponentialToValueProgression(editValue, logMin2, maximum) * ratio2;
+				double ratio = (maximum - midPoint) / (maximum - logMinimum);
+				temp = midPoint + ExponentialToValueProgression(editValue, logMinimum, maximum) * ratio;
 			}
 			else
 				temp = maximum;
@@ -337,16 +337,16 @@ namespace PelveNex.UI
 		{
 			// A standard wheel notch is 120; a partial delta from a high-resolution wheel moves
 			// the slider by the same part of a large step.
-			var dleta = e.Delta / 120.0;
-			var delta2 = LargeChange * dleta;
+			var notches = e.Delta / 120.0;
+			var step = LargeChange * notches;
 
 			// Clamps to the track so that a wheel step never overshoots Minimum or Maximum.
-			if (Value + delta2 < Minimum)
+			if (Value + step < Minimum)
 				Value = Minimum;
-			else if (Value + delta2 > Maximum)
+			else if (Value + step > Maximum)
 				Value = Maximum;
 			else
-				Value += delta2;
+				Value += step;
 		}
 
 		/// <summary>
@@ -440,17 +440,17 @@ namespace PelveNex.UI
 			if (ProgressMode == SliderProgression.Custom)
 			{
 				var actual = EditValue < Maximum ? EditValue : Maximum;
-				double tmp;
+				double targetEditValue;
 
 				if (actual <= 1)
-					tmp = actual - 0.01;
+					targetEditValue = actual - 0.01;
 				else if (actual <= 10)
-					tmp = actual - 0.1;
+					targetEditValue = actual - 0.1;
 				else
-					tmp = actual - 1;
+					targetEditValue = actual - 1;
 
-				double v = CustomToValueProgression(tmp);
-				double delta = (Value - v);
+				double targetValue = CustomToValueProgression(targetEditValue);
+				double delta = (Value - targetValue);
 
 				// A delta that is not positive falls back to 1 so the step still moves down.
 				SmallChange = delta > 0 ? delta : 1;
@@ -468,17 +468,17 @@ namespace PelveNex.UI
 			if (ProgressMode == SliderProgression.Custom)
 			{
 				var actual = EditValue < Maximum ? EditValue : Maximum;
-				double temp;
+				double targetEditValue;
 
 				if (actual < 1)
-					temp = actual + 0.01;
+					targetEditValue = actual + 0.01;
 				else if (actual < 10)
-					temp = actual + 0.1;
+					targetEditValue = actual + 0.1;
 				else
-					temp = actual + 1;
+					targetEditValue = actual + 1;
 
-				double tmp = CustomToValueProgression(temp);
-				double delta = (tmp - Value);
+				double targetValue = CustomToValueProgression(targetEditValue);
+				double delta = (targetValue - Value);
 
 				SmallChange = delta > 0 ? delta : 1;
 			}
@@ -534,17 +534,17 @@ namespace PelveNex.UI
 				temp = minimum + (value - minimum) / (midPoint - minimum) * (1.0 - minimum);
 			else if (value < maximum)
 			{
-				double logMin2;
+				double logMinimum;
 
 				if (minimum >= 1.0)
-					logMin2 = minimum;
+					logMinimum = minimum;
 				else
-					logMin2 = 1.0;
+					logMinimum = 1.0;
 
 				// Stretches the upper half of the track, from the midpoint to Maximum, over the
 				// range from 1 to Maximum before the exponential mapping is applied.
-				double ratio2 = (maximum - logMin2) / (maximum - midPoint);
-				temp = ValueToExponentialProgression((value - midPoint) * ratio2, logMin2, maximum);
+				double ratio = (maximum - logMinimum) / (maximum - midPoint);
+				temp = ValueToExponentialProgression((value - midPoint) * ratio, logMinimum, maximum);
 			}
 			else
 				temp = maximum;

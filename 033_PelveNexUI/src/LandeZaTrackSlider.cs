@@ -180,15 +180,15 @@ namespace PelveNex.UI
 			// event stays unhandled so a parent can scroll. This needs thumb to be found already.
 			if (IsFocused || thumb.IsFocused)
 			{
-				var delta = e.Delta / 120.0;
-				var delta2 = LargeChange * delta;
+				var notches = e.Delta / 120.0;
+				var step = LargeChange * notches;
 
-				if (Value + delta2 < Minimum)
+				if (Value + step < Minimum)
 					Value = Minimum;
-				else if (Value + delta2 > Maximum)
+				else if (Value + step > Maximum)
 					Value = Maximum;
 				else
-					Value += delta2;
+					Value += step;
 
 				e.Handled = true;
 			}

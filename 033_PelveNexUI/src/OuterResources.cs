@@ -18,8 +18,7 @@ namespace PelveNex.UI
             // culture, so callers may receive null.
             get
             {
-                string CorrectionName = Properties.Resources.ResourceManager.GetString("Correction");
-                return CorrectionName;
+                return Properties.Resources.ResourceManager.GetString("Correction");
             }
         }
     }

@@ -207,17 +207,17 @@ namespace PelveNex.UI
         {
             // Truncates toward zero rather than rounding: with 2 digits, 3.149 becomes 314.9, then
             // 314, then 3.14, and -3.149 becomes -3.14.
-            double tmVal = Math.Pow(10.0, DigitAfterDecimalPoint);
-            double tmTrunkDigit = (double)value * tmVal;
+            double scale = Math.Pow(10.0, DigitAfterDecimalPoint);
+            double scaledValue = value * scale;
             // A value that already has the display precision is kept as it is; any other value is
             // truncated.
-            double tmTrunk = Math.Round(tmTrunkDigit);
-            if (tmTrunk / tmVal != value)
+            double wholeValue = Math.Round(scaledValue);
+            if (wholeValue / scale != value)
             {
-                tmTrunk = Math.Truncate(tmTrunkDigit);
+                wholeValue = Math.Truncate(scaledValue);
             }
 
-            return tmTrunk / tmVal;
+            return wholeValue / scale;
         }
 
         /// <summary>

@@ -67,8 +67,7 @@ namespace PelveNex.UI
             }
 
             // Undoes the display factor, so "12.34" with a factor of 100 gives 0.1234.
-            double dFResult = dF / m_dMul;
-            return dFResult;
+            return dF / m_dMul;
         }
     }
 }

@@ -15,7 +15,7 @@ namespace PelveNex.UI
     /// </summary>
     public class TrackValueToTrackObjectConverter : IValueConverter
     {
-        #region IValueConverterStrictDoubleing Members
+        #region IValueConverter Members
 
         public virtual object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
@@ -39,7 +39,7 @@ namespace PelveNex.UI
     /// </summary>
     public class TrackObjectToTrackValueConverter : TrackValueToTrackObjectConverter
     {
-        #region IValueConverterStrictDoubleing Members
+        #region IValueConverter Members
 
         public override object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {

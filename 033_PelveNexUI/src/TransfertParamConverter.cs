@@ -10,7 +10,7 @@ namespace PelveNex.UI
     /// </summary>
     public abstract class TransfertParamConverter : IValueConverter
     {
-        #region IValueConverterStrictDoubleing Members
+        #region IValueConverter Members
 
         public abstract object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture);
 

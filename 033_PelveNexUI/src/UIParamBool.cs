@@ -157,7 +157,7 @@ namespace PelveNex.UI
             if (active != null)
             {
                 // for explicit reasons, we exit from this double cycle push (no more changes)
-                active.SetBoolValue((bool)true, false, i_bTracking);
+                active.SetBoolValue(true, false, i_bTracking);
             }
 
             // Turning keystoning off also turns crop off and, if automatic crop was on, restores
@@ -172,10 +172,10 @@ namespace PelveNex.UI
                     {
                         PropertySource src = new PropertySource();
                         crop.ExtractProperties(src);
-                        var valueAA = src["Crop.AutoCropActivated"];
+                        var autoCropActivated = src["Crop.AutoCropActivated"];
                         // Undetermined and Empty are excluded before the bool cast, because they
                         // hold no boolean.
-                        if (valueAA.Value != null && valueAA.Value != PropertyValue.Empty && valueAA.Value != PropertyValue.Undetermined && (bool)valueAA.Value == true)
+                        if (autoCropActivated.Value != null && autoCropActivated.Value != PropertyValue.Empty && autoCropActivated.Value != PropertyValue.Undetermined && (bool)autoCropActivated.Value == true)
                         {
                             // restore automatic crop
                             m_mapper.PushPropertyValue(this, "Crop.AutoCropActivated", PropertyType.TypeBool, (PropertyValue)false, i_bTracking, i_bTracking && m_bSoloOnTrack);

@@ -487,15 +487,15 @@ namespace PelveNex.UI
             {
                
                 bool bPropIds = m_stackPropIds != null && m_stackPropIds.Count != 0;
-                UndoRedoManager m = UndoRedoManager;
+                UndoRedoManager undoRedoManager = UndoRedoManager;
                 if (i_bTracking == false)
                 {
                     // A non-tracking end (for example the end of a drag) closes the open undo
                     // group, so the tracked steps become one undo entry.
-                    if (m != null)
+                    if (undoRedoManager != null)
                     {
                         // cleaning undo of any timed property so that it's kept clear
-                        m.Close(typeof(PropertyUndoRedoBase));
+                        undoRedoManager.Close(typeof(PropertyUndoRedoBase));
                     }
                 }
                 if (bPropIds)
@@ -539,7 +539,7 @@ namespace PelveNex.UI
         /// <param name="i_bTracking"></param>
         public void PushComplexOps(bool i_bTracking)
         {
-            PushComplexOps((UIParams)null, i_bTracking);
+            PushComplexOps(null, i_bTracking);
         }
 
 

@@ -5,7 +5,6 @@ using System.Windows.Data;
 using System.ComponentModel;
 
 using PelveNex.PropertySources;
-using XMPSidecars = PelveNex.UI;
 
 namespace PelveNex.UI
 {
@@ -21,7 +20,7 @@ namespace PelveNex.UI
             m_paramconv = i_paramconv;
         }
 
-        public override XMPSidecars.LANDEZATrackValue Value
+        public override LANDEZATrackValue Value
         {
             get
             {
@@ -33,7 +32,7 @@ namespace PelveNex.UI
             }
         }
 
-        public virtual XMPSidecars.LANDEZATrackValue ValueTrans
+        public virtual LANDEZATrackValue ValueTrans
         {
             get
             {
@@ -41,7 +40,7 @@ namespace PelveNex.UI
                 {
                     return Value;
                 }
-                XMPSidecars.LANDEZATrackValue ret = new XMPSidecars.LANDEZATrackValue(Value);
+                LANDEZATrackValue ret = new LANDEZATrackValue(Value);
                 // The converter must return a boxed double, or this cast throws
                 // InvalidCastException.
                 ret.Value = (double)m_converter.Convert(ret.Value, typeof(double), m_paramconv, null);
@@ -55,7 +54,7 @@ namespace PelveNex.UI
                     Value = value;
                     return;
                 }
-                XMPSidecars.LANDEZATrackValue v = new XMPSidecars.LANDEZATrackValue(value);
+                LANDEZATrackValue v = new LANDEZATrackValue(value);
                 // ConvertBack must also return a double; the tracking and status of the new value
                 // are copied from value.
                 v.Value = (double)m_converter.ConvertBack(v.Value, typeof(double), m_paramconv, null);
@@ -102,7 +101,7 @@ namespace PelveNex.UI
             m_paramconv = i_paramconv;
         }
 
-        public virtual XMPSidecars.LANDEZATrackValue ValueTrans
+        public virtual LANDEZATrackValue ValueTrans
         {
             get
             {
@@ -110,7 +109,7 @@ namespace PelveNex.UI
                 {
                     return Value;
                 }
-                XMPSidecars.LANDEZATrackValue ret = new XMPSidecars.LANDEZATrackValue(Value);
+                LANDEZATrackValue ret = new LANDEZATrackValue(Value);
                 // Converts the value after any auto value has replaced it, so the display shows
                 // the auto value converted.
                 ret.Value = (double)m_converter.Convert(ret.Value, typeof(double), m_paramconv, null);
@@ -124,7 +123,7 @@ namespace PelveNex.UI
                     Value = value;
                     return;
                 }
-                XMPSidecars.LANDEZATrackValue v = new XMPSidecars.LANDEZATrackValue(value);
+                LANDEZATrackValue v = new LANDEZATrackValue(value);
                 v.Value = (double)m_converter.ConvertBack(v.Value, typeof(double), m_paramconv, null);
                 // Going through Value also sets Auto to false, so editing the shown value leaves
                 // auto mode.

@@ -359,7 +359,7 @@ namespace PelveNex.UI
             if (active != null)
             {
                 // for explicit reasons, we exit from this double cycle push (no more changes)
-                active.SetBoolValue((bool)true, false, i_bTracking);
+                active.SetBoolValue(true, false, i_bTracking);
             }
             m_mapper.PopPropertyValue(i_bTracking);
         }

@@ -4,7 +4,6 @@ using System.Text;
 using System.ComponentModel;
 
 using PelveNex.PropertySources;
-using XMPSidecars = PelveNex.UI;
 
 namespace PelveNex.UI
 {
@@ -176,14 +175,14 @@ namespace PelveNex.UI
                 Nullable<bool> bAutoValue = Auto;
                 if (bAutoValue == null)
                 {
-                    return new LANDEZATrackValue() { Status = XMPSidecars.TrackValueStatus.Undetermined };
+                    return new LANDEZATrackValue() { Status = TrackValueStatus.Undetermined };
                 }
                 if (((bool)bAutoValue) == true)
                 {
                     LANDEZATrackValue v = base.Value;
                     // An empty stored value is returned unchanged, so an item that has no such
                     // property never shows an auto value.
-                    if ((XMPSidecars.TrackValueStatus)v.Status == XMPSidecars.TrackValueStatus.Empty)
+                    if (v.Status == TrackValueStatus.Empty)
                     {
                         return v;
                     }
@@ -191,11 +190,11 @@ namespace PelveNex.UI
                     {
                         if (m_convAutoValue == null)
                         {
-                            v = new LANDEZATrackValue(m_objAutoVal, false, XMPSidecars.TrackValueStatus.Valid);
+                            v = new LANDEZATrackValue(m_objAutoVal, false, TrackValueStatus.Valid);
                         }
                         else
                         {
-                            v = new LANDEZATrackValue(m_convAutoValue.Convert(m_objAutoVal, typeof(System.Object), null, null), false, XMPSidecars.TrackValueStatus.Valid);
+                            v = new LANDEZATrackValue(m_convAutoValue.Convert(m_objAutoVal, typeof(System.Object), null, null), false, TrackValueStatus.Valid);
                         }
                     }
                     else if (m_idAutoValue != null)
@@ -209,9 +208,9 @@ namespace PelveNex.UI
                             LANDEZATrackValue trackVal = GetValue(m_idAutoValue);
                             // Only Valid values are converted; Empty or Undetermined values pass
                             // through so their status is kept.
-                            if ((XMPSidecars.TrackValueStatus)trackVal.Status == XMPSidecars.TrackValueStatus.Valid)
+                            if (trackVal.Status == TrackValueStatus.Valid)
                             {
-                                v = new LANDEZATrackValue(m_convAutoValue.Convert(trackVal.Value, typeof(System.Object), null, null), false, XMPSidecars.TrackValueStatus.Valid);
+                                v = new LANDEZATrackValue(m_convAutoValue.Convert(trackVal.Value, typeof(System.Object), null, null), false, TrackValueStatus.Valid);
                             }
                             else
                             {
@@ -279,14 +278,14 @@ namespace PelveNex.UI
             {
                 return false;
             }
-            PropertyValue pauto = m_mapper.GetProperty(this, m_idAuto);
-            if (pauto == null)
+            PropertyValue autoFlagValue = m_mapper.GetProperty(this, m_idAuto);
+            if (autoFlagValue == null)
             {
                 return false;
             }
             else
             {
-                Property pAuto = new Property(m_idAuto, PropertyType.BOOL, pauto);
+                Property pAuto = new Property(m_idAuto, PropertyType.BOOL, autoFlagValue);
                 if (src.Set(pAuto) == false)
                 {
                     return false;

@@ -29,9 +29,8 @@ namespace PelveNex.UI.Controls
         public Object Convert(Object value, Type targetType, Object parameter, CultureInfo culture)
         {
             // Throws if the bound value is not a boxed double.
-            double CV = (double)value;
-            String strRetVal = String.Format(m_strFormat, CV);
-            return strRetVal;
+            double angle = (double)value;
+            return String.Format(m_strFormat, angle);
         }
 
         /// <summary>
@@ -55,8 +54,7 @@ namespace PelveNex.UI.Controls
             }
 
             // Uses the current culture, and throws on text that is not a number.
-            double fRetVal = double.Parse(strValue);
-            return fRetVal;
+            return double.Parse(strValue);
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using MSA = Microsoft.Win32.SafeHandles.SafeFileHandle;
+using Microsoft.Win32.SafeHandles;
 
 namespace PelveNex.UI.Controls
 {
@@ -38,9 +38,8 @@ namespace PelveNex.UI.Controls
             IntPtr hCursor = i_bmp.GetHicon();
             s_lstHIcons.Add(hCursor);
             // With false passed here, the handle object leaves the icon handle to DestroyAllHICons.
-            MSA handle = new MSA(hCursor, false);
-            System.Windows.Input.Cursor cur = System.Windows.Interop.CursorInteropHelper.Create(handle);
-            return cur;
+            SafeFileHandle handle = new SafeFileHandle(hCursor, false);
+            return System.Windows.Interop.CursorInteropHelper.Create(handle);
         }
         
         /// <summary>

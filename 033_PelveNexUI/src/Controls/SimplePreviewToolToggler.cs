@@ -95,8 +95,7 @@ namespace PelveNex.UI.Controls
         /// </summary>
         protected override IPreviewToolTargetProvider MasterBuildUIElement(IPreviewToolTarget target)
         {
-            var result = new SimpleToolSelector(target, this.Tool, this.m_bmpSource, this.m_strContent, this.m_strToolTip);
-            return result;
+            return new SimpleToolSelector(target, this.Tool, this.m_bmpSource, this.m_strContent, this.m_strToolTip);
         }
     }
 }

@@ -282,12 +282,12 @@ namespace PelveNex.UI.UI.Tools
         public IToolHandle GetMouseOverHandle()
         {
             // When both handles are hovered, A wins.
-            return radiusAToolPoint.IsMouseOver ? (IToolHandle)radiusAToolPoint : radiusBToolPoint.IsMouseOver ? (IToolHandle)radiusBToolPoint : null;
+            return radiusAToolPoint.IsMouseOver ? radiusAToolPoint : radiusBToolPoint.IsMouseOver ? (IToolHandle)radiusBToolPoint : null;
         }
 
         public IToolHandle GetSelectedHandle()
         {
-            return radiusAToolPoint.IsSelected ? (IToolHandle)radiusAToolPoint : radiusBToolPoint.IsSelected ? (IToolHandle)radiusBToolPoint : null;
+            return radiusAToolPoint.IsSelected ? radiusAToolPoint : radiusBToolPoint.IsSelected ? (IToolHandle)radiusBToolPoint : null;
         }
 
         /// <summary>

@@ -151,7 +151,7 @@ namespace PelveNex.UI.UI.Tools
                     lineRad = (float)Math.Atan((point2Transformed.y - point1Transformed.y) / (point2Transformed.x - point1Transformed.x));
                 }
 
-                Rotation2D handleRotation = new Rotation2D((float)lineRad);
+                Rotation2D handleRotation = new Rotation2D(lineRad);
 
                 // First Point cross
                 this.DrawCrossLine(gpuConnection, crossPointA, crossPointB, handleRotation, point1Transformed);
@@ -162,7 +162,7 @@ namespace PelveNex.UI.UI.Tools
                 this.DrawCrossLine(gpuConnection, crossPointC, crossPointD, handleRotation, point2Transformed);
 
                 // Shift to the opposite direction
-                handleRotation = new Rotation2D(Rotation2D.Deg2Rad(180.0f) + (float)lineRad);
+                handleRotation = new Rotation2D(Rotation2D.Deg2Rad(180.0f) + lineRad);
 
                 // First Point Cross
                 this.DrawCrossLine(gpuConnection, crossPointA, crossPointB, handleRotation, point1Transformed);
@@ -206,7 +206,7 @@ namespace PelveNex.UI.UI.Tools
                 {
                     // i * 90 degrees plus the line angle gives arms along and across the line at
                     // both points.
-                    Rotation2D handleRotation = new Rotation2D(Rotation2D.Deg2Rad(i * 90.0f) + (float)lineRad);
+                    Rotation2D handleRotation = new Rotation2D(Rotation2D.Deg2Rad(i * 90.0f) + lineRad);
 
                     // Non-short-circuit & so every arm is drawn even when an earlier one fails.
                     if (!(this.DrawCrossLine(gpuConnection, crossPointA, crossPointB, handleRotation, point1Transformed) &

@@ -59,13 +59,13 @@ namespace PelveNex.UI.UI.Tools
 
 		public bool TryGetAbsoluteEllipse([NotNull] ZoomManager.ZoomManager zoomManager, [NotNull] IProjectionContext context, out IAbsoluteEllipse outputAbsoluteEllipse)
 		{
-			INormalizedEllipse projectedEllopseFromSourceImage;
-			if (this.TryGetNormalizedEllipse(context, out projectedEllopseFromSourceImage))
+			INormalizedEllipse projectedEllipseFromSourceImage;
+			if (this.TryGetNormalizedEllipse(context, out projectedEllipseFromSourceImage))
 			{
 				var size = zoomManager.ImageSize;
 				// Uses the zoom manager image size; fractional sizes are truncated to whole
 				// pixels.
-				outputAbsoluteEllipse = projectedEllopseFromSourceImage.Denormalize((int)size.Width, (int)size.Height);
+				outputAbsoluteEllipse = projectedEllipseFromSourceImage.Denormalize((int)size.Width, (int)size.Height);
 				return true;
 			}
 
@@ -133,12 +133,12 @@ namespace PelveNex.UI.UI.Tools
 				INormalizedEllipse projectedNormalizedEllipse;
 				if (context.TryProject(context.OutputImageId, inputNormalized, context.InputImageId, out projectedNormalizedEllipse))
 				{
-					Point projectedCenter, unusedP1, unusedP2;
+					Point projectedCenter, projectedPointA, projectedPointB;
 					// Radii are measured from the projected axis points, because projection can
 					// distort the ellipse; the angle is passed by ref and may be changed.
-					projectedNormalizedEllipse.GetPoints(ref angle, out projectedCenter, out unusedP1, out unusedP2);
-					this.normalizedEllipse.RadiusA = (unusedP1 - projectedCenter).Length;
-					this.normalizedEllipse.RadiusB = (unusedP2 - projectedCenter).Length;
+					projectedNormalizedEllipse.GetPoints(ref angle, out projectedCenter, out projectedPointA, out projectedPointB);
+					this.normalizedEllipse.RadiusA = (projectedPointA - projectedCenter).Length;
+					this.normalizedEllipse.RadiusB = (projectedPointB - projectedCenter).Length;
 					this.normalizedEllipse.Center = projectedCenter;
 					this.normalizedEllipse.Angle = angle;
 					return true;

@@ -135,17 +135,17 @@ namespace PelveNex.UI.UI.Tools
 
         private Point GetPosition(IAbsoluteEllipse absoluteEllipse)
         {
-            Point tempPoint1;
-            Point tempPoint2;
-            Point tempPoint3;
+            Point center;
+            Point pointA;
+            Point pointB;
 
             var angle = absoluteEllipse.Angle;
             // Angle is passed through a local copy, so anything GetPoints writes to it never
             // reaches absoluteEllipse.Angle.
-            absoluteEllipse.GetPoints(ref angle, out tempPoint1, out tempPoint2, out tempPoint3);
+            absoluteEllipse.GetPoints(ref angle, out center, out pointA, out pointB);
 
             // Radius A uses the second point GetPoints returns, and radius B uses the third.
-            return this.isRadiusA ? tempPoint2 : tempPoint3;
+            return this.isRadiusA ? pointA : pointB;
         }
 
         /// <summary>
@@ -160,9 +160,9 @@ namespace PelveNex.UI.UI.Tools
             // signed degrees between -180 and 180, which are converted here to radians. Example:
             // for radius B, with newPosition straight along +X from the center, the angle is -90
             // degrees, or -π/2.
-            var v1 = this.isRadiusA ? new Vector(1, 0) : new Vector(0, 1);
-            var v2 = newPosition - center;
-            return Vector.AngleBetween(v1, v2) * Math.PI / 180;
+            var referenceAxis = this.isRadiusA ? new Vector(1, 0) : new Vector(0, 1);
+            var radiusVector = newPosition - center;
+            return Vector.AngleBetween(referenceAxis, radiusVector) * Math.PI / 180;
         }
 
         /// <summary>

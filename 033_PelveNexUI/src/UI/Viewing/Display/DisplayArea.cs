@@ -530,7 +530,7 @@ namespace PelveNex.UI.UI.Viewing.Display
         /// </summary>
         private void PaintAsShotTag(Connection gpuConnection)
         {
-            Transform2D transform = new Transform2D(new Vector2D(MarginPointXY+(int)DisplayRect.X, (float) (MarginPointXY+(int) DisplayRect.Y)));
+            Transform2D transform = new Transform2D(new Vector2D(MarginPointXY+(int)DisplayRect.X, MarginPointXY+(int) DisplayRect.Y));
             if (ViewerContext != null && ViewerContext.ReferenceInfoTag != imageInfoTag)
                 SetImageInfoTag(ViewerContext.ReferenceInfoTag);
             TextureHelper.CreateTextureIfRequired(ref asShotTexture,
@@ -579,17 +579,17 @@ namespace PelveNex.UI.UI.Viewing.Display
                     })
             ) 
                 return null;
-            Point errorMessagePositon = rect.TopLeft;
+            Point errorMessagePosition = rect.TopLeft;
             // Offsets are truncated to integers, so the sprite sits on whole pixels.
-            errorMessagePositon.Offset((int)((rect.Width-message.ActualWidth)/2), (int)((rect.Height-message.ActualHeight)/2));
-            Transform2D transform = new Transform2D(new Vector2D(errorMessagePositon));
+            errorMessagePosition.Offset((int)((rect.Width-message.ActualWidth)/2), (int)((rect.Height-message.ActualHeight)/2));
+            Transform2D transform = new Transform2D(new Vector2D(errorMessagePosition));
             gpuConnection.DrawSprite(texture, transform);
             return texture;
         }
 
         private void PaintFullCorrectedInfoTag(Connection gpuConnection)
         {
-            Transform2D transform = new Transform2D(new Vector2D(MarginPointXY+(int)DisplayRect.X, (float) (MarginPointXY+(int) DisplayRect.Y)));
+            Transform2D transform = new Transform2D(new Vector2D(MarginPointXY+(int)DisplayRect.X, MarginPointXY+(int) DisplayRect.Y));
             TextureHelper.CreateTextureIfRequired(ref fullCorrectedInfoTexture,
                                                   () => TextureHelper.LayoutAndCreateTextureVisual(new Thickness(MarginPointXY),
                                                   DisplayRect,
@@ -601,7 +601,7 @@ namespace PelveNex.UI.UI.Viewing.Display
 
         private void PaintInfoTag(Connection gpuConnection)
         {
-            Transform2D transform = new Transform2D(new Vector2D((MarginPointXY+(int)DisplayRect.X), (float) (MarginPointXY+(int) DisplayRect.Y)));
+            Transform2D transform = new Transform2D(new Vector2D((MarginPointXY+(int)DisplayRect.X), MarginPointXY+(int) DisplayRect.Y));
             if (ViewerContext != null && ViewerContext.ReferenceInfoTag != imageInfoTag)
                 SetImageInfoTag(ViewerContext.ReferenceInfoTag);
             TextureHelper.CreateTextureIfRequired(ref imageInfoTexture,
