@@ -69,31 +69,31 @@ namespace PelveNex.Correction
 				return false;
 			}
 
-			CorrectionIDList myids = this, boid = ids;
+			CorrectionIDList myids = this, otherids = ids;
 			// FullList is compared by reference, not by content. A FullList on either side is
 			// swapped for FullListDetails, so it equals a list holding every correction in the
 			// same order.
-			if (boid == FullList)
+			if (otherids == FullList)
 			{
 				if (myids == FullList)
 				{
 					return true;
 				}
 
-				boid = FullListDetails;
+				otherids = FullListDetails;
 			}
 			else if (myids == FullList)
 			{
 				myids = FullListDetails;
 			}
 
-			if (boid.Count != myids.Count)
+			if (otherids.Count != myids.Count)
 			{
 				return false;
 			}
 
 			List<CorrectionID>.Enumerator l_e1 = myids.GetEnumerator();
-			List<CorrectionID>.Enumerator l_e2 = boid.GetEnumerator();
+			List<CorrectionID>.Enumerator l_e2 = otherids.GetEnumerator();
 
 			while (l_e1.MoveNext())
 			{
@@ -113,14 +113,14 @@ namespace PelveNex.Correction
 
         public override int GetHashCode()
         {
-            int bx = 0;
-            foreach (CorrectionID cr in this)
+            int hash = 0;
+            foreach (CorrectionID id in this)
             {
                 // XOR ignores order, and an id present twice cancels itself out.
-                bx ^= cr.GetHashCode();
+                hash ^= id.GetHashCode();
             }
 
-            return bx;
+            return hash;
         }
 
         public object Clone()

@@ -28,13 +28,13 @@ namespace PelveNex.Extensions
         /// Points differ when either coordinate differs under MathHelper's tolerance check with
         /// epsilon.
         /// </summary>
-        public static bool IsDifferentThan(this Point p1, Point p2, double epsilon = 0.0001)
+        public static bool IsDifferentThan(this Point p1, Point p2, double epsilon = MathHelper.DefaultEpsilon)
         {
             return MathHelper.IsDifferentThan(p1.X, p2.X, epsilon) || 
                    MathHelper.IsDifferentThan(p1.Y, p2.Y, epsilon);
         }
 
-        public static bool IsEqualTo(this Point p1, Point p2, double epsilon = 0.0001)
+        public static bool IsEqualTo(this Point p1, Point p2, double epsilon = MathHelper.DefaultEpsilon)
         {
             return !p1.IsDifferentThan(p2, epsilon);
         }
@@ -43,7 +43,7 @@ namespace PelveNex.Extensions
         /// PointF coordinates are floats widened to double and keep their float rounding, so only a
         /// tolerance comparison is meaningful.
         /// </summary>
-        public static bool IsEqualTo(this Point p1, System.Drawing.PointF p2, double epsilon = 0.0001)
+        public static bool IsEqualTo(this Point p1, System.Drawing.PointF p2, double epsilon = MathHelper.DefaultEpsilon)
         {
             return p1.IsEqualTo(new Point(p2.X, p2.Y), epsilon);
         }

@@ -35,7 +35,7 @@ namespace PelveNex.Extensions
         /// </summary>
         public static bool IsEmpty(this System.Windows.Size size)
         {
-            return MathHelper.IsEqualTo(size.Width, 0, 0.0001) || MathHelper.IsEqualTo(size.Height, 0, 0.0001);
+            return MathHelper.IsEqualTo(size.Width, 0, MathHelper.DefaultEpsilon) || MathHelper.IsEqualTo(size.Height, 0, MathHelper.DefaultEpsilon);
         }
     }
 }

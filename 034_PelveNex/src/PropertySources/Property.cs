@@ -166,8 +166,8 @@ namespace PelveNex.PropertySources
 		{
 			if (data is PropertyValue)
 			{
-				if (data == (object)PropertyValue.Empty
-					|| data == (object)PropertyValue.Undetermined)
+				if (data == PropertyValue.Empty
+					|| data == PropertyValue.Undetermined)
 				{
 					_id = id;
 					_name = name;
@@ -275,7 +275,7 @@ namespace PelveNex.PropertySources
                 {
                     // An empty string or the literal "Empty" clears non-text types to
                     // PropertyValue.Empty. Text types store that literal as their value.
-                    if (value == (string)String.Empty || value=="Empty")
+                    if (value == String.Empty || value=="Empty")
                     {
                         switch (Type)
                         {

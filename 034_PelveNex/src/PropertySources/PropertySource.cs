@@ -386,8 +386,7 @@ namespace PelveNex.PropertySources
                              bool i_bTrim,
                              bool i_bCreateMissing)
 		{
-            bool result = this.SetRangeUndo(i_src, i_bTrim, i_bCreateMissing, null);
-            return result;
+            return this.SetRangeUndo(i_src, i_bTrim, i_bCreateMissing, null);
 		}
 
 		/// <summary>
@@ -627,7 +626,7 @@ namespace PelveNex.PropertySources
                 else
                     tmpDProp = i_src["Lighting.PreserveShadow"];
                 // check preserve shadows for lighting
-                if ((float)i_src["Lighting.PreserveShadowPercentage"].Value > (float)50)
+                if ((float)i_src["Lighting.PreserveShadowPercentage"].Value > 50)
                     tmpDProp.Value = (PropertyValue)true;
                 else
                     tmpDProp.Value = (PropertyValue)false;

@@ -206,12 +206,12 @@ namespace PelveNex.Uri
 
                     // Each '&'-separated part must be a single key=value pair; FromString throws
                     // on anything else, including an empty part from a trailing '&'.
-                    var lkc = q.Substring(1).Split('&');
-                    foreach (var kvc in lkc)
+                    var pairs = q.Substring(1).Split('&');
+                    foreach (var pair in pairs)
                     {
                         // Items are produced lazily, so a malformed query throws only when the
                         // sequence is enumerated, not when the property is read.
-                        yield return DopUriQuery.FromString(kvc);
+                        yield return DopUriQuery.FromString(pair);
                     }
                 }
             }

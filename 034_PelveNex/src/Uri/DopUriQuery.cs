@@ -95,9 +95,7 @@ namespace PelveNex.Uri
 
             // Parts are decoded before being stored, and the Key and Value getters return them as
             // is.
-            var ures = new DopUriQuery(HttpUtility.UrlDecode(s[0]), HttpUtility.UrlDecode(s[1]));
-
-            return ures;
+            return new DopUriQuery(HttpUtility.UrlDecode(s[0]), HttpUtility.UrlDecode(s[1]));
         }
     }
 }
