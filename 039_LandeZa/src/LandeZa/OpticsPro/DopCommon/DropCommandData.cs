@@ -33,9 +33,7 @@ namespace LandeZa.OpticsPro.DopCommon
             addedFiles.AddRange(files.ToArray());
             var dataObject = new DataObject();
             dataObject.SetFileDropList(addedFiles);
-            var dropData = new DropCommandData(dataObject, parentApplicationPath, useBackgroundThread);
-
-            return dropData;
+            return new DropCommandData(dataObject, parentApplicationPath, useBackgroundThread);
         }
 
         public IDropData ToDropData()
@@ -56,8 +54,7 @@ namespace LandeZa.OpticsPro.DopCommon
 
             // The cast gives null, not an empty sequence, when the drop data is not a string
             // array, so callers must handle null.
-            var files = this.DataObject.GetData(DataFormats.FileDrop) as string[];
-            return files;
+            return this.DataObject.GetData(DataFormats.FileDrop) as string[];
         }
     }
 }

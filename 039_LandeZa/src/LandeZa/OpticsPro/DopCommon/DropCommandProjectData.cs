@@ -24,9 +24,7 @@ namespace LandeZa.OpticsPro.DopCommon
             // The data object is built by the base helper and then wrapped again; the intermediate
             // DropCommandData is discarded.
             var dropData = DropCommandData.FromFiles(files, defaultName, useBackgroundThread);
-            var projectDropData = new DropCommandProjectData(defaultName, dropData.DataObject, dropData.UseBackgroundThread);
-
-            return projectDropData;
+            return new DropCommandProjectData(defaultName, dropData.DataObject, dropData.UseBackgroundThread);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace LandeZa.OpticsPro.DopCommon
 
             public void Dispose()
             {
-                ((IDisposable)this.Profile).Dispose();
+                this.Profile.Dispose();
             }
         }
 

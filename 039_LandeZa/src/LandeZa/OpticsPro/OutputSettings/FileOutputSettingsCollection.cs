@@ -32,7 +32,7 @@ namespace LandeZa.OpticsPro.OutputSettings
         {
             foreach (var item in collection)
             {
-                this.Add((IFileOutputSettings)((ICloneable)item).Clone());
+                this.Add((IFileOutputSettings)item.Clone());
             }
         }
 

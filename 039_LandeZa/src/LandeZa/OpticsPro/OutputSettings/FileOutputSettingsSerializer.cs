@@ -20,9 +20,7 @@ namespace LandeZa.OpticsPro.OutputSettings
 
             try
             {
-                var settings = serializer.Deserialize(inputStream) as IFileOutputSettings;
-
-                return settings;
+                return serializer.Deserialize(inputStream) as IFileOutputSettings;
             }
             catch
             {

@@ -161,8 +161,7 @@ namespace LandeZa.OpticsPro.Paths
             {
                 try
                 {
-                    var versionKeys = key.OpenSubKey(keyName, true);
-                    return versionKeys;
+                    return key.OpenSubKey(keyName, true);
                 }
                 catch
                 {

@@ -44,7 +44,7 @@ namespace LandeZa.OpticsPro.DopCommon.Ambiguity
             var dopSelectionManager = Services.Helper.ServiceLocator().GetModule<IDopSelectionManager>();
             // Opens modally over the main window and blocks until the user closes the ambiguity
             // dialog.
-            Window wnd = new AmbiguityWindow(referenceItem as IDopItem, dopSelectionManager.CurrentList);
+            Window wnd = new AmbiguityWindow(referenceItem, dopSelectionManager.CurrentList);
             wnd.Owner = System.Windows.Application.Current.MainWindow;
             wnd.ShowDialog();
         }
