@@ -149,21 +149,21 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
 			{
 				return false;
 			}
-			// flag marks an as-shot area and flag2 a corrected area. The tool works only in modes
-			// that show both, because each element can set at most one of them.
-			bool flag = false;
-			bool flag2 = false;
+			// hasAsShotArea marks an as-shot area and hasCorrectedArea a corrected area. The tool
+			// works only in modes that show both, because each element can set at most one of them.
+			bool hasAsShotArea = false;
+			bool hasCorrectedArea = false;
 			foreach (var current in previewMode.ModeDescription)
 			{
-				if (!flag && IsAreaActiveForModeElement(current))
+				if (!hasAsShotArea && IsAreaActiveForModeElement(current))
 				{
-					flag = true;
+					hasAsShotArea = true;
 				}
-				else if (!flag2 && current.IsCorrected)
+				else if (!hasCorrectedArea && current.IsCorrected)
 				{
-					flag2 = true;
+					hasCorrectedArea = true;
 				}
-				if (flag2 && flag)
+				if (hasCorrectedArea && hasAsShotArea)
 				{
 					return true;
 				}
@@ -313,8 +313,8 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
                     if (keystoningContext.Mode == PointsModes.QuatrePoints && vector.X == 0.0 && vector.Y == 0.0)
                     {
                         Size sizeImage = default(Size);
-						short num = 0;
-						if (!keystoningContext.AreaDown.GetReferenceSizeAndRotation(ref sizeImage, ref num))
+						short rotation = 0;
+						if (!keystoningContext.AreaDown.GetReferenceSizeAndRotation(ref sizeImage, ref rotation))
                         {
                             return false;
                         }
@@ -541,25 +541,25 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
 
 		private MouseAlignment GetAlignment()
 		{
-			double num = 0.0;
-			double num2 = 0.0;
+			double dx = 0.0;
+			double dy = 0.0;
 			switch (clicked)
 			{
 			case CurrentClick.HANDLE_0:
-				num = Math.Abs(pointsAtDown[0].X - points[0].X);
-				num2 = Math.Abs(pointsAtDown[0].Y - points[0].Y); 
+				dx = Math.Abs(pointsAtDown[0].X - points[0].X);
+				dy = Math.Abs(pointsAtDown[0].Y - points[0].Y); 
 				break;
 			case CurrentClick.HANDLE_1:
-				num = Math.Abs(pointsAtDown[1].X - points[1].X);
-				num2 = Math.Abs(pointsAtDown[1].Y - points[1].Y); 
+				dx = Math.Abs(pointsAtDown[1].X - points[1].X);
+				dy = Math.Abs(pointsAtDown[1].Y - points[1].Y); 
 				break;
 			case CurrentClick.HANDLE_2:
-				num = Math.Abs(pointsAtDown[2].X - points[2].X);
-				num2 = Math.Abs(pointsAtDown[2].Y - points[2].Y); 
+				dx = Math.Abs(pointsAtDown[2].X - points[2].X);
+				dy = Math.Abs(pointsAtDown[2].Y - points[2].Y); 
 				break;
 			case CurrentClick.HANDLE_3:
-				num = Math.Abs(pointsAtDown[3].X - points[3].X);
-				num2 = Math.Abs(pointsAtDown[3].Y - points[3].Y); 
+				dx = Math.Abs(pointsAtDown[3].X - points[3].X);
+				dy = Math.Abs(pointsAtDown[3].Y - points[3].Y); 
 				break;
 			case CurrentClick.LINE_0:
 			case CurrentClick.LINE_1:
@@ -567,19 +567,19 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
 			case CurrentClick.LINE_3:
 				// Edges are measured by cursor movement, because both of their points shift by the
 				// same amount.
-				num = Math.Abs(pointAtMouseMoveInImageCoord.X - pointAtMouseDownInImageCoord.X);
-				num2 = Math.Abs(pointAtMouseMoveInImageCoord.Y - pointAtMouseDownInImageCoord.Y);
+				dx = Math.Abs(pointAtMouseMoveInImageCoord.X - pointAtMouseDownInImageCoord.X);
+				dy = Math.Abs(pointAtMouseMoveInImageCoord.Y - pointAtMouseDownInImageCoord.Y);
 				break;
 			default:
 				return MouseAlignment.NONE;
 			}
-			if (num == 0.0 && num2 == 0.0)
+			if (dx == 0.0 && dy == 0.0)
 			{
 				return MouseAlignment.NONE;
 			}
 			// A tie counts as vertical. For example, dx=0.1 and dy=0.3 locks X, so the movement is
 			// vertical.
-			if (num <= num2)
+			if (dx <= dy)
 			{
 				return MouseAlignment.VERTICAL;
 			}
@@ -635,7 +635,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
             }
             // If the conversion fails, the points are still updated but the control is not
             // redrawn.
-            bool flag = keystoningContext.AreaDown.ZoomManager.ScreenToImageRelative(mousePoint, ref tempPoint);
+            bool converted = keystoningContext.AreaDown.ZoomManager.ScreenToImageRelative(mousePoint, ref tempPoint);
             switch (clicked)
             {
                 case CurrentClick.HANDLE_0:
@@ -679,7 +679,7 @@ namespace Solvanex.Correction.Keystoning.PreviewTools
                     break;
             }
             _FollowAlignment(keystoningContext);
-            if (flag)
+            if (converted)
             {
                 gpuControl.Invalidate();
             }

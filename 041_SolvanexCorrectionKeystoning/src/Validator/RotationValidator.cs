@@ -39,17 +39,17 @@ namespace Solvanex.Correction.Keystoning.Validator
                 {
                     var rUd = (Int32)upDownParameter.GetValue();
                     var rLr = (Int32)leftRightParameter.GetValue();
-                    var u = ConvertRotatedToUpDownLeftRight(dopItem, rUd, rLr);
-                    upDownParameter.SetValue(u.Item1, true);
-                    leftRightParameter.SetValue(u.Item2, true);
+                    var upDownLeftRight = ConvertRotatedToUpDownLeftRight(dopItem, rUd, rLr);
+                    upDownParameter.SetValue(upDownLeftRight.Item1, true);
+                    leftRightParameter.SetValue(upDownLeftRight.Item2, true);
                 }
 
                 var hvRatioParameter = correctionsParameters.GetCorrectionParameter<IKeystoningCorrection>(c => c.HVRatio);
                 if (hvRatioParameter.HasValue)
                 {
                     var ratio = (Int32)hvRatioParameter.GetValue();
-                    var u = ConvertRotatedToHvRatio(dopItem, ratio);
-                    hvRatioParameter.SetValue(u, true);
+                    var hvRatio = ConvertRotatedToHvRatio(dopItem, ratio);
+                    hvRatioParameter.SetValue(hvRatio, true);
                 }
             }
         }
@@ -64,7 +64,7 @@ namespace Solvanex.Correction.Keystoning.Validator
                 {
                     // Here the rotation comes from the EXIF orientation in the metadata, not from
                     // the item's Rotation property that the view model uses.
-                    var rot = ExifHelper.GetRotationFromExif((Int16)((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value);
+                    var rot = ExifHelper.GetRotationFromExif(((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value);
                     {
                         switch (rot)
                         {
@@ -89,7 +89,7 @@ namespace Solvanex.Correction.Keystoning.Validator
             {
                 if (((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.HasValue)
                 {
-                    var rot = ExifHelper.GetRotationFromExif((Int16)((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value);
+                    var rot = ExifHelper.GetRotationFromExif(((IDopMetadataHolder)dopItem.Source).Metadata.Rotation.Value);
                     switch (rot)
                     {
                         case ImageRotation.Clockwise90:
