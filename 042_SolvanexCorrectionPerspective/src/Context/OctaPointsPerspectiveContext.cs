@@ -25,8 +25,8 @@ namespace Solvanex.Correction.Perspective.Context
         /// </summary>
         private static readonly Point[] DefaultHandlePositions =
         {
-            new Point(0.374999999999999989, 0.25000000000000001), new Point(0.625, 0.25), new Point(0.375, 0.75), new Point(0.625, 0.75),
-            new Point(0.25, 0.374999999999999989), new Point(0.25, 0.625), new Point(0.75, 0.374999999999999989), new Point(0.75, 0.625)
+            new Point(0.375, 0.25), new Point(0.625, 0.25), new Point(0.375, 0.75), new Point(0.625, 0.75),
+            new Point(0.25, 0.375), new Point(0.25, 0.625), new Point(0.75, 0.375), new Point(0.75, 0.625)
         };
 
         private readonly ToolColor toolColor1;

@@ -585,7 +585,7 @@ namespace Solvanex.Correction.Perspective.ViewModel
             // values.
             if (this.Controller.Source != null && this.Controller.Source.AssociatedItem != null)
             {
-                ((INotifyPropertyChanged)this.Controller.Source.AssociatedItem).PropertyChanged += OnItemPropertyChanged;
+                this.Controller.Source.AssociatedItem.PropertyChanged += OnItemPropertyChanged;
             }
 
             // Ranges and defaults are read after the base sets the Controller, since they depend
@@ -643,7 +643,7 @@ namespace Solvanex.Correction.Perspective.ViewModel
             // alive by the event.
             if (this.Controller.Source != null && this.Controller.Source.AssociatedItem != null)
             {
-                ((INotifyPropertyChanged)this.Controller.Source.AssociatedItem).PropertyChanged -= OnItemPropertyChanged;
+                this.Controller.Source.AssociatedItem.PropertyChanged -= OnItemPropertyChanged;
             }
         }
 
