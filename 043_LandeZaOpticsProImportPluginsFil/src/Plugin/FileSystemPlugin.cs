@@ -236,7 +236,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Plugin
             SaveHistory();
         }
 
-        internal static Uri BuildResourceUri(string str) => new Uri(string.Format("pack://application:,,,/FileSystemImportPlugin;component/Resources/{0}", str));
+        internal static Uri BuildResourceUri(string resource) => new Uri(string.Format("pack://application:,,,/FileSystemImportPlugin;component/Resources/{0}", resource));
 
         internal void RaisePluginListChanged()
         {

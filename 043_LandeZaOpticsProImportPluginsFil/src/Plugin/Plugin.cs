@@ -253,9 +253,9 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Plugin
 			}
 		}
 
-		internal static System.Uri BuildResourceUri(string str)
+		internal static System.Uri BuildResourceUri(string resource)
 		{
-			return new System.Uri(string.Format("pack://application:,,,/FileSystemImportPlugin;component/Resources/{0}", str));
+			return new System.Uri(string.Format("pack://application:,,,/FileSystemImportPlugin;component/Resources/{0}", resource));
 		}
 
 		private DopUri BuildDopUri(string scheme, string path)

@@ -38,11 +38,11 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.ViewModel
 			DirectoryTreeItemViewModel dvmThat = thatObj as DirectoryTreeItemViewModel;
 
 			// so first it's never null.. 
-			DirectoryModel dvmThis2 = dvmThis.GetModel();
-			DirectoryModel dvmThat2 = dvmThat.GetModel();
+			DirectoryModel thisModel = dvmThis.GetModel();
+			DirectoryModel thatModel = dvmThat.GetModel();
 
-			if (dvmThis2 != null &&
-				dvmThat2 != null)
+			if (thisModel != null &&
+				thatModel != null)
 			{
 				// Entries are only ordered against siblings sharing the same grandparent; a
 				// mismatch is logged and treated as equal.
@@ -58,49 +58,49 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.ViewModel
 				{
 					// Top level keeps the model's fixed index order. Example: indexes 2 and 5 give
 					// -3, so the first stays ahead.
-					return dvmThis2.ChildrenIndexNumber - dvmThat2.ChildrenIndexNumber;
+					return thisModel.ChildrenIndexNumber - thatModel.ChildrenIndexNumber;
 				}
 
-				if (dvmThis2.EntryType == dvmThat2.EntryType)
+				if (thisModel.EntryType == thatModel.EntryType)
 				{
 					// StrCmpLogicalW compares digit runs as numbers, so "IMG2" sorts before
 					// "IMG10".
-					return Shlwapi.StrCmpLogicalW(dvmThis2.SortableName, dvmThat2.SortableName);
+					return Shlwapi.StrCmpLogicalW(thisModel.SortableName, thatModel.SortableName);
 				}
 
 				// 2nd level element
-				if (dvmThis2.EntryType == DirectoryModel.DirectoryType.Drive)
+				if (thisModel.EntryType == DirectoryModel.DirectoryType.Drive)
 				{
 					// A drive sorts after any entry of another kind.
 					return 1;
 				}
 
-				if (dvmThat2.EntryType == DirectoryModel.DirectoryType.Drive)
+				if (thatModel.EntryType == DirectoryModel.DirectoryType.Drive)
 				{
 					return -1;
 				}
 
 				// Neither side is a drive here, so a folder sorts after the remaining kinds.
-				if (dvmThis2.EntryType == DirectoryModel.DirectoryType.Folder)
+				if (thisModel.EntryType == DirectoryModel.DirectoryType.Folder)
 				{
 					return 1;
 				}
 
-				if (dvmThat2.EntryType == DirectoryModel.DirectoryType.Folder)
+				if (thatModel.EntryType == DirectoryModel.DirectoryType.Folder)
 				{
 					return -1;
 				}
 
-				return Shlwapi.StrCmpLogicalW(dvmThis2.SortableName, dvmThat2.SortableName);
+				return Shlwapi.StrCmpLogicalW(thisModel.SortableName, thatModel.SortableName);
 			}
 
-			PelveNex.Logger.Extension.Log.Helper.FSImportPlugin().Error($"DirectoryTreeItemViewModelComparer: One of the two object is null: {dvmThis2?.Label ?? dvmThat2?.Label}");
+			PelveNex.Logger.Extension.Log.Helper.FSImportPlugin().Error($"DirectoryTreeItemViewModelComparer: One of the two object is null: {thisModel?.Label ?? thatModel?.Label}");
 			// An item with a model sorts after one without.
-			if(dvmThis2 != null)
+			if(thisModel != null)
 			{
 				return 1;
 			}
-			if(dvmThat2 != null)
+			if(thatModel != null)
 			{
 				return -1;
 			}
