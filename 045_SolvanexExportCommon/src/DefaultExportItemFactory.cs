@@ -19,8 +19,7 @@ namespace Solvanex.Export.Common
 		/// </summary>
 		public IExportItem Create([NotNull] IDopItem dopItem, [NotNull] IExportStatusController exportStatusController, [NotNull] ICorrectionSettingsService correctionSettingsService, [NotNull] IProcessingServiceStatistics processingServiceStatistics)
 		{
-			IExportItem item = new ExportItem(dopItem, exportStatusController, correctionSettingsService, processingServiceStatistics);
-			return item;
+			return new ExportItem(dopItem, exportStatusController, correctionSettingsService, processingServiceStatistics);
 		}
 
 		#endregion

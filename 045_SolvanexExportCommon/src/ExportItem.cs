@@ -138,8 +138,7 @@ namespace Solvanex.Export.Common
 
 		public IThumbnail GetThumbnail()
 		{
-			// Throws InvalidCastException if the item does not implement IHasThumbnail.
-			return ((IHasThumbnail) this.dopItem).GetThumbnail();
+			return this.dopItem.GetThumbnail();
 		}
 
 		#endregion

@@ -97,7 +97,7 @@ namespace Solvanex.Export.Common.ProcessingChecker
             IList<IProcessingCheckerOutput> outputList = new List<IProcessingCheckerOutput>();
             // Each setting is cloned because suffixes and FullOutputPath are set per item. Writing
             // to the shared instances would leak one item's path into the next.
-            foreach (var setting in settings.Where(x => this.IsSettingValidForItem(item, x)).Select(x => (IFileOutputSettings)((ICloneable)x).Clone()))
+            foreach (var setting in settings.Where(x => this.IsSettingValidForItem(item, x)).Select(x => (IFileOutputSettings)x.Clone()))
             {
                 setting.UseRawOrRgbSuffix = isVirtualCopy;
                 setting.UseVirtualCopySuffix = item.IsVirtualCopy;

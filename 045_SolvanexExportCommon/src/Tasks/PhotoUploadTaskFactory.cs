@@ -162,7 +162,7 @@ namespace Solvanex.Export.Common.Tasks
          string outputFullPath = Path.Combine(Path.GetTempPath(), "OpticsPro.PhotoUploadExport_" + Path.GetRandomFileName());
          // The session settings are cloned so that redirecting the destination does not change the
          // caller's settings.
-         IFileOutputSettings outputSettings = (IFileOutputSettings)((ICloneable)session.OutputSettings).Clone();
+         IFileOutputSettings outputSettings = (IFileOutputSettings)session.OutputSettings.Clone();
          outputSettings.DestinationIsOriginalFolder = false;
          outputSettings.DestinationFolder = outputFullPath;
 
@@ -233,7 +233,7 @@ namespace Solvanex.Export.Common.Tasks
                               .Where(x => !string.IsNullOrEmpty(x.SourcePath));
          foreach (IPhotoUploadExportItem item in exportItems)
          {
-            IFileOutputSettings outputSettings = (IFileOutputSettings)((ICloneable)sessionOutputSettings).Clone();
+            IFileOutputSettings outputSettings = (IFileOutputSettings)sessionOutputSettings.Clone();
 
             if (item.IsVirtualCopy)
             {

@@ -28,8 +28,7 @@ namespace Solvanex.Export.Common.Upload
 		/// <returns>The export item</returns>
 		public IExportItem Create([NotNull] IDopItem dopItem, [NotNull] IExportStatusController exportStatusController, [NotNull] ICorrectionSettingsService correctionSettingsService, [NotNull] IProcessingServiceStatistics processingServiceStatistics)
 		{
-			IExportItem item = new PhotoUploadExportItem(dopItem, exportStatusController, correctionSettingsService, processingServiceStatistics);
-			return item;
+			return new PhotoUploadExportItem(dopItem, exportStatusController, correctionSettingsService, processingServiceStatistics);
 		}
 
 		#endregion

@@ -103,8 +103,7 @@ namespace Solvanex.Export.Common.UI.OutputSettings
 		{
 			get
 			{
-				IFileOutputSettings settings = this.GetValue(OutputSettingsProperty) as IFileOutputSettings;
-				return settings;
+				return this.GetValue(OutputSettingsProperty) as IFileOutputSettings;
 			}
 			set { this.SetValue(OutputSettingsProperty, value); }
 		}
