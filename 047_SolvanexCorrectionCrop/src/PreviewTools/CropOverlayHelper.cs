@@ -39,7 +39,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
 		/// <summary>
 		/// Black at about half opacity, so the image remains visible beneath the shaded border.
 		/// </summary>
-		private static readonly System.Windows.Media.Color OverlayColor = System.Windows.Media.Color.FromArgb((byte)0x7F, (byte)0x00, (byte)0x00, (byte)0x00);
+		private static readonly System.Windows.Media.Color OverlayColor = System.Windows.Media.Color.FromArgb(0x7F, 0x00, 0x00, 0x00);
 
 		[ImportingConstructor]
 		public CropOverlayHelper(ICustomizeContextService customizeContextService, 

@@ -24,7 +24,7 @@ namespace Solvanex.Correction.Crop.PreviewTools
         /// assembly's resources.
         /// </summary>
         public CropPreviewToolSelector()
-            : base((PreviewTool)CropTools.Tool, new List<InputGesture>(), (ImageSource)new BitmapImage(new Uri("pack://application:,,,/Solvanex.Correction.Crop;Component/Resources/crop_mode_up.png")), null, Resources.ToolCrop)
+            : base(CropTools.Tool, new List<InputGesture>(), new BitmapImage(new Uri("pack://application:,,,/Solvanex.Correction.Crop;Component/Resources/crop_mode_up.png")), null, Resources.ToolCrop)
         {
         }
         }

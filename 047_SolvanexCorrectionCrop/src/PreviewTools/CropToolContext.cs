@@ -343,26 +343,26 @@ namespace Solvanex.Correction.Crop.PreviewTools
             }
 
             // Midpoint of the top edge; for a crop at X 100 with width 200 this is X 200.
-            var tc = new Point(crop.X + (crop.Width / 2), crop.Top);
-            if (this.IsOnHandler(area, iPt, tc))
+            var topCenter = new Point(crop.X + (crop.Width / 2), crop.Top);
+            if (this.IsOnHandler(area, iPt, topCenter))
             {
                 return CropHandle.HandleTop;
             }
 
-            var dc = new Point(crop.Right, crop.Y + (crop.Height / 2));
-            if (this.IsOnHandler(area, iPt, dc))
+            var rightCenter = new Point(crop.Right, crop.Y + (crop.Height / 2));
+            if (this.IsOnHandler(area, iPt, rightCenter))
             {
                 return CropHandle.HandleRight;
             }
 
-            var bc = new Point(crop.X + (crop.Width / 2), crop.Bottom);
-            if (this.IsOnHandler(area, iPt, bc))
+            var bottomCenter = new Point(crop.X + (crop.Width / 2), crop.Bottom);
+            if (this.IsOnHandler(area, iPt, bottomCenter))
             {
                 return CropHandle.HandleBottom;
             }
 
-            var ac = new Point(crop.Left, crop.Y + (crop.Height / 2));
-            if (this.IsOnHandler(area, iPt, ac))
+            var leftCenter = new Point(crop.Left, crop.Y + (crop.Height / 2));
+            if (this.IsOnHandler(area, iPt, leftCenter))
             {
                 return CropHandle.HandleLeft;
             }
