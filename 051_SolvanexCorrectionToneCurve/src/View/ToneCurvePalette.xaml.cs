@@ -54,7 +54,7 @@ namespace Solvanex.Correction.ToneCurve.View
         /// </summary>
         private void OnContextChanged()
         {
-            this.Dispatcher.BeginInvoke((Action)this.Reload);
+            this.Dispatcher.BeginInvoke(this.Reload);
         }
 
         private void Reload()
