@@ -159,8 +159,7 @@ namespace LandeZa.OpticsPro.Database
         {
             // Input and output items are queried separately and concatenated, so the same query
             // runs twice and the results keep that order: inputs first, then outputs.
-            var result = query(EDMContext.Items.OfType<EFDOPInputItem>()).Concat(query(EDMContext.Items.OfType<EFDOPOutputItem>()));
-            return result;
+            return query(EDMContext.Items.OfType<EFDOPInputItem>()).Concat(query(EDMContext.Items.OfType<EFDOPOutputItem>()));
         }
 
         public bool IsEmpty

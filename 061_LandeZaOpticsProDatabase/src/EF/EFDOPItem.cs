@@ -591,7 +591,7 @@ namespace LandeZa.OpticsPro.Database.EF
             {
                 // This returns 0 when the item is not in the list. SingleOrDefault throws if the
                 // item is linked to the same list more than once.
-                return (int)ProjectItems.Where(pi => (object)pi.Project == (object)currentList).Select(pi => pi.InsertionOrder).SingleOrDefault();
+                return (int)ProjectItems.Where(pi => pi.Project == currentList).Select(pi => pi.InsertionOrder).SingleOrDefault();
             }
         }
         #region Utility

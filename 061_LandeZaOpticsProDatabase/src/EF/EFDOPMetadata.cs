@@ -93,7 +93,7 @@ namespace LandeZa.OpticsPro.Database.EF
 
                 // None becomes null, so callers can test HasValue to ask whether anything blocks
                 // the image.
-                return cannotProcessReason == CannotProcessReason.Undefined ? (CannotProcessReason?)null : cannotProcessReason;
+                return cannotProcessReason == CannotProcessReason.Undefined ? null : cannotProcessReason;
             }
         }
 

@@ -725,9 +725,9 @@ namespace LandeZa.OpticsPro.Database.EF
             // The object aspect is created without advice args, while the payload aspects are
             // bound to this instance.
             objectAspect = (AnalyticsObjectAttribute)ProjectListAnalytics.ProjectListObject.CreateInstance(null);
-            ((InstanceLevelAspect)objectAspect).RuntimeInitializeInstance();
+            objectAspect.RuntimeInitializeInstance();
             dynamicPayloadAspect = (AnalyticsDynamicPayloadValueAttribute)ProjectListAnalytics.ItemsCountDynamicValue.CreateInstance(new AdviceArgs(this));
-            payloadAspect = (AnalyticsPayloadAttribute)((InstanceLevelAspect)ProjectListAnalytics.ProjectListPayload).CreateInstance(new AdviceArgs(this));
+            payloadAspect = (AnalyticsPayloadAttribute)ProjectListAnalytics.ProjectListPayload.CreateInstance(new AdviceArgs(this));
             dynamicPayloadAspect.RuntimeInitializeInstance();
             payloadAspect.RuntimeInitializeInstance();
         }
@@ -750,8 +750,8 @@ namespace LandeZa.OpticsPro.Database.EF
         {
             var clone = (EFDOPProjectList)base.MemberwiseClone();
             clone.InitializeAspectInstances();
-            ((InstanceLevelAspect)clone.objectAspect).OnCloned((ICloneAwareAspect)objectAspect);
-            ((InstanceLevelAspect)clone.payloadAspect).OnCloned((ICloneAwareAspect)payloadAspect);
+            clone.objectAspect.OnCloned(objectAspect);
+            clone.payloadAspect.OnCloned(payloadAspect);
             return clone;
         }
 
