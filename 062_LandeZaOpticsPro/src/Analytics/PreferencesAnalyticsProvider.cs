@@ -26,7 +26,7 @@ namespace LandeZa.OpticsPro.Analytics
             // The result is built as a Dictionary<string, object> so it can be returned as the
             // interface type.
             var result = new Dictionary();
-            ((Dictionary<string, object>)result).Add("Pref - Show auto modules download window", uiSettings.AutoDownloadCAF);
+            result.Add("Pref - Show auto modules download window", uiSettings.AutoDownloadCAF);
             return result;
         }
 

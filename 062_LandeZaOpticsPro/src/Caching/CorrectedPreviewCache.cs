@@ -220,7 +220,6 @@ namespace LandeZa.OpticsPro.Caching
         {
             // we also set a min scale to stop cache from getting huge, and a max scale so we don't go upscaling for really high resolutions
             uint scale =
-                (uint)
                 Math.Max(EngineScalesHelper.Instance.GetOptimalBoundingScale(size, MinimumPreviewCacheScale, dimensionThreshold),
                     MaximumPreviewCacheScale);
 

@@ -29,10 +29,9 @@ namespace LandeZa.OpticsPro.Controls
         {
             // FindResource throws when no "ZoomOnOver" resource is found, so the null check only
             // covers a resource that resolves to null.
-            var style1 = (Style)FindResource("ZoomOnOver");
-            var style2 = i_elt.GetValue(FrameworkElement.StyleProperty) as Style;
-            if (style1 is not null)
-                i_elt.SetValue(FrameworkElement.StyleProperty, style1);
+            var zoomOnOverStyle = (Style)FindResource("ZoomOnOver");
+            if (zoomOnOverStyle is not null)
+                i_elt.SetValue(FrameworkElement.StyleProperty, zoomOnOverStyle);
             m_stackpanel.Children.Add(i_elt);
         }
     }

@@ -24,8 +24,8 @@ namespace LandeZa.OpticsPro.Controls
         /// </summary>
         private Storyboard _StartAnimation(Grid grid, string resourceName)
         {
-            object lTemp = FindResource(resourceName) as object;
-            Storyboard sb = lTemp as Storyboard;
+            object resource = FindResource(resourceName);
+            Storyboard sb = resource as Storyboard;
             sb.SetValue(Timeline.DesiredFrameRateProperty, 1);
             grid.BeginStoryboard(sb, HandoffBehavior.SnapshotAndReplace, true);
             return sb;

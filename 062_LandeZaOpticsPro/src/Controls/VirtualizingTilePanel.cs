@@ -141,7 +141,7 @@ namespace LandeZa.OpticsPro.Controls
             for (int i = this.InternalChildren.Count - 1; i >= 0; i--)
             {
                 var position = new GeneratorPosition(i, 0);
-                int itemIndex = ((IItemContainerGenerator)generator).IndexFromGeneratorPosition(position);
+                int itemIndex = generator.IndexFromGeneratorPosition(position);
                 if (itemIndex < firstIndex || itemIndex > lastIndex)
                 {
                     generator.Remove(position, 1);

@@ -10,8 +10,8 @@ namespace LandeZa.OpticsPro.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            string value2 = value as string;
-            if (!String.IsNullOrEmpty(value2))
+            string rtfText = value as string;
+            if (!String.IsNullOrEmpty(rtfText))
             {
                 try
                 {
@@ -23,22 +23,22 @@ namespace LandeZa.OpticsPro.Converters
 
                     // The lazy pattern spans from a colour table to the first ";}" after it,
                     // which closes that table.
-                    value2 = Regex.Replace(value2, @"\{\\colortbl.*?;\}", newColorTable);
+                    rtfText = Regex.Replace(rtfText, @"\{\\colortbl.*?;\}", newColorTable);
 
                     // Without an existing table, one is inserted before the first "}\loch"; if
                     // that marker is missing or at index 0, nothing is inserted.
-                    if (value2.IndexOf(@"{\colortbl") == -1)
+                    if (rtfText.IndexOf(@"{\colortbl") == -1)
                     {
-                        int index = value2.IndexOf(@"}\loch");
-                        if (index > 0) value2 = value2.Insert(index, newColorTable);
+                        int index = rtfText.IndexOf(@"}\loch");
+                        if (index > 0) rtfText = rtfText.Insert(index, newColorTable);
                     }
 
                     // Every colour reference is pointed at entry 0, the one colour written into
                     // the table.
-                    value2 = Regex.Replace(value2, @"\\cf[0-9]+", @"\cf0");
-                    value2 = value2.Replace(@"\clcbpat2", @"");
+                    rtfText = Regex.Replace(rtfText, @"\\cf[0-9]+", @"\cf0");
+                    rtfText = rtfText.Replace(@"\clcbpat2", @"");
 
-                    return value2;
+                    return rtfText;
                 }
                 catch
                 {

@@ -41,7 +41,7 @@ namespace LandeZa.OpticsPro.Database {
 
         void OnProgressionChanged(uint current, uint total) {
             // When total is 0, this division gives NaN or Infinity, not an exception.
-            this.Progress = (double)current / (double)total;
+            this.Progress = (double)current / total;
             this.CurrentCount = current;
             this.TotalCount = total;
 

@@ -33,17 +33,17 @@ namespace LandeZa.OpticsPro.Database
             }
             try
             {
-                using (SQLiteCommand sQLiteCommand = new SQLiteCommand((SQLiteConnection)connection))
+                using (SQLiteCommand command = new SQLiteCommand((SQLiteConnection)connection))
                 {
-                    sQLiteCommand.CommandText = "PRAGMA main.user_version";
-                    object obj = sQLiteCommand.ExecuteScalar();
+                    command.CommandText = "PRAGMA main.user_version";
+                    object userVersion = command.ExecuteScalar();
                     // Stored user_version values 1 and 2 are reported as 700. Zero, negative
                     // values and values above 2 pass through as they are.
-                    if (obj != null && (long)obj > 0L && (long)obj <= 2L)
+                    if (userVersion != null && (long)userVersion > 0L && (long)userVersion <= 2L)
                     {
-                        obj = 700L;
+                        userVersion = 700L;
                     }
-                    if (obj != null && long.TryParse(obj.ToString(), out version))
+                    if (userVersion != null && long.TryParse(userVersion.ToString(), out version))
                     {
                         return true;
                     }

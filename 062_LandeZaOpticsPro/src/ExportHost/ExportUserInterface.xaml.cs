@@ -169,7 +169,7 @@ namespace LandeZa.OpticsPro.ExportHost
         // Next starts enabled only when there is a page after the first one.
         currentExporter.WizardController.NextButtonEnabled = (currentExporter.ExportGUI.Count > 1);
         currentExporter.WizardController.PreviousButtonEnabled = false;
-        xIcon.Source = (ImageSource)currentExporter.Icon;
+        xIcon.Source = currentExporter.Icon;
 
         // Init output device list
         if (xFormats.ItemsSource != null)

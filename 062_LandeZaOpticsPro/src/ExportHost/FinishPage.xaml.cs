@@ -74,8 +74,8 @@ namespace LandeZa.OpticsPro.ExportHost
     internal void UpdateSingleProgress(ExportFileProgressChangedEventArgs e)
     {
       // Byte counts are shown in whole kilobytes, e.g. 5,000 of 10,240 bytes reads as 4/10 Kb.
-      long KByteCompleted = (long)e.BytesCompleted / 1024;
-      long KByteTotal = (long)e.TotalBytesToExport / 1024;
+      long KByteCompleted = e.BytesCompleted / 1024;
+      long KByteTotal = e.TotalBytesToExport / 1024;
       // The shown completed value is capped at the total, so the text never reads past 100%.
       if (KByteCompleted > KByteTotal)
       {

@@ -68,13 +68,13 @@ namespace LandeZa.OpticsPro.Helper
             if (!isCheckingForUpdate)
             {
                 isCheckingForUpdate = true;
-                bool flag = true;
+                bool runCheck = true;
                 if (kind == UpdateCheck.Auto)
                 {                   
                     // Automatic checks obey the user preference; manual checks always run.
-                    flag = Properties.Settings.Default.PrefsAutoUpdate;
+                    runCheck = Properties.Settings.Default.PrefsAutoUpdate;
                 }
-                if (flag)
+                if (runCheck)
                 {
                     // The list update is started independently of the version check and does not
                     // depend on its outcome.
@@ -161,7 +161,7 @@ namespace LandeZa.OpticsPro.Helper
             // busy flag is reset.
             if (excep == null)
             {
-                bool flag = false;
+                bool downloadAccepted = false;
                 // An update is offered only when the service reports no error and returns both a
                 // version and a URL.
                 if ((errorType == ErrorType.NoError) && !string.IsNullOrEmpty(newVersion) && !string.IsNullOrEmpty(downloadUrl))
@@ -171,14 +171,11 @@ namespace LandeZa.OpticsPro.Helper
                     {
                         Owner = Application.Current == null ? null : Application.Current.MainWindow
                     };
-                    bool? nullable2 = window.ShowDialog();
-                    bool? nullable3 = nullable2;
-                    bool flag2 = true;
                     // ShowDialog returns null or false when the window is dismissed; only an
                     // explicit true accepts the download.
-                    if ((nullable3.GetValueOrDefault() == flag2) && nullable3.HasValue)
+                    if (window.ShowDialog() == true)
                     {
-                        flag = true;
+                        downloadAccepted = true;
                     }
                 }
                 else if (checkMode == UpdateCheck.Manual)
@@ -197,7 +194,7 @@ namespace LandeZa.OpticsPro.Helper
                         LandeZaMessageBoxResult.Ok,
                         false);
                 }
-                if (flag)
+                if (downloadAccepted)
                 {
                     this.DownloadUpdate(downloadUrl);
                 }

@@ -256,7 +256,7 @@ namespace LandeZa.OpticsPro.Modules
                 {
                     PreviewTool.ChangeToolCommand.Execute(
                      previewTool.IsActive ? previewTool : null,
-                     (IInputElement)this.currentFrameController.CurrentFrame);
+                     this.currentFrameController.CurrentFrame);
                 },
                DispatcherPriority.Normal);
 
@@ -325,9 +325,7 @@ namespace LandeZa.OpticsPro.Modules
         /// <returns>The preview tool of the current frame.</returns>
         private IPreviewTool GetCurrentPreviewTool()
         {
-            // Requires the current frame to implement IPreviewToolTarget; the cast throws
-            // InvalidCastException otherwise.
-            return ((PelveNex.UI.Interfaces.IPreviewToolTarget)this.currentFrameController.CurrentFrame).CurrentPreviewTool;
+            return this.currentFrameController.CurrentFrame.CurrentPreviewTool;
         }
         #endregion
 

@@ -93,7 +93,7 @@ namespace LandeZa.OpticsPro.OctopusClient
             AllBrands.Add(Properties.Resources.ModuleInstaller_AllBrands);
 
             String brandToSelect = AllBrands[0];
-            bool doAllBodiesHaveSameBrand = false;
+            bool selectedBrandsDiffer = false;
 
             foreach (var bodyInfo in Bodies)
             {
@@ -103,9 +103,9 @@ namespace LandeZa.OpticsPro.OctopusClient
                 if (_bodyDefaultList.Contains(newItem.Type))
                 {
                     newItem.IsSelected = true;
-                    // The flag name reads backwards: it turns true once two selected bodies have
-                    // different brands, and from then on the filter stays on "all brands".
-                    if (!doAllBodiesHaveSameBrand)
+                    // The flag turns true once two selected bodies have different brands, and
+                    // from then on the filter stays on "all brands".
+                    if (!selectedBrandsDiffer)
                     {
                         // AllBrands[0] is the "all brands" label, used as the "no brand picked
                         // yet" value; one brand across the selection, e.g. three bodies of one
@@ -116,7 +116,7 @@ namespace LandeZa.OpticsPro.OctopusClient
                         }
                         else if (brandToSelect != newItem.BrandName)
                         {
-                            doAllBodiesHaveSameBrand = true;
+                            selectedBrandsDiffer = true;
                             brandToSelect = AllBrands[0];
                         }
                     }

@@ -123,7 +123,7 @@ namespace LandeZa.OpticsPro.OctopusClient
 
         private Window GetTopParent()
         {
-            var parent = (DependencyObject)this.Parent;
+            var parent = this.Parent;
             // Climbs the logical tree until it reaches a Window subclass; a null parent before any
             // Window would throw on GetType.
             do

@@ -153,12 +153,12 @@ namespace LandeZa.OpticsPro.OctopusClient
 			_fAutoMoveToNextPage=false;
 
 			//Auto select requested modules
-			foreach(var l in this.LensInfoList)
+			foreach(var lens in this.LensInfoList)
 			{
-				foreach(var str in this._defaultSelectedCaf)
+				foreach(var cafId in this._defaultSelectedCaf)
 				{
-					if(l.OneCafInfoList.EasyContains(str))
-						_ActivateCaf(l, true, true);
+					if(lens.OneCafInfoList.EasyContains(cafId))
+						_ActivateCaf(lens, true, true);
 				}
 			}
 

@@ -199,39 +199,39 @@ namespace LandeZa.OpticsPro.OutputSettings
             model.RgbSuffix = "";
             model.SuffixForSnaphot = dopSettings.OutputSettingForDS;
 
-            var si1 = (FileOutputSettings)model.Clone();
-            si1.OutputName = PelveNex.UI.Properties.Resources.StandardOutput;
+            var standardOutput = (FileOutputSettings)model.Clone();
+            standardOutput.OutputName = PelveNex.UI.Properties.Resources.StandardOutput;
             // Each preset gets a fresh Guid at startup, so ids differ from one run to the next;
             // saved settings carry their own ids.
-            si1.Id = Guid.NewGuid();
-            si1.CustomResolution = 300;
-            availableSettings.Add(si1);
+            standardOutput.Id = Guid.NewGuid();
+            standardOutput.CustomResolution = 300;
+            availableSettings.Add(standardOutput);
 
-            var si2 = (FileOutputSettings)model.Clone();
-            si2.OutputName = PelveNex.UI.Properties.Resources.HdtvOutput; // Format HD TV
-            si2.Id = Guid.NewGuid();
-            si2.CustomResolution = 300;
-            si2.AllowResampling = true;
+            var hdtvOutput = (FileOutputSettings)model.Clone();
+            hdtvOutput.OutputName = PelveNex.UI.Properties.Resources.HdtvOutput; // Format HD TV
+            hdtvOutput.Id = Guid.NewGuid();
+            hdtvOutput.CustomResolution = 300;
+            hdtvOutput.AllowResampling = true;
             // The HD TV preset resamples to a width of 2048 using bicubic interpolation.
-            si2.OutputWidth = 2048;
-            si2.InterpolationType = ImageInterpolation.Bicubic;
-            availableSettings.Add(si2);
+            hdtvOutput.OutputWidth = 2048;
+            hdtvOutput.InterpolationType = ImageInterpolation.Bicubic;
+            availableSettings.Add(hdtvOutput);
 
-            var si3 = (FileOutputSettings)model.Clone();
-            si3.OutputName = PelveNex.UI.Properties.Resources.TiffOutput;
-            si3.Id = Guid.NewGuid();
-            si3.FormatType = OutputFormatType.Tiff;
-            si3.TiffQuality = TiffQualityMode.Tiff16bit;
-            si3.CustomResolution = 300;
-            availableSettings.Add(si3);
+            var tiffOutput = (FileOutputSettings)model.Clone();
+            tiffOutput.OutputName = PelveNex.UI.Properties.Resources.TiffOutput;
+            tiffOutput.Id = Guid.NewGuid();
+            tiffOutput.FormatType = OutputFormatType.Tiff;
+            tiffOutput.TiffQuality = TiffQualityMode.Tiff16bit;
+            tiffOutput.CustomResolution = 300;
+            availableSettings.Add(tiffOutput);
 
-            var si4 = (FileOutputSettings)model.Clone();
-            si4.Id = Guid.NewGuid();
-            si4.OutputName = PelveNex.UI.Properties.Resources.DngOutput;
-            si4.FormatType = OutputFormatType.Dng;
+            var dngOutput = (FileOutputSettings)model.Clone();
+            dngOutput.Id = Guid.NewGuid();
+            dngOutput.OutputName = PelveNex.UI.Properties.Resources.DngOutput;
+            dngOutput.FormatType = OutputFormatType.Dng;
             // The DNG preset uses 72 dpi where the other presets use 300.
-            si4.CustomResolution = 72;
-            availableSettings.Add(si4);
+            dngOutput.CustomResolution = 72;
+            availableSettings.Add(dngOutput);
         }
         #endregion
 

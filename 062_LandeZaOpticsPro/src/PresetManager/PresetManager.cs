@@ -470,7 +470,7 @@ namespace  LandeZa.OpticsPro.PresetManager
         {
             if (mng.EditChanged != null)
             {
-                mng.EditChanged((bool)mng.EditActivated.Value);
+                mng.EditChanged(mng.EditActivated.Value);
             }
         }
 

@@ -1136,9 +1136,7 @@ namespace LandeZa.OpticsPro.PresetManager
 
         private ScrollViewer FindScroller(TreeView i_tree)
         {
-            DependencyObject o = FindChildOf(typeof(ScrollViewer), i_tree);
-            ScrollViewer sv = (ScrollViewer)o;
-            return sv;
+            return (ScrollViewer)FindChildOf(typeof(ScrollViewer), i_tree);
         }
 
         private void _OnPreviewTreeviewMouseDown(object sender, MouseButtonEventArgs e)

@@ -39,7 +39,7 @@ namespace LandeZa.OpticsPro.PresetManager
         {
             // Fixed 130 width until Loaded; it is cleared there once the label width has been
             // worked out.
-            this.dropDown.Width = ((double)130);
+            this.dropDown.Width = 130;
             this.dropDown.SetChromed(i_bChromed);
             this.Loaded += SynchronizedPresetSelector_Loaded;
         }

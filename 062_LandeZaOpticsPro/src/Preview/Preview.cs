@@ -198,8 +198,7 @@ namespace LandeZa.OpticsPro.Preview
 									runner = new PreviewAgentRunner(preview.Agent);
 									runnerDone = false;
 								}
-								var b = preview.SetupAgentRunner(runner, ScheduleMode.Prepare, previewToken.Item.qualityMode);
-								if (b)
+								if (preview.SetupAgentRunner(runner, ScheduleMode.Prepare, previewToken.Item.qualityMode))
 								{
 									runner.Run();
 								}
@@ -230,8 +229,7 @@ namespace LandeZa.OpticsPro.Preview
 									runner = new PreviewAgentRunner(preview.agent);
 									runnerDone = false;
 								}
-								var b = preview.SetupAgentRunner(runner, ScheduleMode.All, previewToken.Item.qualityMode);
-								if (b)
+								if (preview.SetupAgentRunner(runner, ScheduleMode.All, previewToken.Item.qualityMode))
 								{
 									// current/max is computed in the runner's numeric type; e.g.
 									// current 30, max 120 gives 0.25, rounded to 25 percent.
@@ -655,7 +653,7 @@ namespace LandeZa.OpticsPro.Preview
 		/// </summary>
 		private bool SetupAgentRunner(PreviewAgentRunner agentRunner, ScheduleMode scheduleMode, QualityMode qualityMode)
 		{
-			bool b = false;
+			bool scheduled = false;
 			IEnumerable<ICorrectionGroup> correctionGroups;
 			lock (this.correctionGroups)
 			{
@@ -677,13 +675,13 @@ namespace LandeZa.OpticsPro.Preview
 				CorrectionSettingsService.ValidateSettings(parameters, this.SourceItem, ValidatorCompatibility.WhenPreviewProcessingItem);
 
 				// For each correctiongroup involved in the AgentRunner 
-				foreach (CorrectionGroup item2 in similarGroups)
+				foreach (CorrectionGroup similarGroup in similarGroups)
 				{
-					b |= item2.SetupAgentRunner(agentRunner, scheduleMode, correctionSettings);
-					alreadySetupGroup.Add(item2);
+					scheduled |= similarGroup.SetupAgentRunner(agentRunner, scheduleMode, correctionSettings);
+					alreadySetupGroup.Add(similarGroup);
 				}
 			}
-			return b;
+			return scheduled;
 		}
 
 		#endregion

@@ -251,7 +251,7 @@ namespace LandeZa.OpticsPro.Preview
 
         private void AddTarget(Agent agent, ICorrectionSettings settings)
         {
-            target = agent.AddTarget(targetGuid.ToString(), (TargetMode)multiscaleOutput.OutputMode, (IDictionary<string, object>)settings, filter);
+            target = agent.AddTarget(targetGuid.ToString(), (TargetMode)multiscaleOutput.OutputMode, settings, filter);
             settingsHash = settings.ComputeHash();
         }
 

@@ -102,7 +102,7 @@ namespace LandeZa.OpticsPro.Services
       // line does not block because the event is already set.
       this.applicationStartedTime = DateTime.UtcNow;
       this.applicationStartedEvent.Set();
-      Log.Helper.OpticsPro().Debug("Application startup time: {0:0} ms", (object) this.StartupDuration.TotalMilliseconds);
+      Log.Helper.OpticsPro().Debug("Application startup time: {0:0} ms", this.StartupDuration.TotalMilliseconds);
       // Handlers run synchronously on the caller's thread.
       this.RaiseApplicationStarted();
     }

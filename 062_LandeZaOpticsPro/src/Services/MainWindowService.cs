@@ -259,16 +259,16 @@ namespace LandeZa.OpticsPro.Services
             // an item before the dispatched swap has run. With a list named "Set A" and an item
             // named "Img7", the result is "<product and version> - Set A - Img7". A missing part
             // is simply left out.
-            string t = productDescription.ProductNameAndDisplayVersion;
+            string windowTitle = productDescription.ProductNameAndDisplayVersion;
             if (selectionManager.CurrentList != null)
             {
-                t += " - " + selectionManager.CurrentList.Name;
+                windowTitle += " - " + selectionManager.CurrentList.Name;
             }
             if (selectionManager.PrimarySelectedItem != null)
             {
-                t += " - " + selectionManager.PrimarySelectedItem.Name;
+                windowTitle += " - " + selectionManager.PrimarySelectedItem.Name;
             }
-            return t;
+            return windowTitle;
         }
 
         public void BringToFront()

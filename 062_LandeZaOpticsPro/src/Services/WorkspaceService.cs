@@ -64,12 +64,12 @@ namespace LandeZa.OpticsPro.Services
       {
         // First throws InvalidOperationException when no system workspace named "Standard" is
         // present.
-        return this.availableWorkspaces.First<IWorkspace>((Func<IWorkspace, bool>) (x =>
+        return this.availableWorkspaces.First<IWorkspace>(x =>
         {
           if (x.Name == "Standard")
             return x.IsSystem;
           return false;
-        }));
+        });
       }
     }
 
@@ -81,7 +81,7 @@ namespace LandeZa.OpticsPro.Services
     {
       get
       {
-        return this.availableWorkspaces.Where<IWorkspace>((Func<IWorkspace, bool>) (e => e.Name != "__$$Current"));
+        return this.availableWorkspaces.Where<IWorkspace>(e => e.Name != "__$$Current");
       }
     }
 
@@ -94,20 +94,20 @@ namespace LandeZa.OpticsPro.Services
       get
       {
         if (this.currentWorkspace == null)
-          return (string) null;
+          return null;
         // When the "__$$Current" layout is in use, the name reported is the workspace it was saved
         // from, as recorded in settings by name and system flag. With no match, "Standard" is
         // returned.
         if (this.currentWorkspace.Name == "__$$Current")
         {
-          IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (e =>
+          IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>(e =>
           {
             string name = e.Name;
             string workspaceFile = LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile;
             if (name == workspaceFile)
               return e.IsSystem == LandeZa.OpticsPro.Properties.Settings.Default.IsSystemWorkspace;
             return false;
-          }));
+          });
           if (workspace == null)
             return "Standard";
           return workspace.Name;
@@ -125,20 +125,20 @@ namespace LandeZa.OpticsPro.Services
       get
       {
         if (this.currentWorkspace == null)
-          return (string) null;
+          return null;
         if (this.currentWorkspace.Name == "__$$Current")
         {
-          Func<IWorkspace, bool> predicate1 = (Func<IWorkspace, bool>) (e =>
+          Func<IWorkspace, bool> predicate = e =>
           {
             string name = e.Name;
             string workspaceFile = LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile;
             if (name == workspaceFile)
               return e.IsSystem == LandeZa.OpticsPro.Properties.Settings.Default.IsSystemWorkspace;
             return false;
-          });
+          };
           // If no entry matches both name and system flag, falls back to a match on name alone,
           // then to "Standard".
-          IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>(predicate1) ?? this.availableWorkspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (e => e.Name == LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile));
+          IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>(predicate) ?? this.availableWorkspaces.FirstOrDefault<IWorkspace>(e => e.Name == LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile);
           if (workspace == null)
             return "Standard";
           return workspace.DisplayName;
@@ -159,15 +159,15 @@ namespace LandeZa.OpticsPro.Services
           return false;
         if (this.currentWorkspace.Name == "__$$Current")
         {
-          Func<IWorkspace, bool> predicate = (Func<IWorkspace, bool>) (e =>
+          Func<IWorkspace, bool> predicate = e =>
           {
             string name = e.Name;
             string workspaceFile = LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile;
             if (name == workspaceFile)
               return e.IsSystem == LandeZa.OpticsPro.Properties.Settings.Default.IsSystemWorkspace;
             return false;
-          });
-          IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>(predicate) ?? this.availableWorkspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (e => e.Name == LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile));
+          };
+          IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>(predicate) ?? this.availableWorkspaces.FirstOrDefault<IWorkspace>(e => e.Name == LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile);
           // If neither lookup finds a workspace, the "__$$Current" entry's own flag is returned.
           if (workspace != null)
             return workspace.IsSystem;
@@ -228,10 +228,10 @@ namespace LandeZa.OpticsPro.Services
     {
       this.applicationPaths = applicationPaths;
       this.activationService = activationService;
-      this.ApplyWorkspaceCommand = (ICommand) applyWorkspaceCommand;
-      this.SaveWorkspaceCommand = (ICommand) saveWorkspaceCommand;
-      this.DeleteWorkspaceCommand = (ICommand) deleteWorkspaceCommand;
-      this.directoryHelper = (IDirectoryHelper) PelveNex.SingletonProviderBase<DirectoryHelper, DirectoryHelper>.Instance;
+      this.ApplyWorkspaceCommand = applyWorkspaceCommand;
+      this.SaveWorkspaceCommand = saveWorkspaceCommand;
+      this.DeleteWorkspaceCommand = deleteWorkspaceCommand;
+      this.directoryHelper = PelveNex.SingletonProviderBase<DirectoryHelper, DirectoryHelper>.Instance;
     }
 
     /// <summary>
@@ -253,12 +253,12 @@ namespace LandeZa.OpticsPro.Services
       // show its name. CurrentWorkspaceIsSystem is read before the save, and saving does not
       // change the current workspace.
       this.SaveWorkspace("__$$Current", this.CurrentWorkspaceIsSystem);
-      IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (e =>
+      IWorkspace workspace = this.availableWorkspaces.FirstOrDefault<IWorkspace>(e =>
       {
         if (e.DisplayName == this.CurrentWorkspaceDisplayName)
           return e.IsSystem == this.CurrentWorkspaceIsSystem;
         return false;
-      }));
+      });
       // Matches on display name and system flag, and records "Standard" when nothing matches.
       LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile = workspace == null ? "Standard" : workspace.Name;
       // Requires a current workspace to be set. LoadCurrentWorkspace only logs when no candidate
@@ -292,14 +292,13 @@ namespace LandeZa.OpticsPro.Services
     /// <returns>The name of the new workspace, or <see langword="null"/> if the user cancelled the operation.</returns>
     public string ShowSaveWorkspaceDialog()
     {
-      SaveAsDialogBox saveAsDialogBox = new SaveAsDialogBox(LandeZa.OpticsPro.Properties.Resources.Workspace_SaveTitle, LandeZa.OpticsPro.Properties.Resources.Save, this.GenerateNewSaveName(), (IEnumerable<string>) null)
+      SaveAsDialogBox saveAsDialogBox = new SaveAsDialogBox(LandeZa.OpticsPro.Properties.Resources.Workspace_SaveTitle, LandeZa.OpticsPro.Properties.Resources.Save, this.GenerateNewSaveName(), null)
       {
         Owner = MainWindowServiceExtension.MainWindow(PelveNex.Extensibility.Services.Helper).TopMostWindow
       };
-      bool? nullable = saveAsDialogBox.ShowDialog();
       // A cancelled or closed dialog (false or null) returns null without validating the name.
-      if (nullable != true)
-        return (string) null;
+      if (saveAsDialogBox.ShowDialog() != true)
+        return null;
       return this.ValidateNewWorkspaceName(saveAsDialogBox.SaveAsName);
     }
 
@@ -325,25 +324,24 @@ namespace LandeZa.OpticsPro.Services
       workspace.IsSystem = isSystem;
       // WorkspaceSaving is raised before the file is written, so handlers can fill in the new
       // object. Whatever they set is what gets saved.
-      this.OnWorkspaceSaving((IWorkspace) workspace);
-      string workspacePath = this.workspacePath;
+      this.OnWorkspaceSaving(workspace);
       // The name is used as the file name with ".xml" appended, so "Portrait" becomes
       // "Portrait.xml" in the workspaces folder.
-      workspace.Save(Path.Combine(workspacePath, workspaceName) + ".xml");
+      workspace.Save(Path.Combine(this.workspacePath, workspaceName) + ".xml");
       // Only a user entry with the same name is replaced. System entries are kept, so saving under
       // "Standard" adds a user entry beside the built-in one.
-      int newIndex = this.availableWorkspaces.FindIndex((Predicate<IWorkspace>) (e =>
+      int newIndex = this.availableWorkspaces.FindIndex(e =>
       {
         if (e.Name == workspaceName)
           return !e.IsSystem;
         return false;
-      }));
+      });
       if (newIndex == -1)
-        this.availableWorkspaces.Add((IWorkspace) workspace);
+        this.availableWorkspaces.Add(workspace);
       else
-        this.availableWorkspaces[newIndex] = (IWorkspace) workspace;
-      this.OnWorkspaceSaved((IWorkspace) workspace);
-      return (IWorkspace) workspace;
+        this.availableWorkspaces[newIndex] = workspace;
+      this.OnWorkspaceSaved(workspace);
+      return workspace;
     }
 
     /// <summary>
@@ -353,12 +351,12 @@ namespace LandeZa.OpticsPro.Services
     {
       // SingleOrDefault throws InvalidOperationException if more than one user workspace has this
       // name.
-      IWorkspace workspace = this.availableWorkspaces.SingleOrDefault<IWorkspace>((Func<IWorkspace, bool>) (e =>
+      IWorkspace workspace = this.availableWorkspaces.SingleOrDefault<IWorkspace>(e =>
       {
         if (e.Name == workspaceName)
           return !e.IsSystem;
         return false;
-      }));
+      });
       // System workspaces and unknown names are refused without asking the user.
       if (workspace == null)
         return false;
@@ -374,7 +372,7 @@ namespace LandeZa.OpticsPro.Services
       }
       catch (Exception ex)
       {
-        Log.Helper.DopCor().Warn(ex, "Unable to remove workspace: {0}", (object) workspace.Name);
+        Log.Helper.DopCor().Warn(ex, "Unable to remove workspace: {0}", workspace.Name);
       }
       return true;
     }
@@ -410,7 +408,7 @@ namespace LandeZa.OpticsPro.Services
       {
         // Failure is only logged. LoadUserWorkspaces then finds no directory and only the built-in
         // workspace is available.
-        Log.Helper.OpticsPro().Error(ex, "Could not create user's local workspaces folder: {0}", (object) this.workspacePath);
+        Log.Helper.OpticsPro().Error(ex, "Could not create user's local workspaces folder: {0}", this.workspacePath);
       }
     }
 
@@ -427,29 +425,29 @@ namespace LandeZa.OpticsPro.Services
       if (!this.currentWorkspace.IsSystem && this.currentWorkspace.Name != "__$$Current")
         return this.currentWorkspace.DisplayName;
       int defaultNameIndex = 1;
-      string str;
+      string saveName;
       do
       {
-        str = string.Format(LandeZa.OpticsPro.Properties.Resources.Workspace_DefaultSaveNameFmt, (object) defaultNameIndex++);
+        saveName = string.Format(LandeZa.OpticsPro.Properties.Resources.Workspace_DefaultSaveNameFmt, defaultNameIndex++);
       }
-      while (this.availableWorkspaces.Any<IWorkspace>((Func<IWorkspace, bool>) (e => e.DisplayName == str)));
-      return str;
+      while (this.availableWorkspaces.Any<IWorkspace>(e => e.DisplayName == saveName));
+      return saveName;
     }
 
     private string ValidateNewWorkspaceName(string newName)
     {
-      string str = (string) null;
+      string errorMessage = null;
       // Trim throws if newName is null. Empty or whitespace-only names, and names with characters
       // not allowed in a file name, are rejected; an error is shown and null is returned.
       newName = newName.Trim();
       if (string.IsNullOrEmpty(newName))
-        str = LandeZa.OpticsPro.Properties.Resources.Workspace_EmptyNameError;
+        errorMessage = LandeZa.OpticsPro.Properties.Resources.Workspace_EmptyNameError;
       else if (newName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
-        str = LandeZa.OpticsPro.Properties.Resources.EditingError_RenameInvalidCharacters;
-      if (!string.IsNullOrEmpty(str))
+        errorMessage = LandeZa.OpticsPro.Properties.Resources.EditingError_RenameInvalidCharacters;
+      if (!string.IsNullOrEmpty(errorMessage))
       {
-        LandeZaMessageBox.Show(str, LandeZa.OpticsPro.Properties.Resources.Workspace_SaveTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, false);
-        return (string) null;
+        LandeZaMessageBox.Show(errorMessage, LandeZa.OpticsPro.Properties.Resources.Workspace_SaveTitle, LandeZaMessageBoxButton.Ok, LandeZaMessageBoxImage.Error, LandeZaMessageBoxResult.None, LandeZaMessageBoxResult.Cancel, false);
+        return null;
       }
       return newName;
     }
@@ -461,8 +459,8 @@ namespace LandeZa.OpticsPro.Services
       {
         // Only CurrentWorkspaceDisplayName is announced. CurrentName and CurrentWorkspaceIsSystem
         // get no change notification of their own.
-        string propertyNameFromExpression = PropertyChangedExtension.GetPropertyNameFromExpression<WorkspaceService>((Expression<Func<WorkspaceService, object>>) (e => e.CurrentWorkspaceDisplayName));
-        propertyChanged((object) this, new PropertyChangedEventArgs(propertyNameFromExpression));
+        string propertyNameFromExpression = PropertyChangedExtension.GetPropertyNameFromExpression<WorkspaceService>(e => e.CurrentWorkspaceDisplayName);
+        propertyChanged(this, new PropertyChangedEventArgs(propertyNameFromExpression));
       }
       Action<IWorkspace> action = this.WorkspaceChanged;
       if (action == null)
@@ -499,7 +497,7 @@ namespace LandeZa.OpticsPro.Services
       try
       {
         using (Stream manifestResourceStream = this.GetType().Assembly.GetManifestResourceStream("LandeZa.OpticsPro.Resources.DefaultWorkspace.xml"))
-          this.availableWorkspaces.Add((IWorkspace) LandeZa.OpticsPro.UI.Workspace.Workspace.Load(manifestResourceStream, "Standard"));
+          this.availableWorkspaces.Add(LandeZa.OpticsPro.UI.Workspace.Workspace.Load(manifestResourceStream, "Standard"));
       }
       catch (Exception ex)
       {
@@ -515,12 +513,12 @@ namespace LandeZa.OpticsPro.Services
       string workspacePath = this.workspacePath;
       if (string.IsNullOrEmpty(workspacePath) || !Directory.Exists(workspacePath))
         return;
-      foreach (LandeZa.OpticsPro.UI.Workspace.Workspace userWorkspace in ((IEnumerable<string>) Directory.GetFiles(workspacePath, "*.xml")).Select<string, LandeZa.OpticsPro.UI.Workspace.Workspace>((Func<string, LandeZa.OpticsPro.UI.Workspace.Workspace>) (file => LandeZa.OpticsPro.UI.Workspace.Workspace.Load(file))))
+      foreach (LandeZa.OpticsPro.UI.Workspace.Workspace userWorkspace in Directory.GetFiles(workspacePath, "*.xml").Select<string, LandeZa.OpticsPro.UI.Workspace.Workspace>(file => LandeZa.OpticsPro.UI.Workspace.Workspace.Load(file)))
       {
         // Skips null results and layouts with neither dock sites nor palettes. Also skips a file
         // whose name and system flag match an entry already loaded.
-        if (userWorkspace != null && (userWorkspace.DockSites.Count > 0 || userWorkspace.Palettes.Count > 0) && this.availableWorkspaces.All<IWorkspace>((Func<IWorkspace, bool>) (x => x.Name != userWorkspace.Name || x.IsSystem != userWorkspace.IsSystem)))
-          this.availableWorkspaces.Add((IWorkspace) userWorkspace);
+        if (userWorkspace != null && (userWorkspace.DockSites.Count > 0 || userWorkspace.Palettes.Count > 0) && this.availableWorkspaces.All<IWorkspace>(x => x.Name != userWorkspace.Name || x.IsSystem != userWorkspace.IsSystem))
+          this.availableWorkspaces.Add(userWorkspace);
       }
     }
 
@@ -531,12 +529,12 @@ namespace LandeZa.OpticsPro.Services
       // ChangeWorkspace returns false only for null, so the first candidate found wins.
       // DefaultWorkspace throws rather than returning null, so the warning below is reached only
       // if that lookup yields null.
-      if (this.ChangeWorkspace(this.availableWorkspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (x => x.Name == "__$$Current"))) || this.ChangeWorkspace(this.availableWorkspaces.FirstOrDefault<IWorkspace>((Func<IWorkspace, bool>) (x =>
+      if (this.ChangeWorkspace(this.availableWorkspaces.FirstOrDefault<IWorkspace>(x => x.Name == "__$$Current")) || this.ChangeWorkspace(this.availableWorkspaces.FirstOrDefault<IWorkspace>(x =>
       {
         if (x.Name == LandeZa.OpticsPro.Properties.Settings.Default.WorkspaceFile)
           return x.IsSystem == LandeZa.OpticsPro.Properties.Settings.Default.IsSystemWorkspace;
         return false;
-      }))) || this.ChangeWorkspace(this.DefaultWorkspace))
+      })) || this.ChangeWorkspace(this.DefaultWorkspace))
         return;
       Log.Helper.OpticsPro().Warn("Could not load any workspace");
     }

@@ -370,7 +370,7 @@ namespace LandeZa.OpticsPro.Statistic
                 systemInfo.SYS_CPU_Speed = processorsInfo[0].frequency / 1024f;
                 // Total cores assume every socket matches the first; e.g. 2 processors × 8 cores =
                 // 16. The long multiply avoids int overflow before the cast.
-                systemInfo.SYS_CPU_Count = (int)(processorsInfo.Count * (long)processorsInfo[0].nbCores);
+                systemInfo.SYS_CPU_Count = (int)(processorsInfo.Count * processorsInfo[0].nbCores);
                 // Integer division rounds down to whole gigabytes, e.g. 17179869184 bytes gives
                 // 16, and 1.5 GB gives 1.
                 systemInfo.SYS_Memory_Size = (int)(memoryInfo.totalPhysicalSize / 1073741824); // 1073741824 = 1024 * 1024 * 1024 (Go)
@@ -434,7 +434,7 @@ namespace LandeZa.OpticsPro.Statistic
                     displayInfo.SYS_Display_Model = monitor.name;
                     displayInfo.SYS_Display_Width = (int)monitor.width;
                     displayInfo.SYS_Display_Height = (int)monitor.height;
-                    displayInfo.SYS_Display_Resolution = (float)monitor.resolution;
+                    displayInfo.SYS_Display_Resolution = monitor.resolution;
 
                     displayInfos.Add(displayInfo);
                 }

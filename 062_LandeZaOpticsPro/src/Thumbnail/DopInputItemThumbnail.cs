@@ -111,8 +111,8 @@ namespace LandeZa.OpticsPro.Thumbnail
             this.thumbnailProvider = thumbnailProvider;
             this.thumbnailBoundingSize = thumbnailBoundingSize;
             this.thumbnailMinimumScale = thumbnailMinimumScale;
-            // The item's source is expected to be a file source; the casts in this class assume it
-            // also holds metadata and a single source.
+            // The item's source is expected to be a file source, which also holds metadata and a
+            // single source.
             source = (IDopFileSource)dopInputItem.Source;
             this.previewService = previewService;
             this.thumbnailService = thumbnailService;
@@ -348,7 +348,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                 return;
             }
 
-            IDOPMetadata metadata = ((IDopMetadataHolder)source).Metadata;
+            IDOPMetadata metadata = source.Metadata;
             if (metadata == null)
             {
                 return;
@@ -544,7 +544,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                                       ICorrectionSettings correctionSettings,
                                       bool validateSettings = true)
         {
-            var metadata = ((IDopMetadataHolder) source).Metadata;
+            var metadata = source.Metadata;
             if (metadata == null)
             {
                 return;
@@ -557,7 +557,7 @@ namespace LandeZa.OpticsPro.Thumbnail
             // The field is written directly so the lazily computed SettingsHash property returns
             // the hash of the settings the cached bitmap was made from.
             settingsHash = CachedCorrectedImageBase.GetSettingsHash(correctionSettings, dopInputItem, validateSettings);
-            var cafId = ((IDopSingleSource)source).CafId;
+            var cafId = source.CafId;
             var cachedThumbnail = new CachedThumbnail(string.Empty, 0, 0, dataSize, id, modificationTime, settingsHash.GetValueOrDefault(), rotation, cafId);
             cachedThumbnail.Bitmap = imageToSet;
             cachedThumbnail.Type = type;
@@ -594,7 +594,7 @@ namespace LandeZa.OpticsPro.Thumbnail
 
             // Missing metadata counts as not deprecated, so a thumbnail whose source metadata
             // cannot be read is kept rather than rebuilt endlessly.
-            IDOPMetadata metadata = ((IDopMetadataHolder) source).Metadata;
+            IDOPMetadata metadata = source.Metadata;
             if (metadata == null)
             {
                 CachingLogExtension.Caching(Log.Helper)
@@ -619,7 +619,7 @@ namespace LandeZa.OpticsPro.Thumbnail
                 return true;
             }
 
-            if (!StringHelper.AreEqual(cachedThumbnail.CafId, ((IDopSingleSource) source).CafId))
+            if (!StringHelper.AreEqual(cachedThumbnail.CafId, source.CafId))
             {
                 CachingLogExtension.Caching(Log.Helper)
                     .Trace("ItemDeprecated - CafId mismatch");
@@ -939,7 +939,7 @@ namespace LandeZa.OpticsPro.Thumbnail
 
                 // /!\Check thumbnail was not partially corrected, because of new revision
                 // reajusting the correction pipe in preview.
-                var metadata = ((IDopMetadataHolder) source).Metadata;
+                var metadata = source.Metadata;
                 if (bitmap != null && metadata != null)
                 {
                     Rotation = ExifHelper.GetRotationFromExif(metadata.Rotation.GetValueOrDefault(1));

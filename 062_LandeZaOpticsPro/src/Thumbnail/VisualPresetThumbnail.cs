@@ -31,9 +31,8 @@ namespace LandeZa.OpticsPro.Thumbnail
             // The preset's source is cast to IDopFileSource here; a source of any other kind
             // throws an InvalidCastException from the constructor.
             metadata = ((IDopFileSource)source).Metadata;
-            short? nullable = metadata.Rotation;
             // A missing EXIF rotation is read as 1 before conversion.
-            Rotation = LandeZa.OpticsPro.DopCommon.ExifHelper.GetRotationFromExif(((short?)nullable ?? 1));
+            Rotation = LandeZa.OpticsPro.DopCommon.ExifHelper.GetRotationFromExif(metadata.Rotation ?? 1);
         }
 
         #region IThumbnail Members

@@ -94,7 +94,7 @@ namespace LandeZa.OpticsPro.UI
         /// Window message hook that brackets a user move or resize; it never marks messages
         /// handled, so default processing continues.
         /// </summary>
-        private static IntPtr DragHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handeled)
+        private static IntPtr DragHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
         {
             FilmStripFrame ctrl;
             switch ((WM)msg)

@@ -12,15 +12,15 @@ namespace LandeZa.OpticsPro.UI
     {
         // The private instance members.
         private string missingModuleLabel = "Missing modules label";
-        private string ambiguousModuleLanel = "Ambiguous modules label";
+        private string ambiguousModuleLabel = "Ambiguous modules label";
 
-        public LandeZaModuleDialogBox(int numberOfModuleToDownload, int bumberOfAmbiguousModules)
+        public LandeZaModuleDialogBox(int numberOfModuleToDownload, int numberOfAmbiguousModules)
         {
             // Bindings resolve against the window itself, so the label properties must be set
             // before InitializeComponent reads them; the setters raise no change notification.
             DataContext = this;
             MissingModuleLabel = String.Format(LandeZa.OpticsPro.Properties.Resources.BoxLandeZaModuleFormatForMissing, numberOfModuleToDownload);
-            AmbiguousModuleLabel = String.Format(LandeZa.OpticsPro.Properties.Resources.BoxLandeZaModuleFormatForAmbiguous, bumberOfAmbiguousModules);
+            AmbiguousModuleLabel = String.Format(LandeZa.OpticsPro.Properties.Resources.BoxLandeZaModuleFormatForAmbiguous, numberOfAmbiguousModules);
             InitializeComponent();
         }
 
@@ -31,8 +31,8 @@ namespace LandeZa.OpticsPro.UI
         }
 
         public string AmbiguousModuleLabel {
-            get { return this.ambiguousModuleLanel; }
-            private set { this.ambiguousModuleLanel = value; }
+            get { return this.ambiguousModuleLabel; }
+            private set { this.ambiguousModuleLabel = value; }
         }
 
         #region dialog handling

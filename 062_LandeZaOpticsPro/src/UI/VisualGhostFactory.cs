@@ -17,8 +17,7 @@ namespace LandeZa.OpticsPro.UI
     {
         public Window Create([NotNull] Visual targetVisual, Window parentWindow)
         {
-            Window ghostWindow = CreateGhostWindowFromVisual(targetVisual, parentWindow);
-            return ghostWindow;
+            return CreateGhostWindowFromVisual(targetVisual, parentWindow);
         }
 
         private Window CreateGhostWindowFromVisual(Visual visual, Window parentWindow)

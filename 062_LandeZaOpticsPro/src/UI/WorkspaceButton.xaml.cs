@@ -54,11 +54,11 @@ namespace LandeZa.OpticsPro.UI
         /// </summary>
         System.Nullable<double> ComputeWorkspaceNameWidth(LandeZa.OpticsPro.Controls.UserDropDownButton ctrl)
         {
-            var wrmService = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<LandeZa.OpticsPro.Services.WorkspaceService>(null);
+            var workspaceService = PelveNex.Extensibility.Services.Helper.ServiceLocator().GetModule<LandeZa.OpticsPro.Services.WorkspaceService>(null);
 
             // FirstOrDefault yields null when no workspace is available; that null is passed on to
             // ComputeBestWidth.
-            var longestWorkspaceName = wrmService.AvailableWorkspaces
+            var longestWorkspaceName = workspaceService.AvailableWorkspaces
                 .OrderByDescending(workspace => workspace.DisplayName.Length)
                 .Select(workspace => workspace.DisplayName)
                 .FirstOrDefault();

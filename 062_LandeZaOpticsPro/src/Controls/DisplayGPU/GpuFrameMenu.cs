@@ -173,14 +173,14 @@ namespace LandeZa.OpticsPro.Controls.DisplayGPU
 			}
 
 			// Currently one input item, only that item
-			var tmp = browser.SelectedItems.FirstOrDefault();
-			if ((tmp == null))
+			var firstSelected = browser.SelectedItems.FirstOrDefault();
+			if ((firstSelected == null))
 			{
 				menu.Enabled = false;
 				return menu;
 			}
 
-			var item = tmp as IDopInputItem;
+			var item = firstSelected as IDopInputItem;
 			if ((item == null))
 			{
 				menu.Enabled = false;

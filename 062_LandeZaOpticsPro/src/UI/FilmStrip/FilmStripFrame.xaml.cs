@@ -124,7 +124,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip {
             this.Close();
         }
 
-        private IntPtr DragHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handeled) {
+        private IntPtr DragHook(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled) {
 
             var type = (WM)msg;
             switch (type)

@@ -66,7 +66,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             // keeping its position and content.
             if (!this.GhostExists)
             {
-                this.ghostWindow = this.ghostFactory.Create((Visual)uiElement, parentWindow);
+                this.ghostWindow = this.ghostFactory.Create(uiElement, parentWindow);
                 // The handler is attached before Show so that an Escape press on the ghost window
                 // is never missed.
                 this.ghostWindow.KeyDown += this.OnKeyDown;

@@ -273,8 +273,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
 
             // Clicks on Path elements, such as drawn icons inside the border, are not counted as
             // toolbar clicks.
-            var result = filmStrip.FilmstripToolbarBorder == e.Source && !(e.OriginalSource is Path);
-            return result;
+            return filmStrip.FilmstripToolbarBorder == e.Source && !(e.OriginalSource is Path);
         }
 
         public void HandleArrowKeyPress(Key key)

@@ -279,7 +279,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                     if (View.CurrentItem == null && e.Action == NotifyCollectionChangedAction.Remove && e.OldItems.Contains(fallbackItem))
                     {                        
                         SelectNextAvailableItem();
-                        SynchonizeSelectionManagerFromListView();
+                        SynchronizeSelectionManagerFromListView();
                         FixAnchorItem();
                         ScrollToCurrentItem();
                     }
@@ -292,9 +292,9 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                         {
                             fallbackItem = null;
 
-                            //BugID: 90688: When we delete all images in one act (Edit > Select all + Del), we can't import new images anymore
+                            // When we delete all images in one act (Edit > Select all + Del), we can't import new images anymore
                             View.MoveCurrentToFirst();
-                            SynchonizeSelectionManagerFromListView();
+                            SynchronizeSelectionManagerFromListView();
                         }
                         this.ScrollToCurrentItem();
                     }
@@ -329,7 +329,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                         SelectNextAvailableItem();
                     }
 
-                    SynchonizeSelectionManagerFromListView();
+                    SynchronizeSelectionManagerFromListView();
                 }
 
                 // Runs outside the update scope; FixAnchorItem detaches the list handlers itself.
@@ -348,7 +348,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             }
         }
 
-        private void SynchonizeSelectionManagerFromListView()
+        private void SynchronizeSelectionManagerFromListView()
         {
             // One transaction, so the clear and re-add reach listeners as a single change and no
             // empty selection is seen between them.
@@ -399,13 +399,13 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
                 AssociatedObject.SelectedItem = null;
             }
 
-            // Primary selected item may not be present anymore in the list, for example when auto rotate is on, send item to raws folder (see Job DOP-2342 for detail)
+            // Primary selected item may not be present anymore in the list, for example when auto rotate is on, send item to raws folder
             // In that case, attempt to set primary selected item as current, then refresh selection and primary selection based on the new view
             // If primary selected item is still in the list then update the list view as well
             if (SelectionManager.PrimarySelectedItem != null && this.GetViewModelFromItem(SelectionManager.PrimarySelectedItem) == null)
             {
                 View.MoveCurrentToFirst();
-                SynchonizeSelectionManagerFromListView();
+                SynchronizeSelectionManagerFromListView();
             }
             else
             {
@@ -436,7 +436,7 @@ namespace LandeZa.OpticsPro.UI.FilmStrip
             var nextItem = itemsForFallbackSelection.SkipWhile(x => !View.Contains(x)).FirstOrDefault();
             if (nextItem != null)
             {
-                // DOP-2249: This call fix the bug were the selected item ends up the last one of the list due to select all other items after delete
+                // This call fix the bug were the selected item ends up the last one of the list due to select all other items after delete
                 View.MoveCurrentTo(nextItem);
 
                 // As we set explicitly that another fallback item is selected, synchronizing first? without this fallback colelction will be

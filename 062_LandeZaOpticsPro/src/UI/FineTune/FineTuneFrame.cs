@@ -630,7 +630,7 @@ namespace LandeZa.OpticsPro.UI.FineTune
             // instead of showing a stale image.
             DispatcherHelper.Instance.DispatchSync(() =>
             {
-                if ((item == null) || (((IDopItem)item).ProcessingStatus == BatchStatus.Processing))
+                if ((item == null) || (item.ProcessingStatus == BatchStatus.Processing))
                 {
                     if (movePalette != null)
                     {
@@ -784,7 +784,7 @@ namespace LandeZa.OpticsPro.UI.FineTune
 
         private void Control_MoveArea(DisplayArea i_area, Point i_pt)
         {
-            colorPicker.SetColorPickerAreaAndPosition((IDisplayArea)i_area, i_pt);
+            colorPicker.SetColorPickerAreaAndPosition(i_area, i_pt);
         }
 
         private void CreateStandardPalettes()

@@ -46,7 +46,7 @@ namespace LandeZa.OpticsPro.UI.Processing
     private readonly ICommand imagePropertiesCommand;
     private readonly ICommand openFileInExplorerCommand;
     private readonly ProcessingServiceStatisticsViewModel statistics;
-    private double itemSize1;
+    private double itemSize;
 
     public event EventHandler RefreshCollectionView;
 
@@ -245,37 +245,37 @@ namespace LandeZa.OpticsPro.UI.Processing
     {
       // An explicit path parameter wins; otherwise the path comes from the selected item's folder
       // and name.
-      string str = o as string;
-      if (string.IsNullOrEmpty(str))
+      string path = o as string;
+      if (string.IsNullOrEmpty(path))
       {
         if (this.SelectedItem == null)
           return;
-        str = Path.Combine(this.SelectedItem.FullPath, this.SelectedItem.Name);
+        path = Path.Combine(this.SelectedItem.FullPath, this.SelectedItem.Name);
       }
-      if (string.IsNullOrEmpty(str))
+      if (string.IsNullOrEmpty(path))
         return;
       // Explorer's select switch opens the folder with the file highlighted; the quotes keep paths
       // with spaces whole.
-      ProcessHelper.TryStart("explorer.exe", string.Format("/select,\"{0}\"", (object) str));
+      ProcessHelper.TryStart("explorer.exe", string.Format("/select,\"{0}\"", (object) path));
     }
 
     private void OpenInputItemsWith(object o)
     {
-      ExternalEditor editor1 = o as ExternalEditor;
-      IEnumerable<IDopInputItem> source1 = Enumerable.ToList<IDopInputItem>(Enumerable.OfType<IDopInputItem>((IEnumerable) Enumerable.Select<ProcessingItemViewModel, IDopItem>((IEnumerable<ProcessingItemViewModel>) this.selectedList, (Func<ProcessingItemViewModel, IDopItem>) (item => item.ProcessingItem.DopItem))));
-      OpenWithParameter openWithParameter = new OpenWithParameter(editor1, (IEnumerable<IDopItem>) source1);
+      ExternalEditor editor = o as ExternalEditor;
+      IEnumerable<IDopInputItem> inputItems = Enumerable.ToList<IDopInputItem>(Enumerable.OfType<IDopInputItem>((IEnumerable) Enumerable.Select<ProcessingItemViewModel, IDopItem>((IEnumerable<ProcessingItemViewModel>) this.selectedList, (Func<ProcessingItemViewModel, IDopItem>) (item => item.ProcessingItem.DopItem))));
+      OpenWithParameter openWithParameter = new OpenWithParameter(editor, (IEnumerable<IDopItem>) inputItems);
       Misc.OpenWithImages(openWithParameter, true);
     }
 
     private void OpenOutputItemsWith(object o)
     {
       // A parameter that is not an ExternalEditor gives a null editor, as with the browse entry.
-      ExternalEditor editor1 = o as ExternalEditor;
-      IEnumerable<IDopInputItem> source1 = Enumerable.ToList<IDopInputItem>(Enumerable.OfType<IDopInputItem>((IEnumerable) Enumerable.Select<ProcessingItemViewModel, IDopItem>((IEnumerable<ProcessingItemViewModel>) this.selectedList, (Func<ProcessingItemViewModel, IDopItem>) (item => item.ProcessingItem.DopItem))));
+      ExternalEditor editor = o as ExternalEditor;
+      IEnumerable<IDopInputItem> inputItems = Enumerable.ToList<IDopInputItem>(Enumerable.OfType<IDopInputItem>((IEnumerable) Enumerable.Select<ProcessingItemViewModel, IDopItem>((IEnumerable<ProcessingItemViewModel>) this.selectedList, (Func<ProcessingItemViewModel, IDopItem>) (item => item.ProcessingItem.DopItem))));
       List<IDopItem> dopItemList = new List<IDopItem>();
-      foreach (IDopInputItem dopInputItem in source1)
+      foreach (IDopInputItem dopInputItem in inputItems)
         dopItemList.AddRange((IEnumerable<IDopItem>) dopInputItem.OutputItems);
-      OpenWithParameter openWithParameter = new OpenWithParameter(editor1, (IEnumerable<IDopItem>) dopItemList);
+      OpenWithParameter openWithParameter = new OpenWithParameter(editor, (IEnumerable<IDopItem>) dopItemList);
       Misc.OpenWithImages(openWithParameter, true);
     }
 
@@ -358,7 +358,7 @@ namespace LandeZa.OpticsPro.UI.Processing
     {
       // Items that are not ProcessingItemViewModel, and every item when no filter applies, stay
       // visible.
-      bool flag = true;
+      bool accepted = true;
       ProcessingItemViewModel processingItemViewModel = e.Item as ProcessingItemViewModel;
       if (processingItemViewModel != null)
       {
@@ -368,12 +368,12 @@ namespace LandeZa.OpticsPro.UI.Processing
           // filter shows its items. The first unchecked match rejects the item.
           if (itemFilterViewModel.Filter != null && !itemFilterViewModel.IsChecked && itemFilterViewModel.Filter.Filter((object) processingItemViewModel))
           {
-            flag = false;
+            accepted = false;
             break;
           }
         }
       }
-      e.Accepted = flag;
+      e.Accepted = accepted;
     }
     
     private void LoadFilter()
@@ -488,11 +488,11 @@ namespace LandeZa.OpticsPro.UI.Processing
     {
       get
       {
-        return this.itemSize1;
+        return this.itemSize;
       }
       set
       {
-        this.itemSize1 = value;
+        this.itemSize = value;
         this.RaisePropertyChanged(new Expression<Func<object>>[1]
         {
           (Expression<Func<object>>) (() => this.ItemSize)

@@ -111,7 +111,7 @@ namespace LandeZa.OpticsPro.UI.Commands.ImageCommands
                 // As in CanExecute, an item flagged FileNotFound is relinked even if its source
                 // still reports itself available.
                 if ((selectedItem.CannotProcessReason ?? CannotProcessReason.Undefined).HasFlag(CannotProcessReason.FileNotFound)
-                    || !(selectedFileSource as IDopSource).IsAvailable)
+                    || !selectedFileSource.IsAvailable)
                 {
                     string directory = Path.GetDirectoryName(previousFilePath);
                     string fileName = Path.GetFileName(previousFilePath);

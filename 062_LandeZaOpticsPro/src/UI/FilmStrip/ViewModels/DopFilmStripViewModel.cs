@@ -139,7 +139,7 @@ public class DopFilmStripViewModel : ViewModelBase, IDopFilmStripViewModel, ISha
     /// <summary>
     /// The max lenght of the name label and folder label added
     /// </summary>
-    private const int ListNameAndFolderMaximumLenght = 30;
+    private const int ListNameAndFolderMaximumLength = 30;
 
     private readonly ObservableCollection<DopItemFilterViewModel> filterList = new ObservableCollection<DopItemFilterViewModel>();
 
@@ -250,7 +250,7 @@ public class DopFilmStripViewModel : ViewModelBase, IDopFilmStripViewModel, ISha
         get
         {
             return filterList == null ? false :
-                filterList.Any(filter => !filter.IsChecked && ((IFilter)filter.Filter).FilterName != "ResetFilter"
+                filterList.Any(filter => !filter.IsChecked && filter.Filter.FilterName != "ResetFilter"
                                                         && filter.IsVisible);
         }
     }
@@ -467,7 +467,7 @@ public class DopFilmStripViewModel : ViewModelBase, IDopFilmStripViewModel, ISha
             string selectedItemName = selectedItem?.Name ?? Resources.QuickPreview_NoImageSelected;
 
             string toDisplay = dopList != null ? "{0}  ▪  {1}" : "{1}";
-            string listNameTruncated = TruncatePath(listName, ListNameAndFolderMaximumLenght);
+            string listNameTruncated = TruncatePath(listName, ListNameAndFolderMaximumLength);
             string selectedItemNameTruncated = TruncatePath(selectedItemName, 60 - listNameTruncated.Length);
             return string.Format(toDisplay, listNameTruncated, selectedItemNameTruncated);
         }

@@ -424,10 +424,10 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
             var id = rollup.UniqueId;
 
             // Determine drop target index
-            var index_02 = FindSeparatorDroppedIndex();
+            var dropIndex = FindSeparatorDroppedIndex();
 
             // Add new rollup
-            Rollup newRollup = AddRollupFromUniqueId(id, index_02, rollup);
+            Rollup newRollup = AddRollupFromUniqueId(id, dropIndex, rollup);
             ResetSeparators();
             ShowSeparators(true);
             if (newRollup != null)

@@ -269,12 +269,10 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 				return;
 			}
 
-			// The callback reads e.OldValue into newDock and e.NewValue into dcOldDock;
-			// ChangeDock's first parameter is the old dock and its second the new one, so the
-			// values reach ChangeDock in the right order despite the local names.
-			Dock newDock = (Dock)e.OldValue;
-			Dock dcOldDock = (Dock)e.NewValue;
-			palette.ChangeDock(newDock, dcOldDock);
+			// ChangeDock's first parameter is the old dock and its second the new one.
+			Dock oldDock = (Dock)e.OldValue;
+			Dock newDock = (Dock)e.NewValue;
+			palette.ChangeDock(oldDock, newDock);
 			palette.BringIntoView();
 		}
 
@@ -346,13 +344,13 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 			}
 
 			object context = null;
-			var obj = this.Rollups.Children[i_iIndex];
-			var o = obj as FrameworkElement;
-			if (o != null)
+			var child = this.Rollups.Children[i_iIndex];
+			var element = child as FrameworkElement;
+			if (element != null)
 			{
-				context = o.DataContext;
-				o.DataContext = context;
-				this.Rollups.Children.Remove(o);
+				context = element.DataContext;
+				element.DataContext = context;
+				this.Rollups.Children.Remove(element);
 			}
 			else
 			{
@@ -703,7 +701,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 
 			// The keyboard focus and the window's logical focus are both saved, and focus is
 			// parked on the main window while the palette changes parents, then both are put back.
-			var oAnExMaFrEl = Keyboard.FocusedElement;
+			var keyboardFocusedElement = Keyboard.FocusedElement;
 
 			// Retrieve the focused element
 			var window = MainWindow.MainWin;
@@ -749,7 +747,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 					FocusManager.SetFocusedElement(window, oldElement);
 				}
 			}
-			if (null!= oAnExMaFrEl) Keyboard.Focus(oAnExMaFrEl);
+			if (null!= keyboardFocusedElement) Keyboard.Focus(keyboardFocusedElement);
 		}
 
 		#endregion Floating
@@ -788,7 +786,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 			}
 			
 			// Keep focus
-			var oAnExMaFrEl = Keyboard.FocusedElement;
+			var keyboardFocusedElement = Keyboard.FocusedElement;
 
 			// Retrieve the focused element
 			var window = MainWindow.MainWin;
@@ -811,7 +809,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 					FocusManager.SetFocusedElement(window, oldElement);
 				}
 			}
-			if (null != oAnExMaFrEl) Keyboard.Focus(oAnExMaFrEl);
+			if (null != keyboardFocusedElement) Keyboard.Focus(keyboardFocusedElement);
 		}
 
 		/// <summary>
@@ -853,7 +851,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 			
 
 			// Keep focus
-			var oAnExMaFrEl = Keyboard.FocusedElement;
+			var keyboardFocusedElement = Keyboard.FocusedElement;
 
 			// Retrieve the focused element
 			var window = MainWindow.MainWin;
@@ -895,7 +893,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes
 				}
 			}
 
-			if (null != oAnExMaFrEl) Keyboard.Focus(oAnExMaFrEl);
+			if (null != keyboardFocusedElement) Keyboard.Focus(keyboardFocusedElement);
 		}
 
 		/// <summary>

@@ -197,7 +197,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
                     filesToRemove.AddRange(dopItemsToRemove);
             }
 
-            var virtualCopiesToRemove2 = new List<IDopItem>();
+            var confirmedVirtualCopies = new List<IDopItem>();
             if (virtualCopiesToRemove.Any())
             {
                 var result = LandeZaMessageBox.Show(
@@ -212,14 +212,14 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ImageCommands
                     LandeZaMessageBoxResult.Yes);
 
                 if (result == LandeZaMessageBoxResult.Yes)
-                    virtualCopiesToRemove2.AddRange(virtualCopiesToRemove);
+                    confirmedVirtualCopies.AddRange(virtualCopiesToRemove);
             }
 
-            if (virtualCopiesToRemove2.Any() || filesToRemove.Any())
+            if (confirmedVirtualCopies.Any() || filesToRemove.Any())
             {
                 // Deletion runs on a background task once the prompts are answered; the result
                 // only reports that something was scheduled.
-                Task.Factory.StartNew(() => this.FinishRemoveItemsFromDirectory(list, filesToRemove, virtualCopiesToRemove2));
+                Task.Factory.StartNew(() => this.FinishRemoveItemsFromDirectory(list, filesToRemove, confirmedVirtualCopies));
                 return true;
             }
 

@@ -36,7 +36,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
     protected override void ExecutedRoutedEvent(object sender, ExecutedRoutedEventArgs e)
     {
       // Passes null rather than an item, leaving the choice of image to the property service.
-      this.imagePropertyService.Show((IDopItem) null);
+      this.imagePropertyService.Show(null);
     }
   }
 }

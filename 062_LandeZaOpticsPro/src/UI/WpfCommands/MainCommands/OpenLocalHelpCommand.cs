@@ -32,7 +32,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
       shellArguments = Path.GetFullPath(shellArguments);
       // If the shell cannot open the file directly, the Windows "Open with" dialog is tried next;
       // an error is logged only when both attempts fail.
-      if (SingletonProviderBase<ProcessHelper, ProcessHelper>.Instance.TryStart(shellArguments, (string) null) || SingletonProviderBase<ProcessHelper, ProcessHelper>.Instance.TryStart("rundll32.exe", "shell32.dll, OpenAs_RunDLL " + shellArguments))
+      if (SingletonProviderBase<ProcessHelper, ProcessHelper>.Instance.TryStart(shellArguments, null) || SingletonProviderBase<ProcessHelper, ProcessHelper>.Instance.TryStart("rundll32.exe", "shell32.dll, OpenAs_RunDLL " + shellArguments))
         return;
       Log.Helper.IO().Error("Unable to open help file {0}", new object[1]
       {

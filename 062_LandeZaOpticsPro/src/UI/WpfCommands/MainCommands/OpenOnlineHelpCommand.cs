@@ -29,7 +29,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
     {
       // The result of TryStart is not checked, so the usage event below is logged whether or not
       // the link opened.
-      SingletonProviderBase<ProcessHelper, ProcessHelper>.Instance.TryStart(Resources.MenuOnlineHelpURL, (string) null);
+      SingletonProviderBase<ProcessHelper, ProcessHelper>.Instance.TryStart(Resources.MenuOnlineHelpURL, null);
       Dictionary<string, object> values = new Dictionary<string, object>();
       // A null parameter is recorded as "Shortcut" (the F1 gesture); any non-null parameter is
       // recorded as "Menu".

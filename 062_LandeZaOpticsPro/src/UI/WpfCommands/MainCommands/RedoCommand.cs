@@ -20,7 +20,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
     /// Resolved from the service locator when the instance is built rather than injected, so the
     /// service must already be registered by then.
     /// </summary>
-    private readonly ICustomizeContextService customizeContextService = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<ICustomizeContextService>((string) null);
+    private readonly ICustomizeContextService customizeContextService = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<ICustomizeContextService>(null);
 
     public RedoCommand()
       : base(Key.Y, ModifierKeys.Control)

@@ -11,7 +11,7 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.MainCommands
   [ExportModuleType("RefreshFilmStripCommand", typeof(BaseCommand)), PartCreationPolicy(CreationPolicy.Shared)]
   public class RefreshFilmStripCommand : MainCommand
   {
-    private readonly IDopSelectionManager selectionManager = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<IDopSelectionManager>((string) null);
+    private readonly IDopSelectionManager selectionManager = ServiceLocatorHelperExtension.ServiceLocator(Services.Helper).GetModule<IDopSelectionManager>(null);
 
     public RefreshFilmStripCommand()
       : base(Key.F5)

@@ -113,11 +113,11 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes.Rollups
 
 		private static void ShowExpanderStyleChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
 		{
-			bool flag = (bool)dependencyPropertyChangedEventArgs.NewValue;
-			Rollup obj = (Rollup)dependencyObject;
+			bool showExpander = (bool)dependencyPropertyChangedEventArgs.NewValue;
+			Rollup rollup = (Rollup)dependencyObject;
 			// FindResource throws if neither style name resolves from this control's resources or
 			// its ancestors.
-			obj.Exp.Style = (Style)obj.FindResource(flag ? "SubPaletteExpanderStyle" : "HiddenExpanderStyle");
+			rollup.Exp.Style = (Style)rollup.FindResource(showExpander ? "SubPaletteExpanderStyle" : "HiddenExpanderStyle");
 		}
 
 		/// <summary>
@@ -351,7 +351,7 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes.Rollups
 			Vector vector = arguments.GetPosition(Title) - pointDown;
 			// A drag starts only once the pointer moves the system drag distance on either axis;
 			// smaller moves still count as a click on mouse up.
-			if (!(Math.Abs(vector.X) < (double)System.Windows.Forms.SystemInformation.DragSize.Width) || !(Math.Abs(vector.Y) < (double)System.Windows.Forms.SystemInformation.DragSize.Height))
+			if (!(Math.Abs(vector.X) < System.Windows.Forms.SystemInformation.DragSize.Width) || !(Math.Abs(vector.Y) < System.Windows.Forms.SystemInformation.DragSize.Height))
 			{
 				// Capture is released before DoDragDrop, which runs its own modal loop; isDragging
 				// stops the following mouse up from toggling the expander.
@@ -424,16 +424,16 @@ namespace LandeZa.OpticsPro.UI.FineTune.Palettes.Rollups
 				case DragDropEffects.Move:
 					if (myPalette != null)
 					{
-						int num = myPalette.RollupsPanel.Children.IndexOf(this);
-						if (num >= 0)
+						int index = myPalette.RollupsPanel.Children.IndexOf(this);
+						if (index >= 0)
 						{
-							// Removes the element after this rollup first, while num still points
+							// Removes the element after this rollup first, while index still points
 							// at the rollup itself.
-							if (num < myPalette.RollupsPanel.Children.Count - 1)
+							if (index < myPalette.RollupsPanel.Children.Count - 1)
 							{
-								myPalette.RemoveRollup(num + 1);
+								myPalette.RemoveRollup(index + 1);
 							}
-							myPalette.RemoveRollup(num);
+							myPalette.RemoveRollup(index);
 							int count = myPalette.RollupsPanel.Children.Count;
 							// A count of one or less after removal gets an empty entry added back.
 							if (count <= 1)

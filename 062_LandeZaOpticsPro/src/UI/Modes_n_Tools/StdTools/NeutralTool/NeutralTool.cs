@@ -21,7 +21,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.NeutralTool
         /// <summary>
         /// Initializes a new instance of the <see cref="NeutralTool"/> class.
         /// </summary>
-        public NeutralTool() : base ((PreviewMode)null)
+        public NeutralTool() : base (null)
         {           
             this.ItemDependant = false;       
         }

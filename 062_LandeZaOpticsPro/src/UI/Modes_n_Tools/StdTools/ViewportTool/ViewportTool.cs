@@ -42,7 +42,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
         /// <summary>
         /// Initializes a new instance of the <see cref="ViewportTool"/> class.
         /// </summary>
-        public ViewportTool() : base ((PreviewMode)null)
+        public ViewportTool() : base (null)
         {
             // The tool does not depend on a selected item, so it stays usable with nothing
             // selected.
@@ -89,8 +89,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ViewportTool
         {
             // The start point is a placeholder; DownContext overwrites it with the real point of
             // interest at press time.
-            ViewportToolContext ctx = new ViewportToolContext(area.ZoomManager.ScaleFactor, new Point(0, 0), area);
-            return ctx;
+            return new ViewportToolContext(area.ZoomManager.ScaleFactor, new Point(0, 0), area);
         }
 
          /// <summary>

@@ -90,8 +90,7 @@ namespace LandeZa.OpticsPro.UI.Modes_n_Tools.StdTools.ZoomTool
 
         public override PreviewToolContext CreateContext(DisplayArea area)
         {
-            var ctx = new ZoomToolContext(new Point(0, 0), area);
-            return ctx;
+            return new ZoomToolContext(new Point(0, 0), area);
         }
 
         /// <summary>

@@ -77,7 +77,7 @@ namespace LandeZa.OpticsPro.UI.Preferences.ViewModels.Interfaces
         IPreset DefaultRGBPreset { get; set; }
 
         /// <summary>
-        /// The brightness of the photo area 0 to 5 ( landeza-3622)
+        /// The brightness of the photo area 0 to 5
         /// </summary>
         byte PrefsBackgroundColorLevel { get; set; }
     }
