@@ -102,8 +102,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.UI
       {
         return null;
       }
-      var viewModel = item.DataContext as DopProjectViewModel;
-      return viewModel;
+      return item.DataContext as DopProjectViewModel;
     }
 
 

@@ -53,7 +53,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.ViewModel {
 
         public double Progress {
             // Ranges from 0 to 1, e.g. 3 of 4 files gives 0.75.
-            get { return (double)CurrentFile / (double)FilesCount; }
+            get { return (double)CurrentFile / FilesCount; }
         }
 
         private uint FilesCount { get; set; }

@@ -202,7 +202,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.ViewModel {
             // Detaches the same handlers the constructor attached, so the model does not keep this
             // view model alive.
             this.dopList.Unsubscribe(OnProjectNameChanged, a => a.Name);
-            ((INotifyCollectionChanged)this.dopList).CollectionChanged -= OnItemsCountChanged;
+            this.dopList.CollectionChanged -= OnItemsCountChanged;
             base.Cleanup();
         }
         #region Private Methods
@@ -231,7 +231,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.DopProjects.ViewModel {
             this.dopList.Subscribe(OnProjectNameChanged, a => a.Name);
             // Written to the field so no notification is raised during construction.
             this.numberOfImages = this.dopList.ItemsCount;
-            ((INotifyCollectionChanged)this.dopList).CollectionChanged += OnItemsCountChanged;
+            this.dopList.CollectionChanged += OnItemsCountChanged;
         }
 
         private void RaiseProjectListChanged(IDopList list) {
