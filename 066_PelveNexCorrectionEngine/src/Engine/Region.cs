@@ -136,7 +136,7 @@ namespace PelveNex.CorrectionEngine.Engine
         /// </summary>
         public void Grow(uint s)
         {
-            Transform(r => Rectangle.FromLTRB(Clamp((long)r.Left - s), Clamp((long)r.Top - s), Clamp((long)r.Right + s), Clamp((long)r.Bottom + s)));
+            Transform(r => Rectangle.FromLTRB(Clamp(r.Left - s), Clamp(r.Top - s), Clamp(r.Right + s), Clamp(r.Bottom + s)));
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace PelveNex.CorrectionEngine.Engine
         public void ShiftRight(uint s)
         {
             long step = 1L << (int)s;
-            Transform(r => Rectangle.FromLTRB(r.Left >> (int)s, r.Top >> (int)s, (int)(((long)r.Right + step - 1) >> (int)s), (int)(((long)r.Bottom + step - 1) >> (int)s)));
+            Transform(r => Rectangle.FromLTRB(r.Left >> (int)s, r.Top >> (int)s, (int)((r.Right + step - 1) >> (int)s), (int)((r.Bottom + step - 1) >> (int)s)));
         }
 
         /// <summary>

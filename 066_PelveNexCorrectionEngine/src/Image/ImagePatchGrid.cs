@@ -107,7 +107,7 @@ namespace PelveNex.CorrectionEngine.Image
                 {
                     for (int y = 0; y < height; y++)
                     {
-                        long offset = ((long)(patch.PositionInFullImage.Y + y) * native.Width + patch.PositionInFullImage.X) * 3;
+                        long offset = ((patch.PositionInFullImage.Y + y) * native.Width + patch.PositionInFullImage.X) * 3;
                         for (int x = 0; x < width; x++)
                         {
                             int i = x * bytesPerPixel;
