@@ -49,28 +49,28 @@ namespace LandeZa.OpticsPro.Interfaces.ImportPlugin
 		/// Static method to create an IHI from its serialized form from the user settings
 		/// </summary>
 		/// <param name="plugin"></param>
-		/// <param name="s"></param>
+		/// <param name="setting"></param>
 		/// <returns></returns>
-		public static ImportHistoryItem FromSetting(IImportPlugin plugin, string s)
+		public static ImportHistoryItem FromSetting(IImportPlugin plugin, string setting)
 		{
 			// The setting string is split into Uri, display name and timestamp in that order, the
 			// same order ToSetting writes them.
-			string[] vals = s.Split(';');
-			DateTime d;
+			string[] vals = setting.Split(';');
+			DateTime timestamp;
 
 			try
 			{
 			   // A missing third field throws IndexOutOfRange, which the catch turns into the
 			   // current UTC time, the same fallback as an unparsable date.
-			   if (!DateTime.TryParse(vals[2], out d))
-				   d = DateTime.UtcNow;
+			   if (!DateTime.TryParse(vals[2], out timestamp))
+				   timestamp = DateTime.UtcNow;
 			}
 			catch (Exception)
 			{
-				d = DateTime.UtcNow;
+				timestamp = DateTime.UtcNow;
 			}
 
-			return new ImportHistoryItem(plugin, new DopUri(vals[0]), vals[1],d);
+			return new ImportHistoryItem(plugin, new DopUri(vals[0]), vals[1],timestamp);
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ namespace LandeZa.OpticsPro.Interfaces.MainWindow
         /// The extended Services value is never read; this only gives call syntax for looking up
         /// the module through the service locator.
         /// </summary>
-        public static IMainWindowService MainWindow(this Services logHelper)
+        public static IMainWindowService MainWindow(this Services serviceHelper)
         {
             return Services.Helper.ServiceLocator().GetModule<IMainWindowService>();
         }

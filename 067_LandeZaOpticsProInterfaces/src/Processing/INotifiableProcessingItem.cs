@@ -35,6 +35,6 @@ namespace LandeZa.OpticsPro.Interfaces.Processing
         /// </summary>
         void RaiseImagesSaved(IDictionary<IFileOutputSettings, string> imagesSaved);
 
-        void RaiseImageDeleted(string imageFilpath);
+        void RaiseImageDeleted(string imageFilePath);
     }
 }
