@@ -309,7 +309,7 @@ namespace FacebookExport.Upload
             // Albums of type "app" that allow uploads become default albums, built from their id
             // only; all others keep id and name.
             return ((IEnumerable<dynamic>)albumsResult.data).Select(album => album.type == "app" && album.can_upload
-                                          ? (FacebookAlbum)new FacebookDefaultAlbum(album.id)
+                                          ? new FacebookDefaultAlbum(album.id)
                                           : new FacebookAlbum(album.id, album.name))
                                          .Cast<IFacebookAlbum>().ToList();
         }

@@ -177,10 +177,7 @@ namespace FacebookExport.ViewModels
 
         public IEnumerable<FacebookImageFormatViewModel> ImageFormats { get; private set; }
 
-        /// <summary>
-        /// Throws InvalidCastException if the session is not also an IPhotoUploadExportSession.
-        /// </summary>
-        public IFileOutputSettings OutputSettings => ((IPhotoUploadExportSession)exportSession).OutputSettings;
+        public IFileOutputSettings OutputSettings => exportSession.OutputSettings;
 
         public string UserName
         {
