@@ -52,7 +52,7 @@ namespace Solvanex.Correction.WhiteBalance.Validator
                 if (rawTemp.HasValue || rawTint.HasValue)
                 {
                     // on remove les clés de raw et tint des baseValues => on utilise pas la méthode présente dans l'interface car le RemoveValue fonctionne seulement en non SerialMode
-                    var overrideds = (Dictionary<string, object>)((IOverridableCorrectionSettings)correctionsParameters.CorrectionSettings).Base;
+                    var overrideds = ((IOverridableCorrectionSettings)correctionsParameters.CorrectionSettings).Base;
                     overrideds.Remove(correctionsParameters.GetCorrectionParameter<IWhiteBalanceCorrectionRaw>(c => c.RawTemperature).AppKitKey);
                     overrideds.Remove(correctionsParameters.GetCorrectionParameter<IWhiteBalanceCorrectionRaw>(c => c.RawTint).AppKitKey);
                 }

@@ -164,7 +164,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
                     //on doit aussi resetter la Raw color, au risque d'avoir des trams des anciens settings
                     this.Controller.SetValue<IWhiteBalanceCorrectionRaw>(c => c.RawColor, Color.Transparent, true);
 
-                    // on doit egalement resetter la valeur du TintColor (issu du multiple color picking) (bug #35706)
+                    // on doit egalement resetter la valeur du TintColor (issu du multiple color picking)
                     this.Controller.SetValue<IWhiteBalanceCorrectionRaw>(c => c.RawDeprecatedColor, Color.Transparent, true);
 
                     // on applique la valeur modifiée
@@ -207,7 +207,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
                     //on doit aussi resetter la Raw color, au risque d'avoir des trams des anciens settings
                     this.Controller.SetValue<IWhiteBalanceCorrectionRaw>(c => c.RawColor, Color.Transparent, true);
 
-                    // on doit egalement resetter la valeur du TintColor (issu du multiple color picking) (bug #35706)
+                    // on doit egalement resetter la valeur du TintColor (issu du multiple color picking)
                     this.Controller.SetValue<IWhiteBalanceCorrectionRaw>(c => c.RawDeprecatedColor, Color.Transparent, true);
 
                     // on applique la valeur modifiée
@@ -462,7 +462,7 @@ namespace Solvanex.Correction.WhiteBalance.ViewModel
                 RawPreset = WhiteBalanceColorPreset.AsShot;
 
                 // on propage les infos
-                Dispatcher.CurrentDispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.CurrentDispatcher.BeginInvoke((() =>
                 {
                     this.RaisePropertyChanged(() => this.RawPreset);
                     this.RaisePropertyChanged(() => this.RawTint);
