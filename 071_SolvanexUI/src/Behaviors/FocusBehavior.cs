@@ -15,7 +15,7 @@ namespace Solvanex.UI.Behaviors
         public static readonly DependencyProperty FocusedItemsControlProperty =
             DependencyProperty.RegisterAttached("FocusedItemsControl", typeof(ItemsControl),
                 typeof(FocusBehavior),
-                new UIPropertyMetadata((object)null, OnFocusedItemsControlChanged));
+                new UIPropertyMetadata(null, OnFocusedItemsControlChanged));
 
         public static ItemsControl GetFocusedItemsControl(DependencyObject obj)
         {

@@ -56,9 +56,9 @@ namespace Solvanex.UI.Behaviors
                 // Command bindings on the text box are found before the built-in text undo
                 // handling, so Ctrl+Z reaches the app history; the parameter is always passed as
                 // null.
-                undoCommandBinding = new CommandBinding(ApplicationCommands.Undo, (s, e) => ((ICommand)undoCommand).Execute(null));
+                undoCommandBinding = new CommandBinding(ApplicationCommands.Undo, (s, e) => undoCommand.Execute(null));
 
-                redoCommandBinding = new CommandBinding(ApplicationCommands.Redo, (s, e) => ((ICommand)redoCommand).Execute(null));
+                redoCommandBinding = new CommandBinding(ApplicationCommands.Redo, (s, e) => redoCommand.Execute(null));
             }
 
             #endregion

@@ -44,7 +44,7 @@ namespace Solvanex.UI.Extensions
         {
             // SWP_NOACTIVATE keeps focus where it is, and the move and size flags leave the
             // position untouched.
-            User32.SetWindowPos(new WindowInteropHelper(window).EnsureHandle(), (IntPtr)User32.HwndFlags.HWND_TOPMOST, 
+            User32.SetWindowPos(new WindowInteropHelper(window).EnsureHandle(), User32.HwndFlags.HWND_TOPMOST, 
                 0, 0, 0, 0, User32.SetWindowPosFlags.SWP_NOMOVE | User32.SetWindowPosFlags.SWP_NOSIZE |
                             User32.SetWindowPosFlags.SWP_NOZORDER |
                             User32.SetWindowPosFlags.SWP_NOACTIVATE | User32.SetWindowPosFlags.SWP_SHOWWINDOW);
