@@ -27,7 +27,7 @@ namespace Solvanex.Correction.Moire.Validator
             {
                 var singleSource = solvanexItem.Source as IDopSingleSource;
                 // Sources other than single sources are left untouched.
-                if ((singleSource != null) && (!(singleSource as IDopMetadataHolder).Metadata.IsRaw))
+                if ((singleSource != null) && (!singleSource.Metadata.IsRaw))
                 {
                     var activationParameter = correctionsParameters.GetCorrectionParameter<IMoireCorrection>(c => c.Active);
                     // Only an existing stored Active value is overwritten; none is added.
