@@ -818,7 +818,7 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
 		/// <returns>hash of settings</returns>
 		public long ComputeHash (IEnumerable<string> keysToHash)
 		{
-		    return CorrectionSettingsExtension.ComputeHash((IDictionary<string, object>)this, keysToHash);
+		    return CorrectionSettingsExtension.ComputeHash(this, keysToHash);
 		}
 
         /// <summary>
