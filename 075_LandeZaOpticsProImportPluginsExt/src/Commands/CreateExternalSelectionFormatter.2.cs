@@ -17,8 +17,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Commands
             string percent = progression.PercentProgression.ToString("N", CultureInfo.CurrentCulture);
             // The "percent" placeholder is filled with a literal "%" so the sign stays outside the
             // resource text.
-            string display = PelveNex.LocalizationHelpers.i18n.LocalizationManager.GetInstance().GetStringAndReplaceParameters(@"k_DOP_DOPX_583_CreateExternalSelection", CultureInfo.CurrentCulture, @"percent", @"%", @"percentProgress", percent);
-            return display;
+            return PelveNex.LocalizationHelpers.i18n.LocalizationManager.GetInstance().GetStringAndReplaceParameters(@"k_DOP_DOPX_583_CreateExternalSelection", CultureInfo.CurrentCulture, @"percent", @"%", @"percentProgress", percent);
         }
     }
 }

@@ -67,7 +67,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin
             // clearing the selection, when none match or no URI was saved.
             this.externalSelectionsListViewModel.SelectedExternalSelection =
                 this.externalSelectionsListViewModel.ExternalSelections.SingleOrDefault(
-                    p => ((IDopList) p.DopList).DopListUri.Equals(Settings.Default.LastBrowsedExternalSelection));
+                    p => p.DopList.DopListUri.Equals(Settings.Default.LastBrowsedExternalSelection));
         }
 
         private void OnExternalSelectionChanged(IExternalSelection list)
