@@ -78,8 +78,7 @@ namespace Solvanex.Preview.Factories
             Log.Helper.Preview().Debug("Creating PreviewAgent for {0}", previewSource.Uri.ToWindowsPath());
             // Each call returns a separate, unshared agent; the scheduler overload below gives the
             // reference-counted shared path.
-            IPreviewAgent agent = new PreviewAgent(this.imagesCache, previewSource, this.agentFactory, this.agentRunnerFactory);
-            return agent;
+            return new PreviewAgent(this.imagesCache, previewSource, this.agentFactory, this.agentRunnerFactory);
         }
 
         /// <summary>
@@ -94,8 +93,7 @@ namespace Solvanex.Preview.Factories
             Log.Helper.Preview().Debug("Creating SharedPreviewAgent for {0}", previewSource.Uri.ToWindowsPath());
             // The factory passes itself in so that, on a cache miss, the shared wrapper creates
             // the underlying agent through the unshared Create.
-            IPreviewAgent agent = new SharedPreviewAgent(this, previewSource, scheduler, this.sharedPreviewAgents);
-            return agent;
+            return new SharedPreviewAgent(this, previewSource, scheduler, this.sharedPreviewAgents);
         }
 
         #region SharedPreviewAgent Class

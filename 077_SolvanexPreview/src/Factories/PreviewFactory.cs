@@ -44,8 +44,7 @@ namespace Solvanex.Preview.Factories
         {
             // Without a scheduler, each preview gets its own unshared agent.
             IPreviewAgent previewAgent = this.previewAgentFactory.Create(previewSource);
-            IPreview preview = new Preview(this.targetFactory, previewAgent);
-            return preview;
+            return new Preview(this.targetFactory, previewAgent);
         }
 
         /// <summary>
@@ -59,8 +58,7 @@ namespace Solvanex.Preview.Factories
             // With a scheduler, previews of the same source on the same scheduler share one
             // underlying agent through reference counting.
             IPreviewAgent previewAgent = this.previewAgentFactory.Create(previewSource, processingScheduler);
-            IPreview preview = new Preview(this.targetFactory, previewAgent);
-            return preview;
+            return new Preview(this.targetFactory, previewAgent);
         }
 
     }

@@ -66,8 +66,7 @@ namespace Solvanex.Preview.Factories
 
 			// Priority is passed through without any range check here, so the documented range is
 			// not enforced by this factory.
-			IInternalTarget result = new Target(previewAgent, mode, priority, settings, request, filter);
-			return result;
+			return new Target(previewAgent, mode, priority, settings, request, filter);
 		}
 	
 	}
