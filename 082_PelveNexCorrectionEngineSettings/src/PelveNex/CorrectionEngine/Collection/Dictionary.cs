@@ -110,7 +110,7 @@ namespace PelveNex.CorrectionEngine.Collection
                 isList = named.TryGetValue((i + 1).ToString(CultureInfo.InvariantCulture), out items[i]);
             }
 
-            return isList ? (object)items : named;
+            return isList ? items : named;
         }
 
         /// <summary>
