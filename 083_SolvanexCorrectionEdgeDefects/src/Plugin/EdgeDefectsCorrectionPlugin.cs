@@ -51,7 +51,7 @@ namespace Solvanex.Correction.EdgeDefects.Plugin
       this.feature = feature;
       // The collection is built once here and shared by every view model this plugin generates.
       // Preview images are resolved under the executable path.
-      this.edgeDefectsCollection = (IEdgeDefectsCollectionViewModel) new EdgeDefectsCollectionViewModel(edgeTexturePack, appPaths.ExecutablePath);
+      this.edgeDefectsCollection = new EdgeDefectsCollectionViewModel(edgeTexturePack, appPaths.ExecutablePath);
     }
 
     /// <summary>

@@ -25,16 +25,16 @@ namespace Solvanex.Correction.EdgeDefects.Validators
       IDopItem solvanexItem = data as IDopItem;
       if (solvanexItem == null)
         return;
-      ICorrectionParameter correctionParameter1 = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => (object) c.Active));
+      ICorrectionParameter activeParameter = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => c.Active));
       // Leaves settings alone when the effect is off or has no value.
-      if (!correctionParameter1.HasValue || !(bool) correctionParameter1.GetValue())
+      if (!activeParameter.HasValue || !(bool) activeParameter.GetValue())
         return;
-      ICorrectionParameter correctionParameter2 = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => (object) c.Position));
-      EdgeDefectsPosition defectsPosition = (EdgeDefectsPosition)correctionParameter2.GetValue();
+      ICorrectionParameter positionParameter = correctionsParameters.GetCorrectionParameter<IEdgeDefectsCorrection>((c => c.Position));
+      EdgeDefectsPosition defectsPosition = (EdgeDefectsPosition)positionParameter.GetValue();
       // Random and None have no side to rotate.
       if (defectsPosition == EdgeDefectsPosition.Random || defectsPosition == EdgeDefectsPosition.Undefined)
         return;
-      correctionParameter2.SetValue((object) this.GetRotatedPosition(solvanexItem, defectsPosition), true);
+      positionParameter.SetValue(this.GetRotatedPosition(solvanexItem, defectsPosition), true);
     }
 
     private EdgeDefectsPosition GetRotatedPosition(IDopItem solvanexItem, EdgeDefectsPosition position)
@@ -43,27 +43,27 @@ namespace Solvanex.Correction.EdgeDefects.Validators
         return position;
       // The switch assumes Bottom, Left, Top and Right are 0 to 3 or 1 to 4 in cyclic order. For
       // example, 90 degrees moves value 2 to (2 + 3) % 4 = 1.
-      int num = (int) position;
+      int positionValue = (int) position;
       switch (RotationHelper.Instance.ComputeItemRotationInDegrees(solvanexItem))
       {
         case -270:
         case 90:
-          num = (num + 3) % 4;
+          positionValue = (positionValue + 3) % 4;
           break;
         case -180:
         case 180:
-          num = (num + 2) % 4;
+          positionValue = (positionValue + 2) % 4;
           break;
         case -90:
         case 270:
-          num = (num + 1) % 4;
+          positionValue = (positionValue + 1) % 4;
           break;
       }
       // A result of 0 is mapped to Bottom, so a side value of 4 wraps back to Bottom. Angles not
       // listed keep the position as it is.
-      if (num == 0)
+      if (positionValue == 0)
         return EdgeDefectsPosition.Bottom;
-      return (EdgeDefectsPosition) num;
+      return (EdgeDefectsPosition) positionValue;
     }
   }
 }

@@ -14,7 +14,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     /// <summary>
     /// Enum values are cached once and shared by all instances.
     /// </summary>
-    private static readonly IEnumerable<EdgeDefectType> EdgeDefectTypes = (IEnumerable<EdgeDefectType>) Enumerable.ToArray<EdgeDefectType>(Enumerable.OfType<EdgeDefectType>((IEnumerable) Enum.GetValues(typeof (EdgeDefectType))));
+    private static readonly IEnumerable<EdgeDefectType> EdgeDefectTypes = Enumerable.ToArray<EdgeDefectType>(Enumerable.OfType<EdgeDefectType>(Enum.GetValues(typeof (EdgeDefectType))));
 
     public EdgeDefectViewModel(IEdgeTextureInfo edgeTextureInfo, string previewRootPath)
     {
@@ -22,7 +22,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
         throw new ArgumentNullException("edgeTextureInfo");
       // Maps the texture id to the enum member whose app-kit attribute matches. With no match the
       // enum default is used, and two members with the same id throw.
-      this.EdgeDefectType = Enumerable.SingleOrDefault<EdgeDefectType>(EdgeDefectViewModel.EdgeDefectTypes, (Func<EdgeDefectType, bool>) (x => AppKitEnumAttribute.GetValue((Enum) x) == edgeTextureInfo.Id));
+      this.EdgeDefectType = Enumerable.SingleOrDefault<EdgeDefectType>(EdgeDefectViewModel.EdgeDefectTypes, (x => AppKitEnumAttribute.GetValue(x) == edgeTextureInfo.Id));
       this.Preview = PreviewImageAttribute.GetPreview<EdgeDefectType>(this.EdgeDefectType, previewRootPath);
     }
 

@@ -20,7 +20,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
       // Fails early on a null pack, because every lookup needs the built array.
       if (edgeTexturePack == null)
         throw new ArgumentNullException("edgeTexturePack");
-      this.InitializeEdgeDefects((IEnumerable<IEdgeTextureInfo>) edgeTexturePack, previewRootPath);
+      this.InitializeEdgeDefects(edgeTexturePack, previewRootPath);
     }
 
     /// <summary>
@@ -28,12 +28,12 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     /// </summary>
     public EdgeDefectViewModel GetEdgeDefectByType(EdgeDefectType edgeDefectType)
     {
-      return this.edgeDefects.FirstOrDefault<EdgeDefectViewModel>((Func<EdgeDefectViewModel, bool>) (x => x.EdgeDefectType == edgeDefectType));
+      return this.edgeDefects.FirstOrDefault<EdgeDefectViewModel>((x => x.EdgeDefectType == edgeDefectType));
     }
 
     public bool IsValidType(EdgeDefectType edgeDefectType)
     {
-      return this.edgeDefects.Any<EdgeDefectViewModel>((Func<EdgeDefectViewModel, bool>) (x => x.EdgeDefectType == edgeDefectType));
+      return this.edgeDefects.Any<EdgeDefectViewModel>((x => x.EdgeDefectType == edgeDefectType));
     }
 
     public IEnumerator<EdgeDefectViewModel> GetEnumerator()
@@ -50,7 +50,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     {
       // ToArray builds each item once, so the same view model instances come back on every
       // enumeration and match by reference in bindings.
-      this.edgeDefects = (IEnumerable<EdgeDefectViewModel>) Enumerable.ToArray<EdgeDefectViewModel>(Enumerable.Select<IEdgeTextureInfo, EdgeDefectViewModel>(edgeTexturePack, (Func<IEdgeTextureInfo, EdgeDefectViewModel>) (x => new EdgeDefectViewModel(x, previewRootPath))));
+      this.edgeDefects = Enumerable.ToArray<EdgeDefectViewModel>(Enumerable.Select<IEdgeTextureInfo, EdgeDefectViewModel>(edgeTexturePack, (x => new EdgeDefectViewModel(x, previewRootPath))));
     }
   }
 }

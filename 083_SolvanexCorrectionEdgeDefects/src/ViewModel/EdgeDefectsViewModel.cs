@@ -34,18 +34,18 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
       // Seeded from a fresh Guid hash so that instances created close together do not share a
       // sequence.
       this.random = new Random(Guid.NewGuid().GetHashCode());
-      this.GenerateSeedCommand = (ICommand) new RelayCommand(new Action(this.GenerateSeed));
+      this.GenerateSeedCommand = new RelayCommand(new Action(this.GenerateSeed));
     }
 
     public override bool Active
     {
       get
       {
-        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, bool>((c => (object) c.Active));
+        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, bool>((c => c.Active));
       }
       set
       {
-        this.Controller.SetValue<IEdgeDefectsCorrection>((c => (object) c.Active), (object) value, true, true);
+        this.Controller.SetValue<IEdgeDefectsCorrection>((c => c.Active), value, true, true);
       }
     }
 
@@ -53,11 +53,11 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     {
       get
       {
-        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, EdgeDefectsPosition>((c => (object) c.Position));
+        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, EdgeDefectsPosition>((c => c.Position));
       }
       set
       {
-        this.Controller.SetValue<IEdgeDefectsCorrection>((c => (object) c.Position), (object) value, true, true);
+        this.Controller.SetValue<IEdgeDefectsCorrection>((c => c.Position), value, true, true);
         // Position raises its own change here. EdgeDefect is raised from ControllerValueChanged
         // instead.
         this.RaisePropertyChanged<EdgeDefectsPosition>(() => this.Position);
@@ -69,10 +69,10 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
       get
       {
         // A stored type that is not in the texture pack gives null, so the selector shows no item.
-        EdgeDefectType valueOrDefault = this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, EdgeDefectType>((c => (object) c.EdgeDefectType));
-        if (this.edgeDefectCollection.IsValidType(valueOrDefault))
-          return this.edgeDefectCollection.GetEdgeDefectByType(valueOrDefault);
-        return (EdgeDefectViewModel) null;
+        EdgeDefectType storedType = this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, EdgeDefectType>((c => c.EdgeDefectType));
+        if (this.edgeDefectCollection.IsValidType(storedType))
+          return this.edgeDefectCollection.GetEdgeDefectByType(storedType);
+        return null;
       }
       set
       {
@@ -80,7 +80,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
         // pack.
         if (value == null || !this.edgeDefectCollection.IsValidType(value.EdgeDefectType))
           return;
-        this.Controller.SetValue<IEdgeDefectsCorrection>((c => (object) c.EdgeDefectType), (object) value.EdgeDefectType, true, true);
+        this.Controller.SetValue<IEdgeDefectsCorrection>((c => c.EdgeDefectType), value.EdgeDefectType, true, true);
       }
     }
 
@@ -88,7 +88,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     {
       get
       {
-        return (IEnumerable<EdgeDefectViewModel>) this.edgeDefectCollection;
+        return this.edgeDefectCollection;
       }
     }
 
@@ -96,11 +96,11 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     {
       get
       {
-        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, int>((c => (object) c.Seed));
+        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, int>((c => c.Seed));
       }
       set
       {
-        this.Controller.SetValue<IEdgeDefectsCorrection>((c => (object) c.Seed), (object) value, true, true);
+        this.Controller.SetValue<IEdgeDefectsCorrection>((c => c.Seed), value, true, true);
       }
     }
 
@@ -108,11 +108,11 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     {
       get
       {
-        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, bool>((c => (object) c.ApplyToning));
+        return this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, bool>((c => c.ApplyToning));
       }
       set
       {
-        this.Controller.SetValue<IEdgeDefectsCorrection>((c => (object) c.ApplyToning), (object) value, true, true);
+        this.Controller.SetValue<IEdgeDefectsCorrection>((c => c.ApplyToning), value, true, true);
       }
     }
 
@@ -121,12 +121,12 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
       get
       {
         // Float 0.35 is shown as 35. Rounding keeps values like 0.349999 from turning into 34.
-        return this.ConvertIntensity(this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, float>((c => (object) c.Intensity)));
+        return this.ConvertIntensity(this.Controller.GetValueOrDefault<IEdgeDefectsCorrection, float>((c => c.Intensity)));
       }
       set
       {
         // Slider 35 is stored as 0.35f, the inverse of ConvertIntensity.
-        this.Controller.SetValue<IEdgeDefectsCorrection>((c => (object) c.Intensity), (object) this.ConvertIntensityBack(value), true, true);
+        this.Controller.SetValue<IEdgeDefectsCorrection>((c => c.Intensity), this.ConvertIntensityBack(value), true, true);
       }
     }
 
@@ -149,7 +149,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
       base.ControllerValueChanged(correctionType, propertyName);
       // Only a change to EdgeDefectType refreshes the EdgeDefect binding, because that property is
       // computed from it.
-      if (!(PropertyChangedExtension.GetPropertyNameFromExpression<IEdgeDefectsCorrection>((c => (object) c.EdgeDefectType)) == propertyName))
+      if (!(PropertyChangedExtension.GetPropertyNameFromExpression<IEdgeDefectsCorrection>((c => c.EdgeDefectType)) == propertyName))
         return;
       this.RaisePropertyChanged<EdgeDefectViewModel>(() => this.EdgeDefect);
     }
@@ -166,7 +166,7 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
 
     private float ConvertIntensityBack(int value)
     {
-      return (float) value / 100f;
+      return value / IntensityScaleFactor;
     }
 
     private void InitMinMaxDefault()
@@ -178,9 +178,9 @@ namespace Solvanex.Correction.EdgeDefects.ViewModel
     {
       // Defaults, minimum and maximum stay at 0 when the controller provides no default or range
       // validator.
-      if (this.Controller.HasDefaultValue<IEdgeDefectsCorrection>((c => (object) c.Intensity)))
-        this.DefaultIntensity = this.ConvertIntensity((float) this.Controller.GetDefaultValue<IEdgeDefectsCorrection>((c => (object) c.Intensity)));
-      IAppKitValueRangeValidator valueValidator = this.Controller.GetValueValidator<IEdgeDefectsCorrection>((c => (object) c.Intensity)) as IAppKitValueRangeValidator;
+      if (this.Controller.HasDefaultValue<IEdgeDefectsCorrection>((c => c.Intensity)))
+        this.DefaultIntensity = this.ConvertIntensity((float) this.Controller.GetDefaultValue<IEdgeDefectsCorrection>((c => c.Intensity)));
+      IAppKitValueRangeValidator valueValidator = this.Controller.GetValueValidator<IEdgeDefectsCorrection>((c => c.Intensity)) as IAppKitValueRangeValidator;
       if (valueValidator != null)
       {
         this.MinIntensity = this.ConvertIntensity((float) valueValidator.MinValue);
