@@ -56,8 +56,8 @@ namespace PelveNex.Extensibility
         public TModuleType TryGetModule<TModuleType>(string contractName)
             where TModuleType : class, IModuleBase
         {
-            Lazy<TModuleType> l = TryGetLazyModule<TModuleType>(contractName);
-            return l == null ? null : l.Value;
+            Lazy<TModuleType> lazyModule = TryGetLazyModule<TModuleType>(contractName);
+            return lazyModule == null ? null : lazyModule.Value;
         }
 
         public Lazy<TModuleType> GetLazyModule<TModuleType>(string contractName)
@@ -196,10 +196,10 @@ namespace PelveNex.Extensibility
             //Services A and B are IService. A needs to init B
             //In this case we want A or B to call service.GetService<B>() or service.Init(B);
             //Helps to manage reference order between services or to have evolving count of services.
-            var l=Services.Helper.ServiceLocator().GetLazyModules<IService, IServiceInitOrderMatadataView>(null)
+            var lazyServices=Services.Helper.ServiceLocator().GetLazyModules<IService, IServiceInitOrderMatadataView>(null)
                 .OrderBy(lazyService => lazyService.Metadata.InitOrder);
 
-            foreach (var service in l)
+            foreach (var service in lazyServices)
             {
                 logger.Info("Initializing service '{0}' (init order = {1}).", service.Value.GetType().Name, service.Metadata.InitOrder);
                 service.Value.InitService();
@@ -231,10 +231,10 @@ namespace PelveNex.Extensibility
         internal void CloseServices()
         {
             //Initial closing order must be the reverse of the initialization order
-            var l = Services.Helper.ServiceLocator().GetLazyModules<IService, IServiceInitOrderMatadataView>(null)
+            var lazyServices = Services.Helper.ServiceLocator().GetLazyModules<IService, IServiceInitOrderMatadataView>(null)
                 .OrderByDescending(lazyService => lazyService.Metadata.InitOrder);
 
-            foreach (var service in l)
+            foreach (var service in lazyServices)
             {
                 logger.Info("Closing service '{0}' (init order = {1}).", service.Value.GetType().Name, service.Metadata.InitOrder);
                 service.Value.CloseService();
@@ -249,9 +249,9 @@ namespace PelveNex.Extensibility
         {
             // Copying the delegate first keeps a handler removed on another thread from making the
             // null test stale.
-            var ws = ServicesInitialized;
-            if (ws != null)
-                ws(this);
+            var handler = ServicesInitialized;
+            if (handler != null)
+                handler(this);
         }
 
         #endregion

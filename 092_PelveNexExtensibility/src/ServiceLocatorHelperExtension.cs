@@ -16,7 +16,7 @@ namespace PelveNex.Extensibility
         /// A locator set through SetServiceLocator always wins over the one built by Initialize,
         /// and it cannot be cleared afterwards.
         /// </summary>
-        public static IServiceLocator ServiceLocator(this Services logHelper)
+        public static IServiceLocator ServiceLocator(this Services serviceHelper)
         {
             return customServiceLocator == null ? ServiceLocatorInitializer.ServiceLocator : customServiceLocator;
         }
