@@ -338,7 +338,7 @@ namespace Solvanex.Processing
 
 			// Elapsed share of the estimated total, truncated. Example: 30 s elapsed, 90 s
 			// remaining gives 30 / 120 * 100 = 25.
-			return (int)(ElapsedDuration.TotalSeconds / (ElapsedDuration.TotalSeconds + RemainingDuration.TotalSeconds) * 100);
+			return (int)(ElapsedDuration.TotalSeconds / (ElapsedDuration.TotalSeconds + RemainingDuration.TotalSeconds) * CompleteProgress);
 		}
 
 		private void StopProgression()

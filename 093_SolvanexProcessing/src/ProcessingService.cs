@@ -289,7 +289,7 @@ namespace Solvanex.Processing
                     item.SetErrorStatus(e);
                 };
 
-            removeItemFromQueueBackgroundQueue = new BackgroundQueue<IProcessingItem>(RemoveItemFromQueueWorker, new StandardThreadProvider(ThreadPriority.Normal, (uint)200));
+            removeItemFromQueueBackgroundQueue = new BackgroundQueue<IProcessingItem>(RemoveItemFromQueueWorker, new StandardThreadProvider(ThreadPriority.Normal, 200));
 
             // Ready is required by ProcessItem(IWorkItem), so items are dequeued but not processed
             // until InitService has run.
@@ -490,9 +490,9 @@ namespace Solvanex.Processing
             }
         }
 
-        private void RemoveItemFromQueueWorker(IWorkItem<IProcessingItem> obj)
+        private void RemoveItemFromQueueWorker(IWorkItem<IProcessingItem> workItem)
         {
-            this.RemoveItemFromQueue(obj.Item);
+            this.RemoveItemFromQueue(workItem.Item);
         }
     }
 }

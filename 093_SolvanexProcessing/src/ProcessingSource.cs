@@ -86,7 +86,7 @@ namespace Solvanex.Processing
 		public ImageRotation SourceRotation
 		{
 			// When the metadata has no rotation, the value 1 is passed to the EXIF conversion.
-			get { return ExifHelper.GetRotationFromExif(((IDopMetadataHolder)item.Source).Metadata.Rotation ?? (short)1); }
+			get { return ExifHelper.GetRotationFromExif(((IDopMetadataHolder)item.Source).Metadata.Rotation ?? 1); }
 		}
 
 		public ImageRotation UserRotation
