@@ -86,12 +86,11 @@ namespace LandeZa.OpticsPro.DopCompatibility.V7.CorrectionSettings
             protected override UpgradeActions DoCheckCondition( IOverridableCorrectionSettings settings )
             {
                 // A null condition always matches. Both conditions are checked before either
-                // action runs. Base and Overrides are cast to Dictionary, so any other IDictionary
-                // type throws InvalidCastException.
-                UpgradeAction basesAction = condition == null || condition( (Dictionary<string , object>) settings.Base ) ? action : null;
-                UpgradeAction overridesAction = condition == null || condition( (Dictionary<string , object>) settings.Overrides ) ? action : null;
+                // action runs.
+                UpgradeAction basesAction = condition == null || condition( settings.Base ) ? action : null;
+                UpgradeAction overridesAction = condition == null || condition( settings.Overrides ) ? action : null;
 
-                return new UpgradeActions( (Dictionary<string , object>) settings.Base , basesAction , (Dictionary<string , object>) settings.Overrides , overridesAction );
+                return new UpgradeActions( settings.Base , basesAction , settings.Overrides , overridesAction );
             }
         }
         // the condition is checked upon base only and the upgrade happens to base only
@@ -100,8 +99,8 @@ namespace LandeZa.OpticsPro.DopCompatibility.V7.CorrectionSettings
             public UpgradeBasesOnly( UpgradeCondition condition , UpgradeAction action , UpgradeMode mode ) : base( condition , action , mode ) { }
             protected override UpgradeActions DoCheckCondition( IOverridableCorrectionSettings settings )
             {
-                UpgradeAction act = condition == null || condition( (Dictionary<string , object>) settings.Base ) ? action : null;
-                return new UpgradeActions( (Dictionary<string , object>) settings.Base , act , null , null );
+                UpgradeAction act = condition == null || condition( settings.Base ) ? action : null;
+                return new UpgradeActions( settings.Base , act , null , null );
             }
         }
 
@@ -111,8 +110,8 @@ namespace LandeZa.OpticsPro.DopCompatibility.V7.CorrectionSettings
             public UpgradeOverridesOnly( UpgradeCondition condition , UpgradeAction action , UpgradeMode mode ) : base( condition , action , mode ) { }
             protected override UpgradeActions DoCheckCondition( IOverridableCorrectionSettings settings )
             {
-                UpgradeAction act = condition == null || condition( (Dictionary<string , object>) settings.Overrides ) ? action : null;
-                return new UpgradeActions( null , null , (Dictionary<string , object>) settings.Overrides , act );
+                UpgradeAction act = condition == null || condition( settings.Overrides ) ? action : null;
+                return new UpgradeActions( null , null , settings.Overrides , act );
             }
         }
 

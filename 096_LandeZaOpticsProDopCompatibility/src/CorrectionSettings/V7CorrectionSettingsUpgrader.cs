@@ -98,7 +98,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V7.CorrectionSettings
 
 	    internal void SetupColorMode(Upgrader upgrader, IOverridableCorrectionSettings settings, SettingsType type)
 	    {
-		    // Every step in this method runs before the removals at 107-108, so rules that read
+		    // Every step in this method runs before the removals at its end, so rules that read
 		    // ColorModeActive or VibrancyActive must stay registered above them.
 		    upgrader.RegisterBasesAndOverrides((d) => d.ContainsKey("ColorModeActive"), (d) => d["ContrastControlGroupActive"] = d["ColorModeActive"]);
 		    upgrader.RegisterBasesOnly((d) => d.IsFalse("ColorModeActive"), (d) => d["ColorModeSaturation"] = 0.0f);
