@@ -53,7 +53,7 @@ namespace Solvanex.Correction.Common.Plugin
             HelpViewModel helpViewModel = this.GenerateHelpViewModel();
             // With no help view model the factory is null and the container gets no help view.
             // Every help view created shares the one captured help view model.
-            Func<UserControl> helpViewModelFactory = helpViewModel != null ? (() => this.CreateHelpView(helpViewModel)) : (Func<UserControl>)null;
+            Func<UserControl> helpViewModelFactory = helpViewModel != null ? (() => this.CreateHelpView(helpViewModel)) : null;
 
             var viewModel = new PaletteContainerViewModel(
                 GetPaletteView(), WorkspaceService, helpViewModelFactory);

@@ -222,7 +222,7 @@ namespace Solvanex.Correction.Common.ViewModel
          this.workspaceService.WorkspaceChanged -= this.OnWorkspaceChanged;
       }
 
-      private void OnWorkspaceChanged(IWorkspace obj)
+      private void OnWorkspaceChanged(IWorkspace workspace)
       {
          // Switching workspace always closes the help panel.
          this.IsHelpVisible = false;
