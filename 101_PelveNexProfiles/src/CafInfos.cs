@@ -90,8 +90,7 @@ namespace PelveNex.Profiles
             {
                 profileId = profileId.Substring(0, profileId.Length - versionPrefix.Length);
             }
-            bool ok = thisCafId == profileId;
-            return ok;
+            return thisCafId == profileId;
         }
 
         /// <summary>

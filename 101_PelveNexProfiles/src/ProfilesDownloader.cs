@@ -71,8 +71,7 @@ namespace PelveNex.Profiles
                     // A module is out of date when any out-of-date profile matches it through
                     // IsSame. This needs the catalog to be built first, because availableCafs is
                     // used without a null check.
-                    var outOfDateCafs = availableCafs.Values.ToArray().Where(x => outOfDateProfiles.Any(y => x.IsSame(y.Id))).ToArray();
-                    return outOfDateCafs;
+                    return availableCafs.Values.ToArray().Where(x => outOfDateProfiles.Any(y => x.IsSame(y.Id))).ToArray();
                 }
             }
         }

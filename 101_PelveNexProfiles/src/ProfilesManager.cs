@@ -419,7 +419,7 @@ namespace PelveNex.Profiles
                 profilesCache.Remove(profile.Id);
             }
 
-            ((IDisposable)profile).Dispose();
+            profile.Dispose();
             if (removeFromDisc)
             {
                 // Deletion uses FilePath after Dispose, which assumes the path stays readable once
