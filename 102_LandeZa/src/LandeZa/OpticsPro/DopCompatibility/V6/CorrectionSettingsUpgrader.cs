@@ -93,15 +93,15 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6
 
 				ImageRotation rot = ImageRotation.None;
 
-				if (((IDopMetadataHolder)source).Metadata.Rotation.HasValue)
+				if (source.Metadata.Rotation.HasValue)
 				{
-					rot = ExifHelper.GetRotationFromExif(((IDopMetadataHolder)source).Metadata.Rotation.Value);
+					rot = ExifHelper.GetRotationFromExif(source.Metadata.Rotation.Value);
 				}
 				else
 				{
 					// need a correct exif to swap the rectangle values
 					// compare height and width to detect rotation
-					if (((IDopMetadataHolder)source).Metadata.Height > ((IDopMetadataHolder)source).Metadata.Width)
+					if (source.Metadata.Height > source.Metadata.Width)
 					{
 						rot = ImageRotation.Clockwise90;
 					}

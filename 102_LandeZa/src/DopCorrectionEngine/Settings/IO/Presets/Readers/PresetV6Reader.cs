@@ -45,11 +45,11 @@ namespace DopCorrectionEngine.Settings.IO.Presets.Readers
 
 			try
 			{
-				return CreatePresetFromDictionary((Dictionary<string, object>) presetConverter.Loadv6Preset(filePath));
+				return CreatePresetFromDictionary(presetConverter.Loadv6Preset(filePath));
 			}
 			catch (Exception loadException)
 			{
-				// Load and cast failures are logged only at Debug level and become null, the same
+				// Load failures are logged only at Debug level and become null, the same
 				// result as a path that was rejected.
 				PelveNex.Logger.Extension.Log.Helper.Preset().Debug(loadException, "Could not convert preset from V6 to V7");
 				return null;
@@ -63,7 +63,7 @@ namespace DopCorrectionEngine.Settings.IO.Presets.Readers
 		{
 			try
 			{
-				return CreatePresetFromDictionary((Dictionary<string, object>) presetConverter.Loadv6Preset(stream));
+				return CreatePresetFromDictionary(presetConverter.Loadv6Preset(stream));
 			}
 			catch (Exception loadException)
 			{
@@ -96,7 +96,7 @@ namespace DopCorrectionEngine.Settings.IO.Presets.Readers
 				PelveNex.CorrectionEngine.Collection.Dictionary settingsDictionary = new PelveNex.CorrectionEngine.Collection.Dictionary();
 				while (iterator.MoveNext())
 				{
-					((Dictionary<string, object>) settingsDictionary).Add(iterator.Current.Key, iterator.Current.Value);
+					settingsDictionary.Add(iterator.Current.Key, iterator.Current.Value);
 				}
 
 				// The preset keeps version "6.0", while its settings are stamped "1.0".

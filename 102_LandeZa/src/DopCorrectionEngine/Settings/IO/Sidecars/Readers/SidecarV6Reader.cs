@@ -37,29 +37,29 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Readers
         public ISidecar ReadFromFileSource(IDopFileSource fileSource)
         {
             PresetConverter readerv6 = new PresetConverter();
-            SidecarV6 sidecarV = null;
-            string str = fileSource.FullPath;
+            SidecarV6 sidecar = null;
+            string imagePath = fileSource.FullPath;
             
 
             try
             {
                 // No old-release sidecar next to the image means nothing to convert, signalled by
                 // null rather than an empty sidecar.
-                if (!File.Exists(str + SidecarV6Reader.Suffix))
+                if (!File.Exists(imagePath + SidecarV6Reader.Suffix))
                 {
                     return null;
                 }
 
                 // The sidecar's last write time is preferred; the current UTC time is kept only as
                 // an initial value.
-                System.DateTime value = System.DateTime.UtcNow;
-                FileInfo fileInfo = new System.IO.FileInfo(str + SidecarV6Reader.Suffix);                
+                System.DateTime sidecarDate = System.DateTime.UtcNow;
+                FileInfo fileInfo = new System.IO.FileInfo(imagePath + SidecarV6Reader.Suffix);                
                 if (fileInfo != null)
                 {
-                    value = fileInfo.LastWriteTimeUtc;
+                    sidecarDate = fileInfo.LastWriteTimeUtc;
                 }
 
-                Dictionary<string, object> dV6 = readerv6.Loadv6Sidecar(str + SidecarV6Reader.Suffix);
+                Dictionary<string, object> dV6 = readerv6.Loadv6Sidecar(imagePath + SidecarV6Reader.Suffix);
                 if (dV6 != null)
                 {
                     Dictionary<string, object>.Enumerator enumerator = dV6.GetEnumerator();
@@ -74,12 +74,12 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Readers
                     // source sees current-format values. The cast requires the file source to also
                     // be a single source, or it throws and null is returned.
                     CorrectionSettingsUpgrader.UpdateParams(fileSource, dictionary, ((IDopSingleSource)fileSource).HasInstalledCaf);
-                    ISource source = SourceV6.BuildSourceFromParamDictionary(dictionary, value);
+                    ISource source = SourceV6.BuildSourceFromParamDictionary(dictionary, sidecarDate);
                     
 
-                    sidecarV = new SidecarV6
+                    sidecar = new SidecarV6
                     {
-                        Date = value,
+                        Date = sidecarDate,
                         FileSource = source,
                         Software = "LandeZa OpticsPro v6",
                         Version = "6.0"
@@ -89,7 +89,7 @@ namespace DopCorrectionEngine.Settings.IO.Sidecars.Readers
                 }
                 // Null here means the sidecar file existed but the converter returned no
                 // parameters.
-                return sidecarV;
+                return sidecar;
             }
             catch (Exception exception)
             {

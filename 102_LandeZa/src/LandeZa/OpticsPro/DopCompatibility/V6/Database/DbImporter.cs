@@ -183,12 +183,12 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Database
                                             DOPDB.Instance.SaveChanges();
                                         }
                                     }
-                                    foreach (var item2 in source.Items)
+                                    foreach (var existingItem in source.Items)
                                     {
                                         // The existing items' settings are copied so they can be
                                         // compared, which lets rows reuse items that existed
                                         // before the import.
-                                        previousItems.Add(item2, new Dictionary<string, object>((CorrectionSettings)item2.Settings));
+                                        previousItems.Add(existingItem, new Dictionary<string, object>((CorrectionSettings)existingItem.Settings));
                                     }
                                 }
 
@@ -234,7 +234,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Database
                                     if (settings != null)
                                     {
                                         ((EFDOPItem)item).Settings = settings;
-                                        this.previousItems.Add(item, (Dictionary<string, object>)((CorrectionSettings)settings).Base);
+                                        this.previousItems.Add(item, ((CorrectionSettings)settings).Base);
                                     }
                                     else
                                     {
@@ -306,7 +306,7 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Database
 
             foreach (var item in this.previousItems.Keys)
             {
-                if (AreSettingsEquals((Dictionary<string, object>)((CorrectionSettings)settingsToCompare).Base, this.previousItems[item])
+                if (AreSettingsEquals(((CorrectionSettings)settingsToCompare).Base, this.previousItems[item])
                     && item.Rotation == ConvertValue((4 - rotation % 4) % 4, ImageRotation.None)
                     && item.Rating == ConvertValue(rating, Rating.Nothing)
                     && ((IDopInputItem)item).ShouldProcess == ConvertValue(ynmStatus, Interfaces.ShouldProcess.Yes))

@@ -70,12 +70,12 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6.Sidecars
 
 					while (iterator.MoveNext())
 					{
-						((Dictionary<string, object>) settingsDictionary).Add(iterator.Current.Key, iterator.Current.Value);
+						settingsDictionary.Add(iterator.Current.Key, iterator.Current.Value);
 					}
 
 					// Must run before BuildSourceFromParamDictionary, because the source builds
 					// its CorrectionSettings from this same, now edited, dictionary.
-					CorrectionSettingsUpgrader.UpdateParams(fileSource, settingsDictionary, ((IDopSingleSource) fileSource).HasInstalledCaf);
+					CorrectionSettingsUpgrader.UpdateParams(fileSource, settingsDictionary, fileSource.HasInstalledCaf);
 
 					ISource source = SourceV6.BuildSourceFromParamDictionary(settingsDictionary, sidecarDate);
 
