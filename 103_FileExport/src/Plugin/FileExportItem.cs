@@ -74,8 +74,7 @@ namespace FileExport.Plugin
         /// </summary>
         INotifiableProcessingItem IProcessableExportItem.CreateProcessingItem(IEnumerable<IFileOutputSettings> outputSettings)
         {
-            CoreExportProcessingItem item = new CoreExportProcessingItem(this.DopItem, this.ProcessingSource, outputSettings, this.sidecarService, this.fileSourceHandler, this.processingServiceStatistics);
-            return item;
+            return new CoreExportProcessingItem(this.DopItem, this.ProcessingSource, outputSettings, this.sidecarService, this.fileSourceHandler, this.processingServiceStatistics);
         }
 
         #endregion

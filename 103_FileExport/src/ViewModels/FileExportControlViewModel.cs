@@ -48,7 +48,7 @@ namespace FileExport.ViewModels
             this.advancedSettingsIsExpanded = Settings.Default.AdvancedSettingsIsExpanded;
 
             this.AddOutputSettingCommand = new RelayCommand(this.AddOutputSetting);
-            this.CloseCommand = new RelayCommand((obj) => this.CloseDialog(false));
+            this.CloseCommand = new RelayCommand((data) => this.CloseDialog(false));
             this.DeleteOutputSettingCommand = new RelayCommand(this.DeleteOutputSetting, this.CanDeleteOutputSetting);
             this.ProcessCommand = new RelayCommand(this.Process, this.CanProcess);
             this.RenameOutputSettingCommand = new RelayCommand(this.RenameOutputSetting);
@@ -145,7 +145,7 @@ namespace FileExport.ViewModels
             base.Cleanup();
         }
 
-        private void AddOutputSetting(object obj)
+        private void AddOutputSetting(object data)
         {
             // The new preset copies the first default; DefaultOutputSettings must be non-empty or
             // First throws.
@@ -159,7 +159,7 @@ namespace FileExport.ViewModels
             this.OutputSettings.Add(new OutputSettingViewModel(newSetting));
         }
 
-        private bool CanDeleteOutputSetting(object obj)
+        private bool CanDeleteOutputSetting(object data)
         {
             // At least one preset must always remain, which DeleteOutputSetting's fallback
             // selection relies on.
