@@ -186,8 +186,7 @@ namespace Solvanex.ApplicationUpdate
 
         private void TimerUpdate(object data)
         {
-            var update = this.updateEvent.WaitOne(0);
-            if (update)
+            if (this.updateEvent.WaitOne(0))
             {
                 try
                 {

@@ -32,8 +32,7 @@ namespace Solvanex.ApplicationUpdate
             {
                 using (var baseKey = localKey.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall"))
                 {
-                    var key = baseKey?.GetSubKeyNames().Select(x => this.TryFindDopUninstallRegistryKey(baseKey, x)).SingleOrDefault(x => x != null);
-                    return key;
+                    return baseKey?.GetSubKeyNames().Select(x => this.TryFindDopUninstallRegistryKey(baseKey, x)).SingleOrDefault(x => x != null);
                 }
             }
         }
