@@ -211,23 +211,23 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
         {
             List<LightroomCatalog> catalogs = new List<LightroomCatalog>();
 
-            Boolean bFound = false;
+            Boolean bIsNew = false;
 
             foreach (LightroomApplication app in m_dictApplications.Values)
             {
                 foreach (LightroomCatalog cat in app.Catalogs)
                 {
-                    bFound = true;
+                    bIsNew = true;
                     foreach (LightroomCatalog found in catalogs)
                     {
                         if (String.Compare(found.Path, cat.Path, true) == 0)
                         {
-                            bFound = false;
+                            bIsNew = false;
                             break;
                         }
                     }
 
-                    if (bFound)
+                    if (bIsNew)
                         catalogs.Add(cat);
                 }
             }

@@ -21,31 +21,31 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 		/// </summary>
 		public static LightroomCatalog CatalogFactory(string i_pathCatalogFile)
 		{
-			ulong num = 0UL;
-			if (!LightroomCatalog.FetchCatalogVersion(i_pathCatalogFile, out num))
+			ulong dbVersion = 0UL;
+			if (!LightroomCatalog.FetchCatalogVersion(i_pathCatalogFile, out dbVersion))
 			{
 				return null;
 			}
-			int num2 = LightroomVersion.ReadVersion(num);
-			if (!LightroomVersion.IsSupportedVersion(num2))
+			int version = LightroomVersion.ReadVersion(dbVersion);
+			if (!LightroomVersion.IsSupportedVersion(version))
 			{
 				return null;
 			}
 			LightroomCatalog lightroomCatalog = null;
 			// Checked from the highest threshold down, so the first match wins. For example, 3200
 			// gives LR30, 2500 gives LR20 and 1700 gives the base class.
-			if (num2 >= 3000)
+			if (version >= LightroomVersion.LR30)
 			{
 				lightroomCatalog = new LightroomCatalogLR30();
 			}
-			else if (num2 >= 2000)
+			else if (version >= LightroomVersion.LR20)
 			{
 				lightroomCatalog = new LightroomCatalogLR20();
 			}
 			else
 			{
 				// Even if IsSupportedVersion accepts a value below 1400, no class handles it here.
-				if (num2 < 1400)
+				if (version < LightroomVersion.LR14)
 				{
 					return null;
 				}
@@ -101,16 +101,16 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 						o_lstFiles = new LightroomFiles();
 						while (sqliteDataReader.Read())
 						{
-							long num = sqliteDataReader.GetInt64(0);
-							string @string = sqliteDataReader.GetString(1);
-							if (@string != null)
+							long localId = sqliteDataReader.GetInt64(0);
+							string filePath = sqliteDataReader.GetString(1);
+							if (filePath != null)
 							{
 								// Image and LocalID both take the file's id_local.
 								LightRoomFile item = new LightRoomFile(this)
 								{
-									Image = num,
-									LocalID = num,
-									FilePath = @string
+									Image = localId,
+									LocalID = localId,
+									FilePath = filePath
 								};
 								o_lstFiles.Add(item);
 							}
@@ -149,13 +149,13 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 					sqliteConnection.Open();
 					using (SQLiteCommand sqliteCommand = new SQLiteCommand("select id_local from AgLibraryTag where kindName='AgFolderTagKind' and parent is NULL", sqliteConnection))
 					{
-						object obj = sqliteCommand.ExecuteScalar();
+						object rootIdValue = sqliteCommand.ExecuteScalar();
 						// When no root folder row exists, this returns true with a null root.
-						if (obj != null && !(obj is DBNull))
+						if (rootIdValue != null && !(rootIdValue is DBNull))
 						{
-							long iD = (long)obj;
+							long rootId = (long)rootIdValue;
 							o_taginfoRoot = LightroomTagInfo.TagInfoFactory(this, TagType.AgFolderTagKind);
-							o_taginfoRoot.ID = iD;
+							o_taginfoRoot.ID = rootId;
 							o_taginfoRoot.ImagesCount = 0L;
 							o_taginfoRoot.TagName = "root";
 						}
@@ -207,7 +207,7 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 							o_lstSubFolders = new List<IFileCollectionProvider>();
 							while (sqliteDataReader.Read())
 							{
-								string @string = sqliteDataReader.GetString(2);
+								string folderName = sqliteDataReader.GetString(2);
 								LightroomTagInfo lightroomTagInfo = LightroomTagInfo.TagInfoFactory(this, TagType.AgFolderTagKind);
 								lightroomTagInfo.ID = sqliteDataReader.GetInt32(0);
 								// A null imagecountcache counts as 0. Otherwise the stored value
@@ -221,7 +221,7 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 									lightroomTagInfo.ImagesCount = (long)sqliteDataReader.GetDouble(1);
 								}
 								lightroomTagInfo.Parent = i_folder;
-								lightroomTagInfo.TagName = @string;
+								lightroomTagInfo.TagName = folderName;
 								// Children is read only for the effect of its getter; the value is
 								// discarded.
 								_ = lightroomTagInfo.Children;
@@ -269,10 +269,10 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 							{
 								if (!sqliteDataReader.IsDBNull(0))
 								{
-									string text = sqliteDataReader[0] as string;
-									if (text != null)
+									string tableName = sqliteDataReader[0] as string;
+									if (tableName != null)
 									{
-										o_lstTableNames.Add(text);
+										o_lstTableNames.Add(tableName);
 									}
 								}
 							}
@@ -347,12 +347,12 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 					sqliteConnection.Open();
 					using (SQLiteCommand sqliteCommand = new SQLiteCommand("select value from Adobe_variablesTable where name='Adobe_DBVersion'", sqliteConnection))
 					{
-						object obj = sqliteCommand.ExecuteScalar();
-						if (obj != null && !(obj is DBNull))
+						object versionValue = sqliteCommand.ExecuteScalar();
+						if (versionValue != null && !(versionValue is DBNull))
 						{
 							// The version is stored as text. A non-numeric value makes this return
 							// false.
-							result = ulong.TryParse((string)obj, out o_uiDBVersion);
+							result = ulong.TryParse((string)versionValue, out o_uiDBVersion);
 						}
 					}
 				}
@@ -368,12 +368,12 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 		{
 			get
 			{
-				ulong num;
+				ulong dbVersion;
 				// -1 means not yet read. A failed read leaves it at -1, so the next access tries
 				// again. Once set, later changes to Path do not reset it.
-				if (this.m_iLightroomVersion == -1 && LightroomCatalog.FetchCatalogVersion(this.path, out num))
+				if (this.m_iLightroomVersion == LightroomVersion.Unknown && LightroomCatalog.FetchCatalogVersion(this.path, out dbVersion))
 				{
-					this.m_iLightroomVersion = LightroomVersion.ReadVersion(num);
+					this.m_iLightroomVersion = LightroomVersion.ReadVersion(dbVersion);
 				}
 				return this.m_iLightroomVersion;
 			}
@@ -396,10 +396,10 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 						sqliteConnection.Open();
 						using (SQLiteCommand sqliteCommand = new SQLiteCommand("select id_local from AgLibraryTag where kindName='AgCollectionTagKind' and parent is NULL", sqliteConnection))
 						{
-							object obj = sqliteCommand.ExecuteScalar();
-							long iD = (long)obj;
+							object rootIdValue = sqliteCommand.ExecuteScalar();
+							long rootId = (long)rootIdValue;
 							o_collRoot = LightroomTagInfo.TagInfoFactory(this, TagType.AgCollectionTagKind);
-							o_collRoot.ID = iD;
+							o_collRoot.ID = rootId;
 							o_collRoot.ImagesCount = 0L;
 							o_collRoot.TagName = "root";
 							sqliteCommand.Dispose();
@@ -505,14 +505,14 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 			}
 			else
 			{
-				bool flag = false;
+				bool found = false;
 				string connectionString = string.Format("data source=\"{0}\";synchronous=Off;useutf16encoding=True;connection timeout=5;default timeout=5", this.Path);
 				try
 				{
 					using (SQLiteConnection sqliteConnection = new SQLiteConnection(connectionString))
 					{
 						sqliteConnection.Open();
-						flag = this.FetchOriginalFilePath(i_pathFinal, sqliteConnection, out o_pathOriginal);
+						found = this.FetchOriginalFilePath(i_pathFinal, sqliteConnection, out o_pathOriginal);
 						sqliteConnection.Close();
 					}
 				}
@@ -540,7 +540,7 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 				{
 					LightroomLogExtension.Lightroom(Log.Helper).Error(ex2.Message);
 				}
-				result = flag;
+				result = found;
 			}
 			return result;
 		}
@@ -561,35 +561,35 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 				using (SQLiteCommand sqliteCommand = new SQLiteCommand("SELECT id_local FROM Adobe_imageFiles WHERE absolutePath=@absolutePath", i_connection))
 				{
 					sqliteCommand.Parameters.AddWithValue("@absolutePath", i_pathFinal);
-					object obj = sqliteCommand.ExecuteScalar();
-					if (obj == null || obj is DBNull)
+					object fileId = sqliteCommand.ExecuteScalar();
+					if (fileId == null || fileId is DBNull)
 					{
 						result = false;
 						return result;
 					}
 				}
-				object obj2 = null;
+				object originalPathValue = null;
 				// Follows the file to its image, then to originalRootEntity, then to that image's
 				// root file.
 				using (SQLiteCommand sqliteCommand2 = new SQLiteCommand("SELECT r0.absolutePath\r\nFROM Adobe_imageFiles AS i2\r\nJOIN Adobe_images AS f2 ON f2.id_local=i2.image\r\nJOIN Adobe_images AS d2 ON d2.id_local=f2.originalRootEntity\r\nJOIN Adobe_imageFiles AS r0 ON r0.id_local=d2.rootFile\r\nWHERE i2.absolutePath=@absolutePath", i_connection))
 				{
 					sqliteCommand2.Parameters.AddWithValue("@absolutePath", i_pathFinal);
-					obj2 = sqliteCommand2.ExecuteScalar();
+					originalPathValue = sqliteCommand2.ExecuteScalar();
 					// The image has no original entity, so it is its own original and the input
 					// path stands.
-					if (obj2 == null || obj2 is DBNull)
+					if (originalPathValue == null || originalPathValue is DBNull)
 					{
 						result = true;
 						return result;
 					}
 				}
-				string text = obj2 as string;
-				if (text == null)
+				string originalPath = originalPathValue as string;
+				if (originalPath == null)
 				{
 					result = false;
 					return result;
 				}
-				o_pathOriginal = text;
+				o_pathOriginal = originalPath;
 			}
 			catch (SQLiteException ex) when (ex.ResultCode == SQLiteErrorCode.Busy || ex.ResultCode == SQLiteErrorCode.Locked)
 			{
@@ -614,6 +614,6 @@ namespace LandeZa.OpticsPro.Plugins.LightroomLib
 
 		private string caption = string.Empty;
 
-		private int m_iLightroomVersion = -1;
+		private int m_iLightroomVersion = LightroomVersion.Unknown;
 	}
 }
