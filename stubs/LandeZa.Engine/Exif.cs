@@ -125,15 +125,15 @@ namespace LandeZa
                 case 2:
                     return Encoding.ASCII.GetString(raw, 0, Math.Min(length, raw.Length)).TrimEnd('\0');
                 case 3:
-                    return Many(raw.Length / 2, i => (object)BitConverter.ToUInt16(raw, i * 2));
+                    return Many(raw.Length / 2, i => BitConverter.ToUInt16(raw, i * 2));
                 case 4:
-                    return Many(raw.Length / 4, i => (object)BitConverter.ToUInt32(raw, i * 4));
+                    return Many(raw.Length / 4, i => BitConverter.ToUInt32(raw, i * 4));
                 case 9:
-                    return Many(raw.Length / 4, i => (object)BitConverter.ToInt32(raw, i * 4));
+                    return Many(raw.Length / 4, i => BitConverter.ToInt32(raw, i * 4));
                 case 5:
-                    return Many(raw.Length / 8, i => (object)Rational(BitConverter.ToUInt32(raw, i * 8), BitConverter.ToUInt32(raw, i * 8 + 4)));
+                    return Many(raw.Length / 8, i => Rational(BitConverter.ToUInt32(raw, i * 8), BitConverter.ToUInt32(raw, i * 8 + 4)));
                 case 10:
-                    return Many(raw.Length / 8, i => (object)Rational(BitConverter.ToInt32(raw, i * 8), BitConverter.ToInt32(raw, i * 8 + 4)));
+                    return Many(raw.Length / 8, i => Rational(BitConverter.ToInt32(raw, i * 8), BitConverter.ToInt32(raw, i * 8 + 4)));
                 default:
                     return null;
             }
