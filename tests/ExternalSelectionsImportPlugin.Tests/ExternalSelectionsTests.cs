@@ -71,7 +71,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Tests
             var changes = new List<string>();
             ((INotifyPropertyChanged)selection).PropertyChanged += (sender, args) => changes.Add(args.PropertyName);
             var image = Program.Locator.GetModule<IDopItemFactory>().CreateDopItems(new DopUri("dopinputitem", "/photos/DSC_0003.NEF")).Single();
-            ((IEditableDopList)selection.DopList).AddItem(image);
+            selection.DopList.AddItem(image);
 
             Assert.Equal(new[] { "NumberOfImages" }, changes.ToArray());
             Assert.Equal(3, selection.NumberOfImages);

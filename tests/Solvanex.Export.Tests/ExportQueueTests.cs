@@ -66,10 +66,10 @@ namespace Solvanex.Export.Tests
             var items = new[] { new Mock<IDopItem>().Object };
 
             // Three exports started as the film strip's quick export does (no dialog).
-            exportService.StartExport(plugin, (IExportSession)null, items);
+            exportService.StartExport(plugin, null, items);
             Assert.True(launchStarted.Wait(10000));
-            exportService.StartExport(plugin, (IExportSession)null, items);
-            exportService.StartExport(plugin, (IExportSession)null, items);
+            exportService.StartExport(plugin, null, items);
+            exportService.StartExport(plugin, null, items);
             var jobs = queue.ExportJobs.ToArray();
 
             // Cancelled while waiting, as the queue popup's cancel button does.

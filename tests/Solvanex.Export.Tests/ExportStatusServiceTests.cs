@@ -79,7 +79,7 @@ namespace Solvanex.Export.Tests
             plugin.SetupGet(p => p.ProgressionWindowOptions).Returns(new Mock<IProgressionWindowOptions>().Object);
             plugin.SetupGet(p => p.ProgressionFormatter).Returns(new Mock<IProgressionFormatter>().Object);
 
-            exportService.StartExport(plugin.Object, (IExportSession)null, new[] { dopItem.Object });
+            exportService.StartExport(plugin.Object, null, new[] { dopItem.Object });
 
             Assert.True(uploadStarted.Wait(10000));
             Assert.Same(controller, statusService.GetController(exportItem));
