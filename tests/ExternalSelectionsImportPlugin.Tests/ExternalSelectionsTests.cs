@@ -16,7 +16,6 @@ using LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Interfaces;
 using LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin;
 using LandeZa.OpticsPro.ImportPlugins.ExternalSelections.ViewModel;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Lists;
 using LandeZa.OpticsPro.Interfaces.Progression;
 using PelveNex.Interfaces;
 using PelveNex.Uri;

@@ -7,7 +7,6 @@ using PelveNex.Extensibility.Attributes;
 using PelveNex.UI.Controls;
 using PelveNex.UI.Viewing.Tools;
 using System;
-using System.Windows.Media;
 using PelveNex.UI.UI.Viewing.Tools;
 
 namespace Solvanex.Correction.Crop.PreviewTools

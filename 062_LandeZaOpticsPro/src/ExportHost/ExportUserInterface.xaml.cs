@@ -5,7 +5,6 @@ namespace LandeZa.OpticsPro.ExportHost
   using System.Windows.Controls;
   using System.Windows.Data;
   using System.ComponentModel;
-  using System.Windows.Media;
   using System.IO;
   using System.Windows;
 

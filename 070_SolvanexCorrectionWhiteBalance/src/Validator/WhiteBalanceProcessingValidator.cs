@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.ComponentModel.Composition;
 
 using PelveNex.CorrectionEngine.Settings.Interfaces;

@@ -3,7 +3,6 @@ using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
 using LandeZa.OpticsPro.Interfaces;
 using System.ComponentModel.Composition;
-using LandeZa.OpticsPro.Interfaces.Metadata;
 using System.Linq.Expressions;
 
 namespace Solvanex.Correction.Moire.Validator

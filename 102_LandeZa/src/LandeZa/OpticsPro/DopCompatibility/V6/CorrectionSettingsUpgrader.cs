@@ -10,7 +10,6 @@ using Solvanex.Correction.Vignetting;
 
 using LandeZa.OpticsPro.DopCommon;
 using LandeZa.OpticsPro.Interfaces;
-using LandeZa.OpticsPro.Interfaces.Metadata;
 
 using PelveNex.CorrectionEngine.Settings.Interfaces;
 using PelveNex.Extensibility;
