@@ -68,12 +68,12 @@ namespace Solvanex.Viewer.TileGrid
 			{
 				// Patches with ContentId -1 or that are not valid are dropped.
 				var imagePatches = imagePatchGrid.Patches.Where(p => p.ContentId != -1 && p.IsValid).ToArray();
-				tiles.Clear();
 				// WriteableBitmap must be created on the dispatcher thread. Freeze lets WPF render
-				// the bitmap without further cross-thread access. The list is cleared before
-				// dispatching, so it is briefly empty.
+				// the bitmap without further cross-thread access. The list is cleared and refilled
+				// on the dispatcher, where it is also read.
 				dispatcher.DispatchSync(() =>
 				{
+					tiles.Clear();
 					foreach (var tile in imagePatches)
 					{
 						var tilePos = tile.PositionInFullImage;
@@ -125,7 +125,7 @@ namespace Solvanex.Viewer.TileGrid
 			}
 			else
 			{
-				tiles.Clear();
+				dispatcher.DispatchSync(() => tiles.Clear(), DispatcherPriority.Normal);
 			}
 
 			TilesChanged.Raise(ImageKind.AsShot, e.ImageKind);
