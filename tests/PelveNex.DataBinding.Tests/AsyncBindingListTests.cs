@@ -81,6 +81,42 @@ namespace PelveNex.DataBinding.Tests
             Assert.Equal(3, added);
         }
 
+        // Compares slowly, so a job inserting next to it sits under the list lock.
+        public class SlowCompareItem : NumberItem
+        {
+            private readonly ManualResetEventSlim comparing;
+
+            public SlowCompareItem(int value, ManualResetEventSlim comparing)
+                : base(value)
+            {
+                this.comparing = comparing;
+            }
+
+            public override int CompareTo(BaseBindingItem other)
+            {
+                comparing.Set();
+                Thread.Sleep(300);
+                return base.CompareTo(other);
+            }
+        }
+
+        [Fact]
+        public void DisposeWhileAJobInsertsALoadedItemReturns()
+        {
+            var list = new AsyncBindingList<NumberItem>("dispose-" + Guid.NewGuid(), 1);
+            var comparing = new ManualResetEventSlim();
+            list.Add(new SlowCompareItem(1, comparing));
+            WaitFor(() => list.Count == 1 && list.BindingState == eBindingState.Idle);
+
+            // The sorted insert compares the listed item with the new one.
+            list.Add(new NumberItem(2));
+            Assert.True(comparing.Wait(10000));
+            var disposer = new Thread(list.Dispose) { IsBackground = true };
+            disposer.Start();
+
+            Assert.True(disposer.Join(5000));
+        }
+
         [Fact]
         public void ApplySortOrdersByThePropertyAndRaisesReset()
         {

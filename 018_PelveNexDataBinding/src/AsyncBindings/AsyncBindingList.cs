@@ -76,8 +76,10 @@ namespace PelveNex.DataBinding.AsyncBindings
             ItemRefreshed = null;
 
             ResetAllEvents();
+            // Cleared outside the disposed lock: a job inserting an item holds the list lock and
+            // then needs the disposed lock to queue its change notice.
+            ClearItems();
             lock (_isDisposedLock) {
-                ClearItems();
                 // The threading is disposed on a job thread after the events queued before it, not
                 // here, so the jobs already running are not pulled from under this call.
                 EnqueueAsyncEvent(DisposeInternal, null);
@@ -339,7 +341,7 @@ namespace PelveNex.DataBinding.AsyncBindings
                 }
                 ((IAsyncBindingList)this).AsyncEvents.Clear();
                 if (firstEvent != null) {
-                    EnqueueAsyncEvent(firstEvent.d, firstEvent.state);
+                    ((IAsyncBindingList)this).AsyncEvents.Enqueue(firstEvent);
                 }
             }
             // A buffered notice always follows, so bound controls learn that the list emptied.
