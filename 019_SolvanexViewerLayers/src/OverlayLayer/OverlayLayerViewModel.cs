@@ -109,7 +109,7 @@ namespace Solvanex.Viewer.Layers.OverlayLayer
         {
             get
             {
-                return this.GetExifValueOrDefault(ExifKey.IsoSpeedRating, -1d);
+                return this.GetExifValueOrDefault(ExifKey.ExposureTime, -1d);
             }
         }
 
