@@ -69,7 +69,7 @@ namespace PelveNex.UI
                               object i_objBaseUI, object i_objAdvUI, int i_iSequence,
                               bool i_bDeactivable)
             : this(i_unique, i_strName, i_objBaseUI, i_objAdvUI, i_iSequence,
-                    string.Empty, false, false, null)
+                    string.Empty, i_bDeactivable, false, null)
         {
         }
 

@@ -121,15 +121,17 @@ namespace PelveNex.UI.Projection
         {
             bool hasChanged = false;
 
+            // Checked before taking the lock, as Invalidate raises Changed, which must not run
+            // while the lock is held.
+            if (pointCoordinatesConverter == null || ellipseCoordinatesConverter == null)
+            {
+                this.Invalidate();
+                PelveNex.Logger.Extension.CommonLogExtension.Image(PelveNex.Logger.Extension.Log.Helper).Error("The coordinates converter doesn't exist.");
+                return;
+            }
+
             lock (this.locker)
             {
-                if (pointCoordinatesConverter == null || ellipseCoordinatesConverter == null)
-                {
-                    this.Invalidate();
-                    PelveNex.Logger.Extension.CommonLogExtension.Image(PelveNex.Logger.Extension.Log.Helper).Error("The coordinates converter doesn't exist.");
-                    return;
-                }
-
                 var newProjectionContext = new ProjectionContext(inputImageSize, pointCoordinatesConverter, ellipseCoordinatesConverter);
                 hasChanged = !newProjectionContext.Equals(this.projectionContext);
                 this.projectionContext = newProjectionContext;

@@ -28,9 +28,9 @@ namespace PelveNex.UI.UI.Controls
 			this.ForbiddenValues = forbiddenValues;
 			// The XAML binds to the dialog itself. SaveAsName and OkButtonLabel raise no change
 			// notification, so they must be set before the bindings first read them.
+			this.SaveAsName = name;
 			this.DataContext = this;
 
-			this.SaveAsName = name;
 			this.NameTextBox.Loaded += this.OnNameTextBoxLoaded;
 			this.NameTextBox.TextChanged += (s, e) => this.IsValid = this.ForbiddenValues == null || !this.ForbiddenValues.Contains(this.NameTextBox.Text);
 		}
