@@ -192,9 +192,9 @@ namespace LandeZa.OpticsPro.ImportPlugins.FileSystem.Plugin
 
 		public IDopList BuildListFromUri(IDopUri uri)
 		{
-			// Remembers the full path of the URI text so the tree can reselect it on the next
-			// start; a relative string is resolved against the current working directory.
-			Settings.Default.CurrentPath = System.IO.Path.GetFullPath(uri.ToString());
+			// Remembers the URI text as is so the tree can reselect it on the next start; shell
+			// special folders ("::{...}") are not file system paths and must not be resolved.
+			Settings.Default.CurrentPath = uri.ToString();
 			var list = dopListFactory.CreateDopList(uri, Description);
 			if (list != null)
 			{
