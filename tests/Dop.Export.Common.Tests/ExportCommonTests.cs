@@ -66,6 +66,21 @@ namespace Dop.Export.Common.Tests
         }
 
         [Fact]
+        public void PartsThatAllFinishWithOneFailedEndInError()
+        {
+            var done = new Mock<IProgression>();
+            done.SetupGet(p => p.Status).Returns(ProgressionStatus.Finished);
+            var failed = new Mock<IProgression>();
+            failed.SetupGet(p => p.Status).Returns(ProgressionStatus.Error);
+            failed.SetupGet(p => p.Error).Returns(new InvalidOperationException("upload failed"));
+
+            var progression = new Solvanex.Export.Common.Progression.MultipleProgression(done.Object, failed.Object);
+
+            Assert.Equal(ProgressionStatus.Error, progression.Status);
+            Assert.Equal(1, progression.FinishedWithoutErrorsCount);
+        }
+
+        [Fact]
         public void AnUploadCancelledBeforeItRunsSendsNothing()
         {
             var client = new Mock<IPhotoUploadClient>();

@@ -150,12 +150,14 @@ namespace Solvanex.Export.Common.Progression
             FinishedWithoutErrorsCount = progressions.Count(IsFinishedWithoutErrors);
 
             // Cancelled parts take precedence over errors: any cancelled part makes the whole
-            // Cancelled, otherwise it ends as Success even when some parts failed.
+            // Cancelled, otherwise any failed part makes it Error.
             if (progressions.All(IsFinished))
             {
                 // Once finished, events are unsubscribed, so later changes of the parts are no
                 // longer seen.
-                FinishProgression(progressions.Any(IsCancelled) ? ProgressionStatus.Cancelled : ProgressionStatus.Finished);
+                FinishProgression(progressions.Any(IsCancelled) ? ProgressionStatus.Cancelled
+                                  : progressions.Any((p) => p.Status == ProgressionStatus.Error) ? ProgressionStatus.Error
+                                  : ProgressionStatus.Finished);
             }
             else if (progressions.All(IsWaiting))
             {
