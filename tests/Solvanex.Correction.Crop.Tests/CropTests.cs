@@ -104,6 +104,32 @@ namespace Solvanex.Correction.Crop.Tests
             Assert.Equal(string.Empty, provider.GetRatioAsText(0.001f));
         }
 
+        private class ItemSource : ICustomizeContextSource
+        {
+            public ItemSource(ICorrectionSettings settings) { SourceSettings = settings; }
+            public event Action RotationChanged { add { } remove { } }
+            public IDopItem AssociatedItem { get; } = ItemProxy.Of<IDopItem>(new Dictionary<string, object>());
+            public ICorrectionSettings SourceSettings { get; }
+        }
+
+        [Fact]
+        public void ARatioPickedInAutoModeBecomesTheCurrentRatio()
+        {
+            var settings = new CorrectionSettings();
+            var controller = new CorrectionSettingsController(new ItemSource(settings), Locator.GetService<ICustomizeContextService>(), PaletteTestHost.Service, Locator.GetService<IActivationService>());
+            var provider = (ICropRatioProvider)Activator.CreateInstance(Part.GetType("Solvanex.Correction.Crop.Services.CropRatioProvider"), true);
+            var palette = NewPalette(provider);
+            palette.InitializeController(controller);
+            SetMode(palette, "Auto");
+            var fourThirds = provider.Items.Single(x => x.Mode == CropRatioMode.BuildIn && Math.Abs(x.CropRatio - 4f / 3f) < 1e-6);
+
+            palette.GetType().GetProperty("CropRatio").SetValue(palette, fourThirds);
+
+            Assert.Equal(4f / 3f, (float)settings["CropRatio"], 5);
+            Assert.Same(fourThirds, provider.CurrentRatio);
+            Assert.Equal(fourThirds.DisplayName, Get(palette, "CropRatioText"));
+        }
+
         /// <summary>An image of the given size, as the catalogue gives it to the validators.</summary>
         private static IDopItem Image(long width, long height)
         {

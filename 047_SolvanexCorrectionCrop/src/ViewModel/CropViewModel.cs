@@ -157,12 +157,12 @@ namespace Solvanex.Correction.Crop.ViewModel
 						using (this.Controller.OpenTransaction())
 						{
 							this.Controller.SetValue<ICropCorrection>(c => c.CropRatio, value.CropRatio);
+							this.cropRatioProvider.CurrentRatio = value;
 
 							// In auto mode the ratio is only stored; the rectangle is refitted
 							// only in manual mode.
 							if (this.CropMode == CropMode.Manual)
 							{
-								this.cropRatioProvider.CurrentRatio = value;
 								this.UpdateCropRectangle(value.CropRatio);
 							}
 						}
