@@ -67,8 +67,8 @@ namespace Solvanex.Correction.Noise.Plugin
         }        
 
         /// <summary>
-        /// Returns NoiseRgb even for the RAW palette; code that keys on CorrectionType sees both
-        /// plugins as the same correction.
+        /// Returns Detail, the palette category of every noise plugin; code that keys on
+        /// CorrectionType sees the RAW and RGB plugins in the same category.
         /// </summary>
         public override CorrectionType CorrectionType
         {
