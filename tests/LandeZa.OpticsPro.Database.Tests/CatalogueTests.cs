@@ -99,6 +99,19 @@ namespace LandeZa.OpticsPro.Database.Tests
         }
 
         [Fact]
+        public void ReadableImageOfEnoughSizeIsReportedSupported()
+        {
+            var path = Path.Combine(folder, "shot.jpg");
+            using (var bitmap = new System.Drawing.Bitmap(300, 300))
+            {
+                bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Jpeg);
+            }
+            var metadata = new EFDOPMetadata { Width = 300, Height = 300 };
+
+            Assert.True(EFDOPMetadata.IsImageSupported(metadata, path));
+        }
+
+        [Fact]
         public void CatalogueLockedByAnotherProgramIsRefused()
         {
             var path = CreateCatalogue();

@@ -16,7 +16,7 @@ namespace LandeZa.OpticsPro.Database.Tests
             // settings (074), found by MEF, and the program's own services.
             ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ICorrectionSettingsService).Assembly);
             ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(CorrectionSettings).Assembly);
-            foreach (var type in new[] { typeof(TestSidecarService), typeof(TestThumbnailService) })
+            foreach (var type in new[] { typeof(TestSidecarService), typeof(TestThumbnailService), typeof(TestImageMemoryTable) })
             {
                 if (!ServiceLocatorInitializer.Registry.RegisterType(type))
                 {
@@ -29,5 +29,12 @@ namespace LandeZa.OpticsPro.Database.Tests
         });
 
         public static IServiceLocator Locator { get { return locator.Value; } }
+    }
+
+    /// <summary>The memory table the metadata entities ask for: every image can be shown.</summary>
+    public class TestImageMemoryTable : IImageMemoryTable
+    {
+        public bool CanDisplayImage(long imageDimensions, bool isRaw, LandeZa.OpticsPro.Interfaces.Metadata.PixelFormat pixelFormat) { return true; }
+        public uint GetMinimumMemoryForItem(long imageDimensions, bool isRaw, LandeZa.OpticsPro.Interfaces.Metadata.PixelFormat pixelFormat) { return 0; }
     }
 }

@@ -1491,7 +1491,6 @@ namespace LandeZa.OpticsPro.Database.EF
             switch (state) {
                 case SupportedImageState.Supported:
                     metadata.CannotProcessReason = CannotProcessReason.Undefined;
-                    isSupported = false;
                     break;
                 case SupportedImageState.ImageWrongSizeTooSmall:
                     isSupported = false;
