@@ -49,8 +49,10 @@ namespace LandeZa.OpticsPro.Converters
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             int param;
-            // The incoming bool is ignored; the parameter alone picks the rating, so unchecking a
-            // control also writes its rating.
+            // Only a checked control writes its rating; unchecking one, as the group moves to
+            // another, leaves the rating alone.
+            if (!(value is bool) || !(bool)value)
+                return Binding.DoNothing;
             if (int.TryParse(parameter.ToString(), out param))
             {
                 switch (param)

@@ -137,6 +137,8 @@ namespace LandeZa.OpticsPro.Modules
         /// </summary>
         private void RegisterFrameEvents()
         {
+            if (this.currentFrame == null)
+                return;
             if (this.currentFrame.ViewerContainer != null)
                 this.currentFrame.ViewerContainer.Control.BlinkAreaAsShotChanged += this.OnBlinkAsShotChanged;
             else

@@ -195,7 +195,7 @@ namespace LandeZa.OpticsPro.Processing
                         bool useRawSuffics = selection.Any(i => i.Source != itemSource && Path.GetFileNameWithoutExtension(i.Source.Name) == Path.GetFileNameWithoutExtension(itemSource.Name));
                         try
                         {
-                            if ((item as IDopInputItem).ShouldProcess == ShouldProcess.Not)
+                            if (!(item is IDopInputItem) || (item as IDopInputItem).ShouldProcess == ShouldProcess.Not)
                             {
                                 continue;
                             }

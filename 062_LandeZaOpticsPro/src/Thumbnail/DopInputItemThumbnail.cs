@@ -460,9 +460,7 @@ namespace LandeZa.OpticsPro.Thumbnail
         private void OnSourceChanged(object sender, IDopSource previousSource, IDopSource newSource)
         {
             var fileSource = newSource as IDopFileSource;
-            // A source change while processing is ignored, so an in-flight render's events stay
-            // attached to the source it is reading.
-            if (fileSource != null && Status != ThumbnailStatus.Loading)
+            if (fileSource != null)
             {
                 // Handlers are moved from the old source to the new one before availability is
                 // checked, so no event of the old source can reach this thumbnail.

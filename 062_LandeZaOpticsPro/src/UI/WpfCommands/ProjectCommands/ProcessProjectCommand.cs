@@ -98,9 +98,9 @@ namespace LandeZa.OpticsPro.UI.WpfCommands.ProjectCommands
                 selectedItems = selectionManager.SelectedItems;
             }
 
-            // Needs at least one item that is neither in Error nor marked NeverProcess. The cast
-            // assumes each item is an IDopInputItem, and an item that is not would throw here.
-            e.CanExecute = selectedItems.Any( i => i.ProcessingStatus != BatchStatus.ProcessError && !((i as IDopInputItem).ShouldProcess == ShouldProcess.No));
+            // Needs at least one input item that is neither in Error nor marked NeverProcess; other
+            // items (outputs) are never processed.
+            e.CanExecute = selectedItems.Any( i => i.ProcessingStatus != BatchStatus.ProcessError && i is IDopInputItem && !(((IDopInputItem)i).ShouldProcess == ShouldProcess.No));
         }
 
         static void ProcessQueue( IWorkItem<Tuple<IList<IDopItem>, IEnumerable<FileOutputSettings>>> workItem )
