@@ -132,6 +132,14 @@ namespace Dop.Correction.WhiteBalance.Tests
         }
 
         [Fact]
+        public void UnchangedPickingRadiusIsOneOfTheOfferedChoices()
+        {
+            // The choices are 0 (single pixel), 1 (3x3 pixels) and 2 (5x5 pixels).
+            var settings = Part.Assembly.GetType("Solvanex.Correction.WhiteBalance.Properties.Settings").GetProperty("Default").GetValue(null);
+            Assert.InRange((uint)Get(settings, "PickColorRadius"), 0u, 2u);
+        }
+
+        [Fact]
         public void EmptyColorIsTransparentAndOtherLengthsAreRefused()
         {
             // The upgraders' empty array is "no colour".

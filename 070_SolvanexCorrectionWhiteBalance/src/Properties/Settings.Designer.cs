@@ -27,7 +27,7 @@ namespace Solvanex.Correction.WhiteBalance.Properties {
 
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("5")]
+        [global::System.Configuration.DefaultSettingValueAttribute("1")]
         public uint PickColorRadius {
             get {
                 return ((uint)(this["PickColorRadius"]));
