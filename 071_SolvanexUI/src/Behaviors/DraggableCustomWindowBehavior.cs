@@ -28,11 +28,7 @@ namespace Solvanex.UI.Behaviors
             return (FrameworkElement)window.GetValue(DragSourceControlProperty);
         }
 
-        /// <summary>
-        /// The value parameter is a bool while the property holds a FrameworkElement, so setting a
-        /// value through this method fails the property's type check.
-        /// </summary>
-        public static void SetDragSourceControl(Window window, bool value)
+        public static void SetDragSourceControl(Window window, FrameworkElement value)
         {
             window.SetValue(DragSourceControlProperty, value);
         }
@@ -207,9 +203,7 @@ namespace Solvanex.UI.Behaviors
                         }
 
                         this.window.Left = leftPosition;
-                        // This subtracts the screen Y coordinate of the cursor from its Y position
-                        // inside the window.
-                        this.window.Top = xMouseOnSize.Y - mousePosition.Y;
+                        this.window.Top = mousePosition.Y - xMouseOnSize.Y;
                         this.window.WindowState = WindowState.Normal;
                     }
 

@@ -31,9 +31,8 @@ namespace Solvanex.UI.Behaviors
                   break;
 
                default:
-                  // Any placement other than Left or Right throws when this behavior is attached
-                  // while that setting is on.
-                  throw new NotSupportedException("Unsupported PlacementMode value");
+                  // Any placement other than Left or Right is left unchanged.
+                  break;
             }
          }
       }

@@ -122,11 +122,11 @@ namespace Solvanex.UI.DialogBox
                     break;
                 case LandeZaMessageBoxButton.YesNo:
                     defaultFocusedButton = LandeZaMessageBoxResult.Yes;
-                    cancelButton = LandeZaMessageBoxResult.Yes;
+                    cancelButton = LandeZaMessageBoxResult.No;
                     break;
                 case LandeZaMessageBoxButton.YesNoCancel:
                     defaultFocusedButton = LandeZaMessageBoxResult.Yes;
-                    cancelButton = LandeZaMessageBoxResult.No;
+                    cancelButton = LandeZaMessageBoxResult.Cancel;
                     break;
                 case LandeZaMessageBoxButton.YesCancel:
                     defaultFocusedButton = LandeZaMessageBoxResult.Yes;

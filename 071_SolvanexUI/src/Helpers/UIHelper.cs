@@ -25,8 +25,8 @@ namespace Solvanex.UI.Helpers
 
             var foundChild = default(T);
 
-            // Depth-first search: each child is tested, and non-matching types are descended into
-            // before the next sibling.
+            // Depth-first search: each child is tested, and children that do not match are
+            // descended into before the next sibling.
             var childrenCount = VisualTreeHelper.GetChildrenCount(parent);
             for (var i = 0; i < childrenCount; i++)
             {
@@ -44,7 +44,7 @@ namespace Solvanex.UI.Helpers
                 else if (!string.IsNullOrEmpty(childName))
                 {
                     // Names are compared only for FrameworkElement children. A child of type T
-                    // with another name ends that branch; its descendants are never searched.
+                    // with another name is searched into like any other child.
                     var frameworkElement = child as FrameworkElement;
                     // If the child's name is set for search
                     if (frameworkElement != null && frameworkElement.Name == childName)
@@ -53,6 +53,9 @@ namespace Solvanex.UI.Helpers
                         foundChild = (T)child;
                         break;
                     }
+
+                    foundChild = FindChild<T>(child, childName);
+                    if (foundChild != null) break;
                 }
                 else
                 {
