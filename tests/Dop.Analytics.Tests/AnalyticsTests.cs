@@ -9,6 +9,7 @@ using System.Web.Script.Serialization;
 using LandeZa.OpticsPro.Interfaces;
 using PelveNex.Extensibility;
 using PelveNex.Logger;
+using Solvanex.Analytics.Attributes;
 using Solvanex.Analytics.Backends.Mixpanel;
 using Solvanex.Analytics.Interfaces;
 using Solvanex.Analytics.Service;
@@ -93,6 +94,17 @@ namespace Dop.Analytics.Tests
                 // No user id module is registered here, so the Mixpanel backend is not composed.
                 Assert.DoesNotContain("Starting MIXPANEL analytics backend", lines);
             }
+        }
+
+        [Fact]
+        public void TypeLevelDynamicPayloadReadsAnotherKeyOfTheSameObject()
+        {
+            // The object's payload holder stands for the object itself, as a type-level payload sees it.
+            var target = new AnalyticsObjectAttribute();
+            target.RegisterPayload("Count", 3);
+            target.RegisterDynamicPayload("Total", new GetterObject(target, "Count", null, null).GetValue);
+
+            Assert.Equal(3, target.GetAnalyticsPayload()["Total"]);
         }
 
         [Fact]

@@ -18,6 +18,7 @@ namespace Solvanex.Analytics.Attributes
         private readonly string path;
         private readonly IAnalyticsValueConverter converter;
         private readonly object parameter;
+        private bool readingPayload;
 
         public GetterObject([NotNull] object instance, string path, Type converterType, object parameter)
         {
@@ -76,10 +77,25 @@ namespace Solvanex.Analytics.Attributes
             var optics2Object = target as IAnalyticsObject;
             if (optics2Object != null)
             {
-                object value;
-                if (optics2Object.GetAnalyticsPayload().TryGetValue(path, out value))
+                // Reading the payload runs every dynamic getter again, this one included; the
+                // nested run of this getter yields null, and the outer run overwrites it.
+                if (readingPayload)
                 {
-                    return value;
+                    return null;
+                }
+
+                object value;
+                readingPayload = true;
+                try
+                {
+                    if (optics2Object.GetAnalyticsPayload().TryGetValue(path, out value))
+                    {
+                        return value;
+                    }
+                }
+                finally
+                {
+                    readingPayload = false;
                 }
             }
 
