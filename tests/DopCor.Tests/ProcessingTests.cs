@@ -39,6 +39,29 @@ namespace DopCor.Tests
         public bool UseVolatile { get { return false; } }
     }
 
+    /// <summary>Its own service type, so its once-per-process setup has not run yet.</summary>
+    class RetriedDopCor : PelveNex.DopCor.Base.DopCor<RetriedProcessInfo>
+    {
+    }
+
+    class RetriedProcessInfo : PelveNex.DopCor.Base.ProcessInfo
+    {
+    }
+
+    /// <summary>Options whose reading fails, so the setup fails.</summary>
+    class FailingInitOptions : IDopCorInitOptions
+    {
+        public ushort TileMemoryPoolSize => throw new InvalidOperationException();
+        public ushort AlgoMemoryPoolSize => throw new InvalidOperationException();
+        public ushort MaxProcessingThreads => throw new InvalidOperationException();
+        public string CafsFolderPath => throw new InvalidOperationException();
+        public string CafsDatabase => throw new InvalidOperationException();
+        public bool UseGpuAcceleration => throw new InvalidOperationException();
+        public bool UseOpenCLAcceleration => throw new InvalidOperationException();
+        public bool UseTileManager => throw new InvalidOperationException();
+        public bool UseVolatile => throw new InvalidOperationException();
+    }
+
     // DopCor.exe's job: one source image and its output settings give the saved files. Under Mono
     // the engine's image classes load with the test facade of PresentationCore (see the csproj).
     public class ProcessingTests : IDisposable
@@ -99,6 +122,13 @@ namespace DopCor.Tests
             Assert.False(dopCor.Process(settings));
             var error = Assert.IsType<SaveImageException>(finished.Errors.Single());
             Assert.Equal("A file with the same name already exists", error.Message);
+        }
+
+        [Fact]
+        public void After_a_failed_setup_the_next_instance_runs_it_again()
+        {
+            Assert.False(new RetriedDopCor().Init(new FailingInitOptions()));
+            Assert.False(new RetriedDopCor().Init(new FailingInitOptions()));
         }
 
         [Fact]

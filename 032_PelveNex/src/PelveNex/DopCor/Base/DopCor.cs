@@ -45,7 +45,7 @@ namespace PelveNex.DopCor.Base
         static readonly object InitializeLock = new object();
         readonly object dopCorLock = new object();
         /// <summary>
-        /// Process-wide flag: engine setup and crash registration run once per process, whatever
+        /// Process-wide flag: engine setup and crash registration succeed once per process, whatever
         /// the number of instances that call Init.
         /// </summary>
         static bool isInitializedSingle = false;
@@ -69,9 +69,8 @@ namespace PelveNex.DopCor.Base
             if ( options == null )
                 throw new ArgumentNullException("options");
 
-            // The work done once per process runs outside the lock, so only the flags are decided
-            // under it.
-            var isFirstInitialization = false;
+            // The work done once per process runs under the lock, so another Init waits for it
+            // and, after a failed setup, runs it again.
             lock ( InitializeLock )
             {
                 if ( isInitialized )
@@ -81,28 +80,22 @@ namespace PelveNex.DopCor.Base
                 }
                 if ( !isInitializedSingle )
                 {
-                    isFirstInitialization = true;
-                    // Set before the setup runs, so a failed first setup is never retried by a
-                    // later instance; that call alone returns false.
+                    try
+                    {
+                        // Crash handlers go on before engine setup, so a failure inside the setup
+                        // is still reported.
+                        RegisterApplicationRecovery();
+                        InitializeSingle(options);
+                    }
+                    catch ( Exception e )
+                    {
+                        Logger.Error(e, "Unable to initialize DopCor");
+                        return false;
+                    }
+                    // Set once the setup has succeeded; that call alone fails when it does not.
                     isInitializedSingle = true;
                 }
                 isInitialized = true;
-            }
-
-            if ( isFirstInitialization )
-            {
-                try
-                {
-                    // Crash handlers go on before engine setup, so a failure inside the setup is
-                    // still reported.
-                    RegisterApplicationRecovery();
-                    InitializeSingle(options);
-                }
-                catch ( Exception e )
-                {
-                    Logger.Error(e, "Unable to initialize DopCor");
-                    return false;
-                }
             }
 
             Status = Interfaces.DopCorStatus.Idle;
