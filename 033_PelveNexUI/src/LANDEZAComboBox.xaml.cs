@@ -404,11 +404,8 @@ namespace PelveNex.UI {
                        ) {
                         itemIndex2Select = iIndex;
                     }
-
-                    // Counts only IDXOComboBoxItem entries. If other entries come before the
-                    // match, the chosen index lags behind its real position in Items.
-                    ++iIndex;
                 }
+                ++iIndex;
             }
             cmb.SpecializedSelection(itemIndex2Select, false);
 

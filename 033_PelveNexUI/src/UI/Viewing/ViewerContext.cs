@@ -409,6 +409,8 @@ namespace PelveNex.UI.UI.Viewing
 
         public void Dispose()
         {
+            CustomizeContextService.CustomizeContextChanged -= OnCustomizeContextChanged;
+
             // The corrected item is released before the reference item.
             ReleaseCorrectedPreviewItem();
             ReleaseReferencePreviewItem();
