@@ -98,6 +98,36 @@ namespace Dop.Correction.Exif.Tests
         }
 
         [Fact]
+        public void ThePaletteShownForASecondImageNotifiesItsValuesAndNoLongerFollowsTheFirst()
+        {
+            var factories = new IMetadataFactory[] { (IMetadataFactory)New("BodyFactory"), (IMetadataFactory)New("LensFactory"), (IMetadataFactory)New("DateFactory"),
+                (IMetadataFactory)New("ImageInfoFactory"), (IMetadataFactory)New("ShootingParametersFactory"), (IMetadataFactory)New("ShootingLocationFactory", Mock.Of<IMetadataHelper>()) };
+            var palette = (CorrectionPaletteViewModelBase<IExifCorrection>)Activator.CreateInstance(
+                Part.Assembly.GetType("Solvanex.Correction.Exif.ViewModel.ExifInfoViewModel"), new object[] { factories });
+            Mock<IDopSingleSource> Show(string body)
+            {
+                var source = new Mock<IDopSingleSource>();
+                source.SetupGet(s => s.Metadata).Returns(Mock.Of<IDOPMetadata>(m => m.Body == body));
+                var item = Mock.Of<IDopItem>(i => i.HasMetadata && i.Source == source.Object);
+                var context = Mock.Of<ICustomizeContextSource>(c => c.AssociatedItem == item && c.SourceSettings == new CorrectionSettings());
+                palette.InitializeController(new CorrectionSettingsController(context, new TestCustomizeContextService(), PaletteTestHost.Service, new TestActivationService()));
+                return source;
+            }
+
+            var first = Show("Body A");
+            var raised = new System.Collections.Generic.List<string>();
+            palette.PropertyChanged += (s, e) => raised.Add(e.PropertyName);
+            Show("Body B");
+            Assert.Equal("Body B", ((dynamic)Get(palette, "BodyInfo")).Value);
+            Assert.Contains(raised, n => string.IsNullOrEmpty(n) || n == "BodyInfo");
+
+            // The first image's file status changing no longer rebuilds the palette.
+            raised.Clear();
+            first.Raise(s => s.CafStatusChanged += null, first.Object);
+            Assert.Empty(raised);
+        }
+
+        [Fact]
         public void EmptyAuthorIsDroppedAndTheItemRatingGoesOutOnlyWhenProcessing()
         {
             var settings = new CorrectionSettings();

@@ -157,6 +157,8 @@ namespace Solvanex.Correction.Exif.ViewModel
       Aperture = new ExifInfo();
       ExposureBias = new ExifInfo();
 
+      UnregisterEvents();
+
       if ((Controller.SourceItemState & SourceItemState.HasSourceItem) == SourceItemState.HasSourceItem)
       {
         source = newController.Source.AssociatedItem?.Source as IDopSingleSource;
@@ -196,6 +198,9 @@ namespace Solvanex.Correction.Exif.ViewModel
           RegisterEvents();
         }
       }
+
+      // The fields hold new ExifInfo objects, so every binding is refreshed.
+      RaisePropertyChanged(string.Empty);
     }
 
     public override void Cleanup()
