@@ -84,6 +84,27 @@ namespace System.Lua.Tests
 		}
 
 		[Fact]
+		public void NullItemsAreWrittenAsNil()
+		{
+			var stringWriter = new StringWriter();
+			using (var writer = LuaWriter.Create(stringWriter))
+			{
+				LuaSerializer.Serialize(writer, "Preset", new TestPreset { Tags = new[] { "portrait", null }, Settings = new Dictionary<string, object> { { "Mask", null } } });
+			}
+
+			Assert.Equal(new[] { "portrait" }, Read(stringWriter.ToString()).Tags);
+		}
+
+		[Fact]
+		public void NumberKeyedTableIsReadIntoIntKeyedDictionary()
+		{
+			using (var reader = LuaReader.Create(new StringReader("Layers = { [1] = \"base\", [5] = \"mask\" }\n")))
+			{
+				Assert.Equal("mask", LuaSerializer.Deserialize<Dictionary<int, string>>(reader, "Layers")[5]);
+			}
+		}
+
+		[Fact]
 		public void MalformedLuaThrowsCouldNotInterpret()
 		{
 			var ex = Assert.Throws<CouldNotInterpretException>(() => LuaReader.Create("Preset = { Name = \"x\", "));

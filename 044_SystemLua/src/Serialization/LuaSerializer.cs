@@ -51,6 +51,12 @@ namespace System.Lua.Serialization
 
 		private static void SerializeValue(LuaWriter writer, object value)
 		{
+			if (value == null)
+			{
+				SerializeLiteral(writer, null);
+				return;
+			}
+
 			var targetType = value.GetType();
 			var attributedType = LuaSerializationTypeAttribute.ReadFromType(targetType);
 
@@ -279,7 +285,7 @@ namespace System.Lua.Serialization
 			var dictionaryValueType = dictionaryGenericInterface.GetGenericArguments()[1];
 			foreach (DictionaryEntry entry in table)
 			{
-				if (entry.Key.GetType() == dictionaryKeyType)
+				if (entry.Key.GetType() == dictionaryKeyType || LuaTypeDescriptor.GetConverter(entry.Key).CanConvertTo(dictionaryKeyType))
 				{
 					dictionary.Add(DeserializeValue(entry.Key, dictionaryKeyType), DeserializeValue(entry.Value, dictionaryValueType));
 				}

@@ -27,6 +27,8 @@ namespace System.Lua.Serialization
 
         static void SerializeValue(LuaWriter writer, object value)
         {
+            if (value == null) { SerializeLiteral(writer, null); return; }
+
             var valueType = value.GetType();
             var serializationType = LuaSerializationTypeAttribute
                 .ReadFromType(valueType);
@@ -248,7 +250,9 @@ namespace System.Lua.Serialization
 
             foreach (DictionaryEntry tableEntry in table)
             {
-                if (tableEntry.Key.GetType() == keyType)
+                if (tableEntry.Key.GetType() == keyType
+                    || LuaTypeDescriptor.GetConverter(tableEntry.Key)
+                        .CanConvertTo(keyType))
                 {
                     instance.Add(DeserializeValue(tableEntry.Key, keyType),
                                  DeserializeValue(tableEntry.Value, valueType));
