@@ -66,6 +66,13 @@ namespace Dop.Export.Common.Tests
         }
 
         [Fact]
+        public void LaunchTaskRejectsAnEmptyApplicationPath()
+        {
+            // Else its launch failure could not be wrapped in a LaunchApplicationException and the task would never finish.
+            Assert.Throws<ArgumentException>(() => new LaunchApplicationTask(new Mock<IProcessRunner>().Object, ""));
+        }
+
+        [Fact]
         public void PartsThatAllFinishWithOneFailedEndInError()
         {
             var done = new Mock<IProgression>();

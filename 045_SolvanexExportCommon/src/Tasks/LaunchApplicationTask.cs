@@ -49,6 +49,11 @@ namespace Solvanex.Export.Common.Tasks
                 throw new ArgumentNullException("applicationPath");
             }
 
+            if (applicationPath.Length == 0)
+            {
+                throw new ArgumentException("The application path cannot be an empty string.", "applicationPath");
+            }
+
             this.processRunner = processRunner;
             this.applicationPath = applicationPath;
 
