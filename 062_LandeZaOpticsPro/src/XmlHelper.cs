@@ -148,21 +148,20 @@ namespace LandeZa.OpticsPro
 		/// <param name="strFile">The file name</param>
 		static public void SaveDocToXml(XmlDocument doc, string strFile)
 		{
-			// A null or empty file name is ignored; write errors are swallowed, so the caller
-			// cannot tell whether the save succeeded.
+			// A null or empty file name is ignored; write errors reach the caller.
 			if (string.IsNullOrEmpty( strFile ))
 				return;
+			FileStream ts = new FileStream(strFile, System.IO.FileMode.Create);
 			try
 			{
-				FileStream ts = new FileStream(strFile, System.IO.FileMode.Create);
-
 				doc.Save(ts);
 
 				ts.Flush();
+			}
+			finally
+			{
 				ts.Close();
 			}
-			catch 
-			{}	
 		}
 	}
 }

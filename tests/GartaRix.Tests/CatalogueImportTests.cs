@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using LandeZa.OpticsPro.DopCompatibility.V6.Database;
 using LandeZa.OpticsPro.Interfaces;
 using LandeZa.OpticsPro.Interfaces.DbImporter;
@@ -74,10 +75,11 @@ namespace GartaRix.Tests
                 Assert.Equal(database.DatabaseFolderPath, settings.DatabaseFolder);
                 Assert.True(database.OpenDatabase());
 
-                // A missing file ends the import with its error, the catalogue kept open.
+                // A missing file ends the import with its error, the catalogue kept open and saved again.
                 database.ImportDatabase(Path.Combine(TestApplicationPaths.Root, "Missing.opdb6"), importer);
                 Assert.IsType<FileNotFoundException>(finished[1].Errors.Single());
                 Assert.True(database.IsDatabaseOpened);
+                Assert.True(((System.Timers.Timer)typeof(DatabaseService).GetField("autoSaveTimer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(database)).Enabled);
             }
             finally
             {

@@ -22,6 +22,7 @@ namespace LandeZa.OpticsPro.Modules
         private readonly IApplicationNavigationService applicationNavigationService;
         private readonly IMainWindowService mainWindowService;
         private IGpuFrameBase currentFrame;
+        private Action frameInitializedHandler;
         private ZoomManager currentZoomManager;
 
         /// <summary>
@@ -151,6 +152,7 @@ namespace LandeZa.OpticsPro.Modules
                     this.currentFrame.ViewerContainer.Control.BlinkAreaAsShotChanged += this.OnBlinkAsShotChanged;
                     this.currentFrame.Initialized -= handler;
                 };
+                this.frameInitializedHandler = handler;
                 this.currentFrame.Initialized += handler;
             }
         }
@@ -162,7 +164,10 @@ namespace LandeZa.OpticsPro.Modules
         {
             if (this.currentFrame == null)
                 return;
-            this.currentFrame.ViewerContainer.Control.BlinkAreaAsShotChanged -= this.OnBlinkAsShotChanged;
+            // A frame not yet initialized still holds the handler that would register on it.
+            this.currentFrame.Initialized -= this.frameInitializedHandler;
+            if (this.currentFrame.ViewerContainer != null)
+                this.currentFrame.ViewerContainer.Control.BlinkAreaAsShotChanged -= this.OnBlinkAsShotChanged;
         }
 
         private void RegisterEvents()

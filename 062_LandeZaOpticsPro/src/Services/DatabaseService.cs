@@ -442,6 +442,8 @@ namespace LandeZa.OpticsPro.Services
                 if (!File.Exists(filePath))
                 {
                     importerProgression.AppendError(new FileNotFoundException(Properties.Resources.ImportDatabaseNotFound, filePath));
+                    // The catalogue stays open, so its auto-save runs again.
+                    StartAutoSave();
                     OnImportDatabaseChanged(ImportDatabaseFinished, importerProgression);
                     return;
                 }
