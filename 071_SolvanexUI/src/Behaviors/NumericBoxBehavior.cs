@@ -208,6 +208,7 @@ namespace Solvanex.UI.Behaviors
             {
                 ListOfTextBoxes.Add(textBox, null);
                 textBox.IsVisibleChanged += TextBoxVisibilityChanged;
+                textBox.Unloaded += OnTextBoxUnloaded;
 
                 RegisterTextBoxEventsWithWindow(textBox);
             }
@@ -248,6 +249,30 @@ namespace Solvanex.UI.Behaviors
                 UnregisterTextBoxEventsWithWindow(textBox);
                 textBox.IsVisibleChanged -= TextBoxVisibilityChanged;
             }
+        }
+
+        /// <summary>
+        /// A text box taken out of the visual tree is unhooked and dropped from the map as when its
+        /// window closes, and is registered again when it is loaded back.
+        /// </summary>
+        private static void OnTextBoxUnloaded(object sender, RoutedEventArgs e)
+        {
+            TextBox textBox = (TextBox)sender;
+            textBox.Unloaded -= OnTextBoxUnloaded;
+            textBox.IsVisibleChanged -= TextBoxVisibilityChanged;
+            if (ListOfTextBoxes.TryGetValue(textBox, out Window window) && window == null)
+            {
+                ListOfTextBoxes.Remove(textBox);
+            }
+            UnregisterTextBoxEventsWithWindow(textBox);
+            textBox.Loaded += OnTextBoxLoaded;
+        }
+
+        private static void OnTextBoxLoaded(object sender, RoutedEventArgs e)
+        {
+            TextBox textBox = (TextBox)sender;
+            textBox.Loaded -= OnTextBoxLoaded;
+            RegisterTextBoxEvents(textBox);
         }
 
         private static void UnregisterTextBoxEventsWithWindow(TextBox textBox)

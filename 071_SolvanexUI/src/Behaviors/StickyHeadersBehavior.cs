@@ -4,6 +4,7 @@ namespace Solvanex.UI.Behaviors
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
+    using System.Runtime.CompilerServices;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
@@ -50,9 +51,9 @@ namespace Solvanex.UI.Behaviors
             "HeaderHeight", typeof(double), typeof(StickyHeadersBehavior));
 
         /// <summary>
-        /// Holders are kept per control for the lifetime of the process and never removed.
+        /// Holders are keyed weakly by control, so a holder lives only as long as its control.
         /// </summary>
-        private static readonly Dictionary<ItemsControl, ItemsControlHolder> ItemsControlsHolder = new Dictionary<ItemsControl, ItemsControlHolder>();
+        private static readonly ConditionalWeakTable<ItemsControl, ItemsControlHolder> ItemsControlsHolder = new ConditionalWeakTable<ItemsControl, ItemsControlHolder>();
 
         #endregion
 
@@ -116,7 +117,7 @@ namespace Solvanex.UI.Behaviors
                 if (!ItemsControlsHolder.TryGetValue(itemsControl, out itemsControlHolder))
                 {
                     itemsControlHolder = new ItemsControlHolder(itemsControl);
-                    ItemsControlsHolder[itemsControl] = itemsControlHolder;
+                    ItemsControlsHolder.Add(itemsControl, itemsControlHolder);
                     EnsureOwnCollection(itemsControl, TopDataItemsProperty);
                     EnsureOwnCollection(itemsControl, BottomDataItemsProperty);
                 }
