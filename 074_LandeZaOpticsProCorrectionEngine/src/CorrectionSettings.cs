@@ -658,9 +658,8 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Settings
         {
             using (SyncLock.ReadLock())
             {
-                // The non-generic enumerator walks only the overrides, not the merged view, and it
-                // is live rather than a copy.
-                return this.overridedParameters.GetEnumerator();
+                // The same merged copy as the generic enumerator, not only the overrides.
+                return this.GetEnumerator();
             }
         }
 

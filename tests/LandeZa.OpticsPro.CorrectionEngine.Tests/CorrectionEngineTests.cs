@@ -114,6 +114,19 @@ namespace LandeZa.OpticsPro.CorrectionEngine.Tests
         }
 
         [Fact]
+        public void TheNonGenericEnumeratorWalksTheMergedPairs()
+        {
+            var settings = new CorrectionSettings(new Dictionary<string, object> { { "a", 1 }, { "b", 2 } }, new Dictionary<string, object> { { "b", 9 }, { "c", 3 } });
+
+            var pairs = new List<KeyValuePair<string, object>>();
+            foreach (KeyValuePair<string, object> pair in (System.Collections.IEnumerable)settings)
+            {
+                pairs.Add(pair);
+            }
+            Assert.Equal(settings.OrderBy(p => p.Key), pairs.OrderBy(p => p.Key));
+        }
+
+        [Fact]
         public void ValidatedSettingsCopyTheValidatedPairs()
         {
             var settings = new CorrectionSettings();
