@@ -38,7 +38,8 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Commands
 
             // The progression must be assigned before the dialog is shown so the view has
             // something to display.
-            ProgressionViewModel = ImportPlugin.Value.AddExternalSelectionAsync(@"C:\Users\devuser\Documents\Projects\LandeZa.OpticsPro\AvailablePlugins\ExternalSelectionsImport\ExternalSelectionsApp\bin\Debug\netcoreapp3.0\ExternalSelectionsApp.exe", new string[] { @"C:\Users\devuser\Documents\Projects\LandeZa.OpticsPro\Development\LandeZa.OpticsPro\bin\Debug\11.0_INT\Cleaned Stock Images-Web V3.pnp" });
+            var dropCommandData = (IDropCommandData) parameter;
+            ProgressionViewModel = ImportPlugin.Value.AddExternalSelectionAsync(dropCommandData.ParentApplicationPath, dropCommandData.ToFiles());
             // ShowDialog is modal, so execution stays here until the user or the progression
             // closes the window.
             View.Value.ShowDialog();
