@@ -179,7 +179,7 @@ namespace PelveNex.Extensibility
 
             public override object GetValue(object component)
             {
-                return Services.Helper.ServiceLocator().GetModule<T>(contractName);
+                return Services.Helper.ServiceLocator().GetModules<T>(contractName).FirstOrDefault(module => module.GetType() == contractType);
             }
 
             public override Type PropertyType

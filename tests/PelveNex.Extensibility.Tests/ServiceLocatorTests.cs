@@ -50,8 +50,43 @@ namespace PelveNex.Extensibility.Tests
     {
     }
 
+    [ExportModuleType]
+    public interface IFilterModule : ISharedModule
+    {
+    }
+
+    public class SharpenFilter : IFilterModule
+    {
+    }
+
+    public class BlurFilter : IFilterModule
+    {
+    }
+
+    public class FilterModulesLocator : ModulesLocator<IFilterModule>
+    {
+    }
+
     public class ServiceLocatorTests
     {
+        [Fact]
+        public void EachModulePropertyOfTheLocatorReadsItsOwnModule()
+        {
+            ServiceLocatorInitializer.Registry.RegisterAssembly(typeof(ServiceLocatorTests).Assembly);
+            ServiceLocatorInitializer.Initialize();
+            try
+            {
+                // Both filters export only the default contract of IFilterModule.
+                var values = new FilterModulesLocator().GetItemProperties(null).Cast<System.ComponentModel.PropertyDescriptor>().Select(p => p.GetValue(null));
+                Assert.Equal(new[] { typeof(BlurFilter), typeof(SharpenFilter) }, values.Select(v => v.GetType()).OrderBy(t => t.Name));
+            }
+            finally
+            {
+                Assert.True(ServiceLocatorInitializer.UnInitialize());
+                Started.Names.Clear();
+            }
+        }
+
         [Fact]
         public void RegisteredTypesAreResolvedAndServicesRunInTheirInitOrder()
         {
