@@ -1269,6 +1269,7 @@ internal partial class Module1
 	internal unsafe static void BstrEmpty(ATL.CComBSTR* pThis)
 	{
 		Module1.SysFreeString(*(char**)pThis);
+		*(char**)pThis = null;
 	}
 
 	internal unsafe static int ComVariantCopy(ATL.CComVariant* pThis, tagVARIANT* pSrc)
