@@ -40,10 +40,10 @@ namespace LandeZa.OpticsPro.DopCompatibility.V6
             {
                 try
                 {
-                    CopyV6Modules();
-                    // Runs after copying, so files named in the list are still copied first before
-                    // being deleted from the old folder.
+                    // Runs before copying, so files named in the list are deleted from the old
+                    // folder and never copied into the current one.
                     CleanupV6Modules();
+                    CopyV6Modules();
                 }
                 finally
                 {
