@@ -25,6 +25,8 @@ namespace Solvanex.Correction.RedEyes
         public Pupil([Required] string id, [NotNull] INormalizedEllipse ellipse)
             : this(id, ellipse.Center, ellipse.RadiusA, ellipse.RadiusB, ellipse.Angle)
         {
+            // A pupil rebuilt under a new id keeps its darkness.
+            Darkness = (ellipse as IPupil)?.Darkness ?? 0;
         }
 
         public string Id { get; }
