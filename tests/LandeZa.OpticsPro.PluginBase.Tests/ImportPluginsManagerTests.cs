@@ -56,6 +56,12 @@ namespace LandeZa.OpticsPro.PluginBase.Tests
             Assert.Equal("7", read.Uri.GetQueryValue("Id"));
             Assert.Equal("Holiday 2024", read.DisplayName);
             Assert.Equal(saved.Timestamp, read.Timestamp);
+
+            // A folder name may hold ';', and the whole name and the timestamp still read back.
+            saved = new ImportHistoryItem(plugin, new DopUri("dopdirectorylist", "C:/Photos/Trip;Paris"), "Trip;Paris", saved.Timestamp);
+            read = ImportHistoryItem.FromSetting(plugin, saved.ToSetting());
+            Assert.Equal("Trip;Paris", read.DisplayName);
+            Assert.Equal(saved.Timestamp, read.Timestamp);
         }
     }
 }

@@ -63,7 +63,7 @@ namespace LandeZa.OpticsPro.PluginBase.Import
 
         /// <summary>
         /// Inverse of ToSetting. The string must hold at least two ';'-separated fields, or the
-        /// parts[1] read below throws outside the try.
+        /// name read below throws outside the try.
         /// </summary>
         public static IImportHistoryItem FromSetting(IImportPlugin plugin, string s)
         {
@@ -71,9 +71,9 @@ namespace LandeZa.OpticsPro.PluginBase.Import
             DateTime timestamp;
             try
             {
-                // If there are fewer than three fields, parts[2] throws inside the try, and the
-                // timestamp becomes now.
-                DateTime.TryParse(parts[2], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out timestamp);
+                // The timestamp is the last field, as a name may hold ';'. If there are fewer than
+                // three fields, parts[2] throws inside the try, and the timestamp becomes now.
+                DateTime.TryParse(parts[Math.Max(2, parts.Length - 1)], CultureInfo.InvariantCulture, DateTimeStyles.AdjustToUniversal, out timestamp);
                 // Marks the value as UTC without shifting the clock time.
                 timestamp = DateTime.SpecifyKind(timestamp, DateTimeKind.Utc);
             }
@@ -81,7 +81,7 @@ namespace LandeZa.OpticsPro.PluginBase.Import
             {
                 timestamp = DateTime.UtcNow;
             }
-            return new ImportHistoryItem(plugin, new DopUri(parts[0]), parts[1], timestamp);
+            return new ImportHistoryItem(plugin, new DopUri(parts[0]), string.Join(";", parts, 1, Math.Max(1, parts.Length - 2)), timestamp);
         }
 
         public string ToSetting()

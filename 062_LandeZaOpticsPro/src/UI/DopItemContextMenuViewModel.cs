@@ -55,7 +55,7 @@ namespace LandeZa.OpticsPro.UI
             [NotNull] IPresetsContainer presetsContainer,
             DopItemContextMenuOrigin origin)
         {
-            // None and values outside the enum are rejected here because ResetSettingsOrigin
+            // Undefined and values outside the enum are rejected here because ResetSettingsOrigin
             // throws for any origin other than Filmstrip or Viewer.
             if (!Enum.IsDefined(typeof(DopItemContextMenuOrigin), origin) ||
                 origin == DopItemContextMenuOrigin.Undefined)

@@ -62,9 +62,9 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin
         /// <param name="setting">The setting.</param>
         public static IImportHistoryItem FromSetting(IImportPlugin plugin, IExternalSelectionHandler externalSelectionsHandler, string setting)
         {
-            // The setting is expected as "uri;name;timestamp". A name containing ';' is cut at
-            // that character. With fewer than three fields, the components[2] access throws and is
-            // caught below.
+            // The setting is expected as "uri;name;timestamp". A name may contain ';', so the
+            // timestamp is the last field. With fewer than three fields, the components[2] access
+            // throws and is caught below.
             var components = setting.Split(';');
             DateTime timestamp;
             try
@@ -72,7 +72,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin
                 // A failed TryParse does not throw. It leaves timestamp as DateTime.MinValue, so
                 // UtcNow is used only when the third field is missing.
                 DateTime.TryParse(
-                    components[2],
+                    components[Math.Max(2, components.Length - 1)],
                     CultureInfo.InvariantCulture,
                     DateTimeStyles.AdjustToUniversal,
                     out timestamp);
@@ -85,7 +85,7 @@ namespace LandeZa.OpticsPro.ImportPlugins.ExternalSelections.Plugin
                 timestamp = DateTime.UtcNow;
             }
 
-            return new ExternalSelectionsImportHistoryItem(plugin, externalSelectionsHandler, new DopUri(components[0]), components[1], timestamp);
+            return new ExternalSelectionsImportHistoryItem(plugin, externalSelectionsHandler, new DopUri(components[0]), string.Join(";", components, 1, Math.Max(1, components.Length - 2)), timestamp);
         }
     }
 }

@@ -28,7 +28,7 @@ namespace LandeZa.OpticsPro.Preview.Validators
         /// Uses the shared helper instance so the cached validation result carries over between
         /// calls.
         /// </summary>
-        public void ValidateSettings(CorrectionsParameters correctionsParameters, object data)
+        public void ValidateSettings(ICorrectionsParameters correctionsParameters, object data)
         {
             IccHelper.Instance.ApplyDisplayIcc(correctionsParameters);
         }
